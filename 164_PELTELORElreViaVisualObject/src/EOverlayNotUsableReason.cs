@@ -25,5 +25,10 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// <exclude />
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
 		VisuProfileVersion,
+		// The visual object's names (of another version) for the same reasons (kn6).
+		TargetDoesntSupportIt = TargetSupport,
+		NoTargetvisus = NoTargetsPresent,
+		VisuElemBaseToOld = CompilerVersion,
+		ProfileToOld = VisuProfileVersion,
 	}
 }

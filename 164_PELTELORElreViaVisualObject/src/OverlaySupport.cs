@@ -23,7 +23,10 @@ namespace PELTELOR.ElreVia.VisualObject
         /// Overlay disabled, overlay mode can break semantics
         /// </summary>
         [ReleasedEnumMember]
-        Disabled = 2
+        Disabled = 2,
+        // The visual manager's merger and event watcher name them so (another version's names, kn6).
+        Enable = Enabled, Overlay = Enabled,
+        Disable = Disabled, NoOverlay = Disabled
 
     }
 }

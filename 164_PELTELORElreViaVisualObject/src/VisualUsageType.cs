@@ -36,6 +36,12 @@ namespace PELTELOR.ElreVia.VisualObject
         // no usage type (an object without a visual property).
         KeyboardDialog = 8,
         ContainerBlock = 9,
-        None = 10
+        None = 10,
+        // Names of other versions the visual object reads (kn6): a plain visualization (the usage of an object without
+        // visual property), a dialog, and the login visualization.
+        FRAME = Visualization, WholeVisu = Visualization, Managed = Visualization, Image = Visualization,
+        NoUsage = Visualization, Normal = Visualization,
+        VisuDialogType = Dialog, SelfContainedDialog = Dialog, DialogBackground = Dialog,
+        VisualUsageLoginVisu = Login, VisualizationIsLogin = Login, LoginView = Login
     }
 }

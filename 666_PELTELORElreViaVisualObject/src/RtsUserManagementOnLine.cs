@@ -108,7 +108,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     if (!this.SetRightsSQ(visuGroup2, objRts))
                     {
                         string sMsg = string.Format(Strings.VisuUserMgmt_Error_NotObject, visuGroup2.Name);
-                        VisualMessage msg = new VisualMessage(vmo5.MetaObject.ObjectGuid, vmo5.MetaObject.ProjectHandle, sMsg, Severity.High, 0, 0);
+                        VisualMessage msg = new VisualMessage(vmo5.MetaObject.ObjectGuid, vmo5.MetaObject.ProjectHandle, sMsg, Severity.Error, 0, 0);
                         APEnvironment.MessageStorage.AddMessage(APEnvironment.VisualMessageCategory, msg);
                     }
                 }

@@ -27,7 +27,7 @@ using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.VisualObject
 {
-	public partial class VisualManagerObject :GenericObject2, IVisualManagerObject11, IVisualManagerObject10, IVisualManagerObject9, IVisualManagerObject8, IVisualManagerObject7, IVisualManagerObject6, IVisualManagerObject5, IVisualManagerObject4, IVisualManagerObject3, IVisualManagerObject2, IVisualManagerObject, ILanguageModelProvider, IStructuredLanguageModelProvider
+	public partial class VisualManagerObject :GenericObject2, IVisualManagerObject11, IVisualManagerObject10, IVisualManagerObject9, IVisualManagerObject8, IVisualManagerObject7, IVisualManagerObject6, IVisualManagerObject5, IVisualManagerObject4, IVisualManagerObject3, IVisualManagerObject2, IVisualManagerObject, ILanguageModelProvider, IStructuredLanguageModelProvider, IObject
 	{
 		#region methodes helpers
 
@@ -79,7 +79,7 @@ namespace PELTELOR.ElreVia.VisualObject
 					IMetaObjectStub metaObjParent = APEnvironment.ObjectMgr.GetMetaObjectStub(_metaObject.ProjectHandle, _metaObject.ParentObjectGuid);
 					if(! typeof(IApplicationObject).IsAssignableFrom(metaObjParent.ObjectType))	
 						throw new InvalidOperationException("Property ApplicationName may only be called if the Objects is a Child of an ApplicationObject");
-					ObjectStub objStub = APEnvironment.ObjectMgr.GetObjectToRead(metaObjParent.ProjectHandle,metaObjParent.ObjectGuid);
+					IMetaObject objStub = APEnvironment.ObjectMgr.GetObjectToRead(metaObjParent.ProjectHandle,metaObjParent.ObjectGuid);
 					IApplicationObject4 appObj = objStub.Object as IApplicationObject4;
 					// Applications without IApplicationObject4 fall back to the object name of the
 					// parent.
@@ -454,7 +454,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
 					LanguageModelMixture mixLangModel = new LanguageModelMixture(lmHelper);
 
-                    ILibraryIdentifiers identifiers = LibraryIdentifiersFactory.CreateLibraryIdentifiers(_metaObject);
+                    ILibraryIdentifiers identifiers = CodeGeneration.LibraryIdentifiersFactory.CreateLibraryIdentifiers(_metaObject);
 
 					// Before compile, the model is filled only when CheckProfileAvailable reports
 					// no error (null). Otherwise the mixture stays empty and an empty resulting
@@ -511,7 +511,7 @@ namespace PELTELOR.ElreVia.VisualObject
 				xmlWriter.WriteAttributeString("library-id", project.Id);
 			}
 
-            ILibraryIdentifiers identifiers = LibraryIdentifiersFactory.CreateLibraryIdentifiers(_metaObject);
+            ILibraryIdentifiers identifiers = CodeGeneration.LibraryIdentifiersFactory.CreateLibraryIdentifiers(_metaObject);
 
 			LanguageModelMixture mixLanguageModel = new LanguageModelMixture(xmlWriter);
 

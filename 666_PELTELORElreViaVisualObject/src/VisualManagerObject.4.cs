@@ -1,4 +1,6 @@
 using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualObject.VisualizationChecking;
 using System;
@@ -114,11 +116,11 @@ namespace PELTELOR.ElreVia.VisualObject {
                 // own project context, so constants from that project resolve.
                 var val = evaluator.Evaluate(row.Default);
                 switch(val.KindOf) {
-                    case ElreVia.Core.LanguageModel.KindOfLiteral.SignedIntLiteralKind:
+                    case ElreVia.Core.LanguageModel.KindOfLiteral.SignedLong:
                         val.GetSignedLong(out counter);
                         textids.Add(counter);
                         break;
-                    case ElreVia.Core.LanguageModel.KindOfLiteral.UnsignedIntLiteralKind:
+                    case ElreVia.Core.LanguageModel.KindOfLiteral.UnsignedLong:
                         val.GetUnsignedLong(out ulong result);
                         // An unsigned value above long.MaxValue wraps to a negative ID. The next
                         // implicit row then counts up from that wrapped value.
@@ -224,7 +226,7 @@ namespace PELTELOR.ElreVia.VisualObject {
                 return null;
             }
 
-            IVisualInterfaceVariable variable = allMatches.First();
+            VisualElem.IVisualInterfaceVariable variable = allMatches.First();
             isInput = variable.VariableType == ElreVia.Core.LanguageModel.Operator.Input;
 
             ElreVia.Core.LanguageModel.ISignature sig = GetSignatureFromVisualization(context, varInputInfo.Visualization, out ElreVia.Core.LanguageModel.IPreCompileContext pccToUse);
@@ -443,7 +445,7 @@ namespace PELTELOR.ElreVia.VisualObject {
                             // this position is still unused.
                             int[] newIdx = parent.IdxStack.Concat(new[] { parent.Children.Count() }).ToArray();
                             VariableMapNode cNode = new VariableMapNode(mos, voName, 0,
-                                frref2.ElementId, parent, newIdx, false, VisualizationVariableInfoType.FrameVisualization);
+                                frref2.ElementId, parent, newIdx, false, VisualizationVariableInfoType.Frame);
                             FillUsedVariables(visuRegistrationCollection, constraintCheckerCache, vro, false, ref context,
                                 cNode, countOnly, tagCountHelper);
 

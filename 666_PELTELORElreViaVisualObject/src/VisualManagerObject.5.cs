@@ -135,7 +135,7 @@ namespace PELTELOR.ElreVia.VisualObject
             VisualUsageType vut = Utilities.DeriveUsageType(pouKind);
 
             // Special Handling for NUMPAD KEYPAD control
-            if (vut == VisualUsageType.NumPadKeyPad)
+            if (vut == VisualUsageType.NumKeypad)
             {
                 // Callers use isSpecialDialog to tell NumPad/KeyPad and special dialogs apart.
                 // User-management dialogs return without setting it.
@@ -318,13 +318,13 @@ namespace PELTELOR.ElreVia.VisualObject
             // The application's own variables live under path {0}, the first slot of
             // AllVariablesMap.
             VariableMapNode root = new VariableMapNode(appMetaObjStub, "", 0, 0, null, new int[] { 0 }, false,
-                                                                 VisualizationVariableInfoType.Project);
+                                                                 VisualizationVariableInfoType.VisualizationManager);
 
             // Get START App Visu Variables
             FillUsedVariables(
                 visuRegistrationCollection,
                 constraintCheckerCache,
-                new VisuRegistrationObject(_metaObject, VisualUsageType.Undefined, applicationGuid),
+                new VisuRegistrationObject(_metaObject, VisualUsageType.Visualization, applicationGuid),
                 false,
                 ref context, root, countOnly, tagCountHelper);
             if (root.Children.Any())
@@ -339,7 +339,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 // The path start equals the index this node will get if it is added. When a node
                 // is skipped for having no children, the next node reuses that index.
                 VariableMapNode childNode = new VariableMapNode(mos, "", 0, 0, null, new int[] { context.AllVariablesMap.Count }, false,
-                                                                VisualizationVariableInfoType.VisuElement);
+                                                                VisualizationVariableInfoType.Visualization);
                 if (!Utilities.IsExcludedFromBuild(mos))
                 {
                     FillUsedVariables(visuRegistrationCollection, constraintCheckerCache, obj, true, ref context, childNode, countOnly, tagCountHelper);

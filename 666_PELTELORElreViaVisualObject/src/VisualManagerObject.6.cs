@@ -202,7 +202,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
                     foreach (VisuRegistrationObject vor in visuRegistrationCollection.VisusToRegister)
                     {
-                        if (vor.Usage == VisualUsageType.Input)
+                        if (vor.Usage == VisualUsageType.NumKeypad)
                         {
                             if (vor.PouName.Equals(stInputWithLimitsDialog + "__vis"))
                                 bInputWithLimitsDialog = true;

@@ -177,8 +177,8 @@ namespace PELTELOR.ElreVia.VisualObject
 					gDataServerVarRef = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, _lmHelp.CreateVarExpr("g_DataServer")));
 					visuDataServerFieldRef = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, visuOtherDataServerFieldExpr));
 				} else {
-					gDataServerVarRef = LMBuilder.CreateVariableReference(null, _lmHelp.CreateVarExpr("g_DataServer"));
-					visuDataServerFieldRef = LMBuilder.CreateVariableReference(null, visuOtherDataServerFieldExpr);
+					gDataServerVarRef = (IExpression)LMBuilder.CreateVariableReference(null, _lmHelp.CreateVarExpr("g_DataServer"));
+					visuDataServerFieldRef = (IExpression)LMBuilder.CreateVariableReference(null, visuOtherDataServerFieldExpr);
 				}
 
 				// VISU.OptionalDataServer := g_DataServer;

@@ -646,7 +646,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     download = VisuTypeForDownload.NoDownloadType;
                     break;
                 case 1:
-                    download = VisuTypeForDownload.Font;
+                    download = VisuTypeForDownload.BitmapFontDownload;
                     break;
                 default:
                     download = VisuTypeForDownload.NoDownloadType;
@@ -671,20 +671,20 @@ namespace PELTELOR.ElreVia.VisualObject
                 switch (option)
                 {
                     case 0:
-                        config.FontDownloadSetting = FontDownloadSetting.Off;
+                        config.FontDownloadSetting = FontDownloadSetting.NoDownload;
                         return;
                     case 1:
-                        config.FontDownloadSetting = FontDownloadSetting.Smart;
+                        config.FontDownloadSetting = FontDownloadSetting.MinimalDownload;
                         return;
                     case 2:
-                        config.FontDownloadSetting = FontDownloadSetting.Complete;
+                        config.FontDownloadSetting = FontDownloadSetting.FullDownload;
                         return;
                     case 3:
-                        config.FontDownloadSetting = FontDownloadSetting.Individual;
+                        config.FontDownloadSetting = FontDownloadSetting.LimitedDownload;
                         return;
                 }
                 // Reached only for dialog default values outside 0 to 3, which fall back to Off.
-                config.FontDownloadSetting = FontDownloadSetting.Off;
+                config.FontDownloadSetting = FontDownloadSetting.NoDownload;
             }
         }
         #endregion

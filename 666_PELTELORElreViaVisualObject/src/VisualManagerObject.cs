@@ -551,7 +551,7 @@ namespace PELTELOR.ElreVia.VisualObject
                         return;
                     }
                 }
-                else if (downloadEventArgs.KindOf == KindOfDownloadCommand.DownloadChange)
+                else if (downloadEventArgs.KindOf == KindOfDownloadCommand.OnlineChange)
                 {
                     bDownloadChange = true;
                 }

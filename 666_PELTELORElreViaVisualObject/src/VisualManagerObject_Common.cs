@@ -64,18 +64,18 @@ namespace PELTELOR.ElreVia.VisualObject
                 string stIgnored = string.Empty;
                 string stErrMsg = string.Empty;
                 switch(Utilities.IsOverlayUsable(out stIgnored)) {
-                    case EOverlayNotUsableReason.eNotUsableNotSet:
-                    case EOverlayNotUsableReason.eUsable:
+                    case EOverlayNotUsableReason.NotUsable:
+                    case EOverlayNotUsableReason.Usable:
                         // Either overlay is usable or the reason is not set, so no error is
                         // generated.
                         return;
-                    case EOverlayNotUsableReason.eNotUsableTarget:
+                    case EOverlayNotUsableReason.TargetSupport:
                         stErrMsg = Strings.OverlayError_Target;
                         break;
-                    case EOverlayNotUsableReason.eNotUsableCompiler:
+                    case EOverlayNotUsableReason.CompilerVersion:
                         stErrMsg = Strings.OverlayError_Compiler;
                         break;
-                    case EOverlayNotUsableReason.eNotUsableProfile:
+                    case EOverlayNotUsableReason.VisuProfileVersion:
                         stErrMsg = Strings.OverlayError_Profile;
                         break;
                 }

@@ -251,7 +251,7 @@ namespace PELTELOR.ElreVia.VisualObject
                         {
                             // The GUID is name-based on the plug-in, this object and a fixed name.
                             // It therefore stays the same for every generation of the same object.
-                            Guid guidVUMdeclHelper = GuidHelper.CreateNameBasedGuid(MyPluginGuid, _metaObject.ObjectGuid, "VUM_Constants", GuidHelper.UUIDVersion.Name_SHA1);
+                            Guid guidVUMdeclHelper = GuidHelper.CreateNameBasedGuid(MyPluginGuid, _metaObject.ObjectGuid, "VUM_Constants", GuidHelper.UUIDVersion.Version5);
                             var dh = new DeclarationHelper(true);
                             // For example, 14 groups gives VISU_VUM_MAX_GROUPS_PER_USER := 14 as a
                             // constant.
@@ -528,19 +528,19 @@ namespace PELTELOR.ElreVia.VisualObject
                     // 3.5.16 or 3.5.10. This keeps their checksum as those versions produced it.
                     if (CompilerVersions.GE_V35_17)
                     {
-                        crc = Utilities.CalculateObjectContentCRC(webvisu.Object, null);
+                        crc = Utilities.CalculateObjectContentCRC((IArchivable)webvisu.Object, null);
                     }
                     else if (CompilerVersions.GE_V35_11)
                     {
                         var profile = new Profile();
                         profile.SetVersionConstraint(PlugInGuidAttribute.FromAssembly(this.GetType().Assembly).Guid, new ExactVersionConstraint(new Version(3, 5, 16, 0)));
-                        crc = Utilities.CalculateObjectContentCRC(webvisu.Object, profile);
+                        crc = Utilities.CalculateObjectContentCRC((IArchivable)webvisu.Object, profile);
                     }
                     else
                     {
                         var profile = new Profile();
                         profile.SetVersionConstraint(PlugInGuidAttribute.FromAssembly(this.GetType().Assembly).Guid, new ExactVersionConstraint(new Version(3, 5, 10, 0)));
-                        crc = Utilities.CalculateObjectContentCRC(webvisu.Object, profile);
+                        crc = Utilities.CalculateObjectContentCRC((IArchivable)webvisu.Object, profile);
                     }
 
                     // From 3.5.9 on the object GUID is part of the name, so two web visus with
@@ -599,7 +599,7 @@ namespace PELTELOR.ElreVia.VisualObject
             if (IsCompilerDefineActiveOnApp("VISUMANAGER_NO_SUPER_GLOBAL_VISU_CONSTANTS"))
                 return;
 
-            var guidSuperglobalConstants = GuidHelper.CreateNameBasedGuid(MyPluginGuid, _metaObject.ObjectGuid, "Visu_Superglobal_Constants", GuidHelper.UUIDVersion.Name_SHA1);
+            var guidSuperglobalConstants = GuidHelper.CreateNameBasedGuid(MyPluginGuid, _metaObject.ObjectGuid, "Visu_Superglobal_Constants", GuidHelper.UUIDVersion.Version5);
             var declHelp = new DeclarationHelper(true);
 
             // The list is only written if at least one constant was added. It is never written
@@ -675,7 +675,7 @@ namespace PELTELOR.ElreVia.VisualObject
         {
             if (!VisualModeUtilities.IsVisualizationUsedInInternalMode(MetaObject))
             {
-                var guidSuperglobalConstants = GuidHelper.CreateNameBasedGuid(MyPluginGuid, _metaObject.ObjectGuid, "__GVL_VisuManager_Licensing_Constants", GuidHelper.UUIDVersion.Name_SHA1);
+                var guidSuperglobalConstants = GuidHelper.CreateNameBasedGuid(MyPluginGuid, _metaObject.ObjectGuid, "__GVL_VisuManager_Licensing_Constants", GuidHelper.UUIDVersion.Version5);
                 var declHelp = new DeclarationHelper(true);
                 declHelp.AddVariable(Operator.VarGlobal, "DINT", "gc_nVariablesInVisu", string.Format("{0}", iVariableCount), true);
 

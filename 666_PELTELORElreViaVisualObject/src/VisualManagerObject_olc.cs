@@ -74,8 +74,8 @@ namespace PELTELOR.ElreVia.VisualObject
 
                 if (CompilerVersions.V33_1_40_ACTIVE)
                 {
-                    stTextListPathRelative = stTextListPathRelative.MaskIecEscapeCharacters();
-                    stTextListPath = stTextListPath.MaskIecEscapeCharacters();
+                    stTextListPathRelative = Utilities.MaskIecEscapeCharacters(stTextListPathRelative);
+                    stTextListPath = Utilities.MaskIecEscapeCharacters(stTextListPath);
                 }
                 // The bare file name is always masked, but the two paths are masked only when
                 // V33_1_40_ACTIVE is set.
@@ -191,7 +191,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     IExpression expr = this.LMBuilder.CreateDefinedExpression(null, this.LMBuilder.CreateVariableReference(null, this._lmHelp.CreateVarExpr(this._taskingInfo.TaskPOUName)));
                     ISequenceStatement pragmaIfThenContent = this._lmHelp.CreateSequenceStatement(ifStatement);
                     
-                    sequenceStatement.AddStatement(this.LMBuilder.CreatePragmaIfStatement(null, expr, pragmaIfThenContent, null));
+                    sequenceStatement.AddStatement(this.LMBuilder.CreatePragmaIfStatement(null, expr, (ISequenceStatement2)pragmaIfThenContent, null));
                 }
                 else
                 {
@@ -419,7 +419,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     
                     ISequenceStatement pragmaIfElseContent = this._lmHelp.CreateSequenceStatement(message);
                     
-                    sequenceStatement.AddStatement(this.LMBuilder.CreatePragmaIfStatement(null, expr, pragmaIfThenContent, pragmaIfElseContent));
+                    sequenceStatement.AddStatement(this.LMBuilder.CreatePragmaIfStatement(null, expr, (ISequenceStatement2)pragmaIfThenContent, (ISequenceStatement2)pragmaIfElseContent));
 
                 }
                 else
@@ -468,7 +468,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
                     IExpression expr = this.LMBuilder.CreatePragmaOperatorExpression(null, 
                                                                                      Operator.Not, 
-                                                                                     this.LMBuilder.CreateVariableReference(null, 
+                                                                                     (IExpression)this.LMBuilder.CreateVariableReference(null, 
                                                                                      this._lmHelp.CreateVarExpr(this._taskingInfo.TaskPOUName)), 
                                                                                      null);
 
@@ -524,7 +524,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 Guid lmguid = GuidHelper.CreateNameBasedGuid(VisualManagerObject.MyPluginGuid, 
                                                              this._vmo.MetaObject.ObjectGuid, 
                                                              "Visu__VisualManager__WithinInitAndExit__visu_generated", 
-                                                             GuidHelper.UUIDVersion.V5_SHA1_FROM_BASE_NS);
+                                                             GuidHelper.UUIDVersion.Version5);
 
                 // The generated namespace uses slot 25100, which lies between the default
                 // directory at 25000 and visu_late at 70000.

@@ -497,7 +497,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		{
 			if (_parentVisualManagerObject == null || _parentVisualManagerObject.MetaObject == null)
 				return Guid.Empty;
-			return GuidHelper.CreateNameBasedGuid(Guids.PluginGuid, _parentVisualManagerObject.MetaObject.ObjectGuid, stName, GuidHelper.UUIDVersion.V5Sha1);
+			return GuidHelper.CreateNameBasedGuid(Guids.PluginGuid, _parentVisualManagerObject.MetaObject.ObjectGuid, stName, GuidHelper.UUIDVersion.Version5);
 		}
 
 		/// <summary>

@@ -12,6 +12,7 @@ using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
 using PELTELOR.ElreVia.VisualObject.NativeElement;
 using PELTELOR.ElreVia.VisualObject.NativeElement.Html5ModificationDetection;
+using VisualMessage = PELTELOR.ElreVia.VisualElem.VisualMessage;
 
 namespace PELTELOR.ElreVia.VisualObject
 {

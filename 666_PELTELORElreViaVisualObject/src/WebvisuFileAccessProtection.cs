@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.VisualObject
             // The check is case-sensitive; CollectVisuImages passes names already in lower case.
             if (stFileName.EndsWith(SVG_FILE_EXT) && (svgReplacementFlag != SVGREPLACEMENT_FLAGS.None))
             {
-                IFileReference fr = APEnvironment.Engine.FileReferenceManager.GetExternalFile(imagePoolItem.FileID, imagePool.MetaObject.ProjectHandle, false);
+                IFileReference fr = Utilities.GetFileReferenceById(imagePoolItem.FileID, imagePool.MetaObject.ProjectHandle, imagePool.MetaObject.ObjectGuid);
                 if (svgReplacementFlag == SVGREPLACEMENT_FLAGS.All || (fr != null && (APEnvironment.SVGFileInfoCache.DeriveSVGProfileType(fr) != ImagePool.SVGProfileType.Full)))
                 {
                     // Keeps the dot and swaps only the extension text, so "logo.svg" with "png"

@@ -214,6 +214,7 @@ namespace VisualElemRepository.Tests
          public string ElementRootPath { get; set; }
          public string Company => "Test";
          public string Version => "1.0.0.0";
+         public IEnumerable<string> AdditionalFiles => new string[0];
       }
    }
 }

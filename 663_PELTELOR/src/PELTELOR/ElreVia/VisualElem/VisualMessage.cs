@@ -48,6 +48,13 @@ namespace PELTELOR.ElreVia.VisualElem
         }
 
         /// <summary>
+        /// The visual object's form for a message about an object: its guid and project.
+        /// </summary>
+        public VisualMessage(Core.Objects.IMetaObject mo, string stText, Core.Messages.Severity sev) : this(mo.ObjectGuid, mo.ProjectHandle, stText, sev)
+        {
+        }
+
+        /// <summary>
         /// Casts the stored integer back to the severity enum the constructors stored.
         /// </summary>
         public Core.Messages.Severity Severity { get { return (Core.Messages.Severity)SeverityInt; } }

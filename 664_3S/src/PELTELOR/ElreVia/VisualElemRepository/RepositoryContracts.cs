@@ -56,6 +56,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
       /// <summary>The control's version.</summary>
       string Version { get; }
+
+      /// <summary>The control's further files (paths below its root folder), downloaded with it to the web visualization.</summary>
+      System.Collections.Generic.IEnumerable<string> AdditionalFiles { get; }
    }
 
    /// <summary>

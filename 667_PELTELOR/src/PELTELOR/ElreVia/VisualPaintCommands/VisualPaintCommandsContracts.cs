@@ -45,6 +45,8 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
    [ReleasedInterface]
    public interface IDrawImageCommand : IVisualPaintCommand
    {
+      /// <summary>The id of the image in its image pool.</summary>
+      string GetImageID();
    }
 
    /// <summary>The offline paint commands of one element, kept as one stream.</summary>
