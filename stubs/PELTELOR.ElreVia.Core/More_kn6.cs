@@ -35,14 +35,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IStatement CreateWhileStatement(IExprementPosition position, IExpression condition, ISequenceStatement body);
    }
 
-   /// <summary>The contents of a language model: its POUs, global variable lists and data types.</summary>
+   /// <summary>The contents of a language model: its POUs and global variable lists (its data types: ILanguageModel4).</summary>
    public interface ILanguageModelContents
    {
       IEnumerable<ILMPOU> Pous { get; }
 
       IEnumerable<ILMGlobVarlist> GlobalVariableLists { get; }
-
-      IEnumerable<ILMDataType> DataTypes { get; }
    }
 
    public static class LanguageModelKn6
@@ -60,7 +58,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
          public IEnumerable<ILMGlobVarlist> GlobalVariableLists => (languageModel as ILanguageModelContents)?.GlobalVariableLists ?? new ILMGlobVarlist[0];
 
-         public IEnumerable<ILMDataType> DataTypes => (languageModel as ILanguageModelContents)?.DataTypes ?? new ILMDataType[0];
+         public IEnumerable<ILMDataType> DataTypes => (languageModel as ILanguageModel4)?.DataTypes ?? new ILMDataType[0];
       }
 
       extension(ILanguageModelManager21 manager)
