@@ -42,6 +42,12 @@ namespace PELTELOR.ElreVia.VisualObject
         FRAME = Visualization, WholeVisu = Visualization, Managed = Visualization, Image = Visualization,
         NoUsage = Visualization, Normal = Visualization,
         VisuDialogType = Dialog, SelfContainedDialog = Dialog, DialogBackground = Dialog,
-        VisualUsageLoginVisu = Login, VisualizationIsLogin = Login, LoginView = Login
+        VisualUsageLoginVisu = Login, VisualizationIsLogin = Login, LoginView = Login,
+        // Usages the visual object names and no value above means (r2b): a compiled prototype (its code generator builds
+        // it as a visualization), a schedule page (shown only with the embedded runtime) and a stand-alone visualization
+        // (the library dialogs). No file gives their numbers: the next free values.
+        CompiledPrototype = 11,
+        SchedulePage = 12,
+        StandAlone = 13
     }
 }

@@ -20,6 +20,9 @@ namespace PELTELOR.ElreVia.Core.External
       AutoUpdateOn = Auto,
       // Named by the visual element repository (665) (vrep3).
       Never = Nothing,
+      // The visual object's (666) style image pool adds its images so: the file is always written to disk. No file gives
+      // its number: the next free value (r2b).
+      AlwaysWriteToDisk = 3,
    }
 
    public partial interface IFileReference

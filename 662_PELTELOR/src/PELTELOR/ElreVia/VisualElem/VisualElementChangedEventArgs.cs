@@ -895,6 +895,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		MeasureSlowdownFactor = TrendMeasureSlowdownFactor,
 		/// <summary>The colour column of the trend's variable display settings (the visual object names it; no position of the first commit)</summary>
 		VariableColor = 13300,
+		/// <summary>The end of the positions (one past the last), which the visual object's variable checker compares with
+		/// (r2b). No file gives its number: the next free value, which no position above takes.</summary>
+		eEP_End = 11,
 	}
 
 	/// <summary>
