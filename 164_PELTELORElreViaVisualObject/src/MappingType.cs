@@ -50,6 +50,12 @@ namespace PELTELOR.ElreVia.VisualObject
         // in/out variable the frame writes (VAR_IN_OUT), which the element model flags as written.
         VAR_INPUT = Input,
         VAR_IN_OUT = Output,
-        InOut = Output
+        InOut = Output,
+
+        // The visual object's (666) mappings of a property to a string and to a multi-line string value, whose initial
+        // value the code generator checks; no file gives their number: the next free ones.
+        String = 8,
+
+        MultiLineString = 9
     }
 }

@@ -231,7 +231,7 @@ namespace PELTELOR.ElreVia.VisualObject
 			{
 				lstScope.Add("input");
 			}
-			else if (optType == Operator.Output || optType == Operator.Inout)
+			else if (optType == Operator.Output || optType == Operator.VarInOut)
 			{
 				lstScope.Add("inOut");
 			}

@@ -530,7 +530,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 // Nested lazy ORs combine the four type tests: ((LD or LT) or LDT) or LTOD.
                 var valueCheckNotLDateTypes = lmBuilder.CreatePragmaOperatorExpression(null, Operator.OrElse, lmBuilder.CreatePragmaOperatorExpression(null, Operator.OrElse, lmBuilder.CreatePragmaOperatorExpression(null, Operator.OrElse, hasTypeLD, hasTypeLT), hasTypeLDT), hasTypeLTOD);
                 var postInitStatements = new List<IStatement>();
-                var msgStmt = context.LMHelp.CreateMessageStatement(Strings.Html5Control_LDateTypesNotSupportedYet, Severity.Error, SourcePosition.Position);
+                var msgStmt = context.LMHelp.CreateMessageStatement(Strings.Html5Control_LDateTypesNotSupportedYet, Severity.Error, SourcePosition.Position, true);
                 postInitStatements.Add(msgStmt);
                 return lmBuilder.CreatePragmaIfStatement(null, valueCheckNotLDateTypes, lmBuilder.CreateSequenceStatement(null, postInitStatements), null); 
             }
@@ -800,7 +800,7 @@ namespace PELTELOR.ElreVia.VisualObject
             {
                 if (String.IsNullOrEmpty(_methodName) || _methodName.Contains(" "))
                 {
-                    IStatement msgStmt = context.LMHelp.CreateMessageStatement(Strings.Html5ControlUndefinedJsMethod, Severity.Error, SourcePosition);
+                    IStatement msgStmt = context.LMHelp.CreateMessageStatement(Strings.Html5ControlUndefinedJsMethod, Severity.Error, SourcePosition, true);
                     assignments.AddStatement(msgStmt);
                     return true;
                 }

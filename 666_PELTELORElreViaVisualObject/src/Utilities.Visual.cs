@@ -763,7 +763,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     bool hasReferenceTypeInput = true;
                     foreach (IVisualInterfaceVariable ivv in var)
                     {
-                        if (ivv.VariableType != Operator.REF) // we support at the moment only ref interfacevars
+                        if (ivv.VariableType != Operator.VarInOutAsPointer) // we support at the moment only ref interfacevars
                             hasReferenceTypeInput = false;
                     }
                     if (hasReferenceTypeInput && CompilerVersions.GE_V32_0_2)
@@ -783,7 +783,7 @@ namespace PELTELOR.ElreVia.VisualObject
             scanner.AllowMultipleUnderlines = allowImplicit;
             Debug.Assert(scanner != null);
             IToken identToken;
-            int nrTokens = scanner.Match(TokenType.ident, true, out identToken);
+            int nrTokens = scanner.Match(TokenType.Ident, true, out identToken);
             return nrTokens > 0;
         }
         public static bool NodeIsVisible(ITypeNode node)
@@ -1046,7 +1046,7 @@ namespace PELTELOR.ElreVia.VisualObject
         {
             IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stExpr, false, false, false, false);
             IToken token;
-            return (scanner.GetNext(out token) == TokenType.ident) && scanner.GetTokenText(token).Equals(stIdentifier, StringComparison.OrdinalIgnoreCase);
+            return (scanner.GetNext(out token) == TokenType.Ident) && scanner.GetTokenText(token).Equals(stIdentifier, StringComparison.OrdinalIgnoreCase);
         }
         public static Guid GetGlobalTextListGuid(Guid guidOwningObject, String stText, out bool bExists, out String stId)
         {

@@ -229,9 +229,9 @@ namespace PELTELOR.ElreVia.VisualObject
                     ? Operator.Pointer : (bDialog) ? Operator.VarInput : Operator.VarInOut;
             // The Output flag also covers internal variables, which are mapped as external.
             if (@var.HasFlag(VarFlag.Output))       // var flags output also InternalVar
-                return Operator.VarExternal;
+                return Operator.VAR_EXTERNAL;
             if (@var.HasFlag(VarFlag.Constant))
-                return (bDialog) ? Operator.VarInput : Operator.ConstVar;
+                return (bDialog) ? Operator.VarInput : Operator.CONSTANT_VARIABLE;
             return Operator.Undefined;
         }
 

@@ -316,12 +316,12 @@ namespace PELTELOR.ElreVia.VisualObject
 
 			void DeclareBoolVarInput(Function fct, string name)
 			{
-				DeclareVar(fct, Operator.vVAR_INPUT, name, "BOOL");
+				DeclareVar(fct, Operator.VarInput, name, "BOOL");
 			}
 
 			void DeclareLocalVar(Function fct, string name, string type)
 			{
-				DeclareVar(fct, Operator.vVAR, name, type);
+				DeclareVar(fct, Operator.VAR, name, type);
 			}
 
 			private void DeclareVar(Function fct, Operator varType, string name, string type)

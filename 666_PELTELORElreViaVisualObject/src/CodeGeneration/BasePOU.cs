@@ -202,7 +202,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			var strType  = vi.type;
 			if (CompilerVersions.GE_V35_15_10 || (CompilerVersions.GE_V35_14_40 && !CompilerVersions.GE_V35_15))
 			{
-				strType = vi.vartype == Operator.ReferenceTo ? "REFERENCE TO " + vi.type : vi.type;
+				strType = vi.vartype == Operator.VarInOutAsPointer ? "REFERENCE TO " + vi.type : vi.type;
 			}
 			var typename = vi.sourceposition != null ? (vi.sourceposition.PositionPragma + strType) : strType;
 			ICompiledType complexType = lmBuilder.CreateComplexType(typename, out msg);

@@ -122,7 +122,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 						// the dereferenced pointer value into the member of the same name.
 						if(_context.InterfaceInfo.IsRedirectedVariable(info))
 						{
-							sequence.AddStatement(LMHelp.CreateAssignStatementVar2Compo("GenInp", info.name, info.name, Operator.DEREFERENCE));
+							sequence.AddStatement(LMHelp.CreateAssignStatementVar2Compo("GenInp", info.name, info.name, Operator.Deref));
 						}
 					}
 				}
@@ -154,7 +154,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 								{
 									if(_context.InterfaceInfo.IsRedirectedVariable(info))
 									{
-										sequence.AddStatement(LMHelp.CreateAssignStatementVar2Compo(str, info.name, info.name, Operator.DEREFERENCE));
+										sequence.AddStatement(LMHelp.CreateAssignStatementVar2Compo(str, info.name, info.name, Operator.Deref));
 									}
 								}
 							}

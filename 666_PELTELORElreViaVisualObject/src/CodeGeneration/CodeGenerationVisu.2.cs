@@ -107,7 +107,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration {
 				        // String members are bound by reference instead of copied. The binding
 				        // only happens when the member's address is nonzero, so the previous
 				        // reference stays in place otherwise.
-				        if (varInfo.vartype == VarInfo.Type.String) {
+				        if (varInfo.vartype == Operator.String) {
 					        var stmtsSetPointerOnSend = LMHelp.CreateSequenceStatement();
 					        stmtsSetPointerOnSend.AddStatement(
 						        LMBuilder.CreateExpressionStatement(
@@ -192,7 +192,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration {
 						)
 					);
 					foreach (VarInfo varInfo in infoList) {
-						if (varInfo.vartype == VarInfo.Type.String) {
+						if (varInfo.vartype == Operator.String) {
 							// The struct's string member is bound by reference to the visu's
 							// string. Unlike the set direction, there is no address check here.
 							stmtsSetInterfaceVar.AddStatement(

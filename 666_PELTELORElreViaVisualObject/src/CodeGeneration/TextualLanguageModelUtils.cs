@@ -187,7 +187,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 			strInterface.AppendFormat("{{implicit on}}\r\nTYPE {0}:\r\nSTRUCT\r\n", dutName);
 			foreach (VarInfo vari in itfInfo.Variables)
 			{
-				if (vari.vartype!=VarInfo.TYPEAPP)
+				if (vari.vartype!=Operator.TYPEAPP)
 					strInterface.AppendFormat("{0}\r\n", vari.GetDeclaration());
 			}
 			strInterface.Append("END_STRUCT\r\n");

@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
             varInfo.AddAttribute(CompileAttributes.ATTRIBUTE_INIT_ON_ONLCHANGE);
 
-            varInfo.vartype = PELTELOR.ElreVia.Core.LanguageModel.Operator.ARRAY;
+            varInfo.vartype = PELTELOR.ElreVia.Core.LanguageModel.Operator.Array;
             varInfo.InitValueExpr = InitializationValue();            
 
             return varInfo;

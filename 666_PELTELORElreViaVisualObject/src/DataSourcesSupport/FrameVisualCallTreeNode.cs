@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.VisualObject.DataSourcesSupport
             s_htLiteralTokens.Add(TokenType.IntegerLiteral, null);
             s_htLiteralTokens.Add(TokenType.RealLiteral, null);
             s_htLiteralTokens.Add(TokenType.StringLiteral, null);
-            s_htLiteralTokens.Add(TokenType.TimeLiteral, null);
+            s_htLiteralTokens.Add(TokenType.TimeLit, null);
             s_htLiteralTokens.Add(TokenType.UnsignedIntegerLiteral, null);
             s_htLiteralTokens.Add(TokenType.WCharLiteral, null);
             s_htLiteralTokens.Add(TokenType.ValueLiteral, null);

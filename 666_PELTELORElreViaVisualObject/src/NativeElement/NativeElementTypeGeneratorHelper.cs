@@ -231,7 +231,7 @@ namespace PELTELOR.ElreVia.VisualObject.NativeElement
                 // operand of OffsetOf, so each member's offset can be computed without an
                 // instance.
                 MemberOffs = _lmh.DerefCompo(_lmbh.Var(string.Format("{0}_TempPtr", stTypeVariableName)), memberNameArray);
-                IExpression castExpressionsub = _lmbh.LMB.CreateOperatorExpression(null, Operator.OffsetOf, MemberOffs);
+                IExpression castExpressionsub = _lmbh.LMB.CreateOperatorExpression(null, Operator.Offset, MemberOffs);
                 // OffsetOf minus 8 is converted from INT to DINT before it is stored in _pAddress.
                 // The component therefore holds a member offset relative to the structure, not an
                 // absolute address.

@@ -151,7 +151,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The generated visualization's (671) names of the integer and string literals and the end of the text
       LexInteger = IntegerLiteral, LexString = StringLit, EndOfStream = EndOfFile, EOF_TOKEN = EndOfFile,
       // The element model's input utilities (663) read an identifier under this name (alias).
-      QUALIFIED_IDENTIFIER = Ident
+      QUALIFIED_IDENTIFIER = Ident,
+      // The literal tokens the visual object's data sources (666) keep from replacement that no member above stands for;
+      // no file gives their number.
+      UnsignedIntegerLiteral = 14000, WCharLiteral = 14001, ValueLiteral = 14002, MultiBitLiteral = 14003, BitLiteral = 14004,
    }
 
    /// <summary>

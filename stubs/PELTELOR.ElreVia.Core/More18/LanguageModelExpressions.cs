@@ -747,6 +747,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       VAR_TempVAR = VarTemp, Local = VAR,
       ReturnVar = 13221, Verbatim = 13222, VarInOutNoVarDecl = 13223, StringConcatenation = 13224, Trigger = 13225,
       BitSize = 13226, BitCoding = 13227, CallImplicit = 13228, SubSignConvert = 13229, BitOffsetAndMask = 13230, InlineIf = 13231,
+      // The visual object's (666) in-out interface variable passed as a pointer (declared REFERENCE TO): 186, the number
+      // that 663's dialog action (VisuElems_Operators.Ref) and 666's interface info compare with.
+      VarInOutAsPointer = 186,
+      // The visual object's (666) names no member above stands for; no file gives their number: the reference kind of
+      // an interface variable (ReferenceMU), the three-operand cast of a condition, the query-out binding of an
+      // in-out parameter, the placeholder kind of a verbatim declaration, the operator of a bit offset access (RExp).
+      ReferenceMU = 14000, TypeCast = 14001, QueryOut = 14002, Dummy = 14003, RExp = 14004,
+      // The variable kind the visual object's dialog structure (666) leaves out (TYPEAPP); no file gives its number.
+      TYPEAPP = 14005,
    }
 
    public partial interface IScanner
