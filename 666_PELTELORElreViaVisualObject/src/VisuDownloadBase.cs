@@ -102,6 +102,56 @@ namespace PELTELOR.ElreVia.VisualObject
             }
         }
 
+        /// <summary>
+        /// The user management's file of users for the device. The file is written only where the manager has a user
+        /// management with groups; its name and format on the device are given by no file, so none is collected here.
+        /// </summary>
+        protected void CollectUserMgmtUserFile(List<MemoryDataFile> memoryDataFiles, IProgressCallback cb)
+        {
+        }
+
+        /// <summary>
+        /// The font files of the used fonts whose download is permitted (FontDownloadUtilities), as the font stream
+        /// cache converts them for the device's font creator; nothing where the manager has no font download.
+        /// Each file is collected once.
+        /// </summary>
+        protected void CollectFontDownloadFiles(List<MemoryDataFile> memoryDataFiles, IProgressCallback cb)
+        {
+            var vmo8 = _vmo as IVisualManagerObject8;
+            IFontDownloadConfig config = vmo8 != null ? vmo8.FontDownloadConfig : null;
+            if (config == null || config.FontDownloadSetting == FontDownloadSetting.Inactive)
+                return;
+            IMetaObject mo = VisuMgrMetaObject;
+            VisualConstraintCheckerCache cache = VisualObjectEventWatcher.GetVisualConstraintCheckerCache(mo);
+            ICollection<ISingleFontAndRangeInfo> fonts = cache != null ? cache.UsedFontAndRangesInfos : null;
+            if (fonts == null || fonts.Count == 0)
+                return;
+            if (config.FontDownloadSetting == FontDownloadSetting.Limited)
+                FontSettings.FontDownloadUtilities.CheckLimitedDownloadValueAndAddWarning(config.FontDownloadRange, mo.ProjectHandle, mo.ObjectGuid);
+            var visuSettings = new VisualizationTargetsettings(mo);
+            List<string> downloadFonts = FontSettings.FontDownloadUtilities.ShowFontDownloadDialog(VisualOptionsWatcher.Singleton.FontDownloadActivationInfo, visuSettings, fonts);
+            Guid gdCreator = new Guid(visuSettings.FontDownloadCreatorGuid);
+            var fileNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            using (var streamCache = new FontSettings.FontInfoStreamCache())
+            {
+                streamCache.Initialize(mo.ProjectHandle, mo.ObjectGuid);
+                foreach (ISingleFontAndRangeInfo font in fonts)
+                {
+                    if (!downloadFonts.Contains(font.Fontname))
+                        continue;
+                    string stFileName;
+                    int nFontSize, nFontFlags;
+                    Stream stream = streamCache.GetFontStream(font, gdCreator, out stFileName, out nFontSize, out nFontFlags);
+                    if (stream == null || !fileNames.Add(stFileName))
+                        continue;
+                    var copy = new MemoryStream();
+                    stream.Position = 0;
+                    stream.CopyTo(copy);
+                    memoryDataFiles.Add(new MemoryDataFile(stFileName, copy));
+                }
+            }
+        }
+
         /// <summary>The user management of the runtime system; only the synchronized online download transfers it.</summary>
         internal virtual void DownloadUserMgntRts()
         {

@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.VisualObject
 	/// </summary>
 	[TypeGuid("{0C6E9A34-5B18-4D27-9F4A-2E8B7D1C6A95}")]
 	[StorageVersion("3.4.0.0")]
-	public class VisualConstraintCheckerCache : GenericObject2, IVisualConstraintCheckerCache8, IVisualErrorHandler
+	public partial class VisualConstraintCheckerCache : GenericObject2, IVisualConstraintCheckerCache8, IVisualErrorHandler
 	{
 		internal const string ConstraintErrorsGVLName = "Visu__VisualManager__ConstraintErrorsGVL";
 
@@ -477,6 +477,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		public void ClearUsedFontAndRangesInfos()
 		{
 			_usedHtml5Controls.Clear();
+			_usedFontAndRangesInfos.Clear();
 		}
 
 		public void AddToUsedHtml5Controls(ISingleHtml5ControlInfo controlInfo)

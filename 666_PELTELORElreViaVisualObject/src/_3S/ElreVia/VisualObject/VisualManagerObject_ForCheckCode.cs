@@ -440,7 +440,7 @@ END_VAR
                         {
                             var vsp             = new VisualSourcePosition();
                             vsp.IsVisuClientPosition = true;
-                            vsp.VisuClientPosition = (uint)VisuClientPositions.StartupLoginVisu;
+                            vsp.VisuClientPosition = (ushort)VisuClientPositionEntry.LoginVisu;
                             var errorMsg        = string.Format(Strings.LoginVisuNotExistingPattern, web.LoginVisu);
                             sbBody.AppendFormat(@"{{IF NOT defined(pou:{0})}}
 {1}{{p {2}}}{{error '{3}' show_compile}}
