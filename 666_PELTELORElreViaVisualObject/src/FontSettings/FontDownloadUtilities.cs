@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.VisualObject.FontSettings
         {
             if (IsValidRange(stRange))
                 return true;
-            VisualObject.Common.AddVisualMessage(new VisualMessage(gdObject, nProjectHandle, VisualObject.Strings.FontDownload_RangeErrorWarning, Severity.Warning));
+            global::PELTELOR.ElreVia.VisualObject.Common.AddVisualMessage(new VisualMessage(gdObject, nProjectHandle, global::PELTELOR.ElreVia.VisualObject.Strings.FontDownload_RangeErrorWarning, Severity.Warning));
             return false;
         }
 
