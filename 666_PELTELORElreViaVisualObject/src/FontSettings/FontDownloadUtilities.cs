@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.VisualObject.FontSettings
         /// <summary>
         /// Checks the character ranges of a limited font download in the form the font data creator reads them:
         /// entries separated by ';', each "low-high" in hex (with an optional "U+") or a single "U+hex", none above
-        /// 0xFFFF and low not above high. An entry it cannot read is reported as a warning at the visual manager.
+        /// 0xFFFF and low not above high (a hex value may also start with "0x", as the creator's conversion takes it). An entry it cannot read is reported as a warning at the visual manager.
         /// </summary>
         internal static bool CheckLimitedDownloadValueAndAddWarning(string stRange, int nProjectHandle, Guid gdObject)
         {
@@ -49,10 +49,11 @@ namespace PELTELOR.ElreVia.VisualObject.FontSettings
 
         static bool TryParseCodePoint(string st, out int nValue)
         {
+            nValue = 0;
             st = st.Trim();
-            if (st.StartsWith("U+"))
+            if (st.StartsWith("U+") || st.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
                 st = st.Substring(2);
-            return int.TryParse(st, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out nValue) && nValue <= 0xFFFF;
+            return st.Length > 0 && int.TryParse(st, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out nValue) && nValue <= 0xFFFF;
         }
 
         /// <summary>
