@@ -41,7 +41,6 @@ namespace PELTELOR.ElreVia.VisualObject
 			var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 			var sb = new StringBuilder();
 			sb.AppendLine(stMessageGuidPragma);
-			sb.AppendLine("{attribute 'hide'}");
 			sb.AppendLine("VAR_GLOBAL");
 			int nPrimaryProject = APEnvironment.Engine.Projects.PrimaryProject.Handle;
 			foreach (VisuRegistrationObject vro in usedVisus)

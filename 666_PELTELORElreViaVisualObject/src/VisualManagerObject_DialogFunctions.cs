@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.VisualObject
         internal static void WriteShowDialogFunction(System.Xml.XmlWriter writer, string stFunctionName, string stDialog, Guid guidFunction, ILibraryIdentifiers idents, string stMessageGuidPragma)
         {
             var decl = new StringBuilder();
-            decl.AppendFormat("{{attribute 'hide'}}\r\nFUNCTION {0} : BOOL\r\nVAR_INPUT\r\n", stFunctionName);
+            decl.AppendFormat("FUNCTION {0} : BOOL\r\nVAR_INPUT\r\n", stFunctionName);
             decl.AppendFormat("\tpClientData : POINTER TO {0};\r\n", idents.VisuStructClientData);
             decl.AppendFormat("\titfCallingElement : {0};\r\n", idents.Interfaces.IVisualElement);
             decl.AppendFormat("\tpRectangle : POINTER TO {0};\r\n", idents.VisuStructSimpleRectangle);
