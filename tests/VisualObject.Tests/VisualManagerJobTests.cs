@@ -1,11 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Moq;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElemRepository;
+using PELTELOR.ElreVia.VisualElemRepository.Profiles;
 using PELTELOR.ElreVia.VisualObject;
 using PELTELOR.ElreVia.VisualObject.CodeGeneration;
 using Xunit;
@@ -13,8 +19,16 @@ using Xunit;
 namespace VisualObject.Tests
 {
    /// <summary>The visual manager's jobs that the visual editor (661) and the manager ask the host for.</summary>
+   [Collection(VisualManagerProjectFixture.Collection)]
    public class VisualManagerJobTests
    {
+      private readonly VisualManagerProjectFixture _project;
+
+      public VisualManagerJobTests(VisualManagerProjectFixture project)
+      {
+         _project = project;
+      }
+
       static VisualManagerJobTests()
       {
          ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(VisualManagerJobTests).Assembly.Location));
@@ -104,5 +118,107 @@ namespace VisualObject.Tests
          node.SetupGet(n => n.Attributes).Returns(attributes.Object);
          return node.Object;
       }
+
+      /// <summary>
+      /// The visual editor's login visualization control asks the host for IElementsForLoginVisu (661's route): an
+      /// element type installed in the active profile is supported, an unknown one and a missing name are not.
+      /// </summary>
+      [Fact]
+      public void TheLoginVisualizationSupportsAnInstalledElementTypeAndNoUnknownOne()
+      {
+         IElementsForLoginVisu elements = new EditorBag().ElementsForLoginVisuProvider.Create();
+
+         Assert.True(elements.IsSupportedElementByTypeName(VisualManagerProjectFixture.LampTypeName));
+         Assert.False(elements.IsSupportedElementByTypeName("VisuElemNotInstalled"));
+         Assert.False(elements.IsSupportedElementByTypeName(null));
+      }
+   }
+
+   /// <summary>
+   /// Test helper: a project made primary for the visual manager's jobs, and one element type (a lamp without
+   /// inputs) installed in a profile of a repository folder made for the tests, as the repository writes an element's
+   /// folder and its repository info (the form of VisualElem.Tests' fixture).
+   /// </summary>
+   public sealed class VisualManagerProjectFixture : IDisposable
+   {
+      public const string Collection = "Visual manager project";
+      public const string LampTypeName = "VisuManagerTestLamp";
+      public readonly int ProjectHandle;
+      private readonly string _root = Path.Combine(Path.GetTempPath(), "kt3-" + Guid.NewGuid().ToString("N"));
+
+      public VisualManagerProjectFixture()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(VisualManagerProjectFixture).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+         Directory.CreateDirectory(_root);
+         ComponentManager.Singleton.GetSystemInstance<IVisualElementRepository>();
+         ComponentManager.Singleton.GetSystemInstance<IVisualizationProfileManager>();
+         var source = new RepositorySource { RootFolder = _root };
+         var profile = new VisualizationProfile("Test", source);
+         var lamp = new VisualElementIdentification(LampSignature(), "TestLib", new string[0]);
+         var content = new RepositoryContent(source, new IVisualElementIdentification[] { lamp }, new IVisualElementInputInformation[0]);
+         var writer = new FileSystemRepositorySourceProfileWrapper(source, new RepositoryProfile(profile, content));
+         string profileFolder = FileSystemRepositorySourceProfileWrapper.ProfileRelativePath(source, profile, string.Empty);
+         Directory.CreateDirectory(profileFolder);
+         new WriteElementFolderAction(profileFolder, lamp, new UndoManager()).Redo();
+         writer.SaveRepositoryInfo(content);
+         VisualProfileManager.Singleton.AddProfile(profile);
+
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         ProjectHandle = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", _root);
+         int nProject = ProjectHandle;
+         VisualManagerTestProjectManager.TestPrimaryProject = Mock.Of<IProject>(project => project.Handle == nProject);
+      }
+
+      private static ISignature LampSignature()
+      {
+         var attributes = new Dictionary<string, string> { { "VisualElement", "" }, { "ElementType", "RectangleType" } };
+         var sign = new Mock<ISignature> { DefaultValue = DefaultValue.Mock };
+         sign.SetupGet(s => s.Name).Returns(LampTypeName);
+         sign.SetupGet(s => s.OrgName).Returns(LampTypeName);
+         sign.SetupGet(s => s.LibraryPath).Returns("TestLib");
+         sign.SetupGet(s => s.POUType).Returns(Operator.VISU_ELEMENT);
+         sign.SetupGet(s => s.Inputs).Returns(new IVariable[0]);
+         sign.SetupGet(s => s.All).Returns(new IVariable[0]);
+         sign.SetupGet(s => s.Attributes).Returns(attributes.Keys.ToArray());
+         sign.Setup(s => s.HasAttribute(It.IsAny<string>())).Returns<string>(attributes.ContainsKey);
+         sign.Setup(s => s.GetAttributeValue(It.IsAny<string>())).Returns<string>(a => attributes.TryGetValue(a, out string v) ? v : null);
+         return sign.Object;
+      }
+
+      public void Dispose()
+      {
+         VisualManagerTestProjectManager.TestPrimaryProject = null;
+         Directory.Delete(_root, true);
+      }
+   }
+
+   [CollectionDefinition(VisualManagerProjectFixture.Collection)]
+   public class VisualManagerProjectCollection : ICollectionFixture<VisualManagerProjectFixture>
+   {
+   }
+
+   /// <summary>Test helper: the host's open projects (not rebuilt), with the project of the fixture as the primary one.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
+   public class VisualManagerTestProjectManager : IProjectManager
+   {
+      public static IProject TestPrimaryProject;
+      public IProject PrimaryProject => TestPrimaryProject;
+      public IProject[] Projects => TestPrimaryProject == null ? new IProject[0] : new[] { TestPrimaryProject };
+      public IProject GetProjectByHandle(int nProjectHandle) => TestPrimaryProject != null && TestPrimaryProject.Handle == nProjectHandle ? TestPrimaryProject : null;
+      public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched { add { } remove { } }
+      public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched { add { } remove { } }
+   }
+
+   /// <summary>Test helper: the host engine in the interface version the element repository (665) is handed.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Core.IEngine8")]
+   public class VisualManagerTestEngine : TestEngine, IEngine8
+   {
+      public event EngineStateHandler ConsoleReady { add { } remove { } }
+      public void ReportConsoleReady() { }
+      public void SetMessageService(IMessageService messageService) { }
+      // The repository reads its element icons through the host's resource manager.
+      IResourceManager IEngine.ResourceManager => Mock.Of<IResourceManager>(r => r.GetIcon(It.IsAny<Type>(), It.IsAny<string>()) == System.Drawing.SystemIcons.Application);
    }
 }
