@@ -222,7 +222,9 @@ namespace PELTELOR.ElreVia.VisualObject
             if (vo == null || vo.VisualElemList == null)
                 yield break;
 
-            IVisualObjectSearchAlgorithms2 search = (IVisualObjectSearchAlgorithms2)VisualizationAlgorithmFactory.CreateAlgorithm(_bIgnoreLibraries);
+            // Below compiler version 3.3 the factory hands the older helper, which finds a name from the primary project.
+            IVisualObjectSearchAlgorithms search = VisualizationAlgorithmFactory.CreateAlgorithm(_bIgnoreLibraries);
+            IVisualObjectSearchAlgorithms2 search2 = search as IVisualObjectSearchAlgorithms2;
             foreach (IVisualElem elem in new FlatVisualElementList(vo.VisualElemList).FlatElements)
             {
                 List<string> names = new List<string>();
@@ -235,8 +237,9 @@ namespace PELTELOR.ElreVia.VisualObject
                 {
                     int nFoundProjectHandle;
                     Guid gdFound;
-                    if (!string.IsNullOrEmpty(stName)
-                        && search.FindVisualization(stName, nProjectHandle, _gdApplication, out nFoundProjectHandle, out gdFound))
+                    if (!string.IsNullOrEmpty(stName) && (search2 != null
+                        ? search2.FindVisualization(stName, nProjectHandle, _gdApplication, out nFoundProjectHandle, out gdFound)
+                        : search.FindVisualization(stName, out nFoundProjectHandle, out gdFound)))
                     {
                         yield return new LocalVisualObjectId(nFoundProjectHandle, gdFound);
                     }

@@ -48,6 +48,9 @@ namespace VisualObject.Tests
 
          [InjectSingleInstance]
          public ISingleInstanceProvider<IElementsForLoginVisu> ElementsForLoginVisuProvider { get; private set; }
+
+         [InjectSingleInstance]
+         public ISingleInstanceProvider<IVisualizationCollector2> VisualizationCollector2Provider { get; private set; }
       }
 
       /// <summary>A frame's parameter node whose children are the referenced visualization's inputs.</summary>
@@ -131,6 +134,76 @@ namespace VisualObject.Tests
          Assert.True(elements.IsSupportedElementByTypeName(VisualManagerProjectFixture.LampTypeName));
          Assert.False(elements.IsSupportedElementByTypeName("VisuElemNotInstalled"));
          Assert.False(elements.IsSupportedElementByTypeName(null));
+      }
+
+      private static readonly Guid VisualObjectTypeGuid = new Guid("{F18BEC89-9FEF-401d-9953-2F11739A6808}");
+
+      /// <summary>A visualization of the host's type (created by its type guid) at the top of the fixture's project,
+      /// holding the given elements.</summary>
+      private Guid AddVisualization(string stName, params IVisualElem[] elements)
+      {
+         var vo = Assert.IsType<PELTELOR.ElreVia.VisualObject.VisualObject>(ComponentManager.Singleton.CreateInstance(VisualObjectTypeGuid));
+         var list = new Mock<IVisualElemList>();
+         list.SetupGet(l => l.Count).Returns(elements.Length);
+         list.Setup(l => l[It.IsAny<int>()]).Returns<int>(i => elements[i]);
+         vo.VisualElemList = list.Object;
+         return ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(_project.ProjectHandle, Guid.Empty, Guid.NewGuid(), (IObject)vo, stName, -1);
+      }
+
+      /// <summary>A frame element that shows the named visualization.</summary>
+      private static IVisualElem Frame(string stVisualization)
+      {
+         return Mock.Of<IVisualElem8>(e => e.IsFrame && e.FrameInformation == Mock.Of<IVisualFrameInfo>(f => f.ContainedVisualizations == new[] { stVisualization })
+            && e.InputEvents == new IInputEvent[0]);
+      }
+
+      /// <summary>An element whose input action opens the named visualization.</summary>
+      private static IVisualElem Opening(string stVisualization)
+      {
+         var action = new Mock<IInputAction>();
+         action.As<IInputActionReferencesVisualizations>().SetupGet(a => a.ReferencedVisuNames).Returns(new[] { stVisualization });
+         return Mock.Of<IVisualElem8>(e => e.InputEvents == new[] { Mock.Of<IInputEvent>(ev => ev.Actions == new[] { action.Object }) });
+      }
+
+      /// <summary>
+      /// The visual editor's usage check asks the host for the collector (661's IVisualizationCollector2) and for the
+      /// visualizations a start visualization references: the one its frame shows and, through that, the one an input
+      /// action opens; a visualization that references the start again does not repeat it, and one that nothing names
+      /// is not collected.
+      /// </summary>
+      [Fact]
+      public void TheCollectorFollowsFramesAndInputActionsFromTheStartVisualization()
+      {
+         Guid gdStart = AddVisualization("Kt3Start", Frame("Kt3Frame"));
+         Guid gdFrame = AddVisualization("Kt3Frame", Opening("Kt3Opened"));
+         Guid gdOpened = AddVisualization("Kt3Opened", Frame("Kt3Start"));
+         AddVisualization("Kt3Alone");
+         var searcher = Assert.IsAssignableFrom<IVisualizationReferenceSearcher2>(new EditorBag().VisualizationCollector2Provider.Create());
+
+         IVisualObjectId[] referenced = searcher.GetReferencedVisualizations(_project.ProjectHandle, Guid.Empty, _project.ProjectHandle, gdStart, true);
+
+         Assert.Equal(new[] { gdFrame, gdOpened }, referenced.Select(id => id.VisualObject));
+      }
+
+      /// <summary>
+      /// As the data sources' call tree and the target visualization light create it: from a start visualization, all
+      /// visualizations reached, the frame references alone (the start and what frames show, through frames), and a
+      /// visualization reached only by a frame is marked so, one opened by an input action is not.
+      /// </summary>
+      [Fact]
+      public void TheFrameReferencesAreCollectedApartFromTheInputActions()
+      {
+         Guid gdStart = AddVisualization("Kt3Main", Frame("Kt3Inner"), Opening("Kt3Popup"));
+         Guid gdInner = AddVisualization("Kt3Inner", Frame("Kt3Innermost"));
+         Guid gdInnermost = AddVisualization("Kt3Innermost");
+         Guid gdPopup = AddVisualization("Kt3Popup");
+
+         var collector = new VisualizationCollector(_project.ProjectHandle, Guid.Empty, _project.ProjectHandle, gdStart);
+
+         Assert.Equal(new[] { gdStart, gdInner, gdPopup, gdInnermost }, collector.AllVisualizations.Select(vr => vr.ObjectGuid));
+         Assert.Equal(new[] { gdStart, gdInner, gdInnermost }, collector.AllFrameReferencedVisualizations.Select(id => id.VisualObject));
+         Assert.True(collector.AllVisualizations.Single(vr => vr.ObjectGuid == gdInner).ReferencedByFrameOnly);
+         Assert.False(collector.AllVisualizations.Single(vr => vr.ObjectGuid == gdPopup).ReferencedByFrameOnly);
       }
    }
 
