@@ -205,6 +205,68 @@ namespace VisualObject.Tests
          Assert.True(collector.AllVisualizations.Single(vr => vr.ObjectGuid == gdInner).ReferencedByFrameOnly);
          Assert.False(collector.AllVisualizations.Single(vr => vr.ObjectGuid == gdPopup).ReferencedByFrameOnly);
       }
+
+      /// <summary>
+      /// The target visualization's instantiation, as the target visualization light's program asks for it: in a project
+      /// made for the test, an application holds a visual manager (the host's, created by its type guid) with a target
+      /// visualization client (it uses the downloaded application) and an independent client, and a visualization; a
+      /// second visualization lies in the project's pool. Without explicit entries both are active for both clients;
+      /// one deactivated in the manager's storage for the target clients is no longer active for the target
+      /// visualization, while the independent client keeps its default.
+      /// </summary>
+      [Fact]
+      public void TheActiveVisualizationsOfAClientComeFromTheStorageOrTheDefault()
+      {
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "instantiation", Path.GetTempPath());
+         IProject fixtureProject = VisualManagerTestProjectManager.TestPrimaryProject;
+         VisualManagerTestProjectManager.TestPrimaryProject = Mock.Of<IProject>(project => project.Handle == nProject);
+         try
+         {
+            Guid gdApp = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), new FolderObject(), "Application", -1);
+            var manager = Assert.IsAssignableFrom<IVisualManagerObject>(ComponentManager.Singleton.CreateInstance(new Guid("{4D3FDB8F-AB50-4c35-9D3A-D4BB9BB9A628}")));
+            Guid gdManager = objectMgr.AddObject(nProject, gdApp, Guid.NewGuid(), (IObject)manager, "Visualization Manager", -1);
+            Guid gdTarget = objectMgr.AddObject(nProject, gdManager, Guid.NewGuid(), (IObject)ComponentManager.Singleton.CreateInstance(new Guid("{BC63F5FA-D286-4786-994E-7B27E4F97BD5}")), "TargetVisu", -1);
+            Guid gdIndependent = Guid.NewGuid();
+            var independent = new Mock<IObject>();
+            independent.As<IVisualizationClientObject>().SetupGet(c => c.RequiresDownloadedVisualization).Returns(false);
+            independent.As<IVisualizationClientObject>().SetupGet(c => c.MetaObject).Returns(Mock.Of<IMetaObject>(m => m.ObjectGuid == gdIndependent));
+            objectMgr.AddObject(nProject, gdManager, gdIndependent, independent.Object, "Independent", -1);
+            Guid gdAppVisu = objectMgr.AddObject(nProject, gdApp, Guid.NewGuid(), NewVisualization(), "Kt3AppVisu", -1);
+            Guid gdPoolVisu = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), NewVisualization(), "Kt3PoolVisu", -1);
+
+            var instantiation = new VisualizationInstantiation(nProject, gdManager);
+            IVisualizationClientInstantiationStorage storage = ((VisualManagerObject)objectMgr.GetObjectToRead(nProject, gdManager).Object).CreateVisualizationInstantiationStorage();
+            Assert.Equal(new[] { gdAppVisu, gdPoolVisu }, Active(instantiation.GetInstantiationInformation(storage), nProject, gdTarget));
+
+            IVisualizationInstantiationAvailableObjects available = instantiation.GetCurrentlyAvailableObjects();
+            IVisualizationClientsReference targetClients = available.CurrentlyAvailableClients.First();
+            IVisualizationClientInstantiationAvailableEntry poolEntry = available.AvailableEntries.Single(e => e.Visualization.ObjectGuid == gdPoolVisu);
+            storage.CreateAndAddEntry(poolEntry.Visualization).SetBehaviourForClient(targetClients, VisualizationClientInstantiationBehaviour.Deactivated);
+            storage.SetUseDefaultBehaviourForClient(targetClients, false);
+
+            IVisualizationClientInstantiationInformation information = instantiation.GetInstantiationInformation(storage);
+            Assert.Equal(new[] { gdAppVisu }, Active(information, nProject, gdTarget));
+            Assert.Equal(new[] { gdAppVisu, gdPoolVisu }, Active(information, nProject, gdIndependent));
+         }
+         finally
+         {
+            VisualManagerTestProjectManager.TestPrimaryProject = fixtureProject;
+            objectMgr.CloseProject(nProject);
+         }
+      }
+
+      private static IObject NewVisualization()
+      {
+         var vo = (PELTELOR.ElreVia.VisualObject.VisualObject)ComponentManager.Singleton.CreateInstance(VisualObjectTypeGuid);
+         vo.VisualElemList = Mock.Of<IVisualElemList>();
+         return vo;
+      }
+
+      private static IEnumerable<Guid> Active(IVisualizationClientInstantiationInformation information, int nProject, Guid gdClient)
+      {
+         return information.GetActiveVisualizationsForClient(nProject, gdClient).Select(id => id.VisualObject).ToArray();
+      }
    }
 
    /// <summary>
