@@ -138,16 +138,10 @@ namespace VisualObject.Tests
 
       private static readonly Guid VisualObjectTypeGuid = new Guid("{F18BEC89-9FEF-401d-9953-2F11739A6808}");
 
-      /// <summary>A visualization of the host's type (created by its type guid) at the top of the fixture's project,
-      /// holding the given elements.</summary>
+      /// <summary>A visualization at the top of the fixture's project.</summary>
       private Guid AddVisualization(string stName, params IVisualElem[] elements)
       {
-         var vo = Assert.IsType<PELTELOR.ElreVia.VisualObject.VisualObject>(ComponentManager.Singleton.CreateInstance(VisualObjectTypeGuid));
-         var list = new Mock<IVisualElemList>();
-         list.SetupGet(l => l.Count).Returns(elements.Length);
-         list.Setup(l => l[It.IsAny<int>()]).Returns<int>(i => elements[i]);
-         vo.VisualElemList = list.Object;
-         return ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(_project.ProjectHandle, Guid.Empty, Guid.NewGuid(), (IObject)vo, stName, -1);
+         return ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(_project.ProjectHandle, Guid.Empty, Guid.NewGuid(), NewVisualization(elements), stName, -1);
       }
 
       /// <summary>A frame element that shows the named visualization.</summary>
@@ -256,10 +250,48 @@ namespace VisualObject.Tests
          }
       }
 
-      private static IObject NewVisualization()
+      /// <summary>
+      /// As the visual manager creates it for the integrated visualization: the application's visualizations and what
+      /// they reference, the dialogs apart; a pool visualization that a frame shows is instantiated, and the pool
+      /// visualization nothing references is the one left uninstantiated.
+      /// </summary>
+      [Fact]
+      public void TheManagersCollectorPutsTheDialogsApartAndNamesThePoolVisualizationsNothingInstantiates()
       {
-         var vo = (PELTELOR.ElreVia.VisualObject.VisualObject)ComponentManager.Singleton.CreateInstance(VisualObjectTypeGuid);
-         vo.VisualElemList = Mock.Of<IVisualElemList>();
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "collector", Path.GetTempPath());
+         IProject fixtureProject = VisualManagerTestProjectManager.TestPrimaryProject;
+         VisualManagerTestProjectManager.TestPrimaryProject = Mock.Of<IProject>(project => project.Handle == nProject);
+         try
+         {
+            Guid gdApp = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), new FolderObject(), "Application", -1);
+            Guid gdMain = objectMgr.AddObject(nProject, gdApp, Guid.NewGuid(), NewVisualization(Frame("Kt3PoolShown"), Opening("Kt3Dialog")), "Kt3Main", -1);
+            Guid gdDialog = objectMgr.AddObject(nProject, gdApp, Guid.NewGuid(), NewVisualization(), "Kt3Dialog", -1);
+            objectMgr.GetObjectToRead(nProject, gdDialog).AddProperty(new VisualProperty { UsageType = VisualUsageType.Dialog });
+            Guid gdPoolShown = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), NewVisualization(), "Kt3PoolShown", -1);
+            Guid gdPoolUnused = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), NewVisualization(), "Kt3PoolUnused", -1);
+
+            var collector = new VisualizationCollector(nProject, gdApp, true);
+
+            Assert.Equal(new[] { gdMain, gdPoolShown }, collector.VisualizationsToInstantiate.Select(id => id.VisualObject));
+            Assert.Equal(new[] { gdDialog }, collector.DialogsToInstantiate.Select(id => id.VisualObject));
+            Assert.Equal(new[] { gdPoolUnused }, collector.UninstantiatedPoolOrLibVisualizations.Select(vr => vr.ObjectGuid));
+         }
+         finally
+         {
+            VisualManagerTestProjectManager.TestPrimaryProject = fixtureProject;
+            objectMgr.CloseProject(nProject);
+         }
+      }
+
+      /// <summary>A visualization of the host's type (created by its type guid) holding the given elements.</summary>
+      private static IObject NewVisualization(params IVisualElem[] elements)
+      {
+         var vo = Assert.IsType<PELTELOR.ElreVia.VisualObject.VisualObject>(ComponentManager.Singleton.CreateInstance(VisualObjectTypeGuid));
+         var list = new Mock<IVisualElemList>();
+         list.SetupGet(l => l.Count).Returns(elements.Length);
+         list.Setup(l => l[It.IsAny<int>()]).Returns<int>(i => elements[i]);
+         vo.VisualElemList = list.Object;
          return vo;
       }
 
@@ -303,6 +335,9 @@ namespace VisualObject.Tests
          ProjectHandle = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", _root);
          int nProject = ProjectHandle;
          VisualManagerTestProjectManager.TestPrimaryProject = Mock.Of<IProject>(project => project.Handle == nProject);
+         // As the host at its start, the visual object's library references cache (a system instance) is created once.
+         if (LibraryReferencesCacheFallback.Singleton == null)
+            ComponentManager.Singleton.CreateInstance(new Guid("{8DD10C92-3DAB-4d26-98B6-B9152B8E43E9}"));
       }
 
       private static ISignature LampSignature()
