@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LibManObject;
 using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.VisualElemRepository;
 using PELTELOR.ElreVia.VisualElemRepository.Profiles;
@@ -318,6 +319,8 @@ namespace VisualObject.Tests
          ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(VisualManagerProjectFixture).Assembly.Location));
          ComponentManager.SetRelativePlugInsFolder(".");
          Directory.CreateDirectory(_root);
+         // The repository writes the element's description with the host's archive writer (224, a plug-in of the folder).
+         Assert.NotNull(ComponentManager.Singleton.CreateInstance(new Guid("{FAF50513-65D5-400a-9C60-0F93D2FE68A2}")));
          ComponentManager.Singleton.GetSystemInstance<IVisualElementRepository>();
          ComponentManager.Singleton.GetSystemInstance<IVisualizationProfileManager>();
          var source = new RepositorySource { RootFolder = _root };
@@ -390,5 +393,28 @@ namespace VisualObject.Tests
       public void SetMessageService(IMessageService messageService) { }
       // The repository reads its element icons through the host's resource manager.
       IResourceManager IEngine.ResourceManager => Mock.Of<IResourceManager>(r => r.GetIcon(It.IsAny<Type>(), It.IsAny<string>()) == System.Drawing.SystemIcons.Application);
+   }
+
+   /// <summary>Test helper: the library manager's loader (090, not rebuilt here); the test's projects reference no library.</summary>
+   [SystemInterface("PELTELOR.ElreVia.LibManObject.ILibraryLoader8")]
+   public class VisualManagerTestLibraryLoader : ILibraryLoader8
+   {
+      string[] ILibraryLoader8.GetReferencedLibraries(int nProjectHandle, Guid applicationObjectGuid, string stTitle, string stCompany, bool bRecursive, bool bDoResolution) => new string[0];
+      void ILibraryLoader4.LoadSystemLibrary(string stDisplayName, int nProjectHandle, Guid applicationObjectGuid, bool bLinkAll) => throw new NotSupportedException();
+      event LoadLibrariesEventHandler ILibraryLoader5.BeforeLoadingAllLibraries { add { } remove { } }
+      event LoadLibrariesEventHandler ILibraryLoader5.AfterLoadingAllLibraries { add { } remove { } }
+      string ILibraryLoader6.LoadPlaceholderLibrary(string stPlaceholderName, string stDefaultResolution, int nProjectHandle, Guid applicationObjectGuid, Guid resolverGuid, bool bSystemLibrary) => throw new NotSupportedException();
+      string ILibraryLoader6.LoadSystemPlaceholderLibrary(string stPlaceholderName, string stDefaultResolution, int nProjectHandle, Guid applicationObjectGuid, Guid resolverGuid) => throw new NotSupportedException();
+      void ILibraryLoader6.UnloadSystemPlaceholderLibrary(string stPlaceholderName, int nProjectHandle, Guid applicationObjectGuid, Guid resolverGuid) => throw new NotSupportedException();
+      void ILibraryLoader7.ResolveAllLibraries(int nProjectHandle, Guid applicationObjectGuid) => throw new NotSupportedException();
+      string ILibraryLoader8.LoadTemporaryLibrary(IManagedLibrary library, string stPath, out PELTELOR.ElreVia.Core.External.IFileReference fr) { fr = default; throw new NotSupportedException(); }
+      void ILibraryLoader8.UnloadTemporaryLibrary(string stTemporaryLibraryId) => throw new NotSupportedException();
+      void ILibraryLoader.LoadLibrary(string stDisplayName, int nProjectHandle, Guid applicationObjectGuid, bool bSystemLibrary) => throw new NotSupportedException();
+      void ILibraryLoader.LoadSystemLibrary(string stDisplayName, int nProjectHandle, Guid applicationObjectGuid) => throw new NotSupportedException();
+      void ILibraryLoader.UnloadSystemLibrary(string stDisplayName, int nProjectHandle, Guid applicationObjectGuid) => throw new NotSupportedException();
+      int ILibraryLoader2.GetProjectHandle(string stPath) => throw new NotSupportedException();
+      bool ILibraryLoader3.ParseDisplayName(string stDisplayName, out string stTitle, out string stVersion, out string stCompany) { stTitle = default; stVersion = default; stCompany = default; throw new NotSupportedException(); }
+      string[] ILibraryLoader3.GetReferencedLibraries(int nProjectHandle, Guid applicationObjectGuid, string stTitle, string stCompany) => throw new NotSupportedException();
+      bool ILibraryLoader3.ReplaceLibrary(int nProjectHandle, Guid applicationObjectGuid, string stDisplayNameExisting, string stDisplayNameNew, bool bPromptUser) => throw new NotSupportedException();
    }
 }
