@@ -137,6 +137,26 @@ namespace VisualObject.Tests
          Assert.False(elements.IsSupportedElementByTypeName(null));
       }
 
+      /// <summary>
+      /// The check the event watcher and the login code generation run over a login visualization: of an installed lamp
+      /// and an element of an unknown type, the second one is reported, as an error at its element's compile position.
+      /// </summary>
+      [Fact]
+      public void TheLoginCheckReportsTheElementOfAnUnknownTypeAtItsPosition()
+      {
+         var lamp = Mock.Of<IVisualElem8>(e => e.TypeName == VisualManagerProjectFixture.LampTypeName && e.ElementName == "Lamp");
+         var unknown = Mock.Of<IVisualElem8>(e => e.TypeName == "VisuElemNotInstalled" && e.ElementName == "Gauge");
+
+         var vo = (IVisualObject)NewVisualization(lamp, unknown);
+
+         var error = Assert.Single(new CheckElementsForLoginVisu().CheckElements(vo));
+
+         Assert.False(error.Warning);
+         Assert.Contains("Gauge", error.Text);
+         var entry = new FlatVisualElementList(vo.VisualElemList).Single(e => e.Element == unknown);
+         Assert.Equal(VisualSourcePosition.GetCompilePositionForElement(entry.ElementIndexOrID).Position, error.Position.Position);
+      }
+
       private static readonly Guid VisualObjectTypeGuid = new Guid("{F18BEC89-9FEF-401d-9953-2F11739A6808}");
 
       /// <summary>A visualization at the top of the fixture's project.</summary>
