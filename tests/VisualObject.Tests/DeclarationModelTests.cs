@@ -72,7 +72,7 @@ namespace VisualObject.Tests
       ISignature ILanguageModelManager21.FindSignature(Guid guidObject, out IPreCompileContext context) { context = default; throw new NotSupportedException(); }
       IVariable[] ILanguageModelManager21.GetAllVariables(ISignature2 signature) => throw new NotSupportedException();
       IPreCompileContext[] ILanguageModelManager21.AllPreCompileContexts(bool bApplications, bool bLibraries) => throw new NotSupportedException();
-      bool ILanguageModelManager21.IsExcludedFromBuild(int nProjectHandle, Guid guidObject) => throw new NotSupportedException();
+      bool ILanguageModelManager21.IsExcludedFromBuild(int nProjectHandle, Guid guidObject) => false;
       void ILanguageModelManager21.PutLanguageModel(ILanguageModelProvider provider, bool bUpdate) => throw new NotSupportedException();
       void ILanguageModelManager21.RemoveLanguageModelOfObject(int nProjectHandle, Guid guidObject) => throw new NotSupportedException();
       void ILanguageModelManager21.ForceRebuildAll(Guid guidApplication) => throw new NotSupportedException();
