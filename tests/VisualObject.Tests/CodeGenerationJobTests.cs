@@ -40,10 +40,12 @@ namespace VisualObject.Tests
          public Guid Visualization;
          public Guid Manager;
 
-         public TestProject()
+         public TestProject(PELTELOR.ElreVia.Core.Device.IDeviceIdentification device = null)
          {
             Handle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
-            Application = ObjectMgr.AddObject(Handle, Guid.Empty, Guid.NewGuid(), Mock.Of<IApplicationObject>(), "Application", -1);
+            Guid parent = device == null ? Guid.Empty
+               : ObjectMgr.AddObject(Handle, Guid.Empty, Guid.NewGuid(), Mock.Of<PELTELOR.ElreVia.DeviceObject.IDeviceObject>(d => d.DeviceIdentification == device), "Device", -1);
+            Application = ObjectMgr.AddObject(Handle, parent, Guid.NewGuid(), Mock.Of<IApplicationObject>(), "Application", -1);
          }
 
          /// <summary>A visualization as the host makes it: its factory created by the component manager, the object
@@ -103,6 +105,31 @@ namespace VisualObject.Tests
          Assert.Contains("{attribute 'call_after_global_init_slot':='500'}", afterInit["interface"].InnerText);
          Assert.Contains("VisuProfileTooOldOrCompilerTooNew", afterInit["body"].InnerText);
          Assert.Contains("{messageguid '" + project.Manager + "'}", afterInit["body"].InnerText);
+      }
+
+      /// <summary>
+      /// A device whose target settings limit the visualization clients (to two) below a manager that allows more (three):
+      /// the after-init program carries the limit's compile error at the manager's advanced settings; within the limit
+      /// it carries none.
+      /// </summary>
+      [Fact]
+      public void AManagerAllowingMoreClientsThanTheDevicesLimitGetsTheLimitErrorInItsCode()
+      {
+         var device = Mock.Of<PELTELOR.ElreVia.Core.Device.IDeviceIdentification>(d => d.Type == 4096 && d.Id == "kt2 limit" && d.Version == "1.0.0.0");
+         var settings = new Mock<PELTELOR.ElreVia.Core.TargetSettings.ITargetSettings> { DefaultValue = DefaultValue.Mock };
+         settings.Setup(ts => ts.GetIntValue("visualization\\targetsupport\\maximum_number_of_visualization_clients_limit", It.IsAny<int>())).Returns(2);
+         var settingsList = (PELTELOR.ElreVia.Core.TargetSettings.TargetSettingsList)ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.TargetSettings.ITargetSettingsManager>().Settings;
+         settingsList.Add(device, settings.Object);
+         var project = new TestProject(device).WithVisualization("Visu").WithManager("Visu", true);
+         var manager = (IVisualManagerObject)project.ObjectMgr.GetObjectToModify(project.Handle, project.Manager).Object;
+         string stLimitError = string.Format(Strings.MaxVisuClientsLimit_Error, 2);
+
+         ((IVisualManagerViewSettings6)manager.ViewSettings).MaxNumOfClients = 2;
+         Assert.DoesNotContain(stLimitError, project.LanguageModelOf(project.Manager));
+
+         ((IVisualManagerViewSettings6)manager.ViewSettings).MaxNumOfClients = 3;
+         XmlElement afterInit = (XmlElement)Parse(project.LanguageModelOf(project.Manager)).SelectSingleNode("pou[@name='Visu__VisualManager__AfterInitProgram']");
+         Assert.Contains("{error '" + stLimitError + "' show_compile}", afterInit["body"].InnerText);
       }
 
       /// <summary>A manager without a target or web client runs its visualizations in the development system

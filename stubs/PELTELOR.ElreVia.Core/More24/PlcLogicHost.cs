@@ -88,9 +88,13 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
          _settings.Add(new KeyValuePair<IDeviceIdentification, ITargetSettings>(id, settings));
       }
 
-      /// <summary>The settings of the device with the same type, id and version; null where none is known.</summary>
+      /// <summary>The settings of the device with the same type, id and version; null where none is known (or no device is given).</summary>
       public ITargetSettings GetTargetSettingsById(IDeviceIdentification id)
       {
+         if (id == null)
+         {
+            return null;
+         }
          return _settings.Where(e => e.Key.Type == id.Type && e.Key.Id == id.Id && e.Key.Version == id.Version)
             .Select(e => e.Value).FirstOrDefault();
       }
