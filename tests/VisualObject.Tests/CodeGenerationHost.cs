@@ -34,20 +34,6 @@ namespace VisualObject.Tests
       public event VisualizationExtensionsChangedEventHandler AfterActiveExtensionsChanged { add { } remove { } }
    }
 
-   /// <summary>The host's projects: no project is a library.</summary>
-   [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
-   public class TestProjectManager : PELTELOR.ElreVia.Core.IProjectManager
-   {
-      public PELTELOR.ElreVia.Core.IProject PrimaryProject => GetProjectByHandle(0);
-      public PELTELOR.ElreVia.Core.IProject[] Projects => new[] { PrimaryProject };
-      public PELTELOR.ElreVia.Core.IProject GetProjectByHandle(int nProjectHandle) => Moq.Mock.Of<PELTELOR.ElreVia.Core.IProject>(p => p.Handle == nProjectHandle && p.Library == false && p.Id == "Project");
-      public bool IsFunctionAvailable(string stFunction) => false;
-      public System.Xml.XmlDocument CallFunction(string stFunction, System.Xml.XmlDocument xmlInput) => null;
-      public event PELTELOR.ElreVia.Core.PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }
-      public event PELTELOR.ElreVia.Core.PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched { add { } remove { } }
-      public event PELTELOR.ElreVia.Core.PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched { add { } remove { } }
-   }
-
    /// <summary>The project compiles with the newest compiler.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ICompilerVersionManager6")]
    public class TestCompilerVersionManager : ICompilerVersionManager6

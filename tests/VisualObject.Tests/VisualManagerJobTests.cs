@@ -343,6 +343,8 @@ namespace VisualObject.Tests
          Assert.NotNull(ComponentManager.Singleton.CreateInstance(new Guid("{FAF50513-65D5-400a-9C60-0F93D2FE68A2}")));
          ComponentManager.Singleton.GetSystemInstance<IVisualElementRepository>();
          ComponentManager.Singleton.GetSystemInstance<IVisualizationProfileManager>();
+         // Created at the host's start, as the other system instances: the visualization algorithms read its searcher.
+         ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualObject.ProjectHandleToNamespaceMapping>();
          var source = new RepositorySource { RootFolder = _root };
          var profile = new VisualizationProfile("Test", source);
          var lamp = new VisualElementIdentification(LampSignature(), "TestLib", new string[0]);
@@ -396,9 +398,9 @@ namespace VisualObject.Tests
    public class VisualManagerTestProjectManager : IProjectManager
    {
       public static IProject TestPrimaryProject;
-      public IProject PrimaryProject => TestPrimaryProject;
+      public IProject PrimaryProject => TestPrimaryProject ?? GetProjectByHandle(0);
       public IProject[] Projects => TestPrimaryProject == null ? new IProject[0] : new[] { TestPrimaryProject };
-      public IProject GetProjectByHandle(int nProjectHandle) => TestPrimaryProject != null && TestPrimaryProject.Handle == nProjectHandle ? TestPrimaryProject : null;
+      public IProject GetProjectByHandle(int nProjectHandle) => TestPrimaryProject != null && TestPrimaryProject.Handle == nProjectHandle ? TestPrimaryProject : Mock.Of<IProject>(p => p.Handle == nProjectHandle && p.Library == false && p.Id == "Project");
       public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }
       public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched { add { } remove { } }
       public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched { add { } remove { } }
