@@ -1405,47 +1405,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 			return false;
 		}
 
-		internal static List<object> GetReplacementValues(TreeTableViewNode node,
-			ConstantWithOptionalExpressionType type)
-		{
-			return GetReplacementValues(node.CellValues, type);
-		}
-
-		internal static List<object> GetReplacementValues(PELTELOR.ElreVia.PropertyView2.ITreeTableViewNode node,
-			ConstantWithOptionalExpressionType type)
-		{
-			return GetReplacementValues(node.CellValues, type);
-		}
-
-		private static List<object> GetReplacementValues(IList cellValues, ConstantWithOptionalExpressionType type)
-		{
-			List<object> unwrappedCellValues = new List<object>();
-			foreach (object obj in cellValues)
-			{
-				// Wrapped values are unwrapped to the requested part. A wrapped value is dropped
-				// when the type is neither Constant nor Expression. Unwrapped values pass through
-				// unchanged.
-				if (obj is IConstantWithOptionalExpression)
-				{
-					if (type == ConstantWithOptionalExpressionType.Constant &&
-						obj is IConstantWithOptionalExpression)
-					{
-						unwrappedCellValues.Add(((IConstantWithOptionalExpression)obj).Constant);
-					}
-					else if (type == ConstantWithOptionalExpressionType.Expression &&
-						obj is IConstantWithOptionalExpression)
-					{
-						unwrappedCellValues.Add(((IConstantWithOptionalExpression)obj).Expression);
-					}
-				}
-				else
-				{
-					unwrappedCellValues.Add(obj);
-				}
-			}
-			return unwrappedCellValues;
-		}
-
 		internal static bool GetColorStyleEntry(IVisualizationStyle style, string stEntry, out Color color)
 		{
 			// The out value stays Black when the style or entry is missing or has another type.

@@ -295,5 +295,7 @@ namespace PELTELOR.ElreVia.PropertyView
         PlcEnumWrapper,
         [PELTELOR.ElreVia.Core.Components.ReleasedEnumMemberAttribute()]
         StringList,
+        // The frame element type cell of the visual editor's property view extension (661).
+        FrameElementType,
 	}
 }

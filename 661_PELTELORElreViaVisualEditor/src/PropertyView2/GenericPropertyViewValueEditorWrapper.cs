@@ -54,7 +54,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 
 				// For checkbox views the wrapped editor's control is replaced by a new CheckBox;
 				// the cast assumes the original cell value is a bool and throws otherwise.
-				if (this.propertyViewType == PropertyViewType.Checkbox)
+				if (this.propertyViewType == PropertyViewType.BOOL)
 				{
 					generalControl = new CheckBox();
 					(generalControl as CheckBox).Checked = (bool)nodeValue;
@@ -75,7 +75,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 			// constant-with-expression; once it is one, no button is added.
 			if (!(nodeValue is IConstantWithOptionalExpression))
 			{
-				if (propertyViewType == PropertyViewType.TextBox)
+				if (propertyViewType == PropertyViewType.STRING)
 				{
 					generalControl.Visible = false;
 				}
@@ -160,7 +160,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 
 			if (value is IConstantWithOptionalExpression2 constantWithOptionalExpression2)
 			{
-				constantWithOptionalExpression2.UsingType = ConstantWithOptionalExpressionType.Class;
+				constantWithOptionalExpression2.UsingType = ConstantWithOptionalExpressionType.Expression;
 			}
 
 			// An existing constant-with-expression is reused and the freshly created one is
@@ -206,12 +206,12 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 			{
 				System.Diagnostics.Debug.Assert(generalControl != null, "generalControl != null");
 
-				IConstantWithOptionalExpression withOptionalExpression = (IConstantWithOptionalExpression)((control.Tag as IConstantWithOptionalExpression).Clone());
+				IConstantWithOptionalExpression withOptionalExpression = (IConstantWithOptionalExpression)((control.Tag as PELTELOR.ElreVia.Core.Objects.IGenericObject).Clone());
 				withOptionalExpression.Constant = this._editor.AcceptEdit(node, generalControl);
 				return withOptionalExpression;
 			}
 
-			if (propertyViewType == PropertyViewType.Checkbox)
+			if (propertyViewType == PropertyViewType.BOOL)
 			{
 				if (generalControl is CheckBox c)
 				{
@@ -304,7 +304,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 
 				// For bool constants in column 1 the plain bool text is returned; other types and
 				// columns go to the wrapped renderer.
-				if (this._type == ConstantWithOptionalExpressionType.ConstantBool && nColumnIndex == 1)
+				if (this._type == ConstantWithOptionalExpressionType.Constant && nColumnIndex == 1)
 				{
 					if (node.CellValues[nColumnIndex] is bool)
 					{

@@ -63,7 +63,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.Common
             IconSupportingDescription isd = node.CellValues[nColumnIndex] as IconSupportingDescription;
             if (null != isd)
             {
-                Rectangle rcCell = node.GetBounds(nColumnIndex, CellBoundsPortion.CompleteCell);
+                Rectangle rcCell = node.GetBounds(nColumnIndex, CellBoundsPortion.EntireCell);
                 Icon icon = isd.Icon;
                 Brush brush = this.GetForeColorBrush(node, nColumnIndex);
                 if (null == icon)

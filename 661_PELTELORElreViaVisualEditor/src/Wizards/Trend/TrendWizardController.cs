@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trend
 	    bDateRangeSelectorFound = true;
 	  }
 
-	  if ( AttachedElementLocation.Default == editableNodes[i].Location )
+	  if ( AttachedElementLocation.Undefined == editableNodes[i].Location )
 	  {
 	    bZeroLocationFound = true;
 	  }

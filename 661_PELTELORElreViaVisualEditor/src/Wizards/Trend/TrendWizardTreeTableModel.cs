@@ -78,7 +78,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trend
       {
 	if ( 0 < node.GetNodeCount( true ) )
 	{
-	  Rectangle rectCell = node.GetBounds( nColumnIndex, CellBoundsPortion.CheckHintArea );
+	  Rectangle rectCell = node.GetBounds( nColumnIndex, CellBoundsPortion.EntireCell );
 	  using ( Brush br = new SolidBrush( Color.LightGray ) )
 	  {
 	    g.FillRectangle( br, rectCell );
