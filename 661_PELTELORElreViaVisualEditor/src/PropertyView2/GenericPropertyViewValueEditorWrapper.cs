@@ -206,7 +206,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyView2
 			{
 				System.Diagnostics.Debug.Assert(generalControl != null, "generalControl != null");
 
-				IConstantWithOptionalExpression withOptionalExpression = (IConstantWithOptionalExpression)((control.Tag as PELTELOR.ElreVia.Core.Objects.IGenericObject).Clone());
+				IConstantWithOptionalExpression withOptionalExpression = (IConstantWithOptionalExpression)((control.Tag as ICloneable).Clone());
 				withOptionalExpression.Constant = this._editor.AcceptEdit(node, generalControl);
 				return withOptionalExpression;
 			}
