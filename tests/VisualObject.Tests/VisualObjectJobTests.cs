@@ -75,6 +75,42 @@ namespace VisualObject.Tests
          Assert.Equal(VisualizationProjectFixture.RectangleTypeName, readElem.TypeName);
          Assert.Equal(0xFF00FFu, readElem.GetVisualElemMember("m_dwColor").Value);
       }
+
+      /// <summary>The visualization hands each new element an id that no element of it holds: a second element gets
+      /// another id than the first, and each is found by its id; read back from the archive, the elements keep them.</summary>
+      [Fact]
+      public void EachElementGetsAnUnusedIdAndIsFoundByIt()
+      {
+         var (visu, first) = CreateVisualizationWithRectangle();
+         var second = (GenericVisualElem)first.Clone();
+         visu.VisualElemList.Add(first);
+         first.Id = visu.UniqueId;
+         visu.VisualElemList.Add(second);
+         second.Id = visu.UniqueId;
+
+         Assert.NotEqual(first.Id, second.Id);
+         Assert.Same(first, visu.FindElementById(first.Id));
+         Assert.Same(second, visu.FindElementById(second.Id));
+         var read = (PELTELOR.ElreVia.VisualObject.VisualObject)VisualObjectTests.SavedAndReadBack((IArchivable)visu);
+         Assert.Equal(new[] { first.Id, second.Id }, read.VisualElemList.Cast<IVisualElem6>().Select(e => e.Id).ToArray());
+      }
+
+      /// <summary>A visualization whose elements were stored without ids (-1, as older versions stored them) numbers
+      /// its elements from 0 when it is read.</summary>
+      [Fact]
+      public void ElementsReadWithoutIdsAreNumberedFromZero()
+      {
+         var (visu, first) = CreateVisualizationWithRectangle();
+         var second = (GenericVisualElem)first.Clone();
+         visu.VisualElemList.Add(first);
+         visu.VisualElemList.Add(second);
+         first.Id = -1;
+         second.Id = 7;
+
+         var read = (PELTELOR.ElreVia.VisualObject.VisualObject)VisualObjectTests.SavedAndReadBack((IArchivable)visu);
+
+         Assert.Equal(new[] { 0, 1 }, read.VisualElemList.Cast<IVisualElem6>().Select(e => e.Id).ToArray());
+      }
    }
 
    /// <summary>
