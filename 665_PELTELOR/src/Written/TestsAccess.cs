@@ -2,3 +2,4 @@
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("VisualElemRepository.Tests")]
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("VisualElem.Tests")]
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("VisualObject.Tests")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("VisualObjectEditing.Tests")]

@@ -20,6 +20,18 @@ namespace VisualObject.Tests
    [Collection(VisualizationProjectFixture.Collection)]
    public class VisualObjectJobTests
    {
+      private static T SavedAndReadBack<T>(T obj) where T : IArchivable
+      {
+         var stream = new MemoryStream();
+         IArchiveWriter writer = new PELTELOR.ElreVia.XmlArchive.XmlArchiveWriter();
+         writer.Initialize(stream, Encoding.UTF8);
+         writer.Save(obj);
+         stream.Position = 0;
+         IArchiveReader reader = new PELTELOR.ElreVia.XmlArchive.XmlArchiveReader();
+         reader.Initialize(stream);
+         return (T)reader.Load();
+      }
+
       private static readonly Guid VisualObjectTypeGuid = new Guid("{F18BEC89-9FEF-401d-9953-2F11739A6808}");
       private static readonly Guid GenericVisualElemTypeGuid = new Guid("{F86C2928-8614-4cca-824B-E819AC4D58C4}");
       private readonly VisualizationProjectFixture _project;
@@ -68,7 +80,7 @@ namespace VisualObject.Tests
          Assert.Equal(new Point(before.X + 30, before.Y + 40), moved.Location);
          Assert.Equal(before.Size, moved.Size);
 
-         var read = Assert.IsType<PELTELOR.ElreVia.VisualObject.VisualObject>(VisualObjectTests.SavedAndReadBack((IArchivable)visu));
+         var read = Assert.IsType<PELTELOR.ElreVia.VisualObject.VisualObject>(SavedAndReadBack((IArchivable)visu));
          Assert.NotSame(visu, read);
          var readElem = Assert.IsType<GenericVisualElem>(Assert.Single(read.VisualElemList.Cast<IVisualElem>()));
          Assert.Equal(moved, RectOf(readElem));
@@ -91,7 +103,7 @@ namespace VisualObject.Tests
          Assert.NotEqual(first.Id, second.Id);
          Assert.Same(first, visu.FindElementById(first.Id));
          Assert.Same(second, visu.FindElementById(second.Id));
-         var read = (PELTELOR.ElreVia.VisualObject.VisualObject)VisualObjectTests.SavedAndReadBack((IArchivable)visu);
+         var read = (PELTELOR.ElreVia.VisualObject.VisualObject)SavedAndReadBack((IArchivable)visu);
          Assert.Equal(new[] { first.Id, second.Id }, read.VisualElemList.Cast<IVisualElem6>().Select(e => e.Id).ToArray());
       }
 
@@ -107,7 +119,7 @@ namespace VisualObject.Tests
          first.Id = -1;
          second.Id = 7;
 
-         var read = (PELTELOR.ElreVia.VisualObject.VisualObject)VisualObjectTests.SavedAndReadBack((IArchivable)visu);
+         var read = (PELTELOR.ElreVia.VisualObject.VisualObject)SavedAndReadBack((IArchivable)visu);
 
          Assert.Equal(new[] { 0, 1 }, read.VisualElemList.Cast<IVisualElem6>().Select(e => e.Id).ToArray());
       }
