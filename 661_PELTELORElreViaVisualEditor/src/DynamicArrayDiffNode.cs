@@ -86,7 +86,7 @@ namespace PELTELOR.ElreVia.VisualEditor
         /// </summary>
         public void AssignValue(Core.Objects.IObject modifiableObject, object valueIn, bool bUseGivenValue)
         {
-            VisualObject.IVisualObject vo = modifiableObject as VisualObject.IVisualObject;
+            PELTELOR.ElreVia.VisualObject.IVisualObject vo = modifiableObject as PELTELOR.ElreVia.VisualObject.IVisualObject;
             Debug.Assert(vo != null, "vo != null");
 
             ValueAndElement valueAndElement = valueIn as ValueAndElement;

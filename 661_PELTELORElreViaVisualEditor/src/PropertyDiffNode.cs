@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.VisualEditor
         /// iIndexInParent is filled in place by the child loop, so the same array is shared down
         /// the whole recursion.
         /// </summary>
-        internal PropertyDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable modificationsTable, PropertyView.IPropertyViewNode3 node, VisualObject.IVisualObject visualObject,
+        internal PropertyDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable modificationsTable, PropertyView.IPropertyViewNode3 node, PELTELOR.ElreVia.VisualObject.IVisualObject visualObject,
             IVisualElem visualElem, string stElement, int iID, bool bInit, bool bLeft, bool bEmptyValue, ref int[] iIndexInParent)
 
             : base(provider, node.Item.Name, null)

@@ -499,7 +499,7 @@ namespace PELTELOR.ElreVia.VisualEditor
     {
         private IVisualizationNode vnRefNode;
 
-        public FrameParameterDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable modificationsTable, PELTELOR.ElreVia.PropertyView.IPropertyViewNode3 node, VisualObject.IVisualObject visualObject, IVisualElem visualElem,
+        public FrameParameterDiffNode(_3S.ElreVia.ProjectCompare.IDiffGenericContentProviderBase provider, _3S.ElreVia.ProjectCompare.IDiffGenericModificationsTable modificationsTable, PELTELOR.ElreVia.PropertyView.IPropertyViewNode3 node, PELTELOR.ElreVia.VisualObject.IVisualObject visualObject, IVisualElem visualElem,
             string stElement, int iID, bool bInit, bool bLeft, bool bEmptyValue, ref int[] iIndexInParent, IVisualizationNode vnRefNode)
             : base(provider, modificationsTable, node, visualObject, visualElem, stElement, iID, bInit, bLeft, bEmptyValue, ref iIndexInParent)
         {
@@ -522,10 +522,10 @@ namespace PELTELOR.ElreVia.VisualEditor
         {
             // Only acts when the reference node and the target object support the needed
             // interfaces. Otherwise the call does nothing.
-            if(this.vnRefNode is IVisualizationNode5 && modifiableObject is VisualObject.IVisualObject)
+            if(this.vnRefNode is IVisualizationNode5 && modifiableObject is PELTELOR.ElreVia.VisualObject.IVisualObject)
             {
                 IBasicTypeNode btn=PropertyViewNode?.Item.Tag as IBasicTypeNode;
-                VisualObject.IVisualObject vo= modifiableObject as VisualObject.IVisualObject;
+                PELTELOR.ElreVia.VisualObject.IVisualObject vo= modifiableObject as PELTELOR.ElreVia.VisualObject.IVisualObject;
                 Debug.Assert(btn!=null, "btn != null");
                 IVisualElem5 ve = null;
                 // The target object is a different instance from the one shown. The element to

@@ -34,6 +34,7 @@ namespace PELTELOR.ElreVia.VisualEditor
     using PELTELOR.ElreVia.PropertyView2;
     using PELTELOR.ElreVia.ObjectManagerUtilities;
     using PELTELOR.ElreVia.TrendRecordingObjects;
+    using PELTELOR.ElreVia.RuntimeStorage;
     using PELTELOR.ElreVia.ToolBox;
     using PELTELOR.ElreVia.Utilities;
 

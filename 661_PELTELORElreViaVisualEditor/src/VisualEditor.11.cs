@@ -816,7 +816,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             else //H
                 newPoint = new Point(rect.X + rect.Width, rect.Y + node.Item.Position.Height);
 
-            return new ModifyPointVisualElemAction(this, FindElementId(elem17), oldPoint, newPoint, PointType.BottomRight, oldPoint, ModifyPointAction.Normal, false); 
+            return new ModifyPointVisualElemAction(this, FindElementId(elem17), oldPoint, newPoint, (int)ModifiablePoints.BottomRight, oldPoint, ModifyPointAction.Normal, false); 
         }
 
         /// <summary>

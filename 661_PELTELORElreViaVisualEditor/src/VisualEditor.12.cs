@@ -443,7 +443,8 @@ namespace PELTELOR.ElreVia.VisualEditor
             APEnvironment.ObjectMgr.ProjectSaved += new ProjectSavedEventHandler(OnProjectSaved);
 
             APEnvironment.VisualizationStylesRepository.InstallationChanged += new EventHandler(OnStylesInstallationChanged);
-            APEnvironment.LanguageModelMgr.AfterCompile += new CompileEventHandler(OnAfterCompile);
+            if (APEnvironment.LanguageModelMgr is ILanguageModelManager30 languageModelMgr30)
+                languageModelMgr30.AfterCompile += new CompileEventHandler(OnAfterCompile);
 
             APEnvironment.OptionStorage.OptionChanged += new OptionEventHandler(OnOptionChanged);
 

@@ -120,7 +120,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 			APEnvironment.ObjectMgr.ObjectAdded -= OnObjectAdded;
 			APEnvironment.ObjectMgr.ObjectRemoved -= OnObjectRemoved;
 			APEnvironment.ObjectMgr.ProjectSaved -= OnProjectSaved;
-			APEnvironment.LanguageModelMgr.AfterCompile -= OnAfterCompile;
+			if (APEnvironment.LanguageModelMgr is ILanguageModelManager30 languageModelMgr30)
+				languageModelMgr30.AfterCompile -= OnAfterCompile;
 			APEnvironment.Engine.Frame.ViewOpened -= OnFrameViewOpened;
 			APEnvironment.Engine.Frame.ViewClosed -= OnFrameViewClosed;
 
@@ -135,7 +136,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 			if (_propertyView != null)
 			{
-				_propertyView.ChangedViewProperties -= new PropertyViewModelEventHandler(OnPropertiesChanged);
+				if (_propertyView is IPropertyViewEx2)
+					((IPropertyViewEx2)_propertyView).ChangedViewProperties -= new PropertyViewModelEventHandler(OnPropertiesChanged);
 				_propertyView = null;
 			}
 

@@ -604,8 +604,8 @@ namespace PELTELOR.ElreVia.VisualEditor
         /// <param name="e">Unused</param>
         private void OnZoomArbitrary(object sender, EventArgs e)
         {
-            PELTELOR.ElreVia.Controls.Controls.ZoomDialog zoomDialog =
-                new PELTELOR.ElreVia.Controls.Controls.ZoomDialog();
+            PELTELOR.ElreVia.PrintEngine.ZoomDialog zoomDialog =
+                new PELTELOR.ElreVia.PrintEngine.ZoomDialog();
             zoomDialog.ZoomFactor = this.ZoomFactor;
 
             // The zoom changes only when the dialog is confirmed. Cancel leaves the factor as it

@@ -462,7 +462,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 				IMetaObject tmpMeta = _metaObject ?? APEnvironment.ObjectMgr.GetObjectToRead(_nProjectHandle, _objectGuid);
 
 				// generated objects may only be modified if all protectors permit it
-				if (tmpMeta.Object is IGenerateableObject)
+				if (tmpMeta.Object is PELTELOR.ElreVia.Core.LanguageModel.IGenerateableObject)
 				{
 					MetaObjectCancelEventArgs cancelEventArgs = new MetaObjectCancelEventArgs(tmpMeta);
 

@@ -317,13 +317,13 @@ namespace PELTELOR.ElreVia.VisualEditor
 		{
 			if (bUpdate)
 			{
-				Save(showProgress: true);
+				Save(true);
 				Reload();
 				APEnvironment.LanguageModelMgr.RemoveLanguageModelOfObject(_metaObject.ProjectHandle, _metaObject.ObjectGuid);
 				if (_metaObject.Object is ILanguageModelProvider)
 				{
 					ILanguageModelProvider simpleLanguageModelProvider = (ILanguageModelProvider)_metaObject.Object;
-					APEnvironment.LanguageModelMgr.PutLanguageModel(simpleLanguageModelProvider, bSync: false);
+					APEnvironment.LanguageModelMgr.PutLanguageModel(simpleLanguageModelProvider, false);
 				}
 			}
 		}
@@ -792,7 +792,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 				elem.Selected = true;
 				UpdateElementProperties(elem);
 				HandleTraceElement(htTracePacketNames, elem);
-				AddVisualElement(null, elem, bVisibleBound: false, elem.InstanceName, bSelect: false);
+				AddVisualElement(null, elem, false, elem.InstanceName, false);
 				AddHotkeys(elem, hotkeys);
 			}
 		}
@@ -851,7 +851,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 				PerformUndoActions(new IUndoableAction[1]
 				{
 					new AddHotkeysAction(this, hotkeys, elemWithId.Id)
-				}, bCheckMultiSelection: true);
+				}, true);
 			}
 		}
 	}

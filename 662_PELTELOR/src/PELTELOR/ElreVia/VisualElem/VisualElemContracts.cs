@@ -531,6 +531,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IComplexInput4 : IComplexInput3
     {
+        /// <summary>The property view node of the input's member with the given id (the editor selects it).</summary>
+        IPropertyViewNode GetPropertyViewNode(object obj);
     }
 
     public interface IComplexInputCreator
@@ -564,6 +566,12 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IConfigurationDialog
     {
+    }
+
+    /// <summary>A configuration dialog that hands back the packet it edited (the editor takes it over on OK).</summary>
+    public interface IConfigurationDialog2 : IConfigurationDialog
+    {
+        ITraceMgrPacket ModifiedPacket { get; }
     }
 
     public interface IConstantWithOptionalExpression
@@ -652,8 +660,10 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface ITraceConfigDialog4
+    public interface ITraceConfigDialog4 : ITraceConfigDialog3
     {
+        /// <summary>Shows the dialog over its owner (the editor view).</summary>
+        DialogResult ShowDialogAndStorePosition(IWin32Window owner);
     }
 
     public interface ITraceConfigurationUtilities
@@ -1138,6 +1148,11 @@ namespace PELTELOR.ElreVia.VisualElem
         IList<PELTELOR.ElreVia.Core.Objects.SearchableTextBlock> GetSearchableVariables(IXYChartPropertiesPacket packet, int iElemIndexOrID);
 
         EXYCodeGenPosition DetermineEditorPosition(ushort position, out int auxIndex);
+
+        /// <summary>Marks the chart position of a compile error (the editor shows it); whether it lies in the
+        /// configuration page.</summary>
+        void SetPositionError(ushort position);
+        bool IsInConfigPage(ushort position);
 
         // The visual object finds, names and replaces the variables of an XY chart at an editor position (the
         // configuration dialog holds them).
