@@ -321,7 +321,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             // with the "findvisufallback" command-line switch.
             if (!bFound && FindVisuFallback)
             {
-                bFound = CreateSearchHelperOld().FindVisualization(stPath, ref nTargetProjectHandle, ref gdTargetVisualization);
+                bFound = CreateSearchHelperOld().FindVisualization(stPath, out nTargetProjectHandle, out gdTargetVisualization);
             }
 
             if (bFound)

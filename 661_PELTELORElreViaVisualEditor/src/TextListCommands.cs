@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
 			if (arguments.Length == 0)
 			{
-				textListEditor = TextListCommandUtils.CurrentTextListEditor;
+				textListEditor = TextListCommandUtils.CurrentTextListEditor as ITextListEditor2;
 			}
 			if (arguments.Length == 1)
 			{

@@ -95,7 +95,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             List<Guid> glReferences = new List<Guid>();
             // Nested elements are checked too when a flat list is available, so frames inside
             // groups are found.
-            IVisualElem[] aveFrames = Utilities.GetElementListFlatIfPossible(vo);
+            System.Collections.IEnumerable aveFrames = Utilities.GetElementListFlatIfPossible(vo);
             foreach (IVisualElem ve in aveFrames)
             {
                 if (ve.IsFrame)

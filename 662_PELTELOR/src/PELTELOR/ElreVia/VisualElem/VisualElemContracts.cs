@@ -948,7 +948,7 @@ namespace PELTELOR.ElreVia.VisualElem
     public interface IVisualFrameInfo
     {
         /// <summary>The names of the visualizations the frame shows.</summary>
-        string[] ContainedVisualizations { get; }
+        string[] ContainedVisualizations { get; set; }
     }
 
     public interface IVisualFrameInfo2 : IVisualFrameInfo
@@ -1402,7 +1402,7 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IXYChartPropertiesPacketContainer
     {
-        IXYChartPropertiesPacket Packet { get; }
+        IXYChartPropertiesPacket Packet { get; set; }
     }
 
     public interface IXYGradientViewEx
