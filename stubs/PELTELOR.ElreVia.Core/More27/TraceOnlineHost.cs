@@ -295,6 +295,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Output = 10950,
       // A function block's signature (663's XY chart dialog, vel11).
       FUNBLOCK = 12900,
+      // A structure marked as an XY chart curve (663's XY chart curve page, vel13).
+      Curve = 14800,
       // The signature flags the visual object (666) writes into its generated POUs and reads: generated (an alias), and bits of their own within 13600-13699
       // (forced download, no change of the interface logic, full link, super-global, a code contract entity).
       Generated = SFLAG_GENERATED, NeedForcedDownload = 13601, NoChangeInInterfaceLogic = 13602, ForceFullLink = 13604, SuperGlobal = 13608, CodeContractEntity = 13616,

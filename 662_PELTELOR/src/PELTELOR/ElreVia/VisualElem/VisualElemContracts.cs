@@ -679,6 +679,9 @@ namespace PELTELOR.ElreVia.VisualElem
     {
         /// <summary>The cycle time of the named task of an application in microseconds; null where none can be found.</summary>
         ulong? TaskCycleTimeMicros2(int iProjectHandle, Guid gdApplication, string stTaskName, PELTELOR.ElreVia.TaskConfig.ITaskObject taskObject);
+
+        /// <summary>Parses an IEC number literal (as the XY chart's and trace's axis limits give it) to a double.</summary>
+        bool ParseIECToDouble(string stValue, out double dValue);
     }
 
     public interface ITrendVariableSettingsControl
@@ -1374,6 +1377,11 @@ namespace PELTELOR.ElreVia.VisualElem
         INamedStyleColor GridStyleColor { get; set; }
         EGridTypes GridType { get; set; }
         bool IsErrorPresent();
+        // The curves and axes added and removed as 663's packet holds them (the XY chart dialog's defaults).
+        void AddCurve(IXYChartPropertiesCurve curve);
+        void RemoveCurveAll();
+        void AddAxis(IXYChartPropertiesAxis axis);
+        void RemoveAxisAll();
         EPenStyle MainCursorLine { get; set; }
         string MainCursorPosVariable { get; set; }
         INamedStyleColor MainCursorStyleColor { get; set; }

@@ -1,8 +1,8 @@
-// Written from their callers (vel6): the plainest working form of the trace, trace appearance and XY chart configuration
-// dialogs that the element's editors open (TraceTreeTableViewEditor, TraceAppearanceTreeTableViewEditor,
-// XYChartTreeTableViewEditor) and of the trace dialog controller's packet copy (TraceMgrPacket.GetDeepCopy). Their full
-// forms (TraceConfigDialog.cs, TraceConfigDialogController.cs, AppearanceSettingsDialog.Designer.cs,
-// XYChartConfigDialog.cs) stay out: they need the plot control and the trend recording objects, which no part holds.
+// Written from their callers (vel6): the plainest working form of the trace and trace appearance configuration
+// dialogs that the element's editors open (TraceTreeTableViewEditor, TraceAppearanceTreeTableViewEditor) and of the
+// trace dialog controller's packet copy (TraceMgrPacket.GetDeepCopy). Their full forms (TraceConfigDialog.cs,
+// TraceConfigDialogController.cs, AppearanceSettingsDialog.Designer.cs) stay out: they need the plot control and the
+// trend recording objects, which no part holds. (The XY chart's full dialog, XYChartConfigDialog.cs, is in: vel13.)
 // Each dialog edits a copy of the packet in a property grid; OK hands the copy back.
 using System;
 using System.Windows.Forms;
@@ -120,31 +120,6 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
         public ITraceMgrPacket ModifiedPacket
         {
             get { return _packet; }
-        }
-    }
-}
-
-namespace PELTELOR.ElreVia.VisualElem.XYChart
-{
-    /// <summary>The XY chart configuration dialog: a copy of the chart's properties packet.</summary>
-    internal class XYChartConfigDialog : PacketPropertiesDialog
-    {
-        private readonly IXYChartPropertiesPacket _workingCopy;
-
-        public XYChartConfigDialog(int iProjectHandle, Guid gdApplication, Guid gdVisualization, IXYChartPropertiesPacket propertiesPacket, IVisualElem element)
-            : this(propertiesPacket is ICloneable packet ? (IXYChartPropertiesPacket)packet.Clone() : propertiesPacket)
-        {
-        }
-
-        private XYChartConfigDialog(IXYChartPropertiesPacket workingCopy)
-            : base(workingCopy, "XY Chart")
-        {
-            _workingCopy = workingCopy;
-        }
-
-        public IXYChartPropertiesPacket ModifiedPacket
-        {
-            get { return _workingCopy; }
         }
     }
 }

@@ -46,4 +46,14 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
     {
         string CurveName { get; set; }
     }
+    /// <summary>An axis a curve can be plotted against, as the dialog's controller lists them.</summary>
+    public class AxisAvailable : IAxisAvailable
+    {
+        public string AxisName { get; set; }
+    }
+    /// <summary>A curve of the chart, as the dialog's controller lists them.</summary>
+    public class CurveAvailable : ICurveAvailable
+    {
+        public string CurveName { get; set; }
+    }
 }

@@ -27,6 +27,7 @@ using PELTELOR.ElreVia.VisualElem.Trace.Common;
 
 namespace PELTELOR.ElreVia.VisualElem.XYChart
 {
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
 	#region Class XYChartConfigDialog
 
 	/// <summary>
@@ -621,7 +622,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
 				    // Array index limits flagged NoSuggestion are not listed. This matches
 				    // GetVariableNameFromPosition, which returns an empty name for them.
 				    if ((!string.IsNullOrEmpty(curve2.DataIxMinValue))&&
-					    ((int)curve2.DataIxMinValueAttrib & (int)EXYSpeChoicesAttrib.NoSuggestion) == 0)
+					    ((int)curve2.DataIxMinValueAttrib & (int)EXYVariableAttrib.VAR_ATTR_IS_LITERAL) == 0)
 				    {
 					    position = CalculatePositionForCurve(
 						    EXYCodeGenPosition.DataIxMinValue,
@@ -632,7 +633,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
 				    }
 
 				    if ((!string.IsNullOrEmpty(curve2.DataIxMaxValue))&&
-					    ((int)curve2.DataIxMaxValueAttrib & (int)EXYSpeChoicesAttrib.NoSuggestion) == 0)
+					    ((int)curve2.DataIxMaxValueAttrib & (int)EXYVariableAttrib.VAR_ATTR_IS_LITERAL) == 0)
 				    {
 					    position = CalculatePositionForCurve(
 						    EXYCodeGenPosition.DataIxMaxValue,
@@ -781,7 +782,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
                     // nor resolved as a variable.
                     if ((packetCurve6 != null) &&
                         ((packetCurve6.DataIxMinValueAttrib &
-                            EXYSpeChoicesAttrib.NoSuggestion) == 0))
+                            EXYVariableAttrib.VAR_ATTR_IS_LITERAL) == 0))
                     {
                         strVariable = packetCurve6.DataIxMinValue;
                     }
@@ -792,7 +793,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
                         GetXYChartCurvePacket(packet, auxIndex) as IXYChartPropertiesCurve2;
                     if ((packetCurve7 != null) &&
                        ((packetCurve7.DataIxMaxValueAttrib &
-                          EXYSpeChoicesAttrib.NoSuggestion) == 0))
+                          EXYVariableAttrib.VAR_ATTR_IS_LITERAL) == 0))
                     {
                         strVariable = packetCurve7.DataIxMaxValue;
                     }
@@ -1167,24 +1168,24 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
 
             packet.UpdateType = EXYUpdateType.Standard;
 
-            packet.BackgroundType = EXYBackgroundType.StyleColor;
+            packet.BackgroundType = EXYBackgroundType.DrawBackground;
             packet.BackgroundStyleColor = (INamedStyleColor)Common.GetDefColorFromStyleDefinition(visualizationStyle, "Element-XYChart-Background-FirstColor", uint.MaxValue);
             packet.BackgroundStyleSecondColor = (INamedStyleColor)Common.GetDefColorFromStyleDefinition(visualizationStyle, "Element-XYChart-Background-SecondColor", 4293322470u);
 
-            packet.MainCursorType = ECursorTypes.Standard;
+            packet.MainCursorType = ECursorTypes.Vertical;
             packet.MainCursorLine = EPenStyle.Solid;
             packet.MainCursorStyleColor = (INamedStyleColor)Common.GetDefColorFromStyleDefinition(visualizationStyle, "Element-XYChart-Main-CursorColor", 4278252543u);
             packet.SecondCursorStyleColor = (INamedStyleColor)Common.GetDefColorFromStyleDefinition(visualizationStyle, "Element-XYChart-Secondary-CursorColor", 4278221311u);
 
-            packet.GridType = EGridTypes.Standard;
-            packet.GridLine = EPenStyle.Dot;
+            packet.GridType = EGridTypes.Large;
+            packet.GridLine = EPenStyle.Dotted;
             packet.GridStyleColor = (INamedStyleColor)Common.GetDefColorFromStyleDefinition(visualizationStyle, "Element-Control-Color", 4291611852u);
 
 
             IXYChartPropertiesAxis axisX = XYChartPropertiesAxis.CreateInstance();
             SetDefaultAxisPackageValues(visualizationStyle, (XYChartPropertiesAxis)axisX);
             axisX.AxisName = "AxisX";
-            axisX.AxisPosition = EXYAxisPosition.BottomHorizAlways;
+            axisX.AxisPosition = EXYAxisPosition.Axis_X;
             packet.AddAxis(axisX);
 
             IXYChartPropertiesAxis axisY = XYChartPropertiesAxis.CreateInstance();
@@ -1192,7 +1193,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
             // Gives "AxisY1". The curve refers to its axis by this name through AxisToUse, so the
             // name must be set before it is copied below.
             axisY.AxisName = String.Format("{0}1", "AxisY");
-            axisY.AxisPosition = EXYAxisPosition.LeftVertAlways;
+            axisY.AxisPosition = EXYAxisPosition.Axis_Left;
             packet.AddAxis(axisY);
 
             IXYChartPropertiesCurve curve = XYChartPropertiesCurve.CreateInstance();
@@ -1289,14 +1290,14 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
                 // level-line fonts are collected.
                 if (axis.LabelFont != null)
                 {
-                    fonts.Add(AddFontUsed(axis.LabelFont));
+                    fonts.Add((IGenericObject)AddFontUsed(axis.LabelFont));
                 }
                 IXYChartPropertiesLevelLine[] lvlL = axis.LevelLines;
                 foreach (IXYChartPropertiesLevelLine lvl in lvlL)
                 {
                     if (lvl.LabelFont != null)
                     {
-                        fonts.Add(AddFontUsed(lvl.LabelFont));
+                        fonts.Add((IGenericObject)AddFontUsed(lvl.LabelFont));
                     }
                 }
             }

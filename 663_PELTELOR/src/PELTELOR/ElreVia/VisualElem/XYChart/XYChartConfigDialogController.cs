@@ -402,7 +402,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
                 // X axis at all the first axis shows the error; with two or more, the last X axis
                 // found carries it. For example, X axes at indices 1 and 3 give foundPosX = 2, and
                 // index 3 is flagged.
-                if( axesData[ii].AxisPosition == EXYAxisPosition.EXY_AXIS_POS_X )
+                if( axesData[ii].AxisPosition == EXYAxisPosition.Axis_X )
                 {
                     if( foundPosX != 0 )
                     {
@@ -442,7 +442,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
         {
             if( _packetWorkingCopy != null )
             {
-                EXYAxisOption optionToChange = EXYAxisOption.EXY_AXIS_OPT_NO_AXES_OVERLAP_ON_ORIGIN;
+                EXYAxisOption optionToChange = EXYAxisOption.ORIG_AXES_OVERLAP_DISABLE;
                 IXYChartPropertiesAxis[] axesData = _packetWorkingCopy.Axes;
 
                 int axesDataCount = axesData != null ? axesData.Length : 0;
@@ -480,7 +480,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
                 for( int ii = 0; ii < axesData.Length; ++ii )
                 {
                     // Curves can only be plotted against non-X axes, so X axes are left out.
-                    if( axesData[ii].AxisPosition != EXYAxisPosition.EXY_AXIS_POS_X )
+                    if( axesData[ii].AxisPosition != EXYAxisPosition.Axis_X )
                     {
                         AxisAvailable lAxis = new AxisAvailable();
                         lAxis.AxisName = string.Copy( axesData[ii].AxisName );
@@ -548,7 +548,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
         {
             // With no packet, a cursor is reported as present.
             return _packetWorkingCopy == null
-                || _packetWorkingCopy.MainCursorType != EXYCurorType.EXY_CURSOR_TYPE_NoCursor;
+                || _packetWorkingCopy.MainCursorType != ECursorTypes.None;
         }
         
         public void TreatErrorsAsWarnings( bool enable )
@@ -766,7 +766,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
                             // the X axis, so a new chart starts with a valid layout.
                             if( ( lNodeParent != null ) && ( lNodeParent.ChildCount == 0 ) )
                             {
-                                lAxis.AxisPosition = EXYAxisPosition.EXY_AXIS_POS_X;
+                                lAxis.AxisPosition = EXYAxisPosition.Axis_X;
                             }
                             // Add axis to tree
                             lNodeToAdd = new AxisNode( _treeTableModel, lAxis );

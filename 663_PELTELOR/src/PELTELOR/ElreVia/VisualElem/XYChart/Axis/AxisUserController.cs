@@ -14,6 +14,8 @@ using PELTELOR.ElreVia.VisualElem.XYChart.Packet;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using VisuUtilities;
 using PELTELOR.ElreVia.VisualElem.XYChart.TreeView;
+using PELTELOR.ElreVia.IECTextEditor;
+using AdditionalTimeTypes = VisuUtilities.Enums.AdditionalTimeTypes;
 
 namespace PELTELOR.ElreVia.VisualElem.XYChart.Axis
 {
@@ -101,7 +103,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Axis
                 ValidateAxisPosition();
                 // The NoExtraSpace option is shown only for a left-positioned axis.
                 // AxisPositionChanged keeps this in step.
-                _modelListener.SetOptionVisible(_packet.AxisPosition == EXYAxisPosition.Left, EAxControlPosition.OptNoExtraSpace);
+                _modelListener.SetOptionVisible(_packet.AxisPosition == EXYAxisPosition.Axis_Left, EAxControlPosition.OptNoExtraSpace);
                 string stNumText;
                 if (_packet2 == null)
                 {
@@ -161,14 +163,14 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Axis
                 _modelListener.ShowBackgroundGradient(gradient);
                 _modelListener.ShowVariableName(_packet.VariableAxis, EAxControlPosition.AxisVariable);
                 ValidateVariable(_packet.VariableAxis, EAxControlPosition.AxisVariable);
-                _modelListener.ShowOption(GetOption(EXYAxisOption.DispNum), EAxControlPosition.OptDispNum);
-                _modelListener.ShowOption(GetOption(EXYAxisOption.DispMin), EAxControlPosition.OptDispMin);
-                _modelListener.ShowOption(GetOption(EXYAxisOption.DispMax), EAxControlPosition.OptDispMax);
-                _modelListener.ShowOption(GetOption(EXYAxisOption.DispMid), EAxControlPosition.OptDispMid);
-                _modelListener.ShowOption(GetOption(EXYAxisOption.OverW), EAxControlPosition.OptOverW);
-                _modelListener.ShowOption(GetOption(EXYAxisOption.DispRuler), EAxControlPosition.OptDispRuler);
-                _modelListener.ShowOption(GetOption(EXYAxisOption.NoExtraSpace), EAxControlPosition.OptNoExtraSpace);
-                _modelListener.ShowOption(GetOption(EXYAxisOption.NoAxesOverlapOnOrigin), EAxControlPosition.OptNoAxesOverlapOnOrigin);
+                _modelListener.ShowOption(GetOption(EXYAxisOption.NUM_DISABLE), EAxControlPosition.OptDispNum);
+                _modelListener.ShowOption(GetOption(EXYAxisOption.MIN_NUM_DISABLE), EAxControlPosition.OptDispMin);
+                _modelListener.ShowOption(GetOption(EXYAxisOption.MAX_NUM_DISABLE), EAxControlPosition.OptDispMax);
+                _modelListener.ShowOption(GetOption(EXYAxisOption.MIDDLE_NUM_DISABLE), EAxControlPosition.OptDispMid);
+                _modelListener.ShowOption(GetOption(EXYAxisOption.OVERNUMBER_ENABLE), EAxControlPosition.OptOverW);
+                _modelListener.ShowOption(GetOption(EXYAxisOption.VIS_AXIS_DISABLE), EAxControlPosition.OptDispRuler);
+                _modelListener.ShowOption(GetOption(EXYAxisOption.EXTRA_SPACE_DISABLE), EAxControlPosition.OptNoExtraSpace);
+                _modelListener.ShowOption(GetOption(EXYAxisOption.ORIG_AXES_OVERLAP_DISABLE), EAxControlPosition.OptNoAxesOverlapOnOrigin);
 
                 // Rotation angle, alignment and numeric text list exist only on
                 // IXYChartPropertiesAxis3 packets. On other packets these fields are neither shown
@@ -617,7 +619,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Axis
             {
                 _packet.AxisPosition = axisPosition;
                 _modelListener.ShowAxisPosition(_packet.AxisPosition);
-                _modelListener.SetOptionVisible(_packet.AxisPosition == EXYAxisPosition.Left, EAxControlPosition.OptNoExtraSpace);
+                _modelListener.SetOptionVisible(_packet.AxisPosition == EXYAxisPosition.Axis_Left, EAxControlPosition.OptNoExtraSpace);
                 InvalidateNode();
                 // The position is revalidated only after the main page has processed the change,
                 // since the position error can depend on the other axes.
@@ -701,26 +703,26 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Axis
         {
             if (_modelListener != null && _packet != null)
             {
-                // An unmapped control leaves opt as None. Setting or clearing 0 leaves Options
+                // An unmapped control leaves opt as 0. Setting or clearing 0 leaves Options
                 // unchanged.
-                EXYAxisOption opt = EXYAxisOption.None;
+                EXYAxisOption opt = 0;
                 switch(control)
                 {
-                    case EAxControlPosition.OptDispNum: opt = EXYAxisOption.DispNum;
+                    case EAxControlPosition.OptDispNum: opt = EXYAxisOption.NUM_DISABLE;
                         break;
-                    case EAxControlPosition.OptDispMin: opt = EXYAxisOption.DispMin; 
+                    case EAxControlPosition.OptDispMin: opt = EXYAxisOption.MIN_NUM_DISABLE; 
                         break;
-                    case EAxControlPosition.OptDispMax: opt = EXYAxisOption.DispMax;
+                    case EAxControlPosition.OptDispMax: opt = EXYAxisOption.MAX_NUM_DISABLE;
                         break;
-                    case EAxControlPosition.OptDispMid: opt = EXYAxisOption.DispMid;
+                    case EAxControlPosition.OptDispMid: opt = EXYAxisOption.MIDDLE_NUM_DISABLE;
                         break;
-                    case EAxControlPosition.OptOverW: opt = EXYAxisOption.OverW;
+                    case EAxControlPosition.OptOverW: opt = EXYAxisOption.OVERNUMBER_ENABLE;
                         break;
-                    case EAxControlPosition.OptDispRuler: opt = EXYAxisOption.DispRuler;
+                    case EAxControlPosition.OptDispRuler: opt = EXYAxisOption.VIS_AXIS_DISABLE;
                         break;
-                    case EAxControlPosition.OptNoExtraSpace: opt = EXYAxisOption.NoExtraSpace;
+                    case EAxControlPosition.OptNoExtraSpace: opt = EXYAxisOption.EXTRA_SPACE_DISABLE;
                         break;
-                    case EAxControlPosition.OptNoAxesOverlapOnOrigin: opt = EXYAxisOption.NoAxesOverlapOnOrigin;
+                    case EAxControlPosition.OptNoAxesOverlapOnOrigin: opt = EXYAxisOption.ORIG_AXES_OVERLAP_DISABLE;
                         break;
                 }
                 if (status)

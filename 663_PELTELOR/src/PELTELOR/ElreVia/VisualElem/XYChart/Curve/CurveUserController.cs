@@ -11,6 +11,7 @@ using PELTELOR.ElreVia.LanguageModelUtilities;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.PropertyView;
+using PELTELOR.ElreVia.IECTextEditor;
 
 
 
@@ -1597,7 +1598,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Curve
                     // Fix: nach dem Format des Ausdrucks wird jetzt geprüft, ob es sich um einen FB mit Instanz handelt.
                     // Wenn dem so ist wird der Instanzname generiert und dem Ausdruck der Grenze voran gestellt.
                     // Die Aenderungen befinden sich auch im XYCurveController und im AxisController.
-                    if ((signature != null) && (Operator.Declare == signature.POUType))
+                    if ((signature != null) && (Operator.FunctionBlock == signature.POUType))
                     {
                         string strFormat = stBorder;
 
