@@ -1213,14 +1213,21 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IXYChartPacketDiffContentProvider
     {
+        IXYChartPropertiesPacket Packet { get; }
+        _3S.ElreVia.ProjectCompare.IDiffGenericNodePair LeftRightNodes { get; }
+        IXYChartPacketDiffGenericContentProvider DiffGenericContentProvider { get; }
     }
 
     public interface IXYChartPacketDiffGenericContentProvider
     {
+        /// <summary>The chart packet of the compared object that a merge modifies.</summary>
+        IXYChartPropertiesPacket GetXYCharPacket(PELTELOR.ElreVia.Core.Objects.IObject modifiableObject);
     }
 
     public interface IXYChartPacketDiffGenericSnippetContext
     {
+        IXYChartPropertiesPacket Packet { get; set; }
+        IXYChartPacketDiffGenericContentProvider DiffGenericContentProvider { get; set; }
     }
 
     public interface IXYChartPropertiesArrayDesc
@@ -1406,6 +1413,8 @@ namespace PELTELOR.ElreVia.VisualElem
         void InsertCurve(int position, IXYChartPropertiesCurve curve);
         void RemoveAxis(IXYChartPropertiesAxis axis);
         void RemoveCurve(IXYChartPropertiesCurve curve);
+        void RemoveAxis(int position);
+        void RemoveCurve(int position);
     }
 
     public interface IXYChartPropertiesPacketContainer
@@ -1422,13 +1431,13 @@ namespace PELTELOR.ElreVia.VisualElem
         object[] NamedColor2 { get; set; }
         int ColorBrightness { get; set; }
         object[] NamedColorBrightness { get; set; }
-        int Angle { get; }
-        int CenterX { get; }
-        int CenterY { get; }
-        int GradientType { get; }
-        int UseTwoColors { get; }
-        int Brightness { get; }
-        object[][] NamedColors { get; }
+        int Angle { get; set; }
+        int CenterX { get; set; }
+        int CenterY { get; set; }
+        int GradientType { get; set; }
+        int UseTwoColors { get; set; }
+        int Brightness { get; set; }
+        object[][] NamedColors { get; set; }
     }
 
     public enum InputActionCondition

@@ -1588,86 +1588,86 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Compare.ContentProvider
                 // display options are shown inverted: a set flag shows false. The setters clear
                 // the flag for true and set it for false. ForceExtraSpace and AllowOverlapping are
                 // shown as stored.
-                nodeGroup1.AddChild(new GenericBool(_provider, (object)!GetOption(EXYAxisOption.DisableRuler, packet.Options), _index,
+                nodeGroup1.AddChild(new GenericBool(_provider, (object)!GetOption(EXYAxisOption.VIS_AXIS_DISABLE, packet.Options), _index,
                     delegate(IXYChartPropertiesAxis pack, object value)
                     {
                         if ((bool)value)
-                            pack.Options &= (int)(~EXYAxisOption.DisableRuler);
+                            pack.Options &= (int)(~EXYAxisOption.VIS_AXIS_DISABLE);
                         else
-                            pack.Options |= (int)EXYAxisOption.DisableRuler;
+                            pack.Options |= (int)EXYAxisOption.VIS_AXIS_DISABLE;
                     }));
                 nodeGroup.AddChild(nodeGroup1);
 
                 nodeGroup1 = new TitledDiffNode(_provider, Resources.CompareAX_OptExtraSpace);
-                nodeGroup1.AddChild(new GenericBool(_provider, (object)GetOption(EXYAxisOption.ForceExtraSpace, packet.Options), _index,
+                nodeGroup1.AddChild(new GenericBool(_provider, (object)GetOption(EXYAxisOption.EXTRA_SPACE_DISABLE, packet.Options), _index,
                     delegate(IXYChartPropertiesAxis pack, object value)
                     {
                         if ((bool)value)
-                            pack.Options |= (int)EXYAxisOption.ForceExtraSpace;
+                            pack.Options |= (int)EXYAxisOption.EXTRA_SPACE_DISABLE;
                         else
-                            pack.Options &= (int)(~EXYAxisOption.ForceExtraSpace);
+                            pack.Options &= (int)(~EXYAxisOption.EXTRA_SPACE_DISABLE);
                     }));
                 nodeGroup.AddChild(nodeGroup1);
 
                 nodeGroup1 = new TitledDiffNode(_provider, Resources.CompareAX_OptAxesOverOrig);
-                nodeGroup1.AddChild(new GenericBool(_provider, (object)!GetOption(EXYAxisOption.NoAxesOverOrigin, packet.Options), _index,
+                nodeGroup1.AddChild(new GenericBool(_provider, (object)!GetOption(EXYAxisOption.ORIG_AXES_OVERLAP_DISABLE, packet.Options), _index,
                     delegate(IXYChartPropertiesAxis pack, object value)
                     {
                         if ((bool)value)
-                            pack.Options &= (int)(~EXYAxisOption.NoAxesOverOrigin);
+                            pack.Options &= (int)(~EXYAxisOption.ORIG_AXES_OVERLAP_DISABLE);
                         else
-                            pack.Options |= (int)EXYAxisOption.NoAxesOverOrigin;
+                            pack.Options |= (int)EXYAxisOption.ORIG_AXES_OVERLAP_DISABLE;
                     }));
                 nodeGroup.AddChild(nodeGroup1);
 
                 nodeGroup1 = new TitledDiffNode(_provider, Resources.CompareAX_OptDispNum);
-                nodeGroup1.AddChild(new GenericBool(_provider, (object)!GetOption(EXYAxisOption.DisableNumbering, packet.Options), _index,
+                nodeGroup1.AddChild(new GenericBool(_provider, (object)!GetOption(EXYAxisOption.NUM_DISABLE, packet.Options), _index,
                     delegate(IXYChartPropertiesAxis pack, object value)
                     {
                         if ((bool)value)
-                            pack.Options &= (int)(~EXYAxisOption.DisableNumbering);
+                            pack.Options &= (int)(~EXYAxisOption.NUM_DISABLE);
                         else
-                            pack.Options |= (int)EXYAxisOption.DisableNumbering;
+                            pack.Options |= (int)EXYAxisOption.NUM_DISABLE;
                     }));
                 nodeGroup.AddChild(nodeGroup1);
                 nodeGroup1 = new TitledDiffNode(_provider, Resources.CompareAX_OptDispMin);
-                nodeGroup1.AddChild(new GenericBool(_provider, (object)!GetOption(EXYAxisOption.ForceMinValDisp, packet.Options), _index,
+                nodeGroup1.AddChild(new GenericBool(_provider, (object)!GetOption(EXYAxisOption.MIN_NUM_DISABLE, packet.Options), _index,
                     delegate(IXYChartPropertiesAxis pack, object value)
                     {
                         if ((bool)value)
-                            pack.Options &= (int)(~EXYAxisOption.ForceMinValDisp);
+                            pack.Options &= (int)(~EXYAxisOption.MIN_NUM_DISABLE);
                         else
-                            pack.Options |= (int)EXYAxisOption.ForceMinValDisp;
+                            pack.Options |= (int)EXYAxisOption.MIN_NUM_DISABLE;
                     }));
                 nodeGroup.AddChild(nodeGroup1);
                 nodeGroup1 = new TitledDiffNode(_provider, Resources.CompareAX_OptDispMax);
-                nodeGroup1.AddChild(new GenericBool(_provider, (object)!GetOption(EXYAxisOption.ForceMaxValDisp, packet.Options), _index,
+                nodeGroup1.AddChild(new GenericBool(_provider, (object)!GetOption(EXYAxisOption.MAX_NUM_DISABLE, packet.Options), _index,
                     delegate(IXYChartPropertiesAxis pack, object value)
                     {
                         if ((bool)value)
-                            pack.Options &= (int)(~EXYAxisOption.ForceMaxValDisp);
+                            pack.Options &= (int)(~EXYAxisOption.MAX_NUM_DISABLE);
                         else
-                            pack.Options |= (int)EXYAxisOption.ForceMaxValDisp;
+                            pack.Options |= (int)EXYAxisOption.MAX_NUM_DISABLE;
                     }));
                 nodeGroup.AddChild(nodeGroup1);
                 nodeGroup1 = new TitledDiffNode(_provider, Resources.CompareAX_OptDispMiddle);
-                nodeGroup1.AddChild(new GenericBool(_provider, (object)!GetOption(EXYAxisOption.ForceMidValDisp, packet.Options), _index,
+                nodeGroup1.AddChild(new GenericBool(_provider, (object)!GetOption(EXYAxisOption.MIDDLE_NUM_DISABLE, packet.Options), _index,
                     delegate(IXYChartPropertiesAxis pack, object value)
                     {
                         if ((bool)value)
-                            pack.Options &= (int)(~EXYAxisOption.ForceMidValDisp);
+                            pack.Options &= (int)(~EXYAxisOption.MIDDLE_NUM_DISABLE);
                         else
-                            pack.Options |= (int)EXYAxisOption.ForceMidValDisp;
+                            pack.Options |= (int)EXYAxisOption.MIDDLE_NUM_DISABLE;
                     }));
                 nodeGroup.AddChild(nodeGroup1);
                 nodeGroup1 = new TitledDiffNode(_provider, Resources.CompareAX_OptOverW);
-                nodeGroup1.AddChild(new GenericBool(_provider, (object)GetOption(EXYAxisOption.AllowOverlapping, packet.Options), _index,
+                nodeGroup1.AddChild(new GenericBool(_provider, (object)GetOption(EXYAxisOption.OVERNUMBER_ENABLE, packet.Options), _index,
                     delegate(IXYChartPropertiesAxis pack, object value)
                     {
                         if ((bool)value)
-                            pack.Options |= (int)(EXYAxisOption.AllowOverlapping);
+                            pack.Options |= (int)(EXYAxisOption.OVERNUMBER_ENABLE);
                         else
-                            pack.Options &= (int)(~EXYAxisOption.AllowOverlapping);
+                            pack.Options &= (int)(~EXYAxisOption.OVERNUMBER_ENABLE);
                     }));
                 nodeGroup.AddChild(nodeGroup1);
 

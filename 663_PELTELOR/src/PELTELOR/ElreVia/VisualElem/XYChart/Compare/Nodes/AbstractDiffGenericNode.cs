@@ -185,7 +185,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Compare.Nodes
 
 	internal class AxesRootNode : TitledDiffNode
 	{
-		internal AxesRootNode(IDiffGenericContentProviderBase provider, string stTitle, System.Drawing.Icon icon) : base(provider, stTitle, icon)
+		internal AxesRootNode(IDiffGenericContentProviderBase provider, string stTitle, System.Drawing.Icon icon = null) : base(provider, stTitle, icon)
 		{}
 
 		/// <summary>

@@ -177,7 +177,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Compare.Nodes
   /// </summary>
   internal class CurvesRootNode : TitledDiffNode
   {
-    internal CurvesRootNode(IDiffGenericContentProviderBase provider, string stTitle, System.Drawing.Icon icon) :
+    internal CurvesRootNode(IDiffGenericContentProviderBase provider, string stTitle, System.Drawing.Icon icon = null) :
       base(provider, stTitle, icon)
     {
     }
@@ -239,7 +239,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Compare.Nodes
 
   internal class TitledDiffNode : AbstractDiffGenericNode
   {
-    internal TitledDiffNode(IDiffGenericContentProviderBase provider, string stTitle, System.Drawing.Icon icon) :
+    internal TitledDiffNode(IDiffGenericContentProviderBase provider, string stTitle, System.Drawing.Icon icon = null) :
       base(provider, stTitle, icon)
     {
     }
