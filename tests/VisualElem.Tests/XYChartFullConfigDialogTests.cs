@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using _3S.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualElem;
 using Xunit;
@@ -58,6 +59,27 @@ namespace VisualElem.Tests
 
          Assert.Equal("PLC_PRG.stSpeed", packet.Curves[1].CurveVariable);
          Assert.Equal("PLC_PRG.stFirst", packet.Curves[0].CurveVariable);
+      }
+   
+      /// <summary>The XY chart's compare content provider and snippet context, as the visual editor's compare
+      /// (VisualDiffHelper) gets them from the host: the compare tree of a chart packet holds its background, one node
+      /// per curve and one per axis, each named as in the packet.</summary>
+      [Fact]
+      public void TheChartsCompareTreeHoldsItsBackgroundCurvesAndAxes()
+      {
+         var configurator = (IXYChartConfigurator2)ComponentManager.Singleton.GetSharedInstance(typeof(IXYChartConfigurator));
+         var packet = (IXYChartPropertiesPacket)ComponentManager.Singleton.CreateInstance(PacketTypeGuid);
+         configurator.SetDefaultPackageValues(packet, null);
+         var context = (IXYChartPacketDiffGenericSnippetContext)ComponentManager.Singleton.CreateInstance(new Guid("{AD45F34A-13AA-456C-B732-E8F643840CA0}"));
+         context.Packet = packet;
+         var provider = (IDiffGenericSnippetProvider)ComponentManager.Singleton.CreateInstance(new Guid("{84C07BFC-BED5-4439-B57F-FCB454F58679}"));
+
+         IDiffGenericNode tree = provider.GetTree(null, context);
+
+         Assert.Equal(3, tree.ChildNodes.Count);
+         Assert.Equal(new[] { "Curve1" }, tree.ChildNodes[1].ChildNodes.Select(n => n.GetString()).ToArray());
+         Assert.Equal(new[] { "AxisX", "AxisY1" }, tree.ChildNodes[2].ChildNodes.Select(n => n.GetString()).ToArray());
+         Assert.Same(packet, ((IXYChartPacketDiffContentProvider)provider).Packet);
       }
    }
 }

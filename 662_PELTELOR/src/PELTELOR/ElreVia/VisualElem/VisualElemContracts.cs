@@ -1224,7 +1224,7 @@ namespace PELTELOR.ElreVia.VisualElem
         IXYChartPropertiesPacket GetXYCharPacket(PELTELOR.ElreVia.Core.Objects.IObject modifiableObject);
     }
 
-    public interface IXYChartPacketDiffGenericSnippetContext
+    public interface IXYChartPacketDiffGenericSnippetContext : _3S.ElreVia.ProjectCompare.IDiffGenericSnippetContext
     {
         IXYChartPropertiesPacket Packet { get; set; }
         IXYChartPacketDiffGenericContentProvider DiffGenericContentProvider { get; set; }

@@ -44,5 +44,8 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.SnippetContext
         private ITraceMgrVariable[] _variables = null;
         private int _iElemID;
         #endregion
+
+        /// <summary>The compare view that shows the snippet (the host's generic compare sets it).</summary>
+        public _3S.ElreVia.ProjectCompare.IDiffGenericViewer ParentViewer { get; set; }
     }
 }

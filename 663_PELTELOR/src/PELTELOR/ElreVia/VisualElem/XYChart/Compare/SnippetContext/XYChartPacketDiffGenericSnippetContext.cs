@@ -25,5 +25,8 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Compare.SnippetContext
 			get { return  _diffGenericContentProvider; }
 			set { _diffGenericContentProvider = value; }
 		}
+
+		/// <summary>The compare view that shows the snippet (the host's generic compare sets it).</summary>
+		public _3S.ElreVia.ProjectCompare.IDiffGenericViewer ParentViewer { get; set; }
 	}
 }
