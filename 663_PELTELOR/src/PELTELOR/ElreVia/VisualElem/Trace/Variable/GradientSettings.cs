@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
                 colorEnd,
                 0,
                 new Point(0, 0),
-                GradientLookType.LeftRight,
+                GradientLookType.linear,
                 0,
                 0,
                 colorMiddle,
