@@ -225,7 +225,7 @@ namespace PELTELOR.ElreVia.TraceObject
 
         Guid guidPOU { get; }
 
-        bool bGenerateVisuCode { get; }
+        bool bGenerateVisuCode { get; set; }
 
         bool bVisible { get; set; }
 

@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Converter
     }
 
     [TypeGuid("{2C6246A6-4069-4B24-9B40-14DDE46D989A}")]
-    public sealed class ElementConverterRuntimeTraceToTrace : TraceElementConverter, PELTELOR.ElreVia.VisualElem.ElementCreation.IElementConverter
+    public sealed class ElementConverterRuntimeTraceToTrace : TraceElementConverter, PELTELOR.ElreVia.VisualElem.IElementConverter
     {
         #region Public Interface
         protected override string TypeNameToReplace

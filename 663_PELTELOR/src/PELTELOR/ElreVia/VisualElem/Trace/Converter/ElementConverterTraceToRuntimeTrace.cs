@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Converter
     }
 
     [TypeGuid("{F656CC1F-97F5-4B3C-909A-93315CADE675}")]
-    public sealed class ElementConverterTraceToRuntimeTrace : TraceElementConverter, PELTELOR.ElreVia.VisualElem.ElementCreation.IElementConverter
+    public sealed class ElementConverterTraceToRuntimeTrace : TraceElementConverter, PELTELOR.ElreVia.VisualElem.IElementConverter
     {
         #region Public Interface
         protected override string TypeNameToReplace

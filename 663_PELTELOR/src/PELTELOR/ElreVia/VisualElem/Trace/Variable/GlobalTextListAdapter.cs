@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.TextList;
 namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
 {
 	/// <summary>
-	/// Wrapper around the global text list functions of PELTELOR.ElreVia.Utilities.Utilities.
+	/// Wrapper around the global text list functions of PELTELOR.ElreVia.VisualElem.Utilities.
 	/// </summary>
 	internal sealed class GlobalTextListAdapter
 	{
@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
 		
 		internal string AddDefaultText(string stDefaultText)
 		{
-			return Utilities.Utilities.AddTextToGlobalTextList(this._gdApplication,
+			return Utilities.AddTextToGlobalTextList(this._gdApplication,
 			                                                   true // Default Text List
 			                                                   ,
 			                                                   stDefaultText,
@@ -51,7 +51,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
 				bool found = false;
 				string gdAssociatedTextList;
 				Guid defaultTextListGuid
-					= Utilities.Utilities.GetGlobalTextListGuid(this._gdApplication,
+					= Utilities.GetGlobalTextListGuid(this._gdApplication,
 					                                            true // Default Text List
 					                                            ,
 					                                            defaultTextListName,
