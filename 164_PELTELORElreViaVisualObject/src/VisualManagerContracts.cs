@@ -100,6 +100,8 @@ namespace PELTELOR.ElreVia.VisualObject
 	[ReleasedInterface]
 	public interface IVisualManagerObject10 : IVisualManagerObject9
 	{
+		/// <summary>The visual manager's font settings (the editor reads the automatic font size reduction).</summary>
+		PELTELOR.ElreVia.VisualObject.FontSettings.IVisualManagerFontSettings FontSettings { get; }
 	}
 
 	/// <exclude/>

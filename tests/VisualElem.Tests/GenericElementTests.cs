@@ -179,6 +179,7 @@ namespace VisualElem.Tests
       public PELTELOR.ElreVia.VisualObject.IFontDownloadConfig FontDownloadConfig => null;
       public void CreateEmptyFontDownloadConfig() { }
       public PELTELOR.ElreVia.VisualObject.IVisualizationClientInstantiationStorage VisualizationInstantiationStorage => null;
+      public PELTELOR.ElreVia.VisualObject.FontSettings.IVisualManagerFontSettings FontSettings => null;
    }
 
    /// <summary>Test helper: the visualization information of the test's project (666's service is out for now): no
