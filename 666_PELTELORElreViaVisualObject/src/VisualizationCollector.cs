@@ -241,7 +241,7 @@ namespace PELTELOR.ElreVia.VisualObject
                         ? search2.FindVisualization(stName, nProjectHandle, _gdApplication, out nFoundProjectHandle, out gdFound)
                         : search.FindVisualization(stName, out nFoundProjectHandle, out gdFound)))
                     {
-                        yield return new LocalVisualObjectId(nFoundProjectHandle, gdFound);
+                        yield return new VisualizationInstantiation.VisualObjectId(nFoundProjectHandle, gdFound);
                     }
                 }
             }
@@ -271,20 +271,6 @@ namespace PELTELOR.ElreVia.VisualObject
         {
             IMetaObject mo = APEnvironment.ObjectMgr.GetObjectToRead(vr.ProjectHandle, vr.ObjectGuid);
             return mo != null && Utilities.IsDialogVisualization(Utilities.DeriveUsageType(mo));
-        }
-
-        /// <summary>A visualization found by name.</summary>
-        private sealed class LocalVisualObjectId : IVisualObjectId
-        {
-            internal LocalVisualObjectId(int nProjectHandle, Guid gdVisu)
-            {
-                ProjectHandle = nProjectHandle;
-                VisualObject = gdVisu;
-            }
-
-            public int ProjectHandle { get; }
-
-            public Guid VisualObject { get; }
         }
     }
 }

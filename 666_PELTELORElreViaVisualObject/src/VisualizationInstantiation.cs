@@ -344,7 +344,7 @@ namespace PELTELOR.ElreVia.VisualObject
 			}
 
 		/// <summary>A visualization by project and object, equal by both (the dictionaries above are keyed by it).</summary>
-		private class VisualObjectId : IVisualObjectId
+		internal class VisualObjectId : IVisualObjectId
 			{
 			internal VisualObjectId (int nProjectHandle,Guid gdObject)
 				{
