@@ -79,7 +79,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             var dictIdentificationToElem = new Dictionary<Guid, IVisualElem>();
             // Identification is used as a dictionary key. A duplicate id among the elements makes
             // Add throw, and the indexer below throws if a referencing id is missing.
-            foreach (var elem in Utilities.GetElementListFlatIfPossible((IVisualObject)_moVisu.Object))
+            foreach (IVisualElem elem in Utilities.GetElementListFlatIfPossible((IVisualObject)_moVisu.Object))
             {
                 dictIdentificationToElem.Add(elem.Identification, elem);
             }
