@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualEditor.Frameselection;
@@ -49,13 +50,12 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// </summary>
 		private void PerformResizeOfFrameAndUpdateScalingValue(FrameSelectionEditor dlg, IVisualElem6 frame)
 		{
-			foreach (IVisualFrameReference reference in dlg.SelectedVisualizations)
-			{
-				List<IUndoableAction> actions = new List<IUndoableAction>();
-				ResizeFrameToVisualization(frame, reference.ReferencedVisualization, actions);
-				PerformUndoActions(actions, false);
+			IVisualFrameReference first = dlg.SelectedVisualizations.FirstOrDefault();
+			if (first == null)
 				return;
-			}
+			List<IUndoableAction> actions = new List<IUndoableAction>();
+			ResizeFrameToVisualization(frame, first.ReferencedVisualization, actions);
+			PerformUndoActions(actions, false);
 		}
 
 		private List<IVisualElem> SelectedResizableFrames()
