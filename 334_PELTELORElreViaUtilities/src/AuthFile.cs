@@ -181,6 +181,11 @@ namespace PELTELOR.ElreVia.Utilities
          File.WriteAllText(stPath, stContents);
       }
 
+      public static void AppendAllText(string stPath, string stContents)
+      {
+         File.AppendAllText(stPath, stContents);
+      }
+
       public static void WriteAllLines(string stPath, System.Collections.Generic.IEnumerable<string> contents)
       {
          File.WriteAllLines(stPath, contents);

@@ -431,7 +431,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			List<IVisualizationProfile> active = new List<IVisualizationProfile>();
 
 			// order in list, is the same of available list of the control, the new active element has to be the first
-			if(newActive != null && newActive.Active)
+			if(newActive != null && ((IVisualizationExtension)newActive).Active)
 				active.Add(newActive);
 
 			if (_activeExtensions != null)
@@ -443,7 +443,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 					// extension, when present and Active, stays first in the list.
 					if (oldActive == null || elem.CalculateCompatibilityId() != oldActive.CalculateCompatibilityId()) // add old active profile if not replaced
 					{
-						if(elem.Active)
+						if(((IVisualizationExtension)elem).Active)
 							active.Add(elem);
 					}
 				}

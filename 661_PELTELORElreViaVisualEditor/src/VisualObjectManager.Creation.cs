@@ -6,7 +6,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 {
 	// In no part: written from its callers (the view's element creation by mouse, by drag and drop and for its
 	// dummy element, and the element added by name in CommonActions). An element is created by the element factory
-	// from the repository's identification, with the toolbox item's sub element.
+	// from the repository's identification, with the toolbox item's sub element. Also the empty group of the
+	// grouping (GroupingHelper).
 	internal partial class VisualObjectManager
 	{
 		/// <summary>Creates the element a toolbox item stands for.</summary>
@@ -15,6 +16,19 @@ namespace PELTELOR.ElreVia.VisualEditor
 		{
 			return new VisualElemFactory().Create(item.ElementIdentification, stElemIdentifier, nId, context, bInitByDefault,
 				item.SubElementName, hotkeysProvider, hotkeysConfig);
+		}
+
+		/// <summary>
+		/// Creates the empty group that the grouping of elements fills (GroupingHelper): the installed element named
+		/// "Group", initialized as a new element; null where no group element is installed.
+		/// </summary>
+		internal IVisualElem5 CreateGroupElement(IVisualElemEditiorContext context, string stElemIdentifier, int nId,
+			IAvailableHotkeysProvider hotkeysProvider, IHotkeysConfiguration hotkeysConfig)
+		{
+			IVisualElementIdentification group = FindVisualElementIdentification("Group");
+			if (group == null)
+				return null;
+			return new VisualElemFactory().Create(group, stElemIdentifier, nId, context, true, null, hotkeysProvider, hotkeysConfig) as IVisualElem5;
 		}
 
 		/// <summary>The installed element of the given type and name, or null.</summary>

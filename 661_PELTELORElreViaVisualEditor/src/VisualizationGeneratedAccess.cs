@@ -6,6 +6,7 @@ using System.Text;
 
 using PELTELOR.ElreVia;
 using Core = PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using CoConvIEC = PELTELOR.ElreVia.ConvertedIECCode;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisualElemRepository;
@@ -377,7 +378,7 @@ namespace PELTELOR.ElreVia.VisualEditor
         {
             switch (usage)
             {
-                case VisualizationGeneratedUsageType.Runtime:
+                case VisualizationGeneratedUsageType.IntegratedVisualization:
                     // Use active profile and potentially the active extension profiles. Don't use any overlaid profiles.
                     if (((IVisualizationProfileManager)APEnvironment.VisualProfileMgr).ActiveProfile == null)
                     {
@@ -401,7 +402,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                     if (_profileToUse == null)
                     {
                         // active profile cannot be used, try to find any profile with the ability to support offline painting
-                        IVisualizationProfile2 profile = (IVisualizationProfile2)((IVisualizationProfileManager3)APEnvironment.VisualProfileMgr).FindOldestProfileWithFeature(VisualizationProfileFeatures.OfflinePainting);
+                        IVisualizationProfile2 profile = (IVisualizationProfile2)((IVisualizationProfileManager3)APEnvironment.VisualProfileMgr).FindOldestProfileWithFeature(VisualizationProfileFeatures.EditingWithoutRuntime);
                         if (profile != null && IsProfileSupportingOfflinePainting(profile))
                         {
                             _profileToUse = profile;

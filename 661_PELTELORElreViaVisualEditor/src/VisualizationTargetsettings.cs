@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.VisualEditor
         {
             string[] astPath = stPath.Split('\\');
             ITargetSection parent = null;
-            ITargetSectionList child = _ts.Sections;
+            ITargetSectionCollection child = _ts.Sections;
             int i = 0;
             // Walks all segments except the last. After the loop, parent is the section for the
             // second-to-last segment.

@@ -97,6 +97,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository
    {
       /// <summary>The assembly converted from the content's elements, if the profile uses converted code.</summary>
       string ContentAssembly { get; }
+
+      /// <summary>How the content's elements are drawn (665's content holds it; the visual editor's offline painting asks for it).</summary>
+      RepositoryDrawingMode DrawingMode { get; }
    }
 
    /// <summary>

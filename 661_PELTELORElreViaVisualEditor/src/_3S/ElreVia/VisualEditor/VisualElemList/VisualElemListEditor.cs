@@ -265,7 +265,7 @@ namespace PELTELOR.ElreVia.VisualEditor.VisualElemList
                 try
                 {
                     _treeTableView.BeginUpdate();
-                    ListView.ColumnHeaderCollection columns = _treeTableView.Columns;
+                    System.Collections.Generic.IList<ColumnHeader> columns = _treeTableView.Columns;
                     // The stored array may be longer or shorter than the column count. Only the
                     // common prefix is applied, and any extra columns keep their width.
                     for (int i = 0; i < Math.Min(columns.Count, _nColumnWidths.Length); i++)
@@ -283,7 +283,7 @@ namespace PELTELOR.ElreVia.VisualEditor.VisualElemList
                 // With no stored widths, the first and last columns get 200 and the rest 50. For
                 // example, nine columns give 200, then seven times 50, then 200. These defaults
                 // are saved, so the next call takes the stored path.
-                ListView.ColumnHeaderCollection columns = _treeTableView.Columns;
+                System.Collections.Generic.IList<ColumnHeader> columns = _treeTableView.Columns;
                 for (int i = 0; i < columns.Count; i++)
                 {
                     if (i == 0 ||
@@ -305,7 +305,7 @@ namespace PELTELOR.ElreVia.VisualEditor.VisualElemList
         /// </summary>
         private void SetColumnWidths()
         {
-            ListView.ColumnHeaderCollection columns = _treeTableView.Columns;
+            System.Collections.Generic.IList<ColumnHeader> columns = _treeTableView.Columns;
             // The array is reallocated to the current column count, so the saved array matches the
             // columns at the time of saving.
             _nColumnWidths = new int[columns.Count];
