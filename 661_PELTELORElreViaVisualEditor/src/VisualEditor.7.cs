@@ -831,7 +831,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 							{
 								IVisualSourcePosition9 pos9 = (IVisualSourcePosition9)pos;
 								pos9.SetTypeNodeId(typeNode.IdNumber);
-								if (nodes[0].Item.Type == PropertyViewType.ConstantOrExpressionSub)
+								if (nodes[0].Item.Type == PropertyViewType.Expression) // the expression row below a constant (663's property tree)
 								{
 									pos9.IsSubValue = true;
 								}

@@ -31,4 +31,10 @@ namespace PELTELOR.ElreVia.VisualEditor
 	{
 		internal const int Current = 1;
 	}
+
+	/// <summary>The column in which an editor of the property view begins (the background editor's image editor): the value column.</summary>
+	internal static class PropertyViewEditorStyle
+	{
+		internal const int Default = CodeEditPosition.Current;
+	}
 }

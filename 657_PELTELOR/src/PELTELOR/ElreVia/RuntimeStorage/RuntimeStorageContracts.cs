@@ -20,6 +20,8 @@ namespace PELTELOR.ElreVia.RuntimeStorage
         interval = 1,
         CycleTime = 1,
         ETrendRecording_Cyclic = 1,
+        // Not recording: the mode the trend element's editor (661) gives a recording it creates.
+        Stop = 2,
     }
 
     /// <summary>The unit of a recording interval (663 reads a combo box index + 1).</summary>

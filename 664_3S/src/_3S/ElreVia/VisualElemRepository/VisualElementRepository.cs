@@ -33,6 +33,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		// Another version's names, and the drawing from an SVG image (665).
 		ConvertedCode = ConvertedIecCode,
 		Svg = 10950,
+		// Drawn from the element's images alone (661's generated access asks for it).
+		ImageListOnly = 10951,
 		}
 	#endregion
 
