@@ -85,6 +85,10 @@ namespace PELTELOR.ElreVia.VisuGenerated
 
     public interface IEventQueue
     {
+        /// <summary>Queues an event of the editor for the visualization (the integrated visualization's online state posts
+        /// its monitoring, invalidation and input events): its tag and parameters, the client, the rectangle to redraw and
+        /// the additional data with its size.</summary>
+        void PostEvent(uint dwTag, uint dwParam1, uint dwParam2, uint dwClientId, IVisuStructSimpleRectangle rect, short[] additionalData, int additionalSize, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
     }
 
     /// <summary>The interface variables of a dialog with their values (the visual editor's integrated visualization).</summary>
@@ -110,6 +114,8 @@ namespace PELTELOR.ElreVia.VisuGenerated
         void OpenDialog(IVisualisationDialogIEC dialog, IVisuStructClientData clientData, bool bModal, IVisuStructSimpleRectangle position, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
         /// <summary>Opens the dialog and, after the results the list's flags name, writes its outputs to the list's variables.</summary>
         void OpenDialog2(IVisualisationDialogIEC dialog, IVisuStructClientData clientData, bool bModal, IVisuStructSimpleRectangle position, IVisuStructDialogOutputInfoList outputInfoList, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
+        /// <summary>Makes the dialog known to the manager (the integrated visualization registers the dialogs it created).</summary>
+        void RegisterDialog(IVisualisationDialogIEC dialog, PELTELOR.ElreVia.ConvertedIECCode.IGlobalContext globalContext);
     }
 
     /// <summary>A dialog manager that opens a dialog with flags and the element it was opened from (the input actions ask for it).</summary>
@@ -313,6 +319,17 @@ namespace PELTELOR.ElreVia.VisuGenerated
     /// <summary>The arguments of <see cref="LogMessageEventHandler"/>.</summary>
     public class LogMessageEventArgs : EventArgs
     {
+        public LogMessageEventArgs(string stLogMessage, int iClassId)
+        {
+            LogMessage = stLogMessage;
+            ClassId = iClassId;
+        }
+
+        /// <summary>The text the visualization logged.</summary>
+        public string LogMessage { get; private set; }
+
+        /// <summary>The log class of the message (1 information, 2 warning, 4 and 8 errors, as the editor maps them).</summary>
+        public int ClassId { get; private set; }
     }
 }
 

@@ -1077,24 +1077,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 			return GetSurroundingRect((IEnumerable)elems);
 		}
 
-		/// <summary>
-		/// Returns the angle of the visual element.
-		/// </summary>
-		/// <param name="elem">the visual element</param>
-		/// <returns>the angle</returns>
-		internal static int GetElemAngle(IVisualElem elem)
-		{
-			// Prefers the static-position angle and falls back to the plain angle member when the
-			// first is zero, negative or missing.
-			int iAngle = Convert.ToInt32((elem.GetVisualElemMember("m_StaticPosition.m_iAngle") as IVisualElemMember)?.Value ?? 0);
-			if (iAngle <= 0)
-			{
-				 iAngle = Convert.ToInt32((elem.GetVisualElemMember("m_iAngle") as IVisualElemMember)?.Value ?? 0);
-			}
-
-			return iAngle;
-		}
-
 		private static Rectangle GetSurroundingRect(IEnumerable elems)
 		{
 			Debug.Assert(elems != null);
@@ -1348,34 +1330,6 @@ namespace PELTELOR.ElreVia.VisualEditor
 			// not yet recorded in htElementIds, and on every element being recorded exactly once.
 			htElementIds.Add(visualElem6.Id, null);
 			return bChanged;
-		}
-
-		internal static bool IsCompilerDefineSet(string compilerDefine, int projectHandle, Guid objectGuid)
-		{
-			IBuildProperty buildProp =
-				APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, objectGuid).GetProperty(
-					APEnvironment.BuildPropertyTypeGuid) as IBuildProperty;
-			if (buildProp != null)
-			{
-				bool bIsSet = false;
-				// Defines are lowercased, split on commas and trimmed before a case-insensitive
-				// comparison. For example, "A, Overlay ,B" matches "overlay".
-				string[] split = buildProp.CompilerDefines.ToString().ToLowerInvariant().Split(',');
-				if (split != null && split.Length > 0)
-				{
-					int index = 0;
-					while (index < split.Length && !bIsSet)
-					{
-						bIsSet = split[index].Trim().Equals(compilerDefine, StringComparison.OrdinalIgnoreCase);
-						if (!bIsSet)
-						{
-							index++;
-						}
-					}
-				}
-				return bIsSet;
-			}
-			return false;
 		}
 
 		internal static bool GetNoPoolObjectsProjectSpecific(int iProjectHandle, bool bUseProjectHandle)

@@ -1464,7 +1464,7 @@ namespace PELTELOR.ElreVia.VisualEditor.BrowserOnlineMode
 						return Severity.Information;
 						
 					case WBILogSeverity.Debug:
-						return Severity.Debug;
+						return Severity.Text;
 						
 					case WBILogSeverity.Warning:
 						return Severity.Warning;

@@ -19,6 +19,7 @@ using Microsoft.Web.WebView2.WinForms;
 using Newtonsoft.Json;
 
 using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.DeviceObject;

@@ -347,14 +347,14 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
                                 genericAccess.SetErrorState(errorCode);
                             }
                         }
-                        else if (tclassActual == TypeClass.Duration || tclassActual == TypeClass.Date
+                        else if (tclassActual == TypeClass.Time || tclassActual == TypeClass.Date
                           || tclassActual == TypeClass.DateAndTime)
                         {
                             retStr = _converterToIEC.GetLiteralText(varValue, TypeClass.TimeOfDay);
                         }
                         else if (tclassActual == TypeClass.LDate || tclassActual == TypeClass.LDateAndTime || tclassActual == TypeClass.LTimeOfDay)
                         {
-                            retStr = _converterToIEC.GetLiteralText(varValue, TypeClass.LDuration);
+                            retStr = _converterToIEC.GetLiteralText(varValue, TypeClass.LTime);
                         }
                         else
                             retStr = _converterToIEC.GetLiteralText(varValue, tclassActual);
@@ -477,7 +477,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
 
             object onlValue = null;
             DateTime dtValue = DateTime.MinValue;
-            Operator signOp = Operator.OP_UNKNOWN;
+            Operator signOp = Operator.None;
             bool bHasFailed = false;
 
             IScanner7 scanner7 = scanner as IScanner7;
@@ -508,20 +508,20 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
                     }
                     break;
 
-                case TokenType.TIME:
-                    if (typeInfo.Class == TypeClass.Duration)
+                case TokenType.DURATION:
+                    if (typeInfo.Class == TypeClass.Time)
                     {
                         uint treal = 0;
-                        scanner.GetDuration(token, ref treal, out bHasFailed);
+                        scanner.GetDuration(token, out treal, out bHasFailed);
                         onlValue = treal;
                     }
                     break;
 
-                case TokenType.LTIME:
-                    if (typeInfo.Class == TypeClass.LDuration)
+                case TokenType.LDURATION:
+                    if (typeInfo.Class == TypeClass.LTime)
                     {
                         ulong treal = 0;
-                        scanner.GetLDuration(token, ref treal, out bHasFailed);
+                        scanner.GetLDuration(token, out treal, out bHasFailed);
                         onlValue = treal;
                     }
                     break;
@@ -529,7 +529,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
                 case TokenType.INTEGER:
                     ulong intValue = 0;
                     bool bIntOverflow;
-                    scanner.GetInteger(token, ref intValue, out bIntOverflow, out signOp, out bHasFailed);
+                    scanner.GetInteger(token, out intValue, out bIntOverflow, out signOp, out bHasFailed);
                     // 1.0 is a REAL (it matters), so 1 is stored as ulong instead of ulong/bool
                     // However, in case of a REAL Expression, an integer may be converted to REAL
                     if (typeInfo.Integer)
@@ -543,7 +543,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
                     {
                         double dbl = 0.0;
                         double ldbl = 0.0; ;
-                        scanner.GetReal(token, ref dbl, out ldbl, out signOp, out bHasFailed);
+                        scanner.GetReal(token, out dbl, out signOp, out bHasFailed);
                         // 1.0 is a REAL (it matters), so 1.0 is stored as double/ldouble instead of ulong/bool
                         onlValue = dbl;
                     }
@@ -557,7 +557,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
                     }
                     break;
 
-                case TokenType.LDATE:
+                case TokenType.CCLDate:
                     // The L-date and L-time types can only be parsed when the scanner implements
                     // IScanner7; otherwise they yield null.
                     if (typeInfo.Class == TypeClass.LDate && scanner7 != null)
@@ -567,7 +567,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
                         onlValue = dwdt;
                     }
                     break;
-                case TokenType.LDATE_AND_TIME:
+                case TokenType.CCLDateAndTime:
                     if (typeInfo.Class == TypeClass.LDateAndTime && scanner7 != null)
                     {
                         Int64 dwdt = 0L;
@@ -575,7 +575,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
                         onlValue = dwdt;
                     }
                     break;
-                case TokenType.LTIME_OF_DAY:
+                case TokenType.CCLTimeOfDay:
                     if (typeInfo.Class == TypeClass.LTimeOfDay && scanner7 != null)
                     {
                         Int64 dwdt = 0L;
@@ -644,7 +644,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
                 Int64 sinceUtcOffsetInSec = (dt.Ticks - TICKS_1_1_1970) / _100NANO_INTERVALS_PER_SECOND;
                 bRetVal = min <= sinceUtcOffsetInSec && sinceUtcOffsetInSec <= max;
             }
-            else if (TypeClass.Duration == tclassActual)
+            else if (TypeClass.Time == tclassActual)
             {
                 UInt32 duration = Convert.ToUInt32(valueToWrite);
                 bRetVal = min <= duration && duration <= max;
@@ -657,7 +657,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
                 Int64 sinceMidnightInMicroSec = dt.Ticks / _100NANO_INTERVALS_PER_MICROSECOND;
                 bRetVal = min <= sinceMidnightInMicroSec && sinceMidnightInMicroSec <= max;
             }
-            else if (TypeClass.LDuration == tclassActual)
+            else if (TypeClass.LTime == tclassActual)
             {
                 UInt64 duration = Convert.ToUInt64(valueToWrite);
                 // The ulong is converted to double for the comparison, so values above 2^53 lose
@@ -819,7 +819,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
                 // The VisuElems version decides which cache gets refreshed: 3.5.11 and later fill
                 // the LINT list, older versions fill the INT list. Only the refreshed cache
                 // matches the list just counted.
-                if (Utilities.Utilities.GetCurrentVisuElemsVersion() >= new Version(3, 5, 11, 0))
+                if (Utilities.GetCurrentVisuElemsVersion() >= new Version(3, 5, 11, 0))
                 {
                     _idListLINT = new List<long>();
                     for (int i = 0; i < textList.Count; i++)
@@ -903,7 +903,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
             // second. Unlike the other converters there is no range check, so a result outside the
             // DateTime range makes the constructor throw ArgumentOutOfRangeException.
             long liTimestampUINT64 = dwTimestampUtc * _100NANO_INTERVALS_PER_SECOND;
-            if (Utilities.Utilities.GetCurrentVisuElemBaseVersion() >= new Version(3, 5, 17, 0))
+            if (Utilities.GetCurrentVisuElemBaseVersion() >= new Version(3, 5, 17, 0))
             {
                 liTimestampUINT64 = dwTimestampUtc / 100;
             }
@@ -963,19 +963,19 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
 
                 FontStyle fontStyle = FontStyle.Regular;
 
-                if ((dwFlags & FontStyleFlags.BOLD) != 0)
+                if ((dwFlags & FontStyleFlags.Bold) != 0)
                 {
                     fontStyle |= FontStyle.Bold;
                 }
-                if ((dwFlags & FontStyleFlags.ITALIC) != 0)
+                if ((dwFlags & FontStyleFlags.Italic) != 0)
                 {
                     fontStyle |= FontStyle.Italic;
                 }
-                if ((dwFlags & FontStyleFlags.STRIKEOUT) != 0)
+                if ((dwFlags & FontStyleFlags.Strikeout) != 0)
                 {
                     fontStyle |= FontStyle.Strikeout;
                 }
-                if ((dwFlags & FontStyleFlags.UNDERLINE) != 0)
+                if ((dwFlags & FontStyleFlags.Underline) != 0)
                 {
                     fontStyle |= FontStyle.Underline;
                 }
@@ -1077,7 +1077,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
             {
                 // first, assume it is a text list
                 int projectHandle = APEnvironment.Engine.Projects.PrimaryProject.Handle;
-                IEnumerable<IMetaObjectStub> stubs = Utilities.Utilities.FindObjectsByType(projectHandle, typeof(ITextListObject2));
+                IEnumerable<IMetaObjectStub> stubs = Utilities.FindObjectsByType(projectHandle, typeof(ITextListObject2));
                 // There is no break, so when several text lists share the name, the last one found
                 // wins.
                 foreach (IMetaObjectStub stub in stubs)
@@ -1092,7 +1092,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
                     // assume it is a text list container and check whether any contained list has
                     // this name, also assume that the container might be an enumeration text list
                     // container
-                    IEnumerable<IMetaObjectStub> containerStubs = Utilities.Utilities.FindObjectsByType(projectHandle,
+                    IEnumerable<IMetaObjectStub> containerStubs = Utilities.FindObjectsByType(projectHandle,
                       typeof(ITextListObjectContainer));
                     foreach (IMetaObjectStub containerStub in containerStubs)
                     {

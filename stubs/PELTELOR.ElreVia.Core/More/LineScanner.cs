@@ -155,6 +155,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The literal tokens the visual object's data sources (666) keep from replacement that no member above stands for;
       // no file gives their number.
       UnsignedIntegerLiteral = 14000, WCharLiteral = 14001, ValueLiteral = 14002, MultiBitLiteral = 14003, BitLiteral = 14004,
+      // The sign of a negative literal, which the visual editor's integrated visualization (661) reads before the literal;
+      // no file gives its number.
+      NEGATIVE = 15350,
    }
 
    /// <summary>

@@ -24,10 +24,15 @@ namespace PELTELOR.ELREVIA.WebBrowserIntegration
    public interface IWBIWebBrowser
    {
       void Reload();
+
+      /// <summary>The browser's own control (the keyboard handler sends it the window messages of the keys).</summary>
+      object WrappedObject { get; }
    }
 
    public interface IWBIChromiumWebBrowser : IWBIWebBrowser
    {
+      /// <summary>The control the browser shows in (the online mode docks it in the editor).</summary>
+      System.Windows.Forms.Control Control { get; }
       IWBIResourceHandlerFactory ResourceHandlerFactory { get; set; }
       IWBIDisplayHandler DisplayHandler { get; set; }
       IWBIKeyboardHandler KeyboardHandler { get; set; }
@@ -105,6 +110,14 @@ namespace PELTELOR.ELREVIA.WebBrowserIntegration
       public IDictionary<string, string> Headers { get; private set; }
       public Stream Stream { get; set; }
       public bool AutoDisposeStream { get; set; }
+
+      /// <summary>The MIME type of a file extension (".png", "js"); application/octet-stream where none is known.</summary>
+      public static string GetMimeType(string extension)
+      {
+         if (string.IsNullOrEmpty(extension))
+            return "application/octet-stream";
+         return System.Web.MimeMapping.GetMimeMapping("file." + extension.TrimStart('.'));
+      }
 
       /// <summary>True when the handler takes the request; it calls the callback once the response is filled in.</summary>
       public abstract bool ProcessRequestAsync(IWBIRequest request, IWBICallback callback);
