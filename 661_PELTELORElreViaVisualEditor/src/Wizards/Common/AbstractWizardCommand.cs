@@ -214,7 +214,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.Common
                 if (animatedTextElementCreator != null)
                     animatedTextElementCreator.TextVariableExpression = stVariableToWrite;
 
-                IInputActions onMouseClickInputActions = visualElemCreator.GetInputActions("OnMouseClick");
+                List<IInputActionCreator> onMouseClickInputActions = visualElemCreator.GetInputActions("OnMouseClick");
 
                 // A direct cast, so the action factory must return a write-variable creator for
                 // this name.
@@ -398,7 +398,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.Common
         {
             IVisualElem visualElem = null;
             IVisualElemCreator visualElemCreator = VisualElemCreatorFactory.CreateInstance("VisuFbGroupBox");
-            PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.IGroupBoxCreator groupBoxCreator = (PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.IGroupBoxCreator)visualElemCreator;
+            PELTELOR.ElreVia.VisualElem.IGroupBoxCreator groupBoxCreator = (PELTELOR.ElreVia.VisualElem.IGroupBoxCreator)visualElemCreator;
             Rectangle position = new Rectangle(posPoint, elementSize);
             if (groupBoxCreator != null)
             {

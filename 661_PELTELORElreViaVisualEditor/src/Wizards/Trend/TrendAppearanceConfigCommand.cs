@@ -87,7 +87,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trend
                     packetConstantId,
                     nProjectHandle,
                     moVisu.ObjectGuid,
-                    ETraceMgrPacketConsumer.Trend,
+                    ETraceMgrPacketConsumer.TrendRecording,
                     selectedElementToConfigure);
             }
             else
@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trend
                     packetConstantId,
                     nProjectHandle,
                     moVisu.ObjectGuid,
-                    ETraceMgrPacketConsumer.Trend);
+                    ETraceMgrPacketConsumer.TrendRecording);
             }
 
             return dialog;

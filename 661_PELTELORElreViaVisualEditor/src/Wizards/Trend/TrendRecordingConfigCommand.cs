@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trend
                         // Without a recording name or a resolved application nothing is opened.
                         if (!string.IsNullOrEmpty(stTrend) && applicationObject != null)
                         {
-                            List<IMetaObjectStub> allTrendsOfProject = APEnvironment.ObjectMgrUtilities.GetAllMetaObjectStubs(visuMetaObject.ProjectHandle, typeof(ITrendRecordingObject2));
+                            List<IMetaObjectStub> allTrendsOfProject = APEnvironment.ObjectMgrUtilities.GetAllMetaObjectStubs(visuMetaObject.ProjectHandle, typeof(PELTELOR.ElreVia.RuntimeStorage.ITrendRecordingObject2));
                             if (allTrendsOfProject != null)
                             {
                                 IMetaObjectStub trend = null;

@@ -458,7 +458,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trend
 				elementPosition = CalculateElementPosition(tcegi, TIMESELECTOR_DEFAULT_WIDTH, trendPosition);
                 if (timeSelctorCreator2 != null)
                 {
-                    timeSelctorCreator2.Orientation = EElementOrientation.eEO_Vertical;
+                    timeSelctorCreator2.Orientation = EElementOrientation.Vertical;
                 }
 			}
 			else

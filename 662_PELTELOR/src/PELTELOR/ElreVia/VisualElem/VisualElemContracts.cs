@@ -197,6 +197,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IAnimatedElementCreator
     {
+        /// <summary>The expression that deactivates the element's inputs (663's creators hold it; the editor's wizards set it).</summary>
+        string DeactivateInputsExpression { get; set; }
     }
 
     public interface IAnimatedFilledElementCreator
@@ -209,6 +211,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IAnimatedTextElementCreator
     {
+        /// <summary>The variable whose value the element's text shows (663's creators hold it; the editor's wizards set it).</summary>
+        string TextVariableExpression { get; set; }
     }
 
     /// <summary>The application an element's data lives in (663's ApplicationConfigurationEvaluator holds it; the trace and XY chart editors, 666 and 661 ask).</summary>
@@ -286,6 +290,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IAttachedElementSupportingElementCreator
     {
+        /// <summary>The instance name of the element this one is attached to (663's creators hold it; the trend wizard sets it).</summary>
+        string AttachedElementInstanceName { get; set; }
     }
 
     public interface IAvailableInputEvent
@@ -421,6 +427,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IBooleanElementCreator
     {
+        /// <summary>The boolean variable the element shows (663's creators hold it; the editor's wizards set it).</summary>
+        string Variable { get; set; }
     }
 
     public interface IBorderedElementCreator
@@ -445,10 +453,17 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface ICheckboxCreator
     {
+        /// <summary>The boolean variable the checkbox shows and sets.</summary>
+        string Variable { get; set; }
+
+        /// <summary>The checkbox's text.</summary>
+        string Text { get; set; }
     }
 
     public interface ICheckboxCreator2 : ICheckboxCreator
     {
+        /// <summary>The checkbox's position (663's CheckboxCreator holds it; the editor's wizards set it).</summary>
+        System.Drawing.Rectangle Position { get; set; }
     }
 
     public interface IClientObjectConfiguration
@@ -543,6 +558,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IComplexInputCreatorFactory
     {
+        /// <summary>A new creator of the complex input of that type name (Visu_ToggleInput, Visu_TapInput); other names are refused.</summary>
+        IComplexInputCreator CreateInstance(string stComplexInputTypeName);
     }
 
     public interface IComplexInputsProvider
@@ -564,8 +581,11 @@ namespace PELTELOR.ElreVia.VisualElem
         void Replace(int nPositionOffset, int nLength, string stReplacement, IVisualElemMemberProvider visualElemMemberProvider, Guid guidOwningObject, ITypeNode typeNode, long lTypeNodeId, ITypeNodeTree typeNodeTree);
     }
 
-    public interface IConfigurationDialog
+    /// <summary>A configuration dialog of an element's packet (the trace and trace appearance dialogs); disposed after use.</summary>
+    public interface IConfigurationDialog : IDisposable
     {
+        /// <summary>Shows the dialog and stores its position (the editor's configuration commands show it so).</summary>
+        DialogResult ShowDialogAndStorePosition();
     }
 
     /// <summary>A configuration dialog that hands back the packet it edited (the editor takes it over on OK).</summary>
@@ -660,7 +680,8 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface ITraceConfigDialog4 : ITraceConfigDialog3
+    /// <summary>The trace configuration dialog is the editor's configuration dialog of a trace element (663's TraceConfigDialog hands back the packet it edited).</summary>
+    public interface ITraceConfigDialog4 : ITraceConfigDialog3, IConfigurationDialog2
     {
         /// <summary>Shows the dialog over its owner (the editor view).</summary>
         DialogResult ShowDialogAndStorePosition(IWin32Window owner);

@@ -7,6 +7,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trace
 	using System.Windows.Forms;
 	using VisualElem;
 	using PELTELOR.ElreVia.Core.Objects;
+	using APEnvironment = PELTELOR.ElreVia.VisualEditor.APEnvironment;
 
 
 	/// <summary>
