@@ -44,9 +44,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 		}
 
 		/// <summary>
-		/// After the visualizations of a frame just added were chosen: the frame takes the size of the first chosen one.
-		/// The update of the frame's scaling value after the selection (CheckForUpdateOfScalingValue) is not written:
-		/// no code gives which scaling the frame takes.
+		/// After the visualizations of a frame just added were chosen: the frame takes the size of the first chosen one
+		/// (painted at scale 1, so its scaling needs no update).
 		/// </summary>
 		private void PerformResizeOfFrameAndUpdateScalingValue(FrameSelectionEditor dlg, IVisualElem6 frame)
 		{
@@ -77,12 +76,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// </summary>
 		private void ResizeFrameToVisualization(IVisualElem frame, string stVisualization, List<IUndoableAction> actions)
 		{
-			int nVisuProjectHandle;
-			Guid gdVisu;
-			if (string.IsNullOrEmpty(stVisualization) || !APEnvironment.CreateVisualizationAlgorithmHelper().FindVisualization(
-					stVisualization, _metaObject.ProjectHandle, _metaObject.ParentObjectGuid, out nVisuProjectHandle, out gdVisu))
-				return;
-			IVisualObject vo = APEnvironment.ObjectMgr.GetObjectToRead(nVisuProjectHandle, gdVisu).Object as IVisualObject;
+			IVisualObject vo = FindReferencedVisualObject(stVisualization);
 			if (vo == null)
 				return;
 
@@ -105,6 +99,34 @@ namespace PELTELOR.ElreVia.VisualEditor
 			InvalidateCachedPaintCommands(frame);
 			if (positionBefore != null)
 				actions.Add(new ModifyVisualElemPositionAction(this, FindElementId(frame), positionBefore, undoRedo.CreatePositionInfoObject()));
+		}
+
+		/// <summary>The visual object of a visualization a frame references by name; null when it is not found.</summary>
+		private IVisualObject FindReferencedVisualObject(string stVisualization)
+		{
+			int nVisuProjectHandle;
+			Guid gdVisu;
+			if (string.IsNullOrEmpty(stVisualization) || !APEnvironment.CreateVisualizationAlgorithmHelper().FindVisualization(
+					stVisualization, _metaObject.ProjectHandle, _metaObject.ParentObjectGuid, out nVisuProjectHandle, out gdVisu))
+				return null;
+			return APEnvironment.ObjectMgr.GetObjectToRead(nVisuProjectHandle, gdVisu).Object as IVisualObject;
+		}
+
+		/// <summary>
+		/// After the visualizations of a tab control just added were chosen (it keeps its size): when one of them is
+		/// larger than the tab control's content, its scaling (ISOTROPIC_TYPE) becomes isotropic, so that each is shown
+		/// whole with its proportions; as one undo step.
+		/// </summary>
+		private void CheckForUpdateOfScalingValue(FrameSelectionEditor dlg, IVisualElem6 tabControl)
+		{
+			Rectangle rContent = new ScaledPainter.ScalingInfo(tabControl, _offlineRenderer.ScaledElementPropertiesCache[tabControl]).ElementRectangle;
+			bool bTooLarge = dlg.SelectedVisualizations.Select(reference => FindReferencedVisualObject(reference.ReferencedVisualization))
+				.Any(vo => vo != null && (vo.Size.Width > rContent.Width || vo.Size.Height > rContent.Height));
+			IVisualElemMember member = tabControl.GetVisualElemMember(ISOTROPIC_TYPE);
+			if (!bTooLarge || (member != null && "ISOTROPIC".Equals(Convert.ToString(member.Value))))
+				return;
+			PerformUndoActions(new IUndoableAction[]
+				{ new DnD.ModifyVisualElemPropertiesAction(this, tabControl, new[] { ISOTROPIC_TYPE }, new[] { "ISOTROPIC" }) }, true);
 		}
 
 		/// <summary>

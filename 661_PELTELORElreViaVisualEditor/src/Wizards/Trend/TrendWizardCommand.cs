@@ -436,7 +436,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trend
 			}
 			dateRangeSelctorCreator.Position = elementPosition;
 			// Set Timeresolution to seconds
-			dateRangeSelctorCreator.Resolution = VisuEnumResolution.e_RESOLUTION_Second;
+			dateRangeSelctorCreator.Resolution = VisuEnumResolution.MICROSECONDS; // the unit of the zoom times (1 s to 30 min)
 
 			// Set the instance names
 			dateRangeSelctorCreator.AttachedElementInstanceName = stTrendInstanceName;
@@ -470,7 +470,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.Trend
 			// Set Caption
 			timeSelctorCreator.Text = "Zoom:";
 			// Set Timeresolution to seconds
-			timeSelctorCreator.Resolution = VisuEnumResolution.e_RESOLUTION_Second;
+			timeSelctorCreator.Resolution = VisuEnumResolution.MICROSECONDS; // the unit of the zoom times (1 s to 30 min)
             // Set the times
 			timeSelctorCreator.Times = new long[] { 1000000L, 10000000L, 30000000L, 60000000L, 600000000L, 1800000000L };
 			// Set the instance names
