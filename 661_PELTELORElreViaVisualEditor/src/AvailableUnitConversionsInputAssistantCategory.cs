@@ -78,7 +78,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			if ( this._nProjectHandle != -1
 				&& this._objGuid != Guid.Empty)
 			{
-				IMetaObjectStub mos	= APEnvironment.ObjectMgr.GetObjectToRead(this._nProjectHandle, this._objGuid);
+				IMetaObject mos	= APEnvironment.ObjectMgr.GetObjectToRead(this._nProjectHandle, this._objGuid);
 				// If the stored object is not a unit conversion object, the result is an empty
 				// array.
 				IUnitConversionObject unitConversionObject	= mos.Object as IUnitConversionObject;

@@ -274,7 +274,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
             if (_bVarInOut)
             {
-                return ctExpected.IsEqual(ctTypeToCheck);//inout variables must have exactly same type!
+                return ((ICompiledType2)ctExpected).IsEqual(ctTypeToCheck);//inout variables must have exactly same type!
             }
             else
             {

@@ -177,7 +177,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 		internal void EditorIntelliSenseItemsUsingCategoryCallback(string stAccessPath, out Icon[] icons, out string[] texts, out string[] descriptions, out bool bIncludeKeywordsIfAppropriate)
         {
             InputAssistantUtilitiesForTypeMatch tmp = new InputAssistantUtilitiesForTypeMatch(ProjectHandle, ObjectGuid, _inputAssistentCategories);
-            tmp.GeneralIntellisenseCallbackHelperForSpecificCategory(stAccessPath, out icons, out texts, out descriptions, out bIncludeKeywordsIfAppropriate, new InputAssistantUtilities.CallbackVariableMatchTypeData(_stVariableType, _bVarInOut));
+            tmp.GeneralIntellisenseCallbackHelperForSpecificCategory(stAccessPath, out icons, out texts, out descriptions, out bIncludeKeywordsIfAppropriate, new CallbackVariableMatchTypeData(_stVariableType, _bVarInOut));
         }
 	}
 }

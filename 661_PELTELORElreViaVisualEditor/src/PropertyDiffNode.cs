@@ -281,7 +281,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                             // as this node's own array node instead of adding a duplicate row.
                             if (((pdnChild.DynamicArrayNode as IDiffGenericNode).GetString() != GetString()))
                             {
-                                AddChild(pdnChild.DynamicArrayNode);
+                                AddChild((IDiffGenericNode)pdnChild.DynamicArrayNode);
                             }
                             else
                             {

@@ -652,7 +652,7 @@ namespace PELTELOR.ElreVia.VisualEditor {
       _modifications.AcceptValueModification(selection);
       if (selection.Left is PropertyValueNode && selection.Right is PropertyValueNode) {
         acceptedNodes.Add(selection, true);
-        ICollection<IDiffGenericNodePair> nodesWithTemplateAttribute = ParentViewer.FindNodes(ATTRIBUTE_COLUMN_TEMPLATE);
+        IEnumerable<IDiffGenericNodePair> nodesWithTemplateAttribute = ParentViewer.FindNodes(ATTRIBUTE_COLUMN_TEMPLATE);
         foreach (IDiffGenericNodePair subTree in nodesWithTemplateAttribute) {
           
           IDiffGenericNodePair selectedNodeParentPairLeft = GetParentNode(subTree.Left);

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// <summary>
     /// Wrapper node for visual elements
     /// </summary>
-    internal sealed class VisualElemDiffNode : IconStringDiffNode, IDiffGenericListMemberNode, IDiffVisualElemSnippetProvider
+    internal sealed class VisualElemDiffNode : IconStringDiffNode, IDiffGenericListMemberNode, IDiffVisualElemSnippetProvider, IXYChartPacketDiffGenericContentProvider
     {
         /// <summary>
         /// Set only when the element implements IVisualElem6. Id, GetString, GetPacket and
@@ -219,7 +219,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                             // node itself.
                             if (propNode.DynamicArrayNode != null)
                             {
-                                AddChild(propNode.DynamicArrayNode);
+                                AddChild((IDiffGenericNode)propNode.DynamicArrayNode);
                             }
                             else
                             {
@@ -438,10 +438,10 @@ namespace PELTELOR.ElreVia.VisualEditor
             IVisualElem18 elem18 = elem as IVisualElem18;
             if (elem18 != null)
             {
-                return elem18.GetPropertyRootNodeForDiff();
+                return (IPropertyViewNode3)elem18.GetPropertyRootNodeForDiff();
             }
 
-            return elem.GetPropertyRootNode();
+            return (IPropertyViewNode3)elem.GetPropertyRootNode();
         }
 
         #region IDiffGenericListMemberNode Members

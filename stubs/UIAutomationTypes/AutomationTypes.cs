@@ -54,6 +54,7 @@ namespace System.Windows.Automation
         public static readonly AutomationProperty IsExpandCollapsePatternAvailableProperty = new AutomationProperty("AutomationElement.IsExpandCollapsePatternAvailableProperty");
         public static readonly AutomationProperty IsSelectionItemPatternAvailableProperty = new AutomationProperty("AutomationElement.IsSelectionItemPatternAvailableProperty");
         public static readonly AutomationProperty IsInvokePatternAvailableProperty = new AutomationProperty("AutomationElement.IsInvokePatternAvailableProperty");
+        public static readonly AutomationProperty HelpTextProperty = new AutomationProperty("AutomationElement.HelpTextProperty");
     }
 
     public static class GridPatternIdentifiers { public static readonly AutomationPattern Pattern = new AutomationPattern("GridPatternIdentifiers.Pattern"); }
@@ -69,6 +70,8 @@ namespace System.Windows.Automation
     public static class SelectionItemPatternIdentifiers { public static readonly AutomationPattern Pattern = new AutomationPattern("SelectionItemPatternIdentifiers.Pattern"); }
 
     public static class InvokePatternIdentifiers { public static readonly AutomationPattern Pattern = new AutomationPattern("InvokePatternIdentifiers.Pattern"); }
+
+    public static class SelectionPatternIdentifiers { public static readonly AutomationPattern Pattern = new AutomationPattern("SelectionPatternIdentifiers.Pattern"); }
 
     public enum ToggleState
     {

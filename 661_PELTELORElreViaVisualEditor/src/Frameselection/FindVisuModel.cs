@@ -73,7 +73,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Frameselection
                 }
                 else if (HasFlag(FindVisuFlags.ByTypeOrInstance))
                 {
-                    foreach (IVisualInterfaceVariable var in nav.ParameterVars)
+                    foreach (PELTELOR.ElreVia.VisualElem.IVisualInterfaceVariable var in nav.ParameterVars)
                     {
                         // Compared for equality, not as a substring: a parameter matches only if
                         // its normalized type equals the adjusted search text exactly.

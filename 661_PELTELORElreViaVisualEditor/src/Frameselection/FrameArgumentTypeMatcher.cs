@@ -123,7 +123,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Frameselection
                     // from a type name.
                     if(entry.Type != null)
                     {
-                        isVariable = (entry.Flags & IdentifierFlags.VARIABLE) == IdentifierFlags.VARIABLE;
+                        isVariable = (entry.Flags & IdFlags.Variable) == IdFlags.Variable;
                         return entry.Type;
                     }
                 }

@@ -162,7 +162,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Frameselection
             _objInTestRecurs.Push(md.ObjectGuid);
 
             // get all frame elements
-            foreach (var visuElem in visu.GetElementListFlatIfPossible())
+            foreach (IVisualElem visuElem in Utilities.GetElementListFlatIfPossible(visu))
             {
                 if (visuElem.IsFrame)
                 {

@@ -1,5 +1,6 @@
 using System;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.VisualElem;
 using obj = PELTELOR.ElreVia.Core.Objects;
 

@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.VisualEditor.VisuElementMultiplier
 			IInputAction4 inputAction = FindInputAction(elem);
 			if (inputAction != null)
 			{
-				IInputCodeSnippet[] codeSnippets = inputAction.STSnippets;
+				System.Collections.Generic.IEnumerable<IInputCodeSnippet> codeSnippets = inputAction.STSnippets;
 				// Only the first snippet with a matching tag is read; later snippets with the same
 				// tag are ignored.
 				foreach (IInputCodeSnippet cs in codeSnippets)

@@ -130,7 +130,7 @@ namespace PELTELOR.ElreVia.VisualEditor.VisuElementMultiplier
                     try
                     {
                         // check whether we could find arrays
-                        configuredArrays = AnalyzeArrayVariables (editor, visuElement);
+                        configuredArrays = AnalyzeArrayVariables ((IEditor)editor, visuElement);
                         // No array binding means there is nothing to index. A single array needs
                         // no comparison. Several arrays are compared with the first one, and the
                         // first mismatch ends the comparison.

@@ -173,6 +173,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       bPersistent = Persistent,
       select_func = 7501,
       Extensible = 7502,
+      // The visual editor's input assistant (661, ed5) rejects a variable that is an assignment target.
+      AssignmentTarget = 15400,
       // Read by the trend recording objects (657).
       PRIVATE = Private, CONSTANT = Constant, ANY_INPUT = Input, ANY_OUTPUT = Output,
       // Read by the alarm editors (018): a latch variable (a value of its own) and a local internal variable.
