@@ -102,6 +102,10 @@ namespace TD.SandBar
          Text = text;
       }
 
+      /// <summary>Raised before the item's sub-items are shown (the trace configuration editor's (663) context menu
+      /// enables its entries then, tr1).</summary>
+      public event MenuItemBase.BeforePopupEventHandler BeforePopup;
+
       /// <summary>
       /// Shows the item's sub-items as a drop-down menu at the point of the control; answers the
       /// item chosen before the menu closed, null for none.
@@ -112,6 +116,7 @@ namespace TD.SandBar
          bool bClosed = false;
          ToolStripItemClickedEventHandler clicked = (sender, e) => chosen = Items.OfType<MenuButtonItem>().FirstOrDefault(i => i.StripItem == e.ClickedItem);
          ToolStripDropDownClosedEventHandler closed = (sender, e) => bClosed = true;
+         BeforePopup?.Invoke(this, new MenuPopupEventArgs());
          MenuItem.DropDown.ItemClicked += clicked;
          MenuItem.DropDown.Closed += closed;
          MenuItem.DropDown.Show(control, position);
@@ -224,7 +229,9 @@ namespace TD.SandBar
       {
          None,
          MinimizeAndClose,
-         All
+         All,
+         // The trace configuration editor's (663) name of no buttons (tr1).
+         Never = None
       }
 
       public MdiButtonDisplayMode MdiButtonDisplay { get; set; }

@@ -553,7 +553,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the browser commands (434) (a bit of its own)
       PARENT_COMMANDS = 1L << 60,
       // Read by the alarm editors (018): keywords and comment variables are not shown (a bit of its own)
-      ShowNoKeywordsOrCommentVariables = 1L << 61
+      ShowNoKeywordsOrCommentVariables = 1L << 61,
+      // Read by the trace dialogs (663): the instances of high level function blocks are not shown (a bit of its own, tr1)
+      HightLevelFblInst = 1L << 62
    }
 
    public partial interface ILanguageModelManager22

@@ -186,7 +186,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // A variable of the canonical data name (663's XY chart dialog, vel11).
       CANONICAL_DATA_NAME = 12900,
       // Read by the visual object (666): its documentation's persistent and access scopes, and a forward-declared variable (kn2).
-      RetainPersist = PersistentRetain, Hold = Persistent, IsInterfaceVariable = Access, ForwardDeclared = 13100
+      RetainPersist = PersistentRetain, Hold = Persistent, IsInterfaceVariable = Access, ForwardDeclared = 13100,
+      // A variable with a Unicode identifier, which the trace dialogs (663) cannot trace (tr1).
+      Unicode = 15451
    }
 
    public enum SignatureFlag : long

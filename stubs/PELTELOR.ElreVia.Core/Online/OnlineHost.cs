@@ -228,7 +228,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The element model's input actions (663): the class of an input variable of any type (its AnyType's).
       ANY_GENERIC = Any,
       // and the string classes its input box control tells apart (the long strings have no class above).
-      Stringtype = T_STRING, WStringtype = T_WSTRING, LStringtype = 12550, LWStringtype = 12551
+      Stringtype = T_STRING, WStringtype = T_WSTRING, LStringtype = 12550, LWStringtype = 12551,
+      // A bit address, which the trace dialogs (663) count as boolean (tr1).
+      BitAdr = 15450
    }
 }
 

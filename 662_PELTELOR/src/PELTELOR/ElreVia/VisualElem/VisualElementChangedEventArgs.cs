@@ -790,6 +790,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		Directly = Line,
 		/// <summary>The trace variable's (670) default: no area</summary>
 		eCTypeOff = Line,
+		/// <summary>The trace variable's impulse curve (663's variable settings, tr1): no file gives its number, the next free value</summary>
+		Impulse = 2,
 	}
 
 	/// <summary>
@@ -898,6 +900,13 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>The end of the positions (one past the last), which the visual object's variable checker compares with
 		/// (r2b). No file gives its number: the next free value, which no position above takes.</summary>
 		eEP_End = 11,
+		/// <summary>The trace configuration dialog's names (663, tr1): the packet's variable, its record condition and trigger,
+		/// the trend's slowdown factor, a variable's own record condition, and the position calculator's variable positions</summary>
+		TraceVariable = Variable, TraceRecordCondition = RecordCondition, TrendRecordIdentifier = TrendMeasureSlowdownFactor,
+		FENVAVELAdditionalBasePosition = RecordCondition, TraceVariableConfiguration = Variable, VariableTrigger = VariableRecordCondition,
+		TrendVariableConfiguration = TrendDisplaySettingVariableName, TraceVariableMin = MinimumVariable, TraceVariableMax = MaximumVariable,
+		/// <summary>Variable positions of the trace position calculator that no file gives a number (the next free values)</summary>
+		VariableDragFrom = 12, VariableDragTo = 13,
 	}
 
 	/// <summary>
@@ -934,7 +943,9 @@ namespace PELTELOR.ElreVia.VisualElem
 		gradient = Gradient,
 		Standard = DrawBackground,
 		/// <summary>The trace variable's (670) default: a solid fill</summary>
-		eFtSolid = DrawBackground
+		eFtSolid = DrawBackground,
+		/// <summary>The trace variable's fill of one colour (663's variable settings, tr1)</summary>
+		Color = DrawBackground
 	}
 
 	/// <summary>
@@ -1004,6 +1015,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		DiscretMeasureValue = Point,
 		/// <summary>Name of the trace variable (663): the default graph of a variable, a line through its points</summary>
 		Value = LineWithPoints,
+		/// <summary>The trace variable settings' names (663, tr1), as Trace.Common.Utils splits them into line and point kind</summary>
+		Dot = Point, Line = Lines, LineAndDot = LineWithPoints, LineAndCross = LinesWithCrosses,
+		LineAndBigCircle = LinesWithBigCircle, LineAndSmallCircle = LinesWithSmallCircle, StepAndDot = StepWithPoints,
+		StepAndCross = StepWithCrosses, StepAndBigCircle = StepWithBigCircle, StepAndSmallCircle = StepWithSmallCircle,
 	}
 
 	/// <summary>
@@ -1121,7 +1136,11 @@ namespace PELTELOR.ElreVia.VisualElem
 		[ReleasedEnumMember]
 		Visualization = 2,
 		// The trace appearance editor of a visualization element (663) names its consumer so (alias).
-		TmpcFunctionBlock = Visualization
+		TmpcFunctionBlock = Visualization,
+		// The trace configuration dialog's names (663, tr1): the trace element's consumer and the trend's
+		CPC_TRACE = Trace, TraceMgrPacketConsumer_Trace = Trace, TraceConsumer = Trace, ObjTrace = Trace,
+		CPC_TREND = TrendRecording, TraceMgrPacketConsumer_Trend = TrendRecording, Trend = TrendRecording,
+		TrendChartElement = TrendRecording, TrendViewer = TrendRecording, XYChartObject = TrendRecording
 	}
 
 	/// <summary>

@@ -19,5 +19,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		Negative = 2,
 		[ReleasedEnumMember]
 		Both = 3,
+		// The trace configuration dialog's names (663, tr1).
+		NoEdge = None,
+		RisingEdge = Positive,
 	}
 }

@@ -102,7 +102,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trend
 		{
             List<IAxisSettings> additionals = new List<IAxisSettings>();
             List<IAxisSettings> commonYAxisSettings = new List<IAxisSettings>();
-            List<IObject> allVisu = ((IObjectManagerUtilities)APEnvironment.ObjectMgrUtilities).GetAllObjects(_iProjectHandle, typeof(IVisualObject));
+            List<IObject> allVisu = ((PELTELOR.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities)APEnvironment.ObjectMgrUtilities).GetAllObjects(_iProjectHandle, typeof(IVisualObject));
             if (allVisu != null)
             {
                 foreach (IObject visuObj in allVisu)

@@ -114,8 +114,8 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Common
         protected IInputAssistantCategory CreateParamInputCategory()
         {
             // create a category to filter trace parameters
-            IInputAssistantCategory category = APEnvironment.CreateParameterInputAssistantCategory();
-            category.Name = ElreVia.VisualElem.Trace.Common.Strings.TraceParameterCategory;
+            IParameterInputAssistantCategory category = (IParameterInputAssistantCategory)APEnvironment.CreateParameterInputAssistantCategory();
+            category.Name = ElreVia.VisualElem.Strings.TraceParameterCategory;
             return category;
         }
 

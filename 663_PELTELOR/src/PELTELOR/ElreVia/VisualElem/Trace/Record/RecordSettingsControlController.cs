@@ -28,6 +28,8 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Record
 {
     // The trace dialogs' helpers (Trace.Common.Utils); PELTELOR.ElreVia.Utils, a namespace, would be found first.
     using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
+    // The type helper hands out the language model utilities' expression info (654's trace object declares another).
+    using IIECExprInfo = PELTELOR.ElreVia.LanguageModelUtilities.IIECExprInfo;
 
     #region RecordSettingsControlController
     internal class RecordSettingsControlController : AbstractTraceConfigController, IRecordSettingsControlViewListener
@@ -57,6 +59,32 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Record
         #endregion
 
         #region Construction
+
+        /// <summary>
+        /// Written from its callers (the trace configuration editor and the trend's record controller, which pass these
+        /// arguments on, tr1): keeps the view, the consumer and the trend storage, builds the input assistant categories
+        /// of the trigger variable (variables of the primitive types, or parameters) and of the record condition, and
+        /// follows the project's tasks (the destructor detaches again).
+        /// </summary>
+        internal RecordSettingsControlController(IRecordSettingsControlModelListener recordSettingsControlModelListener, int iProjectHandle, Guid gdApplication,
+            Guid gdVisualization, ETraceMgrPacketConsumer eConsumer, ITrendStorageConfigurator trendStorageConfigurator, ElreVia.DataSourcesObject.IDataSourceObject dataSource)
+            : base(iProjectHandle, gdApplication, gdVisualization, dataSource)
+        {
+            _recordSettingsControlModelListener = recordSettingsControlModelListener;
+            _eConsumer = eConsumer;
+            _trendStorageConfigurator = trendStorageConfigurator;
+
+            IInputAssistantCategory triggerVariables = CreateVarInputCategory(Strings.Variable, s_PrimitiveTypeClasses,
+                new AcceptVariableEventHandler(OnInputAssistantVariable), out _bAllowPointerForTriggerVariable);
+            IInputAssistantCategory triggerParameters = CreateParamInputCategory();
+            _inputAssistantCategoriesTriggerVariable = new IInputAssistantCategory[] { triggerVariables, triggerParameters };
+            _intellisenseCategoriesTriggerVariable = new IInputAssistantCategory[] { triggerVariables };
+            _intellisenseCategoriesTriggerParameters = new IInputAssistantCategory[] { triggerParameters };
+            _inputAssistantCategoriesRecordCondition = new IInputAssistantCategory[] { CreateVarInputCategory(Strings.Variable, s_AllowedConditionTypeClasses,
+                new AcceptVariableEventHandler(OnInputAssistantVariable), out _bAllowPointerForConditionVariable) };
+
+            AttachToSystemInstances();
+        }
 
         /// <summary>
         /// Destructor

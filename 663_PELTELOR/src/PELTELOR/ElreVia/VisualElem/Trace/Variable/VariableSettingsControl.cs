@@ -384,7 +384,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
             // _textBoxDescription
             // 
             resources.ApplyResources(this._textBoxDescription, "_textBoxDescription");
-            this._textBoxDescription.CueText = global::PELTELOR.ElreVia.VisualElem.Trace.Strings.TraceVariableDescriptionHint_Text;
+            this._textBoxDescription.CueText = global::PELTELOR.ElreVia.VisualElem.Strings.TraceVariableDescriptionHint_Text;
             this._textBoxDescription.Name = "_textBoxDescription";
             this._textBoxDescription.ShowEvenIfFocused = true;
             this._textBoxDescription.TextChanged += new System.EventHandler(this._textBoxDescription_TextChanged);

@@ -975,6 +975,37 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
             }
         }
 
+        /// <summary>
+        /// Written from its caller (the trace configuration editor, tr1): keeps the view, the consumer and the packet
+        /// (whose trend axes a trend's variable reads), the visualization's style colours and the global text list of the
+        /// application (the variable's description), builds the input assistant categories of the variable (variables of
+        /// the primitive types, or parameters); each trend warning is asked once per controller.
+        /// </summary>
+        internal VariableSettingsControlController(IVariableSettingsControlModelListener variableSettingsControlModelListener, int iProjectHandle, Guid gdApplication,
+            Guid gdVisualization, ETraceMgrPacketConsumer eConsumer, ITraceMgrPacket traceMgrPacket, ElreVia.DataSourcesObject.IDataSourceObject dataSource)
+            : base(iProjectHandle, gdApplication, gdVisualization, dataSource)
+        {
+            _variableSettingsControlModelListener = variableSettingsControlModelListener;
+            _eConsumer = eConsumer;
+            _packet = traceMgrPacket;
+            _globalTextListAdapter = new GlobalTextListAdapter(gdApplication, iProjectHandle);
+            string stStyleNotInstalled;
+            ICollection<IVisualizationStyleEntry> styleColors = Utils.GetStyleColors(iProjectHandle, gdVisualization, out stStyleNotInstalled);
+            _styleColors = styleColors != null ? new List<IVisualizationStyleEntry>(styleColors) : new List<IVisualizationStyleEntry>();
+
+            IInputAssistantCategory variables = CreateVarInputCategory(Strings.Variable, s_PrimitiveTypeClasses,
+                new AcceptVariableEventHandler(OnInputAssistantVariable), out _bAllowPointerForVariable);
+            IInputAssistantCategory parameters = CreateParamInputCategory();
+            _inputAssistantCategories = new IInputAssistantCategory[] { variables, parameters };
+            _intellisenseCategoriesVariable = new IInputAssistantCategory[] { variables };
+            _intellisenseCategoriesParameters = new IInputAssistantCategory[] { parameters };
+
+            _bShowTrendVariableDescriptionWarning = true;
+            _bShowTrendLineStyleWarning = true;
+            _bShowTrendLineWidthWarning = true;
+            _bShowTrendCurveTypeWarning = true;
+        }
+
         #region member variables
         private IVariableSettingsControlModelListener _variableSettingsControlModelListener;
         private ITraceMgrVariable _traceMgrVariableWorkingCopy;
