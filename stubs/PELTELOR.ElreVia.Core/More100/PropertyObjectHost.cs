@@ -554,8 +554,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       PARENT_COMMANDS = 1L << 60,
       // Read by the alarm editors (018): keywords and comment variables are not shown (a bit of its own)
       ShowNoKeywordsOrCommentVariables = 1L << 61,
-      // Read by the trace dialogs (663): the instances of high level function blocks are not shown (a bit of its own, tr1)
-      HightLevelFblInst = 1L << 62
+      // Read by the trace dialogs (663, tr2): instances of high-level function blocks are not shown (a bit of its own)
+      HightLevelFblInst = 1L << 59
    }
 
    public partial interface ILanguageModelManager22

@@ -125,6 +125,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the visual element model's input assistant categories (663): the declaration kinds of its variables.
       DECLARATION_INPUT = Input, DECLARATION_OUTPUT = Output, DECLARATION_IN_OUT = Inout, DECLARATION_STATIC = Static,
       DECLARATION_TEMP = Temp, DESCRIBES_ENUM_VALUE = 10850,
+      // Read by the trace dialogs (663, tr2): a variable whose identifier is written in unicode.
+      Unicode = 15500,
       // Read by the static analysis (649).
       Reserved = 210, PartialRef, ImplicitInit, HideVariable, SemTemp = Temp, local = Local,
       // Read by the task-configuration editor (652).
@@ -186,9 +188,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // A variable of the canonical data name (663's XY chart dialog, vel11).
       CANONICAL_DATA_NAME = 12900,
       // Read by the visual object (666): its documentation's persistent and access scopes, and a forward-declared variable (kn2).
-      RetainPersist = PersistentRetain, Hold = Persistent, IsInterfaceVariable = Access, ForwardDeclared = 13100,
-      // A variable with a Unicode identifier, which the trace dialogs (663) cannot trace (tr1).
-      Unicode = 15451
+      RetainPersist = PersistentRetain, Hold = Persistent, IsInterfaceVariable = Access, ForwardDeclared = 13100
    }
 
    public enum SignatureFlag : long

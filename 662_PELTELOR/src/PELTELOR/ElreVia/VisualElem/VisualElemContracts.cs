@@ -694,9 +694,6 @@ namespace PELTELOR.ElreVia.VisualElem
 
         /// <summary>Parses a duration "number(time unit)"; the result is in microseconds.</summary>
         bool ParseDuration(string stDuration, bool bMicroSeconds, out double dDurationInMicros);
-
-        /// <summary>The duration in microseconds of the samples of a buffer, each taken every n-th cycle of a task (tr1).</summary>
-        double BufferDurationMicros(uint nSamples, uint nEveryNCycles, ulong ulTaskCycleMicros);
     }
 
     public interface ITraceConfigurationUtilities2 : ITraceConfigurationUtilities
@@ -706,12 +703,6 @@ namespace PELTELOR.ElreVia.VisualElem
 
         /// <summary>Parses an IEC number literal (as the XY chart's and trace's axis limits give it) to a double.</summary>
         bool ParseIECToDouble(string stValue, out double dValue);
-
-        /// <summary>Parses an IEC number literal (a trace variable's warning limit); bError tells that it is none (tr1).</summary>
-        float ConvertFromIEC(string stValue, out bool bError);
-
-        /// <summary>A value as an IEC literal of the type class (a trace variable's warning limit, as LREAL) (tr1).</summary>
-        string ConvertToIEC(float fValue, PELTELOR.ElreVia.Core.LanguageModel.TypeClass typeClass);
     }
 
     public interface ITrendVariableSettingsControl

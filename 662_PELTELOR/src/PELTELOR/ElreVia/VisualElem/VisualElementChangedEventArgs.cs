@@ -719,6 +719,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Adjusted by application</summary>
 		[ReleasedEnumMember]
 		Fixed,
+		/// <summary>The trace appearance dialog's names (663, tr2): the fixed length and its range from 0, fixed min/max, the full (automatic) scale</summary>
+		FixedSize = FixedLength, Range = FixedLength, MinMax = Fixed, Full = Auto,
 		/// <summary>The trace element's axis settings' name (663)</summary>
 		Automatic = Auto,
 		/// <summary>The trace call's (670) name of the axis from 0 over its range</summary>
@@ -813,6 +815,8 @@ namespace PELTELOR.ElreVia.VisualElem
 		[ReleasedEnumMember]
 		FromStyle
 		,
+		/// <summary>The trace appearance dialog's names (663, tr2): the chosen (style) colour, white (none drawn)</summary>
+		StyleColor = DrawBackground, White = NoBackground,
 		/// <summary>The trace element's diagram settings' names (663): not set yet, a plain colour, none, the style's</summary>
 		Unknown = Undefined,
 		PlainColor = DrawBackground,
@@ -1125,22 +1129,25 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// </summary>
 		[ReleasedEnumMember]
 		Trace = 0,
+		// The trace configuration dialog's names (663, tr1): the trace element's consumer and the trend's
+		CPC_TRACE = Trace, TraceMgrPacketConsumer_Trace = Trace, TraceConsumer = Trace, ObjTrace = Trace,
+		CPC_TREND = TrendRecording, TraceMgrPacketConsumer_Trend = TrendRecording, TrendChartElement = TrendRecording,
+		TrendViewer = TrendRecording, XYChartObject = TrendRecording,
 		/// <summary>
 		/// COM_SERVICE_TREND_GET_DATA consumer of the data, request slow packet
 		/// </summary>
 		[ReleasedEnumMember]
 		TrendRecording = 1,
+		/// <summary>The trace appearance dialog's names (663, tr2): the default (trace) consumer, the trend's, the NC's (no caller of this version sets it)</summary>
+		Defaut = Trace, Trend = TrendRecording, NC = 15500,
 		/// <summary>
 		/// Visualization consumer of the data (the trend recording editor's view)
 		/// </summary>
 		[ReleasedEnumMember]
 		Visualization = 2,
+		eVisualization = Visualization,
 		// The trace appearance editor of a visualization element (663) names its consumer so (alias).
-		TmpcFunctionBlock = Visualization,
-		// The trace configuration dialog's names (663, tr1): the trace element's consumer and the trend's
-		CPC_TRACE = Trace, TraceMgrPacketConsumer_Trace = Trace, TraceConsumer = Trace, ObjTrace = Trace,
-		CPC_TREND = TrendRecording, TraceMgrPacketConsumer_Trend = TrendRecording, Trend = TrendRecording,
-		TrendChartElement = TrendRecording, TrendViewer = TrendRecording, XYChartObject = TrendRecording
+		TmpcFunctionBlock = Visualization
 	}
 
 	/// <summary>

@@ -114,8 +114,8 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Common
         protected IInputAssistantCategory CreateParamInputCategory()
         {
             // create a category to filter trace parameters
-            IParameterInputAssistantCategory category = (IParameterInputAssistantCategory)APEnvironment.CreateParameterInputAssistantCategory();
-            category.Name = ElreVia.VisualElem.Strings.TraceParameterCategory;
+            INamedInputAssistantCategory category = (INamedInputAssistantCategory)APEnvironment.CreateParameterInputAssistantCategory();
+            category.Name = Strings.TraceParameterCategory;
             return category;
         }
 
