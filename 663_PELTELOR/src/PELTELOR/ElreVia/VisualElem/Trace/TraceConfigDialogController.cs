@@ -387,12 +387,12 @@ namespace PELTELOR.ElreVia.VisualElem.Trace
             if (iSelectedNodeIndex < (iMaxIndex - 1))
             {
               // if deleted node is not the last one, select the one after the deleted node ...
-              selectThisTreeNodeAfterDeletion = selectedRecordNode.GetChild(iSelectedNodeIndex + 1);
+              selectThisTreeNodeAfterDeletion = (ITraceNode)selectedRecordNode.GetChild(iSelectedNodeIndex + 1);
             }
             else if (0 < iSelectedNodeIndex)
             {
               // ... or the node before the deleted one, if any, ...
-              selectThisTreeNodeAfterDeletion = selectedRecordNode.GetChild(iSelectedNodeIndex - 1);
+              selectThisTreeNodeAfterDeletion = (ITraceNode)selectedRecordNode.GetChild(iSelectedNodeIndex - 1);
             }
             else
             {
