@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using System.Reflection;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualElem;
@@ -7,8 +9,8 @@ using Xunit;
 
 namespace VisualElem.Tests
 {
-   /// <summary>The trace configuration dialog's parts that came in (tr1): the trace's editor position calculator and the
-   /// variable settings' graph type.</summary>
+   /// <summary>The trace configuration dialog's parts that came in (tr1): the trace's editor position calculator, the
+   /// variable settings' graph type and the trend's format patterns.</summary>
    public class TraceConfigSettingsTests
    {
       private static readonly Guid PositionCalculatorTypeGuid = new Guid("{DF6123DF-B1B6-4A36-A150-C6E6EFF886A8}");
@@ -39,6 +41,26 @@ namespace VisualElem.Tests
          Assert.Equal(EEditorPosition.TriggerVariable, calculator.CalculateEditorPosition(EEditorPosition.TriggerVariable, 5));
          Assert.Equal(EEditorPosition.TriggerVariable, calculator.DetermineEditorPosition(EEditorPosition.TriggerVariable, out index));
          Assert.Equal(-1, index);
+      }
+
+      /// <summary>The trend's time and date format patterns start from the current culture's (the initial value providers
+      /// the visual editor creates by the type guid an element property names), the time with its milliseconds.</summary>
+      [Fact]
+      public void TheTrendsFormatPatternsStartFromTheCulturesPatterns()
+      {
+         CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+         try
+         {
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            var time = Assert.IsAssignableFrom<IInitialValueProvider>(ComponentManager.Singleton.CreateInstance(new Guid("{75F08C9B-2E89-447D-A28A-826A9BCA2C05}")));
+            var date = Assert.IsAssignableFrom<IInitialValueProvider>(ComponentManager.Singleton.CreateInstance(new Guid("{DEB51002-F65A-44BF-A607-77172AFA1887}")));
+            Assert.Equal("HH:mm:ss:ms", time.GetInitialValue(null));
+            Assert.Equal("MM/dd/yyyy", date.GetInitialValue(null));
+         }
+         finally
+         {
+            Thread.CurrentThread.CurrentCulture = culture;
+         }
       }
 
       /// <summary>The variable settings put a line kind and a point kind together into the variable's graph type, which the
