@@ -694,6 +694,12 @@ namespace PELTELOR.ElreVia.VisualElem
 
         /// <summary>Parses a duration "number(time unit)"; the result is in microseconds.</summary>
         bool ParseDuration(string stDuration, bool bMicroSeconds, out double dDurationInMicros);
+
+        /// <summary>A duration in microseconds as an IEC long time text (the trace appearance dialogs' microsecond resolution).</summary>
+        string LTimeToStr(double dTimeInMicros, double dTickDist);
+
+        /// <summary>An axis value as text (the tick distance gives the precision).</summary>
+        string ValueToStr(double dValue, double dTickDist);
     }
 
     public interface ITraceConfigurationUtilities2 : ITraceConfigurationUtilities
@@ -703,6 +709,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
         /// <summary>Parses an IEC number literal (as the XY chart's and trace's axis limits give it) to a double.</summary>
         bool ParseIECToDouble(string stValue, out double dValue);
+
+        /// <summary>The colour with its luminance changed by the factor (the trace preview's minor grid).</summary>
+        System.Drawing.Color ChangeLuminance(System.Drawing.Color color, double dFactor);
     }
 
     public interface ITrendVariableSettingsControl

@@ -68,11 +68,11 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Advanced
             IAxisSettings axisSettings = _traceMgrPacketWorkingCopy.Appearance.TimeAxis;
             // Flag 0x20 selects long-time mode, which changes both how the range is computed and
             // how it is formatted.
-            bool bLongTime = 0 != (_traceMgrPacketWorkingCopy.PacketFlags & 0x20u);
+            bool bLongTime = 0 != ((uint)_traceMgrPacketWorkingCopy.PacketFlags & 0x20u);
             m_ulTimeAxisDurationMicros = Utils.GetTimeAxisRange(axisSettings, bLongTime);
 
             string stTimeAxisRange = null;
-            if (0 != (this._traceMgrPacketWorkingCopy.PacketFlags & 0x20u))
+            if (0 != ((uint)this._traceMgrPacketWorkingCopy.PacketFlags & 0x20u))
             {
                 stTimeAxisRange = ((ITraceConfigurationUtilities)APEnvironment.TraceConfigurationUtilities).LTimeToStr(m_ulTimeAxisDurationMicros, 1.0);
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using PELTELOR.ElreVia.FPlot;
 using PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis;
 using PELTELOR.ElreVia.VisualElem.Trace.Common;
 using PELTELOR.ElreVia.VisualElem.Trace.Objects;

@@ -1,6 +1,7 @@
 namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
 {
 	using System.Collections.Generic;
+	using PELTELOR.ElreVia.FPlot;
 
 	/// <summary>
 	/// Implements a fixed scaling scheme.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using PELTELOR.ElreVia.FPlot;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
+using PELTELOR.ElreVia.FPlot;
 using PELTELOR.ElreVia.VisualStyles;
 using System.Drawing;
 
@@ -11,6 +12,9 @@ using PELTELOR.ElreVia.VisualElem.Trace.Common;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
 {
+	// The trace dialogs' helpers (Trace.Common.Utils); PELTELOR.ElreVia.Utils, a namespace, would be found first.
+	using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
+
 	internal static partial class CnfH
 	{
 		public static PlotAxisConfig CnvtAxisSettings(

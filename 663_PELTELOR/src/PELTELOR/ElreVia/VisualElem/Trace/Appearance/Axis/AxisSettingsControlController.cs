@@ -15,6 +15,9 @@ using PELTELOR.ElreVia.DataSourcesObject;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis
 {
+    // The trace dialogs' helpers (Trace.Common.Utils); PELTELOR.ElreVia.Utils, a namespace, would be found first.
+    using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
+
     /// <summary>Controller for managing the axis settings control.</summary>
     internal sealed class AxisSettingsControlController : AbstractTraceConfigController, IAxisSettingsControlViewListener
     {
