@@ -12,6 +12,7 @@ using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.ContentProvider
 {
+	using Utils = PELTELOR.ElreVia.VisualElem.Trace.Common.Utils;
 	[TypeGuid("{6460ACC1-7A18-43FB-A5EC-F6444B61C664}")]
 	internal sealed class TraceMgrVariableDiffContentProvider : IDiffGenericSnippetProvider, IDiffGenericContentProviderBase, IDiffGenericContentProviderBlockAccept
 	{

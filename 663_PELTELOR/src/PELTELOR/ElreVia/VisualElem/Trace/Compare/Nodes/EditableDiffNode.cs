@@ -13,10 +13,10 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes
     /// A leaf of the trace compare holding one setting's value (a colour, a font, a line or point type, a flag):
     /// the element it belongs to (-1: none), the provider it was read from, which setting it is, and where its value
     /// is written back (the assignment description). Derived nodes show and compare the value; this node writes a
-    /// variable's graph type and flags back, derived nodes their own settings. Written from its derived nodes and the
-    /// trace variable compare (in no part of this assembly).
+    /// variable's settings back, derived nodes their own settings. Written from its derived nodes and the trace variable
+    /// compare (TraceMgrVariableDiffContentProvider), which creates it for the plain settings, with an icon where it has one.
     /// </summary>
-    internal abstract class EditableDiffNode : AttributedDiffNode, IDiffGenericNode, IDiffGenericNodeWithProvider, IDiffGenericNodeWithSimpleValue
+    internal class EditableDiffNode : AttributedDiffNode, IDiffGenericNode, IDiffGenericNodeWithProvider, IDiffGenericNodeWithSimpleValue
     {
         /// <summary>Marks the line and point type nodes, which show the one graph type of a variable.</summary>
         internal const string ATTRIBUTE_GRAPH_TYPE = "GraphType";
@@ -36,7 +36,14 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes
         {
         }
 
-        protected EditableDiffNode(int iElemId, IDiffGenericContentProviderBase provider, object value, ConfigurationEntry eConfigurationEntry,
+        internal EditableDiffNode(int iElemId, IDiffGenericContentProviderBase provider, object value, ConfigurationEntry eConfigurationEntry,
+            IAssignmentDescription assignmentDescription, Icon icon)
+            : this(iElemId, provider, value, eConfigurationEntry, assignmentDescription)
+        {
+            _icon = icon;
+        }
+
+        internal EditableDiffNode(int iElemId, IDiffGenericContentProviderBase provider, object value, ConfigurationEntry eConfigurationEntry,
             IAssignmentDescription assignmentDescription)
         {
             _iElemId = iElemId;
@@ -91,7 +98,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes
 
         /// <summary>
         /// Writes the value back into the variable the assignment description names, in the trace packet of the
-        /// modifiable object: the graph type (line and point type nodes) and the variable's flags.
+        /// modifiable object: the graph type (line and point type nodes), the variable's flags and its plain settings.
         /// </summary>
         public virtual void AssignValue(IObject modifiableObject, object value)
         {
@@ -120,6 +127,68 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes
                     {
                         variable7.CurveAreaUseFillColor = (bool)value;
                     }
+                    break;
+                case ConfigurationEntry.MinWarningArea:
+                    variable.MinWarningArea = (float)value;
+                    break;
+                case ConfigurationEntry.MaxWarningArea:
+                    variable.MaxWarningArea = (float)value;
+                    break;
+                default:
+                    AssignExtendedValue(variable, value);
+                    break;
+            }
+        }
+
+        /// <summary>The settings of the later variable interfaces (record condition, line, curve area and its gradient).</summary>
+        private void AssignExtendedValue(ITraceMgrVariable variable, object value)
+        {
+            ITraceMgrVariable3 variable3 = variable as ITraceMgrVariable3;
+            ITraceMgrVariable5 variable5 = variable as ITraceMgrVariable5;
+            ITraceMgrVariable7 variable7 = variable as ITraceMgrVariable7;
+            ITraceMgrVariable8 variable8 = variable as ITraceMgrVariable8;
+            IXYGradientViewEx gradient = variable7 != null ? variable7.CurveAreaFillGradient : null;
+            switch (_eConfigurationEntry)
+            {
+                case ConfigurationEntry.VisibilityVariableName:
+                    if (variable3 != null) variable3.VisibilityVariableName = (string)value;
+                    break;
+                case ConfigurationEntry.LineStyle:
+                    if (variable5 != null) variable5.LineStyle = (EPenStyle)value;
+                    break;
+                case ConfigurationEntry.LineWidth:
+                    if (variable5 != null) variable5.LineWidth = (byte)value;
+                    break;
+                case ConfigurationEntry.RecordCondition:
+                    if (variable8 != null) variable8.RecordCondition = (string)value;
+                    break;
+                case ConfigurationEntry.CurveType:
+                    if (variable7 != null) variable7.CurveType = (ECurveType)value;
+                    break;
+                case ConfigurationEntry.FillingType:
+                    if (variable7 != null) variable7.CurveAreaFillingType = (EFillingType)value;
+                    break;
+                case ConfigurationEntry.FillingAlphaColor:
+                    if (variable7 != null) variable7.CurveAreaFillAlphaColor = (int)value;
+                    break;
+                case ConfigurationEntry.GradientType:
+                    if (gradient != null) gradient.GradientType = (int)value;
+                    break;
+                case ConfigurationEntry.GradientAngle:
+                    if (gradient != null) gradient.Angle = (int)value;
+                    break;
+                case ConfigurationEntry.GradientCenterX:
+                    if (gradient != null) gradient.CenterX = (int)value;
+                    break;
+                case ConfigurationEntry.GradientCenterY:
+                    if (gradient != null) gradient.CenterY = (int)value;
+                    break;
+                case ConfigurationEntry.GradientBrightness:
+                    if (gradient != null) gradient.Brightness = (int)value;
+                    break;
+                case ConfigurationEntry.GradientUseTwoColors:
+                    // The compare shows a stored UseTwoColors of 0 as true (see the content provider).
+                    if (gradient != null) gradient.UseTwoColors = (bool)value ? 0 : 1;
                     break;
             }
         }

@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes {
         internal FontDescEditableDiffNode(IDiffGenericContentProviderBase provider, IFontDesc fontDesc, IFontDescription fontDescription, INamedFontDescription namedFontDescription, IAssignmentDescription assignmentDescription) : this(-1, provider, fontDesc, fontDescription, namedFontDescription,  assignmentDescription){}
 
         internal FontDescEditableDiffNode(int iElemId, IDiffGenericContentProviderBase provider, IFontDesc fontDesc, IFontDescription fontDescription, INamedFontDescription namedFontDescription, IAssignmentDescription assignmentDescription)
-            : base(iElemId, provider, fontDesc, Common.ConfigurationEntry.Undefined, assignmentDescription) {
+            : base(iElemId, provider, fontDesc, ConfigurationEntry.Undefined, assignmentDescription) {
                 _fontDesc = fontDesc;
                 _fontDescription = fontDescription;
                 _namedFontDescription = namedFontDescription;
@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes {
                 // A named style font takes precedence. Only without one does the node compare a
                 // plain font, preferring fontDesc over fontDescription.
                 if (namedFontDescription == null) {
-                    _eConfigurationEntry = Common.ConfigurationEntry.Font;
+                    _eConfigurationEntry = ConfigurationEntry.Font;
                     if (fontDesc != null) {
                         _value = fontDesc;
                     }
@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes {
                     }
                 }
                 else {
-                    _eConfigurationEntry = Common.ConfigurationEntry.StyleFont;
+                    _eConfigurationEntry = ConfigurationEntry.StyleFont;
                     _value = namedFontDescription;
                 }
         }
@@ -78,7 +78,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes {
                 IFontDescription fontDescription = (IFontDescription)_value;
                 // An additional style other than FontStyleNone replaces the plain Style in the
                 // output.
-                if (fontDescription is IAdditionalFontStyle && ((IAdditionalFontStyle)fontDescription).AdditionalFontStyle != FontStyleFlags.FontStyleNone)
+                if (fontDescription is IAdditionalFontStyle && ((IAdditionalFontStyle)fontDescription).AdditionalFontStyle != VisualPaintCommands.FontStyleFlags.None)
                     return string.Format("{0};{1};{2};{3}",
                         fontDescription.Name, fontDescription.Size, ((IAdditionalFontStyle)fontDescription).AdditionalFontStyle, fontDescription.Color);
                 else

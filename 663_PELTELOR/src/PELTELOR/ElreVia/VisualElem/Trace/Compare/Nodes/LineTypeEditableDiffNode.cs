@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes {
         /// Shows a graph type as its line type, the counterpart of the point type node.
         /// </summary>
         internal LineTypeEditableDiffNode(int iElemId, IDiffGenericContentProviderBase provider, EGraphType eGraphType, IAssignmentDescription assignmentDescription) 
-            : base(iElemId, provider, eGraphType, Common.ConfigurationEntry.LineType, assignmentDescription) {
+            : base(iElemId, provider, eGraphType, ConfigurationEntry.LineType, assignmentDescription) {
         }
 
         #region IDiffGenericSimpleNode Members

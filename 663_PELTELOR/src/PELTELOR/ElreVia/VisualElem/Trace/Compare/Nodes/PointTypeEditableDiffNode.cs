@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes {
         /// EGraphType value.
         /// </summary>
         internal PointTypeEditableDiffNode(int iElemId, IDiffGenericContentProviderBase provider, EGraphType eGraphType, IAssignmentDescription assignmentDescription)
-            : base(iElemId, provider, eGraphType, Common.ConfigurationEntry.PointType, assignmentDescription) {
+            : base(iElemId, provider, eGraphType, ConfigurationEntry.PointType, assignmentDescription) {
         }
 
         #region IDiffGenericSimpleNode Members
