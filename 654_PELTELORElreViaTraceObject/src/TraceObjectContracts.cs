@@ -235,6 +235,9 @@ namespace PELTELOR.ElreVia.TraceObject
         Hashtable htPlotLib { get; set; }
 
         bool bAutostart { get; set; }
+
+        // The record's time resolution, as TraceRecord holds it and the trace copy (663) reads it.
+        bool bMicroSeconds { get; set; }
     }
 
     [ReleasedInterface]
@@ -421,6 +424,8 @@ namespace PELTELOR.ElreVia.TraceObject
     [ReleasedInterface]
     public interface ITraceObject6 : ITraceObject5
     {
+        // The trace's settings, as TraceObject holds them and the trace copy (663) reads them.
+        ITraceSettings TraceSettings { get; set; }
     }
 
     [ReleasedInterface]

@@ -958,6 +958,9 @@ namespace PELTELOR.ElreVia.VisualElem
 	[TypeGuid("{0E8D58CB-4505-4601-A5EE-4E4820F6BC9A}")]
 	public enum EGraphType
 	{
+		/// <summary>Neither drawn nor recorded: the trace copy's (663) mark of the variables of a trace object converted
+		/// for a runtime trace. No file gives its number: one outside the graph kinds (tr3).</summary>
+		EGT_SkipGraphAndRecord = 255,
 		/// <summary>No graph or points</summary>
 		[ReleasedEnumMember]
 		None				= 0,

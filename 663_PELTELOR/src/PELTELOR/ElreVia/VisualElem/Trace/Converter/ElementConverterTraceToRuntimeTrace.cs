@@ -1,6 +1,8 @@
+using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.TraceObject;
 using PELTELOR.ElreVia.VisualElem.ElementCreation;

@@ -114,11 +114,11 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Copy
             ITraceRecord record = source.Record;
 
             target.TriggerVariable = record.stTriggerVariable;
-            target.TriggerEdge = record.teTriggerEdge;
+            target.TriggerEdge = (TriggerEdge)record.teTriggerEdge;
 
             // The record is probed for ITraceMgrPacket3. If it does not implement it, the target
             // keeps its previous PostTriggerSamples.
-            ITraceMgrPacket3 packetV3 = record as ITraceMgrPacket3;
+            PELTELOR.ElreVia.Core.Online.ITraceMgrPacket3 packetV3 = record as PELTELOR.ElreVia.Core.Online.ITraceMgrPacket3;
             if (packetV3 != null)
             {
                 target.PostTriggerSamples = packetV3.uiPostTriggerSamples;
@@ -128,18 +128,18 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Copy
             target.TaskName = record.stTaskName;
             // Reset to NONE first so no flag from the previous configuration survives. Afterwards
             // exactly one time unit flag is set, and ENABLE is added only for autostart records.
-            target.PacketFlags = PacketFlags.NONE;
+            target.PacketFlags = PacketFlags.NotInitialised;
             if (record.bMicroSeconds)
             {
-                target.PacketFlags |= PacketFlags.TIMEUNIT_MICROS;
+                target.PacketFlags |= PacketFlags.Timestamp_US;
             }
             else
             {
-                target.PacketFlags |= PacketFlags.TIMEUNIT_MILLIS;
+                target.PacketFlags |= PacketFlags.Timestamp_MS;
             }
             if (record.bAutostart)
             {
-                target.PacketFlags |= PacketFlags.ENABLE;
+                target.PacketFlags |= PacketFlags.Autostart;
             }
 
             target.Condition = record.stCondition;
@@ -159,7 +159,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Copy
 
             // A null Variables array becomes an empty array, never null. New TraceMgrVariable
             // objects are built, so the target does not hold the source's variable instances.
-            ITraceMgrVariable[] variables = record.Variables;
+            PELTELOR.ElreVia.Core.Online.ITraceMgrVariable[] variables = record.Variables;
             Int32 length = 0;
             if (variables != null)
             {
@@ -195,8 +195,8 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Copy
                 ITraceDiagram firstDiagram = record6.Diagrams[0];
                 target.Appearance.Diagram.BgColor = firstDiagram.Appearance.DiagramSettings.BgColor;
 
-                IAxisSettings2 axisSettings = record6.TimeAxis;
-                target.Appearance.TimeAxis.Mode = axisSettings.Mode;
+                PELTELOR.ElreVia.TraceObject.IAxisSettings2 axisSettings = record6.TimeAxis;
+                target.Appearance.TimeAxis.Mode = ToAxisScaleMode(axisSettings.Mode);
                 target.Appearance.TimeAxis.MinVal = axisSettings.MinVal;
                 target.Appearance.TimeAxis.MaxVal = axisSettings.MaxVal;
                 target.Appearance.TimeAxis.Range = axisSettings.Range;
@@ -208,8 +208,8 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Copy
                 target.Appearance.TimeAxis.Font.Size = axisSettings.Font.Size;
                 
                 
-                IAxisSettings2 defaultYAxis = firstDiagram.Appearance.YAxisDefault;
-                target.Appearance.YAxisCommon.Mode = defaultYAxis.Mode;
+                PELTELOR.ElreVia.TraceObject.IAxisSettings2 defaultYAxis = firstDiagram.Appearance.YAxisDefault;
+                target.Appearance.YAxisCommon.Mode = ToAxisScaleMode(defaultYAxis.Mode);
                 target.Appearance.YAxisCommon.MinVal = defaultYAxis.MinVal;
                 target.Appearance.YAxisCommon.MaxVal = defaultYAxis.MaxVal;
                 target.Appearance.YAxisCommon.Range = defaultYAxis.Range;
@@ -238,6 +238,17 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Copy
                 ulong? ulTaskCycleMicros = Utils.GetTaskCycleTimeMicros(target.TaskName, tasks, source.MetaObject.ProjectHandle, taskGuid);
                 Utils.CalculateBufferSize(ulTimeAxisRange, ulTaskCycleMicros, target.EveryNCycles, target);
             }            
+        }
+        /// <summary>The trace object's axis mode as the element's: automatic, fixed range (the plot's offset mode) or
+        /// fixed minimum and maximum (manual).</summary>
+        private static EAxisScaleMode ToAxisScaleMode(PELTELOR.ElreVia.TraceObject.EAxisScaleMode eMode)
+        {
+            switch (eMode)
+            {
+                case PELTELOR.ElreVia.TraceObject.EAxisScaleMode.Automatic: return EAxisScaleMode.Auto;
+                case PELTELOR.ElreVia.TraceObject.EAxisScaleMode.FixedSize: return EAxisScaleMode.FixedLength;
+                default: return EAxisScaleMode.Fixed;
+            }
         }
         #endregion Initialize
 
