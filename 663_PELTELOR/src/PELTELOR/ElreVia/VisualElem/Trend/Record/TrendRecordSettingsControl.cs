@@ -698,7 +698,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Record
       if (_editorSlowdownFactor != null && _editorSlowdownFactor.Control.ContainsFocus)
       {
         this.GetSingleLineIECPositionOffset(_editorSlowdownFactor, out nOffset, out nLength);
-        position = (long)APEnvironment.EditorPositionCalculator.CalculateEditorPosition(EEditorPosition.Trend_Advanced_MeasureSlowdownFactor);
+        position = (long)APEnvironment.EditorPositionCalculator.CalculateEditorPosition(EEditorPosition.TrendMeasureSlowdownFactor, 0);
       }
       else
       {

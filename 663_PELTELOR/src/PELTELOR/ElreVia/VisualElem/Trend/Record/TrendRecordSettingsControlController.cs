@@ -393,8 +393,8 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Record
                     // bring the prompt back.
                     if (_bFirstChangeOfMaxNumberOfVariables)
                     {
-                        PromptResult prRet = APEnvironment.MessageService.Prompt(Strings.ChangeOfMaxNumberOfVariables_Message, PromptChoice.eOK_CANCEL, PromptResult.eCANCEL, string.Empty, null);
-                        if (prRet == PromptResult.eCANCEL)
+                        PromptResult prRet = APEnvironment.MessageService.Prompt(Strings.ChangeOfMaxNumberOfVariables_Message, PromptChoice.OKCancel, PromptResult.Cancel, string.Empty, null);
+                        if (prRet == PromptResult.Cancel)
                         {
                             bError = true;
                         }
@@ -898,7 +898,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Record
             if (m_ulTaskCycleTimeMicros.HasValue)
             {
                 double measurementSecs = m_ulTaskCycleTimeMicros.Value * _traceMgrPacketWorkingCopy.EveryNCycles;
-                time = APEnvironment.TraceConfigurationUtilities.TimeToStr(measurementSecs);
+                time = APEnvironment.TraceConfigurationUtilities.TimeToStr(measurementSecs, -1);
             }
             _trendRecordSettingsControlModelListener.ShowTimeBetweenSamples(time);
         }
