@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.TraceObject;
@@ -59,6 +61,45 @@ namespace VisualElem.Tests
          Assert.All(packet.Variables, v => Assert.Equal(EGraphType.EGT_SkipGraphAndRecord, v.GraphType));
          Assert.Equal(PELTELOR.ElreVia.VisualElem.EAxisScaleMode.FixedLength, packet.Appearance.TimeAxis.Mode);
          Assert.Equal(2500, packet.Appearance.TimeAxis.Range);
+      }
+
+      /// <summary>The copy dialog, as the record settings open it, lists the project's traces; the trace the user picks
+      /// is copied into the packet on OK.</summary>
+      [Fact]
+      public void TheCopyDialogCopiesThePickedTraceIntoThePacketOnOk()
+      {
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
+         foreach (string stTask in new[] { "MainTask", "FastTask" })
+         {
+            var trace = new PELTELOR.ElreVia.TraceObject.TraceObject();
+            trace.Record.stTaskName = stTask;
+            objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), trace, stTask + "Trace", -1);
+         }
+         // The trace element's new packet (with its default appearance), as the element creates it.
+         var packet = (ITraceMgrPacket)typeof(IVisualElem).Assembly.GetType("PELTELOR.ElreVia.VisualElem.Trace.Objects.TraceMgrPacket", true)
+            .GetMethod("CreateInstance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
+         packet.TaskName = "OtherTask";
+
+         Type dialogType = typeof(IVisualElem).Assembly.GetType("PELTELOR.ElreVia.VisualElem.Trace.Copy.CopyFromTraceDialog", true);
+         using (var dialog = (Form)Activator.CreateInstance(dialogType, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { nProject, packet }, null))
+         {
+            string[] listed = null;
+            string picked = null;
+            dialog.Shown += (sender, e) =>
+            {
+               // The first trace is preselected; the user picks the other one.
+               var combo = dialog.Controls.OfType<IconComboBox>().Single();
+               listed = combo.Items.Cast<IconComboBoxItem>().Select(i => i.ToString()).OrderBy(t => t).ToArray();
+               combo.SelectedIndex = 1 - combo.SelectedIndex;
+               picked = combo.SelectedItem.ToString();
+               ((IButtonControl)dialog.AcceptButton).PerformClick();
+            };
+
+            Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+            Assert.Equal(new[] { "FastTaskTrace", "MainTaskTrace" }, listed);
+            Assert.Equal(picked.Replace("Trace", string.Empty), packet.TaskName);
+         }
       }
    }
 }
