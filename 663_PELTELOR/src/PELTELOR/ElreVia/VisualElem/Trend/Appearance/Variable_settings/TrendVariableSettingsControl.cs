@@ -191,7 +191,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Appearance.Variable_settings
             {
                 // The tab is shown only when the version flag is set and the consumer is the trend
                 // view; every other consumer hides it.
-                if (CompilerVersions.GE_V35_12 && _eConsumer == ETraceMgrPacketConsumer.eTraceMgrPacketConsumer_TrendView)
+                if (CompilerVersions.GE_V35_12 && _eConsumer == ETraceMgrPacketConsumer.TrendRecording)
                 {
                     return true;
                 }
