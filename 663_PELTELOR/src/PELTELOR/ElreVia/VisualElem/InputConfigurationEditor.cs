@@ -581,7 +581,7 @@ namespace PELTELOR.ElreVia.VisualElem
                 {
                     // The interface is checked by its full name rather than with a type test; an
                     // action that does not report it is not validated.
-                    if (Utilities.ReflectionHelper.CheckImplementsInterface(configuredAction,
+                    if (PELTELOR.ElreVia.Utilities.ReflectionHelper.CheckImplementsInterface(configuredAction,
                         typeof(IValidatableInputAction).FullName)) // as we can't use the typeof(IValidatableInputAction)...
                     {
                         IValidatableInputAction action = (IValidatableInputAction)configuredAction;
