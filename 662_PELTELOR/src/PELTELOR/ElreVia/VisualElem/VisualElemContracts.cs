@@ -883,8 +883,9 @@ namespace PELTELOR.ElreVia.VisualElem
 
     public interface IVisualElemList6 : IVisualElemList5
     {
-        /// <summary>Whether every element of the list has a dynamic visibility (the list then draws no static background).</summary>
-        bool AllElementsHaveDynamicVisibility { get; }
+        /// <summary>Whether every element of the list has a dynamic visibility (the list then draws no static background);
+        /// the visual editor (661) sets it when it saves.</summary>
+        bool AllElementsHaveDynamicVisibility { get; set; }
     }
 
     public interface IVisualElemList7 : IVisualElemList6
