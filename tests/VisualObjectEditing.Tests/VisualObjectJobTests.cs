@@ -48,7 +48,7 @@ namespace VisualObject.Tests
       {
          var visu = Assert.IsType<PELTELOR.ElreVia.VisualObject.VisualObject>(ComponentManager.Singleton.CreateInstance(VisualObjectTypeGuid));
          var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-         Guid gdVisu = objectMgr.AddObject(_project.ProjectHandle, Guid.Empty, Guid.NewGuid(), visu, "Visu", -1);
+         Guid gdVisu = objectMgr.AddObject(_project.ProjectHandle, Guid.Empty, Guid.NewGuid(), visu, "Visu" + Guid.NewGuid().ToString("N"), -1);
          var elem = (GenericVisualElem)ComponentManager.Singleton.CreateInstance(GenericVisualElemTypeGuid);
          int nProject = _project.ProjectHandle;
          elem.Init(Mock.Of<IVisualElemInitData5>(d => d.TypeName == VisualizationProjectFixture.RectangleTypeName && d.Identifier == "Rect"
@@ -213,18 +213,23 @@ namespace VisualObject.Tests
 
    /// <summary>The host engine as the element repository (665) asks for it (IEngine8) and the element's property
    /// tree's input assistant (512) reads its resources: the tests' engine, with a resource manager that reads the
-   /// plug-ins' embedded icons (and no strings). Scanned after the tests' engine, it serves the engine.</summary>
+   /// plug-ins' embedded icons (a plain one where a part holds none) and no strings; the object manager asks for it as IEngine10. Scanned after the tests' engine, it serves the engine.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
-   public class JobTestEngine : TestEngine, IEngine8
+   public class JobTestEngine : TestEngine, IEngine8, IEngine10
    {
+      /// <summary>The host's main window, which the visual editor reads (also by its name, through 227's frame form).</summary>
+      public static readonly EditorTestFrame TestFrame = new EditorTestFrame();
+      public new PELTELOR.ElreVia.Core.Views.IFrame Frame => TestFrame;
+      PELTELOR.ElreVia.Core.Views.IFrame IEngine.Frame => TestFrame;
       public void SetMessageService(IMessageService messageService) { }
       public void ReportConsoleReady() { }
       IResourceManager IEngine.ResourceManager => _resources.Value;
       private readonly Lazy<IResourceManager> _resources = new Lazy<IResourceManager>(() =>
       {
          var resources = new Mock<IResourceManager>();
+         resources.Setup(r => r.GetString(It.IsAny<Type>(), It.IsAny<string>())).Returns<Type, string>((type, stName) => stName);
          resources.Setup(r => r.GetIcon(It.IsAny<Type>(), It.IsAny<string>())).Returns<Type, string>((type, stName) =>
-            type.Assembly.GetManifestResourceStream(stName) is Stream stream ? new Icon(stream) : null);
+            type.Assembly.GetManifestResourceStream(stName) is Stream stream ? new Icon(stream) : SystemIcons.Application);
          return resources.Object;
       });
       public event EngineStateHandler ConsoleReady { add { } remove { } }
