@@ -126,7 +126,7 @@ namespace VisualObject.Tests
    }
 
    /// <summary>
-   /// Test helper: a rectangle element with a colour input (its description made from the element's signature, as the
+   /// Test helper: a rectangle and a frame element with a colour input (its description made from the element's signature, as the
    /// repository's install does) written to the folder of a profile "Test" in a repository folder made for the tests, as
    /// the repository writes an element's folder and its repository info; a project is opened and made primary.
    /// </summary>
@@ -134,6 +134,7 @@ namespace VisualObject.Tests
    {
       public const string Collection = "Visualization project";
       public const string RectangleTypeName = "VisuObjTestRectangle";
+      public const string FrameTypeName = "VisuObjTestFrame";
       public readonly int ProjectHandle;
       private readonly string _root = Path.Combine(Path.GetTempPath(), "kt1-" + Guid.NewGuid().ToString("N"));
 
@@ -146,13 +147,15 @@ namespace VisualObject.Tests
          ComponentManager.Singleton.GetSystemInstance<IVisualizationProfileManager>();
          var source = new RepositorySource { RootFolder = _root };
          var profile = new VisualizationProfile("Test", source);
-         var rectangle = new VisualElementIdentification(RectangleSignature(), "TestLib", new string[0]);
-         var elements = new IVisualElementIdentification[] { rectangle };
+         var rectangle = new VisualElementIdentification(ElementSignature(RectangleTypeName, "RectangleType"), "TestLib", new string[0]);
+         var frame = new VisualElementIdentification(ElementSignature(FrameTypeName, "FrameType"), "TestLib", new string[0]);
+         var elements = new IVisualElementIdentification[] { rectangle, frame };
          var content = new RepositoryContent(source, elements, new IVisualElementInputInformation[0]);
          var writer = new FileSystemRepositorySourceProfileWrapper(source, new RepositoryProfile(profile, content));
          string profileFolder = FileSystemRepositorySourceProfileWrapper.ProfileRelativePath(source, profile, string.Empty);
          Directory.CreateDirectory(profileFolder);
          new WriteElementFolderAction(profileFolder, rectangle, new UndoManager()).Redo();
+         new WriteElementFolderAction(profileFolder, frame, new UndoManager()).Redo();
          writer.SaveRepositoryInfo(content);
          VisualProfileManager.Singleton.AddProfile(profile);
 
@@ -164,18 +167,19 @@ namespace VisualObject.Tests
          ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualStyles.IVisualizationStylesRepository2>();
       }
 
-      /// <summary>The test library's rectangle: a visual element POU whose one input is its fill colour.</summary>
-      private static ISignature RectangleSignature()
+      /// <summary>The test library's rectangle (and frame): a visual element POU of the element type whose one input is
+      /// its fill colour.</summary>
+      private static ISignature ElementSignature(string stName, string stElementType)
       {
-         var attributes = new Dictionary<string, string> { { "VisualElement", "" }, { "ElementType", "RectangleType" } };
+         var attributes = new Dictionary<string, string> { { "VisualElement", "" }, { "ElementType", stElementType } };
          var color = new Mock<IVariable> { DefaultValue = DefaultValue.Mock };
          color.SetupGet(v => v.Name).Returns("M_DWCOLOR");
          color.SetupGet(v => v.OrgName).Returns("m_dwColor");
          color.SetupGet(v => v.Type).Returns(Mock.Of<IType>(t => t.Class == TypeClass.DWORD));
          color.Setup(v => v.HasAttribute(It.IsAny<string>())).Returns(false);
          var sign = new Mock<ISignature> { DefaultValue = DefaultValue.Mock };
-         sign.SetupGet(s => s.Name).Returns(RectangleTypeName);
-         sign.SetupGet(s => s.OrgName).Returns(RectangleTypeName);
+         sign.SetupGet(s => s.Name).Returns(stName);
+         sign.SetupGet(s => s.OrgName).Returns(stName);
          sign.SetupGet(s => s.LibraryPath).Returns("TestLib");
          sign.SetupGet(s => s.POUType).Returns(Operator.VISU_ELEMENT);
          sign.SetupGet(s => s.Inputs).Returns(new[] { color.Object });
