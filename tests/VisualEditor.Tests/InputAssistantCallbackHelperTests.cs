@@ -35,8 +35,11 @@ namespace VisualEditor.Tests
 
       public int PendingLibrariesInLoadQueue => 0;
       public event EventHandler AfterLazyLibraryLoad { add { } remove { } }
-      public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => throw new NotSupportedException();
-      public IParser CreateParser(IScanner scanner) => throw new NotSupportedException();
+      /// <summary>The scanner and parser a test hands the host's language model (the frame selection's type matcher).</summary>
+      internal static Func<string, IScanner> Scanners;
+      internal static Func<IScanner, IParser> Parsers;
+      public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => Scanners != null ? Scanners(stText) : throw new NotSupportedException();
+      public IParser CreateParser(IScanner scanner) => Parsers != null ? Parsers(scanner) : throw new NotSupportedException();
       public event EventHandler<SignatureChangedEventArgs> SignatureInserted { add { } remove { } }
       public event EventHandler<SignatureChangedEventArgs> SignatureChanged { add { } remove { } }
       public event EventHandler AfterClearAll { add { } remove { } }
