@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Collections.Generic;
 using Moq;
 using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.VisualEditor.Frameselection;
 using Xunit;
@@ -10,6 +12,12 @@ namespace VisualEditor.Tests
 {
    public class FrameArgumentTypeMatcherTests
    {
+      static FrameArgumentTypeMatcherTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(FrameArgumentTypeMatcherTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
       private static IType Type(string stPrinted, TypeClass typeClass, IType baseType = null)
       {
          var type = new Mock<ICompiledType>();

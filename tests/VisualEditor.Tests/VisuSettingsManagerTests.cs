@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Moq;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
@@ -22,6 +23,12 @@ namespace VisualEditor.Tests
 
    public class VisuSettingsManagerTests
    {
+      static VisuSettingsManagerTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(VisuSettingsManagerTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
       /// <summary>The integrated visualization asks its settings manager for the runtime's settings. Without a
       /// visualization manager in the primary project the host creates a fresh one (666's, by its type guid), whose
       /// paint buffer size is handed on; an empty startup language and a caret setting whose compiler define is not
