@@ -67,9 +67,10 @@ namespace PELTELOR.ElreVia.VisualObject
 		UIElements = 13600, VA_AUTODECL = 13601,
 		// The element model's local variables provider (663) asks for the interface as the editor currently holds it (a modifier bit).
 		PreferCurrentEditorContent = 0x400,
-		// The visual editor's (661) requests: the variables a frame initializes, the global ones, and the local ones only.
+		// The visual editor's (661) requests: the variables a frame initializes, the global ones, and the local ones only
+		// (the visualization's own interface as declared, the request the interface service answers for it).
 		Initialization = 9,
 		Global = 10,
-		LocalOnly = 11
+		LocalOnly = AsDeclaredInVisuFb
 	}
 }

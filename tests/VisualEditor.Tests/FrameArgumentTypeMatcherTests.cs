@@ -10,12 +10,15 @@ using Xunit;
 
 namespace VisualEditor.Tests
 {
+   [Collection(AlarmTableWizardTests.LanguageModelHooks)]
    public class FrameArgumentTypeMatcherTests
    {
       static FrameArgumentTypeMatcherTests()
       {
          ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(FrameArgumentTypeMatcherTests).Assembly.Location));
          ComponentManager.SetRelativePlugInsFolder(".");
+         // As the host at its start, the plug-ins folder is loaded (the object manager part, 596, serves).
+         ComponentManager.Singleton.TryCreateInstance(Guid.NewGuid());
       }
 
       private static IType Type(string stPrinted, TypeClass typeClass, IType baseType = null)

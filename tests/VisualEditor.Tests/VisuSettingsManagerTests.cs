@@ -27,6 +27,8 @@ namespace VisualEditor.Tests
       {
          ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(VisuSettingsManagerTests).Assembly.Location));
          ComponentManager.SetRelativePlugInsFolder(".");
+         // As the host at its start, the plug-ins folder is loaded (the object manager part, 596, serves).
+         ComponentManager.Singleton.TryCreateInstance(Guid.NewGuid());
       }
 
       /// <summary>The integrated visualization asks its settings manager for the runtime's settings. Without a

@@ -17,6 +17,8 @@ namespace VisualEditor.Tests
       {
          ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(VisualElemListEditorTests).Assembly.Location));
          ComponentManager.SetRelativePlugInsFolder(".");
+         // As the host at its start, the plug-ins folder is loaded (the object manager part, 596, serves).
+         ComponentManager.Singleton.TryCreateInstance(Guid.NewGuid());
       }
 
       private static readonly Guid ElemListEditorTypeGuid = new Guid("{7119385E-61FE-4456-873B-8746B55A0048}");
