@@ -1,12 +1,8 @@
-// Written from their callers (vel6): the plainest working form of the trace and trace appearance configuration
-// dialogs that the element's editors open (TraceTreeTableViewEditor, TraceAppearanceTreeTableViewEditor) and of the
-// trace dialog controller's packet copy (TraceMgrPacket.GetDeepCopy). Their full forms (TraceConfigDialog.cs,
-// TraceConfigDialogController.cs, AppearanceSettingsDialog.Designer.cs) stay out: they need the plot control and the
-// trend recording objects, which no part holds. (The XY chart's full dialog, XYChartConfigDialog.cs, is in: vel13.)
-// Each dialog edits a copy of the packet in a property grid; OK hands the copy back.
+// Written from their callers (vel6): the plainest working form of the input configuration dialog of an element's
+// input event, on a dialog that edits a copy in a property grid; OK hands the copy back. (The trace, trace appearance and
+// XY chart configuration dialogs are in in their full forms.)
 using System;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.TraceObject;
 
 namespace PELTELOR.ElreVia.VisualElem
 {
@@ -39,87 +35,6 @@ namespace PELTELOR.ElreVia.VisualElem
         public DialogResult ShowDialogAndStorePosition(IWin32Window owner)
         {
             return ShowDialog(owner);
-        }
-    }
-}
-
-namespace PELTELOR.ElreVia.VisualElem.Trace
-{
-    /// <summary>The trace configuration dialog: the packet's settings and variables.</summary>
-    internal class TraceConfigDialog : PacketPropertiesDialog
-    {
-        private readonly ITraceMgrPacket _workingCopy;
-
-        public TraceConfigDialog(int iProjectHandle, Guid gdApplication, Guid gdVisualization, ITraceMgrPacket traceMgrPacket, IVisualElem element, DataSourcesObject.IDataSourceObject dataSource)
-            : this(Objects.TraceMgrPacket.CreateInstance(), traceMgrPacket)
-        {
-        }
-
-        private TraceConfigDialog(Objects.TraceMgrPacket workingCopy, ITraceMgrPacket traceMgrPacket)
-            : base(workingCopy, traceMgrPacket.PacketName)
-        {
-            TraceConfigDialogController.CopyTo(traceMgrPacket, workingCopy);
-            _workingCopy = workingCopy;
-        }
-
-        /// <summary>The packet as the dialog left it.</summary>
-        public ITraceMgrPacket ModifiedPacket
-        {
-            get { return _workingCopy; }
-        }
-    }
-
-    internal static class TraceConfigDialogController
-    {
-        /// <summary>Copies the packet's settings, its appearance and copies of its variables to the target.</summary>
-        internal static void CopyTo(ITraceMgrPacket source, ITraceMgrPacket target)
-        {
-            if (source.Appearance is ICloneable appearance)
-                target.Appearance = (IAppearanceSettings)appearance.Clone();
-            target.BufferEntries = source.BufferEntries;
-            target.BufferPerVariable = source.BufferPerVariable;
-            target.Comment = source.Comment;
-            target.Condition = source.Condition;
-            target.EveryNCycles = source.EveryNCycles;
-            target.PacketFlags = source.PacketFlags;
-            target.PacketName = source.PacketName;
-            target.PostTriggerSamples = source.PostTriggerSamples;
-            target.TaskName = source.TaskName;
-            target.TriggerEdge = source.TriggerEdge;
-            target.TriggerLevel = source.TriggerLevel;
-            target.TriggerVariable = source.TriggerVariable;
-
-            ITraceMgrVariable[] sourceVariables = source.Variables;
-            ITraceMgrVariable[] targetVariables = new ITraceMgrVariable[sourceVariables.Length];
-            for (int i = 0; i < sourceVariables.Length; i++)
-                targetVariables[i] = sourceVariables[i] is ICloneable variable ? (ITraceMgrVariable)variable.Clone() : sourceVariables[i];
-            target.Variables = targetVariables;
-
-            ITraceMgrPacket2 sourcePacket2 = source as ITraceMgrPacket2;
-            ITraceMgrPacket2 targetPacket2 = target as ITraceMgrPacket2;
-            if (sourcePacket2 != null && targetPacket2 != null)
-                targetPacket2.AdditionalRuntimeBufferForNMilliseconds = sourcePacket2.AdditionalRuntimeBufferForNMilliseconds;
-        }
-    }
-}
-
-namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
-{
-    /// <summary>The trace appearance dialog: the packet's appearance, edited in place.</summary>
-    internal sealed class AppearanceSettingsDialog : PacketPropertiesDialog
-    {
-        private readonly ITraceMgrPacket _packet;
-
-        public AppearanceSettingsDialog(ITraceMgrPacket traceMgrPacketWorkingCopy, ulong? ulTaskCycleTimeMicros, int iProjectHandle,
-            Guid gdVisualization, ETraceMgrPacketConsumer eConsumer, IVisualElem trendVisuElem)
-            : base(traceMgrPacketWorkingCopy.Appearance, traceMgrPacketWorkingCopy.PacketName)
-        {
-            _packet = traceMgrPacketWorkingCopy;
-        }
-
-        public ITraceMgrPacket ModifiedPacket
-        {
-            get { return _packet; }
         }
     }
 }
