@@ -25,7 +25,7 @@ namespace VisualElem.Tests
       public void TheAdvancedSettingsSizeTheBufferForTheCycleStepAndHandItBackOnOk()
       {
          var created = Assert.IsAssignableFrom<ITraceMgrPacket4>(ComponentManager.Singleton.CreateInstance(TracePacketTypeGuid));
-         ITraceMgrPacket packet = created.GetDeepCopy((ITraceMgrPacket)created);
+         ITraceMgrPacket packet = created.CreateDefaultInstance();
          packet.Appearance.TimeAxis.Mode = EAxisScaleMode.FixedLength;
          packet.Appearance.TimeAxis.Range = 10000;
          packet.EveryNCycles = 1;

@@ -16,12 +16,13 @@ namespace VisualElem.Tests
          ComponentManager.SetRelativePlugInsFolder(".");
       }
 
-      /// <summary>The host creates a trace element's packet; its deep copy (the trace dialog controller's copy) carries
+      /// <summary>The host's trace packet gives a default packet (as the trend recording and the visual editor make one); its deep copy (the trace dialog controller's copy) carries
       /// the packet's settings, with an appearance of its own, and a change of the copy leaves the packet as it was.</summary>
       [Fact]
       public void TheTracePacketsDeepCopyCarriesItsSettingsAndIsItsOwn()
       {
-         var packet = Assert.IsAssignableFrom<ITraceMgrPacket2>(ComponentManager.Singleton.CreateInstance(TracePacketTypeGuid));
+         var created = Assert.IsAssignableFrom<ITraceMgrPacket3>(ComponentManager.Singleton.CreateInstance(TracePacketTypeGuid));
+         var packet = Assert.IsAssignableFrom<ITraceMgrPacket2>(created.CreateDefaultInstance());
          packet.PacketName = "Pressure";
          packet.TaskName = "MainTask";
          packet.BufferEntries = 250;
