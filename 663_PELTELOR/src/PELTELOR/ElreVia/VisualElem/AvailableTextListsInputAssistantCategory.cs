@@ -56,8 +56,8 @@ namespace PELTELOR.ElreVia.VisualElem
             return items.ToArray();
         }
 
-        /// <summary>One entry: its id is what is inserted and shown.</summary>
-        private sealed class TextListEntryItem : IInputAssistantItem
+        /// <summary>One entry: its id is what is inserted and shown (also a trend variable by its name, 663's trend category).</summary>
+        internal sealed class TextListEntryItem : IInputAssistantItem
         {
             private readonly string _stId;
 

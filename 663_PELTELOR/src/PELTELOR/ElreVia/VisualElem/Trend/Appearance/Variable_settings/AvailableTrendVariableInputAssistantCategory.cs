@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.InputAssistant;
@@ -53,7 +52,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Appearance.Variable_settings
                 {
                     if (!string.IsNullOrEmpty(stName))
                     {
-                        items.Add(new TrendVariableItem(stName));
+                        items.Add(new AvailableTextListsInputAssistantCategory.TextListEntryItem(stName));
                     }
                 }
             }
@@ -89,52 +88,6 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Appearance.Variable_settings
                 }
             }
             return null;
-        }
-
-        /// <summary>One variable: its name is what is inserted and shown.</summary>
-        private sealed class TrendVariableItem : IInputAssistantItem
-        {
-            private readonly string _stName;
-
-            internal TrendVariableItem(string stName)
-            {
-                _stName = stName;
-            }
-
-            public string Name
-            {
-                get { return _stName; }
-            }
-
-            public string QualifiedName
-            {
-                get { return _stName; }
-            }
-
-            public string Type
-            {
-                get { return null; }
-            }
-
-            public Icon Icon
-            {
-                get { return null; }
-            }
-
-            public bool Selectable
-            {
-                get { return true; }
-            }
-
-            public string HtmlDocumentation
-            {
-                get { return null; }
-            }
-
-            public IInputAssistantItem[] GetItems()
-            {
-                return null;
-            }
         }
     }
 }
