@@ -277,7 +277,7 @@ namespace UnitConversion.Tests
             TreeTableView table = control.Controls.Find("_ttvConversions", true).OfType<TreeTableView>().Single();
             Assert.True(table.Visible);
             // One row per conversion (name, type, setting, condition, condition value), then the row for a new one.
-            object[][] rows = table.Nodes.Select(n => n.CellValues).ToArray();
+            object[][] rows = table.Nodes.Select(n => n.CellValues.ToArray()).ToArray();
             Assert.Equal(3, rows.Length);
             Assert.Equal(new object[] { "Speed", "Y=factor*x+offset", "* 2 + 5", 0, "" }, rows[0].Select(v => v is IconComboBoxItem item ? item.Text : v));
             Assert.Equal(new object[] { "Torque", "Y=factor*x+offset", "* 0.5 + 0", 0, "" }, rows[1].Select(v => v is IconComboBoxItem item ? item.Text : v));

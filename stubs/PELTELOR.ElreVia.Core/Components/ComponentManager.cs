@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.Core.Components
                // Enums with a type guid are found too: archives name the type of a stored enum value by it.
                if ((!type.IsClass || type.IsAbstract) && !type.IsEnum)
                {
-                  if (type.IsClass && Attribute.GetCustomAttribute(type, typeof(TypeGuidAttribute), false) is TypeGuidAttribute abstractGuid
+                  if ((type.IsClass || type.IsInterface) && Attribute.GetCustomAttribute(type, typeof(TypeGuidAttribute), false) is TypeGuidAttribute abstractGuid
                       && !_abstractTypesByGuid.ContainsKey(abstractGuid.Guid))
                   {
                      _abstractTypesByGuid.Add(abstractGuid.Guid, type);
@@ -166,8 +166,9 @@ namespace PELTELOR.ElreVia.Core.Components
       }
 
       /// <summary>
-      /// The abstract class of the loaded parts that carries the type guid, or null: archives name the element type of a
-      /// stored array by it (the type nodes of a visual element's description, 663/665); it is never created.
+      /// The abstract class (or interface) of the loaded parts that carries the type guid, or null: archives name the element
+      /// type of a stored array by it (the type nodes of a visual element's description, 663/665; an input event's actions,
+      /// IInputAction); it is never created.
       /// </summary>
       public Type FindAbstractClass(Guid typeGuid)
       {

@@ -129,17 +129,28 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
         public bool Expanded { get; private set; }
 
-        /// <summary>The values of the node's cells, by column.</summary>
-        public object[] CellValues
+        /// <summary>The values of the node's cells, by column: a node added by hand keeps its own (read and written
+        /// here); a model node's are read from the model each time.</summary>
+        public TreeTableViewCellValues CellValues
         {
             get
             {
+                if (ModelNode == null)
+                    return _ownCellValues;
                 int nCount = _view.Model != null ? _view.Model.ColumnCount : 0;
-                object[] values = new object[nCount];
+                TreeTableViewCellValues values = new TreeTableViewCellValues();
                 for (int i = 0; i < nCount; i++)
-                    values[i] = ModelNode.GetValue(i);
+                    values.Add(ModelNode.GetValue(i));
                 return values;
             }
+        }
+
+        /// <summary>A node added by hand belongs to the view it is added to.</summary>
+        internal void AttachTo(TreeTableView view)
+        {
+            if (ModelNode != null || (_view != null && _view != view))
+                throw new InvalidOperationException("The node belongs to another view.");
+            _view = view;
         }
 
         public void Expand() { if (_view.OnBeforeExpand(this)) Expanded = true; }
@@ -162,6 +173,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
         internal void RebuildChildren(List<TreeTableViewNode> old)
         {
             _children.Clear();
+            if (ModelNode == null)
+                return;
             for (int i = 0; i < ModelNode.ChildCount; i++)
             {
                 ITreeTableNode modelNode = ModelNode.GetChild(i);
@@ -170,6 +183,12 @@ namespace PELTELOR.ElreVia.Controls.Controls
                 child.RebuildChildren(old);
             }
         }
+    }
+
+    /// <summary>The cell values of a view node, by column (Length as an array of them has it).</summary>
+    public class TreeTableViewCellValues : List<object>
+    {
+        public int Length { get { return Count; } }
     }
 
     public partial class TreeTableView

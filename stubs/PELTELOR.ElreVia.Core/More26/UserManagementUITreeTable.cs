@@ -77,18 +77,37 @@ namespace PELTELOR.ElreVia.Controls.Controls
     {
         private readonly List<ColumnHeader> _columnHeaders = new List<ColumnHeader>();
 
-        /// <summary>The column headers, one per column of the model.</summary>
-        public IList<ColumnHeader> Columns
+        /// <summary>The column headers, one per column of the model; without a model, the columns added by hand.</summary>
+        public TreeTableViewColumnHeaderCollection Columns
         {
             get
             {
-                int nCount = Model != null ? Model.ColumnCount : 0;
-                while (_columnHeaders.Count < nCount)
-                    _columnHeaders.Add(new ColumnHeader { Text = Model.GetColumnName(_columnHeaders.Count) });
-                if (_columnHeaders.Count > nCount)
-                    _columnHeaders.RemoveRange(nCount, _columnHeaders.Count - nCount);
-                return _columnHeaders.AsReadOnly();
+                if (Model != null)
+                {
+                    int nCount = Model.ColumnCount;
+                    while (_columnHeaders.Count < nCount)
+                        _columnHeaders.Add(new ColumnHeader { Text = Model.GetColumnName(_columnHeaders.Count) });
+                    if (_columnHeaders.Count > nCount)
+                        _columnHeaders.RemoveRange(nCount, _columnHeaders.Count - nCount);
+                }
+                return new TreeTableViewColumnHeaderCollection(_columnHeaders);
             }
+        }
+    }
+
+    /// <summary>The column headers of a view; a view without a model takes columns added here.</summary>
+    public class TreeTableViewColumnHeaderCollection : System.Collections.ObjectModel.Collection<ColumnHeader>
+    {
+        internal TreeTableViewColumnHeaderCollection(List<ColumnHeader> headers) : base(headers)
+        {
+        }
+
+        /// <summary>Adds a column at the end (a width of -1 sizes it to its contents) and answers its header.</summary>
+        public ColumnHeader Add(string stText, int nWidth, HorizontalAlignment alignment)
+        {
+            ColumnHeader header = new ColumnHeader { Text = stText, Width = nWidth, TextAlign = alignment };
+            Add(header);
+            return header;
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the IDE platform's tree-table control library (PELTELOR.ElreVia.Controls.Controls; the platform
 // host is not rebuilt): a model of columns and nodes under a sentinel, and a plain view that mirrors the model's
-// nodes as view nodes with selection and focus. It draws nothing of its own. Called members only.
+// nodes as view nodes with selection and focus; a view without a model shows the nodes and columns added to it by
+// hand, in their order, each node with its own cell values. It draws nothing of its own. Called members only.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -263,16 +264,23 @@ namespace PELTELOR.ElreVia.Controls.Controls
         }
     }
 
-    /// <summary>A model node as the view shows it.</summary>
+    /// <summary>A model node as the view shows it, or a node added to a view by hand (no model node, its own cell values).</summary>
     public partial class TreeTableViewNode
     {
-        private readonly TreeTableView _view;
+        private TreeTableView _view;
         private bool _bSelected;
+        private readonly TreeTableViewCellValues _ownCellValues;
 
         internal TreeTableViewNode(TreeTableView view, ITreeTableNode modelNode)
         {
             _view = view;
             ModelNode = modelNode;
+        }
+
+        /// <summary>A node to add to a view's Nodes by hand; its cell values are its own.</summary>
+        public TreeTableViewNode()
+        {
+            _ownCellValues = new TreeTableViewCellValues();
         }
 
         internal ITreeTableNode ModelNode { get; private set; }
@@ -329,7 +337,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
         }
 
         /// <summary>The view nodes of the root nodes, in the model's order.</summary>
-        public PELTELOR.ElreVia.Controls.Collections.TreeTableViewNodeCollection Nodes { get { return new PELTELOR.ElreVia.Controls.Collections.TreeTableViewNodeCollection(_nodes); } }
+        public PELTELOR.ElreVia.Controls.Collections.TreeTableViewNodeCollection Nodes { get { return new PELTELOR.ElreVia.Controls.Collections.TreeTableViewNodeCollection(this, _nodes); } }
 
         public PELTELOR.ElreVia.Controls.Collections.SelectedTreeTableViewNodeCollection SelectedNodes { get { return new PELTELOR.ElreVia.Controls.Collections.SelectedTreeTableViewNodeCollection(AllNodes().FindAll(n => n.Selected)); } }
 
@@ -356,6 +364,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
         public BorderStyle BorderStyle { get; set; }
 
         public event EventHandler SelectionChanged;
+
+        private readonly Dictionary<int, ITreeTableViewEditor> _columnEditors = new Dictionary<int, ITreeTableViewEditor>();
+
+        /// <summary>Sets the editor of the column's cells (this view edits no cell in place: it is kept).</summary>
+        public void SetColumnEditor(int nColumnIndex, ITreeTableViewEditor editor) { _columnEditors[nColumnIndex] = editor; }
 
         public void BeginUpdate() { _nUpdateCount++; }
 
@@ -394,12 +407,37 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
         private void OnModelNodesChanged(object sender, TreeTableModelEventArgs e) { Invalidate(); }
 
-        /// <summary>Keeps the view nodes (and their selection) of model nodes that are still there.</summary>
+        /// <summary>Adds a node by hand after the others (a view without a model shows these).</summary>
+        internal void AddNode(TreeTableViewNode node)
+        {
+            node.AttachTo(this);
+            _nodes.Add(node);
+            Invalidate();
+        }
+
+        /// <summary>Takes the nodes out of the view; where one of them was selected, the selection changed.</summary>
+        internal void RemoveNodes(IEnumerable<TreeTableViewNode> nodes)
+        {
+            bool bSelectionChanged = false;
+            foreach (TreeTableViewNode node in new List<TreeTableViewNode>(nodes))
+            {
+                bSelectionChanged |= node.Selected;
+                RemoveViewNode(node);
+            }
+            Invalidate();
+            if (bSelectionChanged)
+                RaiseSelectionChanged();
+        }
+
+        /// <summary>Keeps the view nodes (and their selection) of model nodes that are still there; without a model, the nodes added by hand.</summary>
         private void Rebuild()
         {
             List<TreeTableViewNode> old = AllNodes();
+            List<TreeTableViewNode> byHand = _nodes.FindAll(n => n.ModelNode == null);
             _nodes.Clear();
-            if (_model != null)
+            if (_model == null)
+                _nodes.AddRange(byHand);
+            else
             {
                 for (int i = 0; i < _model.GetRootCount(); i++)
                 {

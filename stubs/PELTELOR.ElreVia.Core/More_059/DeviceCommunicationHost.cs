@@ -601,12 +601,28 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 
 namespace PELTELOR.ElreVia.Controls.Collections
 {
-   /// <summary>Tree-table view nodes, as a view hands them out.</summary>
+   /// <summary>Tree-table view nodes, as a view hands them out; a view's root nodes take nodes added by hand.</summary>
    public class TreeTableViewNodeCollection : System.Collections.ObjectModel.ReadOnlyCollection<PELTELOR.ElreVia.Controls.Controls.TreeTableViewNode>
    {
+      private readonly PELTELOR.ElreVia.Controls.Controls.TreeTableView _view;
+
       public TreeTableViewNodeCollection(IList<PELTELOR.ElreVia.Controls.Controls.TreeTableViewNode> nodes) : base(nodes)
       {
       }
+
+      internal TreeTableViewNodeCollection(PELTELOR.ElreVia.Controls.Controls.TreeTableView view, IList<PELTELOR.ElreVia.Controls.Controls.TreeTableViewNode> nodes) : base(nodes)
+      {
+         _view = view;
+      }
+
+      /// <summary>Adds the node after the others.</summary>
+      public void Add(PELTELOR.ElreVia.Controls.Controls.TreeTableViewNode node) => Owner.AddNode(node ?? throw new ArgumentNullException(nameof(node)));
+
+      public void Remove(PELTELOR.ElreVia.Controls.Controls.TreeTableViewNode node) => Owner.RemoveNodes(new[] { node });
+
+      public void Clear() => Owner.RemoveNodes(this);
+
+      private PELTELOR.ElreVia.Controls.Controls.TreeTableView Owner => _view ?? throw new NotSupportedException("These nodes are not a view's root nodes.");
    }
 }
 
