@@ -38,7 +38,8 @@ namespace VisualObject.Tests
       Icon IFrame.GetCommonIcon(string stIconName) => null;
       public Form Form => _form.Value;
       IViewFactoryManager IFrame.ViewFactoryManager => null;
-      IView IFrame.ActiveView { get => null; set { } }
+      /// <summary>The view in front, which the editor's commands read (the one a test sets).</summary>
+      public IView ActiveView { get; set; }
       IMessageService IFrame.MessageService => null;
       bool IFrame.FullScreen { get => false; set { } }
       event ViewCancelEventHandler IFrame.ViewOpening { add { } remove { } }

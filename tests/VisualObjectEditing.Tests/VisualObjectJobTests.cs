@@ -130,7 +130,7 @@ namespace VisualObject.Tests
    /// repository's install does) written to the folder of a profile "Test" in a repository folder made for the tests, as
    /// the repository writes an element's folder and its repository info; a project is opened and made primary.
    /// </summary>
-   public sealed class VisualizationProjectFixture : IDisposable
+   public sealed partial class VisualizationProjectFixture : IDisposable
    {
       public const string Collection = "Visualization project";
       public const string RectangleTypeName = "VisuObjTestRectangle";
@@ -149,13 +149,15 @@ namespace VisualObject.Tests
          var profile = new VisualizationProfile("Test", source);
          var rectangle = new VisualElementIdentification(ElementSignature(RectangleTypeName, "RectangleType"), "TestLib", new string[0]);
          var frame = new VisualElementIdentification(ElementSignature(FrameTypeName, "FrameType"), "TestLib", new string[0]);
-         var elements = new IVisualElementIdentification[] { rectangle, frame };
+         var elements = new IVisualElementIdentification[] { rectangle, frame }.Concat(WizardElements()).ToArray();
          var content = new RepositoryContent(source, elements, new IVisualElementInputInformation[0]);
          var writer = new FileSystemRepositorySourceProfileWrapper(source, new RepositoryProfile(profile, content));
          string profileFolder = FileSystemRepositorySourceProfileWrapper.ProfileRelativePath(source, profile, string.Empty);
          Directory.CreateDirectory(profileFolder);
          new WriteElementFolderAction(profileFolder, rectangle, new UndoManager()).Redo();
          new WriteElementFolderAction(profileFolder, frame, new UndoManager()).Redo();
+         foreach (VisualElementIdentification element in elements.Skip(2))
+            new WriteElementFolderAction(profileFolder, element, new UndoManager()).Redo();
          writer.SaveRepositoryInfo(content);
          VisualProfileManager.Singleton.AddProfile(profile);
 
@@ -242,7 +244,7 @@ namespace VisualObject.Tests
    /// <summary>The host's language model as the element model asks for it (ILanguageModelManager22): the tests' one,
    /// with no open application or library, so no precompile context to search.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager22")]
-   public class JobTestLanguageModelManager : TestLanguageModelManager, ILanguageModelManager22
+   public partial class JobTestLanguageModelManager : TestLanguageModelManager, ILanguageModelManager22
    {
       IPreCompileContext[] ILanguageModelManager21.AllPreCompileContexts(bool bApplications, bool bLibraries) => new IPreCompileContext[0];
    }

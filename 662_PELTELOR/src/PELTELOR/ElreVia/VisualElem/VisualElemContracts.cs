@@ -443,7 +443,8 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface IButtonCreator
+    public interface IButtonCreator : IVisualElemCreator, IRectangularElementCreator, ITextElementCreator, IColoredElementCreator,
+        IAnimatedElementCreator, IAnimatedTextElementCreator
     {
     }
 

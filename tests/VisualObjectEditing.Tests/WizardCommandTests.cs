@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Moq;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VisualEditor.Wizards.AlarmTable;
+using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisualElemRepository;
+using Xunit;
+
+namespace VisualObject.Tests
+{
+   /// <summary>Issue 15: the visual editor's wizard commands (661) as the host runs them: the command created by its
+   /// type guid, executed on the editor in front with the wizard's element selected; the wizard's dialog is answered as a
+   /// user would (OK on the model its controller made).</summary>
+   [Collection(VisualizationProjectFixture.Collection)]
+   public class WizardCommandTests
+   {
+      private static readonly Guid AlarmTableWizardCommandGuid = new Guid("{31468817-3CF4-4002-8383-A935452D6A05}");
+      private readonly VisualizationProjectFixture _project;
+
+      public WizardCommandTests(VisualizationProjectFixture project)
+      {
+         _project = project;
+      }
+
+      /// <summary>The editor opened on a new visualization, its view in front (as the frame holds a visual editor opened
+      /// on its own), with an installed element of the given type added
+      /// through it and selected.</summary>
+      private (PELTELOR.ElreVia.VisualEditor.VisualEditor view, IVisualElem selected) EditorWithSelected(string stTypeName)
+      {
+         var (_, view, _) = VisualEditorJobTests.OpenEditor(_project.ProjectHandle, "Wizard" + Guid.NewGuid().ToString("N"));
+         var element = ComponentManager.Singleton.GetSystemInstance<IVisualElementRepository>().AllInstalledElements
+            .Cast<IVisualElementIdentification>().Single(e => e.TypeName == stTypeName);
+         Assert.True(view.AddVisualElement(new PELTELOR.ElreVia.VisualEditor.VisualElementCreatorByName(element.TypeName, element.Name), null, false, true));
+         IVisualElem selected = view.CurrentVisualElemList.Cast<IVisualElem>().Single();
+         foreach (IVisualElem elem in view.CurrentVisualElemList)
+            elem.Selected = elem == selected;
+         JobTestEngine.TestFrame.ActiveView = view;
+         // The edit stored as the editor's save ends (the object manager takes the object back): the save itself
+         // computes the static element members with the offline painter, which the test profile cannot serve.
+         ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>().SetObject(view.CurrentVisualMetaObject, true, null);
+         return (view, selected);
+      }
+
+      /// <summary>Runs the command as the host does; the wizard's dialog of the given type, once shown, is closed with OK
+      /// (its controller's model as the dialog shows it).</summary>
+      private static void ExecuteAnsweringOk<TDialog>(Guid commandGuid) where TDialog : Form
+      {
+         var command = Assert.IsAssignableFrom<IStandardCommand>(ComponentManager.Singleton.CreateInstance(commandGuid));
+         bool bAnswered = false;
+         DateTime deadline = DateTime.Now.AddSeconds(20);
+         var timer = new System.Windows.Forms.Timer { Interval = 50 };
+         timer.Tick += (sender, e) =>
+         {
+            TDialog dialog = Application.OpenForms.OfType<TDialog>().FirstOrDefault();
+            if (dialog != null && dialog.Visible)
+            {
+               timer.Stop();
+               dialog.Controls.Find("_btnOk", true).OfType<Button>().Single().PerformClick();
+               bAnswered = true;
+            }
+            else if (DateTime.Now > deadline)
+               timer.Stop();
+         };
+         timer.Start();
+         try
+         {
+            command.ExecuteBatch(new string[0]);
+         }
+         finally
+         {
+            timer.Stop();
+            JobTestEngine.TestFrame.ActiveView = null;
+         }
+         Assert.True(bAnswered);
+      }
+
+      private static Rectangle RectOf(IVisualElem elem)
+      {
+         Rectangle rect = Rectangle.Empty;
+         elem.GetRect(ref rect, false, false);
+         return rect;
+      }
+
+      /// <summary>The alarm table wizard places a toggling button for each of the table's four actions in one row below
+      /// the table and writes the variables the wizard named into the table's acknowledgement configuration (the buttons'
+      /// toggle inputs are not checked: the test profile's elements offer no complex inputs).</summary>
+      [Fact]
+      public void TheAlarmTableWizardPlacesTheTablesButtons()
+      {
+         var (view, table) = EditorWithSelected(VisualizationProjectFixture.AlarmTableTypeName);
+
+         ExecuteAnsweringOk<AlarmTableWizardView>(AlarmTableWizardCommandGuid);
+
+         var elements = view.CurrentVisualElemList.Cast<IVisualElem>().ToArray();
+         var table8 = (IVisualElem8)elements.Single(e => e.TypeName == VisualizationProjectFixture.AlarmTableTypeName);
+         var buttons = elements.Where(e => e.TypeName == VisualizationProjectFixture.ButtonTypeName).Cast<GenericVisualElem>().ToArray();
+         Assert.Equal(4, buttons.Length);
+         Assert.Equal(new[] { "bAckSel", "bAckVisible", "bHistory", "bFreezeScrlPos" },
+            new[] { "pAcknowledgeSelectedVariable", "pAcknowledgeAllVisibleVariable", "pHistoryVariable", "pFreezeScrollPosVariable" }
+               .Select(stMember => table8.GetVisualElemMember("m_AcknowledgementConfiguration." + stMember)?.Value as string));
+         Rectangle[] rects = buttons.Select(RectOf).ToArray();
+         Assert.All(rects, rect => Assert.Equal(new Size(90, 30), rect.Size));
+         Assert.Equal(rects.Select((rect, i) => rects[0].X + 110 * i), rects.Select(rect => rect.X));
+         Assert.All(rects, rect => Assert.Equal(rects[0].Y, rect.Y));
+         Assert.True(rects[0].Y >= RectOf(table8).Bottom);
+      }
+   }
+
+   public sealed partial class VisualizationProjectFixture
+   {
+      public const string AlarmTableTypeName = "VisuFbElemAlarmTable";
+      public const string ButtonTypeName = "VisuFbElemButton";
+
+      /// <summary>The elements the wizards place or act on, installed beside the test's rectangle and frame.</summary>
+      private static IEnumerable<VisualElementIdentification> WizardElements()
+      {
+         foreach (string stTypeName in new[] { AlarmTableTypeName, ButtonTypeName })
+            yield return new VisualElementIdentification(ElementSignature(stTypeName, "RectangleType"), "TestLib", new string[0]);
+      }
+   }
+
+   public partial class JobTestLanguageModelManager
+   {
+      /// <summary>The parser of a visualization's interface as the interface service (666) reads it: the test's
+      /// visualizations declare no variables.</summary>
+      IParser ILanguageModelManager21.CreateParser(IScanner scanner)
+      {
+         var signature = new Mock<ISignature>();
+         signature.SetupGet(s => s.All).Returns(new IVariable[0]);
+         signature.As<ISignature2>().SetupGet(s => s.Messages).Returns(new PELTELOR.ElreVia.Core.Messages.IMessage[0]);
+         var parser = new Mock<IParser>();
+         parser.As<IParser3>().Setup(p => p.ParseInterface()).Returns(signature.Object);
+         return parser.Object;
+      }
+   }
+}
