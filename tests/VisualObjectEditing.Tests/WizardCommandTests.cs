@@ -20,6 +20,7 @@ namespace VisualObject.Tests
    [Collection(VisualizationProjectFixture.Collection)]
    public class WizardCommandTests
    {
+      private static readonly Guid TrendWizardCommandGuid = new Guid("{543524B5-7950-4C6F-9589-E5913AE3D403}");
       private static readonly Guid AlarmTableWizardCommandGuid = new Guid("{31468817-3CF4-4002-8383-A935452D6A05}");
       private readonly VisualizationProjectFixture _project;
 
@@ -49,7 +50,7 @@ namespace VisualObject.Tests
 
       /// <summary>Runs the command as the host does; the wizard's dialog of the given type, once shown, is closed with OK
       /// (its controller's model as the dialog shows it).</summary>
-      private static void ExecuteAnsweringOk<TDialog>(Guid commandGuid) where TDialog : Form
+      private static void ExecuteAnsweringOk<TDialog>(Guid commandGuid, Action<TDialog> chooseInDialog = null) where TDialog : Form
       {
          var command = Assert.IsAssignableFrom<IStandardCommand>(ComponentManager.Singleton.CreateInstance(commandGuid));
          bool bAnswered = false;
@@ -61,8 +62,13 @@ namespace VisualObject.Tests
             if (dialog != null && dialog.Visible)
             {
                timer.Stop();
-               dialog.Controls.Find("_btnOk", true).OfType<Button>().Single().PerformClick();
-               bAnswered = true;
+               chooseInDialog?.Invoke(dialog);
+               Button ok = dialog.Controls.Find("_btnOk", true).OfType<Button>().Single();
+               bAnswered = ok.Enabled;
+               if (bAnswered)
+                  ok.PerformClick();
+               else
+                  dialog.DialogResult = DialogResult.Cancel;
             }
             else if (DateTime.Now > deadline)
                timer.Stop();
@@ -110,18 +116,70 @@ namespace VisualObject.Tests
          Assert.All(rects, rect => Assert.Equal(rects[0].Y, rect.Y));
          Assert.True(rects[0].Y >= RectOf(table8).Bottom);
       }
+
+      /// <summary>The trend wizard with the date range selector and the legend chosen at their default places (the time
+      /// selector and the zoom group not chosen, see notes/wz2.md): the date range selector below the trend, in
+      /// microseconds (the unit of the wizard's zoom times), and the legend, each attached to the trend by its instance
+      /// name; the trend names its attached elements. The command's closing save stops at the offline painter (the test
+      /// profile paints no offline) after the object is stored.</summary>
+      [Fact]
+      public void TheTrendWizardPlacesTheTrendsSelectorsAndLegend()
+      {
+         var (view, trend) = EditorWithSelected(VisualizationProjectFixture.TrendTypeName);
+         trend.InstanceName = "Trend1";
+
+         Exception closingSave = Record.Exception(() => ExecuteAnsweringOk<PELTELOR.ElreVia.VisualEditor.Wizards.Trend.TrendWizardView>(TrendWizardCommandGuid, dialog =>
+         {
+            var table = (PELTELOR.ElreVia.VisualEditor.Wizards.Trend.TrendWizardTreeTableModel)dialog.Controls.Find("_tblVariables", true)
+               .OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single().Model;
+            foreach (var node in table.EditableNodes.Where(node => node.TrendControlElement == PELTELOR.ElreVia.VisualEditor.Wizards.Trend.TrendControlElement.ZoomGroup
+               || node.TrendControlElement == PELTELOR.ElreVia.VisualEditor.Wizards.Trend.TrendControlElement.TimeSelector))
+               node.SetValue(PELTELOR.ElreVia.VisualEditor.Wizards.Trend.TrendWizardTreeTableNode.COLIDX_SELECTED, false);
+         }));
+         Assert.True(closingSave == null || closingSave is PELTELOR.ElreVia.VisualEditor.OfflinePaintingNotSupportedException, closingSave?.ToString());
+
+         var elements = view.CurrentVisualElemList.Cast<IVisualElem>().ToArray();
+         var dateRange = (IVisualElem8)elements.Single(e => e.TypeName == VisualizationProjectFixture.DateRangeSelectorTypeName);
+         var legend = (IVisualElem8)elements.Single(e => e.TypeName == VisualizationProjectFixture.LegendTypeName);
+         Assert.Equal("Trend1", dateRange.GetVisualElemMember("m_sDateRangeSelectorClientInstanceName")?.Value);
+         Assert.Equal("MICROSECONDS", dateRange.GetVisualElemMember("m_eEnumResolution")?.Value?.ToString());
+         Assert.Equal("Trend1", legend.GetVisualElemMember("m_sLegendDisplayerClientInstanceName")?.Value);
+         var trend8 = (IVisualElem8)elements.Single(e => e.TypeName == VisualizationProjectFixture.TrendTypeName);
+         Assert.Equal(new[] { "Trend1DateRangeSelector", "Trend1Legend" }, new[] { dateRange.InstanceName, legend.InstanceName });
+         Assert.Equal(new[] { dateRange.InstanceName, legend.InstanceName },
+            new[] { "m_sDateRangeSelectorInstanceName", "m_sLegendDisplayerInstanceName" }
+               .Select(stMember => trend8.GetVisualElemMember("m_AttachedElementInstances." + stMember)?.Value as string));
+         Rectangle trendRect = RectOf(trend8), dateRect = RectOf(dateRange);
+         Assert.Equal(trendRect.Bottom + 1, dateRect.Y);
+         Assert.Equal(45, dateRect.Height);
+      }
    }
 
    public sealed partial class VisualizationProjectFixture
    {
       public const string AlarmTableTypeName = "VisuFbElemAlarmTable";
       public const string ButtonTypeName = "VisuFbElemButton";
+      public const string TrendTypeName = "VisuFbElemTrend";
+      public const string DateRangeSelectorTypeName = "VisuFbElemDateRangeSelector";
+      public const string TimeSelectorTypeName = "VisuFbElemTimeSelector";
+      public const string LegendTypeName = "VisuFbElemLegendDisplayer";
 
       /// <summary>The elements the wizards place or act on, installed beside the test's rectangle and frame.</summary>
       private static IEnumerable<VisualElementIdentification> WizardElements()
       {
-         foreach (string stTypeName in new[] { AlarmTableTypeName, ButtonTypeName })
+         foreach (string stTypeName in new[] { AlarmTableTypeName, ButtonTypeName, TrendTypeName })
             yield return new VisualElementIdentification(ElementSignature(stTypeName, "RectangleType"), "TestLib", new string[0]);
+         // The trend's attached elements, found by the interface each implements (as the identification holds the
+         // interfaces its element's signature names: a signature of the test's language model names none).
+         foreach (var (stTypeName, stInterface) in new[] { (DateRangeSelectorTypeName, "IDateRangeSelector"),
+            (TimeSelectorTypeName, "ITimeSelector"), (LegendTypeName, "ILegendDisplayer") })
+         {
+            var element = new VisualElementIdentification(ElementSignature(stTypeName, "RectangleType"), "TestLib", new string[0]);
+            var interfaces = (System.Collections.Hashtable)typeof(VisualElementIdentification)
+               .GetField("_htInterfaces", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(element);
+            interfaces.Add(stInterface.ToLowerInvariant(), null);
+            yield return element;
+         }
       }
    }
 

@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements{
     /// Creates a legend display that is tied to another element through its instance name. Its
     /// layout caps rows and columns.
     /// </summary>
-    internal sealed class LegendDisplayerCreator : AbstractVisualElemCreator, ILegendDisplayerCreator{
+    internal sealed class LegendDisplayerCreator : AbstractVisualElemCreator, ILegendDisplayerCreator, IAttachedElementSupportingElementCreator{
         private readonly SimpleRectangularElementCreator _simpleRectangularElementCreator = new SimpleRectangularElementCreator();
         /// <summary>
         /// The attached-element helper writes the client instance name into
