@@ -21,6 +21,7 @@ namespace VisualObject.Tests
    public class WizardCommandTests
    {
       private static readonly Guid TrendWizardCommandGuid = new Guid("{543524B5-7950-4C6F-9589-E5913AE3D403}");
+      private static readonly Guid AlarmBannerWizardCommandGuid = new Guid("{C4AD8F39-D56B-401C-A801-6AF1B2293254}");
       private static readonly Guid AlarmTableWizardCommandGuid = new Guid("{31468817-3CF4-4002-8383-A935452D6A05}");
       private readonly VisualizationProjectFixture _project;
 
@@ -117,6 +118,30 @@ namespace VisualObject.Tests
          Assert.True(rects[0].Y >= RectOf(table8).Bottom);
       }
 
+      /// <summary>The alarm banner wizard places its two switching buttons (previous, next), 15 wide, one after the other
+      /// right of the banner, their inputs deactivated while not several alarms are active, and writes the variables
+      /// the wizard named into the banner's switch configuration.</summary>
+      [Fact]
+      public void TheAlarmBannerWizardPlacesTheBannersSwitchButtons()
+      {
+         var (view, _) = EditorWithSelected(VisualizationProjectFixture.AlarmBannerTypeName);
+
+         ExecuteAnsweringOk<PELTELOR.ElreVia.VisualEditor.Wizards.AlarmBanner.AlarmBannerWizardView>(AlarmBannerWizardCommandGuid);
+
+         var elements = view.CurrentVisualElemList.Cast<IVisualElem>().ToArray();
+         var banner = (IVisualElem8)elements.Single(e => e.TypeName == VisualizationProjectFixture.AlarmBannerTypeName);
+         string[] names = new[] { "pVarSwitchPrev", "pVarSwitchNext", "pVarMultipleAlarmsActive" }
+            .Select(stMember => banner.GetVisualElemMember("m_SwitchConfiguration." + stMember + "..pVariable")?.Value as string).ToArray();
+         Assert.All(names, stName => Assert.False(string.IsNullOrEmpty(stName)));
+         Assert.Equal(3, names.Distinct().Count());
+         var buttons = elements.Where(e => e.TypeName == VisualizationProjectFixture.ButtonTypeName).Cast<GenericVisualElem>().ToArray();
+         Assert.Equal(2, buttons.Length);
+         Rectangle[] rects = buttons.Select(RectOf).ToArray();
+         Assert.Equal(new[] { RectOf(banner).Right, RectOf(banner).Right + 15 }, rects.Select(rect => rect.X));
+         Assert.All(rects, rect => Assert.Equal(15, rect.Width));
+         Assert.All(buttons, button => Assert.Equal("NOT " + names[2], button.GetVisualElemMember("m_pStateVariables..State.bInputDeactivated")?.Value));
+      }
+
       /// <summary>The trend wizard with the date range selector and the legend chosen at their default places (the time
       /// selector and the zoom group not chosen, see notes/wz2.md): the date range selector below the trend, in
       /// microseconds (the unit of the wizard's zoom times), and the legend, each attached to the trend by its instance
@@ -160,6 +185,7 @@ namespace VisualObject.Tests
       public const string AlarmTableTypeName = "VisuFbElemAlarmTable";
       public const string ButtonTypeName = "VisuFbElemButton";
       public const string TrendTypeName = "VisuFbElemTrend";
+      public const string AlarmBannerTypeName = "VisuFbElemAlarmBanner";
       public const string DateRangeSelectorTypeName = "VisuFbElemDateRangeSelector";
       public const string TimeSelectorTypeName = "VisuFbElemTimeSelector";
       public const string LegendTypeName = "VisuFbElemLegendDisplayer";
@@ -167,7 +193,7 @@ namespace VisualObject.Tests
       /// <summary>The elements the wizards place or act on, installed beside the test's rectangle and frame.</summary>
       private static IEnumerable<VisualElementIdentification> WizardElements()
       {
-         foreach (string stTypeName in new[] { AlarmTableTypeName, ButtonTypeName, TrendTypeName })
+         foreach (string stTypeName in new[] { AlarmTableTypeName, ButtonTypeName, TrendTypeName, AlarmBannerTypeName })
             yield return new VisualElementIdentification(ElementSignature(stTypeName, "RectangleType"), "TestLib", new string[0]);
          // The trend's attached elements, found by the interface each implements (as the identification holds the
          // interfaces its element's signature names: a signature of the test's language model names none).
