@@ -22,6 +22,7 @@ namespace VisualObject.Tests
    {
       private static readonly Guid TrendWizardCommandGuid = new Guid("{543524B5-7950-4C6F-9589-E5913AE3D403}");
       private static readonly Guid AlarmBannerWizardCommandGuid = new Guid("{C4AD8F39-D56B-401C-A801-6AF1B2293254}");
+      private static readonly Guid TraceWizardCommandGuid = new Guid("{F2CD205F-EB42-4261-A439-1EA69934332A}");
       private static readonly Guid AlarmTableWizardCommandGuid = new Guid("{31468817-3CF4-4002-8383-A935452D6A05}");
       private readonly VisualizationProjectFixture _project;
 
@@ -142,6 +143,34 @@ namespace VisualObject.Tests
          Assert.All(buttons, button => Assert.Equal("NOT " + names[2], button.GetVisualElemMember("m_pStateVariables..State.bInputDeactivated")?.Value));
       }
 
+      /// <summary>The trace wizard, all its control variables chosen: the trace's control variables are named, a row of
+      /// toggling buttons (reset, start, stop) below the trace, under it the store button and, in the next row, the restore
+      /// button, each followed by a text element for its file name variable.</summary>
+      [Fact]
+      public void TheTraceWizardPlacesTheTracesControlElements()
+      {
+         var (view, _) = EditorWithSelected(VisualizationProjectFixture.RuntimeTraceTypeName);
+
+         ExecuteAnsweringOk<PELTELOR.ElreVia.VisualEditor.Wizards.Trace.TraceWizardView>(TraceWizardCommandGuid);
+
+         var elements = view.CurrentVisualElemList.Cast<IVisualElem>().ToArray();
+         var trace = (IVisualElem8)elements.Single(e => e.TypeName == VisualizationProjectFixture.RuntimeTraceTypeName);
+         string[] names = new[] { "pVarResetTrigger..pVariable", "pVarStartTrace..pVariable", "pVarStopTrace..pVariable",
+            "saveConfiguration.pVarSaveTrace..pVariable", "saveConfiguration.pVarSaveTraceFilename",
+            "loadConfiguration.pVarLoadTrace..pVariable", "loadConfiguration.pVarLoadTraceFilename" }
+            .Select(stMember => trace.GetVisualElemMember("ControlVariables." + stMember)?.Value as string).ToArray();
+         Assert.All(names, stName => Assert.False(string.IsNullOrEmpty(stName)));
+         Assert.Equal(7, names.Distinct().Count());
+         Rectangle[] buttons = elements.Where(e => e.TypeName == VisualizationProjectFixture.ButtonTypeName).Select(RectOf).ToArray();
+         Assert.Equal(5, buttons.Length);
+         Assert.Equal(new[] { buttons[0].Y, buttons[0].Y, buttons[0].Y + 40, buttons[0].Y + 80 }, buttons.Skip(1).Select(rect => rect.Y));
+         Assert.True(buttons[0].Y >= RectOf(trace).Bottom);
+         var fileNames = elements.Where(e => e.TypeName == VisualizationProjectFixture.SimpleTypeName).Cast<GenericVisualElem>().ToArray();
+         Assert.Equal(2, fileNames.Length);
+         Assert.All(fileNames, fileName => Assert.Equal(new Size(200, 30), RectOf(fileName).Size));
+         Assert.Equal(new[] { buttons[3].Y, buttons[4].Y }, fileNames.Select(fileName => RectOf(fileName).Y));
+      }
+
       /// <summary>The trend wizard with the date range selector and the legend chosen at their default places (the time
       /// selector and the zoom group not chosen, see notes/wz2.md): the date range selector below the trend, in
       /// microseconds (the unit of the wizard's zoom times), and the legend, each attached to the trend by its instance
@@ -186,6 +215,8 @@ namespace VisualObject.Tests
       public const string ButtonTypeName = "VisuFbElemButton";
       public const string TrendTypeName = "VisuFbElemTrend";
       public const string AlarmBannerTypeName = "VisuFbElemAlarmBanner";
+      public const string RuntimeTraceTypeName = "VisuFbElemRuntimeTrace";
+      public const string SimpleTypeName = "VisuFbElemSimple";
       public const string DateRangeSelectorTypeName = "VisuFbElemDateRangeSelector";
       public const string TimeSelectorTypeName = "VisuFbElemTimeSelector";
       public const string LegendTypeName = "VisuFbElemLegendDisplayer";
@@ -193,7 +224,7 @@ namespace VisualObject.Tests
       /// <summary>The elements the wizards place or act on, installed beside the test's rectangle and frame.</summary>
       private static IEnumerable<VisualElementIdentification> WizardElements()
       {
-         foreach (string stTypeName in new[] { AlarmTableTypeName, ButtonTypeName, TrendTypeName, AlarmBannerTypeName })
+         foreach (string stTypeName in new[] { AlarmTableTypeName, ButtonTypeName, TrendTypeName, AlarmBannerTypeName, RuntimeTraceTypeName, SimpleTypeName })
             yield return new VisualElementIdentification(ElementSignature(stTypeName, "RectangleType"), "TestLib", new string[0]);
          // The trend's attached elements, found by the interface each implements (as the identification holds the
          // interfaces its element's signature names: a signature of the test's language model names none).
@@ -209,8 +240,18 @@ namespace VisualObject.Tests
       }
    }
 
-   public partial class JobTestLanguageModelManager
+   /// <summary>The host's language model as the library loader (574) asks it on the first idle of a loaded project (a
+   /// wizard's dialog runs the message loop): no library contexts queued; no builds.</summary>
+   public partial class JobTestLanguageModelManager : ILanguageModelBuild
    {
+      void ILanguageModelBuild.ProcessQueuedLibraryPreCompileContexts(bool bWait) { }
+      bool ILanguageModelBuild.Compile(Guid guidApplication) => throw new NotSupportedException();
+      bool ILanguageModelBuild.GenerateCode(Guid guidApplication, bool bOnlineChange, bool bKeepCompileInfo) => throw new NotSupportedException();
+      void ILanguageModelBuild.ClearAll() => throw new NotSupportedException();
+      IDownloadInfo ILanguageModelBuild.GetDownloadInfo(Guid guidApplication, bool bOnlineChange, bool bCreateBootProject) => throw new NotSupportedException();
+      void ILanguageModelBuild.CheckAllApplicationObjects(Guid guidApplication) => throw new NotSupportedException();
+      PELTELOR.ElreVia.Core.Messages.IMessage[] ILanguageModelBuild.CheckLibraryCompatibility(IPreCompileContext newContext, IPreCompileContext oldContext, bool bShowMessages) => throw new NotSupportedException();
+
       /// <summary>The parser of a visualization's interface as the interface service (666) reads it: the test's
       /// visualizations declare no variables.</summary>
       IParser ILanguageModelManager21.CreateParser(IScanner scanner)

@@ -669,7 +669,7 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface ISimpleElemCreator2
+    public interface ISimpleElemCreator2 : ISimpleElemCreator
     {
     }
 
