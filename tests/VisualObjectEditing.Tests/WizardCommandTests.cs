@@ -23,6 +23,7 @@ namespace VisualObject.Tests
       private static readonly Guid TrendWizardCommandGuid = new Guid("{543524B5-7950-4C6F-9589-E5913AE3D403}");
       private static readonly Guid AlarmBannerWizardCommandGuid = new Guid("{C4AD8F39-D56B-401C-A801-6AF1B2293254}");
       private static readonly Guid TraceWizardCommandGuid = new Guid("{F2CD205F-EB42-4261-A439-1EA69934332A}");
+      private static readonly Guid XYChartWizardCommandGuid = new Guid("{1EAE6B5D-DF41-48C2-A1F7-AC1528947C01}");
       private static readonly Guid AlarmTableWizardCommandGuid = new Guid("{31468817-3CF4-4002-8383-A935452D6A05}");
       private readonly VisualizationProjectFixture _project;
 
@@ -171,6 +172,35 @@ namespace VisualObject.Tests
          Assert.Equal(new[] { buttons[3].Y, buttons[4].Y }, fileNames.Select(fileName => RectOf(fileName).Y));
       }
 
+      /// <summary>The XY chart wizard (no dialog) places the chart's zoom group and pan group: group boxes holding the
+      /// enable check box, the zoomed/panned lamp and the undo/home buttons, named after the chart, and names the
+      /// chart's zoom and pan variables. The command's closing save stops at the offline painter (the test profile paints
+      /// no offline) after the object is stored.</summary>
+      [Fact]
+      public void TheXYChartWizardPlacesTheChartsZoomAndPanGroups()
+      {
+         var (view, chart) = EditorWithSelected(VisualizationProjectFixture.XYChartTypeName);
+         chart.InstanceName = "Chart1";
+         var command = Assert.IsAssignableFrom<IStandardCommand>(ComponentManager.Singleton.CreateInstance(XYChartWizardCommandGuid));
+
+         Exception closingSave = Record.Exception(() => command.ExecuteBatch(new string[0]));
+         JobTestEngine.TestFrame.ActiveView = null;
+         Assert.True(closingSave == null || closingSave is PELTELOR.ElreVia.VisualEditor.OfflinePaintingNotSupportedException, closingSave?.ToString());
+
+         var elements = view.CurrentVisualElemList.Cast<IVisualElem>().ToArray();
+         var zoom = (IVisualElem5)elements.Single(e => e.InstanceName == "Chart1_Zoom1");
+         var pan = (IVisualElem5)elements.Single(e => e.InstanceName == "Chart1_Pan1");
+         Assert.Equal(new[] { "Chart1_Zoom2", "Chart1_Zoom3", "Chart1_Zoom4", "Chart1_Zoom5" }, zoom.NestedElements.Select(e => e.InstanceName));
+         Assert.Equal(new[] { "Chart1_Pan2", "Chart1_Pan3", "Chart1_Pan4" }, pan.NestedElements.Select(e => e.InstanceName));
+         Assert.Equal(new[] { VisualizationProjectFixture.CheckboxTypeName, VisualizationProjectFixture.LampTypeName, VisualizationProjectFixture.ButtonTypeName, VisualizationProjectFixture.ButtonTypeName },
+            zoom.NestedElements.Select(e => e.TypeName));
+         var chart8 = (IVisualElem8)elements.Single(e => e.InstanceName == "Chart1");
+         string[] names = new[] { "m_ControlVariablesZoom.m_pZoomEnable", "m_ControlVariablesZoom.m_pIsZoomed", "m_ControlVariablesPan.m_pPanEnable", "m_ControlVariablesPan.m_pIsPanned" }
+            .Select(stMember => chart8.GetVisualElemMember("m_ControlVariables." + stMember + "..pVariable")?.Value as string).ToArray();
+         Assert.All(names, stName => Assert.False(string.IsNullOrEmpty(stName)));
+         Assert.Equal(4, names.Distinct().Count());
+      }
+
       /// <summary>The trend wizard with the date range selector and the legend chosen at their default places (the time
       /// selector and the zoom group not chosen, see notes/wz2.md): the date range selector below the trend, in
       /// microseconds (the unit of the wizard's zoom times), and the legend, each attached to the trend by its instance
@@ -217,6 +247,10 @@ namespace VisualObject.Tests
       public const string AlarmBannerTypeName = "VisuFbElemAlarmBanner";
       public const string RuntimeTraceTypeName = "VisuFbElemRuntimeTrace";
       public const string SimpleTypeName = "VisuFbElemSimple";
+      public const string XYChartTypeName = "VisuFbElemXYChart";
+      public const string GroupBoxTypeName = "VisuFbGroupBox";
+      public const string CheckboxTypeName = "VisuFbCheckbox";
+      public const string LampTypeName = "VisuFbElemLamp";
       public const string DateRangeSelectorTypeName = "VisuFbElemDateRangeSelector";
       public const string TimeSelectorTypeName = "VisuFbElemTimeSelector";
       public const string LegendTypeName = "VisuFbElemLegendDisplayer";
@@ -224,7 +258,8 @@ namespace VisualObject.Tests
       /// <summary>The elements the wizards place or act on, installed beside the test's rectangle and frame.</summary>
       private static IEnumerable<VisualElementIdentification> WizardElements()
       {
-         foreach (string stTypeName in new[] { AlarmTableTypeName, ButtonTypeName, TrendTypeName, AlarmBannerTypeName, RuntimeTraceTypeName, SimpleTypeName })
+         foreach (string stTypeName in new[] { AlarmTableTypeName, ButtonTypeName, TrendTypeName, AlarmBannerTypeName, RuntimeTraceTypeName, SimpleTypeName,
+            XYChartTypeName, GroupBoxTypeName, CheckboxTypeName, LampTypeName })
             yield return new VisualElementIdentification(ElementSignature(stTypeName, "RectangleType"), "TestLib", new string[0]);
          // The trend's attached elements, found by the interface each implements (as the identification holds the
          // interfaces its element's signature names: a signature of the test's language model names none).

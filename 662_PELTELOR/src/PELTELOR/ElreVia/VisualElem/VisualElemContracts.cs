@@ -461,7 +461,7 @@ namespace PELTELOR.ElreVia.VisualElem
         string Text { get; set; }
     }
 
-    public interface ICheckboxCreator2 : ICheckboxCreator
+    public interface ICheckboxCreator2 : ICheckboxCreator, IVisualElemCreator, IRectangularElementCreator
     {
         /// <summary>The checkbox's position (663's CheckboxCreator holds it; the editor's wizards set it).</summary>
         System.Drawing.Rectangle Position { get; set; }
@@ -617,7 +617,7 @@ namespace PELTELOR.ElreVia.VisualElem
     {
     }
 
-    public interface IGroupBoxCreator
+    public interface IGroupBoxCreator : IVisualElemCreator, IRectangularElementCreator, ITextElementCreator
     {
     }
 
