@@ -201,13 +201,14 @@ namespace VisualObject.Tests
          Assert.Equal(4, names.Distinct().Count());
       }
 
-      /// <summary>The trend wizard with the date range selector and the legend chosen at their default places (the time
-      /// selector and the zoom group not chosen, see notes/wz2.md): the date range selector below the trend, in
+      /// <summary>The trend wizard with the date range selector, the legend and the zoom group chosen at their default
+      /// places (the time selector not chosen, see notes/wz2.md): the date range selector below the trend, in
       /// microseconds (the unit of the wizard's zoom times), and the legend, each attached to the trend by its instance
-      /// name; the trend names its attached elements. The command's closing save stops at the offline painter (the test
+      /// name; the trend names its attached elements; the zoom group's boxes named after the trend, the trend's zoom and
+      /// pan variables named after its id. The command's closing save stops at the offline painter (the test
       /// profile paints no offline) after the object is stored.</summary>
       [Fact]
-      public void TheTrendWizardPlacesTheTrendsSelectorsAndLegend()
+      public void TheTrendWizardPlacesTheTrendsSelectorLegendAndZoomGroup()
       {
          var (view, trend) = EditorWithSelected(VisualizationProjectFixture.TrendTypeName);
          trend.InstanceName = "Trend1";
@@ -216,8 +217,7 @@ namespace VisualObject.Tests
          {
             var table = (PELTELOR.ElreVia.VisualEditor.Wizards.Trend.TrendWizardTreeTableModel)dialog.Controls.Find("_tblVariables", true)
                .OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single().Model;
-            foreach (var node in table.EditableNodes.Where(node => node.TrendControlElement == PELTELOR.ElreVia.VisualEditor.Wizards.Trend.TrendControlElement.ZoomGroup
-               || node.TrendControlElement == PELTELOR.ElreVia.VisualEditor.Wizards.Trend.TrendControlElement.TimeSelector))
+            foreach (var node in table.EditableNodes.Where(node => node.TrendControlElement == PELTELOR.ElreVia.VisualEditor.Wizards.Trend.TrendControlElement.TimeSelector))
                node.SetValue(PELTELOR.ElreVia.VisualEditor.Wizards.Trend.TrendWizardTreeTableNode.COLIDX_SELECTED, false);
          }));
          Assert.True(closingSave == null || closingSave is PELTELOR.ElreVia.VisualEditor.OfflinePaintingNotSupportedException, closingSave?.ToString());
@@ -236,6 +236,13 @@ namespace VisualObject.Tests
          Rectangle trendRect = RectOf(trend8), dateRect = RectOf(dateRange);
          Assert.Equal(trendRect.Bottom + 1, dateRect.Y);
          Assert.Equal(45, dateRect.Height);
+         var zoom = (IVisualElem5)elements.Single(e => e.InstanceName == "Trend1_Zoom1");
+         Assert.Equal(new[] { "Trend1_Zoom2", "Trend1_Zoom3", "Trend1_Zoom4", "Trend1_Zoom5" }, zoom.NestedElements.Select(e => e.InstanceName));
+         Assert.Single(elements, e => e.InstanceName == "Trend1_Pan1");
+         Assert.Single(elements, e => e.InstanceName == "Trend1_Aux1");
+         int nTrendId = ((IVisualElem6)trend8).Id;
+         Assert.Equal("bZmEnable" + nTrendId, trend8.GetVisualElemMember("m_ControlVariables.m_ControlVariablesZoom.m_pZoomEnable..pVariable")?.Value);
+         Assert.Equal("bEnableOnY" + nTrendId, trend8.GetVisualElemMember("m_ControlVariables.m_pZmPanYEnable..pVariable")?.Value);
       }
    }
 
