@@ -96,7 +96,7 @@ namespace VisualObject.Tests
          else if (char.IsWhiteSpace(_stText[_nPosition]))
          {
             type = TokenType.Space;
-            while (_nPosition < _stText.Length && _stText[_nPosition] == ' ')
+            while (_nPosition < _stText.Length && (_stText[_nPosition] == ' ' || _stText[_nPosition] == '\t'))
                _nPosition++;
          }
          else if (_stText[_nPosition] == '{' || string.CompareOrdinal(_stText, _nPosition, "(*", 0, 2) == 0)

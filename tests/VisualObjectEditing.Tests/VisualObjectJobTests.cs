@@ -148,7 +148,7 @@ namespace VisualObject.Tests
          var source = new RepositorySource { RootFolder = _root };
          var profile = new VisualizationProfile("Test", source);
          var rectangle = new VisualElementIdentification(ElementSignature(RectangleTypeName, "RectangleType"), "TestLib", new string[0]);
-         var frame = new VisualElementIdentification(ElementSignature(FrameTypeName, "FrameType"), "TestLib", new string[0]);
+         var frame = new VisualElementIdentification(ElementSignature(FrameTypeName, "FrameType", FrameReferencesDescription.ReferencesVariable()), "TestLib", new string[0]);
          var elements = new IVisualElementIdentification[] { rectangle, frame }.Concat(WizardElements()).ToArray();
          var content = new RepositoryContent(source, elements, new IVisualElementInputInformation[0]);
          var writer = new FileSystemRepositorySourceProfileWrapper(source, new RepositoryProfile(profile, content));
@@ -171,7 +171,7 @@ namespace VisualObject.Tests
 
       /// <summary>The test library's rectangle (and frame): a visual element POU of the element type whose one input is
       /// its fill colour.</summary>
-      private static ISignature ElementSignature(string stName, string stElementType)
+      private static ISignature ElementSignature(string stName, string stElementType, params IVariable[] otherInputs)
       {
          var attributes = new Dictionary<string, string> { { "VisualElement", "" }, { "ElementType", stElementType } };
          var color = new Mock<IVariable> { DefaultValue = DefaultValue.Mock };
@@ -184,8 +184,8 @@ namespace VisualObject.Tests
          sign.SetupGet(s => s.OrgName).Returns(stName);
          sign.SetupGet(s => s.LibraryPath).Returns("TestLib");
          sign.SetupGet(s => s.POUType).Returns(Operator.VISU_ELEMENT);
-         sign.SetupGet(s => s.Inputs).Returns(new[] { color.Object });
-         sign.SetupGet(s => s.All).Returns(new[] { color.Object });
+         sign.SetupGet(s => s.Inputs).Returns(new[] { color.Object }.Concat(otherInputs).ToArray());
+         sign.SetupGet(s => s.All).Returns(new[] { color.Object }.Concat(otherInputs).ToArray());
          sign.SetupGet(s => s.Attributes).Returns(attributes.Keys.ToArray());
          sign.Setup(s => s.HasAttribute(It.IsAny<string>())).Returns<string>(attributes.ContainsKey);
          sign.Setup(s => s.GetAttributeValue(It.IsAny<string>())).Returns<string>(a => attributes.TryGetValue(a, out string v) ? v : null);
@@ -244,8 +244,9 @@ namespace VisualObject.Tests
    /// <summary>The host's language model as the element model asks for it (ILanguageModelManager22): the tests' one,
    /// with no open application or library, so no precompile context to search.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager22")]
-   public partial class JobTestLanguageModelManager : TestLanguageModelManager, ILanguageModelManager22
+   public partial class JobTestLanguageModelManager : TestLanguageModelManager, ILanguageModelManager22, ILanguageModelManager21
    {
-      IPreCompileContext[] ILanguageModelManager21.AllPreCompileContexts(bool bApplications, bool bLibraries) => new IPreCompileContext[0];
+      IPreCompileContext[] ILanguageModelManager21.AllPreCompileContexts(bool bApplications, bool bLibraries) => FrameReferencesDescription.PreCompileContexts();
+      IParser ILanguageModelManager21.CreateParser(IScanner scanner) => FrameReferencesDescription.InterfaceParser(scanner);
    }
 }

@@ -293,17 +293,5 @@ namespace VisualObject.Tests
       IDownloadInfo ILanguageModelBuild.GetDownloadInfo(Guid guidApplication, bool bOnlineChange, bool bCreateBootProject) => throw new NotSupportedException();
       void ILanguageModelBuild.CheckAllApplicationObjects(Guid guidApplication) => throw new NotSupportedException();
       PELTELOR.ElreVia.Core.Messages.IMessage[] ILanguageModelBuild.CheckLibraryCompatibility(IPreCompileContext newContext, IPreCompileContext oldContext, bool bShowMessages) => throw new NotSupportedException();
-
-      /// <summary>The parser of a visualization's interface as the interface service (666) reads it: the test's
-      /// visualizations declare no variables.</summary>
-      IParser ILanguageModelManager21.CreateParser(IScanner scanner)
-      {
-         var signature = new Mock<ISignature>();
-         signature.SetupGet(s => s.All).Returns(new IVariable[0]);
-         signature.As<ISignature2>().SetupGet(s => s.Messages).Returns(new PELTELOR.ElreVia.Core.Messages.IMessage[0]);
-         var parser = new Mock<IParser>();
-         parser.As<IParser3>().Setup(p => p.ParseInterface()).Returns(signature.Object);
-         return parser.Object;
-      }
    }
 }

@@ -2868,7 +2868,7 @@ namespace PELTELOR.ElreVia.VisualElem
 				IPropertyViewNode childNode = parentNode.GetChild(stName);
 				childNode = this.CreatePropertyNode(node, parentNode, childNode, stName);
 				this.m_ParentStack.Push(childNode);
-				foreach (ITypeNode child in (IStructuredTypeNode) node)
+				foreach (ITypeNode child in (IEnumerable) node)
 				{
 					child.Accept(this);
 				}
@@ -2877,7 +2877,7 @@ namespace PELTELOR.ElreVia.VisualElem
 			else if (!bHideCompleteSubTree)
 			{
 			    this._recursiveInfo.PushIfNeeded(node);
-				foreach (ITypeNode child in (IStructuredTypeNode) node)
+				foreach (ITypeNode child in (IEnumerable) node)
 				{
 					child.Accept(this);
 				}
@@ -2905,7 +2905,7 @@ namespace PELTELOR.ElreVia.VisualElem
 					this.m_ParentStack.Push(theNewNode);
 				}
 
-				foreach (ITypeNode child in (IStructuredTypeNode)node)
+				foreach (ITypeNode child in (IEnumerable)node)
 				{
 					IBasicTypeNode basicNode = child as IBasicTypeNode;
 					if (basicNode != null)
