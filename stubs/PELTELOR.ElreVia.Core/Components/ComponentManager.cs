@@ -215,7 +215,9 @@ namespace PELTELOR.ElreVia.Core.Components
          Type type = FindSystemType(interfaceType);
          if (type == null)
          {
-            type = _typesByGuid.Values.FirstOrDefault(t => interfaceType.IsAssignableFrom(t));
+            // Where one serving class derives from another (the global text list from the text list), the base serves.
+            List<Type> candidates = _typesByGuid.Values.Where(t => interfaceType.IsAssignableFrom(t)).ToList();
+            type = candidates.FirstOrDefault(t => !candidates.Any(c => t.IsSubclassOf(c)));
          }
          return type;
       }

@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VisualElemRepository.Html5Controls;
+using PELTELOR.Html5ControlEditor;
+using PELTELOR.Html5ControlEditor.Commands;
+using Xunit;
+
+namespace VisualElemRepository.Tests
+{
+   public class Html5ControlEditorJobTests
+   {
+      static Html5ControlEditorJobTests()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(Html5ControlEditorJobTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+      }
+
+      /// <summary>
+      /// The editor's job on the control made for the try (Data/control.xml, the README's example): opened in the main
+      /// form as its /open switch opens it, it shows the control's name and description; the description typed into
+      /// the editor's general page is saved by the save command, and the saved file reads back with it. The data model
+      /// keeps its texts in the host's primary project, which the test's host opens.
+      /// </summary>
+      [Fact]
+      public void AControlOpenedInTheEditorIsChangedAndSavedByItsSaveCommand()
+      {
+         string stFolder = Path.Combine(Path.GetTempPath(), "html5control-" + Guid.NewGuid().ToString("N"));
+         Directory.CreateDirectory(stFolder);
+         try
+         {
+            string stControl = Path.Combine(stFolder, "control.xml");
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(Html5ControlEditorJobTests).Assembly.Location), "Data", "control.xml"), stControl);
+            // The repository reads its sources once all system instances are there, as the host tells it at the
+            // program's start.
+            ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationProfileManager>();
+            var repository = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository>();
+            if (repository.Sources == null)
+            {
+               ((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
+               ComponentManager.Singleton.GetSystemInstance<IEngine>().Initialize();
+            }
+            var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+            int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", stFolder);
+            ProfileTestProjectManager.TestPrimaryProject = Moq.Mock.Of<IProject>(project => project.Handle == nProject);
+            using (var form = new MainForm())
+            {
+               form.Show();
+               Application.DoEvents();
+
+               FileCommandHelper.OpenFile(form, stControl);
+
+               Assert.NotNull(form.ControlAndModel);
+               Control page = form.ControlAndModel.Control;
+               Assert.Equal("Gauge", ((RichTextBox)page.Controls.Find("_rtbName", true).Single()).Text);
+               var description = (RichTextBox)page.Controls.Find("_rtbDescription", true).Single();
+               Assert.Equal("A round gauge", description.Text);
+
+               description.Text = "A round gauge with a red needle";
+               Assert.True(form.ControlAndModel.Modified);
+               new FileSaveCommand().Execute(form);
+
+               Assert.False(form.ControlAndModel.Modified);
+               Html5ControlDataModel saved = Html5ControlParser.ParseFileToDataModel(stControl, false);
+               Assert.Equal("A round gauge with a red needle", saved.Description);
+               Assert.Equal("Gauge", saved.Name);
+            }
+         }
+         finally
+         {
+            ProfileTestProjectManager.TestPrimaryProject = null;
+            Directory.Delete(stFolder, true);
+         }
+      }
+   }
+}
