@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// context, nothing compiles; its scanner reads IEC identifiers (what the visual styles check names with).
    /// </summary>
    [TypeGuid("{9C5F48D0-7C8E-4B4E-8C6A-7BE7B0BD73E3}")]
-   public sealed class NoCompilerLanguageModelManager_vst : ILanguageModelManager22, ILanguageModelManager21, ILanguageModelManager
+   public sealed class NoCompilerLanguageModelManager_vst : ILanguageModelManager22, ILanguageModelManager21, ILanguageModelManager, ILanguageModelBuild
    {
       private static NotSupportedException NoCompiler() => new NotSupportedException("No compiler is installed");
 
@@ -67,6 +67,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       public string GetApplicationNameByGuid(Guid guidApplication) => null;
       public int PendingLibrariesInLoadQueue => 0;
       public ITypeInfo TypeInfo => throw NoCompiler();
+
+      // The build jobs: nothing builds; no library's precompile context is ever queued (the library manager's first idle
+      // with a primary project processes the queue).
+      public bool Compile(Guid guidApplication) => throw NoCompiler();
+      public bool GenerateCode(Guid guidApplication, bool bOnlineChange, bool bKeepCompileInfo) => throw NoCompiler();
+      public void ClearAll() { }
+      public IDownloadInfo GetDownloadInfo(Guid guidApplication, bool bOnlineChange, bool bCreateBootProject) => throw NoCompiler();
+      public void CheckAllApplicationObjects(Guid guidApplication) => throw NoCompiler();
+      public Messages.IMessage[] CheckLibraryCompatibility(IPreCompileContext newContext, IPreCompileContext oldContext, bool bShowMessages) => throw NoCompiler();
+      public void ProcessQueuedLibraryPreCompileContexts(bool bWait) { }
 
       // Version 22, which the library manager (574) asks for: no library is ever read into a language model.
       public event EventHandler AfterClearAll { add { } remove { } }

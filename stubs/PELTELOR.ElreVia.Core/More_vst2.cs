@@ -2,13 +2,15 @@
 // (574, held by the version compatibility manager beside the visual styles editor 669 and the HTML5 control editor
 // 505) asks for at its first idle: its services answer as a host with no compiler plug-in does, like the language
 // model manager of More_vst: nothing is cached, compiled or precompiled; building a language model is refused; its
-// scanner reads IEC identifiers. Beside it, the host's project manager where the program opens no project.
+// scanner reads IEC identifiers. Beside it, the host's project manager where the program opens no project file: it creates
+// an empty project where a part asks for one.
 // The service provider is a plug-in class with a type guid, not a system class: the component manager hands it out only where no system
 // class (of a part or a test host) serves the interface. Called members only.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
@@ -71,22 +73,82 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 namespace PELTELOR.ElreVia.Core
 {
    /// <summary>
-   /// The host's project manager where the program opens no project (the visual tools, 669 and 505, edit files, not
-   /// projects; the library manager's idle work asks for the projects): no project is open, none becomes primary.
+   /// The host's project manager where the program opens no project file (the visual tools, 669 and 505, edit files, not
+   /// projects; the library manager's idle work asks for the projects): a project is there only where a part creates one
+   /// (505's control data model keeps the control's texts in a primary project it creates), empty, in the object manager.
    /// The stand-in's own system class: a part's or a test host's serves instead where there is one.
    /// </summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
    public sealed class NoProjectManager_vst2 : IProjectManager
    {
-      // No project is ever opened, so the primary project never switches.
-      public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }
-      public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched { add { } remove { } }
-      public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched { add { } remove { } }
+      private readonly List<IProject> _projects = new List<IProject>();
 
-      public IProject PrimaryProject => null;
+      public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched;
+      public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched;
+      public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched;
 
-      public IProject[] Projects => new IProject[0];
+      public IProject PrimaryProject { get; private set; }
 
-      public IProject GetProjectByHandle(int nHandle) => null;
+      public IProject[] Projects => _projects.ToArray();
+
+      public IProject GetProjectByHandle(int nHandle) => _projects.Find(project => project.Handle == nHandle);
+
+      /// <summary>
+      /// Creates an empty project in the object manager (its storage in the folder, under the program's profile); with
+      /// the primary attribute it becomes the primary project.
+      /// </summary>
+      public IProject CreateProject(string stFolder, string stName, Guid[] attributes)
+      {
+         var project = new CreatedProject_vst2(SystemInstances.ObjectMgr.CreateProject(stFolder), Path.Combine(stFolder, stName), attributes);
+         _projects.Add(project);
+         if (Array.IndexOf(attributes, ProjectAttributes.Primary) >= 0)
+         {
+            IProject oldProject = PrimaryProject;
+            BeforePrimaryProjectSwitched?.Invoke(oldProject, project);
+            PrimaryProject = project;
+            PrimaryProjectSwitched?.Invoke(oldProject, project);
+            AfterPrimaryProjectSwitched?.Invoke(oldProject, project);
+         }
+         return project;
+      }
+   }
+
+   /// <summary>A project that the stand-in project manager created: its object manager handle, path and attributes.</summary>
+   public sealed class CreatedProject_vst2 : IProject
+   {
+      private readonly Guid[] _attributes;
+
+      public CreatedProject_vst2(int nHandle, string stPath, Guid[] attributes)
+      {
+         Handle = nHandle;
+         Path = stPath;
+         Id = Guid.NewGuid().ToString();
+         _attributes = attributes;
+      }
+
+      public int Handle { get; }
+      public string Id { get; set; }
+      public string Path { get; set; }
+      public Guid ActiveApplication { get; set; }
+      public ISVNode[] SelectedSVNodes { get; set; }
+      public bool Library => false;
+
+      // Nothing here selects, switches applications or moves the project.
+      public event ProjectChangedEventHandler SelectionChanged { add { } remove { } }
+      public event ActiveApplicationChangedEventHandler ActiveApplicationChanged { add { } remove { } }
+      public event ProjectPathChangedHandler PathChanged { add { } remove { } }
+
+      public bool HasAttribute(Guid attribute) => Array.IndexOf(_attributes, attribute) >= 0;
+
+      public bool HasAttribute(ProjectAttributes attribute) => false;
+
+      /// <summary>The program's profile, under which the object manager created the project.</summary>
+      public bool GetProfile(out Profile profile, out string stProfileName)
+      {
+         var information = ComponentManager.Singleton.GetSystemInstance<IProfileInformation>();
+         profile = information.Profile;
+         stProfileName = information.ProfileName;
+         return true;
+      }
    }
 }

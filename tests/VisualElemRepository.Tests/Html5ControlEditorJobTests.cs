@@ -22,10 +22,11 @@ namespace VisualElemRepository.Tests
       }
 
       /// <summary>
-      /// The editor's job on the control made for the try (Data/control.xml, the README's example): opened in the main
-      /// form as its /open switch opens it, it shows the control's name and description; the description typed into
-      /// the editor's general page is saved by the save command, and the saved file reads back with it. The data model
-      /// keeps its texts in the host's primary project, which the test's host opens.
+      /// The editor's job on the control made for the try (Data/control.xml with its texts Data/ControlTexts.csv, the
+      /// README's example): opened in the main form as its /open switch opens it, it shows the control's name and
+      /// description; the description typed into the editor's general page is saved by the save command, and the saved
+      /// file reads back with it. The data model keeps its texts in the host's primary project, which the test's host
+      /// opens; the text list command (653) imports and exports them, run by its guid.
       /// </summary>
       [Fact]
       public void AControlOpenedInTheEditorIsChangedAndSavedByItsSaveCommand()
@@ -35,7 +36,9 @@ namespace VisualElemRepository.Tests
          try
          {
             string stControl = Path.Combine(stFolder, "control.xml");
-            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(Html5ControlEditorJobTests).Assembly.Location), "Data", "control.xml"), stControl);
+            string stData = Path.Combine(Path.GetDirectoryName(typeof(Html5ControlEditorJobTests).Assembly.Location), "Data");
+            File.Copy(Path.Combine(stData, "control.xml"), stControl);
+            File.Copy(Path.Combine(stData, "ControlTexts.csv"), Path.Combine(stFolder, "ControlTexts.csv"));
             // The repository reads its sources once all system instances are there, as the host tells it at the
             // program's start.
             ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationProfileManager>();

@@ -1,6 +1,7 @@
 // Stand-in for the IDE platform's command manager (the host that loads the plug-in parts is not
 // rebuilt): the engine hands it out; it knows the command plug-ins of the loaded parts by their type
-// guids and groups them by category. Called members only.
+// guids and groups them by category, and runs a command by its guid with its batch arguments (the
+// UI's handlers first ask the command for them). Called members only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,7 +23,7 @@ namespace PELTELOR.ElreVia.Core
    }
 
    [SystemInterface("PELTELOR.ElreVia.Core.ICommandManager")]
-   public sealed class HostCommandManager : ICommandManager
+   public sealed class HostCommandManager : ICommandManager2
    {
       private readonly Dictionary<Guid, ICommand> _commands = new Dictionary<Guid, ICommand>();
       private readonly Dictionary<Guid, ICommandCategory> _categories = new Dictionary<Guid, ICommandCategory>();
@@ -99,6 +100,46 @@ namespace PELTELOR.ElreVia.Core
       public event EventHandler<CommandExecutingEventArgs> CommandExecuting;
 
       public event EventHandler<CommandExceptionEventArgs> CommandRaisedException;
+
+      /// <summary>Runs the command with the arguments; a guid of no loaded command is refused.</summary>
+      public void ExecuteCommand(Guid commandGuid, params string[] batchArguments)
+      {
+         ICommand command = GetCommand(commandGuid);
+         if (command == null)
+            throw new ArgumentException("No command has the guid " + commandGuid, nameof(commandGuid));
+         command.ExecuteBatch(batchArguments);
+      }
+
+      // The handlers of the four command kinds: the command makes its batch arguments; none (null) means it does not run.
+      public void ExecuteStandardCommand(Guid commandGuid, bool bInvokedByContextMenu)
+      {
+         var command = (IStandardCommand)GetCommand(commandGuid);
+         ExecuteIfArguments(commandGuid, command is IStandardCommand2 command2 ? command2.CreateBatchArguments(bInvokedByContextMenu) : command.CreateBatchArguments());
+      }
+
+      public void ExecuteToggleCommand(Guid commandGuid, bool bInvokedByContextMenu)
+      {
+         var command = (IToggleCommand)GetCommand(commandGuid);
+         ExecuteIfArguments(commandGuid, command is IToggleCommand2 command2 ? command2.CreateBatchArguments(bInvokedByContextMenu) : command.CreateBatchArguments());
+      }
+
+      public void ExecuteListCommand(Guid commandGuid, int nIndex, bool bInvokedByContextMenu)
+      {
+         var command = (IListCommand)GetCommand(commandGuid);
+         ExecuteIfArguments(commandGuid, command is IListCommand2 command2 ? command2.CreateBatchArguments(nIndex, bInvokedByContextMenu) : command.CreateBatchArguments(nIndex));
+      }
+
+      public void ExecuteTextCommand(Guid commandGuid, string stText, bool bInvokedByContextMenu)
+      {
+         var command = (ITextCommand)GetCommand(commandGuid);
+         ExecuteIfArguments(commandGuid, command is ITextCommand2 command2 ? command2.CreateBatchArguments(stText, bInvokedByContextMenu) : command.CreateBatchArguments(stText));
+      }
+
+      private void ExecuteIfArguments(Guid commandGuid, string[] batchArguments)
+      {
+         if (batchArguments != null)
+            ExecuteCommand(commandGuid, batchArguments);
+      }
 
       public ICommand GetBatchCommand(string[] tokens)
       {

@@ -82,10 +82,12 @@ namespace PELTELOR.ElreVia.Core
 
       extension(IProjectManager projects)
       {
-         /// <summary>Opening and creating project files needs the platform's project storage, which this host does not hold.</summary>
+         /// <summary>Opening project files needs the platform's project storage, which this host does not hold.</summary>
          public IProject OpenProject(string stPath, params Guid[] attributes) => throw NotHosted();
 
-         public IProject CreateProject(string stFolder, string stName, params Guid[] attributes) => throw NotHosted();
+         /// <summary>The stand-in's own project manager creates an empty project in the object manager; another has no storage.</summary>
+         public IProject CreateProject(string stFolder, string stName, params Guid[] attributes)
+            => projects is NoProjectManager_vst2 manager ? manager.CreateProject(stFolder, stName, attributes) : throw NotHosted();
       }
 
       extension(IProject project)
