@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using _3S.Html5ControlEditor.Editor;
+using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
@@ -63,6 +65,9 @@ namespace VisualElemRepository.Tests
                Assert.Equal("Gauge", ((RichTextBox)page.Controls.Find("_rtbName", true).Single()).Text);
                var description = (RichTextBox)page.Controls.Find("_rtbDescription", true).Single();
                Assert.Equal("A round gauge", description.Text);
+               // The localization page shows the control's texts, imported from ControlTexts.csv.
+               var texts = ((Html5ControlEditorContent)page).LocalizationControl.Controls.OfType<TreeTableView>().Single().Model;
+               Assert.Equal("Measurement", texts.GetRoot(0).GetValue(0));
 
                description.Text = "A round gauge with a red needle";
                Assert.True(form.ControlAndModel.Modified);

@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
     /// A Html5 specific implementation of <see cref="IHtml5ControlDataModel"/>. Also serves as an internal data model for the editor.
     /// </summary>
     [TypeGuid("{2ED05651-14D1-4792-84C8-44C659936F41}")]
-    public class Html5ControlDataModel : IHtml5ControlDataModel2, IHierarchicalPropertiesProvider, ILocalizationDataModel
+    public class Html5ControlDataModel : IHtml5ControlDataModel2, IHierarchicalPropertiesProvider, ILocalizationDataModel, IHostContentModel
     {
         private const string CONTROL_TEXTS_LIBRARY = "ControlTexts";
 
@@ -385,6 +385,15 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
             }
 
             return DoSave(stPath);
+        }
+
+        /// <summary>
+        /// A new control is made by the editor's new command, which starts from an initialized, empty model; the model
+        /// keeps no path or profile of its own.
+        /// </summary>
+        void IHostContentModel.CreateNew(string destPath, string optBaseVisuProfile)
+        {
+            Initialize(false);
         }
 
         /// <inheritdoc cref="IHostContentModel.BaseResolutionError"/>
