@@ -1,7 +1,13 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.VisualStyles;
 using PELTELOR.VisualStylesEditor;
+using PELTELOR.VisualStylesEditor.Commands;
 using Xunit;
 
 namespace VisualStyles.Tests
@@ -38,6 +44,59 @@ namespace VisualStyles.Tests
             Thread.Sleep(5000);
             Assert.False(program.HasExited, program.Output.ToString());
             Assert.False(program.Shows("OK"), "the start-up shows an error box");
+         }
+      }
+
+      /// <summary>
+      /// File > New: its dialog, answered with a folder and a name, makes the new style the form's document; the save
+      /// command writes it, and the styles repository reads the written file back.
+      /// </summary>
+      [Fact]
+      public void ANewStyleFromFileNewIsTheDocumentAndIsSavedToAFileTheRepositoryReads()
+      {
+         // The dialog lists the installed styles as base styles: the repository reads its sources once the host has
+         // started it (as the editor's start does).
+         var repository = ComponentManager.Singleton.GetSystemInstance<IVisualizationStylesRepository>();
+         if (repository.Sources == null)
+         {
+            ((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
+            SystemInstances.Engine.Initialize();
+         }
+         string stFolder = Path.Combine(Path.GetTempPath(), "newstyle-" + Guid.NewGuid().ToString("N"));
+         Directory.CreateDirectory(stFolder);
+         try
+         {
+            using (var form = new MainForm())
+            using (var answer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+               form.Show();
+               Application.DoEvents();
+               answer.Tick += (sender, e) =>
+               {
+                  NewStyleDlg dlg = Application.OpenForms.OfType<NewStyleDlg>().FirstOrDefault(f => f.Visible);
+                  if (dlg == null)
+                     return;
+                  answer.Stop();
+                  dlg.Controls.Find("_location", true).Single().Text = stFolder;
+                  dlg.Controls.Find("_name", true).Single().Text = "Green";
+                  ((Button)dlg.Controls.Find("_ok", true).Single()).PerformClick();
+               };
+               answer.Start();
+               var command = new FileNewCommand();
+
+               command.Execute(form, command.GetArgsForInteractiveCall(form));
+
+               Assert.NotNull(form.ControlAndModel);
+               Assert.Equal("Green.visustyle.xml* - Visual Styles Editor", form.Text);
+               new FileSaveCommand().Execute(form);
+               Assert.False(form.ControlAndModel.Modified);
+            }
+            IVisualizationStyle style = repository.CreateVisualizationStyle(Path.Combine(stFolder, "Green.visustyle.xml"));
+            Assert.Equal("Green", style.Identification.Name);
+         }
+         finally
+         {
+            Directory.Delete(stFolder, true);
          }
       }
    }

@@ -40,6 +40,24 @@ namespace PELTELOR.VisualStylesEditor.Properties {
             }
         }
 
+        public static string FileDlgFilter {
+            get {
+                return ResourceManager.GetString("FileDlgFilter", resourceCulture);
+            }
+        }
+
+        public static string FileOpen_Title {
+            get {
+                return ResourceManager.GetString("FileOpen_Title", resourceCulture);
+            }
+        }
+
+        public static string FileSaveAs_Title {
+            get {
+                return ResourceManager.GetString("FileSaveAs_Title", resourceCulture);
+            }
+        }
+
         public static string Localization {
             get {
                 return ResourceManager.GetString("Localization", resourceCulture);
