@@ -79,7 +79,7 @@ namespace PELTELOR.ElreVia.Core
    /// The stand-in's own system class: a part's or a test host's serves instead where there is one.
    /// </summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
-   public sealed class NoProjectManager_vst2 : IProjectManager
+   public sealed class StandaloneProjectManager_vst2 : IProjectManager
    {
       private readonly List<IProject> _projects = new List<IProject>();
 
