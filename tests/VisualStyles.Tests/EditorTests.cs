@@ -54,14 +54,8 @@ namespace VisualStyles.Tests
       [Fact]
       public void ANewStyleFromFileNewIsTheDocumentAndIsSavedToAFileTheRepositoryReads()
       {
-         // The dialog lists the installed styles as base styles: the repository reads its sources once the host has
-         // started it (as the editor's start does).
-         var repository = ComponentManager.Singleton.GetSystemInstance<IVisualizationStylesRepository>();
-         if (repository.Sources == null)
-         {
-            ((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
-            SystemInstances.Engine.Initialize();
-         }
+         // The dialog lists the installed styles as base styles.
+         var repository = VisualStylesTests.StartedRepository();
          string stFolder = Path.Combine(Path.GetTempPath(), "newstyle-" + Guid.NewGuid().ToString("N"));
          Directory.CreateDirectory(stFolder);
          try

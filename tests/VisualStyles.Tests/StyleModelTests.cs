@@ -50,14 +50,8 @@ namespace VisualStyles.Tests
       [Fact]
       public void TheStyleEditorsControlShowsTheLoadedStyle()
       {
-         // The general page lists the installed styles as base styles: the repository reads its sources once the host
-         // has started it (as the editor's start does).
-         var repository = ComponentManager.Singleton.GetSystemInstance<IVisualizationStylesRepository>();
-         if (repository.Sources == null)
-         {
-            ((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
-            SystemInstances.Engine.Initialize();
-         }
+         // The general page lists the installed styles as base styles.
+         VisualStylesTests.StartedRepository();
          var control = ComponentManager.Singleton.CreateInstance<IStyleContentControl>(new Guid("{E5A4A9F3-449E-41d6-BC76-7766FE97E319}"));
          var model = ComponentManager.Singleton.CreateInstance<IStyleContentModel>(new Guid("{DB613CB4-4201-4cf8-9EA0-CA46EED465CA}"));
          model.Initialize(false);

@@ -25,6 +25,21 @@ namespace VisualStyles.Tests
          ComponentManager.SetRelativePlugInsFolder(".");
       }
 
+      /// <summary>
+      /// The styles repository, started as the host starts it at the editor's start (it reads its sources once all
+      /// system instances are there).
+      /// </summary>
+      internal static IVisualizationStylesRepository StartedRepository()
+      {
+         var repository = ComponentManager.Singleton.GetSystemInstance<IVisualizationStylesRepository>();
+         if (repository.Sources == null)
+         {
+            ((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
+            SystemInstances.Engine.Initialize();
+         }
+         return repository;
+      }
+
       internal static string StyleFile => Path.Combine(Path.GetDirectoryName(typeof(VisualStylesTests).Assembly.Location), "Blue.visustyle.xml");
 
       [Fact]
