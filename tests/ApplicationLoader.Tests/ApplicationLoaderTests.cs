@@ -4,6 +4,9 @@ using Lanrovel.ApplicationLoader;
 using Lanrovel.ApplicationLoader.Resources;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
+using Lanrovel.Engineering.Parameter.Contracts.Model;
+using Lanrovel.Engineering.Parameter.Contracts.Services;
+using Lanrovel.Model.Device;
 using Xunit;
 
 namespace ApplicationLoader.Tests
@@ -60,7 +63,7 @@ namespace ApplicationLoader.Tests
                 var found = Assert.Single(page.Devices);
                 Assert.Equal("1", found.Value.Id);
                 Assert.Equal("Simulation", found.Value.Channel.Name);
-                Assert.Equal("E94TRY", SystemManager.GetService<IDescriptionManager>().GetDescription(found.Key).Identity.EncodedType);
+                Assert.Equal("IOFW5TRY", SystemManager.GetService<IDescriptionManager>().GetDescription(found.Key).Identity.EncodedType);
             }
         }
 
@@ -75,28 +78,58 @@ namespace ApplicationLoader.Tests
             File.WriteAllBytes(bin, new byte[] { 1, 2, 3 });
             using (var main = new Main(null))
             {
-                main.Show();
-                TrySystem.SimulateDevices();
-                var devices = Assert.IsType<DeviceSelectionControl>(main.Wizard.CurrentControl);
-                devices.Search();
-                devices.Select(0);
-                Main.Controller.Next();
-                Assert.IsType<FileSelectionControl>(main.Wizard.CurrentControl).LoadFiles(new[] { bin });
-                Main.Controller.Next();
-
-                var download = Assert.IsType<DownloadControl>(main.Wizard.CurrentControl);
-                var watch = System.Diagnostics.Stopwatch.StartNew();
-                while (!Snapshot(download).Any(m => m == Texts.Error_Unknown || m == Texts.Info_ApplicationDownload_Success) && watch.ElapsedMilliseconds < 10000)
-                {
-                    System.Windows.Forms.Application.DoEvents();
-                    System.Threading.Thread.Sleep(10);
-                }
+                var download = Download(main, bin, out _);
 
                 // The transfer ran on the device; the program bin file service refused it by its
                 // own check, for the try device's family ships no download strategy for bin files.
                 Assert.True(download.ErrorDuringDownload);
                 Assert.Equal(new[] { "The device has no strategy to download a program bin file.", Texts.Error_Unknown }, download.Messages);
             }
+        }
+
+        // A parameter file (TryData/Conveyor.gdc) on the same way: read and evaluated against the
+        // device by the parameter file manager; for the try device's type (IOFW5..., an inverter)
+        // the loader hands the writable values to the parameter set download, whose strategy the
+        // description names. The code 9999 the device lacks is left out, and the download succeeds.
+        [Fact]
+        public void MainWindowDownloadsAParameterFileToTheSimulatedDevice()
+        {
+            TrySystem.Start();
+            using (var main = new Main(null))
+            {
+                var download = Download(main, Path.Combine(TrySystem.TryData, "Conveyor.gdc"), out IDevice device);
+
+                Assert.False(download.ErrorDuringDownload);
+                Assert.Equal(new[] { Texts.Info_ApplicationDownload_Success }, download.Messages);
+                var parameters = SystemManager.GetService<IParameterManager>();
+                Assert.Equal(1200, parameters.Read(parameters.GetParameter(device, new CodeId(11))).ParameterValue.DeviceValue);
+                Assert.Equal((ushort)25, parameters.Read(parameters.GetParameter(device, new CodeId(12))).ParameterValue.DeviceValue);
+            }
+        }
+
+        // Main's wizard: the simulated device chosen on the first page, the file on the second;
+        // the third page starts the download, which ends with the process's outcome.
+        private static DownloadControl Download(Main main, string file, out IDevice device)
+        {
+            main.Show();
+            TrySystem.SimulateDevices();
+            var devices = Assert.IsType<DeviceSelectionControl>(main.Wizard.CurrentControl);
+            devices.Search();
+            devices.Select(0);
+            device = devices.Devices.First().Key;
+            Main.Controller.Next();
+            Assert.IsType<FileSelectionControl>(main.Wizard.CurrentControl).LoadFiles(new[] { file });
+            Main.Controller.Next();
+
+            var download = Assert.IsType<DownloadControl>(main.Wizard.CurrentControl);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!Snapshot(download).Any(m => m == Texts.Error_Unknown || m == Texts.Info_ApplicationDownload_Success) && watch.ElapsedMilliseconds < 10000)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+
+            return download;
         }
 
         // The transfer thread adds messages while the test polls them; a read that meets an add is tried again.

@@ -13,6 +13,7 @@ using Lanrovel.Engineering.Customization.Contracts.Services;
 using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.Ldp;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
+using Lanrovel.Engineering.StrategyLibrary;
 using Lanrovel.Model.Device;
 using IOnlineIdentification = Lanrovel.Engineering.Device.Contracts.Services.Identification.IOnlineIdentification;
 
@@ -21,8 +22,9 @@ namespace ApplicationLoader.Tests
     /// <summary>
     /// What the loader finds beside its exe, set up for the tests: the implementations, the
     /// description folder (one device package made from TryData/Drive.lxd) and the strategy
-    /// library of that device (this assembly). The tests begin behind the customization check of
-    /// Program: they register the customization themselves, with its folders in the temp folder.
+    /// libraries, the common one (192) and that of the try device's family (this assembly). The
+    /// tests begin behind the customization check of Program: they register the customization
+    /// themselves, with its folders in the temp folder.
     /// </summary>
     internal static class TrySystem
     {
@@ -54,6 +56,7 @@ namespace ApplicationLoader.Tests
             ldp.Close();
             SystemManager.GetService<IConfiguration>().SetValue(StorageOption.ApplicationUser, "DescriptionFileFolderPath", folder.FullName);
             SystemManager.RegisterStrategyComponents(typeof(TrySystem).Assembly);
+            SystemManager.RegisterStrategyComponents(typeof(ParameterSetDownloadDefault).Assembly);
         }
 
         /// <summary>The simulation adapter the loader registered last, given its simulation files.</summary>
