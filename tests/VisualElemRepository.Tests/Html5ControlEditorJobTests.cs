@@ -77,6 +77,10 @@ namespace VisualElemRepository.Tests
                Html5ControlDataModel saved = Html5ControlParser.ParseFileToDataModel(stControl, false);
                Assert.Equal("A round gauge with a red needle", saved.Description);
                Assert.Equal("Gauge", saved.Name);
+
+               // File > Close: the editor hands its content a null model, and the control is closed.
+               new FileCloseCommand().Execute(form);
+               Assert.Null(form.ControlAndModel);
             }
          }
          finally

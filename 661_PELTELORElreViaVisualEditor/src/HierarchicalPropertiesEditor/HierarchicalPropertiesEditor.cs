@@ -84,10 +84,9 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
       Initialize(hierarchicalPropertiesProvider, hierarchicalPropertiesEditorHost, HierarchicalPropertiesEditorMode.Full);
     }
 
+    /// <summary>A null provider (the HTML5 control editor's close) leaves the editor empty.</summary>
     public void Initialize(IHierarchicalPropertiesProvider hierarchicalPropertiesProvider, IHierarchicalPropertiesEditorHost hierarchicalPropertiesEditorHost, HierarchicalPropertiesEditorMode editorMode)
     {
-      if (hierarchicalPropertiesProvider == null)
-        throw new ArgumentNullException(nameof(hierarchicalPropertiesProvider));
       _provider = hierarchicalPropertiesProvider;
       _host = hierarchicalPropertiesEditorHost;
       _editorMode = editorMode;
