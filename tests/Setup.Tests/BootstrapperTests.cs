@@ -27,9 +27,12 @@ namespace Setup.Tests
                 Assert.Equal(0, process.ExitCode);
             }
 
+            // Both packages of the try bundle are installed: the log's last step lists them.
             var log = File.ReadAllText(debugLog);
             Assert.Contains("OnStep6InstallationDone", log);
-            Assert.Contains("PACKAGE DisplayName:\tTools for the try", log);
+            var done = log.Substring(log.IndexOf("OnStep6InstallationDone"));
+            Assert.Contains("PACKAGE DisplayName:\tTools for the try", done);
+            Assert.Contains("PACKAGE DisplayName:\tHelp for the try", done);
         }
     }
 }

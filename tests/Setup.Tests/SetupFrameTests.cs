@@ -48,7 +48,7 @@ namespace Setup.Tests
             Assert.Contains("OnStep2Initialized", log);
             Assert.Contains("OnStep6InstallationDone", log);
             Assert.Contains("PACKAGE DisplayName:\tTools for the try", log);
-            Assert.Equal(RequestStateType.Present, ba.Controller.Content.Packages.Single().RequestedState);
+            Assert.Equal(2, ba.Controller.Content.Packages.Count(p => p.RequestedState == RequestStateType.Present));
         }
 
         [Fact]

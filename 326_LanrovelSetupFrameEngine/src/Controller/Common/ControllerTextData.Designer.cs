@@ -293,7 +293,7 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.Common {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Calculator: measure and average for {0} [{1}] = {2} ms, total estimated = {3} ms.
+        ///   Looks up a localized string similar to Calculator: measure for {0} = {1}, estimated = {2}.
         /// </summary>
         internal static string RemainingTimeCalculatorMeasure {
             get {
