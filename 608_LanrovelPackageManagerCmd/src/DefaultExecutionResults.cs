@@ -7,7 +7,7 @@ namespace Lanrovel.PackageManagerCmd
 	static class DefaultExecutionResults
 	{
 		/// <summary>
-		/// Collects every ExecuteResult held in a static field of ExecuteResult. The usage text
+		/// Collects every ExecuteResult held in a static field of this class. The usage text
 		/// prints these as the general return values.
 		/// </summary>
 		public static IEnumerable<ExecuteResult> ExecutionResults
@@ -18,7 +18,7 @@ namespace Lanrovel.PackageManagerCmd
 
 				// GetFields returns only public fields. A field whose value is not an
 				// ExecuteResult is skipped.
-				foreach (System.Reflection.FieldInfo x in typeof(ExecuteResult).GetFields())
+				foreach (System.Reflection.FieldInfo x in typeof(DefaultExecutionResults).GetFields())
 				{
 					ExecuteResult executeResult = x.GetValue(null) as ExecuteResult;
 					if (executeResult != null)

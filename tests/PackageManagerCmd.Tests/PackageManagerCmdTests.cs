@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -72,6 +73,25 @@ public class PackageManagerCmdTests : IDisposable
         }
 
         return path;
+    }
+
+    /// <summary>The program's -? prints the usage with the general return values before its customization check.</summary>
+    [Fact]
+    public void HelpListsTheGeneralReturnValues()
+    {
+        var start = new ProcessStartInfo("mono", $"\"{typeof(PackageManagerCmdStartUp).Assembly.Location}\" -?")
+        {
+            UseShellExecute = false,
+            RedirectStandardOutput = true
+        };
+        using (var process = Process.Start(start))
+        {
+            string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            Assert.Equal(0, process.ExitCode);
+            Assert.Contains("-90 Initializing SystemManager failed", output);
+            Assert.Contains("-99 Installation of Lanrovel.PackageManagerCmd incorrect", output);
+        }
     }
 
     [Fact]
