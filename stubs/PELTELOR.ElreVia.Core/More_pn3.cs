@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
       /// <summary>Scales the view to the current font and resolution; the stand-in's view keeps its size.</summary>
       public void PerformAutoScale() { }
 
-      /// <summary>Fits the columns to the view's width; the stand-in lays out no columns.</summary>
+      /// <summary>Fits the columns to the view's width; the stand-in's columns keep their widths.</summary>
       public void FitToControl(bool bAdjust, bool bVisibleOnly) { }
    }
 

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
+using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.VisualStyles;
@@ -60,6 +63,37 @@ namespace VisualStyles.Tests
          control.SetModel(model);
 
          Assert.Contains(AllControls(control.Control), c => c is TextBox && c.Text == "Blue");
+      }
+
+      /// <summary>The style control's style properties page (as 669 creates it): a colour entry's value cell edited
+      /// through the page's tree-table view (the column's editor opened on the cell, a colour chosen, the edit ended)
+      /// gives the entry that colour in the style's model.</summary>
+      [Fact]
+      public void AColourSetInTheStylePropertiesPagesCellIsTheEntrysColourInTheModel()
+      {
+         VisualStylesTests.StartedRepository();
+         var control = ComponentManager.Singleton.CreateInstance<IStyleContentControl>(new Guid("{E5A4A9F3-449E-41d6-BC76-7766FE97E319}"));
+         var model = ComponentManager.Singleton.CreateInstance<IStyleContentModel>(new Guid("{DB613CB4-4201-4cf8-9EA0-CA46EED465CA}"));
+         model.Initialize(false);
+         model.Load(VisualStylesTests.StyleFile);
+         control.SetModel(model);
+         using (var form = new Form())
+         {
+            form.Controls.Add(control.Control);
+            form.Show();
+            Application.DoEvents();
+            TreeTableView view = AllControls(control.Control).OfType<TreeTableView>().Single(v => v.Parent is StyleControlStyles);
+            view.ExpandAll();
+            TreeTableViewNode row = Enumerable.Range(0, view.VisibleRowCount).Select(view.GetNodeAtRow)
+               .Single(node => view.GetModelNode(node).GetValue(1) is Color color && color.ToArgb() == Color.FromArgb(255, 0, 0, 255).ToArgb());
+
+            row.BeginEdit(1);
+            ((ComboBox)view.ActiveControl).SelectedItem = Color.Aquamarine;
+            row.EndEdit(1, false);
+
+            StyleDataEntry entry = ((StyleModel)model).DataModel.Entries.Single(e => e.Name == "Element-Frame-Color");
+            Assert.Equal(Color.Aquamarine.ToArgb(), ((Color)entry.Value).ToArgb());
+         }
       }
 
       private static IEnumerable<Control> AllControls(Control parent)

@@ -1,7 +1,6 @@
 // Stand-in for the IDE platform's tree-table control library (the platform host is not rebuilt), the
 // parts the tool box uses: child rows of a node (kept below their parent's view node), expanding,
-// tool tips and drag of a row, cells by column. The view lays out and draws nothing of its own, so no
-// row lies at a point. Called members only.
+// tool tips and drag of a row, cells by column. Called members only.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -153,14 +152,24 @@ namespace PELTELOR.ElreVia.Controls.Controls
             _view = view;
         }
 
-        public void Expand() { if (_view.OnBeforeExpand(this)) Expanded = true; }
+        public void Expand()
+        {
+            if (_view.OnBeforeExpand(this))
+                Expanded = true;
+            _view.Invalidate();
+        }
 
-        public void Collapse() { Expanded = false; }
+        public void Collapse()
+        {
+            Expanded = false;
+            _view?.Invalidate();
+        }
 
-        public void Toggle() { Expanded = !Expanded; }
-
-        /// <summary>The view has no layout: a cell has no area.</summary>
-        public Rectangle GetBounds(int nColumnIndex, CellBoundsPortion portion) { return Rectangle.Empty; }
+        public void Toggle()
+        {
+            Expanded = !Expanded;
+            _view?.Invalidate();
+        }
 
         internal void CollectNodes(List<TreeTableViewNode> nodes)
         {
@@ -194,9 +203,6 @@ namespace PELTELOR.ElreVia.Controls.Controls
     public partial class TreeTableView
     {
         public event TreeTableViewDragEventHandler NodeDrag;
-
-        /// <summary>The view has no layout: no node lies at a point.</summary>
-        public TreeTableViewNode GetNodeAt(int x, int y) { return null; }
 
         protected virtual void OnNodeDrag(TreeTableViewDragEventArgs e) { NodeDrag?.Invoke(this, e); }
 

@@ -94,13 +94,6 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
         public int GetRowOfNode(TreeTableViewNode node) { return VisibleRows().IndexOf(node); }
 
-        /// <summary>The view has no layout: no node and no column lies at a point.</summary>
-        public TreeTableViewNode GetNodeAt(int x, int y, out int nColumnIndex)
-        {
-            nColumnIndex = -1;
-            return null;
-        }
-
         /// <summary>The order in which the columns are shown, by model column index.</summary>
         public int[] GetViewColumnIndices()
         {

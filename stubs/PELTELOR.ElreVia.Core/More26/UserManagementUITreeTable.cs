@@ -68,16 +68,14 @@ namespace PELTELOR.ElreVia.Controls.Controls
         {
             get { return ModelNode.Parent == null ? null : _view.GetViewNode(ModelNode.Parent); }
         }
-
-        /// <summary>Cells are not edited in place by this view, so there is no edit to end.</summary>
-        public void EndEdit(int nColumnIndex, bool bCancel) { }
     }
 
     public partial class TreeTableView
     {
         private readonly List<ColumnHeader> _columnHeaders = new List<ColumnHeader>();
 
-        /// <summary>The column headers, one per column of the model; without a model, the columns added by hand.</summary>
+        /// <summary>The column headers, one per column of the model (sized to their contents until a width is set);
+        /// without a model, the columns added by hand.</summary>
         public TreeTableViewColumnHeaderCollection Columns
         {
             get
@@ -86,7 +84,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
                 {
                     int nCount = Model.ColumnCount;
                     while (_columnHeaders.Count < nCount)
-                        _columnHeaders.Add(new ColumnHeader { Text = Model.GetColumnName(_columnHeaders.Count) });
+                        _columnHeaders.Add(new ColumnHeader { Text = Model.GetColumnName(_columnHeaders.Count), Width = -1 });
                     if (_columnHeaders.Count > nCount)
                         _columnHeaders.RemoveRange(nCount, _columnHeaders.Count - nCount);
                 }

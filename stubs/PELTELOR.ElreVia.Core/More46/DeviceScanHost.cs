@@ -349,8 +349,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
             node.Collapse();
       }
 
-      /// <summary>The view has no layout: its columns keep their widths.</summary>
-      public void AdjustColumnWidth(int nColumnIndex, bool bIncludeHeader) { }
+      /// <summary>Sizes the column to its contents (and its header's text).</summary>
+      public void AdjustColumnWidth(int nColumnIndex, bool bIncludeHeader) { Columns[nColumnIndex].Width = -1; }
 
       protected virtual void OnAfterEdit(TreeTableViewEditEventArgs e) { AfterEdit?.Invoke(this, e); }
 

@@ -131,7 +131,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
       public event TreeTableViewEventHandler AfterCollapse;
 
-      /// <summary>The view shows all rows: its vertical scroll bar is never visible.</summary>
+      /// <summary>The scroll settings of the view control itself (its rows scroll in its client-area control).</summary>
       public VScrollProperties VerticalScroll => new VScrollProperties(_scrollHost);
 
       public void ExpandAll()

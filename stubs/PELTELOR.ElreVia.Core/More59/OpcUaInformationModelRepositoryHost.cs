@@ -73,12 +73,6 @@ namespace PELTELOR.ElreVia.Controls.Controls
       public void RaiseRemoved(TreeTableModelEventArgs e) { RaiseStructureChanged(e); }
    }
 
-   public partial class TreeTableViewNode
-   {
-      /// <summary>Cells are not edited in place by this view: nothing happens.</summary>
-      public void BeginEdit(int nColumnIndex) { }
-   }
-
    /// <summary>A text box that shows a cue text while it is empty.</summary>
    public class TextBoxCue : TextBox
    {

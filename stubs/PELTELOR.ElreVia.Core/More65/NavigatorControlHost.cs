@@ -343,13 +343,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
    public partial class TreeTableView
    {
-      /// <summary>The view holds its rows in one client-area control, its first child, which scrolls them.</summary>
-      public TreeTableView()
-      {
-         Controls.Add(new ScrollableControl { Dock = DockStyle.Fill });
-      }
-
-      /// <summary>Raised when the view scrolls; this view has no scroll bars of its own.</summary>
+      /// <summary>Raised when the view scrolls its rows.</summary>
       public event EventHandler Scroll;
 
       /// <summary>Raised before a cell is edited.</summary>

@@ -1,7 +1,8 @@
 // Stand-in for the IDE platform's tree-table control library (PELTELOR.ElreVia.Controls.Controls; the platform
 // host is not rebuilt): a model of columns and nodes under a sentinel, and a plain view that mirrors the model's
 // nodes as view nodes with selection and focus; a view without a model shows the nodes and columns added to it by
-// hand, in their order, each node with its own cell values. It draws nothing of its own. Called members only.
+// hand, in their order, each node with its own cell values. Its rows are drawn and edited in TreeTableRows.cs. Called
+// members only.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -300,11 +301,6 @@ namespace PELTELOR.ElreVia.Controls.Controls
         }
 
         public void Focus(int nColumnIndex) { _view.SetFocusedNode(this, nColumnIndex); }
-
-        public void EnsureVisible(int nColumnIndex) { }
-
-        /// <summary>Cells are not edited in place by this view.</summary>
-        public bool IsEditing(int nColumnIndex) { return false; }
     }
 
     /// <summary>The view of a tree-table model: one view node per root node of the model.</summary>

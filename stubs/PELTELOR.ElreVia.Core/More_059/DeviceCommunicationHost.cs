@@ -656,7 +656,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 {
    public partial class TreeTableViewNode
    {
-      /// <summary>Focuses the cell of the column; with EditOn the node is selected too (the view edits no cell in place).</summary>
+      /// <summary>Focuses the cell of the column; with EditOn the node is selected too (no editor is opened here).</summary>
       public void Focus(int nColumnIndex, bool EditOn)
       {
          Focus(nColumnIndex);
@@ -686,9 +686,6 @@ namespace PELTELOR.ElreVia.Controls.Controls
       private readonly Dictionary<int, ITreeTableViewRenderer> _columnRenderers = new Dictionary<int, ITreeTableViewRenderer>();
       private int[] _columnWeights = new int[0];
       private readonly Dictionary<int, SortOrder> _columnSortOrders = new Dictionary<int, SortOrder>();
-
-      /// <summary>The control of a cell being edited; this view edits no cell in place.</summary>
-      public Control ActiveControl => null;
 
       public event TreeTableViewEditEventHandler AfterEditCancelled;
 

@@ -113,7 +113,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
    /// </summary>
    public static class TreeTableViewRendererCalls
    {
-      private static bool TryCall(ITreeTableViewRenderer renderer, string stMethod, object[] args, out object result)
+      internal static bool TryCall(ITreeTableViewRenderer renderer, string stMethod, object[] args, out object result)
       {
          MethodInfo method = renderer.GetType().GetMethod(stMethod, BindingFlags.Instance | BindingFlags.Public);
          result = method?.Invoke(renderer, args);

@@ -156,7 +156,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
    {
       private System.Windows.Forms.HScrollProperties _horizontalScroll;
 
-      /// <summary>The horizontal scroll bar's settings (kept; the stand-in draws no scroll bar).</summary>
+      /// <summary>The horizontal scroll bar's settings (kept; the rows scroll in the view's client-area control).</summary>
       public System.Windows.Forms.HScrollProperties HorizontalScroll => _horizontalScroll ?? (_horizontalScroll = new System.Windows.Forms.HScrollProperties(new System.Windows.Forms.ScrollableControl()));
    }
 }

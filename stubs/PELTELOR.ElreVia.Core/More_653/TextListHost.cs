@@ -182,9 +182,6 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
    public partial class TreeTableViewNode
    {
-      /// <summary>The node's row on screen; this view draws no rows.</summary>
-      public Rectangle Bounds => Rectangle.Empty;
-
       /// <summary>Whether the node is shown: this view shows every node of its tree that is not inside a collapsed node.</summary>
       public bool Displayed => Parent == null || (Parent.Expanded && Parent.Displayed);
    }
