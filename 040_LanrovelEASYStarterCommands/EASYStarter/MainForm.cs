@@ -21,7 +21,7 @@ namespace Lanrovel.EASYStarter
     /// </summary>
     public class MainForm : Form, INavigationControl
     {
-        private readonly ListBox listDevices = new ListBox { Dock = DockStyle.Left, Width = 250, SelectionMode = SelectionMode.MultiExtended };
+        private readonly ListBox listDevices = new ListBox { Dock = DockStyle.Left, Width = 250, SelectionMode = SelectionMode.MultiExtended, FormattingEnabled = true };
         private readonly TabControl tabPages = new TabControl { Dock = DockStyle.Fill };
         private readonly List<IAddInControl> addInControls = new List<IAddInControl>();
         private readonly List<CommandBase> commands = new List<CommandBase>();

@@ -61,6 +61,8 @@ namespace Lanrovel.EASYStarter
                 }
             }
 
+            // The communication hands on the data changes of the adapters registered once it has started.
+            SystemManager.GetService<ICommunication>();
             SystemManager.GetService<ICommunicationAdapterPool>().Register(new CommunicationAdapterSimulation { ConfigDirectory = new DirectoryInfo(Path.Combine(folder, "Simulation")) });
             SystemManager.GetService<IProjectManager>().CurrentProject = SystemManager.GetService<IObjectFactory>().CreateProject(Title);
             AddAvailableDevices();

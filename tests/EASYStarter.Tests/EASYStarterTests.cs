@@ -38,8 +38,9 @@ namespace EASYStarter.Tests
             return mainForm;
         }
 
-        // The start identifies the simulated device beside the exe and lists it; selecting it shows
-        // the page the IPC add-in (registered by the engineering system) gives for IPC devices.
+        // The start identifies the simulated device beside the exe and lists it under its name;
+        // selecting it shows the page the IPC add-in (registered by the engineering system) gives
+        // for IPC devices, with the device name and software version the device answers.
         [Fact]
         public void StartOpensTheMainFormWithTheSimulatedDeviceAndItsAddInPage()
         {
@@ -48,10 +49,20 @@ namespace EASYStarter.Tests
             Assert.Same(form, SystemManager.Main);
             IDevice device = Assert.Single(form.Devices);
             Assert.Equal("IPCSIM", SystemManager.GetService<IDescriptionManager>().GetDescription(device).Identity.EncodedType);
+            Assert.Equal("Simulated IPC", form.Controls.OfType<ListBox>().Single().GetItemText(device));
             form.SelectElements(new[] { device });
-            Assert.Equal("Diagnosis", Assert.Single(form.Pages.TabPages.Cast<TabPage>()).Text);
+            var page = Assert.Single(form.Pages.TabPages.Cast<TabPage>());
+            Assert.Equal("Diagnosis", page.Text);
+            var shown = Texts(page);
+            for (var wait = DateTime.Now.AddSeconds(10); !shown.Contains("01.00.00") && DateTime.Now < wait; shown = Texts(page))
+            {
+                Application.DoEvents();
+            }
+
+            Assert.Contains("IPCSIM", shown);
+            Assert.Contains("01.00.00", shown);
         }
-    
+
         // Save as for two offline devices of the simulated device's type: the folder is asked for,
         // the file that exists already is answered with the renamed name, both are written and
         // opened again; Save then writes a device into the file it was opened from.
@@ -207,6 +218,12 @@ namespace EASYStarter.Tests
             }
 
             Assert.Equal("Axis.lda", facade.GetDefaultFilename(device, "lda"));
+        }
+
+        /// <summary>The texts of the control and the controls it holds.</summary>
+        private static List<string> Texts(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(Texts).Concat(new[] { control.Text }).ToList();
         }
 
         private static IEnumerable<IDevice> Reopen(DirectoryInfo folder, params FileInfo[] files)
