@@ -65,6 +65,12 @@ namespace Lanrovel.Gui.DataTransfer
             IsRunning = true;
             ButtonClose.Text = "Cancel";
             DataTransferManager.Start(transferProcess, this);
+
+            // A process with nothing to transfer ends in its start, which tells no handler.
+            if (transferProcess.Transfers.Count == 0)
+            {
+                NotifyProcessFinished(transferProcess);
+            }
         }
 
         /// <summary>Called on the form's thread when the transfer process ended.</summary>

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Lanrovel.EASYStarter;
 using Lanrovel.EASYStarter.Commands;
 using Lanrovel.EASYStarter.Gui;
+using Lanrovel.Gui.DataTransfer;
 using Lanrovel.Engineering.ApplicationLogic.Contracts.Services;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.Services;
@@ -63,6 +64,43 @@ namespace EASYStarter.Tests
             Assert.Contains("01.00.00", shown);
         }
 
+        // Save parameter set on the simulated device, which cannot save one: the dialog has nothing
+        // to transfer, ends at once and closes on Close.
+        [Fact]
+        public void SaveParameterSetOnADeviceThatCannotSaveEndsAndCloses()
+        {
+            var form = Started();
+            form.SelectElements(new[] { form.Devices.First() });
+            SaveParameterSetForm dialog = null;
+            bool? running = null;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                dialog = Application.OpenForms.OfType<SaveParameterSetForm>().FirstOrDefault(shown => shown.Visible);
+                if (dialog != null)
+                {
+                    timer.Stop();
+                    running = dialog.IsRunning;
+                    if (running == false)
+                    {
+                        dialog.Controls.OfType<Button>().Single().PerformClick();
+                    }
+                    else
+                    {
+                        dialog.Close();
+                    }
+                }
+            };
+            timer.Start();
+            using (timer)
+            {
+                Click(form, typeof(SaveParametersetCommand));
+            }
+
+            Assert.False(running);
+            Assert.True(dialog.IsDisposed);
+        }
+    
         // Save as for two offline devices of the simulated device's type: the folder is asked for,
         // the file that exists already is answered with the renamed name, both are written and
         // opened again; Save then writes a device into the file it was opened from.
