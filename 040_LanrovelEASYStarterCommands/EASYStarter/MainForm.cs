@@ -41,7 +41,7 @@ namespace Lanrovel.EASYStarter
             tabPages.Selecting += (sender, e) => ShownControl?.OnHideAddInControl();
             tabPages.SelectedIndexChanged += (sender, e) => ShownControl?.OnShowAddInControl();
             Navigator.Register(this);
-            menu.Items.Add(Menu("File", new OpenCommand(), new SaveCommand(), new SaveAsCommand(), new SaveCopyAsCommand(), new RemoveProjectElementsCommand(), new SettingsCommand()));
+            menu.Items.Add(Menu("File", new AddDeviceCommand(), new OpenCommand(), new SaveCommand(), new SaveAsCommand(), new SaveCopyAsCommand(), new RemoveProjectElementsCommand(), new SettingsCommand()));
             menu.Items.Add(Menu("Device", new RunPlcCommand(), new StopPlcCommand(), new ResetErrorCommand(), new ResetDeviceCommand(), new SaveParametersetCommand(), new OpticalTrackingCommand()));
             ProjectManager.ProjectElementAdded += OnProjectChanged;
             ProjectManager.ProjectElementsRemoved += OnProjectChanged;

@@ -139,23 +139,43 @@ namespace EASYStarter.Tests
             Assert.Equal("IPCSIM", facade.ReadDeviceFile(rightFile).EncodedType);
         }
 
-        // Open from the menu: the file a device was saved to is chosen in the insertion dialog,
-        // read back and opened in place of the offline data open before, and its device listed.
+        // Add device from the menu adds two offline devices of the description chosen in the
+        // insertion dialog; Save As writes them, and Open reads back the file one was saved to, in
+        // the insertion dialog, in place of the offline data open before, and lists its device.
         [Fact]
         public void OpenReadsBackTheSavedDeviceAndListsIt()
         {
             var form = Started();
             var facade = SystemManager.GetService<IOfflineFrameFacade>();
-            var logic = SystemManager.GetService<IApplicationLogic>();
-            var description = SystemManager.GetService<IDescriptionManager>().GetDescription(form.Devices.First());
             facade.CloseOfflineData();
-            IDevice saved = logic.AddDevices(description, "Opened").Single();
-            IDevice other = logic.AddDevices(description, "NotOpened").Single();
+            var adding = new Timer { Interval = 50 };
+            adding.Tick += (sender, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<DevicesInsertionForm>().FirstOrDefault();
+                if (dialog != null && dialog.Visible)
+                {
+                    adding.Stop();
+                    dialog.InsertionControl.Control.Controls.OfType<ListBox>().Single().SelectedIndex = 0;
+                    dialog.Controls.OfType<Panel>().Single().Controls.OfType<CheckBox>().Single().Checked = true;
+                    dialog.AcceptButton.PerformClick();
+                    dialog.AcceptButton.PerformClick();
+                    dialog.Close();
+                }
+            };
+            adding.Start();
+            using (adding)
+            {
+                Click(form, typeof(AddDeviceCommand));
+            }
+
+            var added = form.Devices.Where(device => facade.IsOfflineElement(device)).ToList();
+            Assert.Equal(2, added.Count);
+            Assert.All(added, device => Assert.Equal("IPCSIM", SystemManager.GetService<IDescriptionManager>().GetDescription(device).Identity.EncodedType));
             var target = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "EASYStarterOpen." + Path.GetRandomFileName()));
-            form.SelectElements(new[] { saved, other });
+            form.SelectElements(added);
             Answering(new List<string>(), target.FullName, () => Click(form, typeof(SaveAsCommand)));
-            var file = Path.Combine(target.FullName, facade.GetDefaultFilename(saved, ".lda"));
-            Assert.True(File.Exists(file));
+            var file = facade.GetFile(added[0]).FullName;
+            Assert.Equal(target.FullName, Path.GetDirectoryName(file));
             facade.CloseOfflineData();
 
             var timer = new Timer { Interval = 50 };

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Configuration.Contracts.Model;
 using Lanrovel.Engineering.Configuration.Contracts.Services;
 using Lanrovel.Gui.DeviceInsertion.Common;
+using Lanrovel.Gui.DeviceInsertionControls.Descriptions;
 using Lanrovel.Gui.DeviceInsertionControls.Files;
 using Lanrovel.Gui.DeviceInsertionControls.Properties;
 
@@ -11,13 +13,15 @@ namespace Lanrovel.Gui.DeviceInsertionControls.DeviceInsertion
 {
     /// <summary>
     /// The dialog that inserts devices into the project as its layout asks (in no part, written
-    /// from its caller, EASY Starter's Open command): the page of device files where the layout
-    /// shows it, the insert button under the layout's text, and the size kept in the configuration.
+    /// from its callers, EASY Starter's Open and Add device commands): a tab for each offline page
+    /// the layout shows (device descriptions, device files), the insert button under the layout's
+    /// text acting on the chosen tab, and the size kept in the configuration.
     /// </summary>
     public class DevicesInsertionForm : Form
     {
         private readonly IDevicesInsertionLayout layout;
-        private readonly IDeviceInsertionControl insertionControl;
+        private readonly TabControl pages = new TabControl { Dock = DockStyle.Fill };
+        private readonly List<IDeviceInsertionControl> insertionControls = new List<IDeviceInsertionControl>();
         private readonly Button insert = new Button { Dock = DockStyle.Right };
         private readonly Button cancel = new Button { Dock = DockStyle.Right, DialogResult = DialogResult.Cancel };
         private readonly CheckBox stayOpened = new CheckBox { Dock = DockStyle.Left, AutoSize = true };
@@ -38,52 +42,56 @@ namespace Lanrovel.Gui.DeviceInsertionControls.DeviceInsertion
             buttons.Controls.Add(this.insert);
             buttons.Controls.Add(this.cancel);
             buttons.Controls.Add(this.stayOpened);
-            if (layout.ShowOfflineFromFiles)
+            if (layout.ShowOfflineFromPackages)
             {
-                this.insertionControl = new SelectFileControl { Dock = DockStyle.Top };
-                this.Controls.Add(this.insertionControl.Control);
-                this.insertionControl.InsertionStateChanged += (sender, e) => this.UpdateInsert();
-                this.insertionControl.InsertionFinished += this.OnInsertionFinished;
+                this.AddPage(new SelectDescriptionControl { Dock = DockStyle.Fill }, Resources.DeviceDescriptions);
             }
 
+            if (layout.ShowOfflineFromFiles)
+            {
+                this.AddPage(new SelectFileControl { Dock = DockStyle.Top }, Resources.DeviceFiles);
+            }
+
+            this.pages.SelectedIndexChanged += (sender, e) => this.UpdateInsert();
+            this.Controls.Add(this.pages);
             this.Controls.Add(buttons);
             this.AcceptButton = this.insert;
             this.CancelButton = this.cancel;
-            this.insert.Click += (sender, e) => this.insertionControl?.StartInsertDevices(this.stayOpened.Checked);
+            this.insert.Click += (sender, e) => this.InsertionControl?.StartInsertDevices(this.stayOpened.Checked);
             this.UpdateInsert();
         }
 
-        /// <summary>Gets the page that inserts the devices.</summary>
-        public IDeviceInsertionControl InsertionControl => this.insertionControl;
+        /// <summary>Gets the page of the chosen tab, which inserts the devices.</summary>
+        public IDeviceInsertionControl InsertionControl => this.pages.SelectedIndex < 0 ? null : this.insertionControls[this.pages.SelectedIndex];
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            if (this.insertionControl != null && this.insertionControl.InsertingDevices() && !this.insertionControl.DoCancel())
+            if (this.InsertionControl != null && this.InsertionControl.InsertingDevices() && !this.InsertionControl.DoCancel())
             {
                 e.Cancel = true;
                 return;
             }
 
-            this.insertionControl?.Closing();
+            this.insertionControls.ForEach(control => control.Closing());
             var configuration = SystemManager.GetService<IConfiguration>();
             configuration?.SetValue(StorageOption.ApplicationUser, this.layout.OptionWidthName, this.Width);
             configuration?.SetValue(StorageOption.ApplicationUser, this.layout.OptionHeightName, this.Height);
             base.OnFormClosing(e);
         }
 
-        protected override void Dispose(bool disposing)
+        private void AddPage(IDeviceInsertionControl insertionControl, string text)
         {
-            if (disposing)
-            {
-                this.insertionControl?.Dispose();
-            }
-
-            base.Dispose(disposing);
+            var page = new TabPage(text);
+            page.Controls.Add(insertionControl.Control);
+            this.pages.TabPages.Add(page);
+            this.insertionControls.Add(insertionControl);
+            insertionControl.InsertionStateChanged += (sender, e) => this.UpdateInsert();
+            insertionControl.InsertionFinished += this.OnInsertionFinished;
         }
 
         private void UpdateInsert()
         {
-            this.insert.Enabled = this.insertionControl != null && this.insertionControl.IsInsertEnabled && !this.insertionControl.InsertingDevices();
+            this.insert.Enabled = this.InsertionControl != null && this.InsertionControl.IsInsertEnabled && !this.InsertionControl.InsertingDevices();
         }
 
         /// <summary>Closes the dialog once the devices are in, unless it is to stay open.</summary>

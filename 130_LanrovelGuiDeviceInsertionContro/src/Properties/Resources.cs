@@ -42,5 +42,9 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Properties
         public static string Searching => ResourceManager.GetString("Searching");
 
         public static string Identifying => ResourceManager.GetString("Identifying");
+
+        public static string DeviceDescriptions => ResourceManager.GetString("DeviceDescriptions");
+
+        public static string DeviceFiles => ResourceManager.GetString("DeviceFiles");
     }
 }
