@@ -200,8 +200,8 @@ namespace EASYStarter.Tests
             Assert.Equal("IPCSIM", SystemManager.GetService<IDescriptionManager>().GetDescription(opened).Identity.EncodedType);
         }
 
-        // A file that is no device file opens nothing: the page reports the error and the offline
-        // data open before stays.
+        // A file that is no device file opens nothing: the page tells the user that the file may be
+        // corrupted and the offline data open before stays.
         [Fact]
         public void OpenOfAFileThatIsNoDeviceFileKeepsTheOpenData()
         {
@@ -214,11 +214,23 @@ namespace EASYStarter.Tests
             page.Controls.OfType<TextBox>().Single().Text = file;
             bool? hasError = null;
             page.InsertionFinished += (sender, e) => hasError = e.HasError;
-
-            page.StartInsertDevices(false);
+            var told = new List<string>();
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) => Application.OpenForms.Cast<Form>().Where(box => box.GetType().Name == "MessageBoxForm").ToList().ForEach(box =>
+            {
+                told.Add(box.Text);
+                box.Close();
+            });
+            timer.Start();
+            using (timer)
+            {
+                page.StartInsertDevices(false);
+            }
 
             Assert.True(hasError);
             Assert.Equal(InsertionState.InsertionError, page.CurrentState.InsertionState);
+            Assert.Equal(new[] { "Open" }, told);
+            Assert.Equal(file + Environment.NewLine + "File may be corrupted.", page.CurrentState.ActionText);
             Assert.Contains(kept, form.Devices);
         }
 

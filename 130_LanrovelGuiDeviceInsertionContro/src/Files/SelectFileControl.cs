@@ -75,7 +75,10 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Files
             var deviceFiles = fileInfos.Select(file => facade.ReadDeviceFile(file)).ToList();
             if (deviceFiles.Count == 0 || deviceFiles.Contains(null))
             {
-                this.SetState(new DeviceInsertionState(InsertionState.InsertionError, Resources.Open));
+                // The user is told which files could not be read.
+                var message = string.Join(Environment.NewLine, fileInfos.Where((file, index) => deviceFiles[index] == null).Select(file => file.FullName).Concat(new[] { Resources.InvalidFile }));
+                this.SetState(new DeviceInsertionState(InsertionState.InsertionError, message));
+                MessageBox.Show(this, message, Resources.Open, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.InsertionFinished?.Invoke(this, new InsertionFinishedEventArgs(true));
                 return;
             }

@@ -46,5 +46,7 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Properties
         public static string DeviceDescriptions => ResourceManager.GetString("DeviceDescriptions");
 
         public static string DeviceFiles => ResourceManager.GetString("DeviceFiles");
+
+        public static string InvalidFile => ResourceManager.GetString("InvalidFile");
     }
 }
