@@ -54,13 +54,7 @@ namespace VisualStyles.Tests
       public void TheStyleEditorsControlShowsTheLoadedStyle()
       {
          // The general page lists the installed styles as base styles.
-         VisualStylesTests.StartedRepository();
-         var control = ComponentManager.Singleton.CreateInstance<IStyleContentControl>(new Guid("{E5A4A9F3-449E-41d6-BC76-7766FE97E319}"));
-         var model = ComponentManager.Singleton.CreateInstance<IStyleContentModel>(new Guid("{DB613CB4-4201-4cf8-9EA0-CA46EED465CA}"));
-         model.Initialize(false);
-         model.Load(VisualStylesTests.StyleFile);
-
-         control.SetModel(model);
+         var control = LoadedStyleControl(out _);
 
          Assert.Contains(AllControls(control.Control), c => c is TextBox && c.Text == "Blue");
       }
@@ -71,12 +65,7 @@ namespace VisualStyles.Tests
       [Fact]
       public void AColourSetInTheStylePropertiesPagesCellIsTheEntrysColourInTheModel()
       {
-         VisualStylesTests.StartedRepository();
-         var control = ComponentManager.Singleton.CreateInstance<IStyleContentControl>(new Guid("{E5A4A9F3-449E-41d6-BC76-7766FE97E319}"));
-         var model = ComponentManager.Singleton.CreateInstance<IStyleContentModel>(new Guid("{DB613CB4-4201-4cf8-9EA0-CA46EED465CA}"));
-         model.Initialize(false);
-         model.Load(VisualStylesTests.StyleFile);
-         control.SetModel(model);
+         var control = LoadedStyleControl(out IStyleContentModel model);
          using (var form = new Form())
          {
             form.Controls.Add(control.Control);
@@ -94,6 +83,19 @@ namespace VisualStyles.Tests
             StyleDataEntry entry = ((StyleModel)model).DataModel.Entries.Single(e => e.Name == "Element-Frame-Color");
             Assert.Equal(Color.Aquamarine.ToArgb(), ((Color)entry.Value).ToArgb());
          }
+      }
+
+      /// <summary>The style editor's control and model, created by their type guids as the styles editor (669) does, the
+      /// model loaded with the try style and handed to the control.</summary>
+      private static IStyleContentControl LoadedStyleControl(out IStyleContentModel model)
+      {
+         VisualStylesTests.StartedRepository();
+         var control = ComponentManager.Singleton.CreateInstance<IStyleContentControl>(new Guid("{E5A4A9F3-449E-41d6-BC76-7766FE97E319}"));
+         model = ComponentManager.Singleton.CreateInstance<IStyleContentModel>(new Guid("{DB613CB4-4201-4cf8-9EA0-CA46EED465CA}"));
+         model.Initialize(false);
+         model.Load(VisualStylesTests.StyleFile);
+         control.SetModel(model);
+         return control;
       }
 
       private static IEnumerable<Control> AllControls(Control parent)
