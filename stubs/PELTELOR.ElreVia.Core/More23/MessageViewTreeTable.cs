@@ -14,10 +14,10 @@ namespace PELTELOR.ElreVia.Controls.Controls
         /// <summary>The brush of the cell's text.</summary>
         protected virtual Brush GetForeColorBrush(TreeTableViewNode node, int nColumnIndex) { return SystemBrushes.WindowText; }
 
-        /// <summary>Draws the cell's value as text in the cell's bounds.</summary>
+        /// <summary>Draws the cell's text (its string representation) in the cell's bounds.</summary>
         public virtual void DrawCell(TreeTableViewNode node, int nColumnIndex, Graphics g)
         {
-            g.DrawString(Convert.ToString(node.CellValues[nColumnIndex]), node.View.Font, GetForeColorBrush(node, nColumnIndex), node.GetBounds(nColumnIndex, CellBoundsPortion.Cell));
+            g.DrawString(GetStringRepresentation(node, nColumnIndex), node.View.Font, GetForeColorBrush(node, nColumnIndex), node.GetBounds(nColumnIndex, CellBoundsPortion.Cell));
         }
     }
 }
