@@ -287,7 +287,10 @@ namespace Lanrovel.Adapters.Communication.Ld2
                 tracing.WriteIf(LogScopeName, "Response: State:{0} ChannelHandle:{1}", response2.State.State, response2.HandleChannel.Value);
                 // Tracked connections are cleared before the item group is closed. From here on,
                 // connection notifications treat the channel as having no open connection.
-                connetions.Clear();
+                lock (connetions)
+                {
+                    connetions.Clear();
+                }
                 var closeItemGroupRequest = new ItemGroupCloseRequest()
                 {
                     Client = Process.GetCurrentProcess().Id,
@@ -376,7 +379,7 @@ namespace Lanrovel.Adapters.Communication.Ld2
                 {
                     Value = this.Handle
                 },
-                Address = connectionId + this.Credentials?.Username + "/" + this.Credentials?.Password
+                Address = connectionId + "/" + this.Credentials?.Username + "/" + this.Credentials?.Password
             };
             try
             {
@@ -456,14 +459,17 @@ namespace Lanrovel.Adapters.Communication.Ld2
                 tracing.WriteIf(LogScopeName, "Response: ChannelHandle: {0} ConnectionHandle: {1} IsOpen: {2} IsExchangedDevice: {3}", openResponse.HandleChannel.Value, openResponse.HandleConnection.Value, openResponse.IsOpen, openResponse.IsExchangedDevice);
                 // Re-adding moves an already tracked connection to the end of the list, so each
                 // connection appears only once.
-                if (!this.connetions.Contains(channel))
+                lock (connetions)
                 {
-                    this.connetions.Add(channel);
-                }
-                else
-                {
-                    this.connetions.Remove(channel);
-                    this.connetions.Add(channel);
+                    if (!this.connetions.Contains(channel))
+                    {
+                        this.connetions.Add(channel);
+                    }
+                    else
+                    {
+                        this.connetions.Remove(channel);
+                        this.connetions.Add(channel);
+                    }
                 }
                 var result = openResponse.IsOpen ? new Result<IConnection, bool>(channel, true) : new Result<IConnection, bool>(channel, false);
                 tracing.LeaveMethod(result);
@@ -490,7 +496,12 @@ namespace Lanrovel.Adapters.Communication.Ld2
                 throw new ArgumentException(nameof(adsLd2Connection));
             }
             // Connections that were never opened through this channel are silently ignored.
-            if (connetions.Contains(adsLd2Connection))
+            bool tracked;
+            lock (connetions)
+            {
+                tracked = connetions.Contains(adsLd2Connection);
+            }
+            if (tracked)
             {
                 var closeConnectionRequest = new ConnectionOpenCloseRequest()
                 {
@@ -534,7 +545,10 @@ namespace Lanrovel.Adapters.Communication.Ld2
                         var removeConnectionResponse = Task.Run(async () => await GrpcClient.Instance.CommunicationService.RemoveConnectionAsync(removeConnectionRequest));
                         removeConnectionResponse.Wait();
                         adsLd2Connection.Close();
-                        connetions.Remove(adsLd2Connection);
+                        lock (connetions)
+                        {
+                            connetions.Remove(adsLd2Connection);
+                        }
                     }
                     tracing.WriteIf(LogScopeName, "Response: ChannelHandle: {0} ConnectionHandle: {1} IsOpen: {2} IsExchangedDevice: {3}", response.HandleChannel.Value, response.HandleConnection.Value, response.IsOpen, response.IsExchangedDevice);
                 }
@@ -1952,7 +1966,11 @@ namespace Lanrovel.Adapters.Communication.Ld2
                     var result = response.ResponseStream.Current;
                     // Notifications for connections that are not tracked in connetions still
                     // trigger the recalculation below.
-                    var connectionChanging = this.connetions.FirstOrDefault(c => c.ConnectionHandle == result.HandleConnection.Value);
+                    AdsLd2Connection connectionChanging;
+                    lock (connetions)
+                    {
+                        connectionChanging = this.connetions.FirstOrDefault(c => c.ConnectionHandle == result.HandleConnection.Value);
+                    }
                     if (connectionChanging != null)
                     {
                         if (result.IsOpen)
@@ -1968,7 +1986,12 @@ namespace Lanrovel.Adapters.Communication.Ld2
                     // connection is open and false when none is, including when the list is empty.
                     // ChannelStateChanged is raised for every connection notification, whether or
                     // not the value changed.
-                    if (!connetions.Any(c => c.IsOpen))
+                    bool anyOpen;
+                    lock (connetions)
+                    {
+                        anyOpen = connetions.Any(c => c.IsOpen);
+                    }
+                    if (!anyOpen)
                     {
                         this.IsOperational = false;
                         if (this.ChannelStateChanged != null)
