@@ -162,7 +162,7 @@ namespace Lanrovel.Adapters.Communication.GDD
 
       // Every id is attempted even after a failure. The overall value is false if any single item
       // reported an error.
-      return new Result<IEnumerable<IResult<IChannel, IConnection>>, bool>(result, success, success);
+      return new Result<IEnumerable<IResult<IChannel, IConnection>>, bool>(result, success, success ? null : (object)true);
     }
 
     public IResult<IConnection, bool> Open(IConnection connection)
@@ -208,7 +208,7 @@ namespace Lanrovel.Adapters.Communication.GDD
 
       // Every connection is attempted. One failure makes the overall value false but does not stop
       // the loop.
-      return new Result<IEnumerable<IResult<IConnection, bool>>, bool>(result, success, success);
+      return new Result<IEnumerable<IResult<IConnection, bool>>, bool>(result, success, success ? null : (object)true);
     }
 
     public void Close(IConnection connection)

@@ -330,7 +330,7 @@ namespace Lanrovel.Adapters.Communication.Opc
                 }
             }
 
-            return new Result<IEnumerable<IResult<IChannel, IConnection>>, bool>(retList, success, success);
+            return new Result<IEnumerable<IResult<IChannel, IConnection>>, bool>(retList, success, success ? null : (object)true);
         }
 
         /// <inheritdoc/>
@@ -390,7 +390,7 @@ namespace Lanrovel.Adapters.Communication.Opc
                 }
             }
 
-            return new Result<IEnumerable<IResult<IConnection, bool>>, bool>(retList, success, success);
+            return new Result<IEnumerable<IResult<IConnection, bool>>, bool>(retList, success, success ? null : (object)true);
         }
 
         /// <inheritdoc/>

@@ -25,6 +25,9 @@ namespace Adapters.Tests
 
       public override Task<StopApplicationResponse> StopApplication(StopApplicationRequest request, ServerCallContext context) =>
         Task.FromResult(new StopApplicationResponse());
+
+      public override Task<GetConnectionResponse> GetConnection(GetConnectionRequest request, ServerCallContext context) =>
+        Task.FromResult(new GetConnectionResponse { HandleChannel = request.HandleChannel, Info = new ConnectionInfo { Id = request.Address, Handle = new ConnectionHandle { Value = 9 } } });
     }
 
     [Fact]
@@ -41,6 +44,31 @@ namespace Adapters.Tests
         var channel = adapter.SearchAvailableChannels().Single();
 
         Assert.Equal("EtherCAT", channel.Name);
+      }
+      finally
+      {
+        server.ShutdownAsync().Wait();
+        GrpcEnvironment.ShutdownChannelsAsync().Wait();
+      }
+    }
+
+    [Fact]
+    public void CreatingSeveralConnectionsThatAllSucceedReportsNoError()
+    {
+      var server = new Server { Services = { Communication.BindService(new LoopbackLd2Server()) } };
+      var port = server.Ports.Add(new ServerPort("127.0.0.1", 0, ServerCredentials.Insecure));
+      server.Start();
+      try
+      {
+        GrpcClient.Address = "127.0.0.1:" + port;
+        var adapter = new CommunicationAdapterLd2();
+        var channel = adapter.SearchAvailableChannels().Single();
+
+        var result = adapter.CreateMultiConnections(channel, new[] { "ams:/1/", "ams:/2/" });
+
+        Assert.Equal(2, result.ContextObject.Count());
+        Assert.True(result.ResultObject);
+        Assert.False(result.HasError);
       }
       finally
       {

@@ -297,9 +297,9 @@ namespace Lanrovel.Adapters.Communication.Ld2
 					isSuccessfull = false;
 				}
 			}
-			// The overall value and the error flag both take isSuccessfull, so they are true only
-			// when every entry succeeded. An empty id list counts as success.
-			Result<IEnumerable<IResult<IChannel, IConnection>>, bool> enumerableResult = new Result<IEnumerable<IResult<IChannel, IConnection>>, bool>(connectionsResult, isSuccessfull, isSuccessfull);
+			// The overall value is true and no error is set only when every entry succeeded. An
+			// empty id list counts as success.
+			Result<IEnumerable<IResult<IChannel, IConnection>>, bool> enumerableResult = new Result<IEnumerable<IResult<IChannel, IConnection>>, bool>(connectionsResult, isSuccessfull, isSuccessfull ? null : (object)true);
 			this.tracing.EnterMethod(enumerableResult, isSuccessfull);
 			return enumerableResult;
 		}
@@ -332,7 +332,7 @@ namespace Lanrovel.Adapters.Communication.Ld2
 				}
 			}
 
-			var enumerableResult = new Result<IEnumerable<IResult<IConnection, bool>>, bool>(connectionResults, isSuccessfull, isSuccessfull);
+			var enumerableResult = new Result<IEnumerable<IResult<IConnection, bool>>, bool>(connectionResults, isSuccessfull, isSuccessfull ? null : (object)true);
 			this.tracing.LeaveMethod();
 			return enumerableResult;
 		}
@@ -403,7 +403,7 @@ namespace Lanrovel.Adapters.Communication.Ld2
 			try
 			{
 				// The closed-channel check throws inside the try block. The catch then returns the
-				// unregistered definition, without an error flag set in this code, instead of
+				// unregistered definition with the exception attached as an error, instead of
 				// letting the exception through.
 				if (!(Connection1.Channel as AdsLd2Channel).IsOpen)
 				{
@@ -417,7 +417,7 @@ namespace Lanrovel.Adapters.Communication.Ld2
 			catch (Exception exception)
 			{
 				this.tracing.Exception(exception);
-				var failResult = new Result<IConnection, IItemDefinition>(connection, adsItemDefinition);
+				var failResult = new Result<IConnection, IItemDefinition>(connection, adsItemDefinition, exception);
 				return failResult;
 			}
 		}
@@ -455,7 +455,7 @@ namespace Lanrovel.Adapters.Communication.Ld2
 			catch (Exception exception)
 			{
 				this.tracing.Exception(exception);
-				var failResult = new Result<IConnection, IItemDefinition>(connection, adsItemDefinition);
+				var failResult = new Result<IConnection, IItemDefinition>(connection, adsItemDefinition, exception);
 				return failResult;
 			}
 		}
