@@ -285,7 +285,7 @@ namespace Lanrovel.Adapters.Communication.OpcUa
             ulong size = 0;
             try
             {
-                channel.UaClientInterface.GetFileSize(this.Id, path);
+                size = channel.UaClientInterface.GetFileSize(this.Id, path);
             }
             catch (Exception exception)
             {
