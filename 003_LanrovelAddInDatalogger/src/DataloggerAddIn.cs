@@ -15,6 +15,7 @@ namespace Lanrovel.AddIn.Datalogger
     using System;
     using System.Collections;
     using System.Collections.Generic;    
+    using System.Linq;
     #endregion
 
     /// <summary>
@@ -313,12 +314,13 @@ namespace Lanrovel.AddIn.Datalogger
         /// </summary>
         /// <param name="sender">The device manager</param>
         /// <param name="e">EventArgs for device removed</param>
-        private void DeviceManager_DeviceRemoved(object sender, EventArgs e)
+        private void DeviceManager_DeviceRemoved(object sender, DevicesEventArgs e)
         {
-            // Runs only when something is cached. deviceCount therefore stays unchanged while the
-            // cache is empty, so the drop test below compares against a stale count.
+            // Runs only when something is cached. The drop test below compares against the count
+            // before this removal: the devices left plus the devices removed.
             if (automationObjectList.Count > 0)
             {
+                deviceCount = this.DeviceManager.Devices.Count + e.Devices.Count();
                 IDevice devices = null;
                 var itemForRemoval = new ArrayList();
                 foreach (DictionaryEntry deviceAdd in automationObjectList)
