@@ -72,9 +72,9 @@ namespace Lanrovel.AddIn.Datalogger
                     this.components.Dispose();
                 }
 
-                // tool is dereferenced without a check, so disposing a control that was never
-                // initialized throws here.
-                this.tool.Dispose();
+                // tool is null when the control was never initialized, and then nothing is
+                // disposed here.
+                this.tool?.Dispose();
 
                 if (this.trendActionGroup != null)
                 {
