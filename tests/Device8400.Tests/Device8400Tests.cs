@@ -118,6 +118,23 @@ namespace Device8400.Tests
             Configuration.Verify(c => c.SetValue(StorageOption.User, "ResetDeviceLoadDefaultSettings8400Base", true));
         }
 
+        // Reset a BaseLine device with only "save after loading" chosen: a save the device refuses
+        // fails the transfer.
+        [Fact]
+        public void BaselineResetFailsWhenTheParameterSetIsNotSaved()
+        {
+            IDevice device = Device("E84AFGBx");
+            var save = new Mock<Lanrovel.Engineering.ParameterSetTransfer.Contracts.Strategies.ISaveParameterSet>();
+            save.Setup(s => s.CanSaveParameterSet).Returns(true);
+            StrategyManager.Setup(m => m.GetStrategy<Lanrovel.Engineering.ParameterSetTransfer.Contracts.Strategies.ISaveParameterSet>(device)).Returns(save.Object);
+            var transfer = new FactorySettingsTransfer8400Baseline { Device = device, ResetOptionSelections = new ResetOptionSelection8400Baseline { SaveParameterSetAfterLoading = true } };
+
+            transfer.Execute(new Mock<ITransferMessageHandler>().Object);
+
+            save.Verify(s => s.SaveParameterSet(transfer), Times.Once);
+            Assert.Equal(TransferState.Failed, transfer.State);
+        }
+
         // Reset error: writes 1 to C2/19; a device without that parameter is not reset.
         [Fact]
         public void ResetErrorWritesTheResetCodeOrFailsWithoutIt()

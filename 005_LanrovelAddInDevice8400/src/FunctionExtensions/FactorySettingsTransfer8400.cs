@@ -183,8 +183,8 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
                     if (setLanrovelDefaultSettingStrategy.SetLanrovelDefaultSetting(this))
                     {
                         // State holds only the outcome of the last step that set it. A later
-                        // success overwrites an earlier ParameterError, and a logbook error or
-                        // failed save leaves State unchanged.
+                        // success overwrites an earlier ParameterError, and a logbook error
+                        // leaves State unchanged.
                         State = TransferState.Successful;
                     }
                     else
@@ -239,10 +239,14 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
                         if (saveParameterSetService != null)
                         {
                             // Listeners are told the save finished only when it succeeded. A
-                            // failed save sends no notification and does not change State.
+                            // failed save sends no notification and fails the transfer.
                             saveParameterSetService.OnSaveParameterSetFinished(Device, true);
                             Thread.Sleep(2000);
                         }
+                    }
+                    else
+                    {
+                        State = TransferState.Failed;
                     }
                 }
             }

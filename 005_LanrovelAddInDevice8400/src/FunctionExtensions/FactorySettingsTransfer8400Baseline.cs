@@ -215,6 +215,10 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
                             Thread.Sleep(2000);
                         }
                     }
+                    else
+                    {
+                        this.State = TransferState.Failed;
+                    }
                 }
             }
 
