@@ -397,7 +397,7 @@ namespace Lanrovel.AddIn.Device8400
         /// <returns></returns>
         public static bool IsMotecSafetyModule(string encodedType)
         {
-            // The result is true only for the six safety kinds listed below. Every other kind,
+            // The result is true only for the eight safety kinds listed below. Every other kind,
             // None included, gives false.
             MotecDeviceModule module = GetDeviceModuleForMotec(encodedType);
 
@@ -409,6 +409,8 @@ namespace Lanrovel.AddIn.Device8400
                 case MotecDeviceModule.EtherNetSafety:
                 case MotecDeviceModule.ProfibusSafety:
                 case MotecDeviceModule.ProfinetSafety:
+                case MotecDeviceModule.PowerLinkSafety:
+                case MotecDeviceModule.MotecTcpIpSafety:
                     return true;
                 default:
                     return false;
