@@ -144,10 +144,9 @@ namespace Lanrovel.AddIn.Device9400.FunctionExtensions
 
                 foreach (var deviceModule in deviceModuleManager.GetDeviceModules(Device))
                 {
-                    // Each module must have a description with a non-null identity and software
-                    // identification, or this line throws; only a missing module manager is
-                    // tolerated above.
-                    var encodedType = lxdDescriptionManager.GetLxd(deviceModule).Identity.LanrovelSoftwareIdentification.EncodedType;
+                    // A module without a description, identity or software identification gives
+                    // a null type and is skipped below.
+                    var encodedType = lxdDescriptionManager.GetLxd(deviceModule)?.Identity?.LanrovelSoftwareIdentification?.EncodedType;
                     // The module needs at least eight characters before the eighth is read, so
                     // shorter types are skipped rather than throwing in Substring. A type such as
                     // "E94xxxxR..." with 'R' at index 7 makes the name check required.
