@@ -388,7 +388,7 @@ namespace Lanrovel.AddIn.Device9400.Logbook
 
             if (parameterResult.Parameter == dateTimeParameter)
             {
-                this.toolStripDateTime.Text = GetTimeValueString(parameterResult.ParameterValue);
+                this.toolStripDateTime.Text = GetTimeValueString(parameterResult.ParameterValue.Value);
                 return;
             }
 
@@ -579,8 +579,8 @@ namespace Lanrovel.AddIn.Device9400.Logbook
             }
             else if (logbookEntries.Count > 0)
             {
-                // With no top item, the whole range from 0 through the count is redrawn.
-                listView.RedrawItems(0, logbookEntries.Count, false);
+                // With no top item, the whole range from 0 through the last entry is redrawn.
+                listView.RedrawItems(0, logbookEntries.Count - 1, false);
             }
         }
 
@@ -696,13 +696,13 @@ namespace Lanrovel.AddIn.Device9400.Logbook
                         // and is shown as 0:00:00.
                         relativeTime = (Convert.ToInt64(logReader.GetLogbookEntry(logbookEntries[e.ItemIndex - 1]).PowerUpTime) - logbookEntry.PowerUpTime);
                     }
-                    // Hours keep the sign, and minutes and seconds are shown as absolute values,
-                    // so a negative span gets a single leading minus. For -3725: h = -1, m = -2, s
+                    // Hours, minutes and seconds are shown as absolute values, and a negative
+                    // span gets a single leading minus. For -3725: h = -1, m = -2, s
                     // = -5, and the text is -1:02:05.
                     var h = relativeTime / 3600;
                     var m = (relativeTime % 3600) / 60;
                     var s = relativeTime - ((h * 3600) + (m * 60));
-                    item.SubItems.Add(string.Format(CultureInfo.CurrentCulture, "{0}:{1:00}:{2:00}", h, Math.Abs(m), Math.Abs(s)));
+                    item.SubItems.Add(string.Format(CultureInfo.CurrentCulture, "{0}{1}:{2:00}:{3:00}", relativeTime < 0 ? "-" : string.Empty, Math.Abs(h), Math.Abs(m), Math.Abs(s)));
                 }
                 item.SubItems.Add(logbookEntry.DateTime);
                 item.SubItems.Add(logbookEntry.ModuleName);
@@ -1131,10 +1131,13 @@ namespace Lanrovel.AddIn.Device9400.Logbook
             // is then reset through UpdateControls.
             if (this.listView.SelectedIndices.Count == 1)
             {
-                this.timeMode = TimeMode.RelativeToTimeBase;
                 var index = this.listView.SelectedIndices[0];
                 var logbookEntry = (LogbookEntry)this.listView.Items[index].Tag;
-                this.timeBase = logbookEntry.PowerUpTime;
+                if (logbookEntry != null)
+                {
+                    this.timeMode = TimeMode.RelativeToTimeBase;
+                    this.timeBase = logbookEntry.PowerUpTime;
+                }
             }
             this.UpdateControls();
             this.RedrawListView();
@@ -1193,7 +1196,7 @@ namespace Lanrovel.AddIn.Device9400.Logbook
                 this.actualEntry = (LogbookEntry)this.listView.Items[index].Tag;
                 // In time-base mode, selecting another row makes that row the new base. The next
                 // line sets the mode to the value it already has.
-                if (this.timeMode == TimeMode.RelativeToTimeBase)
+                if (this.timeMode == TimeMode.RelativeToTimeBase && this.actualEntry != null)
                 {
                     timeMode = TimeMode.RelativeToTimeBase;
                     timeBase = this.actualEntry.PowerUpTime;
