@@ -172,8 +172,8 @@ namespace Lanrovel.AddIn.DeviceI900
             }
             else if (Lanrovel.Engineering.Device.ControllerPlatform.Gui.Defines.ExistsParameter(device, new IndexId(0x5040, 110)))
             {
-                parameter_21.ParameterId = "I5040:110";
-                ledWarningActive_22.ParameterId = "I5040:110";
+                parameter_21.ParameterId = "I0x5040:110";
+                ledWarningActive_22.ParameterId = "I0x5040:110";
             }
             else if (Lanrovel.Engineering.Device.ControllerPlatform.Gui.Defines.ExistsParameter(device, new IndexId(0x5050, 110)))
             {
@@ -546,7 +546,7 @@ namespace Lanrovel.AddIn.DeviceI900
                     ledDeviceState.LedColor = LedColorStyle.Red;
                     this.textBoxState.Text = Strings.FaultActive;
                 }
-                else if ((val & 0x004F) == 0x004F) // Fault Reaction Active
+                else if ((val & 0x004F) == 0x000F) // Fault Reaction Active
                 {
                     ledDeviceState.LedColor = LedColorStyle.Red;
                     this.textBoxState.Text = Strings.FaultReactionActive;
