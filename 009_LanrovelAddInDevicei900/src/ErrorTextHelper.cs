@@ -445,13 +445,13 @@ namespace Lanrovel.AddIn.DeviceI900
             LDP ldp = GetLdpForDevice();
             if (ldp != null)
             {
-                // The result is dereferenced without a null check, unlike in GetErrorTermStoreId.
+                // A missing description or error list gives null, as in GetErrorTermStoreId.
                 LXDDevice deviceLxd = this.LxdDescriptionManager.GetLxd(Device);
 
                 Dictionary<CultureInfo, LXD> cultureLxdDictionary = GetCultureLxdDictionary(ldp);
 
                 // Only the first entry whose RID equals the code is used.
-                if (deviceLxd.ErrorList != null && deviceLxd.ErrorList.Errors.Count > 0 && deviceLxd.ErrorList.Errors.Any(o => o.RID == errCode))
+                if (deviceLxd != null && deviceLxd.ErrorList != null && deviceLxd.ErrorList.Errors != null && deviceLxd.ErrorList.Errors.Count > 0 && deviceLxd.ErrorList.Errors.Any(o => o.RID == errCode))
                 {
                     var error = deviceLxd.ErrorList.Errors.Where(o => o.RID == errCode).FirstOrDefault();
                     string errorTextDefault = error.CDATA;
