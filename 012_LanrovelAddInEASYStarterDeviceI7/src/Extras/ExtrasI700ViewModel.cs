@@ -47,10 +47,8 @@ namespace Lanrovel.AddIn.EASYStarter.DeviceI700.Extras
         /// </summary>
         private void InitializePasswords()
         {
-            this.EditPassword = new Password(this.EditPasswordChanged)
-            {
-                Text = this.SafetyManager.GetEditPassword(this.device)
-            };
+            this.EditPassword = new Password(this.EditPasswordChanged);
+            this.EditPassword.Text = this.SafetyManager.GetEditPassword(this.device);
         }
 
         private byte[] CalculateHashValue(string text)
