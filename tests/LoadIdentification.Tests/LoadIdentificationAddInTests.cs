@@ -38,11 +38,11 @@ namespace LoadIdentification.Tests
             SystemManager.RegisterInstance(parameterManager.Object);
         }
 
-        private static IDevice Device(string encodedType, string productName = null, int major = 15)
+        private static IDevice Device(string encodedType, string productName = null, int major = 15, int minor = 0)
         {
             var device = Mock.Of<IDevice>();
             DescriptionManager.Setup(m => m.GetDescription(device)).Returns(
-                Mock.Of<IDeviceDescription>(d => d.Identity.EncodedType == encodedType && d.ProductName == productName && d.Identity.Version == new Version(major, 0)));
+                Mock.Of<IDeviceDescription>(d => d.Identity.EncodedType == encodedType && d.ProductName == productName && d.Identity.Version == new Version(major, minor)));
             return device;
         }
 
@@ -95,6 +95,15 @@ namespace LoadIdentification.Tests
         public void GetControl_9400FirmwareBelow12_GivesADisabledPage()
         {
             Assert.False(Page(Device("E94AFHB0044", major: 11)).AddInControl.Enabled);
+        }
+
+        /// <summary>
+        /// Firmware 0.20, the lowest the i750 page supports, gives an enabled page.
+        /// </summary>
+        [Fact]
+        public void GetControl_i750Firmware0_20_GivesAnEnabledPage()
+        {
+            Assert.True(Page(Device("69075003", "i750", major: 0, minor: 20)).AddInControl.Enabled);
         }
     }
 }

@@ -119,7 +119,7 @@ namespace LoadIdentificationAddIn.AddIn
             control.Device = context as IDevice;
             // Version as Major plus Minor/100. For example, 1.7 gives 1.07 and 0.20 gives 0.2. A
             // minor value of 100 or more would overlap the next major.
-            float version = deviceDescription.Identity.Version.Major + 0.01f * deviceDescription.Identity.Version.Minor;
+            float version = (deviceDescription.Identity.Version.Major * 100 + deviceDescription.Identity.Version.Minor) / 100f;
             // Firmware below these versions still gets the control, but disabled, so the page
             // shows and cannot be used.
             if ((DeviceCheck.Is8400TopLine(deviceDescription) && deviceDescription.Identity.Version.Major < 15) ||
