@@ -113,6 +113,8 @@ namespace LoadIdentificationAddIn.Communication
             Lanrovel.Engineering.Parameter.Contracts.Model.IParseResult parseResult = this.ParamManager.Parse(param, dataToParse);
 
             Lanrovel.Engineering.Parameter.Contracts.Model.IParameterValue value = parseResult.Value;
+            if (value == null)
+                throw new ParamWriteException("Data could not be parsed: " + dataToParse);
 
             // Only parameters whose Option is a linear value are clamped. For example, with a high
             // limit of 100, a parsed 150 is written as 100.
