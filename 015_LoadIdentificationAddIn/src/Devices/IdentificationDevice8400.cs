@@ -1445,15 +1445,15 @@ namespace LoadIdentificationAddIn.Devices
             System.Threading.Thread.Sleep(1000);
             Tracer.Debug("Scope is active. Waiting...");
             end = DateTime.Now;
-            // The minute and second fields together give the elapsed seconds. A rollover of the
-            // hour makes the minute difference negative. After more than 10 seconds a warning is
-            // shown and the scope is told to stop.
+            // The difference of the two timestamps gives the elapsed seconds. After more than 10
+            // seconds a warning is shown, the scope is told to stop and the wait ends.
             int mindiff = end.Minute - _start.Minute;	//Die Zeitdifferenz gibt an, ob das Scopeende schon stimmen kann oder ob es erst knapp nach Beginn des neuen Zählers ist
-            int returnSecDiff = end.Second - _start.Second + 60 * mindiff;	//Sekundendifferenz
+            int returnSecDiff = (int)(end - _start).TotalSeconds;	//Sekundendifferenz
             if (returnSecDiff > 10)
             {
                System.Windows.Forms.MessageBox.Show(Properties.Resources.ScopeStartWarnung);
                ScopeStop();
+               break;
             }
             result = GetParam(ParScopeState);
             status = Convert.ToInt32(result.ParameterValue.Value);

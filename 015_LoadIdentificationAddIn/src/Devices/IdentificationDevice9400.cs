@@ -1332,7 +1332,7 @@ namespace LoadIdentificationAddIn.Devices
                 // Timestamp aktualisieren. Geht nicht mit Timestamp.SecondOfDay, weil der zurücksetzt.
                 currentTime = DateTime.Now;
                 minDiff = currentTime.Minute - timestamp.Minute;
-                secDiff = currentTime.Second - timestamp.Second + (60 * minDiff);
+                secDiff = (int)(currentTime - timestamp).TotalSeconds;
 
 
                 // Notausstieg, wenn es mehr als 10 Sekunden dauert.
