@@ -143,8 +143,14 @@ namespace LoadIdentificationAddIn.GUI
             AnalysisResultPrbs[] ResultsPrbs = this.CurvesPrbsData;
             MasterPane mpBode = chartBode.MasterPane;
             // txtBode is 1-based and slots are 0-based, so an entry of 3 selects slot 2.
-            // Non-numeric text throws here, outside the try block.
-            int Messplatz = Convert.ToInt32(txtBode.Text) - 1;
+            // Text that is not a valid slot number is refused here.
+            int Messplatz;
+            if (!int.TryParse(txtBode.Text, out Messplatz) || Messplatz < 1 || (Messplatz > ResultsPrbs.Length && CurvesBodeAlleGefuellt))
+            {
+                MessageBox.Show(LoadIdentificationAddIn.Properties.Resources.BelegterMessplatzFehler);
+                return;
+            }
+            Messplatz = Messplatz - 1;
             char[] tabArr = new char[] { '\t' };
             // Files written before the version line existed start directly with the point count.
             // This flag selects how the line after the points is read.
@@ -655,7 +661,12 @@ namespace LoadIdentificationAddIn.GUI
             if (sender == btnBodeSave)
             {
                 btnclick = true;
-                Messplatz = Convert.ToInt32(txtBode.Text) - 1;
+                if (!int.TryParse(txtBode.Text, out Messplatz) || Messplatz < 1 || Messplatz > ResultsPrbs.Length)
+                {
+                    MessageBox.Show(LoadIdentificationAddIn.Properties.Resources.BelegterMessplatzFehler);
+                    return;
+                }
+                Messplatz = Messplatz - 1;
             }
             else
             {
