@@ -278,7 +278,7 @@ namespace LoadIdentificationAddIn.GUI
             btnTorqueDelAll.Enabled = true;
             tBarTorque.Enabled = true;
             GraphPane Pane = chartMotorTorque.GraphPane;
-            Pane.CurveList.Remove(CurvesFriction[CurvesTorqueCharts]);
+            Pane.CurveList.Remove(CurvesTorque[CurvesTorqueCharts]);
             CurvesTorque[CurvesTorqueCharts] = Pane.AddCurve("Motordrehmoment " + (CurvesTorqueCharts + 1).ToString(), time, torque, ChartColours[CurvesTorqueCharts % 10]);
             CurvesTorque[CurvesTorqueCharts].Symbol.Size /= 10;
             // The raw arrays are kept per slot as the source for smoothing and for re-showing
