@@ -42,7 +42,13 @@ namespace LoadIdentificationAddIn.GUI
 		{
 			AnalysisResultStep[] curvesData = CurvesSpeedStepData;
 			GraphPane pane = chartMotorSpeedTime.GraphPane;
-			int position = Convert.ToInt32(textBox1.Text) - 1;
+			int position;
+			if (!int.TryParse(textBox1.Text, out position))
+			{
+				MessageBox.Show(Resources.FalscheZeichenFehler);
+				return;
+			}
+			position--;
 			char[] tabchar = { '\t' };
 			string tempstring;
 			string searchstring;
@@ -272,11 +278,14 @@ namespace LoadIdentificationAddIn.GUI
 				}
 				// This redraws the slot from the Time/Speed tables whether or not the read
 				// succeeded. After a failed read the chart shows whatever the tables hold.
-				pane.CurveList.Remove(CurvesSpeedStep[position]);
-				CurvesSpeedStep[position] = pane.AddCurve(Resources.Motordrehzahl + (position + 1).ToString(),
-													  CurvesSpeedStepTime[position], CurvesSpeedStepSpeed[position],
-													  ChartColours[position % 10]);
-				CurvesSpeedStep[position].Symbol.Size /= 10.0f;
+				if (position >= 0 && position < CurvesSpeedStep.Length)
+				{
+					pane.CurveList.Remove(CurvesSpeedStep[position]);
+					CurvesSpeedStep[position] = pane.AddCurve(Resources.Motordrehzahl + (position + 1).ToString(),
+														  CurvesSpeedStepTime[position], CurvesSpeedStepSpeed[position],
+														  ChartColours[position % 10]);
+					CurvesSpeedStep[position].Symbol.Size /= 10.0f;
+				}
 
 				pane.AxisChange();
 				chartMotorSpeedTime.Refresh();
