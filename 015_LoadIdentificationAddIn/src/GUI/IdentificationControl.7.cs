@@ -395,7 +395,7 @@ namespace LoadIdentificationAddIn.GUI
 			{
 				// The default command looks like "C:\path\viewer.exe" "%1". Splitting on quotes
 				// puts the executable path at index 1.
-				pdfCommand = Microsoft.Win32.Registry.GetValue("HKEY_CLASSES_ROOT\\" + pfadpdf + "\\SHELL\\Open\\COMMAND", "", " ").ToString();
+				pdfCommand = Convert.ToString(Microsoft.Win32.Registry.GetValue("HKEY_CLASSES_ROOT\\" + pfadpdf + "\\SHELL\\Open\\COMMAND", "", " "));
 			}
 
 			if (!string.IsNullOrEmpty(pdfCommand))
