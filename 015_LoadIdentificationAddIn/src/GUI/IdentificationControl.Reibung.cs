@@ -345,9 +345,9 @@ namespace LoadIdentificationAddIn.GUI
             int i;
             GraphPane FrictionChart = chartFriction.GraphPane;
             AnalysisResultInertia[] data = CurvesFrictionData;
-            // Only slots below the current counter are processed, and slots whose box is unchecked
-            // are skipped, so hidden curves stay hidden.
-            for (i = 0; i < CurvesFrictionCounter; i++)
+            // Only filled slots are processed (all ten once the counter has wrapped), and slots
+            // whose box is unchecked are skipped, so hidden curves stay hidden.
+            for (i = 0; i < (CurvesFrictionAlleGefuellt ? 10 : CurvesFrictionCounter); i++)
             {
                 if (i == 0 && !cBFrictionHide1.Checked)
                 {
