@@ -29,8 +29,13 @@ namespace LoadIdentificationAddIn.GUI
             GraphPane myPaneFreq = this.chartMotorCurrentFrequency.GraphPane;
             GraphPane myPaneTime = this.chartMotorCurrentTime.GraphPane;
             // textBox3 holds a 1-based slot number, so slot 1 maps to array index 0. Non-numeric
-            // text throws here, before the try block.
-            int PneuCurvesCounter = Convert.ToInt32(this.textBox3.Text) - 1;
+            // text ends the handler here, before any file is read.
+            int PneuCurvesCounter;
+            if (!int.TryParse(this.textBox3.Text, out PneuCurvesCounter))
+            {
+                return;
+            }
+            PneuCurvesCounter -= 1;
             char[] tabSeparator = new char[] { '\t' };
             //Hat die älteste Messung den Platz in der Graphanzeige
             if ((PneuCurvesCounter > this.CurvesCurrentCounter) && (this.CurvesCurrentAlleGefuellt == false))
@@ -243,7 +248,7 @@ namespace LoadIdentificationAddIn.GUI
                     }
                     //Frequenz Graph zeichnen
                     myPaneFreq.CurveList.Remove(CurvesCurrentSpectral[PneuCurvesCounter]);
-                    CurvesCurrentSpectral[PneuCurvesCounter] = myPaneFreq.AddCurve(Properties.Resources.Motorstrom + (PneuCurvesCounter + 1).ToString(), MyDataCurrent[PneuCurvesCounter].FreqDomainFrequency, MyDataCurrent[PneuCurvesCounter].FreqDomainAmplitude, this.ChartColours[PneuCurvesCounter % 10]);
+                    CurvesCurrentSpectral[PneuCurvesCounter] = myPaneFreq.AddCurve(Properties.Resources.Motorstrom + (PneuCurvesCounter + 1).ToString(), SpectralXAxis(MyDataCurrent[PneuCurvesCounter]), MyDataCurrent[PneuCurvesCounter].FreqDomainAmplitude, this.ChartColours[PneuCurvesCounter % 10]);
                     // Symbols are shrunk to a tenth of the default size, because the curves hold
                     // many points.
                     CurvesCurrentSpectral[PneuCurvesCounter].Symbol.Size /= 10;
@@ -273,14 +278,17 @@ namespace LoadIdentificationAddIn.GUI
                     string MsgText = string.Format(Resources.DateiLesenFehler, ex.Message);
                     MessageBox.Show(MsgText);
                 }
-                // This runs even when reading failed, so both charts redraw whatever the slot
+                // This runs even when reading failed, so both charts redraw whatever a valid slot
                 // holds after a partial read.
-                myPaneFreq.CurveList.Remove(CurvesCurrentSpectral[PneuCurvesCounter]);
-                myPaneTime.CurveList.Remove(CurvesCurrent[PneuCurvesCounter]);
-                CurvesCurrentSpectral[PneuCurvesCounter] = myPaneFreq.AddCurve(Properties.Resources.Motorstrom + (PneuCurvesCounter + 1).ToString(), MyDataCurrent[PneuCurvesCounter].FreqDomainFrequency, MyDataCurrent[PneuCurvesCounter].FreqDomainAmplitude, this.ChartColours[PneuCurvesCounter % 10]);
-                CurvesCurrentSpectral[PneuCurvesCounter].Symbol.Size /= 10;
-                CurvesCurrent[PneuCurvesCounter] = myPaneTime.AddCurve(Properties.Resources.Motorstrom + (PneuCurvesCounter + 1).ToString(), MyDataCurrent[PneuCurvesCounter].TimeDomainTime, MyDataCurrent[PneuCurvesCounter].TimeDomainAmplitude, this.ChartColours[PneuCurvesCounter % 10]);
-                CurvesCurrent[PneuCurvesCounter].Symbol.Size /= 10;
+                if (PneuCurvesCounter >= 0 && PneuCurvesCounter < MyDataCurrent.Length && MyDataCurrent[PneuCurvesCounter] != null)
+                {
+                    myPaneFreq.CurveList.Remove(CurvesCurrentSpectral[PneuCurvesCounter]);
+                    myPaneTime.CurveList.Remove(CurvesCurrent[PneuCurvesCounter]);
+                    CurvesCurrentSpectral[PneuCurvesCounter] = myPaneFreq.AddCurve(Properties.Resources.Motorstrom + (PneuCurvesCounter + 1).ToString(), SpectralXAxis(MyDataCurrent[PneuCurvesCounter]), MyDataCurrent[PneuCurvesCounter].FreqDomainAmplitude, this.ChartColours[PneuCurvesCounter % 10]);
+                    CurvesCurrentSpectral[PneuCurvesCounter].Symbol.Size /= 10;
+                    CurvesCurrent[PneuCurvesCounter] = myPaneTime.AddCurve(Properties.Resources.Motorstrom + (PneuCurvesCounter + 1).ToString(), MyDataCurrent[PneuCurvesCounter].TimeDomainTime, MyDataCurrent[PneuCurvesCounter].TimeDomainAmplitude, this.ChartColours[PneuCurvesCounter % 10]);
+                    CurvesCurrent[PneuCurvesCounter].Symbol.Size /= 10;
+                }
                 // A log axis needs a positive minimum. 0.1 keeps the lowest frequencies visible.
                 myPaneFreq.XAxis.Type = AxisType.Log;
                 myPaneFreq.XAxis.Scale.Min = 0.1;
@@ -673,6 +681,23 @@ namespace LoadIdentificationAddIn.GUI
                     this.Spectral_toolTip10.SetToolTip(this.cBCurrentHide10, dateiname);
                     break;
             }
+        }
+
+        /// <summary>
+        /// Frequency axis of a slot in Hz or in multiples of its base frequency
+        /// </summary>
+        private double[] SpectralXAxis(AnalysisResultCurrent data)
+        {
+            if (data.FreqDomainFrequency == null)
+            {
+                return null;
+            }
+            double[] xAxisFreq = new double[data.FreqDomainFrequency.Length];
+            for (int i = 0; i < data.FreqDomainFrequency.Length; i++)
+            {
+                xAxisFreq[i] = this.SA_inHz.Checked ? data.FreqDomainFrequency[i] : data.FreqDomainFrequency[i] / data.BaseFrequency;
+            }
+            return xAxisFreq;
         }
 
         /// <summary>
