@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using LoadIdentificationAddIn.ContainerClasses;
+using LoadIdentificationAddIn.Exceptions;
 using LoadIdentificationAddIn.Interfaces;
 using LoadIdentificationAddIn.Manager;
 using Moq;
@@ -70,6 +71,22 @@ namespace LoadIdentification.Tests
             double loopPhase = -90 - Math.Atan(1 / (omega * resetTime)) * 180 / Math.PI;
             Assert.Equal(1.0, loopMagnitude, 6);
             Assert.Equal(60.0, 180 + loopPhase, 6);
+        }
+
+        /// <summary>
+        /// A write error while the excitation is stopped fails the stage, and the drive still gets
+        /// its parameters back from the backup.
+        /// </summary>
+        [Fact]
+        public void BeginPrbsSequence_PrbsStopFails_StillRestoresTheBackup()
+        {
+            var device = new Mock<IIdentificationDevice>();
+            device.Setup(d => d.PrbsStop()).Throws(new ParamWriteException("write failed"));
+            var manager = new PrbsManager9400 { Device = device.Object };
+
+            Assert.Throws<StageFailureException>(() => manager.BeginPrbsSequence(0.2f, 2, 0, 0, 0));
+
+            device.Verify(d => d.PrbsBackupApply());
         }
     }
 }

@@ -129,12 +129,21 @@ namespace LoadIdentificationAddIn.Manager
                     // Cleanup errors are swallowed so that the backup restore is attempted and the
                     // result exception is still raised.
                     Device.PrbsStop();
-
+                }
+                catch { }
+                try
+                {
                     // Stop scope
                     Device.ScopeStop();
-
+                }
+                catch { }
+                try
+                {
                     Device.SetControllerInhibit(true);
-
+                }
+                catch { }
+                try
+                {
                     // Don't forget about backup...
                     Device.PrbsBackupApply();
                 }
@@ -509,9 +518,8 @@ namespace LoadIdentificationAddIn.Manager
                 {
                     if (i >= data.Amplitude.Length)
                     {
-                        // Steps i back so that the divisor below counts only the bins actually
-                        // summed.
-                        i--;
+                        // Stops at the array end, so that the divisor below counts only the bins
+                        // actually summed.
                         break;
                     }
                     gainMaxMean += data.Amplitude[i];
