@@ -192,15 +192,16 @@ namespace LoadIdentificationAddIn.Manager
                 // and the backup gets restored as far as possible. The inhibit is set before the
                 // backup is applied, so the parameters are restored while the controller is
                 // blocked.
+                try { Device.PrbsStop(); } catch (Exception cleanupEx) { Tracer.Exception(cleanupEx); }
+                try { Device.ScopeStop(); } catch (Exception cleanupEx) { Tracer.Exception(cleanupEx); }
+                try { Device.SetControllerInhibit(true); } catch (Exception cleanupEx) { Tracer.Exception(cleanupEx); }
                 try
                 {
-                    Device.PrbsStop();
-                    Device.ScopeStop();
-                    Device.SetControllerInhibit(true);
                     Device.PrbsBackupApply();
                 }
-                catch
+                catch (Exception cleanupEx)
                 {
+                    Tracer.Exception(cleanupEx);
                 }// ReSharper disable once ThrowFromFinallyBlock
                 // This is also reached on the success path. In that case stageFinished is true and
                 // nothing is thrown.
