@@ -123,8 +123,8 @@ namespace LoadIdentificationAddIn.Manager
                 Fortschritt(kindOfAnalysis, 20);
 
                 // A pass runs only if every earlier pass returned false. StagePrbsSinglePass
-                // returns true only when the scope timed out, so a timeout skips all remaining
-                // passes.
+                // returns true when the scope timed out or the drive reported an error, so either
+                // skips all remaining passes.
                 if (!failure) failure |= StagePrbsSinglePass(2, kindOfAnalysis, 0, mfePrbsWithDCBrake);
                 Fortschritt(kindOfAnalysis, 40);
 
@@ -165,11 +165,27 @@ namespace LoadIdentificationAddIn.Manager
                     // controller, then restore the parameters. Errors in this cleanup are
                     // swallowed so they cannot hide the original exception.
                     Device.PrbsStop();
+                }
+                catch
+                {
+                }
+                try
+                {
                     Device.ScopeStop();
-
+                }
+                catch
+                {
+                }
+                try
+                {
                     // Inhibit controller after stopping scope to avoid problems while drive is still actuating
                     Device.SetControllerInhibit(true);
-
+                }
+                catch
+                {
+                }
+                try
+                {
                     // Apply backup
                     Device.PrbsBackupApply();
                 }
@@ -784,9 +800,9 @@ namespace LoadIdentificationAddIn.Manager
         }
 
         /// <summary>
-        /// Runs one excitation pass and stores its scope data under passNo. The result is true only
-        /// on a scope timeout. A drive error stops the pass and is reported to the user, but it
-        /// does not make the result true.
+        /// Runs one excitation pass and stores its scope data under passNo. The result is true on
+        /// a scope timeout or a drive error; a drive error stops the pass and is reported to the
+        /// user.
         /// </summary>
         private bool StagePrbsSinglePass(int passNo, int kindOfAnalysis, int mfeLowOrLong, int mfePrbsWithDCBrake)
         {
@@ -881,7 +897,7 @@ namespace LoadIdentificationAddIn.Manager
             Device.ScopeStop();
 
             Tracer.LeaveMethod();
-            return scopeTimedOut;
+            return scopeTimedOut || prbsError;
         }
 
         /// <summary>

@@ -732,9 +732,7 @@ namespace LoadIdentificationAddIn.Manager
 
             Tracer.LeaveMethod();
 
-            // Only a timeout is reported as a failure. A drive error stops the scope but the pass
-            // still counts as successful.
-            return timeout;
+            return timeout || error;
         }
 
         /// <summary>

@@ -169,7 +169,7 @@ namespace LoadIdentificationAddIn.Manager
                         bAllDone |= StagePrbsSinglePass(5, kindOfAnalysis, kindOfExitation, 0, mfePrbsWithDCBrake);
                     Fortschritt(kindOfAnalysis, 90);
                 }
-                // The stage finishes only when no pass timed out.
+                // The stage finishes only when no pass timed out or met a drive error.
                 stageFinished = !bAllDone;
             }
             catch (Exception ex)
@@ -810,8 +810,8 @@ namespace LoadIdentificationAddIn.Manager
         }
 
         /// <summary>
-        /// Runs one recorded pass and returns true only if the scope did not finish within the time
-        /// limit. A drive error ends the wait early but does not set the return value.
+        /// Runs one recorded pass and returns true if the scope did not finish within the time
+        /// limit or the drive reported an error.
         /// </summary>
         private bool StagePrbsSinglePass(int passNo, int kindOfAnalysis, int kindOfExitation, int mfeLowOrLong, int mfePrbsWithDCBrake)
         {
@@ -890,7 +890,7 @@ namespace LoadIdentificationAddIn.Manager
             Tracer.Debug("Stopping scope...");
             Device.ScopeStop();
             Tracer.LeaveMethod();
-            return exception;
+            return exception || errorMotorController;
         }
 
         /// <summary>

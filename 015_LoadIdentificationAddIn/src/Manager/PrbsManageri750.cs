@@ -262,8 +262,26 @@ namespace LoadIdentificationAddIn.Manager
                 try
                 {
                     Device.PrbsStop();
+                }
+                catch
+                {
+                }
+                try
+                {
                     Device.ScopeStop();
+                }
+                catch
+                {
+                }
+                try
+                {
                     Device.SetControllerInhibit(true);
+                }
+                catch
+                {
+                }
+                try
+                {
                     Device.PrbsBackupApply();
                 }
                 catch
@@ -1022,7 +1040,7 @@ namespace LoadIdentificationAddIn.Manager
         /// <param name="passNo">a pass number from 1-5</param>
         /// <param name="kindOfAnalysis">kind of analysis</param>
         /// <param name="mfeLowOrLong">0 if low kind, else 1</param>
-        /// <returns>true, if the scope trigger was not detected, else false</returns>
+        /// <returns>true, if the scope trigger was not detected or the drive reported an error, else false</returns>
         private bool StagePrbsSinglePass(int passNo, int kindOfAnalysis, int kindOfExitation, int mfeLowOrLong, int mfePrbsWithDCBrake)
         {
             Tracer.EnterMethod();
@@ -1101,7 +1119,7 @@ namespace LoadIdentificationAddIn.Manager
             Device.ScopeStop();
 
             Tracer.LeaveMethod();
-            return triggerMissing;
+            return triggerMissing || ErrorActive;
         }
         
         /// <summary>

@@ -218,13 +218,31 @@ namespace LoadIdentificationAddIn.Manager
             finally
             {
                 // Cleanup errors are swallowed so that the drive stop, inhibit and backup restore
-                // are each attempted without hiding the original outcome. A failure early in this
-                // block skips the calls after it.
+                // are each attempted without hiding the original outcome. A failure in one call
+                // does not skip the calls after it.
                 try
                 {
                     Device.PrbsStop();
+                }
+                catch
+                {
+                }
+                try
+                {
                     Device.ScopeStop();
+                }
+                catch
+                {
+                }
+                try
+                {
                     Device.SetControllerInhibit(true);
+                }
+                catch
+                {
+                }
+                try
+                {
                     Device.PrbsBackupApply();
                 }
                 catch
@@ -969,7 +987,7 @@ namespace LoadIdentificationAddIn.Manager
         /// <summary>
         /// Executes the PRBS and scope data recording.
         /// </summary>
-        /// <returns>True if the scope time was exceeded</returns>
+        /// <returns>True if the scope time was exceeded or the drive reported an error</returns>
         private bool StagePrbsSinglePass(int passNo, int kindOfAnalysis, int kindOfExitation, int mfeLowOrLong, int mfePrbsWithDCBrake)
         {
             Tracer.EnterMethod();
@@ -1062,7 +1080,7 @@ namespace LoadIdentificationAddIn.Manager
             Device.ScopeStop();
 
             Tracer.LeaveMethod();
-            return exceedingScopeTime;
+            return exceedingScopeTime || errorDuringMeasurement;
         }
 
         /// <summary>
