@@ -105,7 +105,7 @@ namespace LoadIdentificationAddIn.Tools
             Int32 i;
             Int32 k;
 
-            string filepath = @"C:\Temp\20150428_115728\" + @"c#_devicedata.csv";
+            string filepath = (string)(ICtrlData.foldername + @"c#_devicedata.csv");
 
             // Splitting on both ";" and line breaks yields label, value, label, value; empty
             // entries are removed so blank lines do not shift the pairing.
