@@ -24,5 +24,23 @@ namespace LoadIdentification.Tests
             Assert.True(result.Converged);
             Assert.Equal(t1, result.T1, 5);
         }
+
+        /// <summary>
+        /// Poles of a fitted denominator (s + 1)(s + 50)(s² + 16s + 65) / 3250, whose resolvent
+        /// cubic has one real root with a negative radicand: all four poles are found.
+        /// </summary>
+        [Fact]
+        public void Pol_Nullstellenberechnung_TwoRealAndTwoComplexPoles_FindsAllFour()
+        {
+            var koef = new Koeffizienten { A4 = 1 / 3250.0, A3 = 67 / 3250.0, A2 = 931 / 3250.0, A1 = 4115 / 3250.0 };
+
+            Pol_Nullstellen poles = Fitting.Pol_Nullstellenberechnung(koef);
+
+            Assert.Equal(-8, poles.Re_P1, 4);
+            Assert.Equal(1, Math.Abs(poles.Im_P1), 4);
+            Assert.Equal(-8, poles.Re_P2, 4);
+            Assert.Equal(-1, poles.Re_P3, 4);
+            Assert.Equal(-50, poles.Re_P4, 4);
+        }
     }
 }

@@ -652,7 +652,7 @@ namespace LoadIdentificationAddIn.Tools
                         jacobianRe[0] = -2.0 * t1 * gain * omega2 / denominator2;
                         jacobianRe[1] = 1.0 / denominator;
                         jacobianIm[0] = 2.0 * t1Squared * gain * omega3 / denominator2 - gain * omega / denominator;
-                        jacobianIm[1] = t1 * omega / denominator;
+                        jacobianIm[1] = -t1 * omega / denominator;
                         for (int row = 0; row < paramCount; ++row)
                         {
                             for (int col = 0; col < paramCount; ++col)
@@ -1153,7 +1153,7 @@ namespace LoadIdentificationAddIn.Tools
                             chiSquareNew = 100000.0;
                             converged = false;
                         }
-                        else if (t2 > 0.0)
+                        else if (t1 > 0.0)
                         {
                             t1Result = t1;
                             t2Result = Math.Abs(t2);
@@ -1283,8 +1283,8 @@ namespace LoadIdentificationAddIn.Tools
                         termRe = errorRe * (4.0 * t2 * omega2 * realPart * (cosDelay * realPart + sinDelay * imagPart) / denominator2 - 2.0 * t2 * omega2 * cosDelay / denominator);
                         termIm = errorIm * (4.0 * t2 * omega2 * realPart * (cosDelay * imagPart - sinDelay * realPart) / denominator2 + 2.0 * t2 * omega2 * sinDelay / denominator);
                         gradient[1] = gradient[1] + termRe + termIm;
-                        termRe = errorRe * ((sinDelay * realPart - cosDelay * imagPart) * omega / denominator2);
-                        termIm = errorIm * ((sinDelay * imagPart + cosDelay * realPart) * omega / denominator2);
+                        termRe = errorRe * ((sinDelay * realPart - cosDelay * imagPart) * omega / denominator);
+                        termIm = errorIm * ((sinDelay * imagPart + cosDelay * realPart) * omega / denominator);
                         gradient[2] = gradient[2] + termRe + termIm;
                         jacobianRe[0] = 2.0 * omega * imagPart * (cosDelay * realPart + sinDelay * imagPart) / denominator2 - sinDelay * omega / denominator;
                         jacobianRe[1] = 4.0 * t2 * omega2 * realPart * (cosDelay * realPart + sinDelay * imagPart) / denominator2 - 2.0 * t2 * omega2 * cosDelay / denominator;
@@ -2330,7 +2330,7 @@ namespace LoadIdentificationAddIn.Tools
             double ampMin2 = Math.Pow(10.0, resonanzstellen.Ampl_min2 / 20.0);
             double ampMax1 = Math.Pow(10.0, resonanzstellen.Ampl_max1 / 20.0);
             double ampMax2 = Math.Pow(10.0, resonanzstellen.Ampl_max2 / 20.0);
-            double min1Max1Re = 1.0 - wMin1 / wMax1;
+            double min1Max1Re = 1.0 - wMin1 * wMin1 / (wMax1 * wMax1);
             double min1Max1Im = 2.0 * wMin1 / wMax1;
             double min1Min2Re = 1.0 - wMin1 * wMin1 / (wMin2 * wMin2);
             double min1Min2Im = 2.0 * wMin1 / wMin2;
@@ -2529,7 +2529,7 @@ namespace LoadIdentificationAddIn.Tools
                 else
                 {
                     double cubeRadicand = -0.5 * resolventQ + Math.Sqrt(discriminant);
-                    uRe = Math.Pow(cubeRadicand, 0.3333333);
+                    uRe = cubeRadicand < 0.0 ? -Math.Pow(-cubeRadicand, 0.3333333) : Math.Pow(cubeRadicand, 0.3333333);
                     uIm = 0.0;
                     uMagnitude = uRe;
                     uAngle = 0.0;
@@ -2634,7 +2634,7 @@ namespace LoadIdentificationAddIn.Tools
                     else
                     {
                         double cubeRadicand = -0.5 * resolventQ + Math.Sqrt(discriminant);
-                        uRe = Math.Pow(cubeRadicand, 0.3333333);
+                        uRe = cubeRadicand < 0.0 ? -Math.Pow(-cubeRadicand, 0.3333333) : Math.Pow(cubeRadicand, 0.3333333);
                         uIm = 0.0;
                         uMagnitude = uRe;
                         uAngle = 0.0;
@@ -3938,7 +3938,7 @@ namespace LoadIdentificationAddIn.Tools
                         termIm = errorIm * (cosDelay * realPart - sinDelay * imagPart) * omega / denominator;
                         gradient[3] = gradient[3] + termRe + termIm;
                         jacobianRe[0] = (-sinDelay / denominator + 2.0 * imagPart * modelRe / denominator2) * omega;
-                        jacobianRe[1] = (cosDelay / denominator - 2.0 * realPart * modelRe / denominator2) * omega2;
+                        jacobianRe[1] = (-cosDelay / denominator - 2.0 * realPart * modelRe / denominator2) * omega2;
                         jacobianRe[2] = (sinDelay / denominator - 2.0 * imagPart * modelRe / denominator2) * omega3;
                         jacobianRe[3] = (sinDelay * realPart + cosDelay * imagPart) * omega / denominator;
                         jacobianIm[0] = (-cosDelay / denominator + 2.0 * imagPart * modelIm / denominator2) * omega;
