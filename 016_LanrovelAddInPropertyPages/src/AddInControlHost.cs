@@ -111,8 +111,11 @@ namespace Lanrovel.AddIn.PropertyPages
 
 			// Detaching the child first lets the WPF element, and through it the view model, be
 			// let go by the host before the host itself is disposed.
-			_elementHost.Child = null;
-			_elementHost.Dispose();
+			if (disposing)
+			{
+				_elementHost.Child = null;
+				_elementHost.Dispose();
+			}
 
 			// Base disposal runs last so the element host is torn down while this control still
 			// owns it.
