@@ -440,6 +440,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass
                     else
                     {
                         // Models
+                        DetachFromModels();
                         AlarmNotificationTreeTableModel alarmNotificationTreeTableModelOld = _alarmNotificationTreeTableModel;
                         // Built without notification actions; the action receives both models and
                         // decides what the table holds.
@@ -449,6 +450,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass
                             InputAssistantHelper.GeneralExpressionRValueCategory, InputAssistantHelper.GeneralExpressionRValueCategory, _inputAssistantHelper);
                         DisplayOptionsTreeTableModel displayOptionsTreeTableModelOld = _displayOptionsTreeTableModel;
                         _displayOptionsTreeTableModel = new DisplayOptionsTreeTableModel(acknowledgeMethod, bAckInsteadOfConfirm, _nProjectHandle, _applObjectGuid, _objectGuid);
+                        AttachToModels();
 
                         IUndoableAction action = new ChangeAcknowledgeMethodAction(acknowledgeMethodOld, acknowledgeMethod, bAckInsteadOfConfirm,
                             alarmNotificationTreeTableModelOld, _alarmNotificationTreeTableModel,
@@ -1223,8 +1225,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmClass
             long lActivePosition;
             if (EmbeddedSubelement.AlarmDisplayOptionsTable == eWhichTable)
             {
-                AlarmNotificationTreeTableNode node = SelectedNodes[0];
-                lEmbeddedSubelement = (int)node.GetIndex(node);
+                // The display options belong to the class, not to a notification row, so the
+                // cell's position stands alone.
             }
             else if (EmbeddedSubelement.AlarmNotificationTable == eWhichTable
                 && AlarmNotificationActionProperty.FunctionblockInstance == AlarmNotificationActionColumnLookup.GetProperty(iColumn)
