@@ -133,13 +133,19 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Actions.Alarm
                 {
                     string stMsgID = alarm.GetMessageID(_iWhichMessage);
                     // The text-list-changed handler is detached around SetText so that this write
-                    // does not come back through the model as a second edit. It is reattached only
-                    // if SetText returns normally.
+                    // does not come back through the model as a second edit. It is reattached
+                    // whether or not SetText returns normally.
                     _alarmGroupObjectModel.DetachFromTextlistChangedEvent();
-                    _alarmGroupObjectModel.TextListAdapter.SetText(
-                        stMsgID,
-                        _stDefaultText);
-                    _alarmGroupObjectModel.AttachToTextlistChangedEvent();
+                    try
+                    {
+                        _alarmGroupObjectModel.TextListAdapter.SetText(
+                            stMsgID,
+                            _stDefaultText);
+                    }
+                    finally
+                    {
+                        _alarmGroupObjectModel.AttachToTextlistChangedEvent();
+                    }
                     _alarmGroupObjectModel.AlarmTreeTableModel.RaiseChanged(_node);
                     _alarmGroupObjectEditorModelListener.SetFocus(EditorPosition);
                 }
