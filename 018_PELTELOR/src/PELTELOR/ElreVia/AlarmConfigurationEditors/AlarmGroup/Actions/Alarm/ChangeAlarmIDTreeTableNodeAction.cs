@@ -79,6 +79,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Actions.Alarm
 						// created.
 						for (int i = 0; i < iCountMessages; i++)
 						{
+							if (null == stNewIDs[i])
+							{
+								textListActions[i] = TextListAction.UseExistingID;
+								continue;
+							}
 							if (alarmGroupObjectModel.TextListAdapter.ContainsId(stOldIDs[i]))
 							{
 								if (alarmGroupObjectModel.TextListAdapter.ContainsId(stNewIDs[i]))
