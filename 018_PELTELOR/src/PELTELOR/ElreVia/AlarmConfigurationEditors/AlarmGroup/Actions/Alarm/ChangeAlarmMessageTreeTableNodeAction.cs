@@ -133,10 +133,16 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Actions.Alarm
 			try
 			{
 				// Text list notifications are suspended while the text is set and resumed
-				// afterwards; an exception from SetText skips the re-attach.
+				// afterwards, also when SetText throws.
 				_alarmGroupObjectModel.DetachFromTextlistChangedEvent();
-				_alarmGroupObjectModel.TextListAdapter.SetText(_stID, _stNewMessage);
-				_alarmGroupObjectModel.AttachToTextlistChangedEvent();
+				try
+				{
+					_alarmGroupObjectModel.TextListAdapter.SetText(_stID, _stNewMessage);
+				}
+				finally
+				{
+					_alarmGroupObjectModel.AttachToTextlistChangedEvent();
+				}
 				// raise changing to update cell
 				_alarmGroupObjectModel.AlarmTreeTableModel.RaiseChanged(_node);
 			}
