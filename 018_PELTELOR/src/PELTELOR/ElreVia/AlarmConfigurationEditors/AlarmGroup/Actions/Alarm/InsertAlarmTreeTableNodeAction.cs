@@ -204,6 +204,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.Actions.Alarm
                             _alarmsToInsert[k].NodeToInsert.Alarm,
                             _iCountMessageColumnsToAddInPastedAlarms);
                 }
+                else if (0 < _iCountMessageColumnsToDeleteInPastedAlarms)
+                {
+                    for (int k = 0; k < _alarmsToInsert.Length; k++)
+                        AddMessages(
+                            _alarmsToInsert[k].NodeToInsert.Alarm,
+                            _iCountMessageColumnsToDeleteInPastedAlarms);
+                }
                 if (0 < _iCountLatchVarsToAddInExistingAlarms)
                 {
                     alarmsExisting = _alarmGroupObjectModel.AlarmGroupObjectToModify.Alarms;
