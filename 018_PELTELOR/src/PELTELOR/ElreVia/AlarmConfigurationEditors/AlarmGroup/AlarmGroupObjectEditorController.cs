@@ -203,10 +203,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 					// Reading TextList throws when the assigned list is missing. The exception is
 					// swallowed, and the available lists are still reloaded.
 					ITextListObject myTextList = this.AlarmGroupObjectToRead.TextList;
-					Guid myTextListGuid = myTextList.MetaObject.ObjectGuid;
+					Guid myTextListGuid = null != myTextList ? myTextList.MetaObject.ObjectGuid : Guid.Empty;
 					// Rebuilds the adapter only for this group's own list, and only while attached
 					// and outside a bulk modification.
-					if(AlarmGroupObjectToRead.TextList.MetaObject.ProjectHandle == nProjectHandle &&
+					if(null != myTextList && myTextList.MetaObject.ProjectHandle == nProjectHandle &&
 						myTextListGuid.Equals(objectGuid) && _xAttachedToTextlistChangedEvent && !_xInModifyingOperation)
 					{
 						ITextListObject txtObj = (ITextListObject)APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, objectGuid).Object;
@@ -391,9 +391,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup
 				try
 				{
 					ITextListObject myTextList = this.AlarmGroupObjectToRead.TextList;
-					Guid myTextListGuid = myTextList.MetaObject.ObjectGuid;
-					int myTextListIndex = myTextList.MetaObject.ProjectHandle;
-					if (myTextListIndex == e.ProjectHandle && myTextListGuid.Equals(e.ObjectGuid))
+					Guid myTextListGuid = null != myTextList ? myTextList.MetaObject.ObjectGuid : Guid.Empty;
+					int myTextListIndex = null != myTextList ? myTextList.MetaObject.ProjectHandle : 0;
+					if (null != myTextList && myTextListIndex == e.ProjectHandle && myTextListGuid.Equals(e.ObjectGuid))
 					{
 						// if a textlist has changed, it should be saved if its open
 						IEditorView[] editorViews = APEnvironment.Engine.Frame.GetEditorViews();
