@@ -67,8 +67,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels
           break;
 
         case AlarmProperty.LatchVariable3:
-          // With the default two latch variables this gives 5 + 1 + 2 + 2 = 10.
-          iIndex = COLIDX_MESSAGE + _iCountMessageColumns + 2 + _iCountLatchVariables;
+          // With the default two latch variables this gives 5 + 1 + 1 + 2 = 9.
+          iIndex = COLIDX_MESSAGE + _iCountMessageColumns + 1 + _iCountLatchVariables;
           break;
 
         default:
@@ -126,7 +126,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels
           int iVariableNameIdx = COLIDX_MESSAGE + _iCountMessageColumns + 1;
           int iLatchVariable1Idx = COLIDX_MESSAGE + _iCountMessageColumns + 2;
           int iLatchVariable2Idx = COLIDX_MESSAGE + _iCountMessageColumns + 3;
-          int iLatchVariable3Idx = COLIDX_MESSAGE + _iCountMessageColumns + 2 + _iCountLatchVariables;
+          int iLatchVariable3Idx = COLIDX_MESSAGE + _iCountMessageColumns + 1 + _iCountLatchVariables;
 
           // The checks run in order, so if two derived indices are equal, the first match wins.
           if (iColumnIndex == iDelayIdx)
@@ -198,7 +198,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmGroup.TableModels
       iWhichMessage = -1;
       bool bRet = false;
       int iMessageIndex = COLIDX_MESSAGE;
-      if (iMessageIndex < iColumnIndex && iColumnIndex < iMessageIndex + _iCountMessageColumns)
+      if (iMessageIndex <= iColumnIndex && iColumnIndex < iMessageIndex + _iCountMessageColumns)
       {
         bRet = true;
         iWhichMessage = 1 + iColumnIndex - iMessageIndex;
