@@ -47,8 +47,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager.Adapter
             if (_alarmGroup.MetaObject == null)
             {
                 // The stored group lost its meta object, so it is fetched again by project handle
-                // and parent guid; the result replaces the cached reference for all later calls.
-                _alarmGroup = _aii.GetAlarmGroupInstance(_iProjectHandle, _parentObjectGuid);
+                // and parent guid; a found result replaces the cached reference for all later calls.
+                IAlarmGroupObject reloadedGroup = _aii.GetAlarmGroupInstance(_iProjectHandle, _parentObjectGuid);
+                if (reloadedGroup != null)
+                {
+                    _alarmGroup = reloadedGroup;
+                }
             }
         }
         #endregion
