@@ -86,8 +86,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager.Adapter
             get
             {
                 ReloadAlarmGroupTemplateIfNecessary();
-                // Unlike the reload check, this assumes the reloaded template is not null.
-                return _alarmGroupTemplate.MetaObject != null;
+                // Like the reload check, a missing template counts as unavailable.
+                return _alarmGroupTemplate != null && _alarmGroupTemplate.MetaObject != null;
             }
         }
 
