@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager.Renderer
 		/// <summary>
 		/// Column 2 is a problem when its value is not an adapter or the adapter is not Available.
 		/// Column 1 is flagged only when the node has more than one template to choose from. Every
-		/// other column always reports a problem here.
+		/// other column never reports a problem here.
 		/// </summary>
 		protected override bool ExistsProblem(TreeTableViewNode node, int nColumnIndex)
 		{
@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.AlarmManager.Renderer
 				}
 				return false;
 			}
-			return (true);
+			return (false);
 		}
 
 		public override void DrawCell(TreeTableViewNode node, int nColumnIndex, Graphics g)
