@@ -151,8 +151,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Common
         {
             get 
             {
-                // Resolved again through CreateSubKey on the machine root on every access.
-                IOptionKey rootKey = APEnvironment.OptionStorage.GetRootKey(OptionRoot.Machine);
+                // Resolved again through CreateSubKey on the project root on every access.
+                IOptionKey rootKey = APEnvironment.OptionStorage.GetRootKey(OptionRoot.Project);
                 return rootKey.CreateSubKey(SUB_KEY);
             }
         }
