@@ -452,13 +452,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Common
 		}
 
         /// <summary>
-        /// The assistant opens only for a non-negative project handle while a primary project is
-        /// open. The sender is the button and serves as the dialog owner.
+        /// The assistant opens only while a primary project is open; a negative project handle
+        /// falls back to the primary project's handle. The sender is the button and serves as the dialog owner.
         /// </summary>
         void OnButtonClick(object sender, System.EventArgs e)
         {
-            if (0 <= this._iProjectHandle &&
-                null!= APEnvironment.Engine.Projects.PrimaryProject)
+            if (null!= APEnvironment.Engine.Projects.PrimaryProject)
             {
                 int iHandle = this._iProjectHandle;
                 if (iHandle < 0)
