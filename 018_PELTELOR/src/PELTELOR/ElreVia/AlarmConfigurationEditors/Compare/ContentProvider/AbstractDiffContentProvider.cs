@@ -185,9 +185,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.ContentProvider
             // we accept it, else this function will not return true
             if ((null == selection.Left) && (null != selection.Right))
             {
-                // The list node is taken from the right tree because the inserted member only
-                // exists there.
-                IDiffGenericListNode leftParentListNode = (GetParentNode(selection.Right).Right) as IDiffGenericListNode;
+                // The parent pair is found through the right member because the inserted member
+                // only exists there; its left side is the list that receives the insertion.
+                IDiffGenericListNode leftParentListNode = (GetParentNode(selection.Right).Left) as IDiffGenericListNode;
                 IDiffGenericListMemberNode rightListMemberNode = selection.Right as IDiffGenericListMemberNode;
                 if ((null != leftParentListNode) && (null != rightListMemberNode))
                 {
