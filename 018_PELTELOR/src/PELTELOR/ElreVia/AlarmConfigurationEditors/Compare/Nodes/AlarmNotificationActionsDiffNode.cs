@@ -31,6 +31,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes
             // A hard cast, so the target must be an alarm class.
             IAlarmClassObject alarmclassObject = (IAlarmClassObject) obj;
             List<AlarmNotificationActionDiffNode> alarmNotificationActionsToAddOrRemove = new List<AlarmNotificationActionDiffNode>();
+            HashSet<AlarmNotificationActionDiffNode> deletedNodes = new HashSet<AlarmNotificationActionDiffNode>();
 
             // First we prepare deletions and insertions by sorting them
             bool bDelete = false;
@@ -46,6 +47,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes
             foreach (AlarmNotificationActionDiffNode node in deletions)
             {
                 bDelete = true;
+                deletedNodes.Add(node);
                 alarmNotificationActionsToAddOrRemove.Add(node);
             }
 
@@ -57,19 +59,24 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes
                 {
                     foreach (AlarmNotificationActionDiffNode node in alarmNotificationActionsToAddOrRemove)
                     {
-                        // Every node in the combined list gets added, deletions included.
-                        alarmclassObject.AddNotificationAction(node.AlarmNotificationAction);
+                        // Only the inserted nodes of the combined list get added.
+                        if (!deletedNodes.Contains(node))
+                        {
+                            alarmclassObject.AddNotificationAction(node.AlarmNotificationAction);
+                        }
                     }
                 }
                 if (bDelete)
                 {
+                    // Removal goes by VirtualIndex, so the deletions are removed from the highest
+                    // index down; the insertions appended at the tail shift none of them.
+                    alarmNotificationActionsToAddOrRemove.Sort(new ListMemberNodeComparer(false));
                     foreach (AlarmNotificationActionDiffNode node in alarmNotificationActionsToAddOrRemove)
                     {
-                        // Removal here goes by VirtualIndex, so each removal shifts the positions
-                        // of the items after it. For example, removing index 1 and then index 2
-                        // actually removes the items that were originally at 1 and 3, unless the
-                        // sort order has ruled that out.
-                        alarmclassObject.RemoveNotificationActionAt(node.VirtualIndex);
+                        if (deletedNodes.Contains(node))
+                        {
+                            alarmclassObject.RemoveNotificationActionAt(node.VirtualIndex);
+                        }
                     }
                 }
             }
