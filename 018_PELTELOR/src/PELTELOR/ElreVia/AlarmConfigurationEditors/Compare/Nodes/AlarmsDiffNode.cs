@@ -33,6 +33,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes
             // A hard cast, so the target must be an alarm group.
             IAlarmGroupObject alarmGroup = (IAlarmGroupObject)obj;
             List<AlarmDiffNode> alarmsToAddOrRemove = new List<AlarmDiffNode>();
+            HashSet<AlarmDiffNode> alarmsToRemove = new HashSet<AlarmDiffNode>();
 
             // First we prepare deletions and insertions by sorting them
             bool bDelete = false;
@@ -51,6 +52,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes
             {
                 bDelete = true;
                 alarmsToAddOrRemove.Add(node);
+                alarmsToRemove.Add(node);
             }
 
             if (bInsert || bDelete)
@@ -60,20 +62,20 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes
                 alarmsToAddOrRemove.Sort(new ListMemberNodeComparer(bAddTail));
                 if (bInsert)
                 {
-                    // Every node in the combined list gets added, and that includes the nodes that
-                    // came in as deletions.
+                    // Only the nodes in the combined list that came in as insertions get added.
                     foreach (AlarmDiffNode node in alarmsToAddOrRemove)
                     {
-                        alarmGroup.AddAlarm(node.Alarm);
+                        if (!alarmsToRemove.Contains(node))
+                            alarmGroup.AddAlarm(node.Alarm);
                     }
                 }
                 if (bDelete)
                 {
-                    // Every node in the combined list gets removed again, and that includes the
-                    // nodes that came in as insertions.
+                    // Only the nodes in the combined list that came in as deletions get removed.
                     foreach (AlarmDiffNode node in alarmsToAddOrRemove)
                     {
-                        alarmGroup.RemoveAlarm(node.Alarm);
+                        if (alarmsToRemove.Contains(node))
+                            alarmGroup.RemoveAlarm(node.Alarm);
                     }
                 }
             }
