@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
                 // A current value that is no longer among the allowed choices is still listed,
                 // just after the empty entry, so opening the editor does not lose it. An empty old
                 // value is covered by the first entry.
-                if (strOldValue != string.Empty && !choice.Contains(strOldValue))
+                if (!string.IsNullOrEmpty(strOldValue) && !choice.Contains(strOldValue))
                 {
                     ctrlEdit.Items.Add(strOldValue);
                 }
