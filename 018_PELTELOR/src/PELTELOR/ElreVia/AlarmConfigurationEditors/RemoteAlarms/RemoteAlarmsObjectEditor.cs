@@ -174,6 +174,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
     //<param name="e">The event arguments.</param>
     private void OnObjectRenamed(object sender, ObjectRenamedEventArgs e)
     {
+      if (!APEnvironment.ObjectMgr.ExistsObject(_projectHandle, _objectGuid))
+      {
+        return;
+      }
+
       IMetaObjectStub stub = APEnvironment.ObjectMgr.GetMetaObjectStub(e.ProjectHandle, e.ObjectGuid);
 
       if (typeof(IDataSourceObject).IsAssignableFrom(stub.ObjectType))
@@ -198,7 +203,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
           //if alarm class is of an alarm configuration that is owned by the current triggered by event remote alarms object
           _lstLocalAlarmClasses.Remove(e.OldName);
         }
-        if (!_lstLocalAlarmClasses.Contains(stub.Name))
+        if (stubParentApplication.ObjectGuid == stubOwningApplication.ObjectGuid && !_lstLocalAlarmClasses.Contains(stub.Name))
         {
           _lstLocalAlarmClasses.Add(stub.Name);
           _lstLocalAlarmClasses.Sort();
