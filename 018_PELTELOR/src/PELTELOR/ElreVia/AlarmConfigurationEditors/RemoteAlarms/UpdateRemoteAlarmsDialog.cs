@@ -374,8 +374,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 									if ((alarmClasses != null && alarmClasses.Length > 0)
 									|| (alarmGroups != null && alarmGroups.Length > 0))
 									{
-										dataSourceNode = _model.AddDataSourceNode(dataSource.MetaObject.Name, CheckState.Unchecked, false);
-										dataSourcesInTree.Add(dataSource.MetaObject.Name);
+										if (dataSourceNode == null)
+										{
+											dataSourceNode = _model.AddDataSourceNode(dataSource.MetaObject.Name, CheckState.Unchecked, false);
+											dataSourcesInTree.Add(dataSource.MetaObject.Name);
+										}
 										AlarmConfigInfoTreeTableNode alarmsInfoNode = _model.AddAlarmConfigInfoNode(dataSourceNode, alarmInfo, CheckState.Unchecked, false);
 										remoteConfigurations.Add(alarmInfo.Application);
 										// add available alarm classes and groups
