@@ -320,10 +320,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors
                     GetStringFormat(view, nColumnIndex);
                     using (Font font = new Font(view.Font, GetFontStyle(node, nColumnIndex)))
                     {
-                        // Adds 2 pixels to the measured width. Math.Min then caps the result at
-                        // _iMinWidth; for example, text 150 wide with a minimum of 120 gives 120.
+                        // Adds 2 pixels to the measured width. Math.Max then keeps the result at
+                        // least _iMinWidth; for example, text 150 wide with a minimum of 120 gives 150.
                         Int32 iTextWidth = TextRenderer.MeasureText(stText, font).Width + 2;
-                        iPreferredWidth = Math.Min(_iMinWidth, iTextWidth);
+                        iPreferredWidth = Math.Max(_iMinWidth, iTextWidth);
                     }
 
                 }
