@@ -261,7 +261,7 @@ namespace VisuUtilities
         {
             if (((ITypeNode)node).Attributes.GetAttributeValue("EditorType") == "ImageConstantOrVariable")
             {
-                if (stImageId.StartsWith("'") && stImageId.EndsWith("'"))
+                if (stImageId != null && stImageId.StartsWith("'") && stImageId.EndsWith("'"))
                     stImageId = stImageId.Trim('\'');
                 else
                     stImageId = string.Empty;

@@ -101,7 +101,7 @@ namespace VisuUtilities {
                 // trailing quote, so ''logo'' also gives logo, and a lone ' trims to empty. An
                 // unquoted value counts as a variable and becomes empty, so no warning is raised
                 // for it.
-                if (stImageId.StartsWith("'") && stImageId.EndsWith("'"))
+                if (stImageId != null && stImageId.StartsWith("'") && stImageId.EndsWith("'"))
                     stImageId = stImageId.Trim('\'');
                 else
                     stImageId = string.Empty;
