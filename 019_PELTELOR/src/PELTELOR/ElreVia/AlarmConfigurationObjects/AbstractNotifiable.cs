@@ -37,9 +37,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         /// </summary>
         public void UpdateGuids()
         {
-            // Setting the data to null means LanguageModelData returns null after a GUID update.
-            // Any caller has to handle that null.
-            _abstractNotifableLanguageModelData = null;
+            // This replaces the language model data with a new instance, which gives it new guids.
+            _abstractNotifableLanguageModelData = new AbstractNotifableLanguageModelData();
         }
 
         #endregion

@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 {
     /// <summary>
     /// The language-model data a notifiable stores (AbstractNotifiable's "LanguageModelData"); it holds no ids of
-    /// its own, as nothing reads one from it, and a guid update drops it.
+    /// its own, as nothing reads one from it, and a guid update replaces it with a new one.
     /// </summary>
     [TypeGuid("{6D0C2F54-5B8E-4B7A-9E63-2C1A7F4E4702}")]
     [StorageVersion("3.4.3.0")]
