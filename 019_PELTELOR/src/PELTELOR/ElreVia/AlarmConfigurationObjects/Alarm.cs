@@ -71,13 +71,45 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
         private IAlarmClassObject _alarmClass = null;
 
+        private static readonly List<WeakReference> s_liveAlarms = new List<WeakReference>();
+        private static bool s_bSubscribed = false;
+
         public Alarm()
         {
-            // The alarm subscribes for its whole lifetime; the handler keeps the cached alarm
-            // class in step with changes to the referenced object.
-            APEnvironment.ObjectMgr.ObjectModified += OnObjectMgr_ObjectModified;
+            // The alarm is registered weakly with one shared handler, which keeps the cached alarm
+            // class in step with changes to the referenced object while the alarm is alive.
+            lock (s_liveAlarms)
+            {
+                if (!s_bSubscribed)
+                {
+                    APEnvironment.ObjectMgr.ObjectModified += OnObjectMgr_ObjectModifiedShared;
+                    s_bSubscribed = true;
+                }
+                s_liveAlarms.Add(new WeakReference(this));
+            }
 
             _uiID = 0;
+        }
+
+        private static void OnObjectMgr_ObjectModifiedShared(object sender, ObjectModifiedEventArgs e)
+        {
+            List<Alarm> alarms = new List<Alarm>();
+            lock (s_liveAlarms)
+            {
+                s_liveAlarms.RemoveAll(w => !w.IsAlive);
+                foreach (WeakReference w in s_liveAlarms)
+                {
+                    Alarm alarm = w.Target as Alarm;
+                    if (alarm != null)
+                    {
+                        alarms.Add(alarm);
+                    }
+                }
+            }
+            foreach (Alarm alarm in alarms)
+            {
+                alarm.OnObjectMgr_ObjectModified(sender, e);
+            }
         }
 
         private void OnObjectMgr_ObjectModified(object sender, ObjectModifiedEventArgs e)
