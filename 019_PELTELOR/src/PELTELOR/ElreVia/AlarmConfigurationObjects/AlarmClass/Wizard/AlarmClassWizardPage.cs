@@ -137,12 +137,13 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmClass.Wizard
         }
 
         /// <summary>
-        /// Runs on every visibility change, hiding included. The template list is rebuilt each
-        /// time, and the selection returns to no template.
+        /// Runs on every visibility change, hiding included. The template list is rebuilt only
+        /// when the page is shown, and the selection then returns to no template.
         /// </summary>
         private void AlarmClassWizardPage_VisibleChanged(object sender, System.EventArgs e)
         {
-            _alarmClassWizardViewListener.Initialize();
+            if (Visible)
+                _alarmClassWizardViewListener.Initialize();
         }
     }
 }
