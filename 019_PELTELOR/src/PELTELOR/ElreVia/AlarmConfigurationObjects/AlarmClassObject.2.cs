@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			{
 				((ICompileContext)arguments.Handler).RegisterSTCodeGenerator(null, new AlarmClassSTCodeGenerator(this));
 			}
-			IApplicationObject app = MetaObject.Parent as IApplicationObject;
+			IApplicationObject app = ((IMetaObject)MetaObject.Parent).Object as IApplicationObject;
 			if ( null != app )
 			{
 				// The observers are kept in fields so that UnregisterCodeGenerators can remove
@@ -78,8 +78,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 				arguments.Handler.UnregisterPrecompileObserver(_precompileObserver);
 				_precompileObserver = null;
 			}
-			// The parent is resolved differently from registration, through the parent meta
-			// object's Object. Either path must find the same application for the entry to be
+			// The parent is resolved as in registration, through the parent meta
+			// object's Object. Both must find the same application for the entry to be
 			// removed.
 			IApplicationObject app = ((IMetaObject)this.MetaObject.Parent).Object as IApplicationObject;
 			if ( app != null )
