@@ -151,25 +151,30 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmConfiguration
                 topLevelTransaction = true;
             }
 
-            this.ProgressCallbackOptional?.NextTask(Strings.AlarmInstanceProgress_AddToManager, -1, "");
-
-            // 3. Create or change the alarm object
-            this.AddAlarmInstancesToManager(alarmInstances, alarmInstanceVariableOld);
-
-            // 4. Update all identifier on alarm object
-            this.ProgressCallbackOptional?.NextTask(Strings.AlarmInstanceProgress_GenerateIDs, -1, "");
-            // IDs are generated after all adds, updates and removals, so they cover the final set
-            // of instances.
-            AlarmCommon.GenerateAlarmInstanceIds(this.AlarmConfigurationObjectToRead.MetaObject);
-
-            // 5. Generate IEC-Code
-            this.ProgressCallbackOptional?.NextTask(Strings.AlarmInstanceProgress_GenerateVisuCode, -1, "");
-            EventListener.CheckVisuRelevantAlarmObjectChanged(typeof(IAlarmGroupObject), this._projectHandle, this._objectGuid, this._objectGuid);
-
-            if (topLevelTransaction)
+            try
             {
-                this.ProgressCallbackOptional?.Finish();
-                this._progressCB = null;
+                this.ProgressCallbackOptional?.NextTask(Strings.AlarmInstanceProgress_AddToManager, -1, "");
+
+                // 3. Create or change the alarm object
+                this.AddAlarmInstancesToManager(alarmInstances, alarmInstanceVariableOld);
+
+                // 4. Update all identifier on alarm object
+                this.ProgressCallbackOptional?.NextTask(Strings.AlarmInstanceProgress_GenerateIDs, -1, "");
+                // IDs are generated after all adds, updates and removals, so they cover the final set
+                // of instances.
+                AlarmCommon.GenerateAlarmInstanceIds(this.AlarmConfigurationObjectToRead.MetaObject);
+
+                // 5. Generate IEC-Code
+                this.ProgressCallbackOptional?.NextTask(Strings.AlarmInstanceProgress_GenerateVisuCode, -1, "");
+                EventListener.CheckVisuRelevantAlarmObjectChanged(typeof(IAlarmGroupObject), this._projectHandle, this._objectGuid, this._objectGuid);
+            }
+            finally
+            {
+                if (topLevelTransaction)
+                {
+                    this.ProgressCallbackOptional?.Finish();
+                    this._progressCB = null;
+                }
             }
         }
 
