@@ -162,7 +162,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                         addedMembers.Add(internalID, null);
 
                         //add a comma to enum only if there is at least one other enum member inserted yet
-                        if (0 < index)
+                        if (bEnumMemberAdded)
                         {
                             // The comma goes at the end of the previous line, e.g. "ID_A := 1,"
                             // then "ID_B := 2".
