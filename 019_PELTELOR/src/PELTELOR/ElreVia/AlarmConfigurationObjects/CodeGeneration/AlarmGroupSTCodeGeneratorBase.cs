@@ -1411,7 +1411,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
             var htAlarmInfo = InitializeGetAlarmsAssignments(alarms);
             StringBuilder sb = new StringBuilder();
 
-            for (int i = 0; i < htAlarmInfo.Count; i++)
+            for (int i = 0; i < alarms.Length; i++)
             {
                 
                 ProcessAlarms(alarms, htAlarmInfo, sb, i);
