@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Text;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Messages;
 using Xunit;
 
@@ -11,6 +14,8 @@ namespace AlarmConfiguration.Tests
    {
       private static readonly Guid AlarmStateGraphFactoryTypeGuid = new Guid("{C36504B4-199A-4042-B83A-0B400253C98A}");
       private static readonly Guid AlarmManagementMessageCategoryTypeGuid = new Guid("{41DB65B7-AAA7-484F-BB34-E7631996A6BB}");
+      private static readonly Guid AlarmConfigurationFactoryTypeGuid = new Guid("{9648A4D4-B4EA-4911-BF8B-CB330FFEE21B}");
+      private static readonly Guid RemoteAlarmsFactoryTypeGuid = new Guid("{44C78967-7768-4560-BB8A-3C2958ACF2DF}");
 
       /// <summary>The plug-ins (this part and the parts it references) sit beside the tests.</summary>
       static AlarmConfigurationTests()
@@ -91,6 +96,37 @@ namespace AlarmConfiguration.Tests
          // The acknowledge kinds of the other version have no graph of their own.
          Assert.Null(factory.CreateInstance(AcknowledgeMethod.Normal));
       }
+
+      /// <summary>
+      /// A remote alarms object the host creates, before any remote device is added, generates a function block whose
+      /// per-device arrays have a valid bound (ARRAY [0..0]), not the empty range [0..-1] that no compiler takes.
+      /// </summary>
+      [Fact]
+      public void ARemoteAlarmsObjectWithoutDevicesDeclaresValidArrays()
+      {
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
+         Guid gdDevice = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), Moq.Mock.Of<PELTELOR.ElreVia.DeviceObject.IDeviceObject>(), "Device", -1);
+         Guid gdLogic = objectMgr.AddObject(nProject, gdDevice, Guid.NewGuid(), Moq.Mock.Of<PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject>(), "Plc Logic", -1);
+         Guid gdApplication = objectMgr.AddObject(nProject, gdLogic, Guid.NewGuid(), Moq.Mock.Of<PELTELOR.ElreVia.ApplicationObject.IApplicationObject>(), "Application", -1);
+         Guid gdConfiguration = objectMgr.AddObject(nProject, gdApplication, Guid.NewGuid(), Create(AlarmConfigurationFactoryTypeGuid), "AlarmConfiguration", -1);
+         Guid gdRemote = objectMgr.AddObject(nProject, gdConfiguration, Guid.NewGuid(), Create(RemoteAlarmsFactoryTypeGuid), "Remote Alarms", -1);
+
+         AlarmTestProjectManager.TestPrimaryProject = Moq.Mock.Of<PELTELOR.ElreVia.Core.IProject>(project => project.Handle == nProject);
+         try
+         {
+            string stLanguageModel = ((ILanguageModelProvider)objectMgr.GetObjectToRead(nProject, gdRemote).Object).GetLanguageModel();
+
+            Assert.Contains("gen_ArrAppName : ARRAY [0..0] OF STRING;", stLanguageModel);
+            Assert.DoesNotContain("[0..-1]", stLanguageModel);
+         }
+         finally
+         {
+            AlarmTestProjectManager.TestPrimaryProject = null;
+         }
+      }
+
+      private static IObject Create(Guid factoryTypeGuid) => ((IObjectFactory)ComponentManager.Singleton.CreateInstance(factoryTypeGuid)).Create();
 
       /// <summary>The message view lists the alarm configuration's checks under the category's own text.</summary>
       [Fact]

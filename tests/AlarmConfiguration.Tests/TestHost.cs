@@ -135,7 +135,7 @@ namespace AlarmConfiguration.Tests
       public static IProject TestPrimaryProject;
       public IProject PrimaryProject => TestPrimaryProject;
       public IProject[] Projects => new IProject[0];
-      public IProject GetProjectByHandle(int nProjectHandle) => null;
+      public IProject GetProjectByHandle(int nProjectHandle) => TestPrimaryProject != null && TestPrimaryProject.Handle == nProjectHandle ? TestPrimaryProject : null;
       public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched { add { } remove { } }
       public event PrimaryProjectSwitchedEventHandler BeforePrimaryProjectSwitched { add { } remove { } }
       public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched { add { } remove { } }

@@ -240,10 +240,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                 StringBuilder sb = new StringBuilder();
 
                 // Arrays und Proxies konfigurieren
-                var arrayMaxIndex = _remoteAlarmsObject.RemoteDevices != null ? _remoteAlarmsObject.RemoteDevices.Count() - 1 : 0;
+                var arrayMaxIndex = _remoteAlarmsObject.RemoteDevices != null && _remoteAlarmsObject.RemoteDevices.Any() ? _remoteAlarmsObject.RemoteDevices.Count() - 1 : 0;
                 // Each per-device array is sized from the remote-device count. With three devices
                 // the upper bound is 2, so indexes 0..2 match the ix values written in FB_Init.
-                // With no device list the bound is 0, which still yields a one-element array
+                // With no or an empty device list the bound is 0, which still yields a one-element array
                 // because an ARRAY [0..-1] declaration would not compile.
                 sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "\tgen_ArrAppName : ARRAY [0..{0}] OF STRING;", arrayMaxIndex));
                 sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "\tgen_ArrProxyName : ARRAY [0..{0}] OF STRING;", arrayMaxIndex));
@@ -262,7 +262,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                         // The suffix is i + 1 while ix in FB_Init is i, so device 0 owns
                         // gen_ArrAlarmGroups_1. FB_Init uses the same i + 1 suffix, and both must
                         // change together.
-                        var arrayMaxIndexAg = remoteDevice.AlarmConfiguration.AlarmGroups != null ? remoteDevice.AlarmConfiguration.AlarmGroups.Count() - 1 : 0;
+                        var arrayMaxIndexAg = remoteDevice.AlarmConfiguration.AlarmGroups != null && remoteDevice.AlarmConfiguration.AlarmGroups.Any() ? remoteDevice.AlarmConfiguration.AlarmGroups.Count() - 1 : 0;
                         sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "\tgen_ArrAlarmGroups_{0} : ARRAY [0..{1}] OF STRING;", i + 1, arrayMaxIndexAg));
                         // Only classes with a non-blank MappedLocalAlarmClass count. This must
                         // match the countMapping increment rule in FB_Init, or the remap writes
@@ -654,24 +654,35 @@ END_VAR", _remoteAlarmsObject.MessageGuidPragma, METHOD_FB_EXIT);
             {
                 StringBuilder sb = new StringBuilder();
 
-                // Unlike FbDeclaration, this loop does not guard against null RemoteDevices,
+                // Like FbDeclaration, this loop skips null RemoteDevices,
                 // AlarmClasses or AlarmGroups.
+                if (_remoteAlarmsObject.RemoteDevices == null)
+                {
+                    return string.Empty;
+                }
+
                 foreach (IRemoteDevice remDev in _remoteAlarmsObject.RemoteDevices)
                 {
-                    foreach (var remAlarmClass in remDev.AlarmConfiguration.AlarmClasses)
+                    if (remDev.AlarmConfiguration.AlarmClasses != null)
                     {
-                        // Each constant is named gc_x<device>_<name>. A class and a group with the
-                        // same name on one device produce the same identifier twice.
-                        sb.Append("\r\n\t" + string.Format(CultureInfo.InvariantCulture, "gc_x{0}_{1} : BOOL := TRUE;",
-                            remDev.Name,
-                            remAlarmClass.Name));
+                        foreach (var remAlarmClass in remDev.AlarmConfiguration.AlarmClasses)
+                        {
+                            // Each constant is named gc_x<device>_<name>. A class and a group with the
+                            // same name on one device produce the same identifier twice.
+                            sb.Append("\r\n\t" + string.Format(CultureInfo.InvariantCulture, "gc_x{0}_{1} : BOOL := TRUE;",
+                                remDev.Name,
+                                remAlarmClass.Name));
+                        }
                     }
 
-                    foreach (var remAlarmGroup in remDev.AlarmConfiguration.AlarmGroups)
+                    if (remDev.AlarmConfiguration.AlarmGroups != null)
                     {
-                        sb.Append("\r\n\t" + string.Format(CultureInfo.InvariantCulture, "gc_x{0}_{1} : BOOL := TRUE;",
-                            remDev.Name,
-                            remAlarmGroup.Name));
+                        foreach (var remAlarmGroup in remDev.AlarmConfiguration.AlarmGroups)
+                        {
+                            sb.Append("\r\n\t" + string.Format(CultureInfo.InvariantCulture, "gc_x{0}_{1} : BOOL := TRUE;",
+                                remDev.Name,
+                                remAlarmGroup.Name));
+                        }
                     }
                 }
 
