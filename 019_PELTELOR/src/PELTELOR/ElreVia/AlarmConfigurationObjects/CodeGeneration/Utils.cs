@@ -137,7 +137,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
         {
             // The count is always computed first, but when the group has no alarms and a previous
             // count is known, that previous count wins so the latch layout stays stable.
-            int iCountLatchVars = GetCountLatchVariables(alarmGroup.AlarmsFast);
+            int iCountLatchVars = alarmGroup.AlarmsFast != null ? GetCountLatchVariables(alarmGroup.AlarmsFast) : AlarmsLatched.MIN_LATCH_VARS;
 
             // if there are no alarms just take over the count from preceding version
             if (alarmGroup.AlarmsFast != null && !alarmGroup.AlarmsFast.Any() && alarmGroup.PrevLatchVarCount > 0)
