@@ -59,7 +59,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
         {
             // Rebases the alarm ID by the count input so the CASE labels refer to the template's
             // own alarms; for example, ID 12 with a count of 10 selects offset 2.
-            sb.AppendLine(VariableDeclarations.OFFSET_UINT + " := to_uint(uiID) - " + VariableDeclarations.COUNT_ALARMS_UINT + ";");
+            // Without a type and instance name the count input is not declared, so no rebase is done.
+            if (string.IsNullOrWhiteSpace(TemplateObject.TypeForAlarmDefinition) ||
+                string.IsNullOrWhiteSpace(TemplateObject.InstanceForAlarmDefinition))
+                sb.AppendLine(VariableDeclarations.OFFSET_UINT + " := to_uint(uiID);");
+            else
+                sb.AppendLine(VariableDeclarations.OFFSET_UINT + " := to_uint(uiID) - " + VariableDeclarations.COUNT_ALARMS_UINT + ";");
             sb.AppendLine("CASE " + VariableDeclarations.OFFSET_UINT + " OF");
         }
     }
