@@ -357,24 +357,21 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 
 		/// <summary>
 		/// event handler for <see cref="IEngine.PrimaryProjectSwitched"/><br/>
-		/// When no project structure is registered yet, the project structure of the new
-		/// primary project is fetched and subscribed for change events.
-		/// Otherwise the subscription to the previously held project structure is removed.
+		/// The subscription to the previously held project structure is removed, and the
+		/// project structure of the new primary project, if any, is fetched and subscribed for change events.
 		/// </summary>
 		private void OnEngine_PrimaryProjectSwitched(IProject oldProject, IProject newProject)
 		{
-			// The handler alternates between two states. With no structure held, it subscribes to
-			// the new project. With a structure held, it only unsubscribes and clears the field,
-			// so a direct switch from one project to another leaves nothing subscribed until the
-			// next switch.
-			if (null == this._projectStructure)
-			{
-				this._projectStructure = APEnvironment.ObjectMgr.GetProjectStructure(newProject.Handle);
-			}
-			else
+			// Any structure held is unsubscribed and cleared first, then the structure of the
+			// new project, if there is one, is subscribed.
+			if (null != this._projectStructure)
 			{
 				this._projectStructure.Changed -= this.ProjectStructure_OnProjectChanged;
 				this._projectStructure = null;
+			}
+			if (null != newProject)
+			{
+				this._projectStructure = APEnvironment.ObjectMgr.GetProjectStructure(newProject.Handle);
 			}
 			if (null != this._projectStructure)
 			{ // subscribe to changes (again)
@@ -623,11 +620,11 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
                 if (!typeof(IAlarmClassTemplateObject).IsAssignableFrom(mos.ObjectType))
                 {
                     //insert alarm manager library into the owning application, if any
-                    mos = APEnvironment.ObjectMgrUtilities.FindOwningObject(e.ProjectHandle, e.ObjectGuid, typeof(IApplicationObject));
+                    IMetaObjectStub mosAppl = APEnvironment.ObjectMgrUtilities.FindOwningObject(e.ProjectHandle, e.ObjectGuid, typeof(IApplicationObject));
                     Guid applGuid = Guid.Empty;
-                    if (mos != null)
+                    if (mosAppl != null)
                     {
-                        applGuid = mos.ObjectGuid;
+                        applGuid = mosAppl.ObjectGuid;
                     }
                     LibraryUtility.TryToInsertAlarmManagerLibrary(e.ProjectHandle, applGuid);
                 }
@@ -640,8 +637,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 			}
             #endregion
 
-            // Here mos is the owning application when an alarm object was added, so it can be
-            // null. For text lists and other objects it is the added object itself.
+            // Here mos is the added object itself.
             if (mos != null)
             {
                 CheckVisuRelevantAlarmObjectChanged(mos.ObjectType, e.ProjectHandle, e.ObjectGuid, e.ObjectGuid);
