@@ -157,7 +157,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             StringBuilder stBuilder = new StringBuilder();
             stBuilder.Append(stExpressionPragma).Append(this._stExpression);
             // With Operator.None only the bare expression is emitted. The setter and CSV import
-            // never produce None, but deserialized data or DeriveExpression can.
+            // never produce None, but deserialized data can.
             if (Operator.None != this._comparison)
             {
                 stBuilder.Append(" ");
@@ -256,8 +256,8 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
             bool bCorrectExpression = CheckOperatorExpression(stExpression, out expr);
             if (bCorrectExpression)
             {
-                // The operator code is stored without going through CheckSupportedOperator, so an
-                // operator other than "<" or "<=" can end up in _comparison.
+                // CheckOperatorExpression refuses operators not listed in SupportedOperators, so
+                // only "<" or "<=" reach this point.
                 this._comparison = expr.Code;
                 // Update [Expression]
                 this._stExpression = ((IExprement)expr.Operands[0]).ToString();
