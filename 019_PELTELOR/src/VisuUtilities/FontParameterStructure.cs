@@ -90,14 +90,14 @@ namespace VisuUtilities {
 
         public long Color {
             get {
-                // Unlike Name and Size, this and the following members dereference
-                // _fontDescription without a null check. Colors are returned as an unsigned ARGB
+                // Like Name and Size, this and the following members fall back to a default
+                // when there is no description. Colors are returned as an unsigned ARGB
                 // value, so opaque white gives 0xFFFFFFFF rather than -1.
-                var namedStyleColor = _fontDescription.Color as INamedStyleColor;
+                var namedStyleColor = _fontDescription?.Color as INamedStyleColor;
                 if (namedStyleColor != null) {
                     return (uint)namedStyleColor.OriginalColor.ToArgb();
                 }
-                var color = _fontDescription.Color;
+                var color = _fontDescription?.Color;
                 if (color is Color) {
                     var col = (Color)color;
                     return (uint)col.ToArgb();
@@ -109,10 +109,10 @@ namespace VisuUtilities {
         public long Flags {
             get {
                 // 0=None 1=Italic 2=Bold
-                if (_fontDescription.Style.ToString() == FontStyle.Italic.ToString()) {
+                if (_fontDescription?.Style.ToString() == FontStyle.Italic.ToString()) {
                     return 1;
                 }
-                if (_fontDescription.Style.ToString() == FontStyle.Bold.ToString()) {
+                if (_fontDescription?.Style.ToString() == FontStyle.Bold.ToString()) {
                     return 2;
                 }
                 return 0;
@@ -120,7 +120,7 @@ namespace VisuUtilities {
         }
 
         public long Style {
-            get { return (int)_fontDescription.Style; }
+            get { return _fontDescription != null ? (int)_fontDescription.Style : 0; }
         }
     }
 }

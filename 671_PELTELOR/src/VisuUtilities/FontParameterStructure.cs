@@ -123,13 +123,13 @@ namespace VisuUtilities
             {
                 // Named style colors use their original color. ARGB is read as unsigned, so opaque
                 // white becomes 4294967295 instead of -1. Other color values give 0.
-                var scolor = _fontDescription.Color as INamedStyleColor;
+                var scolor = _fontDescription?.Color as INamedStyleColor;
                 if (scolor != null)
                 {
                     return (uint) scolor.OriginalColor.ToArgb();
                 }
 
-                if (_fontDescription.Color is Color)
+                if (_fontDescription?.Color is Color)
                 {
                     return (uint) ((Color) _fontDescription.Color).ToArgb();
                 }
@@ -144,12 +144,12 @@ namespace VisuUtilities
             {
                 // Compared by the style's text, so only exactly Italic or exactly Bold map to a
                 // flag. A combined style yields 0.
-                if (_fontDescription.Style.ToString() == "Italic")
+                if (_fontDescription?.Style.ToString() == "Italic")
                 {
                     return 0x1;
                 }
 
-                if (_fontDescription.Style.ToString() == "Bold")
+                if (_fontDescription?.Style.ToString() == "Bold")
                 {
                     return 0x02;
                 }
@@ -161,7 +161,7 @@ namespace VisuUtilities
         /// <summary>
         /// Get the assignment value for the font style property
         /// </summary>
-        public long Style => (long) _fontDescription.Style;
+        public long Style => _fontDescription != null ? (long) _fontDescription.Style : 0;
 
         private readonly IFontDescription _fontDescription;
 
