@@ -22,9 +22,8 @@ namespace VisuUtilities {
 
             var sb = new StringBuilder();
 
-            // AppendFormat treats braces in the title as format items, so a title with an
-            // unmatched brace throws a FormatException.
-            sb.AppendFormat(stTitle);
+            // The title is appended as literal text, braces included.
+            sb.Append(stTitle);
             sb.Append(Environment.NewLine);
             sb.Append(Environment.NewLine);
 

@@ -36,7 +36,7 @@ namespace VisuUtilities
             StringBuilder sbRet = new StringBuilder();
 
             // title         
-            sbRet.AppendFormat(stTitle);
+            sbRet.Append(stTitle);
             sbRet.Append(Environment.NewLine);
             sbRet.Append(Environment.NewLine);
 
