@@ -71,14 +71,14 @@ namespace VisuUtilities {
 
         /// <summary>
         /// The token is matched case-sensitively; values are wrapped in single quotes as IEC string
-        /// literals, without escaping quotes inside the text. Any other token gives null.
+        /// literals, with single quotes inside the text written as $'. Any other token gives null.
         /// </summary>
         public string GetAssignmentValue(string stToken) {
             if (stToken.Equals("pstTextId")) {
-                return "'" + _textId + "'";
+                return "'" + _textId?.Replace("'", "$'") + "'";
             }
             if (stToken.Equals("pstText")) {
-                return "'" + _text + "'";
+                return "'" + _text?.Replace("'", "$'") + "'";
 
             }
 

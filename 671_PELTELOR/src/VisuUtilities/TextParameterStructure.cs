@@ -86,12 +86,12 @@ namespace VisuUtilities
             // gives null.
             if (stToken.Equals("pstTextId"))
             {
-                return "'" + _textId + "'";
+                return "'" + _textId?.Replace("'", "$'") + "'";
             }
 
             if (stToken.Equals("pstText"))
             {
-                return "'" + _text + "'";
+                return "'" + _text?.Replace("'", "$'") + "'";
             }
 
             // Any other token, including differently cased ones, gives null.
