@@ -1485,6 +1485,7 @@ namespace Lanrovel.ApplicationLoader
 
                 // third parameter sets will be downloaded
                 files.Add(fileCollectionsConunter, new Engineering.ReadOnlyCollection<IApplicationDataFile>(parametersFiles));
+                fileCollectionsConunter++;
             }
 
             // if any previously files are not found but an application set exist, the set will be downloaded as the last one
