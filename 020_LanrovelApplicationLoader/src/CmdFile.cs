@@ -151,6 +151,9 @@ namespace Lanrovel.ApplicationLoader
             duplicateParameterSet.Add(0);
             startAfterDownload.Add(0);
             controllerEnableAfterDownload.Add(0);
+            rebootAfterDownload.Add(0);
+            disablePdbIdCheck.Add(0);
+            saveParameterSetFile.Add(0);
 
             if (batchLine.Tag == "ETHERNET")
             {
@@ -383,6 +386,7 @@ namespace Lanrovel.ApplicationLoader
                     {
                         case LanrovelOpcLecomServer: // presently, do not share serial ports, hence, it can not be used.
                         case EasyUSB:
+                            serverAddressData.Add(string.Empty);
                             break;
 
                         case LanrovelOpcSystemBusServer:
@@ -822,6 +826,7 @@ namespace Lanrovel.ApplicationLoader
                 }
 
                 // For saving the parameter data, the communication server is a EASY server or an OPC diagnostic server
+                saveParameterSetFile.Add(0);
                 if ((string.Compare(nodeAddress[deviceIndex - 1], EasyTcpIp + ".1") == 0) ||
                     (string.Compare(nodeAddress[deviceIndex - 1], EasyUSB + ".1") == 0) ||
                     nodeAddress[deviceIndex - 1].StartsWith(LanrovelOpcDiagnosticsServer))
@@ -829,7 +834,13 @@ namespace Lanrovel.ApplicationLoader
                     valueInIFile = cmdFileAsInI.InIReadValueTrimmed(deviceName, ElementSaveParameterSetFile, DummyDefault);
                     if (string.Compare(valueInIFile, DummyDefault, StringComparison.OrdinalIgnoreCase) != 0)
                     {
-                        saveParameterSetFile.Add(Convert.ToInt32(valueInIFile));
+                        int saveValue;
+                        if (!int.TryParse(valueInIFile, out saveValue))
+                        {
+                            Error = CommandReturnValues.ParameterSetFileInvalidFormat;
+                            return false;
+                        }
+                        saveParameterSetFile[deviceIndex - 1] = saveValue;
                     }
                 }
             }

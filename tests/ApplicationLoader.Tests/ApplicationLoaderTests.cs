@@ -43,6 +43,18 @@ namespace ApplicationLoader.Tests
             }
         }
 
+        // The Ethernet command line builds a command file of one device; the batch reads each
+        // of its device settings at index 0.
+        [Fact]
+        public void EthernetCommandLineGivesEverySettingOfItsDevice()
+        {
+            var cmdFile = new CmdFile(new BatchLineParserResult { Tag = "ETHERNET", Connection = "127.0.0.1", DataFile = "data.gdc" });
+
+            Assert.True(cmdFile.Check);
+            Assert.Equal(0, cmdFile.RebootAfterDownload[0]);
+            Assert.Equal(0, cmdFile.DisablePdbIdCheck[0]);
+        }
+
         // The window: Main opens on its first page, the device selection, which identifies the
         // devices behind the channels of the adapters the loader registered. The simulated device
         // answers its type, so the description of the folder names it, and the application logic
