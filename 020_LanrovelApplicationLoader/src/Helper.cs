@@ -1103,6 +1103,11 @@ namespace Lanrovel.ApplicationLoader
 
                                 ReadOnlyCollection<ParameterId> notTransferParameters = HandleMotorCommunicationParameters(device, (MotorCommuncationParameterSelection)motorCommunicationParameterSetting, oldPdbStyle, logFile);
 
+                                if (parameterFileData == null || parameterFileData.ParameterSets.Count == 0)
+                                {
+                                    return null;
+                                }
+
                                 var sets = service.NumberOfParameterSets(device);
                                 // If the file's set count differs from what the device reports,
                                 // only the first set is sent. For example, a device with 5 sets
@@ -1843,10 +1848,7 @@ namespace Lanrovel.ApplicationLoader
 
             // The key is rebuilt with the number zero-padded to four digits, so
             // "TextForProgress_7_x" looks up "TextForProgress_0007". The argument passed to the
-            // format string is everything after the rebuilt key plus one separator, so it only
-            // lines up when the input number was already written with four digits; with
-            // "TextForProgress_7_abc" the rebuilt key is 20 characters long and the substring
-            // starts inside "abc".
+            // format string is everything from the third segment of the original message on.
             var str = string.Format(CultureInfo.InvariantCulture, "{0}_{1:D04}", strArray[0], argument);
             var progressText = Resources.Texts.ResourceManager.GetString(str, CultureInfo.InvariantCulture);
             if (string.IsNullOrEmpty(progressText))
@@ -1859,7 +1861,8 @@ namespace Lanrovel.ApplicationLoader
                 // The remainder of the message, underscores included, becomes placeholder {0};
                 // only the key prefix is stripped, unlike the error-object variant, which passes
                 // just the third segment.
-                notifyProgressTextResult.Text = string.Format(CultureInfo.InvariantCulture, progressText, message.Substring(str.Length + 1));
+                var argStart = message.IndexOf(strArray[2], message.IndexOf(strArray[1], message.IndexOf(strArray[0], StringComparison.Ordinal) + strArray[0].Length, StringComparison.Ordinal) + strArray[1].Length, StringComparison.Ordinal);
+                notifyProgressTextResult.Text = string.Format(CultureInfo.InvariantCulture, progressText, message.Substring(argStart));
                 return notifyProgressTextResult;
             }
 
