@@ -165,7 +165,7 @@ namespace PELTELOR.ElreVia.AutoDeclare
             editorView.GetSelection(out long startpos, out int endpos);
             // Only the start moves. Its short part drops by one, e.g. (l1, 5) becomes (l1, 4); the
             // end stays as selected.
-            if (arguments[0] == "-1")
+            if (arguments.Length > 0 && arguments[0] == "-1")
             {
                 long l1;
                 short s1;
