@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.AutoDeclare
 			TraverseAllSelectedRows(modelNode =>
 				{
 					bEditableRowFound = modelNode.IsEditable();
-					return bEditableRowFound;
+					return !bEditableRowFound;
 				});
 
 			return bEditableRowFound;
