@@ -322,10 +322,10 @@ namespace PELTELOR.ElreVia.AutoDeclare
 						}
 
 						// With no changed member the result stays empty unless the caller asked
-						// for a parameter list, in which case "()" is produced.
+						// for a parameter list or an array element, in which case "()" is produced.
 						if (structNonDefaultInitValues.Count == 0)
 						{
-							if (bCreateEmptyParamList) initValue.Append("()");
+							if (bCreateEmptyParamList || (eFlags & EInitValueFlags.ArrayInit) != 0) initValue.Append("()");
 							break;
 						}
 
