@@ -130,14 +130,14 @@ namespace _3S.ElreVia.AutoDeclare
                 var target = VarDeclarationScope2.Struct_Member;
                 if (target == varDeclScope7.Scope2)
                 {
-                    this._scopeComboBox.Items.Add("STRUCT_MEMBER");
+                    this._scopeComboBox.Items.Add(Enum.GetName(typeof(VarDeclarationScope2), target));
                     return;
                 }
 
                 target = VarDeclarationScope2.Union_Member;
                 if (target == varDeclScope7.Scope2)
                 {
-                    this._scopeComboBox.Items.Add("UNION_MEMBER");
+                    this._scopeComboBox.Items.Add(Enum.GetName(typeof(VarDeclarationScope2), target));
                     return;
                 }
             }
@@ -591,7 +591,8 @@ namespace _3S.ElreVia.AutoDeclare
             // they are configured. An empty string clears an icon.
             InitValueController initValueController = new InitValueController(null);
             initValueController.Initialize(String.Empty, _autoDeclare.Type, String.Empty, null, 
-                Common.GetAncestorApplicationGuid(_autoDeclare.InvokedBy), _autoDeclare.InvokedBy.ObjectGuid, true);
+                _autoDeclare.InvokedBy != null ? Common.GetAncestorApplicationGuid(_autoDeclare.InvokedBy) : Guid.Empty,
+                _autoDeclare.InvokedBy != null ? _autoDeclare.InvokedBy.ObjectGuid : Guid.Empty, true);
 
             bool additionalFBInitParametersConfigured = false;
             IAutoDeclare7 autoDeclare7 = _autoDeclare as IAutoDeclare7;
