@@ -289,10 +289,10 @@ namespace PELTELOR.ElreVia.Breakpoints
 				{
 					varRef = APEnvironment.LanguageModelMgr.GetVarReference(ApplicationGuid, "__WatchVars." + stVar);
 					_watchvars.Add(watchExpr, varRef);
-					// Dictionary.Add throws on a duplicate key. This relies on the ContainsKey
-					// check above having caught an expression that is already watched.
-					_watchVarExpressions.Add(stExpression, stVar);
-					_watchVarLocations.Add(stVar, var.DataLocation);
+					// The stored expression and location may already exist from loaded data, so
+					// they are overwritten rather than added.
+					_watchVarExpressions[stExpression] = stVar;
+					_watchVarLocations[stVar] = var.DataLocation;
 				}
 			}
 
