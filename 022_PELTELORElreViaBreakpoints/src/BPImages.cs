@@ -149,7 +149,7 @@ namespace PELTELOR.ElreVia.Breakpoints
 			else
 			{
 				// data breakpoints
-				if (breakpointEx.IsDataBreakpoint())
+				if (breakpointEx != null && breakpointEx.IsDataBreakpoint())
 				{
 					// approved
 					if (breakpoint.IsEnabled)
