@@ -667,7 +667,9 @@ namespace PELTELOR.ElreVia.Breakpoints
             insertionTexts = null;
             scopeFilters = null;
 
-            IPreCompileContext precompileContext = APEnvironment.LanguageModelMgr.GetPrecompileContext(Guid.Empty);
+            IPreCompileContext precompileContext = APEnvironment.LanguageModelMgr.GetPrecompileContext(_application.ObjectGuid);
+            if (precompileContext == null)
+                return;
 			Guid objectGuid = GetObjectOfBp();
 
 			bool bUndefinedVar;
