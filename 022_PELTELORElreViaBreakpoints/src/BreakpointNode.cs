@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.Breakpoints
 			BreakpointHelper helper = new BreakpointHelper();
 			
             // A data breakpoint has no POU; column 0 shows its variable name instead.
-            if (_bp.IsDataBreakpoint())
+            if (_bp != null && _bp.IsDataBreakpoint())
             {
                 _stPOU = string.Empty;
             }
