@@ -797,7 +797,14 @@ namespace PELTELOR.ElreVia.Breakpoints {
 				try {
 					_treeTableView.BeginUpdate();
 					APEnvironment.BPMgr.ClearBreakpoint(bps[0]);
-					APEnvironment.BPMgr.SetBreakpoint(dlg.Breakpoint);
+					if (!APEnvironment.BPMgr.SetBreakpoint(dlg.Breakpoint)) {
+						// Restore the original breakpoint.
+						if (APEnvironment.BPMgr.SetBreakpoint(bps[0]) && bWasEnabled) {
+							APEnvironment.BPMgr.EnableBreakpoint(bps[0]);
+						}
+						SelectBreakpoint(bps[0]);
+						return;
+					}
 				
 					if (bWasEnabled) {
 						APEnvironment.BPMgr.EnableBreakpoint(dlg.Breakpoint);
