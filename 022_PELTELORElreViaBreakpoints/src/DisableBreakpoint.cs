@@ -15,10 +15,9 @@ namespace PELTELOR.ElreVia.Breakpoints
     public class DisableBreakpoint : IStandardCommand
     {
         /// <summary>
-        /// Shares the batch words "breakpoints enable" with EnableBreakpoint, so a batch lookup by
-        /// words cannot tell the two commands apart.
+        /// Batch words "breakpoints disable", distinct from those of EnableBreakpoint.
         /// </summary>
-        private static readonly string[] BATCH_COMMAND1 = new string[2] { "breakpoints", "enable" };
+        private static readonly string[] BATCH_COMMAND1 = new string[2] { "breakpoints", "disable" };
 
         /// <summary>
         /// Guards against re-entry while the command is already running; a nested call returns

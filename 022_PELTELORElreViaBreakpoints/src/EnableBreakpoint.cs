@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.Breakpoints
     public class EnableBreakpoint : IStandardCommand
     {
         /// <summary>
-        /// Shares the batch words "breakpoints enable" with DisableBreakpoint.
+        /// Batch words "breakpoints enable", distinct from those of DisableBreakpoint.
         /// </summary>
         private static readonly string[] BATCH_COMMAND1 = new string[2] { "breakpoints", "enable" };
 
