@@ -35,6 +35,7 @@ namespace PELTELOR.ElreVia.Breakpoints
                prsInstPath.GetNext(out tokenResource) != TokenType.Period)
             {
                prsInstPath.SetPosition(tokenConfig);
+               tokenResource = null;
             }
 
             tokenResource ??= tokenConfig;
