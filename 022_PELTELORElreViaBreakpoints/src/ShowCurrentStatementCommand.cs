@@ -187,9 +187,9 @@ namespace PELTELOR.ElreVia.Breakpoints
 					if (ce2 != null)
 						dli = ce2.LocationInformation;
 
-					// Only taken while the application is not stopped; the first entry with source
+					// Only taken while the application is stopped; the first entry with source
 					// information wins, so stack order sets priority.
-					if (dli != null && dli.SourcePosition != null && onlineApp.ApplicationState != ApplicationState.Stopped)
+					if (dli != null && dli.SourcePosition != null && onlineApp.ApplicationState == ApplicationState.Stopped)
 					{
 						nProjectHandle = dli.SourcePosition.ProjectHandle;
 						objectGuid = dli.SourcePosition.ObjectGuid;
