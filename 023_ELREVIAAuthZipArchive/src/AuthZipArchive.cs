@@ -339,7 +339,7 @@ namespace ELREVIA.AuthZipArchive
             SymmetricAlgorithm RijndaelAlg = CreateRijndaelAlgorithm(secret, iv);
       
             RijndaelAlg.IV = salt;
-            using(CryptoStream cryptoStream = new(inputStream, RijndaelAlg.CreateDecryptor(), CryptoStreamMode.Read))
+            using(CryptoStream cryptoStream = new(inputStream, RijndaelAlg.CreateDecryptor(), CryptoStreamMode.Read, true))
             {
                 int n;
                 byte[] buffer = new byte[BUFFER_SIZE];

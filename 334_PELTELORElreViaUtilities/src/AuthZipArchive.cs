@@ -335,7 +335,7 @@ namespace PELTELOR.ElreVia.Utilities
 
             var rijndael = CreateRijndaelAlgorithm(hash, salt);
             rijndael.IV = iv;
-            using (CryptoStream cstream = new CryptoStream(inputStream, rijndael.CreateDecryptor(), CryptoStreamMode.Read))
+            using (CryptoStream cstream = new CryptoStream(inputStream, rijndael.CreateDecryptor(), CryptoStreamMode.Read, true))
             {
                 int count;
                 byte[] buffer = new byte[BUFFER_SIZE];
