@@ -67,16 +67,22 @@ namespace ELREVIA.AuthZipArchive
                 throw new ApplicationException(stException);
             }
 
-            // Any other content type is rejected before the body is parsed as a timestamp
-            // response.
-            if (response.ContentType != "application/timestamp-reply")
+            using (response)
             {
-                throw new ApplicationException(Strings.InvalidTsaContentType + response.ContentType);
+                // Any other content type is rejected before the body is parsed as a timestamp
+                // response.
+                if (response.ContentType != "application/timestamp-reply")
+                {
+                    throw new ApplicationException(Strings.InvalidTsaContentType + response.ContentType);
+                }
+
+                istream = response.GetResponseStream();
+
+                using (istream)
+                {
+                    timestampResponse = new TimeStampResponse(istream);
+                }
             }
-
-            istream = response.GetResponseStream();
-
-            timestampResponse = new TimeStampResponse(istream);
             // Validate the timestamp
             timestampResponse.Validate(timestampRequest);
 

@@ -60,13 +60,17 @@ namespace PELTELOR.ElreVia.Utilities.SignedZipArchive
                 throw new ApplicationException(Strings.UnableToRetrieveTimestamp + " " + _address?.ToString() + "\r\n" + ex.Message);
             }
 
-            // Any other content type is rejected before parsing, so error pages are not taken for
-            // timestamp replies.
-            if (wrsp.ContentType != "application/timestamp-reply")
+            TimeStampResponse ltsr;
+            using (wrsp)
             {
-                throw new ApplicationException(Strings.InvalidTsaContentType + wrsp.ContentType);
+                // Any other content type is rejected before parsing, so error pages are not taken for
+                // timestamp replies.
+                if (wrsp.ContentType != "application/timestamp-reply")
+                {
+                    throw new ApplicationException(Strings.InvalidTsaContentType + wrsp.ContentType);
+                }
+                ltsr = new TimeStampResponse(wrsp.GetResponseStream());
             }
-            TimeStampResponse ltsr = new TimeStampResponse(wrsp.GetResponseStream());
             // Throws if the response does not answer this request, for example on a different hash
             // or nonce.
             ltsr.Validate(tsr);
