@@ -881,6 +881,9 @@ namespace CommissioningSequence.Steps
         private void Measure(IProgress<StateAndProgress> progress,
                              CancellationToken cancellationToken)
         {
+            IResult<IParameterResult> mbLimit = null, ipLimit = null, sysDecel = null, sdoLimiter = null;
+            var limitsChanged = false;
+            var driveTouched = false;
             try
             {
                 Result = new StepResult(ResultValue.NotInitialized);
@@ -895,10 +898,10 @@ namespace CommissioningSequence.Steps
                 }
 
                 //'Read most surveillance parameters.
-                var mbLimit = Read(IndexId2824Sub0);
-                var ipLimit = Read(IndexId2825Sub0);
-                var sysDecel = Read(IndexId2900Sub1);
-                var sdoLimiter = Read(IndexId2980Sub0);
+                mbLimit = Read(IndexId2824Sub0);
+                ipLimit = Read(IndexId2825Sub0);
+                sysDecel = Read(IndexId2900Sub1);
+                sdoLimiter = Read(IndexId2980Sub0);
                 var transferDrive = Read(IndexId2820Sub1);
 
                 if (mbLimit.HasError | ipLimit.HasError | sysDecel.HasError | sdoLimiter.HasError | transferDrive.HasError)
@@ -974,8 +977,9 @@ namespace CommissioningSequence.Steps
 
                 // The scope is configured before any limit or profile value is changed. A scope
                 // failure therefore returns with the drive untouched.
+                driveTouched = true;
                 Write(IndexId2824Sub0, 0);
-                var limitsChanged = CheckLimitsAndSet();
+                limitsChanged = CheckLimitsAndSet();
 
                 //'Define profile values (in internal values).
                 ProfilwerteSetzen();
@@ -1127,6 +1131,32 @@ namespace CommissioningSequence.Steps
             catch
             {
                 Result = new StepResult(ResultValue.Failed, PredefinedError.InternalFault);
+                try
+                {
+                    if (driveTouched)
+                    {
+                        var stopTimeout = DateTime.Now.AddSeconds(5.0);
+                        do
+                        {
+                            Write(IndexId2921Sub2, 0);                            // Stop profile
+                            System.Threading.Thread.Sleep(100);
+                        } while (!Is_Stopped(5.0) & DateTime.Now < stopTimeout);
+                        DisableInverter();
+                        Write(ipLimit.ResultObject.ParameterValue);
+                        Write(mbLimit.ResultObject.ParameterValue);
+                        Write(IndexId2604Sub0, 3);
+                        Write(sysDecel.ResultObject.ParameterValue);
+                        Write(sdoLimiter.ResultObject.ParameterValue);
+                    }
+                    if (limitsChanged)
+                    {
+                        RestoreLimits();
+                    }
+                }
+                catch
+                {
+                    // ignored
+                }
             }
             finally
             {
