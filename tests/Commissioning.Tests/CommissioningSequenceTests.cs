@@ -141,6 +141,21 @@ namespace Commissioning.Tests
             Assert.False(test.DriveFault);
         }
 
+        [Fact]
+        public void TheSummaryNotifiesItsViewWhenCloseAndExportBecomeEnabled()
+        {
+            var sequence = new Sequence(Fake<IDevice>.Create());
+            var summary = new SummaryStep(sequence);
+            sequence.Steps.Add(summary);
+            var changed = new List<string>();
+            summary.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+            sequence.Start();
+            Assert.True(summary.CloseEnabled);
+            Assert.Contains(nameof(SummaryStep.CloseEnabled), changed);
+            Assert.Contains(nameof(SummaryStep.ExportEnabled), changed);
+        }
+
         private static ParameterMonitorComponent GetMonitor(Step step) =>
             (ParameterMonitorComponent)typeof(Step).GetField("parameterMonitorComponent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(step);
     }

@@ -62,7 +62,10 @@ namespace CommissioningSequence.Steps
 
         private void RestoreParameterValues_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            OnPropertyChanged(nameof(RestoreParameterValues_PropertyChanged));
+            OnPropertyChanged(nameof(State));
+            OnPropertyChanged(nameof(NavigateBackwardEnabled));
+            OnPropertyChanged(nameof(CloseEnabled));
+            OnPropertyChanged(nameof(ExportEnabled));
 
             // Once the restore has finished, the sequence may close.
             if (State == RestoreParameterValues.Status.Finished)
