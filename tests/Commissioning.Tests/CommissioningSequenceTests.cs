@@ -142,6 +142,34 @@ namespace Commissioning.Tests
         }
 
         [Fact]
+        public void ATestMovementThatFailsOnceTheDriveIsEnabledDisablesItAndRestoresItsSettings()
+        {
+            drive[new IndexId(0x2824, 0)] = 3;
+            drive[new IndexId(0x2825, 0)] = 5;
+            drive[new IndexId(0x608F, 1)] = 4096;
+            drive[new IndexId(0x2820, 1)] = 0;
+            drive[new IndexId(0x60E0, 0)] = 30.0;
+            drive[new IndexId(0x60E1, 0)] = 80.0;
+            drive[new IndexId(0x2981, 0)] = 150.0;
+            drive[new IndexId(0x2921, 1)] = 0;
+            drive[new IndexId(0x6040, 0)] = 0x06;
+            drive[new IndexId(0x6064, 0)] = 0.0;
+            var sequence = new Sequence(Fake<IDevice>.Create()) { UnitsPerMotorRevolution = 10, RatedSpeed = 3000, TestMovementWithRampSupported = true };
+            var test = new TestMovementStep(sequence) { TravelingDistanceText = "30", LoadSideVelocityText = "0" };
+
+            // A load-side velocity of 0 gives no time limit for the movement, which fails once the drive is enabled.
+            typeof(TestMovementStep).GetMethod("Move", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(test, new object[] { null, System.Threading.CancellationToken.None });
+
+            Assert.Equal(ResultValue.Failed, test.Result.Value);
+            Assert.Equal(0x06, drive[new IndexId(0x6040, 0)]);
+            Assert.Equal(0, drive[new IndexId(0x2921, 1)]);
+            Assert.Equal(3, drive[new IndexId(0x2824, 0)]);
+            Assert.Equal(5, drive[new IndexId(0x2825, 0)]);
+            Assert.Equal(30.0, drive[new IndexId(0x60E0, 0)]);
+        }
+
+        [Fact]
         public void TheSummaryNotifiesItsViewWhenCloseAndExportBecomeEnabled()
         {
             var sequence = new Sequence(Fake<IDevice>.Create());

@@ -240,14 +240,18 @@ namespace CommissioningSequence.Steps
             // Cycle counter starting at 1; it is reported in the finally block, so it must already
             // hold a value if an early exception occurs.
             int i = 1;
+            bool inverterEnabled = false;
+            bool valuesChanged = false;
+            IResult<IParameterResult> res0 = null;
+            IResult<IParameterResult> res1 = null;
 
             try
             {
                 Result = new StepResult(ResultValue.NotInitialized);
 
                 // prepare movement
-                IResult<IParameterResult> res0 = Read(IndexId2824Sub0); // Steuerwortquelle
-                IResult<IParameterResult> res1 = Read(IndexId2825Sub0); // Statusquelle Binmode  
+                res0 = Read(IndexId2824Sub0); // Steuerwortquelle
+                res1 = Read(IndexId2825Sub0); // Statusquelle Binmode  
                 IResult<IParameterResult> res2 = Read(IndexId608FSub1); // CiA402 Encoderaufloesung Inkremente	
                 IResult<IParameterResult> res3 = Read(IndexId2820Sub1);
                 // The four original values are needed later to restore the drive and to compute
@@ -299,7 +303,7 @@ namespace CommissioningSequence.Steps
                 Write(IndexId2824Sub0, 0); // AIF Steuersignalquelle (Basic I/O-Konfiguration)
 
                 // set up limits to 50%
-                bool valuesChanged = CheckLimitsAndSet();
+                valuesChanged = CheckLimitsAndSet();
 
                 Write(IndexId2825Sub0, 17); // AIF Statuswortquelle (Abhängig vom Binmode)
                 Write(IndexId2921Sub1, 0); // Testbewegungssteuerung (0: nicht aktiv, 1: aktiv)
@@ -311,6 +315,7 @@ namespace CommissioningSequence.Steps
                 // The value read before any write decides how the inverter is enabled.
                 bool needToDisableInverter = Convert.ToInt32(res3.ResultObject.ParameterValue.Value) == 1;
 
+                inverterEnabled = true;
                 EnableInverter(needToDisableInverter);
 
                 // These flags are instance fields and must be reset, because a repeated run reuses
@@ -460,6 +465,24 @@ namespace CommissioningSequence.Steps
             catch
             {
                 Result = new StepResult(ResultValue.Failed, PredefinedError.InternalFault);
+                if (inverterEnabled)
+                {
+                    try
+                    {
+                        DisableInverter();
+                        Write(IndexId2921Sub1, 0); // Testbewegungssteuerung (0: nicht aktiv, 1: aktiv)
+                        Write(res1.ResultObject.ParameterValue);
+                        Write(res0.ResultObject.ParameterValue);
+                        if (valuesChanged)
+                        {
+                            RestoreLimits();
+                        }
+                    }
+                    catch
+                    {
+                        // ignored
+                    }
+                }
             }
             finally
             {
