@@ -203,10 +203,9 @@ namespace CommissioningSequence.Tools
             //Spektrale Koeffizienten aus Werten ermitteln:
             for (int i = 0; i < halfCount; i++)
             {
-                // Dividing by count here and by halfCount below scales the result differently from
-                // Analyse, which divides only by halfCount.
-                rValues[i] = (sigReal[i] / count);
-                iValues[i] = (sigImaginary[i] / count);
+                // Only the division by halfCount below scales the result, matching Analyse.
+                rValues[i] = sigReal[i];
+                iValues[i] = sigImaginary[i];
 
                 //Spektrale Koeffizienten absolut:
                 absValues[i] = System.Math.Sqrt((rValues[i] * rValues[i]) + (iValues[i] * iValues[i]));
