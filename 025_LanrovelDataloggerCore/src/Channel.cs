@@ -740,9 +740,9 @@ namespace Lanrovel.Datalogger.Core
             {
                 for(int checkForExistingValue = 0; checkForExistingValue < possibleDivYSliderInternValues.Count; checkForExistingValue++)
                 {
-                    // The exact match is tested against the intern values, while the fallback
-                    // below measures distance against the user values.
-                    if(possibleDivYSliderInternValues[sliderIndex] == sliderValue)
+                    // The exact match is tested against the user values, as is the distance
+                    // measured in the fallback below.
+                    if(possibleDivYSliderValues[sliderIndex] == sliderValue)
                     {
                         SetDivYSliderInternValue(sliderIndex);
                         return;
