@@ -255,12 +255,16 @@ namespace Lanrovel.Datalogger.Core.Controls {
         /// </summary>
         private void lblCursorValueY_Click(object sender, EventArgs e) {
             showCursorValueHex = (!showCursorValueHex);
-            UpdateCursorFrame(activeDataSet.CursorChannel);
+            if (null != activeDataSet) {
+                UpdateCursorFrame(activeDataSet.CursorChannel);
+            }
         }
 
         private void lblDeltaYValue_Click(object sender, EventArgs e) {
             showCursorValueHex = (!showCursorValueHex);
-            UpdateCursorFrame(activeDataSet.CursorChannel);
+            if (null != activeDataSet) {
+                UpdateCursorFrame(activeDataSet.CursorChannel);
+            }
         }
     }
 }
