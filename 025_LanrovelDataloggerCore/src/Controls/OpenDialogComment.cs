@@ -108,6 +108,10 @@ namespace Lanrovel.Datalogger.Core.Controls
                     txtComment.Text = Strings.NoComment;
                 }
             }
+            catch (XmlException)
+            {
+                // A file that is not well-formed XML leaves both boxes empty.
+            }
             finally
             {
             }
