@@ -496,7 +496,7 @@ namespace Lanrovel.Datalogger.Core.Controls
 
             XmlNode node = treeView.SelectedNode.Tag as XmlNode;
             // Group nodes do not raise ItemDoubleClick.
-            if (node.Name == "MenuItem" || node.Name == "SubMenuItem")
+            if (node != null && (node.Name == "MenuItem" || node.Name == "SubMenuItem"))
             {
                 OnItemDoubleClick();
             }
@@ -748,14 +748,15 @@ namespace Lanrovel.Datalogger.Core.Controls
                 }
 
                 // Checked before each item, so CancelAsync from LoadVariablesFromXml stops the run
-                // within one item. The list view is emptied through the UI thread.
+                // within one item. The list view is emptied through the UI thread, unless this
+                // worker has already been replaced by a newer one.
                 if (bw.CancellationPending)
                 {
                     e.Cancel = true;
 
                     if (listView.InvokeRequired)
                     {
-                        listView.Invoke(new DelegateClearList(ClearListView));
+                        listView.Invoke(new DelegateClearList(() => { if (bw == bwPopulateList) ClearListView(); }));
                     }
                     else
                     {
@@ -784,7 +785,7 @@ namespace Lanrovel.Datalogger.Core.Controls
                 {
                     // Each item reaches the UI thread through a blocking Invoke, so items appear
                     // one by one in key order.
-                    listView.Invoke(new DelegateAddListViewItem(AddListViewItem), listViewItem);
+                    listView.Invoke(new DelegateAddListViewItem(item => { if (bw == bwPopulateList) AddListViewItem(item); }), listViewItem);
                 }
                 else
                 {
@@ -801,9 +802,14 @@ namespace Lanrovel.Datalogger.Core.Controls
         private void OnPopulateListViewCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Runs on the thread that started the worker, also after a cancelled or stopped run.
-            // The cursor goes back to Default rather than a saved one, and the list view, not this
-            // control, is passed as sender.
+            // A worker that has been replaced only resumes layout. The cursor goes back to Default
+            // rather than a saved one, and the list view, not this control, is passed as sender.
             listView.ResumeLayout();
+            if (sender != bwPopulateList)
+            {
+                return;
+            }
+
             Cursor = Cursors.Default;
 
             isLoadingVariables = false;
@@ -897,8 +903,8 @@ namespace Lanrovel.Datalogger.Core.Controls
                 }
 
                 // A running worker is only asked to stop. It checks CancellationPending before
-                // each item, then clears the list and returns, and its RunWorkerCompleted handler
-                // still runs.
+                // each item, then returns without touching the list, and its RunWorkerCompleted
+                // handler still runs.
                 if (bwPopulateList != null)
                 {
                     bwPopulateList.CancelAsync();
