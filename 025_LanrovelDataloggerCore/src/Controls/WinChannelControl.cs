@@ -120,15 +120,8 @@ namespace Lanrovel.Datalogger.Core.Controls
                     // On focus loss the typed offset or position is rounded to a whole number and
                     // committed. For example, "12.6" becomes 13. Text that does not parse is
                     // committed unchanged.
-                    textBox.LostFocus += ((s, ev) =>
-                    {
-                        double position;
-                        if (double.TryParse(textBox.Text, out position))
-                        {
-                            grid.CurrentCell.Value = Math.Round(position);
-                        }
-                        grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
-                    });
+                    textBox.LostFocus -= new EventHandler(OnPositionTextBoxLostFocus);
+                    textBox.LostFocus += new EventHandler(OnPositionTextBoxLostFocus);
                 }
             }
         }
@@ -148,6 +141,22 @@ namespace Lanrovel.Datalogger.Core.Controls
             {
                 e.Handled = true;
             }
+        }
+
+        /// <summary>
+        /// Called when [position text box lost focus].
+        /// </summary>
+        /// <param name="sender">The sender.</param>
+        /// <param name="e">The EventArgs.</param>
+        private void OnPositionTextBoxLostFocus(object sender, EventArgs e)
+        {
+            var textBox = (TextBox)sender;
+            double position;
+            if (double.TryParse(textBox.Text, out position))
+            {
+                this.channelGrid.CurrentCell.Value = Math.Round(position);
+            }
+            this.channelGrid.CommitEdit(DataGridViewDataErrorContexts.Commit);
         }
 
         /// <summary>
