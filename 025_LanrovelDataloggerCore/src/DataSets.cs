@@ -396,7 +396,7 @@ namespace Lanrovel.Datalogger.Core
             this.offlineDataSetCount++;
             offlineDataSet = new OfflineDataSet(filePath, this.trendControl, new DataloggerChannels(session.GetSystemService<IDeviceOperations>().MaximumChannels), device.TimingSpecifications, device.TriggerSpecifications, FileType.External);
             ErrorInfo result = session.GetSystemService<IConfigurationService>().LoadOfflineDataSetFromConfiguration(filePath, offlineDataSet);
-            if (offlineDataSet != null)
+            if (string.IsNullOrEmpty(result.ErrorMessage))
             {
                 this.AddDataSet(offlineDataSet, session);
                 if (setActive)
@@ -473,7 +473,13 @@ namespace Lanrovel.Datalogger.Core
                 onlineDataSet.Channels.RemoveAll();
             }
 
-            return session.GetSystemService<IConfigurationService>().LoadOnlineDataSetFromConfiguration(filePath, onlineDataSet);
+            ErrorInfo result = session.GetSystemService<IConfigurationService>().LoadOnlineDataSetFromConfiguration(filePath, onlineDataSet);
+            if (this.OnlineDataSet == null)
+            {
+                this.AddDataSet(onlineDataSet, session);
+            }
+
+            return result;
         }
 
         /// <summary>
