@@ -327,8 +327,8 @@ namespace Lanrovel.Datalogger.Core
 
                             if (_dataTypeTimestamp)
                             {
-                                // The "hh" pattern is a 12-hour clock, so 13:05 shows as 01:05.
-                                timestamp = DateTime.FromOADate(xTime).ToString("hh:mm:ss.ffff", Lanrovel.Engineering.CultureSettings.RegionalSettings);
+                                // The "HH" pattern is a 24-hour clock, so 13:05 shows as 13:05.
+                                timestamp = DateTime.FromOADate(xTime).ToString("HH:mm:ss.ffff", Lanrovel.Engineering.CultureSettings.RegionalSettings);
                             }
                             else
                             {
