@@ -188,6 +188,8 @@ namespace Lanrovel.Datalogger.Core.Dialogs
             if (this.detailDataGridSelection != null && this.detailDataGridSelection.Visible)
             {
                 this.detailDataGridSelection.Visible = false;
+                this.isExpandClicked = false;
+                ImageName = "expand.png";
                 if (this.multiBitParameselection)
                 {
                     // The popup is anchored to a cell position that scrolling moves, so it is
@@ -227,6 +229,9 @@ namespace Lanrovel.Datalogger.Core.Dialogs
                         if (this.detailDataGridSelection.Visible)
                         {
                             this.detailDataGridSelection.Visible = false;
+                            this.detalgridSelectionFlag = false;
+                            this.isExpandClicked = false;
+                            ImageName = "expand.png";
                             this.dataGridParamSelection.Focus();
                             if (this.multiBitParameselection)
                             {
@@ -243,6 +248,9 @@ namespace Lanrovel.Datalogger.Core.Dialogs
                         if (this.detailDataGridSelection.Visible)
                         {
                             this.detailDataGridSelection.Visible = false;
+                            this.detalgridSelectionFlag = false;
+                            this.isExpandClicked = false;
+                            ImageName = "expand.png";
                             this.dataGridParamSelection.Focus();
                             if (this.multiBitParameselection)
                             {
@@ -526,7 +534,7 @@ namespace Lanrovel.Datalogger.Core.Dialogs
             {
                 // While the popup is open, selectedRowId keeps pointing at the expanded row so its
                 // icon can be restored later.
-                if (!this.detailDataGridSelection.Visible)
+                if (this.detailDataGridSelection == null || !this.detailDataGridSelection.Visible)
                 {
                     this.selectedRowId = this.dataGridParamSelection.SelectedRows[0].Index;
                     this.parameterSelectionFlag = true;
@@ -550,10 +558,17 @@ namespace Lanrovel.Datalogger.Core.Dialogs
         {
             // A click on the main grid closes an open popup and restores the expand icon of the
             // row that opened it.
-            if (this.detailDataGridSelection.Visible)
+            if (this.detailDataGridSelection != null && this.detailDataGridSelection.Visible)
             {
                 this.detailDataGridSelection.Visible = false;
                 this.dataGridParamSelection.Rows[this.selectedRowId].Cells[6].Value = Resources.expand;
+                this.isExpandClicked = false;
+                // A click on the expanded row's icon is completed by grid_CellContentClick_Event as a collapse.
+                if (this.dataGridParamSelection.CurrentCell == null || this.dataGridParamSelection.CurrentCell.ColumnIndex != 6 || this.dataGridParamSelection.CurrentCell.RowIndex != this.selectedRowId)
+                {
+                    ImageName = "expand.png";
+                }
+
                 this.selectedRowId = this.dataGridParamSelection.SelectedRows[0].Index;
                 this.dataGridParamSelection.ScrollBars = ScrollBars.Both;
                 this.detalgridSelectionFlag = false;
