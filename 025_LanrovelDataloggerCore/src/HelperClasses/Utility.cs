@@ -246,9 +246,9 @@ namespace Lanrovel.Datalogger.Core.HelperClasses
         {
             if (digits > 1)
             {
-                // Log10 of the step gives the decimal places to keep after dividing back, capped
+                // Log2 of the step bounds the decimal places to keep after dividing back, capped
                 // at 15, the most Math.Round accepts.
-                int digit = Convert.ToInt32(Math.Log10(digits)) + 1;
+                int digit = Convert.ToInt32(Math.Ceiling(Math.Log(digits, 2))) + 1;
                 if (digit > 15)
                     digit = 15;
 
@@ -394,7 +394,7 @@ namespace Lanrovel.Datalogger.Core.HelperClasses
 
             // Zero would never leave the multiply loop, so it keeps the start value 1; negative
             // factors also land here and return 1.
-            if (factor < 1 && factor != 0)
+            if (factor > 0 && factor < 1)
             {
                 for (; factor < 1; factor *= 10)
                 {
