@@ -336,7 +336,7 @@ namespace Lanrovel.Datalogger.Core
                 triggerParameter = triggerCondition.TriggerParameter;
             }
 
-            if (!IsParameterPresent(triggerParameter, parameters))
+            if (triggerParameter != null && !IsParameterPresent(triggerParameter, parameters))
             {
                 session.GetSystemService<ICommunicationService>().SetParametersOffline(deviceName, deviceId, deviceReferenceId, new List<IParameter>(new[] { triggerParameter }).AsReadOnly());
             }
@@ -440,9 +440,9 @@ namespace Lanrovel.Datalogger.Core
             double sampleRatems = timingSpecifications.CurrentRecordData.SampleRateMicroseconds / 1000.0;
 
             // The pre-queue holds about one delay's worth of samples plus one. For example, -200
-            // ms at 50 ms gives |(-4) + 1| = 3. Math.Abs is applied after adding 1, so the count
-            // is one smaller than it would be for a positive delay.
-            int maxTriggerConditionReadCount = Convert.ToInt32(Math.Abs((triggerDelayms / sampleRatems) + 1));
+            // ms at 50 ms gives |-4| + 1 = 5. Math.Abs is applied before adding 1, so the count
+            // is the same as it would be for a positive delay.
+            int maxTriggerConditionReadCount = Convert.ToInt32(Math.Abs(triggerDelayms / sampleRatems) + 1);
 
             List<IParameter> parameters = GetParameterList();
 
@@ -461,7 +461,7 @@ namespace Lanrovel.Datalogger.Core
 
                     if (isTriggerOccurred)
                     {
-                        if (!IsParameterPresent(triggerParameter, parameters))
+                        if (triggerParameter != null && !IsParameterPresent(triggerParameter, parameters))
                         {
                             session.GetSystemService<ICommunicationService>().SetParametersOffline(deviceName, deviceId, deviceReferenceId, new List<IParameter>(new[] { triggerParameter }).AsReadOnly());
                         }
@@ -878,15 +878,15 @@ namespace Lanrovel.Datalogger.Core
         }
 
         /// <summary>
-        /// Aborts the polling thread and takes every channel parameter offline. Called from the
-        /// polling thread itself, the abort ends that thread.
+        /// Takes every channel parameter offline, then aborts the polling thread. Called from the
+        /// polling thread itself, the abort ends that thread, so it comes last.
         /// </summary>
         public void Stop()
         {
-            CancelPolling = true;
-
             //Reverting parameter back to its actual state
             session.GetSystemService<ICommunicationService>().SetParametersOffline(deviceName, deviceId, deviceReferenceId, GetParameterList().AsReadOnly());
+
+            CancelPolling = true;
         }
 
         /// <summary>
