@@ -136,7 +136,7 @@ namespace Lanrovel.Datalogger.Core.View
             // Zoom on X axis
             if (this.GetZoomType() == ZoomType.OnXAxis && this.XAxis != null)
             {
-                if (this.XAxis.ScreenMin.X > e.Position.X || this.XAxis.ScreenMin.Y < e.Position.X)
+                if (this.XAxis.ScreenMin.X > e.Position.X || this.XAxis.ScreenMax.X < e.Position.X)
                 {
                     return;
                 }
@@ -207,7 +207,7 @@ namespace Lanrovel.Datalogger.Core.View
                     return;
                 }
 
-                if (this.YAxis.ScreenMin.X < e.Position.Y || this.YAxis.ScreenMin.Y > e.Position.Y)
+                if (this.YAxis.ScreenMin.Y > e.Position.Y || this.YAxis.ScreenMax.Y < e.Position.Y)
                 {
                     return;
                 }
