@@ -83,11 +83,12 @@ namespace Lanrovel.Datalogger.Core.View
 
         private void PlotModel_MouseDown(object sender, OxyMouseDownEventArgs e)
         {
-            if (e.ChangedButton == OxyMouseButton.Right && OnMouseRightButtonClick != null)
+            if (e.ChangedButton == OxyMouseButton.Right)
             {
                 var mousePoint = new ScreenPoint(e.Position.X, e.Position.Y);
                 if (this.plotModel.PlotArea.Contains(mousePoint))
                 {
+                    this.OnMouseRightButtonClick?.Invoke(this, EventArgs.Empty);
                     //check if need to undo the zoom after turned on the chart
                     if (!double.IsNaN(customZoom.XScale_After_RectZoom.X) && !double.IsNaN(rangeMinRemember))
                     {
