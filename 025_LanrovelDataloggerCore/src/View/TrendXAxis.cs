@@ -302,11 +302,11 @@ namespace Lanrovel.Datalogger.Core.View
                         tooltipString.AppendLine();
                         tooltipString.Append("Data max \t:" + DateTime.FromOADate(DataMax).ToString(toolTipFormat));
                         tooltipString.AppendLine();
-                        // Minimum and Maximum are the configured range, not
-                        // ActualMinimum/ActualMaximum.
-                        tooltipString.Append("Range min\t:" + DateTime.FromOADate(this.Minimum).ToString(toolTipFormat));
+                        // Minimum and Maximum are the configured range; ActualMinimum/ActualMaximum
+                        // stand in when the axis is auto-ranged.
+                        tooltipString.Append("Range min\t:" + DateTime.FromOADate(double.IsNaN(this.Minimum) ? this.ActualMinimum : this.Minimum).ToString(toolTipFormat));
                         tooltipString.AppendLine();
-                        tooltipString.Append("Range max\t:" + DateTime.FromOADate(this.Maximum).ToString(toolTipFormat));
+                        tooltipString.Append("Range max\t:" + DateTime.FromOADate(double.IsNaN(this.Maximum) ? this.ActualMaximum : this.Maximum).ToString(toolTipFormat));
                         return tooltipString;
                     }
                     else if (y < axisMaxPosition)
@@ -498,7 +498,7 @@ namespace Lanrovel.Datalogger.Core.View
                 entiregap = TimeSpan.FromSeconds(2).TotalDays;
                 formatXScale = "HH:mm:ss";
                 legendFormat = "dd.MM.yy";
-                toolTipFormat = "dd.MM.yyyy HH:mm:ss.ms";
+                toolTipFormat = "dd.MM.yyyy HH:mm:ss.fff";
             }
             else if (t.TotalSeconds <= 5 && t.TotalSeconds > 2)//5-2 sec
             {
@@ -506,55 +506,55 @@ namespace Lanrovel.Datalogger.Core.View
                 entiregap = TimeSpan.FromSeconds(2).TotalDays;
                 formatXScale = "HH:mm:ss";
                 legendFormat = "dd.MM.yy";
-                toolTipFormat = "dd.MM.yyyy HH:mm:ss.ms";
+                toolTipFormat = "dd.MM.yyyy HH:mm:ss.fff";
             }
             else if (t.TotalSeconds <= 2 && t.TotalMilliseconds > 500)//2-0.5 sec
             {
                 //"Milli Seconds"
                 entiregap = TimeSpan.FromMilliseconds(500).TotalDays;
-                formatXScale = "ss.ms";
+                formatXScale = "ss.fff";
                 legendFormat = "dd.MM.yy";
-                toolTipFormat = "dd.MM.yyyy HH:mm:ss.ms";
+                toolTipFormat = "dd.MM.yyyy HH:mm:ss.fff";
             }
             else if (t.TotalMilliseconds <= 500 && t.TotalMilliseconds > 100)//500-100 mlsec
             {
                 //"Milli Seconds"
                 entiregap = TimeSpan.FromMilliseconds(100).TotalDays;
-                formatXScale = "ss.ms";
+                formatXScale = "ss.fff";
                 legendFormat = "dd.MM.yy";
-                toolTipFormat = "dd.MM.yyyy HH:mm:ss.ms";
+                toolTipFormat = "dd.MM.yyyy HH:mm:ss.fff";
             }
             else if (t.TotalMilliseconds <= 100 && t.TotalMilliseconds > 50)//100-50 mlsec
             {
                 //"Milli Seconds"
                 entiregap = TimeSpan.FromMilliseconds(50).TotalDays;
-                formatXScale = "ss.ms";
+                formatXScale = "ss.fff";
                 legendFormat = "dd.MM.yy";
-                toolTipFormat = "dd.MM.yyyy HH:mm:ss.ms";
+                toolTipFormat = "dd.MM.yyyy HH:mm:ss.fff";
             }
             else if (t.TotalMilliseconds <= 50 && t.TotalMilliseconds > 10)//50-10 mlsec
             {
                 //"Milli Seconds"
                 entiregap = TimeSpan.FromMilliseconds(10).TotalDays;
-                formatXScale = "ss.ms";
+                formatXScale = "ss.fff";
                 legendFormat = "dd.MM.yy";
-                toolTipFormat = "dd.MM.yyyy HH:mm:ss.ms";
+                toolTipFormat = "dd.MM.yyyy HH:mm:ss.fff";
             }
             else if (t.TotalMilliseconds <= 10 && t.TotalMilliseconds > 1)//10-1 mlsec
             {
                 //"Milli Seconds"
                 entiregap = TimeSpan.FromMilliseconds(5).TotalDays;
-                formatXScale = "ss.ms";
+                formatXScale = "ss.fff";
                 legendFormat = "dd.MM.yy";
-                toolTipFormat = "dd.MM.yyyy HH:mm:ss.ms";
+                toolTipFormat = "dd.MM.yyyy HH:mm:ss.fff";
             }
             else if (t.TotalMilliseconds <= 1)//1mlsec
             {
                 //"Milli Seconds"
                 entiregap = TimeSpan.FromMilliseconds(1).TotalDays / 2;
-                formatXScale = "ss.ms";
+                formatXScale = "ss.fff";
                 legendFormat = "dd.MM.yy";
-                toolTipFormat = "dd.MM.yyyy HH:mm:ss.ms";
+                toolTipFormat = "dd.MM.yyyy HH:mm:ss.fff";
             }
 
             StringFormat = formatXScale;
