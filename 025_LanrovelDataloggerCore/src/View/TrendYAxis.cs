@@ -428,7 +428,11 @@ namespace Lanrovel.Datalogger.Core.View
                 int num = 0;
                 // Scales the span into (1.01, 10.10] and counts powers of ten in num. For a span
                 // of 340, two divisions give 3.4 and num = 2. A span of zero or less never reaches
-                // that interval, so the loop never ends.
+                // that interval, so it keeps the current step and format.
+                if (diffrence <= 0)
+                {
+                    return;
+                }
                 while (true)
                 {
                     if(diffrence > 10.10)
