@@ -1730,10 +1730,11 @@ namespace Lanrovel.Datalogger.Implementation.Strategies
             int i = 0;
             byte[] byteArray = null;
 
-            // The per-element width comes from the marshalled size of the variable's data type.
+            // The per-element width comes from the marshalled size of the variable's data type;
+            // a Boolean, marshalled in four bytes, takes one byte, as the reader expects.
             // The buffer therefore holds Count elements of that width, for example 100 Int32
             // samples occupy 400 bytes.
-            int byteSize = Marshal.SizeOf(channel.Variable.SystemMappedDataType);
+            int byteSize = channel.Variable.SystemMappedDataType == typeof(bool) ? sizeof(bool) : Marshal.SizeOf(channel.Variable.SystemMappedDataType);
             byteArray = new byte[byteSize * cocoCurveYValues.Count];
 
             foreach (object cocoCurveYValue in cocoCurveYValues)

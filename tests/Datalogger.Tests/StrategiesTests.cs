@@ -92,6 +92,33 @@ namespace Datalogger.Tests
             }
         }
 
+        [Fact]
+        public void BooleanCurveValuesAreSavedOneBytePerSample()
+        {
+            var strategy = new DataloggerSpecificationStrategy();
+            var dataSet = new TestDataSet(strategy);
+            IChannel channel = dataSet.Channels.CreateChannel(1, new ScaledVariable(0, 1) { SystemMappedDataType = typeof(bool) });
+            var points = new CurvePoints(typeof(bool));
+            points.AddCurvePoint(new CurvePoint(0L, true, true));
+            points.AddCurvePoint(new CurvePoint(1000L, false, true));
+            channel.CurvePointCollection = points;
+
+            var configuration = new DataloggerConfigurationStrategy();
+            string xml = configuration.CreateDataSetConfiguration(dataSet, "Drive", "E84", true, true, new DeviceIdentity("E84AVSC", "01.00"));
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ltr");
+            File.WriteAllText(path, xml, System.Text.Encoding.Unicode);
+            try
+            {
+                ReadOnlyCollection<XmlVariable> variables = configuration.GetXmlVariableFromConfiguration(path, new TestDataSet(strategy));
+
+                Assert.Equal(new byte[] { 1, 0 }, variables[0].CurveYValues);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         /// <summary>
         /// The data held by a data set, without its view (the core's data sets draw into a WPF control).
         /// </summary>
@@ -164,7 +191,7 @@ namespace Datalogger.Tests
             public string Name => "Speed";
             public DataType DataType => default(DataType);
             public ISourceAddressType VariableAddress { get; } = new Address();
-            public Type SystemMappedDataType => typeof(short);
+            public Type SystemMappedDataType { get; set; } = typeof(short);
             public double UserMaxValue { get; }
             public double UserMinValue { get; }
             public double DataTypeMaxValue => short.MaxValue;
