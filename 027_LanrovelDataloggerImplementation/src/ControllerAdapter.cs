@@ -379,10 +379,9 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
 
                 if (winConf != null)
                 {
-                    // Existing channels are cleared only when the device defines code monitors.
-                    // With object monitors alone, the new channels are added on top of the
-                    // existing ones.
-                    if (winConf.CodeMonitors.Count > 0)
+                    // Existing channels are cleared when the device defines code monitors or
+                    // object monitors.
+                    if (winConf.CodeMonitors.Count > 0 || winConf.ObjectMonitors.Count > 0)
                     {
                         dataSet.Channels.RemoveAll();
                     }

@@ -551,10 +551,9 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters
 
                 if (monitorWindowsConfiguration != null)
                 {
-                    // Existing channels are cleared only when the device lists at least one code
-                    // monitor. With only object monitors, new channels are added on top of any
-                    // existing ones.
-                    if (monitorWindowsConfiguration.CodeMonitors.Count > 0)
+                    // Existing channels are cleared when the device lists at least one code
+                    // monitor or object monitor.
+                    if (monitorWindowsConfiguration.CodeMonitors.Count > 0 || monitorWindowsConfiguration.ObjectMonitors.Count > 0)
                         dataSet.Channels.RemoveAll();
 
                     foreach (DorsaVo.LXDCodeMonitor codeMonitor in monitorWindowsConfiguration.CodeMonitors)
