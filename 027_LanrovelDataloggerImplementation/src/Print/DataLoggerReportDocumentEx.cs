@@ -10,8 +10,13 @@ namespace Lanrovel.Datalogger.Implementations.Adapters.Print
     {
         protected override void OnPrintPage(PrintPageEventArgs e)
         {
-            // The base handler runs first, and the orientation is adjusted afterwards.
+            // The orientation is adjusted in OnQueryPageSettings, before the page is rendered.
             base.OnPrintPage(e);
+        }
+
+        protected override void OnQueryPageSettings(QueryPageSettingsEventArgs e)
+        {
+            base.OnQueryPageSettings(e);
 
             // currentPage is zero-based here, so adding one makes it match TotalPages on the last
             // page.
