@@ -2012,9 +2012,9 @@ namespace DataSource.SymbolConfiguration
             UaMethodModel uaMethodNode,
             List<ScNodeModel> scUsedParameter)
         {
-            // Both flags start false, so the method only matches when it has an input argument
-            // node and an output argument node and both match.
-            bool result1 = false, result2 = false;
+            // Both flags start true, so an argument node that is absent does not prevent a match,
+            // while each argument node that is present must match.
+            bool result1 = true, result2 = true;
             foreach (UaNodeModel child in uaMethodNode.ChildNodes)
             {
                 string nodeIdString = child.NodeId.ToString();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using DataSource.SymbolConfiguration;
 using DataSource.SymbolConfiguration.Persistence;
 using Lanrovel.OpcUaMappingEditor.BackEndQueries.Contracts.Services;
@@ -70,6 +71,27 @@ namespace OpcUaMapping.Tests
             Assert.Equal("Speed", argument.TargetName);
             Assert.Equal("i=6", argument.UaModelDataTypeNodeId);
             Assert.Equal("Done", item.MethodOutputArguments.Single().TargetName);
+            Assert.True(dataSource.CheckIfSingleMappingItemIsValid(item, out string error), error);
+        }
+
+        [Fact]
+        public void MethodWithOnlyInputArgumentsIsOfferedAndValid()
+        {
+            string nodeSet = Regex.Replace(Data("Main.xml"), "<UAVariable NodeId=\"ns=1;i=7004\".*?</UAVariable>", string.Empty, RegexOptions.Singleline)
+                .Replace("<Reference ReferenceType=\"i=46\">ns=1;i=7004</Reference>", string.Empty);
+            string xml = MethodSymbolConfiguration.Replace("<UserDefElement iecname=\"Done\" type=\"T_BOOL\" vartype=\"VAR\" />", string.Empty);
+            var persistence = new InformationModelPersistence();
+            var model = new UaInformationModel { MainUaModel = persistence.ImportUaNodeSet(nodeSet) };
+            model.RequiredUaModels.Add(new RequiredUaModel { FileName = "Core.xml", CanBeUsed = true, UaNodeSet = persistence.ImportUaNodeSet(Data("Core.xml")) });
+            var repository = new Repository();
+            repository.ImportInformationModelProject(new InformationModelProject(model, new SearchPath()));
+            repository.ImportMappingItems(new MappingModelProject());
+            repository.ImportDataSourceProject(new SymbolConfigurationProject(new SymbolConfigurationPersistence().Import(xml)));
+            var dataSource = new DataSourceQueriesSymbolConfig { Repository = repository };
+
+            Assert.Contains(dataSource.GetEligibleInformationModelNodesForMapping("Main.fb"), n => n.NodeId == "ns=1;i=7002");
+            var item = new MappingItem();
+            dataSource.CreateMappingItem(ref item, "ns=1;i=7002", "Main.fb");
             Assert.True(dataSource.CheckIfSingleMappingItemIsValid(item, out string error), error);
         }
     }
