@@ -54,7 +54,8 @@ namespace Deployment.Repository.Package
 
         public override int GetHashCode()
         {
-            return this.Id.HasValue ? this.Id.Value.GetHashCode() : (this.Id2 != null ? this.Id2.GetHashCode() : 0);
+            // Keys may match on either value alone, so no single value can be hashed consistently.
+            return 0;
         }
 
         public override string ToString()
