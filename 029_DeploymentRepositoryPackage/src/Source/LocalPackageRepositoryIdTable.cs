@@ -105,6 +105,8 @@ namespace Deployment.Repository.Package.Source
         {
             _storageKey2PackageId.TryRemove(storageKey, out var oldStorageKey);
             _packageId2StorageKey.TryRemove(packageId, out var oldId);
+            if (oldStorageKey != null) _packageId2StorageKey.TryRemove(oldStorageKey, out _);
+            if (oldId != null) _storageKey2PackageId.TryRemove(oldId, out _);
             _storageKey2PackageId.TryAdd(storageKey, packageId);
             _packageId2StorageKey.TryAdd(packageId, storageKey);
         }
