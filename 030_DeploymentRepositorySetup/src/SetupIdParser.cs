@@ -27,10 +27,10 @@ namespace Deployment.Repository.Setup
 
         /// <summary>
         /// Matches names such as "Setup_AbcV35SP2Patch3_x64". Group 2 is the generation digits,
-        /// group 3 the service pack, group 5 the patch digit and group 6 the 64-bit suffix.
+        /// group 3 the service pack, group 5 the patch number and group 6 the 64-bit suffix.
         /// </summary>
         private static readonly Regex SetupPrefixStyle = new Regex(
-            "^Setup_(\\D*)V(\\d*)(SP\\d*)?(Patch(\\d)*)?(_x64)?$", 
+            "^Setup_(\\D*)V(\\d*)(SP\\d*)?(Patch(\\d*))?(_x64)?$", 
             RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
         /// <summary>
@@ -345,7 +345,7 @@ namespace Deployment.Repository.Setup
 
                 int.TryParse(m.Groups[4].Value, out int patch);
                 int.TryParse(m.Groups[5].Value, out int hotfix);
-                int.TryParse(m.Groups[7].Value, out int build);
+                int.TryParse(m.Groups[10].Value, out int build);
 
                 // The dotted tail and the trailing text combine into the annotation, e.g. ".rc1"
                 // with " beta" gives "beta (rc1)".
