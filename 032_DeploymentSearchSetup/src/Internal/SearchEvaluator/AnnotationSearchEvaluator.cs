@@ -27,7 +27,7 @@ namespace Deployment.Search.Setup.Internal.SearchEvaluator
         {
             // The criterion is lowercased to match the lowercase AnnotationLower column.
             return _dbContext.Setups.Where(setup =>
-                EF.Functions.Like(searchCriteria.Annotation.ToLowerInvariant(), setup.AnnotationLower));
+                EF.Functions.Like(setup.AnnotationLower, searchCriteria.Annotation.ToLowerInvariant()));
         }
     }
 }
