@@ -180,9 +180,8 @@ namespace DescriptionDataFunctions.i900
             }
 
             var descriptionDataFunctionException = exc as DescriptionDataFunctionException;
-            // For this exception type, source and stack trace go straight to the writer; this
-            // matches the WriteLine path apart from treating the text as literal rather than as a
-            // format string.
+            // For this exception type, source and stack trace go straight to the writer, so their
+            // text is written as is.
             if (null != descriptionDataFunctionException)
             {
                 WriteLine("");
@@ -206,21 +205,21 @@ namespace DescriptionDataFunctions.i900
             {
                 WriteLine("");
                 WriteLine("");
-                WriteLine(exc.Message);
+                WriteLine("{0}", exc.Message);
                 WriteLine("");
-                // Routed through WriteLine, so braces in the source or stack trace are taken as
-                // format items.
-                WriteLine(exc.Source);
-                WriteLine(exc.StackTrace);
+                // Routed through WriteLine with the text as an argument, so braces in the source or
+                // stack trace are written as is.
+                WriteLine("{0}", exc.Source);
+                WriteLine("{0}", exc.StackTrace);
 
                 if (null != exc.InnerException)
                 {
                     WriteLine("");
                     WriteLine("InnerException:");
                     WriteLine("");
-                    WriteLine(exc.InnerException.Message);
-                    WriteLine(exc.InnerException.Source);
-                    WriteLine(exc.InnerException.StackTrace);
+                    WriteLine("{0}", exc.InnerException.Message);
+                    WriteLine("{0}", exc.InnerException.Source);
+                    WriteLine("{0}", exc.InnerException.StackTrace);
                 }
             }
         }
