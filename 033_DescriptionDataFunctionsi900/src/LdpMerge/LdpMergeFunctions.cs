@@ -122,7 +122,9 @@ namespace DescriptionDataFunctions.i900.LdpMerge
             UpdateLdp(logToUse, ldpMergeData);
 
             // 10. Return target LDP file.
-            return new FileInfo(ldpMergeData.TargetLdpFilePath);
+            return string.IsNullOrEmpty(ldpMergeData.TargetLdpFilePath)
+                       ? ldpMergeData.BaseDeviceLdpFile
+                       : new FileInfo(ldpMergeData.TargetLdpFilePath);
         }
 
         #region 3. Check arguments
@@ -381,8 +383,8 @@ namespace DescriptionDataFunctions.i900.LdpMerge
 
             log.WriteLine(string.Empty);
 
-            // When the LXD merge produced no target structure, nothing is written. Merge still
-            // returns a FileInfo built from TargetLdpFilePath, which is then unset.
+            // When the LXD merge produced no target structure, nothing is written. Merge then
+            // returns the base device LDP file, because TargetLdpFilePath stays unset.
             if (data.TargetLxdFileStructure == null)
             {
                 log.WriteLine("No LXD file structures to be managed for LDP update.");
