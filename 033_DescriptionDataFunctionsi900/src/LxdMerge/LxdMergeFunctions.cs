@@ -375,9 +375,9 @@ namespace DescriptionDataFunctions.i900.LxdMerge
             log.WriteLine(string.Empty);
             data.TaEncodedType = GetEncodedTypeOfMergedLxd(data.BaseLxd.Device.Identity.LanrovelSoftwareIdentification.EncodedType, data.TaNumber);
             MergeMainDocument(log, data);
-            // String tables are merged only when the TA has any. Otherwise base string tables are
-            // not rewritten into the temp structure at all.
-            if (data.TaLxdFileStructure.StringTablePathList != null && 0 < data.TaLxdFileStructure.StringTablePathList.Count)
+            // String tables are merged whenever the base has any. Cultures without a TA string
+            // table keep the base entries and still get the culture-specific updates.
+            if (data.BaseLxdStringTables != null && 0 < data.BaseLxdStringTables.Count)
             {
                 MergeStringTables(log, data);
             }
