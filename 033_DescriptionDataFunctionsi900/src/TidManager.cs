@@ -108,12 +108,12 @@ namespace DescriptionDataFunctions.i900
                         continue;
                     }
 
-                    // An exact drive-code match wins. Among those, adding a second mapping with
-                    // the same version throws, because the sequential list has no ContainsKey
-                    // guard.
+                    // An exact drive-code match wins. Among those, only the first mapping found
+                    // for a version is kept.
                     if (lxdEncodingSequentialDrive.Equals(splittedEncodedTypeMapping[0]))
                     {
-                        lxdTidMappingsSequentialDrive.Add(lxdTidMapping.Version, lxdTidMapping);
+                        if (!lxdTidMappingsSequentialDrive.ContainsKey(lxdTidMapping.Version))
+                            lxdTidMappingsSequentialDrive.Add(lxdTidMapping.Version, lxdTidMapping);
                     }
                     else if (splittedEncodedTypeMapping[0].StartsWith("190") &&
                              !lxdTidMappingsAktiveDrive.ContainsKey(lxdTidMapping.Version))
