@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
     {
       AssemblyParameter newParam = new AssemblyParameter(_Name, _dataType, _assemblyBitSize);
       newParam.HelpString = _helpString;
-      if (_path != null)
+      if (!String.IsNullOrEmpty(_path))
       {
         // The path is rebuilt as a packed EPath from the copied symbolic text.
         newParam.LinkPath = new EPath(EPath.EPathType.PACKED);
