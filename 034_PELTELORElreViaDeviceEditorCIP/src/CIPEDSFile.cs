@@ -229,9 +229,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                 return false;//next line
             }
 
-            // Only the first ';' counts. In "Param1 = 0,6,\"a;b\";" the value ends inside the
-            // quoted string, so the entry is stored short and the rest of the line is lost.
-            int index = stInput.IndexOf(';');
+            // The last ';' ends the value, as in the multi-line path. In "Param1 = 0,6,\"a;b\";"
+            // the ';' inside the quoted string stays part of the value.
+            int index = stInput.LastIndexOf(';');
             if (index != -1)
             {//es gibt ein trennzeichen ;
                 string stValue = stInput.Substring(idx + 1, index - idx - 1);

@@ -50,6 +50,8 @@ namespace DeviceEditorCIP.Tests
          CIPAssembly outputs = owner.ConsumingAssembly;
          Assert.Equal(new[] { "Speed", "Mode" }, outputs.AssemblyParameters.Select(p => p.ParameterName));
          Assert.Equal(new[] { 16, 8 }, outputs.AssemblyParameters.Select(p => p.AssemblyBitSize));
+         // A ';' inside a quoted string does not end the entry.
+         Assert.Equal("Speed setpoint; in rpm", outputs.AssemblyParameters[0].HelpString);
          Assert.Equal(ChannelType.Input, eds.GetAssemblyChannelType(outputs));
 
          CIPParameterGroup group = eds.ParamGroups.Single();
