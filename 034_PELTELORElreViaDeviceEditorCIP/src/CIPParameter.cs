@@ -888,9 +888,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             this.BaseLink = original.BaseLink;
             this.OffsetLink = original.OffsetLink;
             this.DecimalPrecision = original.DecimalPrecision;
-            // The enumeration list is shared by reference between the copy and the original, so
-            // changes to entries such as Fixed affect both.
-            this._enumtypelist = original._enumtypelist;
+            // The enumeration list is copied, but the entries are shared between the copy and the
+            // original, so changes to entries such as Fixed affect both.
+            this._enumtypelist = original._enumtypelist == null ? null : new List<EnumType>(original._enumtypelist);
             // The group list is copied, but the group objects are shared.
             this.Groups = new List<CIPParameterGroup>(original.Groups);
         }
