@@ -112,7 +112,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                 {
                     this._chkShowRawValues.Enabled = true;
                     this._chkShowParamGroups.Enabled = true;
-                    this._btDefaults.Enabled = true;
+                    this._btDefaults.Enabled = !this._IsReadOnly;
                 }
 
                 this.AdjustColumnWidths(true);
@@ -148,7 +148,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                 {
                     this._chkShowRawValues.Enabled = true;
                     this._chkShowParamGroups.Enabled = true;
-                    this._btDefaults.Enabled = true;
+                    this._btDefaults.Enabled = !this._IsReadOnly;
                 }
 
                 this.AdjustColumnWidths(true);
