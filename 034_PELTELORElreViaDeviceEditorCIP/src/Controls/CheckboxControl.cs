@@ -53,7 +53,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
             TypeClass tt;
             object valueData = null;
             // Any parse failure here is swallowed. The labels and nodes may be only partly filled,
-            // but the model is still attached and CalculateValue still runs below.
+            // but the model is still attached; the parameter's value is kept and not recomputed.
+            bool bParsed = true;
             try
             {
                 var MinValue = _param.Minimum;
@@ -93,7 +94,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
                 }
             }
             catch
-            { }
+            {
+                bParsed = false;
+                _tbValue.Text = _param.Value;
+            }
             if (bIsReadOnly)
             {
                 _tbValue.Enabled = false;
@@ -102,7 +106,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
             _ttVCheckbox.PerformAutoScale();
             // Recomputes the text from the boxes. Set bits with no named entry are dropped from
             // the shown value.
-            CalculateValue();
+            if (bParsed)
+                CalculateValue();
         }
 
         private string GetEnumerationValueDisplayString(CIPParameter param)
@@ -406,6 +411,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Controls
 
         private void CheckboxControl_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (_bIsReadOnly)
+                return;
             // Validates first so a typed value that never lost focus is still checked, or
             // replaced, before being written.
             _tbValue_Validated(this, null);
