@@ -54,7 +54,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Ctrl
             _iEditCount--;
             if (_iEditCount == 0 )
             {
-                OnSettingsChanged(_sender, _eventArgs);
+                if (OnSettingsChanged != null)
+                {
+                    OnSettingsChanged(_sender, _eventArgs);
+                }
             }
         }
 
