@@ -48,6 +48,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Ctrl
                 if (_htWarnings.ContainsKey(control))
                 {
                     _WarningProvider.SetError(control,_htWarnings[control]);
+                    base.SetError(control,"");
                 }                    
                 else
                     base.SetError(control,"");
