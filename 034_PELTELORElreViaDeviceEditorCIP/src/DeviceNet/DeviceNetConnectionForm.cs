@@ -204,7 +204,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
 
 				if (lCycleTime != 0)
 				{
-					_numRPI.Value = (lCycleTime / 1000) * 2;
+					_numRPI.Value = Math.Max(_numRPI.Minimum, (lCycleTime / 1000) * 2);
 				}
 			}
 		}
@@ -1205,7 +1205,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
 			// _numOTSize
 			// 
 			resources.ApplyResources(this._numOTSize, "_numOTSize");
-			this._numOTSize.Maximum = new decimal(new int[] { 65536, 0, 0, 0 });
+			this._numOTSize.Maximum = new decimal(new int[] { 65535, 0, 0, 0 });
 			this._numOTSize.Name = "_numOTSize";
 			this._numOTSize.ValueChanged += new EventHandler(this._numOTSize_ValueChanged);
 			// 
@@ -1296,7 +1296,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
 			// _numTOSize
 			// 
 			resources.ApplyResources(this._numTOSize, "_numTOSize");
-			this._numTOSize.Maximum = new decimal(new int[] { 65536, 0, 0, 0 });
+			this._numTOSize.Maximum = new decimal(new int[] { 65535, 0, 0, 0 });
 			this._numTOSize.Name = "_numTOSize";
 			this._numTOSize.ValueChanged += new EventHandler(this._numTOSize_ValueChanged);
 			// 
