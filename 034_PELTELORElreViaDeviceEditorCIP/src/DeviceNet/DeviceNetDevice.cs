@@ -636,7 +636,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                 }
                 if (hostparams != null)
                 {
-                    if ((cfg != null) && (byConfigData.Length > 0) && (cfg.LinkPath.Length > 0))
+                    if ((cfg != null) && (byConfigData != null) && (byConfigData.Length > 0) && (cfg.LinkPath.Length > 0))
                     {
                         IParameterSection2 topsection = SectionHelper.GetOrCreateSection(hostparams, null, "Configuration", string.Empty);
                         // The path length sizes the array type of the path parameter, so it is
