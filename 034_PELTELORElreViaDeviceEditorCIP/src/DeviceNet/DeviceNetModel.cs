@@ -189,9 +189,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                         if (_parent == null)
                             return "";
 
-                        // The output bit row is always at index 1, so a strobed connection with
-                        // output bit but no enabled input shows its size in bytes instead.
-                        if (_parent.GetIndex(this) == 1 && _parent._node.Type == DeviceNetConnection.ConnectionTypes.STROBED && _parent._node.UseOutputBit == true)
+                        // The output bit row is the last child and exists only when no output
+                        // entry is enabled.
+                        if (_parent.GetIndex(this) == _parent.ChildCount - 1 && _parent._node.Type == DeviceNetConnection.ConnectionTypes.STROBED && _parent._node.UseOutputBit == true
+                            && !(_parent._node.OutputObject != null && _parent._node.OutputEnabled == true))
                             return "1 Bit";
 
                         return _IOEntry.Size.ToString() + " Bytes";
