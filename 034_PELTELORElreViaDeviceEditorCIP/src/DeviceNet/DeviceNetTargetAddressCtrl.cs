@@ -149,8 +149,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.DeviceNet
                     if (fragTimeoutParameter != null)
                     {
                         UInt16 iValue;
-                        // Unparsable text falls back to 1600, the same value the designer sets.
-                        if (UInt16.TryParse(fragTimeoutParameter.Value, out iValue))
+                        // Unparsable or out-of-range text falls back to 1600, the same value the designer sets.
+                        if (UInt16.TryParse(fragTimeoutParameter.Value, out iValue)
+                            && iValue >= _numFragTimeout.Minimum && iValue <= _numFragTimeout.Maximum)
                             _numFragTimeout.Value = iValue;
                         else
                             _numFragTimeout.Value = 1600;
