@@ -145,6 +145,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
 				// also disables the edit and delete menu items.
 				this.ttvConnection.ReadOnly = value;
 				this.ttvAdapter.ReadOnly = value;
+				this.UpdateButtons();
 			}
 		}
 
@@ -458,7 +459,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
 
 		private void UpdateButtons()
 		{
-			// While online the buttons keep whatever state they last had.
+			// While online the buttons and menu items are disabled.
 			if (!this._isOnline)
 			{
 				if (this.ttvConnection.SelectedNodes.Count == 1)
@@ -491,6 +492,14 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
 				}
 				this.editconnectionMenuItem.Enabled = this.CanExecuteStandardCommand(CommandGuids.GUID_EDIT);
 				this.deleteconnectionMenuItem.Enabled = this.CanExecuteStandardCommand(CommandGuids.GUID_EDITDELETE);
+			}
+			else
+			{
+				this._btnAdd.Enabled = false;
+				this._btnDelete.Enabled = false;
+				this._btnEdit.Enabled = false;
+				this.editconnectionMenuItem.Enabled = false;
+				this.deleteconnectionMenuItem.Enabled = false;
 			}
 		}
 
