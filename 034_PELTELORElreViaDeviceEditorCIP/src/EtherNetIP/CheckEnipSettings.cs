@@ -33,6 +33,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
         /// </summary>
         List<EnipErrors> _liGenericErrors = new List<EnipErrors>();
 
+        /// <summary>
+        /// Number of stored errors that have already been posted to the message storage.
+        /// </summary>
+        private int _shownErrorCount = 0;
+
         public List<EnipMessage> Errors
         {
             get
@@ -48,7 +53,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
         public void Clear()
         {
             _liGenericErrors.Clear();
-            _liGenericErrors = null;
+            _liGenericErrors = new List<EnipErrors>();
+            _shownErrorCount = 0;
         }
 
         /// <summary>
@@ -290,8 +296,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
                         if (deviceObject != null && deviceObject.DeviceIdentification.Type == DeviceTypeGenericScanner)
                         {
                             CheckAllSlaves(deviceObject);
-                            // ShowErrors posts the entire accumulated error list, not just the
-                            // errors found for this device.
+                            // ShowErrors posts only the errors added since the last post.
                             ShowErrors();
                         }
                         else if (deviceObject != null && deviceObject.DeviceIdentification.Type == DeviceTypeLocalAdapter)
@@ -342,7 +347,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
 
         private void ShowErrors()
         {
-            Errors.ForEach(error => APEnvironment.MessageStorage.AddMessage(EnipMessageCategory.Instance, error));
+            List<EnipMessage> errors = Errors;
+            errors.Skip(_shownErrorCount).ToList().ForEach(error => APEnvironment.MessageStorage.AddMessage(EnipMessageCategory.Instance, error));
+            _shownErrorCount = errors.Count;
         }
     }
 }
