@@ -424,9 +424,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
                     {
                         if (connector.ModuleType == DeviceTypeGenericScanner || connector.ModuleType == DeviceTypeAdapter || connector.ModuleType == DeviceTypeLocalAdapter || connector.ModuleType == DeviceTypeAdapterInstance)
                         {
-                            // The loop does not stop, so the last matching connector decides the
+                            // The loop stops at the first matching connector, which decides the
                             // result, and it may return null for a non-matching parameter set.
                             vRet = ReadConfigVersionParam(connector, lParamId);
+                            break;
                         }
                     }
                 }
