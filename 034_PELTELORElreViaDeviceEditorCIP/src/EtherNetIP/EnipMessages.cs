@@ -267,8 +267,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
                     sb.Append(string.Format("{{messageguid '{0}'}}\n", ObjectGuid));
                     sb.Append(string.Format("{{p {0} }}\n", ErrorPosition));
                 }
-                // Doubled braces in the format string produce the literal braces around the entry.
-                sb.Append(string.Format("{{{0} '" + text + "' show_precompile}}\n", stMsgType));
+                // Doubled braces in the format string produce the literal braces around the entry;
+                // a quote in the text is written as $' so it does not end the text.
+                sb.Append(string.Format("{{{0} '{1}' show_precompile}}\n", stMsgType, text.Replace("'", "$'")));
                 return sb.ToString();
             }
         }
