@@ -54,5 +54,16 @@ namespace DeviceEditorCIP.Tests
          Assert.Equal("10", row.GetValue(1)?.ToString());
          Assert.Equal("Test drive", row.GetValue(4)?.ToString());
       }
+
+      [Fact]
+      public void ScannerIsTheOwnScannerOnlyWhereItsFlagParameterSaysSo()
+      {
+         // The flag decides the scanner's IP and mask routing and its driver library.
+         var host = new HostParameters();
+         var scanner = Mock.Of<IConnector>(c => c.ModuleType == 100 && c.HostParameterSet == host.Set);
+         Assert.False(EtherNetIPHelper.IsELREVIAScanner(scanner));
+         host.Add(0x70000000, "IsELREVIA", "std:BOOL", ChannelType.None, null, "TRUE");
+         Assert.True(EtherNetIPHelper.IsELREVIAScanner(scanner));
+      }
    }
 }

@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
                 return false;
             IParameter param = scanner.HostParameterSet.GetParameter(0x70000000);
             bool IsELREVIA;
-            return param == null || !bool.TryParse(param.Value, out IsELREVIA) || !IsELREVIA;
+            return param != null && bool.TryParse(param.Value, out IsELREVIA) && IsELREVIA;
         }
 
         public static bool IsELREVIAScanner(IDeviceObject scanner)
