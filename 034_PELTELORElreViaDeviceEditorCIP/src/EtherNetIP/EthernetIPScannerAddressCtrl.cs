@@ -196,6 +196,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
                   // A non-numeric value throws FormatException, and a value outside 0-65535 is
                   // rejected by the NumericUpDown.
                   _numWatchdog.Value = Convert.ToInt32(con.HostParameterSet.GetParameter(0x70000001).Value);
+                  _cbWatchdogEnable.Checked = _numWatchdog.Value != 0;
+                  _numWatchdog.Enabled = _cbWatchdogEnable.Checked;
                 }
 
                 // Bit 8 hides the address, Ethernet and watchdog panels. The Count check covers a
@@ -405,7 +407,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EtherNetIP
                             _cbEnableQoS.Enabled = false;
                         }
                         
-                        str = el.Value;
+                        str = con.HostParameterSet.GetParameter(0x000007D8).SubElements[1].Value;
                         _cbEnableQoS.Checked = Convert.ToBoolean(str);
                     }
                     else
