@@ -56,9 +56,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Extensions
             // Without EDS parameters the last entry is not grown from the EDS layout, and only the
             // steps below can fill the gap.
             var bitOffsetParam = edsParameter != null ? CalculateBitOffsets(edsParameter) : null;
-            if (paramList.Count > 0)
+            if (paramList.Any(p => !p.SkippedByIndirectParameter))
             {
-                var lastParam = paramList[paramList.Count - 1];
+                var lastParam = paramList.Last(p => !p.SkippedByIndirectParameter);
                 // Start bit of the last entry. For example, currentOffset 16 and a 5-bit last
                 // entry give 11.
                 var paramBitOffset = currentOffset - lastParam.AssemblyBitSize;
@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Extensions
                 // Appends the EDS parameters that follow the current offset until the size is
                 // reached or no EDS parameter covers the offset.
                 nextParam = bitOffsetParam != null ? bitOffsetParam.GetParamByBitOffset(currentOffset) : null;
-                if (nextParam != null)
+                if (nextParam != null && remainingBitSize > 0)
                 {
                     var paramToAdd = new AssemblyParameter(nextParam.Parameter);
                     // The found EDS parameter may start before the offset, and its leading bits
