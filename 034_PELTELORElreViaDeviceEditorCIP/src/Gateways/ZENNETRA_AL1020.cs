@@ -27,9 +27,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Gateways
                 {
                     foreach (IAdapter adapter in connector.Adapters)
                     {
-                        // Each assignment replaces the previous array, so only the modules of the
-                        // last non-child adapter are kept.
-                        allModuleGuids = adapter.Modules;
+                        // The modules of every non-child adapter are collected.
+                        allModuleGuids = allModuleGuids.Concat(adapter.Modules).ToArray();
                     }
                 }
             }
