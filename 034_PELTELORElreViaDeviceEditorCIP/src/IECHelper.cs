@@ -30,9 +30,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 				{
 					ILiteralExpression upperBorder = arrayType.Dimensions[0].UpperBorder as ILiteralExpression;
 					ILiteralExpression lowerBorder = arrayType.Dimensions[0].LowerBorder as ILiteralExpression;
-					// Both borders are cast to literal expressions without a check, so a bound
-					// given as a constant name would be null here.
-					iLength = (int)(upperBorder.LongValue - lowerBorder.LongValue + 1);
+					// A bound given as a constant name is not a literal expression, so the
+					// length stays 0 in that case.
+					if (upperBorder != null && lowerBorder != null)
+						iLength = (int)(upperBorder.LongValue - lowerBorder.LongValue + 1);
 				}
 			}
 			return iLength;
