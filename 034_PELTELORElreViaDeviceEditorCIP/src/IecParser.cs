@@ -379,7 +379,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 		}
 
 		/// <summary>
-		/// Returns the index of the lowest set bit, e.g. 12 gives 2; "0" gives 0.
+		/// Returns the index of the lowest set bit, e.g. 12 gives 2; "0" or no minimum gives 0.
 		/// </summary>
 		public static int GetMinBitPosition(string stMin)
 		{
@@ -388,7 +388,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 			IConverterFromIEC iecConv = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
 			object oTemp = null;
 			TypeClass type;
-			if (!stMin.Equals("0"))
+			if (!string.IsNullOrEmpty(stMin) && !stMin.Equals("0"))
 			{
 				iecConv.GetLiteralValue(stMin, out oTemp, out type);
 				BitArray ba = new BitArray(System.BitConverter.GetBytes(Convert.ToUInt64(oTemp.ToString())));
