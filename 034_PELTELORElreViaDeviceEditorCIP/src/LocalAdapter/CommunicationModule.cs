@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.LocalAdapter
             if (EDSFile == null)
                 EDSFile = EDSHelper.LoadEDSFile(connector, "Common.File.EDS.Adapter.Module");
 
-            if (EDSFile.ConnectionManager == null)
+            if (EDSFile?.ConnectionManager == null)
                 return;
 
             CIPParameterSet manager = new CIPParameterSet(connector.HostParameterSet as IParameterSet2);
@@ -66,7 +66,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.LocalAdapter
                 tempConnection.ConnectionNumber = connection.ReadNumber<ushort>("ConnectionNumber");
                 tempConnection.OtSize = connection.ReadNumber<uint>("OTSize");
                 tempConnection.ToSize = connection.ReadNumber<uint>("TOSize");
-                tempConnection.TargetConfigSize = connection.ReadNumber<uint>("TargetConfigSize");
+                tempConnection.TargetConfigSize = (uint)(connection.ReadNumber<uint>("TargetConfigSize") - tempConnection.ProxyConfigSize);
             }
 
             tempConnection.ConnectionPath.SetEPath(c.Value, false);
