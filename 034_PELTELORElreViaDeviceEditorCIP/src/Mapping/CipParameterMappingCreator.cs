@@ -142,7 +142,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Mapping
                     // Counted from the original member, so padding bits count toward the assembly
                     // size.
                     consumedBits += paramForAnalysis.AssemblyBitSize;
-                    if (generateFillBytesPerParameter)
+                    if (CreateIoChannels && generateFillBytesPerParameter)
                     {
                         var newParameters = CreateFillBytes(connection, paramForAnalysis, lLastChannelId);
                         lLastChannelId += newParameters;
