@@ -176,7 +176,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
         /// </summary>
         private void _cBModuleSelection_VisibleChanged(object sender, EventArgs e)
         {
-            if (!_cBModuleSelection.Visible)
+            if (!_cBModuleSelection.Visible && _tableLayoutPanel.Visible)
             {
                 _tableLayoutPanel.Controls.Remove(_lbModuleSelection);
                 _tableLayoutPanel.Controls.Remove(_cBModuleSelection);
