@@ -140,7 +140,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 			IConnector connector = ConnectorEditorFrame.GetConnector(ConnectorId, false);
 
 			// Adress- und BOOTPTrafficCtrl erzeugen und einhängen, z.B. EtherNet/IP Scanner=101, DeviceNet Scanner=49
-			if (_bootpctrl == null)
+			if (_bootpctrl == null && connector != null)
 			{
 				Ctrl.ControlGroupBase bootp = null;
 				IDeviceObject o = connector.GetDeviceObject();
@@ -169,7 +169,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 				}
 			}
 
-			if (_addressctrl == null)
+			if (_addressctrl == null && connector != null)
 			{
 				Ctrl.ControlGroupBase addressctrl = null;
 				if (connector.ModuleType == ModuleTypeEtherNetIPScanner)
