@@ -651,7 +651,7 @@ namespace _3S.ElreVia.DeviceEditorCIP
 
                 for (int i = 0; i < tokens.Length; i++)
                 {
-                    if (!IecParser.CheckRange(_itemholder.Minimum, _itemholder.Maximum, _itemholder.Value, _itemholder.Datatype))
+                    if (!IecParser.CheckRange(_itemholder.Minimum, _itemholder.Maximum, tokens[i], _itemholder.Datatype))
                     {
                         errorProvider1.SetError(_tbValue, Strings.ValueOutsideLimits);
                         ok = true;
@@ -912,8 +912,10 @@ namespace _3S.ElreVia.DeviceEditorCIP
             switch (e.KeyCode)
             {
                 case Keys.Enter:
-                    this.DialogResult = DialogResult.OK;
-                    this.Close();
+                    if (_btOK.Enabled)
+                    {
+                        _btOK_Click(_btOK, EventArgs.Empty);
+                    }
                     break;
                 case Keys.Escape:
                     this.DialogResult = DialogResult.Cancel;
