@@ -92,9 +92,11 @@ namespace PELTELOR.ElreVia.Ethercat
       uint next_index = 0;
       bool done = false;
       // Loops until a reply sets done; a reply with no error or result tag repeats the request
-      // with the same or an updated index.
+      // with an updated index. A reply that gives no new index ends the loop, as asking again
+      // would read the same adapters.
       while (!done)
       {
+        uint requested_index = next_index;
         ITaggedServiceWriter request = dev.CreateService((ushort)CommandGroup.EtherCAT, (ushort)EtcCommands.SRV_ETC_GETSOCKADAPTERINFO);
         request.AddDataTag(TAG_ETC_SOCKADAPTER_NEXT_INDEX, ContentAlignment.Align40).Write(next_index);
         IServiceReader reader = dev.ExecuteService(request);
@@ -105,6 +107,8 @@ namespace PELTELOR.ElreVia.Ethercat
             ReadDataTag(alSysSocket, ref next_index, ref done, reader, tag);
           }
         }
+        if (next_index == requested_index)
+          done = true;
       }
     }
 
