@@ -258,9 +258,9 @@ namespace PELTELOR.ElreVia.Ethercat
 				catch { }
 				lRet |= val;
 			}
-			// The sign test shifts an int, so it is only meaningful for bit sizes up to 32. For 8
+			// The sign test shifts a long; at 64 bits the value already carries its sign. For 8
 			// bits, 0xFF has bit 7 set and becomes -1.
-			if (bIsSigned && ((lRet & (1 << (iBitSize - 1))) != 0))
+			if (bIsSigned && iBitSize < 64 && ((lRet & (1L << (iBitSize - 1))) != 0))
 			{
 				// Sign-extends by setting every bit above iBitSize. For example, with 16 bits,
 				// 0x8000 becomes -32768.
