@@ -40,7 +40,7 @@ namespace Deployment.Search.Setup.Internal.SearchEvaluator
             }
             // else we assume the user entered the search-string manually (e.g., "6.3 SP1")
             return _dbContext.Setups.Where(setup =>
-                EF.Functions.Like(searchCriteria.Generation, setup.Generation));
+                EF.Functions.Like(setup.Generation, searchCriteria.Generation));
         }
     }
 }
