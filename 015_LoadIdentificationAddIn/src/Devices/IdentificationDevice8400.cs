@@ -1447,7 +1447,6 @@ namespace LoadIdentificationAddIn.Devices
             end = DateTime.Now;
             // The difference of the two timestamps gives the elapsed seconds. After more than 10
             // seconds a warning is shown, the scope is told to stop and the wait ends.
-            int mindiff = end.Minute - _start.Minute;	//Die Zeitdifferenz gibt an, ob das Scopeende schon stimmen kann oder ob es erst knapp nach Beginn des neuen Zählers ist
             int returnSecDiff = (int)(end - _start).TotalSeconds;	//Sekundendifferenz
             if (returnSecDiff > 10)
             {

@@ -1294,7 +1294,6 @@ namespace LoadIdentificationAddIn.Devices
 
             Tracer.EnterMethod();
 
-            int minDiff;
             int secDiff;
 
             DateTime timestamp = DateTime.Now;
@@ -1331,7 +1330,6 @@ namespace LoadIdentificationAddIn.Devices
 
                 // Timestamp aktualisieren. Geht nicht mit Timestamp.SecondOfDay, weil der zurücksetzt.
                 currentTime = DateTime.Now;
-                minDiff = currentTime.Minute - timestamp.Minute;
                 secDiff = (int)(currentTime - timestamp).TotalSeconds;
 
 
