@@ -459,18 +459,8 @@ namespace LoadIdentificationAddIn.GUI
 				ZedGraphPaneCurrent.CurveList.Remove(CurvesCurrentSpectral[i]);
 
 
-				// adde skalierte x-Achsierte
-				double[] FreqDomainFrequencyAdapt = new double[curveData.FreqDomainFrequency.Length];
-				for (int j = 0; j < curveData.FreqDomainFrequency.Length; j++)
-				{
-					if (SA_inHz.Checked == true)
-						FreqDomainFrequencyAdapt[j] = curveData.FreqDomainFrequency[j];
-					else
-						FreqDomainFrequencyAdapt[j] = curveData.FreqDomainFrequency[j] / curveData.BaseFrequency;
-				}
-				
-				// plot spectra
-				CurvesCurrentSpectral[i] = ZedGraphPaneCurrent.AddCurve(Properties.Resources.Motorstrom + (i + 1).ToString(), FreqDomainFrequencyAdapt, curveData.FreqDomainAmplitude, ChartColours[i%10]);
+				// plot spectra with the rescaled x axis
+				CurvesCurrentSpectral[i] = ZedGraphPaneCurrent.AddCurve(Properties.Resources.Motorstrom + (i + 1).ToString(), SpectralXAxis(curveData), curveData.FreqDomainAmplitude, ChartColours[i%10]);
                 // AddCurve creates a fresh symbol, so the size reduction is applied anew each time
                 // and does not compound.
                 CurvesCurrentSpectral[i].Symbol.Size = CurvesCurrentSpectral[i].Symbol.Size / 10;

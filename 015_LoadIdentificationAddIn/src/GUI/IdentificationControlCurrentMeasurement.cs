@@ -684,7 +684,8 @@ namespace LoadIdentificationAddIn.GUI
         }
 
         /// <summary>
-        /// Frequency axis of a slot in Hz or in multiples of its base frequency
+        /// Frequency axis of a slot in Hz or in multiples of its base frequency. For example, 150 Hz
+        /// with a 50 Hz base is plotted at 3.
         /// </summary>
         private double[] SpectralXAxis(AnalysisResultCurrent data)
         {
@@ -718,25 +719,9 @@ namespace LoadIdentificationAddIn.GUI
             //Entferne alte Kurve, falls vorhanden
             myPaneFreq.CurveList.Remove(CurvesCurrentSpectral[CurvesCurrentSpectralCounter]);
 
-            //Frequenzachse in Ordnung bringen - Hz bzw. vielfache von Ausgangsfrequenz
-            double[] xAxisFreq = new double[data.FreqDomainFrequency.Length];
-            for (int i = 0; i < data.FreqDomainFrequency.Length; i++)
-            {
-                // The x axis is in Hz or in multiples of the base frequency. For example, 150 Hz
-                // with a 50 Hz base is plotted at 3.
-                if (this.SA_inHz.Checked)
-                {
-                    xAxisFreq[i] = data.FreqDomainFrequency[i];
-                }
-                else
-                {
-                    xAxisFreq[i] = data.FreqDomainFrequency[i] / data.BaseFrequency;
-                }
-            }
-
             //Neue Kurve ansprechen
             //Frequenzsignal -> graph
-            CurvesCurrentSpectral[CurvesCurrentSpectralCounter] = myPaneFreq.AddCurve(Properties.Resources.Motorstrom + (CurvesCurrentSpectralCounter + 1).ToString(), xAxisFreq, data.FreqDomainAmplitude, this.ChartColours[CurvesCurrentSpectralCounter % 10]);
+            CurvesCurrentSpectral[CurvesCurrentSpectralCounter] = myPaneFreq.AddCurve(Properties.Resources.Motorstrom + (CurvesCurrentSpectralCounter + 1).ToString(), SpectralXAxis(data), data.FreqDomainAmplitude, this.ChartColours[CurvesCurrentSpectralCounter % 10]);
             CurvesCurrentSpectral[CurvesCurrentSpectralCounter].Symbol.Size /= 10;
             //schicke Data nach unten für Export
             CurvesCurrentData[CurvesCurrentSpectralCounter] = data;
@@ -773,24 +758,8 @@ namespace LoadIdentificationAddIn.GUI
                 {
                     // The x values are recomputed on every show, so a re-shown curve follows the
                     // current Hz/order setting.
-                    double[] xAxisFreq = new double[myData[position].FreqDomainFrequency.Length];
-
-
                     double[] yAxisCurrent = myData[position].FreqDomainAmplitude;
-                    //Frequenzachse in Ordnung bringen - Hz bzw. vielfache von Ausgangsfrequenz
-                    for (int i = 0; i < myData[position].FreqDomainFrequency.Length; i++)
-                    {
-                        if (this.SA_inHz.Checked)
-                        {
-                            xAxisFreq[i] = myData[position].FreqDomainFrequency[i];
-                        }
-                        else
-                        {
-                            xAxisFreq[i] = myData[position].FreqDomainFrequency[i] / myData[position].BaseFrequency;
-                        }
-                    }
-
-                    CurvesCurrentSpectral[position] = myPaneFreq.AddCurve(Resources.Motorstrom + (position + 1).ToString(), xAxisFreq, yAxisCurrent, ChartColours[position % 10]);
+                    CurvesCurrentSpectral[position] = myPaneFreq.AddCurve(Resources.Motorstrom + (position + 1).ToString(), SpectralXAxis(myData[position]), yAxisCurrent, ChartColours[position % 10]);
                     //Bei jeder Iteration muss es neu gesetzt werden (?) sonst Error
                     CurvesCurrentSpectral[position].Symbol.Size /= 10;
                     //X-Achse, Skalierung und Zeichenbereich neu setzen.
