@@ -1047,17 +1047,7 @@ namespace CommissioningSequence.Steps
 
 
 
-                // The stop command is repeated until the axis stands still, but for no longer than
-                // 5 s. Disabling the inverter follows only after that.
-                timeOutCancel = DateTime.Now.AddSeconds(5.0);
-                do
-                {
-                    Write(IndexId2921Sub2, 0);                            // Stop profile
-                    System.Threading.Thread.Sleep(Convert.ToInt32(100.0));   // Not 200.0, in order to save time.
-                } while (!Is_Stopped(5.0) & DateTime.Now < timeOutCancel);
-
-
-                DisableInverter();
+                StopProfileAndDisableInverter();
                 // These checks overwrite each other, so cancellation takes precedence over
                 // timeout, and timeout over device warning.
                 if (deviceWarning)
@@ -1089,12 +1079,7 @@ namespace CommissioningSequence.Steps
                     datenVorhanden = false;
                 }
 
-                //Re-write below parameters which may have been modified in this method.
-                Write(ipLimit.ResultObject.ParameterValue);
-                Write(mbLimit.ResultObject.ParameterValue);
-                Write(IndexId2604Sub0, 3);
-                Write(sysDecel.ResultObject.ParameterValue);
-                Write(sdoLimiter.ResultObject.ParameterValue);
+                RewriteSurveillanceParameters(mbLimit, ipLimit, sysDecel, sdoLimiter);
                 //End of measurements recording.
 
                 plausible = false;
@@ -1135,18 +1120,8 @@ namespace CommissioningSequence.Steps
                 {
                     if (driveTouched)
                     {
-                        var stopTimeout = DateTime.Now.AddSeconds(5.0);
-                        do
-                        {
-                            Write(IndexId2921Sub2, 0);                            // Stop profile
-                            System.Threading.Thread.Sleep(100);
-                        } while (!Is_Stopped(5.0) & DateTime.Now < stopTimeout);
-                        DisableInverter();
-                        Write(ipLimit.ResultObject.ParameterValue);
-                        Write(mbLimit.ResultObject.ParameterValue);
-                        Write(IndexId2604Sub0, 3);
-                        Write(sysDecel.ResultObject.ParameterValue);
-                        Write(sdoLimiter.ResultObject.ParameterValue);
+                        StopProfileAndDisableInverter();
+                        RewriteSurveillanceParameters(mbLimit, ipLimit, sysDecel, sdoLimiter);
                     }
                     if (limitsChanged)
                     {
@@ -1162,6 +1137,34 @@ namespace CommissioningSequence.Steps
             {
                 progress?.Report(new StateAndProgress(Status.NotRunning, RotationDirection.NotInitialized));
             }
+        }
+
+        /// <summary>
+        /// The stop command is repeated until the axis stands still, but for no longer than 5 s.
+        /// Disabling the inverter follows only after that.
+        /// </summary>
+        private void StopProfileAndDisableInverter()
+        {
+            var timeOutCancel = DateTime.Now.AddSeconds(5.0);
+            do
+            {
+                Write(IndexId2921Sub2, 0);                            // Stop profile
+                System.Threading.Thread.Sleep(Convert.ToInt32(100.0));   // Not 200.0, in order to save time.
+            } while (!Is_Stopped(5.0) & DateTime.Now < timeOutCancel);
+
+            DisableInverter();
+        }
+
+        /// <summary>
+        /// Re-writes the parameters which the measurement may have modified.
+        /// </summary>
+        private void RewriteSurveillanceParameters(IResult<IParameterResult> mbLimit, IResult<IParameterResult> ipLimit, IResult<IParameterResult> sysDecel, IResult<IParameterResult> sdoLimiter)
+        {
+            Write(ipLimit.ResultObject.ParameterValue);
+            Write(mbLimit.ResultObject.ParameterValue);
+            Write(IndexId2604Sub0, 3);
+            Write(sysDecel.ResultObject.ParameterValue);
+            Write(sdoLimiter.ResultObject.ParameterValue);
         }
 
         private void CalculateLoadSideInertia()

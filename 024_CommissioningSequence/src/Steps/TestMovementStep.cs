@@ -418,17 +418,7 @@ namespace CommissioningSequence.Steps
                 }
 
                 // decelerate
-                DisableInverter();
-
-                Write(IndexId2921Sub1, 0); // Testbewegungssteuerung (0: nicht aktiv, 1: aktiv)
-
-                // Status source and control source are restored in the reverse order of their
-                // setup.
-                var resValLimS1 = res1.ResultObject.ParameterValue;
-                Write(resValLimS1);
-
-                var resValLimS0 = res0.ResultObject.ParameterValue;
-                Write(resValLimS0);
+                StopMovementAndRestoreSources(res0, res1);
 
                 // Cancellation takes priority over a hardware error, and the remaining cause, a
                 // timeout, is reported as InternalFault.
@@ -469,10 +459,7 @@ namespace CommissioningSequence.Steps
                 {
                     try
                     {
-                        DisableInverter();
-                        Write(IndexId2921Sub1, 0); // Testbewegungssteuerung (0: nicht aktiv, 1: aktiv)
-                        Write(res1.ResultObject.ParameterValue);
-                        Write(res0.ResultObject.ParameterValue);
+                        StopMovementAndRestoreSources(res0, res1);
                         if (valuesChanged)
                         {
                             RestoreLimits();
@@ -488,6 +475,20 @@ namespace CommissioningSequence.Steps
             {
                 progress?.Report(new StateAndProgress(Status.NotRunning, RotationDirection.NotInitialized, i));
             }
+        }
+
+        /// <summary>
+        /// Disables the inverter and ends the test movement control. Status source and control
+        /// source are restored in the reverse order of their setup.
+        /// </summary>
+        private void StopMovementAndRestoreSources(IResult<IParameterResult> res0, IResult<IParameterResult> res1)
+        {
+            DisableInverter();
+
+            Write(IndexId2921Sub1, 0); // Testbewegungssteuerung (0: nicht aktiv, 1: aktiv)
+
+            Write(res1.ResultObject.ParameterValue);
+            Write(res0.ResultObject.ParameterValue);
         }
 
         /// <summary>
