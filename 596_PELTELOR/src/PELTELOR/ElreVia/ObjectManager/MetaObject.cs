@@ -359,6 +359,7 @@ namespace PELTELOR.ElreVia.ObjectManager
                 }
 
                 _properties.Remove(propertyGuid);
+                PropertyTypeGuids = GetPropertyTypeGuids(_properties);
 
                 projectRW.RaiseObjectPropertyModified(ProjectHandle, ObjectGuid, oldProperty, null);
             }
