@@ -79,7 +79,9 @@ namespace PELTELOR.ElreVia.ObjectManager
 		public void Remove(Guid objectGuid)
 		{
 			_dict.Remove(objectGuid);
-			_lazyLoading.Remove(objectGuid);
+			for (var i = _lazyLoading.Count - 1; i >= 0; i--)
+				if (_lazyLoading[i] == objectGuid)
+					_lazyLoading.RemoveAt(i);
 			_allObjectGuids = null;
 		}
 
