@@ -2237,6 +2237,8 @@ namespace PELTELOR.ElreVia.ObjectManager
 			catch
 			{
 				raiseEvents = true;
+				proj.Close();
+				_projects.Remove(proj.Handle);
 				throw;
 			}
 			finally
@@ -2298,6 +2300,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 			catch
 			{
 				proj.Close();
+				_projects.Remove(proj.Handle);
 				throw;
 			}
 
