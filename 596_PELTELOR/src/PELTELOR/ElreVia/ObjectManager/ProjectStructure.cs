@@ -137,7 +137,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 		{
 			using (SaveCritical.Xaction())
 			{
-				return AddMultipleObjects(roots, additionHandler, true, ActionContext.Unspecified);
+				return AddMultipleObjects(roots, additionHandler, setPastedObject, ActionContext.Unspecified);
 			}
 		}
 
