@@ -176,7 +176,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 						else
 							resultObjectGuid = APEnvironment.ObjectMgr.AddObject(SV.ProjectHandle, dummyParentInfo, objectGuid, obj, stName, nIndex, pastedObject);
 
-						ISVNode svNode = SV.GetOrCreateNode(objectGuid);
+						ISVNode svNode = SV.GetOrCreateNode(resultObjectGuid);
 						Debug.Assert(svNode != null);
 						SV.SetSVFoldersPropertyGuid(undoMgr, svNode, _objectGuid);
 					}
@@ -206,7 +206,7 @@ namespace PELTELOR.ElreVia.ObjectManager
 							else
 								resultObjectGuid = APEnvironment.ObjectMgr.AddObject(SV.ProjectHandle, dummyParentInfo, objectGuid, obj, stName, nIndex, pastedObject);
 
-							ISVNode svNode2 = SV.GetOrCreateNode(objectGuid);
+							ISVNode svNode2 = SV.GetOrCreateNode(resultObjectGuid);
 							Debug.Assert(svNode2 != null);
 							SV.SetSVFoldersPropertyGuid(undoMgr, svNode2, _objectGuid);
 						}
