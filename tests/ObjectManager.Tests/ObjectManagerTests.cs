@@ -86,6 +86,19 @@ namespace ObjectManager.Tests
       }
 
       [Fact]
+      public void AnEditMakesTheProjectDirtyUntilItsSavePoint()
+      {
+         int nHandle = CreateProject();
+         IUndoManager undo = ObjectMgr.GetUndoManager(nHandle);
+
+         ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), new TestObject(), "Pump", -1);
+
+         Assert.True(undo.Dirty);
+         undo.SetSavePoint();
+         Assert.False(undo.Dirty);
+      }
+
+      [Fact]
       public void AnObjectCannotBeAddedUnderAParentThatDoesNotExist()
       {
          int nHandle = CreateProject();

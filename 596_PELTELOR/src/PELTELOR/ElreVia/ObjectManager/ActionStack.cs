@@ -29,6 +29,11 @@ namespace PELTELOR.ElreVia.ObjectManager
 
         public bool In { get; protected set; }
 
+        public void ResetIn()
+        {
+            this.In = false;
+        }
+
         /// <summary>
         /// Stack enumerates from the top, so FirstOrDefault is the next action and GetActions lists
         /// the newest first.
@@ -130,11 +135,6 @@ namespace PELTELOR.ElreVia.ObjectManager
         /// Top of the stack, or null when empty.
         /// </summary>
         public IUndoableAction LastAction => Actions.FirstOrDefault();
-
-        public void ResetIn()
-        {
-            this.In = false;
-        }
 
         protected override string OperationName => "undo";
 

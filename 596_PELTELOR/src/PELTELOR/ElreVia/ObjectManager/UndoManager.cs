@@ -76,7 +76,7 @@ namespace PELTELOR.ElreVia.ObjectManager
         public object Redo()
         {
             this.CheckBalanced();
-            return _redoActionStack.Do(_undoActionStack, _undoActionStack.ResetIn);
+            return _redoActionStack.Do(_undoActionStack, _redoActionStack.ResetIn);
         }
 
         private void CheckBalanced()
@@ -214,7 +214,7 @@ namespace PELTELOR.ElreVia.ObjectManager
         /// Compares by reference with the current top entry. A merge into the top entry leaves the
         /// reference unchanged.
         /// </summary>
-        public bool Dirty => this._savePoint == this._undoActionStack.LastAction;
+        public bool Dirty => this._savePoint != this._undoActionStack.LastAction;
 
 
         private void InternalAddAction(IUndoableAction action)
