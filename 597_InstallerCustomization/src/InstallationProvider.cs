@@ -318,7 +318,7 @@ public class InstallationProvider : PELTELOR.ELREVIA.Installer.Customization.IIn
                         if (process is null) return false;
 
                         await process.WaitForExitAsync().ConfigureAwait(false);
-                        _ = process.ExitCode;
+                        if (process.ExitCode != 0 && process.ExitCode != 3010 && process.ExitCode != 1641) return false;
                     }
                     catch (System.ComponentModel.Win32Exception ex) when (ex.NativeErrorCode == 1223)
                     {
