@@ -83,8 +83,10 @@ public static class ProductIdParser
         if (m.Success)
         {
             var groups = m.Groups;
-            // The generation is built from group 2 followed by group 6.
-            Version.TryParse(groups[2].Value + "." + groups[6].Value, out var generation);
+            // The generation is taken from group 2 with revision 0, like every other key; the
+            // version is built from group 6.
+            Version.TryParse(groups[2].Value, out var generation);
+            if (generation != null) generation = new Version(generation.Major, generation.Minor, Math.Max(generation.Build, 0), 0);
             Version.TryParse("0.0.0." + groups[6].Value, out var versionPatch);
 
             var bit = groups[3].Value.Contains("64") ? 64 : 32;
@@ -103,8 +105,8 @@ public static class ProductIdParser
 
             int.TryParse(groups[2].Value, out var major);
             int.TryParse(groups[3].Value, out var minor);
-            // Group 6 does not exist in this pattern, so the revision is always 0.
-            int.TryParse(groups[6].Value, out var revision);
+            // The revision is taken from the third number.
+            int.TryParse(groups[4].Value, out var revision);
 
             var id = new ProductKey();
             // Only two parts are taken; for example, "Foo 3.5.2" gives generation 3.5 with 32

@@ -18,5 +18,15 @@ namespace Setup.Tests
             Assert.Equal(new Version(345, 0, 0, 0), id.Version);
             Assert.True(id.IsModular);
         }
+
+        [Fact]
+        public void ARegistryProductIdHasTheKeyOfItsGeneration()
+        {
+            var installations = Customization.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InstallerCustomization.dll")).Installations;
+
+            var id = installations.Parse("PLC Designer 3.16.2 (32 bit) 3.5.17 Build: 345");
+
+            Assert.True(id.Equals(installations.GetProductKey("PLC Designer", "3.16.2", 32)));
+        }
     }
 }
