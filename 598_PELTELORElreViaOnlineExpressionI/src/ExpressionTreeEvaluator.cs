@@ -43,8 +43,9 @@ namespace PELTELOR.ElreVia.OnlineExpressionInterpreter
         static ExpressionTreeEvaluator()
         {
             s_htNaNChecks = new Dictionary<Operator, INaNCheck>();
-            // Only DIVDINT gets a NaN check. A division registered under another operator code is
-            // written out but never flagged by IsResultNaN.
+            // Only DIVINT and DIVDINT get a NaN check. A division registered under another operator
+            // code is written out but never flagged by IsResultNaN.
+            s_htNaNChecks.Add(Operator.DIVINT, DivistionByZeroCheck.Instance);
             s_htNaNChecks.Add(Operator.DIVDINT, DivistionByZeroCheck.Instance);
 
             _htInfixBinaryOperators = new Dictionary<Operator, string>();
@@ -314,10 +315,10 @@ namespace PELTELOR.ElreVia.OnlineExpressionInterpreter
                             dtValue.Second);
                         break;
                     case TypeClass.T_TOD:
-                        // The milliseconds are not padded either. For example, 10:05:03.007
-                        // becomes "TOD#10:5:3.7".
+                        // The milliseconds are padded to three digits. For example, 10:05:03.007
+                        // becomes "TOD#10:5:3.007".
                         stValue = string.Format(
-                            "TOD#{0}:{1}:{2}.{3}",
+                            "TOD#{0}:{1}:{2}.{3:000}",
                             dtValue.Hour,
                             dtValue.Minute,
                             dtValue.Second,
