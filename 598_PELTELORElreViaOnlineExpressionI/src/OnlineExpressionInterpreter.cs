@@ -305,8 +305,8 @@ namespace PELTELOR.ElreVia.OnlineExpressionInterpreter
         }
 
         /// <summary>
-        /// An empty or null text returns null with ex null. Typing is attempted even when parsing
-        /// reported an error in ex.
+        /// An empty or null text returns null with ex null. Typing is skipped and null is returned
+        /// when parsing reported an error in ex.
         /// </summary>
         internal static IExpression TypifyExpression(string stExpression, IExpressionTypifier2 typifier, out OnlineExpressionException ex)
         {
@@ -315,6 +315,10 @@ namespace PELTELOR.ElreVia.OnlineExpressionInterpreter
             if (!String.IsNullOrEmpty(stExpression))
             {
                 expression = OnlineExpressionInterpreter.ParseExpression(stExpression, out ex);
+                if (null != ex)
+                {
+                    return null;
+                }
                 
                 // IExpressionTypifier4 is preferred so the string helper calls get their result
                 // types from StandardLibStringFunctionTypeProvider.
