@@ -107,6 +107,7 @@ namespace Lanrovel.OpcUaClient.ControllerEngineeringInterface
                                             out var devNr))
                                         UnderlayingdeviceAddress = devNr;
                                 }
+                                Valid = true;
                                 break;
                             }
                             // Reached when the second segment is not "ECAT": valid, but not
