@@ -999,7 +999,10 @@ namespace Lanrovel.OpcUaClient.ControllerEngineeringInterface
                             {
                                 lock (MonitoredItemSessionManagement)
                                 {
-                                    RemoveNodesAndUnsubscribe(connectionId, MonitoredItemSessionManagement[connectionId].Keys.ToArray());
+                                    if (MonitoredItemSessionManagement.ContainsKey(connectionId))
+                                    {
+                                        RemoveNodesAndUnsubscribe(connectionId, MonitoredItemSessionManagement[connectionId].Keys.ToArray());
+                                    }
                                 }
                             }
                             else
@@ -1622,6 +1625,8 @@ namespace Lanrovel.OpcUaClient.ControllerEngineeringInterface
                     if (readChunkBuffer.Length != cReadByte)
                     {
                         Logger?.ErrorFormat($"'Read' returned only {readChunkBuffer.Length} of {cReadByte} bytes.");
+                        fileStateHelper.Close();
+                        return null;
                     }
 
                     readChunkBuffer.CopyTo(readBuffer, (int)offset);
@@ -1739,19 +1744,19 @@ namespace Lanrovel.OpcUaClient.ControllerEngineeringInterface
                     return false;
                 }
 
-                // Open file
-                var resultWrite = fileState.Open(FileStateMode.Write | FileStateMode.Erase);
-                if (Opc.Ua.StatusCode.IsBad(resultWrite))
-                {
-                    Logger?.ErrorFormat($"'Open' file state status code is: {resultWrite}");
-                    return false;
-                }
-
                 var streamLength = (ulong)content.Length;
                 var streamPostion = 0ul;
                 if (streamLength == 0)
                 {
                     Logger?.ErrorFormat($"The file can not be written because has the size 0.");
+                    return false;
+                }
+
+                // Open file
+                var resultWrite = fileState.Open(FileStateMode.Write | FileStateMode.Erase);
+                if (Opc.Ua.StatusCode.IsBad(resultWrite))
+                {
+                    Logger?.ErrorFormat($"'Open' file state status code is: {resultWrite}");
                     return false;
                 }
 
@@ -1907,6 +1912,7 @@ namespace Lanrovel.OpcUaClient.ControllerEngineeringInterface
                 else
                 {
                     Logger?.InfoFormat($"Error adding node - #: {addPariResult.ClientHandle}");
+                    serverHandlesWithValue.Add(new ReadResult((uint)addPariResult.ClientHandle, StatusCodes.Bad, true));
                 }
             }
 
@@ -1915,7 +1921,7 @@ namespace Lanrovel.OpcUaClient.ControllerEngineeringInterface
             if (!nodesToRead.Any())
             {
                 results = new List<DataValueEx>();
-                for (var i = 0; i < result.Count; i++)
+                for (var i = 0; i < nodesToRead.Count; i++)
                 {
                     results.Add(new DataValueEx { StatusCode = StatusCodes.Bad });
                 }
@@ -2043,12 +2049,14 @@ namespace Lanrovel.OpcUaClient.ControllerEngineeringInterface
                 var connectionMonitoredItemsDictionary = MonitoredItemSessionManagement[connectionId];
 
                 var monitoredItemStatusCodes = new List<StatusCode>();
+                var writtenHandles = new List<uint>();
 
                 foreach (var serverHandle in serverHandlesWithValue)
                 {
                     if (connectionMonitoredItemsDictionary.ContainsKey(serverHandle.Key))
                     {
                         monitoredItemStatusCodes.Add(connectionMonitoredItemsDictionary[serverHandle.Key].Write(new Opc.Ua.DataValue { Value = serverHandle.Value }));
+                        writtenHandles.Add(serverHandle.Key);
 
                         if (serverHandle.Value is byte[])
                         {
@@ -2067,8 +2075,8 @@ namespace Lanrovel.OpcUaClient.ControllerEngineeringInterface
 
                 foreach (var code in monitoredItemStatusCodes)
                 {
-                    Logger?.InfoFormat($"Write node: {serverHandlesWithValue.Keys.ToList()[_index]} - {code}");
-                    var writeResult = new WriteResult(serverHandlesWithValue.Keys.ToList()[_index], Opc.Ua.StatusCode.IsGood(code), Opc.Ua.StatusCode.IsBad(code));
+                    Logger?.InfoFormat($"Write node: {writtenHandles[_index]} - {code}");
+                    var writeResult = new WriteResult(writtenHandles[_index], Opc.Ua.StatusCode.IsGood(code), Opc.Ua.StatusCode.IsBad(code));
                     writeResultList.Add(writeResult);
                     _index++;
                 }
