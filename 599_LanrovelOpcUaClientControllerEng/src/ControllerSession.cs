@@ -111,6 +111,11 @@ namespace Lanrovel.OpcUaClient.ControllerEngineeringInterface
                         this.Error = this.GetError(se);
                         this.Connected = false;
                     }
+                    else
+                    {
+                        this.Error = this.GetError(new ServiceResultException(StatusCodes.BadUnexpectedError, exc.Message, exc));
+                        this.Connected = false;
+                    }
                 }
 
                 if (this.Error != null && this.Session != null && this.retrySessionConnect)
@@ -119,6 +124,7 @@ namespace Lanrovel.OpcUaClient.ControllerEngineeringInterface
                     {
                         this.Error = null;
                         this.Session.Connect(false, true);
+                        this.KeepAliveState = true;
                         this.Session.KeepAliveInterval = 2500;
                         this.Session.KeepAlive += this.Session_KeepAlive;
                         if (this.Logger != null)
@@ -137,6 +143,11 @@ namespace Lanrovel.OpcUaClient.ControllerEngineeringInterface
                         if (se != null)
                         {
                             this.Error = this.GetError(se);
+                            this.Connected = false;
+                        }
+                        else
+                        {
+                            this.Error = this.GetError(new ServiceResultException(StatusCodes.BadUnexpectedError, exc.Message, exc));
                             this.Connected = false;
                         }
                     }
