@@ -274,17 +274,17 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
 
 		public UInt64 ToUInt16()
 		{
-			return System.Convert.ToUInt16(_number);
+			return System.BitConverter.ToUInt16(_number, 0);
 		}
 
 		public UInt64 ToUInt32()
 		{
-			return System.Convert.ToUInt32(_number);
+			return System.BitConverter.ToUInt32(_number, 0);
 		}
 
 		public UInt64 ToUInt64()
 		{
-			return System.Convert.ToUInt64(_number);
+			return System.BitConverter.ToUInt64(_number, 0);
 		}
 
 		/// <summary>
