@@ -336,11 +336,11 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
         }
 
         /// <summary>
-        /// The tolerance is ignored, so this is exact equality.
+        /// Values that differ by no more than the tolerance count as equal.
         /// </summary>
         public bool IsEqualTo(INumber a, INumber tolerance)
         {
-            return IsEqualTo(a);
+            return IsEqualTo(a) || Math.Abs(_number - a.ToDouble()) <= tolerance.ToDouble();
         }
 
         public bool IsEqualTo(float a)
