@@ -562,7 +562,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
         /// <summary>
         /// The minimum relative error to x86-numbers
         /// </summary>
-        private const double MinRelError = -4.7683712978141557E-07;
+        private const double MinRelError = 4.7683712978141557E-07;
 
         /// <summary>Determines whether the specified numbers nearly equals.</summary>
         /// <param name="a">a.</param>
@@ -586,7 +586,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                 return num1 < MinRelError;
             }
 
-            return num1 / (Math.Abs(a) + Math.Abs(b)) < 1.401298464324817E-45;
+            return num1 / (Math.Abs(a) + Math.Abs(b)) < MinRelError;
         }
 
         /// <summary>Determines whether the specified numbers nearly equals.</summary>
@@ -610,7 +610,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                 return num1 < MinRelError;
             }
 
-            return num1 / (Math.Abs(a) + Math.Abs(b)) < float.Epsilon;
+            return num1 / (Math.Abs(a) + Math.Abs(b)) < MinRelError;
         }
 
         /// <summary>Determines whether the specified numbers nearly equals.</summary>
@@ -634,7 +634,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                 return num1 < MinRelError;
             }
 
-            return num1 / (Math.Abs(a) + Math.Abs(b)) < float.Epsilon;
+            return num1 / (Math.Abs(a) + Math.Abs(b)) < MinRelError;
         }
 
         /// <summary>Determines whether the specified numbers nearly equals.</summary>
@@ -658,7 +658,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                 return num1 < MinRelError;
             }
 
-            return num1 / (Math.Abs(a) + Math.Abs(b)) < float.Epsilon;
+            return num1 / (Math.Abs(a) + Math.Abs(b)) < MinRelError;
         }
 
         #endregion Compare
