@@ -270,9 +270,9 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
             {
                 throw new ArgumentNullException("tolerance");
             }
-            // Equal within tolerance means |a - this| <= tolerance. Computing a.Sub(this) uses the
-            // other operand's type, so for an unsigned operand a smaller a can throw.
-            return Math.Abs(a.Sub(this)).IsLessOrEqualThan(tolerance);
+            // Equal within tolerance means |a - this| <= tolerance. The difference is taken in the
+            // other operand's type, smaller from larger when that operand is unsigned.
+            return Math.Abs(!a.NumberSet.IsSigned && a.IsLessThan(this) ? Sub(a) : a.Sub(this)).IsLessOrEqualThan(tolerance);
         }
 
         public bool IsEqualTo(float a)
@@ -317,7 +317,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
             // True if this value is greater than either a + tolerance or a - tolerance. That is
             // the same as being greater than a - tolerance, e.g. 9 with a = 10 and tolerance = 2
             // gives true.
-            return IsGreaterThan(a.Add(tolerance)) || IsGreaterThan(a.Sub(tolerance));
+            return IsGreaterThan(a.Add(tolerance)) || SubBelowZero(a, tolerance) || IsGreaterThan(a.Sub(tolerance));
         }
 
         public bool IsGreaterThan(float a)
@@ -359,7 +359,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
             {
                 throw new ArgumentNullException("tolerance");
             }
-            return IsGreaterOrEqualThan(a.Add(tolerance)) || IsGreaterOrEqualThan(a.Sub(tolerance));
+            return IsGreaterOrEqualThan(a.Add(tolerance)) || SubBelowZero(a, tolerance) || IsGreaterOrEqualThan(a.Sub(tolerance));
         }
 
         public bool IsGreaterOrEqualThan(float a)
@@ -403,7 +403,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
             }
             // True if this value is below either bound, which is the same as being below a +
             // tolerance.
-            return IsLessThan(a.Add(tolerance)) || IsLessThan(a.Sub(tolerance));
+            return IsLessThan(a.Add(tolerance)) || (!SubBelowZero(a, tolerance) && IsLessThan(a.Sub(tolerance)));
         }
 
         public bool IsLessThan(float a)
@@ -445,7 +445,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
             {
                 throw new ArgumentNullException("tolerance");
             }
-            return IsLessOrEqualThan(a.Add(tolerance)) || IsLessOrEqualThan(a.Sub(tolerance));
+            return IsLessOrEqualThan(a.Add(tolerance)) || (!SubBelowZero(a, tolerance) && IsLessOrEqualThan(a.Sub(tolerance)));
         }
 
         public bool IsLessOrEqualThan(float a)
@@ -466,6 +466,12 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
         public bool IsLessOrEqualThan(Int64 a)
         {
             return (Int64)_number <= a;
+        }
+
+        private static bool SubBelowZero(INumber a, INumber tolerance)
+        {
+            // a - tolerance is negative and cannot be held by an unsigned operand.
+            return !a.NumberSet.IsSigned && a.IsLessThan(tolerance);
         }
 
         #endregion
