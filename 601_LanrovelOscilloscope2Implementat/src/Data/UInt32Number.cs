@@ -397,7 +397,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
       {
         throw new ArgumentNullException("tolerance");
       }
-      return IsLessThan(a.Add(tolerance)) || IsLessThan(a.Sub(tolerance));
+      return IsLessThan(a.Add(tolerance))
+        || ((a.NumberSet.IsSigned || a.IsGreaterOrEqualThan(tolerance)) && IsLessThan(a.Sub(tolerance)));
     }
 
     public bool IsLessThan(float a)
@@ -439,7 +440,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
       {
         throw new ArgumentNullException("tolerance");
       }
-      return IsLessOrEqualThan(a.Add(tolerance)) || IsLessOrEqualThan(a.Sub(tolerance));
+      return IsLessOrEqualThan(a.Add(tolerance))
+        || ((a.NumberSet.IsSigned || a.IsGreaterOrEqualThan(tolerance)) && IsLessOrEqualThan(a.Sub(tolerance)));
     }
 
     public bool IsLessOrEqualThan(float a)
