@@ -289,7 +289,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
             {
                 // The arithmetic methods of other number types use this flag to decide whether to
                 // read this number through ToInt64 or ToUInt64.
-                return true;
+                return false;
             }
         }
 
