@@ -89,7 +89,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
 
             // A wrong extension or a missing file throws. A file that cannot be parsed yields null
             // from Read(Stream) instead.
-            using(var stream = new FileStream(filePath, FileMode.Open))
+            using(var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 var result = Read(stream);
                 if (result != null)
@@ -518,9 +518,9 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
 
             // find for real task contexts
             var plcSignalSourceCollection = plcChannel.SignalSource.Parent as IPlcSignalSourceCollection;
-            // Unlike the first pass in LoadChannels, a missing Index is not defaulted to 0 here;
-            // int.Parse throws on the empty string.
-            var index = int.Parse(xmlTaskContext.GetAttribute(@"Index"), CultureInfo.InvariantCulture);
+            // As in the first pass in LoadChannels, a missing Index counts as task 0.
+            var indexValue = xmlTaskContext.GetAttribute(@"Index");
+            var index = string.IsNullOrEmpty(indexValue) ? 0 : int.Parse(indexValue, CultureInfo.InvariantCulture);
             if (plcSignalSourceCollection != null)
             {
                 // Tasks of the source's own PLC collection take priority. The tasks built from the
