@@ -236,7 +236,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
             }
 
             // The stream is closed in the finally block even when parsing throws.
-            var fileStream = new FileStream(filePath, FileMode.Open);
+            var fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             try
             {
                 var oscillogram = Read(fileStream);
@@ -1162,7 +1162,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
                 // copies, so every value appears 4 times. Integer division drops any remainder:
                 // 450 / 100 - 1 also gives 3. When a curve holds at least as many values as
                 // numberOfScans, the result is 0 and no copies are added.
-                var extrapolation = numberOfScans / curveData.Count - 1;
+                var extrapolation = curveData.Count == 0 ? 0 : numberOfScans / curveData.Count - 1;
                 for (var index = 0; index < curveData.Count; index++)
                 {
                     // The quality byte is taken at the same index as the value, so the quality
