@@ -117,5 +117,20 @@ namespace Oscilloscope.Tests
             source.ResetScaling();
             Assert.True(source.UpperLimit.IsEqualTo(1000));
         }
+
+        // Clearing the list drops every recording, also once only plain recordings are left.
+        [Fact]
+        public void AllOfThreeRecordingsAreCleared()
+        {
+            var list = factory.CreateOscillogramList();
+            for (var i = 0; i < 3; i++)
+            {
+                list.Add(factory.CreateOscillogram<IArchivedOscillogram>(i + ".los", factory.CreateChannelList(new IChannel[0])));
+            }
+
+            list.Clear();
+
+            Assert.Empty(list.Oscillograms);
+        }
     }
 }

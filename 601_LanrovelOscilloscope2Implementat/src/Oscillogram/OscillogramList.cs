@@ -163,7 +163,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
             {
                 // Two remaining entries are taken as one recording plus the merged view, which is
                 // dropped so a merged view exists only alongside two or more recordings.
-                IMergedOscillogram mergedOscillogram = Find<IMergedOscillogram>();
+                IMergedOscillogram mergedOscillogram = _oscillograms.OfType<IMergedOscillogram>().FirstOrDefault();
                 if (mergedOscillogram != null)
                 {
                     _oscillograms.Remove(mergedOscillogram);
