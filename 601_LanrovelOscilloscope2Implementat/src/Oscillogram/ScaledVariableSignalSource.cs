@@ -244,7 +244,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
         public void ResetScaling()
         {
             // Order matters: the defaults must be computed before LowerLimit and UpperLimit copy
-            // them. Unit is not reset here, unlike the other sources.
+            // them. Unit is reset to DefaultUnit, like the other sources.
             OriginalLowerLimit = NumberSet.MinValue;
             OriginalUpperLimit = NumberSet.MaxValue;
 
@@ -253,6 +253,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Oscillogram
 
             LowerLimit = DefaultLowerLimit;
             UpperLimit = DefaultUpperLimit;
+            Unit = DefaultUnit;
         }
 
         private INumber InternalScale(INumber unscaledNumber)
