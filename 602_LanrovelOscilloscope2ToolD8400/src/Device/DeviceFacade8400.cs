@@ -1235,6 +1235,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D8400.Device
                     // On communication failure the list is cleared, so callers get an empty list
                     // rather than stale ids.
                     _usedFunctionBlockIds?.Clear();
+                    _functionBlocksChecksum = null;
                     _toolBase.FrameAdapterFactory.CreateFrameEnvironmentAdapter().ShowQuietError(@"Searching used function blocks failed.", e);
                 }
 
