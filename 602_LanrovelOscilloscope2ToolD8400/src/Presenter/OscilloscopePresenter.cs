@@ -572,6 +572,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D8400.Presenter
             {
                 // this can happen when after canceling recording the oscilloscope has not enough time to fill the buffer
                 OscilloscopeView.ToolBase.FrameAdapterFactory.CreateFrameEnvironmentAdapter().ShowError(Resources.ErrorStartRecording);
+                SetReadOnlyMode(false);
                 OscilloscopeView.StatusView.Message = string.Empty;
             }
             finally
