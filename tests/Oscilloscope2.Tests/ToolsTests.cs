@@ -130,6 +130,18 @@ namespace Oscilloscope2.Tests
             Assert.Equal(25, readTrigger.Delay);
         }
 
+        // i750 status bit 0 is recording; bit 1 alone is a halted recording.
+        [Theory]
+        [InlineData(0x01L, true)]
+        [InlineData(0x02L, false)]
+        public void I750CountsTheRecordingBitAsRecording(long status, bool recording)
+        {
+            var device = new ScopeDevice();
+            var tool = device.Tool<Lanrovel.Oscilloscope2.Tool.i750.ToolBase>(new Lanrovel.Oscilloscope2.Tool.i750.Model.ModelFactory(), ScopeDevice.ISeriesNumberSets());
+
+            Assert.Equal(recording, tool.DeviceFacade.CheckIfDeviceIsRecording(tool.DeviceFacade.TranslateDeviceValue(new UInt32NumberSet().CreateNumber(status))));
+        }
+
         [Theory]
         [InlineData(0x02u, OscilloscopeStates.Recording, true)]
         [InlineData(0x04u, OscilloscopeStates.RecordingFinished, true)]

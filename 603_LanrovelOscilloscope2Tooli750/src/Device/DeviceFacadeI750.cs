@@ -534,7 +534,7 @@ namespace Lanrovel.Oscilloscope2.Tool.i750.Device
 
             return (!state.HasFlag(OscilloscopeStates.PreparedState) &&
                     !state.HasFlag(OscilloscopeStates.FinishedState) &&
-                    !state.HasFlag(OscilloscopeStates.RecordingState));
+                    state.HasFlag(OscilloscopeStates.RecordingState));
         }
 
         public bool CheckIfRecordingConfigurationIsAllowed()
