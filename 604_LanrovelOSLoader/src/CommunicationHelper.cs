@@ -681,16 +681,20 @@ namespace Lanrovel.OSLoader
                     // splits into par, 0x200, 0, and a trailing part.
                     if (splitdId.Length == 4)
                     {
+                        // A part with a "0x" prefix such as "0x200" is parsed as hex; any other
+                        // part is parsed as decimal.
+                        var indexPart = splitdId[1];
+                        var index = indexPart.StartsWith("0x", StringComparison.OrdinalIgnoreCase)
+                            ? Convert.ToInt32(indexPart, 16)
+                            : Convert.ToInt32(indexPart, CultureInfo.InvariantCulture);
                         if (indexAsId)
                         {
-                            // Convert.ToInt32 with a culture parses decimal only. A hex part such
-                            // as "0x200" throws, and 0 is returned.
-                            code = Convert.ToInt32(splitdId[1], CultureInfo.InvariantCulture);
+                            code = index;
                         }
                         else
                         {
                             // Codes are mirrored from 24575, so index 1150 becomes code 23425.
-                            code = 24575 - Convert.ToInt32(splitdId[1], CultureInfo.InvariantCulture);
+                            code = 24575 - index;
                         }
                     }
                 }
