@@ -315,13 +315,15 @@ namespace Lanrovel.OSLoader.LocalDownloadStrategies
                         continue;
                     }
 
-                    // IpcPath is overwritten on every file, so each following file name is
-                    // appended to the previous file's path and not to the base folder.
-                    IpcPath = Path.Combine(IpcPath, file.File.Name);
-                    string targetFile = string.Format(CultureInfo.InvariantCulture, "ftp://{0}{1}", targetPath, IpcPath);
+                    // Each file name is appended to the base folder held in IpcPath.
+                    string filePath = Path.Combine(IpcPath, file.File.Name);
+                    string targetFile = string.Format(CultureInfo.InvariantCulture, "ftp://{0}{1}", targetPath, filePath);
                     accessResult = CommunicationHelper.WriteFiletoFtpServer(new Uri(targetFile), file.File.FullName, User, Password, 5000, EnvironmentInitialisation.LogFile);
                     this.SetMessage(new MessageHandler(50, MessageQualityTypes.Information, string.Format(CultureInfo.InvariantCulture, "Write file: {0}", targetFile), 99, targetFile));
-
+                    if (!accessResult)
+                    {
+                        break;
+                    }
                 }
             }
 
@@ -438,7 +440,7 @@ namespace Lanrovel.OSLoader.LocalDownloadStrategies
                                 byte[] byteData = new byte[data.Length];
                                 using (System.IO.MemoryStream tgtStream = new System.IO.MemoryStream(byteData))
                                 {
-                                    data.CopyToAsync(tgtStream);
+                                    data.CopyTo(tgtStream);
                                     byteData = tgtStream.ToArray();
                                 }
 
