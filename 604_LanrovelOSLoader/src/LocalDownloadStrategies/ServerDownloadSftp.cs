@@ -415,7 +415,7 @@ namespace Lanrovel.OSLoader.LocalDownloadStrategies {
                 return false;
             } catch (Exception) {
                 fileStream.Close();
-                return true;
+                return false;
             }
 
             fileStream.Close();
