@@ -101,11 +101,12 @@ namespace Lanrovel.OSLoader
         return;
       }
 
+      int oldIndex = this.currentWizard.NavigationIndex;
       IDefaultWizardEntry oldEntry = this.entries[this.currentWizard.NavigationIndex];
       bool hasSwitched;
       IDefaultWizardEntry newEntry;
-      // Walks backwards past pages that refuse to show; stops at index 0 even if that page also
-      // refused, leaving the index there.
+      // Walks backwards past pages that refuse to show; stops at index 0, and if that page also
+      // refused, the index returns to the page still shown.
       do
       {
         --this.currentWizard.NavigationIndex;
@@ -113,10 +114,12 @@ namespace Lanrovel.OSLoader
         hasSwitched = this.SwitchControl(oldEntry, newEntry, false);
       } while (hasSwitched == false && this.currentWizard.NavigationIndex > 0);
 
-      // On a failed switch the buttons keep their old state, but the log still names the page the
-      // index ended on.
+      // On a failed switch the buttons keep their old state, but the log still names the last page
+      // tried.
       if (hasSwitched)
         this.UpdateNavigationButtons(newEntry as IMyWizardEntry);
+      else
+        this.currentWizard.NavigationIndex = oldIndex;
       EnvironmentInitialisation.LogFile.WriteLogLineInternalInfo(0,
         string.Format(CultureSettings.RegionalSettings, Resources.Logging_SwitchBack, newEntry.NavigationText), 0, "");
     }
@@ -175,9 +178,11 @@ namespace Lanrovel.OSLoader
         }
       }
 
+      int oldIndex = this.currentWizard.NavigationIndex;
       bool hasSwitched;
       IDefaultWizardEntry newEntry;
-      // Skips forward past pages that refuse to show, stopping at the last page.
+      // Skips forward past pages that refuse to show, stopping at the last page; if that page
+      // also refused, the index returns to the page still shown.
       do
       {
         ++this.currentWizard.NavigationIndex;
@@ -187,6 +192,8 @@ namespace Lanrovel.OSLoader
 
       if (hasSwitched)
         this.UpdateNavigationButtons(newEntry as IMyWizardEntry);
+      else
+        this.currentWizard.NavigationIndex = oldIndex;
       EnvironmentInitialisation.LogFile.WriteLogLineInternalInfo(0,
         string.Format(CultureSettings.RegionalSettings, Resources.Logging_SwitchNext, newEntry.NavigationText), 0, "");
     }
@@ -219,12 +226,15 @@ namespace Lanrovel.OSLoader
         return;
       }
 
+      int oldIndex = this.currentWizard.NavigationIndex;
       IDefaultWizardEntry oldEntry = this.entries[this.currentWizard.NavigationIndex];
       // Jumps directly to the first page without checking the pages in between.
       this.currentWizard.NavigationIndex = 0;
       IDefaultWizardEntry newEntry = this.entries[this.currentWizard.NavigationIndex];
       if (this.SwitchControl(oldEntry, newEntry, false))
         UpdateNavigationButtons(newEntry as IMyWizardEntry);
+      else
+        this.currentWizard.NavigationIndex = oldIndex;
       EnvironmentInitialisation.LogFile.WriteLogLineInternalInfo(0,
         string.Format(CultureSettings.RegionalSettings, Resources.Logging_SwitchStart, newEntry.NavigationText), 0, "");
     }

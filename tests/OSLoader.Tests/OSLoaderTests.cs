@@ -141,5 +141,33 @@ namespace OSLoader.Tests
             firmwarePage.Dispose();
             preparation.Dispose();
         }
+
+        // Where Back or Next finds only pages that refuse to show, the wizard stays on the page
+        // it shows, and its navigation names that page.
+        [Fact]
+        public void WizardStaysOnItsPageWhereOnlyRefusingPagesLieAhead()
+        {
+            SystemManager.LoadImplementations(Folder, ex => { });
+            TryCustomization.Register();
+            EnvironmentInitialisation.LogFile = new OldStyleLogFile();
+            var firmwarePage = new FwTree();
+            var preparation = new PreparationCommunication();
+            var controller = new MyWizardController(new DeveloperPage(true, false), firmwarePage, preparation, new DeveloperPage(true, false));
+            using (var wizard = new Lanrovel.Gui.Wizard.Wizard())
+            {
+                controller.Initialize(wizard);
+                controller.Back();
+                Assert.Equal(1, wizard.NavigationIndex);
+                Assert.Same(firmwarePage.WizardControl, wizard.CurrentControl);
+
+                controller.Next();
+                controller.Next();
+                Assert.Equal(2, wizard.NavigationIndex);
+                Assert.Same(preparation.WizardControl, wizard.CurrentControl);
+            }
+
+            firmwarePage.Dispose();
+            preparation.Dispose();
+        }
     }
 }
