@@ -195,12 +195,13 @@ namespace PELTELOR.ElreVia.PackageManagementUI
         /// <summary>
         /// Entry names use '/' and are converted to '\'. Leading separators are trimmed so that
         /// every entry is combined relative to baseDir. Entries are written only when their full
-        /// path starts with the full path of baseDir; others are skipped without notice.
+        /// path lies inside the full path of baseDir; others are skipped without notice.
         /// </summary>
         internal static void ExtractZipFile(string zipFile, string baseDir)
         {
             byte[] buffer = new byte[84998];
-            ZipArchive archive = new ZipArchive(LongPathFile.Open(zipFile, FileMode.Open, FileAccess.Read));
+            string fullBaseDir = LongPath.GetFullPath(baseDir).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            using (ZipArchive archive = new ZipArchive(LongPathFile.Open(zipFile, FileMode.Open, FileAccess.Read)))
             foreach (ZipArchiveEntry entry in archive.Entries)
             {
                 if (!string.IsNullOrEmpty(entry.FullName))
@@ -209,7 +210,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
                     targetPath = targetPath.Replace('/', '\\');
                     targetPath = targetPath.TrimStart(new char[] { '\\' });
                     targetPath = LongPath.Combine(baseDir, targetPath);
-                    if (LongPath.GetFullPath(targetPath).StartsWith(LongPath.GetFullPath(baseDir)))
+                    if (LongPath.GetFullPath(targetPath).StartsWith(fullBaseDir))
                     {
                         // Extract directory entry
                         if (string.IsNullOrEmpty(entry.Name))
