@@ -536,6 +536,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
         /// </summary>
         private void LoadAndExtractPackage(out IPackage currentPackage, out bool bNetworkPath)
         {
+            string stOriginalLocation = _stCurrentPackageLocation;
             bNetworkPath = Common.IsNetworkPath(_stCurrentPackageLocation);
             using (System.IO.Stream stream = AuthFile.OpenRead(_stCurrentPackageLocation))
             {
@@ -551,6 +552,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
                     currentPackage = LoadExtractedPackage(bNetworkPath, stream);
                 }
             }
+            bNetworkPath = bNetworkPath && _stCurrentPackageLocation != stOriginalLocation;
         }
 
         /// <summary>
@@ -603,8 +605,8 @@ namespace PELTELOR.ElreVia.PackageManagementUI
         /// <summary>
         /// For an extracted package the chosen file lies inside the package directory. On a network
         /// path the whole directory is copied to a temporary folder with the same name, and the
-        /// package directory stays empty if that copy fails. _stCurrentPackageLocation is not
-        /// changed here.
+        /// package directory stays empty if that copy fails. When the copy succeeds,
+        /// _stCurrentPackageLocation is switched to the chosen file inside the copy.
         /// </summary>
         private IPackage LoadExtractedPackage(bool bNetworkPath, Stream stream)
         {
@@ -624,6 +626,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
                     if (System.IO.Directory.Exists(stNew))
                     {
                         stPackageDir = stNew;
+                        _stCurrentPackageLocation = LongPath.Combine(stNew, System.IO.Path.GetFileName(_stCurrentPackageLocation));
                     }
                 }
                 catch
@@ -847,7 +850,15 @@ namespace PELTELOR.ElreVia.PackageManagementUI
                 {
                     if (AuthFile.Exists(_stCurrentPackageLocation))
                     {
-                        AuthFile.Delete(_stCurrentPackageLocation);
+                        if (string.Equals(System.IO.Path.GetExtension(_stCurrentPackageLocation), ".package",
+                            StringComparison.InvariantCultureIgnoreCase))
+                        {
+                            AuthFile.Delete(_stCurrentPackageLocation);
+                        }
+                        else
+                        {
+                            Directory.Delete(System.IO.Path.GetDirectoryName(_stCurrentPackageLocation), true);
+                        }
                     }
                     else if (Directory.Exists(_stCurrentPackageLocation))
                     {
