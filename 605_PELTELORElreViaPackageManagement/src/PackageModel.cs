@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
                 }
             }
 
-            // Value true marks a scheduled installation, false a scheduled removal. Keys are the
+            // Value true marks a scheduled removal, false a scheduled installation. Keys are the
             // package objects themselves, so a lookup only hits for the same instance that was put
             // into a group.
             Dictionary<IPackageInstallationInfo, bool> dicDelayedPackages =
@@ -117,6 +117,10 @@ namespace PELTELOR.ElreVia.PackageManagementUI
                         System.Diagnostics.Debug.Assert(
                             packageInfo != null,
                             "DelayedPackageInstallationInfo could not be created.");
+                        if(packageInfo == null)
+                        {
+                            continue;
+                        }
 
                         List<IPackageInstallationInfo> lstPackages;
                         // A scheduled install joins the group of an already installed package with
@@ -128,7 +132,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
                             dicPackages.Add(packageInfo.Id, lstPackages);
                         }
                         lstPackages.Add(packageInfo);
-                        dicDelayedPackages.Add(packageInfo, true);
+                        dicDelayedPackages.Add(packageInfo, false);
                     }
                     else
                     {
@@ -142,7 +146,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
                                 p => p.Id == context.Id && p.Version == context.Version);
                             if(package != null)
                             {
-                                dicDelayedPackages.Add(package, false);
+                                dicDelayedPackages.Add(package, true);
                             }
                         }
                     }
