@@ -31,9 +31,11 @@ namespace PELTELOR.ElreVia.PackageManagementUI
       // check before filling list, the state of the packageSignatures might change in course of preparing text/icon for display
       this._containsUnsignedOrSelfSigned = packageSignatures.Any(ps => ps.State == SignatureVerificationStates.Unsigned ||
         ((ps.State & SignatureVerificationStates.Signed) == SignatureVerificationStates.Signed && (ps.State & SignatureVerificationStates.SelfSigned) == SignatureVerificationStates.SelfSigned));
-      // A blocker is any signature with an exception, or one that succeeded without being
-      // verified. A blocker keeps the list invalid whatever the checkbox says.
+      // A blocker is any signature with an exception, one that is neither unsigned nor signed, or
+      // one that is signed without being verified. A blocker keeps the list invalid whatever the
+      // checkbox says.
       this._containsBlocker = packageSignatures.Any(ps => ps.Exception != null ||
+        (ps.State != SignatureVerificationStates.Unsigned && (ps.State & SignatureVerificationStates.Signed) != SignatureVerificationStates.Signed) ||
         ((ps.State & SignatureVerificationStates.Signed) == SignatureVerificationStates.Signed && (ps.State & SignatureVerificationStates.Verified) != SignatureVerificationStates.Verified));
       // Runs only after both flags are set, since it derives ContainsInvalidPackages and the
       // checkbox visibility from them.
