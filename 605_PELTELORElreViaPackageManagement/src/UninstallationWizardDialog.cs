@@ -187,7 +187,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
 						{
 							var enhancedContext = c as IPackageInstallationContext9;
 							IEnumerable<IPackageInstallationContext> referencingContexts = null;
-							_idToReferencingContexts.TryGetValue(enhancedContext == null ? Guid.Empty : enhancedContext.Package.Id, out referencingContexts);
+							_idToReferencingContexts.TryGetValue(c.Package.Id, out referencingContexts);
 							if(referencingContexts != null && referencingContexts.Any())
 							{
 								wizardPages.Add(_referencingPage);
@@ -259,7 +259,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
 			}
 			else if ( wp == _completedPage )
 			{
-				_restartLabel.Visible = false;
+				_restartLabel.Visible = _bNeedRestart;
 			}
 		}
 
