@@ -1018,7 +1018,7 @@ namespace PELTELOR.ElreVia.PackageManagementUI
                         // with three referenced packages on the first give 5 and then 5 plus the
                         // second's referenced count.
                         packageCount += referencedPackageInstallationContexts.Count();
-                        foreach (var currentReferencedContext in referencedPackageInstallationContexts)
+                        foreach (var currentReferencedContext in referencedPackageInstallationContexts.TakeWhile(c => this._state != State.AfterInstallFail))
                         {
                             // A referenced package is installed only if this version is missing.
                             // If it is present but still queued for delayed installation, it is
@@ -1037,6 +1037,10 @@ namespace PELTELOR.ElreVia.PackageManagementUI
                             }
                             counter++;
                         }
+                    }
+                    if (this._state == State.AfterInstallFail)
+                    {
+                        break;
                     }
                     alreadyInstalledContexts.Add(context);
                     InstallContext(context, counter, packageCount);
