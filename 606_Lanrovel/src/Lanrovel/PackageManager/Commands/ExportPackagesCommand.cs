@@ -74,7 +74,7 @@ namespace Lanrovel.PackageManager.Commands
 
                     FileInfo exportFile = this.exportList.GetPackageFileInfo(package);
 
-                    var doExport = false;
+                    var doExport = !exportFile.Exists;
                     // YesAll overwrites every remaining file and NoAll skips every remaining
                     // existing file, without asking again.
                     if (overwriteResult == OverwriteResult.YesAll)
@@ -90,12 +90,23 @@ namespace Lanrovel.PackageManager.Commands
                             // Files that do not exist are always written, even after NoAll.
                             if (exportFile.Exists)
                             {
-                                // The modal dialog is shown from the pool thread, with owner as
+                                // The modal dialog is shown on the owner's thread, with owner as
                                 // its parent window.
-                                var dlg = new PackageOverwriteForm(exportFile.Name);
-                                dlg.BringToFront();
-                                dlg.ShowDialog(this.owner);
-                                overwriteResult = dlg.DialogResult;
+                                Action showDialog = () =>
+                                {
+                                    var dlg = new PackageOverwriteForm(exportFile.Name);
+                                    dlg.BringToFront();
+                                    dlg.ShowDialog(this.owner);
+                                    overwriteResult = dlg.DialogResult;
+                                };
+                                if (this.owner is Control ownerControl && ownerControl.InvokeRequired)
+                                {
+                                    ownerControl.Invoke(showDialog);
+                                }
+                                else
+                                {
+                                    showDialog();
+                                }
 
                                 #region Export wird abgebrochen
 
