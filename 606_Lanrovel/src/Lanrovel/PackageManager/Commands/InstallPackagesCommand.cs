@@ -188,12 +188,17 @@ namespace Lanrovel.PackageManager.Commands
             }
 
             // The temporary download is deleted whether or not installation succeeded.
-            if (e.DownloadedFile.Exists)
+            try
             {
-                e.DownloadedFile.Delete();
+                if (e.DownloadedFile.Exists)
+                {
+                    e.DownloadedFile.Delete();
+                }
             }
-
-            autoResetEvent.Set();
+            finally
+            {
+                autoResetEvent.Set();
+            }
         }
 
         public void Dispose()
