@@ -21,6 +21,11 @@ namespace PELTELOR.ElreVia.Main
 		private static Thread _thread;
 
 		/// <summary>
+		/// Set once the splash form is loaded on its thread.
+		/// </summary>
+		private static readonly ManualResetEvent _ready = new ManualResetEvent(false);
+
+		/// <summary>
 		/// Called when SplashForm is created.
 		/// </summary>
 		public static event EventHandler<EventArgs> FormCreated;
@@ -38,6 +43,7 @@ namespace PELTELOR.ElreVia.Main
 
 			// A background thread does not keep the process alive, so a splash still open when the
 			// main thread ends never blocks exit.
+			_ready.Reset();
 			_thread = new Thread(ThreadProc);
 			_thread.IsBackground = true;
 			// Windows Forms needs a single-threaded apartment for the form and its message loop on
@@ -51,11 +57,12 @@ namespace PELTELOR.ElreVia.Main
 		/// </summary>
 		public static void Close()
 		{
-			// Check splash form is created and shown.
-			if ((_form == null) || (_thread == null))
+			// Check splash form is shown; a splash still starting is waited for.
+			if (_thread == null)
 			{
 				return;
 			}
+			_ready.WaitOne();
 
 			// Splasher might be closed from another thread. Invoke has to be used for this.
 			try
@@ -95,9 +102,10 @@ namespace PELTELOR.ElreVia.Main
 		/// </summary>
 		private static void ThreadProc()
 		{
-			// _form is assigned on the splash thread, so Close or SetStatusInfo running just after
-			// Show may still find it null and do nothing.
+			// _form is assigned on the splash thread, so SetStatusInfo running just after Show may
+			// still find it null and do nothing.
 			_form = new SplashForm();
+			_form.Load += delegate { _ready.Set(); };
 			// Raised before Application.Run, so handlers see the form before its window handle
 			// exists; Invoke on it at this point throws.
 			OnFormCreated();

@@ -8,11 +8,13 @@ namespace _3S.ElreVia.PackageManager
 	{
 		private static SplashForm _form	= null;
 		private static Thread _thread	= null;
+		private static ManualResetEvent _ready = new ManualResetEvent(false);
 
 		public static void Show()
 		{
 			if (_thread == null)
 			{
+				_ready.Reset();
 				_thread = new Thread(new ThreadStart(ThreadProc));
 				_thread.IsBackground = true;
 				// Windows Forms needs a single-threaded apartment. The background flag keeps the
@@ -24,8 +26,9 @@ namespace _3S.ElreVia.PackageManager
 
 		public static void Close()
 		{
-			if (_form != null && _thread != null)
+			if (_thread != null)
 			{
+				_ready.WaitOne();
 				try
 				{
 					// The form belongs to the splash thread, so the close is marshalled through
@@ -51,8 +54,10 @@ namespace _3S.ElreVia.PackageManager
 
 		private static void ThreadProc()
 		{
-			_form = new SplashForm();
-			Application.Run(_form);
+			SplashForm form = new SplashForm();
+			form.Load += delegate { _ready.Set(); };
+			_form = form;
+			Application.Run(form);
 		}
 	}
 }
