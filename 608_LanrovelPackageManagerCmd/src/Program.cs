@@ -126,7 +126,7 @@ namespace Lanrovel.PackageManagerCmd
                     if (result.HasError)
                     {
                         logger.WriteLine("Execution failed: {0}: {1}", result.ErrorNumber, result.ErrorMessage);
-                        break;
+                        return result.ErrorNumber;
                     }
 
                     // On success, ErrorMessage holds an informational text and is logged only when
