@@ -111,10 +111,15 @@ namespace PackageManagerCustomActions
             appInfo.Arguments = "-close";
             appInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
-            // Nothing catches a failure here. A missing PackageManagerSysTray.exe at this path
-            // throws out of the action instead of returning Failure. Neither this start nor the
-            // net stop below is waited for.
-            Process.Start(appInfo);
+            // A failure to start PackageManagerSysTray.exe at this path is ignored. Neither this
+            // start nor the net stop below is waited for.
+            try
+            {
+                Process.Start(appInfo);
+            }
+            catch (Exception)
+            {
+            }
 
             appInfo.FileName = @"C:\windows\system32\net.exe";
             appInfo.Arguments = "stop DrameTroManagerService";
