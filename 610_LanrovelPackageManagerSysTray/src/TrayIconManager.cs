@@ -364,6 +364,7 @@ namespace Lanrovel.PackageManagerSysTray
             {
                 // The content-completed handler is also attached, so whichever of the two
                 // completions arrives first releases the wait.
+                this.autoResetEvent.Reset();
                 this.DownloadManager.DownloadContentCompleted += this.downloadManager_DownloadContentCompleted;
                 this.DownloadManager.DownloadPackageDictionaryAsync((dictionary, packageGroups, success) =>
                {
@@ -435,6 +436,7 @@ namespace Lanrovel.PackageManagerSysTray
                 this.serverContent = null;
                 // The dictionary is fetched again because DoInstall needs the full server content
                 // to download each package.
+                this.autoResetEvent.Reset();
                 this.DownloadManager.DownloadContentCompleted += this.downloadManager_DownloadContentCompleted;
                 this.DownloadManager.DownloadPackageDictionaryAsync();
                 WaitHandle.WaitAll(new WaitHandle[] { this.autoResetEvent });
@@ -498,18 +500,30 @@ namespace Lanrovel.PackageManagerSysTray
 
         private void downloadManager_DownloadCompleted(object sender, DownloadEventArgs e)
         {
-            IModuleRepository moduleRepository = SystemManager.GetService<IModuleRepository>();
-            if (e.Error == null)
+            try
             {
-                moduleRepository.InstallPackage(e.DownloadedFile, e.ServerAddress);
+                IModuleRepository moduleRepository = SystemManager.GetService<IModuleRepository>();
+                if (e.Error == null)
+                {
+                    moduleRepository.InstallPackage(e.DownloadedFile, e.ServerAddress);
+                }
             }
-            // The downloaded file is deleted even after a failed download, and the event is always
-            // signalled so the install loop continues.
-            if (e.DownloadedFile.Exists)
+            finally
             {
-                e.DownloadedFile.Delete();
+                // The downloaded file is deleted even after a failed download, and the event is always
+                // signalled so the install loop continues.
+                try
+                {
+                    if (e.DownloadedFile.Exists)
+                    {
+                        e.DownloadedFile.Delete();
+                    }
+                }
+                finally
+                {
+                    this.autoResetEvent.Set();
+                }
             }
-            this.autoResetEvent.Set();
         }
 
         private void downloadManager_DownloadContentCompleted(object sender, DownloadContentEventArgs e)
