@@ -312,8 +312,8 @@ namespace PELTELOR.ElreVia.Main
                 throw new ArgumentException("defaultResult");
             }
             // Digits allowed when typing an item index: for 10 items, ceil(log10 10) = 1 digit, so
-            // indexes 0 to 9 fit; for 1 item ceil(log10 1) = 0, so no digit key is accepted.
-            double numDigits = Math.Ceiling(Math.Log10(Math.Max(selection.Length,1)));
+            // indexes 0 to 9 fit; at least one digit is always allowed.
+            double numDigits = Math.Ceiling(Math.Log10(Math.Max(selection.Length,2)));
             Func<StringBuilder, ConsoleKeyInfo, ConsoleUtils.ProcessState> KeyHandler = delegate(
                     StringBuilder buffer, ConsoleKeyInfo key) {
                         if (Char.IsDigit(key.KeyChar))
@@ -375,8 +375,8 @@ namespace PELTELOR.ElreVia.Main
                 // A number toggles that item's mark, then the list is shown again.
                 if (int.TryParse(stInput, out nSelection) == true)
                 {
-                    // Negative numbers are not rejected here and would throw on the array access.
-                    if (nSelection < selection.Length)
+                    // Numbers outside the item range are rejected with a beep.
+                    if ((nSelection >= 0) && (nSelection < selection.Length))
                     {
                         selection[nSelection] = !selection[nSelection];
                     }

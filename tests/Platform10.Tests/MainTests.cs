@@ -65,5 +65,26 @@ namespace Platform10.Tests
             Assert.Contains("0: Yes", output.ToString());
             Assert.Contains("'7' is not valid. Enter a number from 0 to 1.", output.ToString());
         }
+
+        [Fact]
+        public void ConsoleMultiSelectMarksTheOnlyItem()
+        {
+            TextReader oldIn = Console.In;
+            TextWriter oldOut = Console.Out;
+            bool[] selection;
+            try
+            {
+                Console.SetIn(new StringReader("0\n\n"));
+                Console.SetOut(new StringWriter());
+                var service = new ConsoleMessageService(false);
+                Assert.Equal(PromptResult.OK, service.Prompt("Install?", new object[] { "Pump" }, PromptChoice.OK, PromptResult.OK, out selection));
+            }
+            finally
+            {
+                Console.SetIn(oldIn);
+                Console.SetOut(oldOut);
+            }
+            Assert.Equal(new[] { true }, selection);
+        }
     }
 }
