@@ -269,9 +269,10 @@ namespace PELTELOR.ElreVia.Main
         // UseShellExecute must be false for standard output to be redirected. A non-zero exit code
         // turns the helper's output into the exception message that Process shows to the user.
         var p = System.Diagnostics.Process.Start(new ProcessStartInfo(senderExe, arguments) { UseShellExecute = false, CreateNoWindow = true, RedirectStandardOutput = true });
+        string output = p.StandardOutput.ReadToEnd();
         p.WaitForExit();
         if (p.ExitCode != 0)
-          throw new ApplicationException(p.StandardOutput.ReadToEnd());
+          throw new ApplicationException(output);
       }
       finally
       {
