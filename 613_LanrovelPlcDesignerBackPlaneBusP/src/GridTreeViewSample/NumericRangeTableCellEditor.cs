@@ -43,11 +43,9 @@ namespace GridTreeViewSample
         {
 
             TableCell tableCell = tableView.Cells[nRow, nColumn];
-            // Throws if the cell value is null, because this dereference runs before the null
-            // check below.
-            OldValue = tableCell.Value.ToString();
+            // Null if the cell value is null; the check below then returns no editor.
+            OldValue = tableCell.Value?.ToString();
             TableColumnHeader tableColumnHeader = tableView.Columns[nColumn];
-            Convert.ToDecimal(tableCell.Value);
 
             if (tableCell != null && tableCell.Value != null)
             {
@@ -94,7 +92,7 @@ namespace GridTreeViewSample
         }
 
         /// <summary>
-        /// Enter or Tab ends the edit; EndEdit is reached whether or not the text validated.
+        /// Enter or Tab ends the edit; EndEdit is reached only when the text validated.
         /// </summary>
         void KeyPressed(object sender, KeyPressEventArgs e)
         {
@@ -107,7 +105,6 @@ namespace GridTreeViewSample
                 {
                     cell.TableView.EndEdit(false);
                 }
-                cell.TableView.EndEdit(false);
             }
         }
 
@@ -159,7 +156,7 @@ namespace GridTreeViewSample
                     if ((_decMinimum != null) && (_decMaximum != null))
                     {
                         // Each branch compares in a type wide enough for its values: REAL and
-                        // LREAL as double, WORD and DWORD as UInt32, INT and DINT as Int32.
+                        // LREAL as double, BYTE, WORD and DWORD as UInt32, INT and DINT as Int32.
                         if (value is double || value is float)
                         {
                             if ((Convert.ToDouble(value) <= Convert.ToDouble(_decMaximum)) && (Convert.ToDouble(value) >= Convert.ToDouble(_decMinimum)))
@@ -170,7 +167,7 @@ namespace GridTreeViewSample
                                 }
                             }
                         }
-                        else if(value is ushort || value is uint)
+                        else if(value is byte || value is ushort || value is uint)
                         {
                             if ((Convert.ToUInt32(value) <= Convert.ToUInt32(_decMaximum)) && (Convert.ToUInt32(value) >= Convert.ToUInt32(_decMinimum)))
                             {
@@ -192,8 +189,8 @@ namespace GridTreeViewSample
                         } 
                         else
                         {
-                            // BYTE values reach this branch, so only the conversion range of 0 to
-                            // 255 applies, not the configured limits.
+                            // Values of other types reach this branch, so only their conversion
+                            // range applies, not the configured limits.
                             rc = true;
                         }
                     }

@@ -129,13 +129,13 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
                         object oMin = Common.ConvertTo(min, baseType);
                         object oMax = Common.ConvertTo(max, baseType);
                         // If the limits cannot be converted, any convertible value is accepted.
-                        // Types other than float, 16 or 32 bit are not range-checked.
+                        // Types other than float, 8, 16 or 32 bit are not range-checked.
                         if ((oMin != null) && (oMax != null)) {
                             if ((oVal is Double) || (oVal is Single)) {
                                 if ((Convert.ToDouble(oVal) <= Convert.ToDouble(oMax)) && (Convert.ToDouble(oVal) >= Convert.ToDouble(oMin))) {
                                     isValid = true;
                                 }
-                            } else if ((oVal is UInt16) || (oVal is UInt32)) {
+                            } else if ((oVal is Byte) || (oVal is UInt16) || (oVal is UInt32)) {
                                 if ((Convert.ToUInt32(oVal) <= Convert.ToUInt32(oMax)) && (Convert.ToUInt32(oVal) >= Convert.ToUInt32(oMin))) {
                                     isValid = true;
                                 }

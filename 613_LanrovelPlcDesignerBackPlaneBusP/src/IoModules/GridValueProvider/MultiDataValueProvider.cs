@@ -185,7 +185,7 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider
                                     result = true;
                                 }
                             }
-                            else if (cellValue is UInt16 || cellValue is UInt32)
+                            else if (cellValue is Byte || cellValue is UInt16 || cellValue is UInt32)
                             {
                                 if (Convert.ToUInt32(cellValue) <= Convert.ToUInt32(max)
                                         && Convert.ToUInt32(cellValue) >= Convert.ToUInt32(min))
