@@ -42,7 +42,9 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
 
         public void UpdateCell(long parameterId, string value) {
             try {
-                Cell.TableView.BeginUpdate();
+                if (Cell != null) {
+                    Cell.TableView.BeginUpdate();
+                }
                 // An online value takes priority over the value passed in. With no value at all
                 // there is nothing to evaluate.
                 if (storedOnlineValue != null) {
@@ -55,7 +57,9 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
                 Boolean isVisible = visibleSwitchValues.Contains(Byte.Parse(value));
             } catch {
             } finally {
-                Cell.TableView.EndUpdate();
+                if (Cell != null) {
+                    Cell.TableView.EndUpdate();
+                }
             }
         }
 
