@@ -60,10 +60,13 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
                     if (this.parameterHost.GetParameterRangeTypeValues(parameterID, out baseType, out min, out max)) {
                         RangedValueCell = true;
                         cell.Renderer = new NumericRangeTableCellRenderer("0", HorizontalAlignment.Left);
-                        // min and max must parse as Int64. A non-integer limit throws from the
-                        // constructor.
+                        // A non-integer lower limit is rounded down and a non-integer upper limit
+                        // is rounded up; limits beyond the Int64 range (REAL) are held at its ends.
+                        Double minValue = Math.Floor(Convert.ToDouble(min));
+                        Double maxValue = Math.Ceiling(Convert.ToDouble(max));
                         cell.Editor = new GridTreeViewSample.NumericRangeTableCellEditor(baseType,
-                                                                                                Convert.ToInt64(min), Convert.ToInt64(max), 1, 0, false, "0");
+                                                                                                minValue <= Int64.MinValue ? Int64.MinValue : (Int64)minValue,
+                                                                                                maxValue >= Int64.MaxValue ? Int64.MaxValue : (Int64)maxValue, 1, 0, false, "0");
 
                     }
                 }
@@ -169,11 +172,11 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
             if (withFactor) {
                 String baseType = parameterHost.GetBaseTypeOfParameter(ParameterId);
                 if (Common.IsSigned(baseType)) {
-                    // Casting the boxed result to long or ulong needs ConvertTo to return exactly
-                    // that type, or an InvalidCastException is thrown.
-                    return ((long)Common.ConvertTo(newValue, baseType) * factorNumerator) / factorDenominator;
+                    // The converted value is widened to long or ulong before scaling; a value that
+                    // does not convert (null) throws.
+                    return ((long)Convert.ChangeType(Common.ConvertTo(newValue, baseType), typeof(long)) * factorNumerator) / factorDenominator;
                 } else {
-                    return ((ulong)Common.ConvertTo(newValue, baseType) * (uint)this.factorNumerator) / (uint)this.factorDenominator;
+                    return ((ulong)Convert.ChangeType(Common.ConvertTo(newValue, baseType), typeof(ulong)) * (uint)factorNumerator) / (uint)factorDenominator;
                 }
             } else {
                 return newValue;

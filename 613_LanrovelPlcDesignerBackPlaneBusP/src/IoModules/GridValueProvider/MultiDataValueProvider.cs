@@ -80,9 +80,11 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider
                     {
                         RangedValueCell = true;
                         cell.Renderer = new NumericRangeTableCellRenderer("0", HorizontalAlignment.Left);
-                        // The editor limits are converted to Int64, so a min or max that is not an
-                        // integer throws here.
-                        cell.Editor = new NumericRangeTableCellEditor(baseType, Convert.ToInt64(minVal), Convert.ToInt64(maxVal), 1, 0, false, "0");
+                        // A non-integer lower limit is rounded down and a non-integer upper limit
+                        // is rounded up; limits beyond the Int64 range (REAL) are held at its ends.
+                        double minValue = Math.Floor(Convert.ToDouble(minVal));
+                        double maxValue = Math.Ceiling(Convert.ToDouble(maxVal));
+                        cell.Editor = new NumericRangeTableCellEditor(baseType, minValue <= long.MinValue ? long.MinValue : (long)minValue, maxValue >= long.MaxValue ? long.MaxValue : (long)maxValue, 1, 0, false, "0");
                     }
                 }
                 // The description parameter id is kept in the Tag so that ValidateTextboxValue can
