@@ -123,11 +123,11 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider
                     {
                         if (ValidateTextboxValue(tableCell))
                         {
-                            // Scaling uses ulong so that the product does not overflow before the
+                            // Scaling uses long so that the product does not overflow before the
                             // division, e.g. 250 * 4 / 10 stores 100. The result is cast to uint,
                             // so its high bits are cut off.
-                            uint myVal = (uint)((Convert.ToUInt64(tableCell.Value)
-                                        * factorNumerator) / (factorDenominator));
+                            uint myVal = unchecked((uint)((Convert.ToInt64(tableCell.Value)
+                                        * factorNumerator) / (factorDenominator)));
                             parameterHost.WriteParameterValues(this, GetByteValues(myVal));
                         }
                         else
