@@ -60,12 +60,13 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin
                 return;
             SpecialControllerBehaviour behaviour = GetSpecialFieldBusAddedBehaviour(devObj);
 
-            // At compile time the presence of any CAN master is reported as an error.
+            // At compile time the presence of both a CAN master and an EtherCAT master is reported as an error.
             if (behaviour.Cp300BehaviorIsActivated)
             {
                 List<IConnector5> canConnectors = APEnvironment.LanrovelUtilities.DeviceObjects.FindConnector(e.ApplicationGuid, APEnvironment.LanrovelUtilities.DeviceTypeNumbers.CanMaster);
+                List<IConnector5> etherCatConnectors = APEnvironment.LanrovelUtilities.DeviceObjects.FindConnector(e.ApplicationGuid, APEnvironment.LanrovelUtilities.DeviceTypeNumbers.EtherCatMaster);
 
-                if (canConnectors != null && canConnectors.Count > 0)
+                if (canConnectors != null && canConnectors.Count > 0 && etherCatConnectors != null && etherCatConnectors.Count > 0)
                 {
                     IMessageCategory messageCategory = APEnvironment.LanrovelUtilities.Messages.GetMessageCompilerCategory();
                     // The message is added only when the compiler message category exists.
