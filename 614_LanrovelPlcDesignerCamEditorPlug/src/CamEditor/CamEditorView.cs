@@ -1120,6 +1120,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
                             this.editorFacade.AddDataStorageHandler(new DataStorageHandler(this.ProjectHandle, camRef.CurveTrackGuid, this, new CamTrackEditorDataObject(this.ProjectHandle, camRef.CurveTrackGuid)));
 
                             var camTrackToShow = curveTrackMetaObject.Object as ICamTrack;
+                            objMgr.ObjectPropertyModified -= OnObjectPropertyModified;
                             objMgr.ObjectPropertyModified += OnObjectPropertyModified;
 
                             if (camTrackToShow != null)
@@ -1161,6 +1162,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
                             this.editorFacade.AddDataStorageHandler(new DataStorageHandler(this.ProjectHandle, tappetRef.TappetTrackGuid, this));
 
                             var tappetTrackToShow = tappetTrackMetaObject.Object as ITappetTrack;
+                            objMgr.ObjectPropertyModified -= OnObjectPropertyModified;
                             objMgr.ObjectPropertyModified += OnObjectPropertyModified;
 
                             if (tappetTrackToShow != null)
@@ -2331,7 +2333,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.CamEditor
                     return;
                 }
 
-                if (!this.CheckMotionObjectReferenceIsPresent())
+                if (this.CheckMotionObjectReferenceIsPresent())
                 {
                     // save cam data from editor to ElreVia dataBase
                     this.editorFacade.CamEditorSaveCamData();
