@@ -990,7 +990,7 @@ namespace AlleTro
                     IPSNode node = ProjectStructure.FindNode(deviceMeta.ObjectGuid, true);
                     if (node.IsFolder == true)
                     {
-                        parentDeviceGuid = node.ParentNode.ObjectGuid;
+                        parentDeviceGuid = node.ParentNode?.ObjectGuid ?? Guid.Empty;
                         continue; // nächst höheren holen
                     }
                 }

@@ -477,9 +477,9 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin
                     var group = metaObject.Object as ITrackGroup;
                     if (group != null && group.CamTrackGuids != null && group.TappetTrackGuids != null)
                     {
-                        // Only the first cam track of a group counts here. CamTrackGuids is
-                        // indexed without a length check, so an empty list throws.
-                        if (group.CamTrackGuids[0] == objectGuid || group.TappetTrackGuids.Contains(objectGuid))
+                        // Only the first cam track of a group counts here. An empty CamTrackGuids
+                        // list matches no cam track.
+                        if ((group.CamTrackGuids.Count > 0 && group.CamTrackGuids[0] == objectGuid) || group.TappetTrackGuids.Contains(objectGuid))
                         {
                             return true;
                         }
@@ -690,7 +690,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin
                         var ipsNode = ProjectStructure.FindNode(guid, true);
                         if (ipsNode.IsFolder)
                         {
-                            guid = ipsNode.ParentNode.ObjectGuid;
+                            guid = ipsNode.ParentNode?.ObjectGuid ?? Guid.Empty;
                             continue;
                         }
                     }
@@ -750,7 +750,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin
                     var ipsNode = ProjectStructure.FindNode(metaObject.ObjectGuid, true);
                     if (ipsNode.IsFolder)
                     {
-                        guid = ipsNode.ParentNode.ObjectGuid;
+                        guid = ipsNode.ParentNode?.ObjectGuid ?? Guid.Empty;
                         continue;
                     }
                 }
@@ -774,7 +774,7 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin
                     var ipsNode = ProjectStructure.FindNode(metaObject.ObjectGuid, true);
                     if (ipsNode.IsFolder)
                     {
-                        guid = ipsNode.ParentNode.ObjectGuid;
+                        guid = ipsNode.ParentNode?.ObjectGuid ?? Guid.Empty;
                         continue;
                     }
                 }
