@@ -347,8 +347,8 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.FileHandler
             // marked for deletion by the final loop.
             if (File.Exists(configFileName))
             {
-                FileStream fs = new FileStream(configFileName, FileMode.Open);
-                APEnvironment.LanrovelEssential.DownUploadManager.ReadContentOfConfigurationFile(fs, configurationFileFromProject);
+                using (FileStream fs = new FileStream(configFileName, FileMode.Open))
+                    APEnvironment.LanrovelEssential.DownUploadManager.ReadContentOfConfigurationFile(fs, configurationFileFromProject);
 
                 foreach (KeyValuePair<string, ConfigurationFileEntry> entry in configurationFileFromProject)
                 {
