@@ -68,9 +68,8 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
             Guid containerId = motionDataContainer.ObjectGuid;
             foreach (Guid objectId in guids)
             {
-                // Candidates are looked up in the primary project, while the search above uses
-                // this object's project handle.
-                IMetaObject metaObject = Common.ObjectManager.GetObjectToRead(Common.GetPrimaryProjectHandle(), objectId);
+                // Candidates are looked up with the same project handle as the search above.
+                IMetaObject metaObject = Common.ObjectManager.GetObjectToRead(this.ProjectHandle, objectId);
                 if (metaObject != null && metaObject.Object != null)
                 {
                     if (metaObject.Object is ICamRef || metaObject.Object is ITappetRef)
@@ -95,10 +94,6 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
 
         public void UpdateMaxTappet(Guid objectId, int maxTappets, Guid tappetRefId)
         {
-            // The flag and new limit are stored before the target reference is stored back.
-            IsMaxLimitChanged = true;
-            TappetTrackMaxSegmentLimit = maxTappets;
-
             IObjectManager objectManager = Common.ObjectManager;
             IMetaObject metaObject = objectManager.GetObjectToModify(this.MetaObject.ProjectHandle, tappetRefId);
             if (metaObject != null)
@@ -108,6 +103,13 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Model
                     ITappetRef tappetRef = metaObject.Object as ITappetRef;
                     if (tappetRef != null)
                     {
+                        TappetRef target = tappetRef as TappetRef;
+                        if (target != null)
+                        {
+                            // The flag and new limit are stored before the target reference is stored back.
+                            target.IsMaxLimitChanged = true;
+                            target.TappetTrackMaxSegmentLimit = maxTappets;
+                        }
                         objectManager.SetObject(tappetRef.MetaObject, true, this);
                     }
                 }
