@@ -542,10 +542,11 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin.Wizard
 			_isSaving = true;
 			try
 			{
-				// On commit, the cam reference name must not already be used by an ICamRef.
+				// On commit with cam reference creation active, the cam reference name must not
+				// already be used by an ICamRef.
 				// Otherwise the exception leaves before anything is written. This runs on every
 				// call, before the alternation below.
-				if(bCommit && !Common.IsUniqueObjectName(ProjectHandle, CamRefName, typeof(ICamRef)))
+				if(bCommit && IsCreateCamRefActive && !Common.IsUniqueObjectName(ProjectHandle, CamRefName, typeof(ICamRef)))
 				{
 					throw new ObjectNameNotUniqueException(ProjectHandle, Guid.NewGuid(), CamRefName);
 				}
