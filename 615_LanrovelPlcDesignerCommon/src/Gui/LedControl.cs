@@ -45,6 +45,8 @@ namespace Lanrovel.PlcDesigner.Common.Gui
       // Replaces the yellow BackColor set in InitializeComponent, so any area the image leaves
       // uncovered shows the system control colour.
       pbLed.BackColor = SystemColors.Control;
+
+      LedColor = LedColorStyle.Green;
     }
     #endregion Construcor
 
