@@ -53,6 +53,19 @@ namespace PlcDesigner2.Tests
       }
 
       [Fact]
+      public void ByteParameterTextBoxRefusesAValueBeyondItsLimits()
+      {
+         using (var box = new TextBoxElreViaStyle())
+         {
+            box.InitWithCheck("BYTE", "0", "100", "10");
+
+            box.Text = "200";
+            Assert.False(box.IsValid);
+            Assert.Equal("10", box.Text);
+         }
+      }
+
+      [Fact]
       public void HostCreatesThePlcDesignerMessageCategoryByItsTypeGuid()
       {
          var category = ComponentManager.Singleton.CreateInstance<IMessageCategory>(new Guid("{41C00236-DACD-4fed-A338-7988CA58918C}"));

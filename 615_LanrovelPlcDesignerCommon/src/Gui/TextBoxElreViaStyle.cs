@@ -337,14 +337,14 @@ namespace Lanrovel.PlcDesigner.Common.Gui
                 if(Convert.ToUInt32(someValue) <= Convert.ToUInt32(highLimit) && Convert.ToUInt32(someValue) >= Convert.ToUInt32(lowLimit))
                   newValueValid = true;
               }
-              else if(someValue is Int16 || someValue is Int32)
+              else if(someValue is Int16 || someValue is Int32 || someValue is Byte || someValue is SByte)
               {
                 if(Convert.ToInt32(someValue) <= Convert.ToInt32(highLimit) && Convert.ToInt32(someValue) >= Convert.ToInt32(lowLimit))
                   newValueValid = true;
               }
               else
               {
-                // Byte, SByte, bool and string values are accepted without a range check.
+                // Bool and string values are accepted without a range check.
                 newValueValid = true;
               }
             }
