@@ -180,10 +180,10 @@ namespace Lanrovel.PlcDesigner.ComponentDirectory.Plugin
 							int projectHandle = change.AffectedNode.ProjectHandle;
 							Guid objectGuid = change.AffectedNode.ObjectGuid;
 
-							// This returns from the whole handler, so changes after an unknown
-							// removal in the same transaction are not processed.
+							// An unknown removal is skipped; the remaining changes in the same
+							// transaction are still processed.
 							if (!this.removingList.TryGetValue(objectGuid, out Guid hostObjectGuid))
-								return;
+								break;
 
 							// Each recorded removal is used once.
 							this.removingList.Remove(objectGuid);

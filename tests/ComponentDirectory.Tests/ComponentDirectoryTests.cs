@@ -181,6 +181,23 @@ namespace ComponentDirectory.Tests
          Assert.Contains("#" + controller.Slave + "#", ListText(controller.Application));
       }
 
+      // A transaction whose first change removes a device the plug-in recorded nothing for still lists the slave
+      // added in its next change.
+      [Fact]
+      public void AnUnrecordedRemovalLeavesTheRestOfItsTransactionHandled()
+      {
+         var controller = Controller(new List<ICustomItem> { HwComponentList(true) });
+         Guid slave = Add(controller.Master, Device(65, "i950", "Lanrovel"), "Axis_3");
+         IPSChange removal = Mock.Of<IPSChange>(c => c.Action == PSChangeAction.Remove
+            && c.AffectedNode == Mock.Of<IPSNode>(n => n.ProjectHandle == nHandle && n.ObjectGuid == Guid.NewGuid() && n.ObjectType == typeof(IDeviceObject)));
+         IPSChange addition = Mock.Of<IPSChange>(c => c.Action == PSChangeAction.Add && c.AffectedNode == ObjectMgr.GetProjectStructure(nHandle).FindNode(slave, true));
+         IAssetManagementPlugin plugIn = ComponentManager.Singleton.GetSystemInstance<IAssetManagementPlugin>();
+         plugIn.GetType().GetMethod("Ps_TransactionCompleted", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(plugIn, new object[] { null, new PSChangedEventArgs(new[] { removal, addition }) });
+
+         Assert.Contains("\t// #" + slave + "#\n\tAxis_3 : ARRAY[1..7, 0..1] OF STRING := ['Category', 'EtcSlave', ", ListText(controller.Application));
+      }
+
       // A controller whose device description does not ask for the list gets none when its application compiles.
       [Fact]
       public void AControllerWhoseDescriptionDoesNotAskForTheListGetsNone()
