@@ -79,6 +79,8 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyi5xx.Plugin
 
         private bool DeviceEtcSlaveFilter(IDeviceObject devObj)
         {
+            if (APEnvironment.LanrovelUtilities == null)
+                return false;
             // Ordinal IndexOf == 0 is a case-sensitive prefix test on the device Id.
             return devObj.DeviceIdentification.Type == APEnvironment.LanrovelUtilities.DeviceTypeNumbers.EtherCatSlave && devObj.DeviceIdentification.Id.IndexOf("3B_690", StringComparison.Ordinal) == 0;
         }
