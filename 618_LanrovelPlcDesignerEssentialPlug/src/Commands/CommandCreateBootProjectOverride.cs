@@ -190,7 +190,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Commands
                             IOnlineApplication onlApp = APEnvironment.OnlineMgr.GetApplication(bootApp.MetaObject.ObjectGuid);
                             // Applications that are logged in, or that the utility reports as
                             // online safety applications, are skipped.
-                            if(onlApp == null || (!onlApp.IsLoggedIn && !APEnvironment.LanrovelUtilities.Online.IsSafetyOnlineApplication(onlApp)))
+                            if(onlApp == null || (!onlApp.IsLoggedIn && (APEnvironment.LanrovelUtilities == null || !APEnvironment.LanrovelUtilities.Online.IsSafetyOnlineApplication(onlApp))))
                             {
                                 // One file per application, named after the object. For example,
                                 // directory "out" and application "App" give "out\App.app".
