@@ -647,10 +647,9 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Gateway
                     {
                         if (routers[j].MainNet != comPort.Name) continue;
                         routers.RemoveAt(j);
-                        // Only the index of the last removed router is kept, so when several ports
-                        // are deleted the renumbering below starts from the router that was
-                        // removed last.
-                        usedRouterIndex = j;
+                        // The lowest removed index is kept, so when several ports are deleted the
+                        // renumbering below starts from the first router slot that changed.
+                        usedRouterIndex = usedRouterIndex == -1 ? j : Math.Min(usedRouterIndex, j);
                         break;
                     }
                 }
@@ -673,7 +672,11 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.Gateway
                     }
                 }
             }
-            catch { }
+            catch (Exception exception)
+            {
+                Console.WriteLine(exception);
+                throw;
+            }
             return ports.ToArray();
         }
 
