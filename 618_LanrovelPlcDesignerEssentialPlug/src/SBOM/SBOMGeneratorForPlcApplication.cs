@@ -59,11 +59,11 @@ internal partial class SBOMGeneratorForPlcApplication
             // Forward slashes are used because this is a path on the device, e.g.
             // "<target>/ComponentDirectory/ComponentDirectoryApplicationSW.json".
             string downloadPath = targetDirectory + @"/" + ComponentDirectoryName + @"/" + CyclonDxFileName;
-            // ASCII encoding turns every non-ASCII character in the JSON into '?'.
-            byte[] fileContent = Encoding.ASCII.GetBytes(cyclonDxFileContent);
+            // The JSON is encoded as UTF-8 so that non-ASCII characters are kept.
+            byte[] fileContent = Encoding.UTF8.GetBytes(cyclonDxFileContent);
             var stream = new MemoryStream(fileContent);
             var progress = (IProgressCallback2)APEnvironment.Engine.StartLengthyOperation();
-            // The length is the encoded byte count, which equals the character count under ASCII.
+            // The length is the encoded byte count, which may exceed the character count.
             int length = Convert.ToInt32(fileContent.Length);
 
             progress.NextTask(Resources.DownloadSBOMFilesMsg, length, "bytes");
@@ -105,7 +105,7 @@ internal partial class SBOMGeneratorForPlcApplication
                 Directory.CreateDirectory(subDirectoryPath);
             }
 
-            // Overwrites any existing file; File.WriteAllText writes UTF-8, unlike the ASCII used
+            // Overwrites any existing file; File.WriteAllText writes UTF-8, like the encoding used
             // for device download.
             File.WriteAllText(Path.Combine(subDirectoryPath, CyclonDxFileName), content);
         }
