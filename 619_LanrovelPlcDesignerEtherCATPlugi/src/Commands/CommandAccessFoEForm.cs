@@ -38,17 +38,23 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.Commands
 
         private void btDownload_Click(object sender, EventArgs e)
         {
-            // Parse throws on empty, non-numeric or out-of-range text, and the exception leaves
-            // the handler.
-            uint slaveAddress = UInt32.Parse(tbSlaveAddr.Text);
-            // The password is read as hex without a 0x prefix, which HexNumber rejects; "1A" gives
-            // 26.
-            uint password = UInt32.Parse(tbPassword.Text, NumberStyles.HexNumber);
-            // The timeout is in ms. The size below is kB times 1000, so the default 3000 becomes
-            // 3,000,000.
-            uint timeout = UInt32.Parse(tbTimeout.Text);
-            // Umrechnen der Eingabe in KB           
-            uint maxFileSize = UInt32.Parse(tbMaxFileSize.Text) * 1000;
+            // Parse throws on empty, non-numeric or out-of-range text; the error is shown and
+            // nothing is transferred.
+            uint slaveAddress, password, timeout, maxFileSize;
+            try
+            {
+                slaveAddress = UInt32.Parse(tbSlaveAddr.Text);
+                // The password is read as hex without a 0x prefix, which HexNumber rejects; "1A" gives
+                // 26.
+                password = UInt32.Parse(tbPassword.Text, NumberStyles.HexNumber);
+                // The timeout is in ms. The size below is kB times 1000, so the default 3000 becomes
+                // 3,000,000.
+                timeout = UInt32.Parse(tbTimeout.Text);
+                // Umrechnen der Eingabe in KB           
+                maxFileSize = UInt32.Parse(tbMaxFileSize.Text) * 1000;
+            }
+            catch (FormatException ex) { MessageBox.Show(ex.Message); return; }
+            catch (OverflowException ex) { MessageBox.Show(ex.Message); return; }
             string hostFile = tbHostFilePath.Text;
             string slaveFile = tbSlaveFile.Text;
 
@@ -57,11 +63,17 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.Commands
 
         private void btUpload_Click(object sender, EventArgs e)
         {
-            uint slaveAddress = UInt32.Parse(tbSlaveAddr.Text);
-            uint password = UInt32.Parse(tbPassword.Text, NumberStyles.HexNumber);
-            uint timeout = UInt32.Parse(tbTimeout.Text);
-            // Umrechnen der Eingabe in KB
-            uint maxFileSize = UInt32.Parse(tbMaxFileSize.Text) * 1000;
+            uint slaveAddress, password, timeout, maxFileSize;
+            try
+            {
+                slaveAddress = UInt32.Parse(tbSlaveAddr.Text);
+                password = UInt32.Parse(tbPassword.Text, NumberStyles.HexNumber);
+                timeout = UInt32.Parse(tbTimeout.Text);
+                // Umrechnen der Eingabe in KB
+                maxFileSize = UInt32.Parse(tbMaxFileSize.Text) * 1000;
+            }
+            catch (FormatException ex) { MessageBox.Show(ex.Message); return; }
+            catch (OverflowException ex) { MessageBox.Show(ex.Message); return; }
             string hostFile = tbHostFilePath.Text;
             string slaveFile = tbSlaveFile.Text;
 
