@@ -107,7 +107,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin
 
                 // Each master is verified against the slaves below it only. Slaves of other
                 // masters never take part in these checks.
-                foreach (IConnector5 conMaster in connectorsMaster)
+                foreach (IConnector5 conMaster in connectorsMaster ?? new List<IConnector5>())
                 {
                     //2. Get all IETCSlave connectors
                     List<IDeviceListEntry> etcSlaveModules = APEnvironment.LanrovelUtilities.DeviceObjects.GetDevicesAsFlatList(conMaster.GetDeviceObject(), APEnvironment.LanrovelUtilities.DeviceTypeNumbers.EtherCatSlave);
