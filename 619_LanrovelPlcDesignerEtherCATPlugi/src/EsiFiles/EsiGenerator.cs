@@ -364,7 +364,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EsiFiles
                 // The sub-item's first child is expected to hold the sub-index number.
                 // currentIndex counts only SubItem elements, and it is used later to find the
                 // matching child in the object's Info section.
-                if (int.TryParse(childNode.FirstChild.InnerText, out var index) && index == ((IIndexParameter)lesParameter).SubIndex)
+                if (int.TryParse(childNode.FirstChild.InnerText, out var index) && lesParameter is IIndexParameter indexParameter && index == indexParameter.SubIndex)
                 {
                     subIndexNode = childNode;
                     break;
