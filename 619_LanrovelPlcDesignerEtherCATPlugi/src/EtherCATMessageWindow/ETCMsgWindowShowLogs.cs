@@ -76,6 +76,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATMessageWindow
          IProject project = APEnvironment.Engine.Projects.PrimaryProject;
          // A fresh log device object starts with no entries and no last handle, so the first read
          // after this selection fills the list from scratch.
+         this.LogOut();
          currentLogDevice = new ETCMsgLogOnlineDevice();
          currentLogCmpId  = item.LogCmpId;
          IDeviceObject deviceObj = (APEnvironment.ObjectMgr.GetObjectToRead(project.Handle, item.OnlineDevice.ObjectGuid).Object) as IDeviceObject;
