@@ -308,6 +308,8 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATTabPages
 							ushort alStatusAct;
 
 							Grid.BeginUpdate();
+							try
+							{
 
 							for (int i = 0, j = 2; i < countSlaveInRequest; i++, j+=8)
 							{
@@ -373,7 +375,11 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATTabPages
 							{
 								WriteStateRequest(); //send a new request
 							}
-							Grid.EndUpdate();
+							}
+							finally
+							{
+								Grid.EndUpdate();
+							}
 						}
 					}
 					catch
@@ -654,6 +660,14 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATTabPages
 						Grid.Cells[i, colPosIndex].Value = String.Format("{0}", i-2);
 					}
 					etcObjectsInListView.Remove(e.MetaObject.ObjectGuid);
+					foreach (object key in new ArrayList(etcObjectsInListView.Keys))
+					{
+						int row = (int)etcObjectsInListView[key];
+						if (row > index)
+						{
+							etcObjectsInListView[key] = row - 1;
+						}
+					}
 					Grid.Cells.RemoveRow(index);
 				}
 				Grid.EndUpdate();				
