@@ -466,7 +466,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCATTabPages
       }
 
       // The last group has no following head, so devices are appended after its last member.
-      if (head.Slave.AppendIndex == 0)
+      if (head.Slave.AppendIndex == 0 && lastMember != null)
       {
         head.Slave.AppendIndex = APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, lastMember.DeviceObjectGuid).Index + 1;
       }
