@@ -328,9 +328,9 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCatMasterFile
 
                 foreach (string fileName in list)
                 {
-                    // A lost connection stops the loop silently and the method still returns true.
+                    // A lost connection stops the loop and the method returns false.
                     if (!onlineDevice.IsConnected)
-                        break;
+                        return false;
                     try
                     {
                         string newFileNameOnTarget = CreateFullNameForEtherCatXmlFileOnTarget(devDescCustomItemEtherCATSettings.TargetPathForETCMasterFile, fileName, downloadBootproject);
@@ -342,7 +342,11 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCatMasterFile
                             // reported as a download error.
                             int fileLength = Convert.ToInt32(new FileInfo(fileName).Length);
                             progressCallback.NextTask(Resources.DownloadEtcFilesMsg, fileLength, "bytes");
-                            DownloadFile(onlineDevice, progressCallback, fs, fileName, newFileNameOnTarget, fileLength);
+                            if (!DownloadFile(onlineDevice, progressCallback, fs, fileName, newFileNameOnTarget, fileLength))
+                            {
+                                progressCallback.Finish();
+                                return false;
+                            }
                             progressCallback.Finish();
                         }
                     }
@@ -442,7 +446,10 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.EtherCatMasterFile
                 if (onlineDevice.IsConnected)
                     fileDownload.EndDownload(res);
                 else
+                {
                     fileDownload.CancelDownload(res);
+                    return false;
+                }
             }
             catch (System.IO.PathTooLongException)
             {
