@@ -110,8 +110,8 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.HotConnect
 					if (IsHcHead(deviceList[i].DeviceObject))
 					{
 						// Takes the node just before the first head found; if that head is at list
-						// position 0, i - 1 is -1 and indexing throws.
-						int newIndex = deviceList[i - 1].DeviceObject.MetaObject.Index + 1;
+						// position 0, the head's own slot is used.
+						int newIndex = i > 0 ? deviceList[i - 1].DeviceObject.MetaObject.Index + 1 : deviceList[i].DeviceObject.MetaObject.Index;
 						
 						// Move next after Head sibling
 						if (deviceObject.MetaObject.Index != newIndex)
@@ -139,7 +139,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.HotConnect
                             {
                                 // New positions start right after the node preceding the first
                                 // head in the list.
-                                int newIndex = deviceList[j - 1].DeviceObject.MetaObject.Index + 1;
+                                int newIndex = j > 0 ? deviceList[j - 1].DeviceObject.MetaObject.Index + 1 : deviceList[j].DeviceObject.MetaObject.Index;
 
                                 // Walks from the removed head through its members until the next
                                 // head or the end of the list, giving them consecutive indexes.
