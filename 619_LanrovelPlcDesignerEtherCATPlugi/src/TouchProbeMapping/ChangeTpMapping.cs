@@ -63,8 +63,8 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.TouchProbeMapping
         };
         
         /// <summary>
-        /// This method only resets the touch-probe request flag on the connector that carries it.
-        /// It never rewrites any mappings.
+        /// This method converts the touch-probe mappings when requested and then resets the
+        /// request flag on the connector that carries it.
         /// </summary>
         public static void UpdateDevice(int nProjectHandle, Guid objectGuid, IDeviceIdentification deviceIdentification)
         {
@@ -96,6 +96,7 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.TouchProbeMapping
                         {
                             return;
                         }
+                        SwitchToTpTimeBased(deviceObject);
                         // The object is reopened for modification because changes made through the
                         // read-only copy are not stored.
                         metaObject = APEnvironment.ObjectMgr.GetObjectToModify(deviceObject.MetaObject.ProjectHandle, deviceObject.MetaObject.ObjectGuid);
