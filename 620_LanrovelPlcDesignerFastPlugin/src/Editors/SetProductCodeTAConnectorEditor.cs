@@ -47,7 +47,7 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.Editors
         /// </summary>
         public void Save(bool bCommit)
         {
-            foreach (IEditorPage page in Pages)
+            foreach (IEditorPage page in Pages ?? new IEditorPage[0])
             {
                 SetProductCodeTACtrl lemEditor = page as SetProductCodeTACtrl;
                 if (lemEditor != null) lemEditor.Save(bCommit);
