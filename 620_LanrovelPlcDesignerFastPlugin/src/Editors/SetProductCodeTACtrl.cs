@@ -346,7 +346,7 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.Editors
                 uint currentTaNumber = 0;
                 // currentTaNumber holds the stored parameter value, which is the product code;
                 // Save parses the same parameter as currentProductCode.
-                if (!UInt32.TryParse(parameter.Value, out currentTaNumber))
+                if ((parameter == null) || !UInt32.TryParse(parameter.Value, out currentTaNumber))
                 {
                     return;
                 }
