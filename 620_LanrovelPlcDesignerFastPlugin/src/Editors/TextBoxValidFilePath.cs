@@ -225,6 +225,7 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.Editors
                 // allow user to add aditional validation, which is passed over by event parameter
                 ev.IsValid = newValueValid; 
                 OnValidateInput(this, ev);
+                newValueValid = ev.IsValid;
             }         
 
 
