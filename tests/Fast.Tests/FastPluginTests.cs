@@ -154,6 +154,25 @@ namespace Fast.Tests
          Assert.Equal("20", errorList.GetTextListRowAt(0).ID);
       }
 
+      // Import from a file: the file's texts go into the list's row of the same ID, and a quoted
+      // text keeps every tab in it.
+      [Fact]
+      public void ImportFromAFileTakesTheFilesTextsIntoTheRowOfTheSameId()
+      {
+         var errorList = new LanrovelErrorListObject();
+         errorList.Import("Id;Default;de-DE\n7;Old;Alt\n", LanrovelErrorListFileType.Csv);
+         Guid guid = AddErrorList(errorList, "ImportErrors");
+         string stFile = Path.Combine(TestProjectManager.Folder, "ImportErrors.txt");
+         File.WriteAllText(stFile, "TextRefList\tId\tDefault\tde-DE\r\nImportErrors\t7\t\"a\tb\tc\"\tNeu\r\n");
+
+         ImportExportDialogHelper.ImportExportFromFile(stFile, null, ImportExportCommon.ImportExportTypes.Import, nHandle, guid);
+
+         var imported = (LanrovelErrorListObject)ObjectMgr.GetObjectToRead(nHandle, guid).Object;
+         Assert.True(imported.ContainsText("7", 0, out int nRow));
+         Assert.Equal("a\tb\tc", imported.GetTextListRowAt(nRow).Default);
+         Assert.Equal(new object[] { "Neu" }, imported.GetTextListRowAt(nRow).LanguageTexts.ToArray());
+      }
+
       // The user-interface design export answers only its function on exactly one object, before it
       // asks the LES adapter; its package lies beside the project file, named after the device.
       [Fact]

@@ -268,8 +268,8 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 							stRowBefore += stRowAfter;
 							stTextComponents = stRowBefore.Contains("\"") ? SplitIntelligent(stRowBefore, sepTab[0]) : stRowBefore.Split(sepTab);
 						}
-						// Rows with a single field and rows with an empty ID are skipped.
-						if (stTextComponents.Length == 1)
+						// Rows without a default text field and rows with an empty ID are skipped.
+						if (stTextComponents.Length <= COLUMNINDEX_DEFAULT)
 						{
 							stRowBefore = streamTableReader.ReadLine();
 							continue;
@@ -350,9 +350,8 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 
 								if (!string.IsNullOrWhiteSpace(stSearchText) && textListExisting.ContainsText(stSearchText, nColumnIndex, out nRowIndex))
 								{
-									// On export the file row is merged into the existing row; on
-									// import the existing row is merged into the new one. The
-									// merge direction therefore differs between the two modes.
+									// On export the existing row is merged into the file row; on
+									// import the file row is merged into the existing row.
 									if (bExport == true)
 									{
 										LanrovelErrorListUtilities.MergeTextListRows(textListExisting.GetTextListRowAt(nRowIndex), miNew, true);
@@ -549,7 +548,7 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 					}
 					else
 					{
-						arTokens[arTokens.Count - 1] = arTokens[arTokens.Count - 1] + stToken;
+						arTokens[arTokens.Count - 1] = arTokens[arTokens.Count - 1] + stToken + (EndsWithIntelligent(stToken, "\"") ? "" : "$T");
 					}
 					if (EndsWithIntelligent(stToken, "\"") == true)
 					{

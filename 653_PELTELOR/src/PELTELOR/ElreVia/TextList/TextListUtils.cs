@@ -115,7 +115,7 @@ namespace PELTELOR.ElreVia.TextList
                     }
                     else
                     {
-                        lstRet[lstRet.Count - 1] = lstRet[lstRet.Count - 1] + stComponent;
+                        lstRet[lstRet.Count - 1] = lstRet[lstRet.Count - 1] + stComponent + (EndsWithIntelligent(stComponent, "\"") ? "" : "$T");
                     }
 
                     // A closing quote counts only when the run of quotes at the end is odd in
