@@ -93,7 +93,8 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 
         // The undo manager exists only from here on. CanExecuteStandardCommand and
         // ExecuteStandardCommand read it, so they rely on the handle having been created.
-        this.undoMgr = APEnvironment.CreateUndoMgr();
+        if (this.undoMgr == null)
+          this.undoMgr = APEnvironment.CreateUndoMgr();
         APEnvironment.ObjectMgr.ObjectModified += this.ObjectMgr_ObjectModified;
         APEnvironment.OnlineMgr.AfterApplicationLogin += this.OnlineMgr_AfterApplicationLogin;
         APEnvironment.OnlineMgr.AfterApplicationLogout += this.OnlineMgr_AfterApplicationLogout;
@@ -112,6 +113,11 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
       APEnvironment.ObjectMgr.ObjectModified -= this.ObjectMgr_ObjectModified;
       APEnvironment.OnlineMgr.AfterApplicationLogin -= this.OnlineMgr_AfterApplicationLogin;
       APEnvironment.OnlineMgr.AfterApplicationLogout -= this.OnlineMgr_AfterApplicationLogout;
+      this.Model.TextValueChanged -= this.OnTextValueChanged;
+      this.treeTableView.ColumnClick -= this.OnColumnClicked;
+      this.treeTableView.MouseDown -= this.OnTreeTableViewMouseDown;
+      this.treeTableView.MouseUp -= this.OnTreeTableViewMouseUp;
+      this.treeTableView.ColumnWidthChanged -= this.OnColumnWidthChanged;
 
       base.OnHandleDestroyed(e);
     }
