@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.TextList;
 using Xunit;
 
@@ -83,6 +84,30 @@ namespace TextList.Tests
          Assert.Equal("Grenze \"erreicht\"", imported.GetTextFromID("Limit", "de"));
          Assert.Equal("Ready", imported.GetTextFromID("Ready", "en"));
          Assert.Equal(string.Empty, imported.GetTextFromID("Ready", "de"));
+      }
+
+      // A three-way merge (its merger created by the host by type guid) takes the text the incoming
+      // list changed and keeps the one the destination changed itself.
+      [Fact]
+      public void AThreeWayMergeKeepsTheDestinationsOwnChange()
+      {
+         var lists = new TextListObject[3];
+         for (int i = 0; i < lists.Length; i++)
+         {
+            lists[i] = CreateTextList();
+            lists[i].AddLanguage("de");
+            lists[i].AddLanguage("fr");
+            bool bAdded;
+            lists[i].AddText("Limit reached", "Limit", out bAdded);
+         }
+         TextListObject destination = lists[0], baseList = lists[1], incoming = lists[2];
+         SetText(destination, "Limit", 0, "Grenze erreicht");
+         SetText(incoming, "Limit", 1, "Limite atteinte");
+         var merger = (IObject3WayMerger)ComponentManager.Singleton.CreateInstance(new Guid("{8CCACBF1-009D-427D-8564-90202C3F05B6}"));
+
+         Assert.Equal(MergeResult.Merged, merger.Merge(MergeFlags.None, destination, baseList, incoming));
+         Assert.Equal("Grenze erreicht", destination.GetTextFromID("Limit", "de"));
+         Assert.Equal("Limite atteinte", destination.GetTextFromID("Limit", "fr"));
       }
 
       [Fact]

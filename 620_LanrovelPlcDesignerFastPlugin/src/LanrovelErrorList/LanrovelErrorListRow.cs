@@ -131,7 +131,8 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 
     /// <summary>
     /// Three-way merge of changedRow into this row against baseRow. A cell takes the changed value
-    /// when this row or changedRow still equals the base. If both changed it differently, the
+    /// when this row still equals the base and keeps its own value when changedRow still equals
+    /// the base. If both changed it differently, the
     /// method returns false. Cells updated before that point stay updated.
     /// </summary>
     public bool Merge(LanrovelErrorListRow changedRow, LanrovelErrorListRow baseRow)
@@ -147,7 +148,8 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
         if (String.Equals(Default, baseRow.Default, StringComparison.Ordinal) ||
             String.Equals(changedRow.Default, baseRow.Default, StringComparison.Ordinal))
         {
-          Default = changedRow.Default;
+          if (!String.Equals(changedRow.Default, baseRow.Default, StringComparison.Ordinal))
+            Default = changedRow.Default;
         }
         else
         {
@@ -163,7 +165,9 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
               String.Equals((string) changedRow.LanguageTexts[iIdxLanguage], (string) baseRow.LanguageTexts[iIdxLanguage],
                 StringComparison.Ordinal))
           {
-            LanguageTexts[iIdxLanguage] = changedRow.LanguageTexts[iIdxLanguage];
+            if (!String.Equals((string) changedRow.LanguageTexts[iIdxLanguage], (string) baseRow.LanguageTexts[iIdxLanguage],
+                  StringComparison.Ordinal))
+              LanguageTexts[iIdxLanguage] = changedRow.LanguageTexts[iIdxLanguage];
           }
           else
           {

@@ -251,7 +251,7 @@ namespace _3S.ElreVia.TextList
 					return false;
 				}
 			}
-			else
+			else if (!String.Equals(changedRow.Default, baseRow.Default, StringComparison.Ordinal))
 			{
 				Default = changedRow.Default;
 			}
@@ -266,10 +266,8 @@ namespace _3S.ElreVia.TextList
 						return false;
 					}
 				}
-				else
+				else if (!String.Equals((string)changedRow.LanguageTexts[i], (string)baseRow.LanguageTexts[i], StringComparison.Ordinal))
 				{
-					// Also taken when only this row changed; then changed equals base and this
-					// row's own edit is overwritten.
 					LanguageTexts[i] = changedRow.LanguageTexts[i];
 				}
 			}
