@@ -39,17 +39,17 @@ public static class APEnvironment
   /// <summary>
   /// Gets LanrovelUtilities contract. Maybe NULL if Utilities Plugin is not available.
   /// </summary>
-  public static ILanrovelUtilities LanrovelUtilities => s_bag.Value.LanrovelUtilities.Value;
+  public static ILanrovelUtilities LanrovelUtilities => s_bag.Value.LanrovelUtilities?.Value;
 
   /// <summary>
   /// Gets LanrovelLesAdapter contract. Maybe NULL if LesAdapter Plugin is not available.
   /// </summary>
-  public static ILanrovelLesAdapter LanrovelLesAdapter => s_bag.Value.LanrovelLesAdapter.Value;
+  public static ILanrovelLesAdapter LanrovelLesAdapter => s_bag.Value.LanrovelLesAdapter?.Value;
 
   /// <summary>
   /// Gets LanrovelEssential contract. Maybe NULL if Essential Plugin is not available.
   /// </summary>
-  public static ILanrovelEssential LanrovelEssential => s_bag.Value.LanrovelEssential.Value;
+  public static ILanrovelEssential LanrovelEssential => s_bag.Value.LanrovelEssential?.Value;
 
   /// <summary>
   /// Gets LanrovelFirmware contract.
