@@ -117,6 +117,10 @@ namespace Lanrovel.PlcDesigner.Firmware.Plugin.Editors
                             {
                                 versions.Add(pkg.VersionAsString(), pkg.VersionAsString());
                             }
+                            if (!firmwareManifestForVersion.ContainsKey(pkg.Version))
+                            {
+                                firmwareManifestForVersion.Add(pkg.Version, pkg);
+                            }
                         }
                     }
                     foreach (string versionItem in versions.Values)
@@ -169,7 +173,7 @@ namespace Lanrovel.PlcDesigner.Firmware.Plugin.Editors
             FirmWarePackageManifest foundManifest;
             IModuleRepositoryAccess moduleRepository =
                 APEnvironment.EngineeringSystemProvider.ModuleRepositoryAccess;
-            if (this.firmwareManifestForVersion.TryGetValue(new Version(this.tbOriginalVersion.Text), out foundManifest) &&
+            if (this.firmwareManifestForVersion.TryGetValue(version, out foundManifest) &&
                 foundManifest != null)
             {
                 // Strips two extensions, so "fw.pkg.zip" gives "fw". A name with one extension
@@ -276,7 +280,7 @@ namespace Lanrovel.PlcDesigner.Firmware.Plugin.Editors
                 this.tbBaseSafetyFirmware.Text = safetyVersion;
                 ComponentResourceManager resources = new ComponentResourceManager(typeof(FirmwareSelectionCtrl));
                 label4.Text += resources.GetString("InfoTextSafetyExtension");
-                usedSafetyVersion = GetSafetyVersionFromXml(new Version(this.cbFirmware.SelectedItem.ToString()), deviceId);
+                usedSafetyVersion = this.cbFirmware.SelectedItem == null ? string.Empty : GetSafetyVersionFromXml(new Version(this.cbFirmware.SelectedItem.ToString()), deviceId);
                 if (usedSafetyVersion == string.Empty)
                 {
                     // "--" marks a selected package that has no safety version for this device.
@@ -332,7 +336,14 @@ namespace Lanrovel.PlcDesigner.Firmware.Plugin.Editors
                 if (lesFieldDevice != null)
                 {
                     this.ignoreSelection = true;
-                    cbFirmware.Text = new FirmWarePackageManifest(new Version(lesFieldDevice.GetFirmwareVersion()), lesFieldDevice.GetFirmwareFileName()).ToString();
+                    try
+                    {
+                        cbFirmware.Text = FirmWarePackageManifest.VersionAsString(new Version(lesFieldDevice.GetFirmwareVersion()));
+                    }
+                    catch
+                    {
+                        // The reported version may not be convertible to type Version.
+                    }
                     this.ignoreSelection = false;
                 }
             }
