@@ -72,6 +72,11 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands {
                 SystemInstances.Engine.Projects.PrimaryProject.SelectionChanged -= PrimaryProject_SelectionChanged;
                 initEventPrimaryProjectSelectionDone = false;
                 }
+            if (withOnineEventsConnected) {
+                SystemInstances.OnlineMgr.AfterApplicationLogin -= CommandOpticalTracking_AfterApplicationLogin;
+                ((IOnlineManager6)SystemInstances.OnlineMgr).BeforeApplicationLogout -= CommandOpticalTracking_BeforeApplicationLogout;
+                withOnineEventsConnected = false;
+                }
             lesDevicesWithOpticalTracking = null;
             }
 
