@@ -29,6 +29,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands
     {
         private bool checkForBootProjectEnabled;
         private Guid onlineDeviceGuid = Guid.Empty;
+        private Guid onlineApplicationGuid = Guid.Empty;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="CommandSaveParSets"/> class.
@@ -55,6 +56,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands
                 return;
             }
             onlineDeviceGuid = selectedApplicationObject.DeviceGuid;
+            onlineApplicationGuid = e.GuidObject;
             var onlineDev = SystemInstances.OnlineMgr.GetOnlineDevice(onlineDeviceGuid);
             // Safety online devices are left out, so Enabled keeps its previous value for them.
             if (APEnvironment.LanrovelUtilities.Online.IsSafetyOnlineDevice(onlineDev))
@@ -77,11 +79,12 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands
 
         private void CommandSaveParSets_AfterApplicationLogout(object sender, core.Online.OnlineEventArgs e)
         {
-            // Ignores logouts of devices other than the one recorded at login.
-            if (onlineDeviceGuid != e.GuidObject)
+            // Ignores logouts of applications other than the one recorded at login.
+            if (onlineApplicationGuid != e.GuidObject)
             {
                 return;
             }
+            onlineApplicationGuid = Guid.Empty;
             onlineDeviceGuid = Guid.Empty;
             Enabled = false;
         }
