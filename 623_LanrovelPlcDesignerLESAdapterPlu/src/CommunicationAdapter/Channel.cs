@@ -311,6 +311,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
                 catch
                 {
                     // does not matter, just try it again with next round
+                    this.RestartCheckDataChangeRequestTimer();
                 }
             }
         }
