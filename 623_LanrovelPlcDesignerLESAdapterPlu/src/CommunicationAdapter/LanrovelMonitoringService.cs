@@ -965,14 +965,24 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
             // blocks until it finishes. If the 35-second wait expires, null is returned.
             ManualResetEvent completedEvent = new ManualResetEvent(false);
             IServiceReader responseReader = null;
+            Exception workerException = null;
 
             ThreadPool.QueueUserWorkItem((object state) =>
             {
-                responseReader = CallExecuteServiceThreadedAsync(onlineDevice, taggedServiceWriter);
+                try
+                {
+                    responseReader = CallExecuteServiceThreadedAsync(onlineDevice, taggedServiceWriter);
+                }
+                catch (Exception ex)
+                {
+                    workerException = ex;
+                }
                 completedEvent.Set();
             });
 
             completedEvent.WaitOne(TimeoutForExecuteSynchronous);
+            if (workerException != null)
+                throw workerException;
 
             return responseReader;
         }
