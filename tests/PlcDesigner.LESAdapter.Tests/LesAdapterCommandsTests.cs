@@ -6,7 +6,9 @@ using Lanrovel.Engineering.Customization.Contracts.Model;
 using Lanrovel.Engineering.Customization.Contracts.Services;
 using Lanrovel.Engineering.LegalNotes;
 using Lanrovel.PlcDesigner.LESAdapter.Contracts;
+using Lanrovel.Engineering.Communication.Contracts.Model;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin;
+using Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.EasyExportImport;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
 using Moq;
@@ -150,6 +152,23 @@ namespace PlcDesigner.LESAdapter.Tests
 
          original.Verify(c => c.ExecuteBatch(It.IsAny<string[]>()), Times.Once);
          Assert.NotSame(channel, adapter.AddChannel(controller, 2, 5));
+      }
+
+      // A list read through the LES communication adapter hands a failed read on as a failure
+      // (here the controller is not connected), not as a value of 0.
+      [Fact]
+      public void AFailedListReadReportsItsErrorInsteadOfAZeroValue()
+      {
+         PrimaryProjectWithSelectedDevice();
+         var adapter = LES_Adapter.Instance.lesComAdaptOnline;
+         var controller = Mock.Of<PELTELOR.ElreVia.Core.Online.IOnlineDevice10>(d => d.DeviceObjectGuid == Guid.NewGuid());
+         var channel = adapter.AddChannel(controller, 2, 5);
+         var item = ItemDefinition.CreateFromIndex(null, 0x2000, 1, ItemDataType.UInt16);
+
+         var result = adapter.Read(channel, new IItemDefinition[] { item }).Single();
+
+         Assert.Null(result.ResultObject);
+         Assert.NotNull(result.ErrorObject);
       }
 
       // The project compare override shows its notice before the host's compare runs; once the

@@ -270,11 +270,11 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
             foreach (IItemDefinition itemDefinition in itemDefinitions)
             {
                 IResult<IItemDefinition, object> result = Read(channel, itemDefinition);
-                if (result.ResultObject == null)
+                if (result.ResultObject == null && result.ErrorObject == null)
                 {
-                    // A read that yields a null value is replaced by a result holding (short)0 and
-                    // no error object. Callers of this overload therefore never see a null value,
-                    // and they lose the original error object as well.
+                    // A read that yields a null value without an error object is replaced by a
+                    // result holding (short)0. A failed read keeps its null value and its
+                    // original error object.
                     result = new Result<IItemDefinition, object>(itemDefinition, (short)0, null);
                 }
                 results.Add(result);
