@@ -120,6 +120,11 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
 				// The directory part keeps its trailing separator, e.g. "/dir/a.txt" lists
 				// "/dir/".
 				var result1 = ReadDirectory(((Channel)connection.Channel).OnlineDevice, path.Substring(0, num + 1));
+				if (result1 == null)
+				{
+					return new Result<uint>(0U, string.Format(Resources.FileNotFound, path));
+				}
+
 				if (result1.HasError)
 				{
 					return new Result<uint>(0u, result1.ErrorObject);
