@@ -123,8 +123,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
 			}
 
 			// The key must equal the one built from the item definition in AddItem; both forms
-			// leave access out of the string, so read and write results for the same item share
-			// one entry.
+			// include access in the string, so read and write results for the same item are kept
+			// in separate entries.
 			var nonBlockReadWriteItemId = CreateNonBlockReadWriteItemId(onlineDevice, channelHandle, runtimeConnectionHandle, indexKey, access);
 			lock (ItemPoolNonBlockReadWriteItems)
 			{
@@ -185,7 +185,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
 
 		public static string CreateNonBlockReadWriteItemId(Guid deviceGuidPlc, uint channelId, ItemDefinition itemDefinition, Access access)
 		{
-			return $"{deviceGuidPlc},{channelId},{Item.CreateRuntimeItemID(itemDefinition)}";
+			return $"{deviceGuidPlc},{channelId},{Item.CreateRuntimeItemID(itemDefinition)},{access}";
 		}
 
 		public static string CreateNonBlockReadWriteItemId(IOnlineDevice onlineDevice, uint channelId, uint runtimeConnectionHandle, uint indexKey, Access access)
@@ -193,7 +193,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter
 			// Connection handle in the high 32 bits, index key in the low 32, e.g. 1 and 2 give
 			// 4294967298.
 			var runtimeItemHandle = ((ulong)runtimeConnectionHandle) << 32 | indexKey;
-			return $"{((IOnlineDevice10)onlineDevice).DeviceObjectGuid},{channelId},{runtimeItemHandle}";
+			return $"{((IOnlineDevice10)onlineDevice).DeviceObjectGuid},{channelId},{runtimeItemHandle},{access}";
 		}
 	}
 }
