@@ -97,6 +97,16 @@ namespace PlcDesigner.LESAdapter.Tests
             description.ParameterListForCompareDialog.Select(p => p.Index + ":" + p.SubIndex + ":" + p.Ignore));
       }
 
+      // An empty (self-closing) section of the description ends where it stands: the settings
+      // after it are read too.
+      [Fact]
+      public void TheSettingsAfterAnEmptyDisabledParametersSectionAreRead()
+      {
+         string stItem = "<LES_Adapter><DisabledParameters/><OpticalTracking HasFunction='true'/></LES_Adapter>";
+         IDevDescCustomItemsLesDevice description = LesAdapter.ReadDevDescCustomItemsLesDevice(Connector(Controller("Other"), Item("LES_Adapter", stItem)));
+         Assert.True(description.HasOpticalTracking);
+      }
+
       // Both the plain and the backplane-bus variant of the item make an LES connector; a
       // controller without one has no LES parameter list.
       [Fact]

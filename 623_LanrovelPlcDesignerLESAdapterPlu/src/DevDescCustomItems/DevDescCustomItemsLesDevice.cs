@@ -656,10 +656,9 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.DevDescCustomItems
                                 {
                                     // Consumes the child elements itself up to the closing
                                     // DisabledParameters tag, so the outer loop resumes after the
-                                    // section. An empty self-closing section is not left this way
-                                    // and the reader consumes following elements until another
-                                    // DisabledParameters end tag or end of input.
-                                    bool exitInnerLoop = false;
+                                    // section. An empty self-closing section has no children and
+                                    // the inner loop is not entered.
+                                    bool exitInnerLoop = mXmlTextReader.IsEmptyElement;
                                     while (!exitInnerLoop)
                                     {
                                         if (!mXmlTextReader.Read())
@@ -918,7 +917,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.DevDescCustomItems
                                 {
                                     // Same inner-loop pattern as DisabledParameters, ending at the
                                     // closing ParameterListForCompareDialog tag.
-                                    bool exitInnerLoop = false;
+                                    bool exitInnerLoop = mXmlTextReader.IsEmptyElement;
                                     while (!exitInnerLoop)
                                     {
                                         if (!mXmlTextReader.Read())
