@@ -191,7 +191,7 @@ namespace Lanrovel.PlcDesigner.Essential.Plugin.EasyExportImport
             // btCancel
             // 
             resources.ApplyResources(this.btCancel, "btCancel");
-            this.btCancel.DialogResult = System.Windows.Forms.DialogResult.Retry;
+            this.btCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btCancel.Name = "btCancel";
             this.btCancel.UseVisualStyleBackColor = true;
             // 

@@ -77,7 +77,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.EasyExportImport
 			// btCancel
 			// 
 			resources.ApplyResources(btCancel, "btCancel");
-			btCancel.DialogResult = System.Windows.Forms.DialogResult.Retry;
+			btCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			btCancel.Name = "btCancel";
 			btCancel.UseVisualStyleBackColor = true;
 			// 
