@@ -134,7 +134,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands
                                 {
                                     File.Delete(dialog.FileName);
                                 }
-                                LdaGenerator.CreateFiles(lesController.DeviceObjectGuid, dialog.FileName);
+                                if (!LdaGenerator.CreateFiles(lesController.DeviceObjectGuid, dialog.FileName))
+                                    SystemInstances.Engine.MessageService.Error("Device application export failed");
                             }
                             catch(Exception ex)
                             {
@@ -192,7 +193,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Commands
                                 {
                                     File.Delete(dialog.FileName);
                                 }
-                                LdaGenerator.CreateFiles(lesController.DeviceObjectGuid, dialog.FileName);
+                                if (!LdaGenerator.CreateFiles(lesController.DeviceObjectGuid, dialog.FileName))
+                                    SystemInstances.Engine.MessageService.Error("Device application export failed");
                             }
                             catch(Exception ex)
                             {

@@ -213,10 +213,13 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.EasyExportImport
 
                 // Throws FormatException if arguments[1] is not a guid string.
                 Guid curDevGuid = new Guid(arguments[1]);
-                // A null file name returns without writing arguments[4]. An empty name or missing
+                // A null file name is reported through arguments[4]. An empty name or missing
                 // file is reported further down.
                 if (APEnvironment.LanrovelParameter.GetPlcProjectLpkFileName(curDevGuid) == null)
+                {
+                    arguments[4] = "Device description export failed - generate Code first";
                     return;
+                }
 
                 string fileName = APEnvironment.LanrovelParameter.GetPlcProjectLpkFileName(curDevGuid);
                 if (!string.IsNullOrEmpty(fileName) && File.Exists(fileName))
@@ -281,7 +284,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.EasyExportImport
                                         // The target is removed before CreateFiles writes it.
                                         if (File.Exists(dlg.FileName)) File.Delete(dlg.FileName);
 
-                                        LdaGenerator.CreateFiles(lesControllerDevice.DeviceObjectGuid, dlg.FileName);
+                                        if (!LdaGenerator.CreateFiles(lesControllerDevice.DeviceObjectGuid, dlg.FileName))
+                                            SystemInstances.Engine.MessageService.Error("Device application export failed");
                                     }
                                     catch (Exception e)
                                     {

@@ -255,8 +255,11 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.EasyExportImport
 
         //When called from python, be sure that there was a generate code task sooner.
         if (APEnvironment.LanrovelParameter.GetPlcProjectLpkFileName(deviceGuid) == null)
+        {
+          arguments[4] = "Device description export failed - generate Code first";
           return;
-        // When this path is null the method has already returned above without setting any result
+        }
+        // When this path is null the method has already returned above after setting the result
         // text.
         var lpkFileName = APEnvironment.LanrovelParameter.GetPlcProjectLpkFileName(deviceGuid);
 
@@ -329,7 +332,8 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.EasyExportImport
                     File.Delete(saveFileDialog.FileName);
                   // The LPK path only acts as a precondition and as the error message argument;
                   // the LDA file is written by LdaGenerator.
-                  LdaGenerator.CreateFiles(lesDevice.DeviceObjectGuid, saveFileDialog.FileName);
+                  if (!LdaGenerator.CreateFiles(lesDevice.DeviceObjectGuid, saveFileDialog.FileName))
+                    SystemInstances.Engine.MessageService.Error("Device application export failed");
                 }
                 catch (Exception e)
                 {
