@@ -143,12 +143,14 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         ILesDevice lesDevice = APEnvironment.LanrovelLesAdapter.GetLesDevice(e.ObjectGuidDevice);
         List<IAddInControlDescription> deviceToolControls = LES_Adapter.Instance.CreateDeviceToolControls(lesDevice, obj1);
         int num = 0;
-        // The new controls are matched to the adapter pages by position, so the new control list
-        // needs at least as many entries as there are adapter pages.
+        // The new controls are matched to the adapter pages by position; adapter pages beyond the
+        // end of the new control list stay offline.
         foreach (IEditorPage _page in this._pages)
         {
           if (_page is LES_AdapterTabPageControlBase)
           {
+            if (num >= deviceToolControls.Count)
+              break;
             ((LES_AdapterTabPageControlBase) _page).ReplaceAddInControl(deviceToolControls[num], connector2, obj1);
             ++num;
           }
