@@ -145,11 +145,11 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         sortedPages.Add(pages[1]);
         iEditorPageList4.Remove(pages[1]);
       }
-      // The pinned first pages are visited again here. If one of them is a sorted LES page it
-      // appears twice in the result.
+      // The pinned first pages are visited again here and are skipped, so that no page appears
+      // twice in the result.
       foreach (IEditorPage page in pages)
       {
-        if (page is ISortedLesTabPages sortedLesTabPages)
+        if (page is ISortedLesTabPages sortedLesTabPages && !sortedPages.Contains(page))
         {
           if (sortedLesTabPages.SortedLesTabPagesSetPosition == SortedLesTabPages.SortedLesTabPagesSetPosition.First)
             iEditorPageList1.Add(page);
