@@ -88,7 +88,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Editors
         {
             // The event is raised for every device, so only refreshes for this page's device are
             // handled.
-            if (LesDevice.DeviceObjectGuid != e.DeviceGuid) return;
+            if (LesDevice?.DeviceObjectGuid != e.DeviceGuid) return;
             lastParSetDlMode = (int)e.NewStatus;
             // The offline-only placeholder is disposed whenever the mode is not Never.
             // InsertControl adds a new one if DisableOfflineEdit still asks for it.
