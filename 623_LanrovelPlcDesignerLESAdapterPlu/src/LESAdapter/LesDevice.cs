@@ -636,7 +636,10 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
                             Dictionary<long, IElreviaParameter> elreviaParameters = new Dictionary<long, IElreviaParameter>();
                             foreach (IElreviaParameter parameter in parameterSet5)
                             {
-                                elreviaParameters.Add(parameter.Id, parameter);
+                                if (GetParameterSetNumberFromElreviaParId(parameter.Id) == numberParameterSet)
+                                {
+                                    elreviaParameters.Add(parameter.Id, parameter);
+                                }
                             }
 
                             /***
@@ -817,9 +820,9 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
         /// <returns></returns>
         public long GetElreviaParId(int index, int subIndex, int parameterSetNumber)
         {
-            // A set number above 16 is cut back to 15. Only bits 24..27 are read back by
+            // A set number above 15 is cut back to 15. Only bits 24..27 are read back by
             // GetParameterSetNumberFromElreviaParId, so the usable range there is 0..15.
-            if (parameterSetNumber > 16)
+            if (parameterSetNumber > 15)
             {
                 parameterSetNumber = 15;
             }
