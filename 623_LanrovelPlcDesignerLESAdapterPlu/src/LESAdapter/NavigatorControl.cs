@@ -23,6 +23,12 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
         /// </summary>
         private int projectHandleWithSelectionChangedEvent = -1;
 
+        /// <summary>
+        /// Project whose SelectionChanged this instance is subscribed to; null when no subscription
+        /// is active.
+        /// </summary>
+        private IProject projectWithSelectionChangedEvent;
+
         #region Construction
 
         /// <summary>
@@ -165,6 +171,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
             // Add Additional Event Handler
             if (SystemInstances.Engine.Projects.PrimaryProject != null) {
                 projectHandleWithSelectionChangedEvent = SystemInstances.Engine.Projects.PrimaryProject.Handle;
+                projectWithSelectionChangedEvent = SystemInstances.Engine.Projects.PrimaryProject;
                 SystemInstances.Engine.Projects.PrimaryProject.SelectionChanged += PrimaryProject_SelectionChanged;
             }
         }
@@ -181,12 +188,12 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
         }
 
         /// <summary>
-        /// Unsubscribes from whatever project is primary right now. This matches the recorded
-        /// handle only as long as the primary project has not changed yet.
+        /// Unsubscribes from the project that was recorded when the subscription was made.
         /// </summary>
         private void RemoveSelectionChangedEvent()
         {
-            SystemInstances.Engine.Projects.PrimaryProject.SelectionChanged -= PrimaryProject_SelectionChanged;
+            projectWithSelectionChangedEvent.SelectionChanged -= PrimaryProject_SelectionChanged;
+            projectWithSelectionChangedEvent = null;
             projectHandleWithSelectionChangedEvent = -1;
         }
 
