@@ -549,9 +549,22 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
                             }
                             else
                             {
-                                System.Drawing.Bitmap bitmap16 = new System.Drawing.Bitmap(newIcon.ToBitmap(), new System.Drawing.Size(16, 16));
-                                System.Drawing.Icon smallIcon16 = System.Drawing.Icon.FromHandle(bitmap16.GetHicon());
-                                newSmallIcon = smallIcon16;
+                                using (System.Drawing.Bitmap sourceBitmap = newIcon.ToBitmap())
+                                using (System.Drawing.Bitmap bitmap16 = new System.Drawing.Bitmap(sourceBitmap, new System.Drawing.Size(16, 16)))
+                                {
+                                    IntPtr hIcon = bitmap16.GetHicon();
+                                    try
+                                    {
+                                        using (System.Drawing.Icon smallIcon16 = System.Drawing.Icon.FromHandle(hIcon))
+                                        {
+                                            newSmallIcon = (System.Drawing.Icon)smallIcon16.Clone();
+                                        }
+                                    }
+                                    finally
+                                    {
+                                        DestroyIcon(hIcon);
+                                    }
+                                }
                             }
                         }
                         catch
@@ -562,6 +575,9 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter
                 }
             }
         }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
         #endregion
     }
 }
