@@ -126,10 +126,9 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter
 
                 tempFolderInfo = APEnvironment.LanrovelParameter.LxdGenerator.PrepareTempFolder();
                 string[] astrFileName = fullLpkFileName.Split('.');
-                // Takes the second-to-last dot-separated part of the path as the base name.
-                // Example: "C:\p\TA_013.lpk" gives "C:\p\TA_013". A dot inside a folder name
-                // changes the result.
-                string sBaseName = astrFileName[astrFileName.Length - 2];
+                // Takes the file name without folder and extension as the base name.
+                // Example: "C:\p\TA_013.lpk" gives "TA_013".
+                string sBaseName = Path.GetFileNameWithoutExtension(fullLpkFileName);
                 // Failures in the before-generation hook are swallowed, so the package is still
                 // built without it.
                 try
@@ -847,7 +846,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter
 
                 Regex rgx = new Regex(string.Join("|", replaceXmlSpecialChars.Keys.Select(k => Regex.Escape(k))));
                 // Only the TA name is escaped before it is appended to InnerXml. The description
-                // and vendor are assigned to InnerXml as they are.
+                // and vendor are assigned as plain text.
                 var result = rgx.Replace(name, m => replaceXmlSpecialChars[m.Value]);
 
                 // Example: firmware 1.10, TA "Servo", number 13 and version 8 give " FW V01.10 -
@@ -863,14 +862,14 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter
             node = doc.SelectSingleNode("ns:DeviceDescription/ns:Device/ns:DeviceInfo/ns:Description", nsmgr);
             if (node != null)
             {
-                node.InnerXml = description;
+                node.InnerText = description;
             }
 
             // MANUFACTURER (Vendor)
             node = doc.SelectSingleNode("ns:DeviceDescription/ns:Device/ns:DeviceInfo/ns:Vendor", nsmgr);
             if (node != null)
             {
-                node.InnerXml = taManufacturer;
+                node.InnerText = taManufacturer;
             }
 
             if (devDescType == DevDescType.EtherCatSlave)
