@@ -11,6 +11,7 @@ using Lanrovel.PlcDesigner.LESAdapter.Plugin;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.CommunicationAdapter;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.EasyExportImport;
 using Lanrovel.PlcDesigner.LESAdapter.Plugin.LESAdapter;
+using Lanrovel.PlcDesigner.LESAdapter.Plugin.Storage;
 using Moq;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
@@ -169,6 +170,21 @@ namespace PlcDesigner.LESAdapter.Tests
 
          Assert.Null(result.ResultObject);
          Assert.NotNull(result.ErrorObject);
+      }
+
+      // A project keeps its LES configuration as XML after the two version bytes (main version
+      // 2); loading reads it back, here the parameter configuration's change stamp.
+      [Fact]
+      public void TheLesConfigurationOfAProjectIsReadBackFromItsXmlFile()
+      {
+         PrimaryProjectWithSelectedDevice();
+         IProject project = ComponentManager.Singleton.GetSystemInstance<IProjectManager>().PrimaryProject;
+         byte[] xml = Encoding.UTF8.GetBytes("<GlobalTimeStamp>123</GlobalTimeStamp>");
+         ComponentManager.Singleton.GetSystemInstance<IObjectManager>().PutAuxiliaryFileEntry(project.Handle, "LesDeviceConfig.lescfg", new MemoryStream(new byte[] { 2, 0 }.Concat(xml).ToArray()));
+
+         LesDeviceConfigurationStorage.LoadLesDeviceConfiguration(project, new System.Collections.Generic.Dictionary<Guid, LesDevice>());
+
+         Assert.Equal(123, LES_Adapter.Instance.ParameterConfigurationFileChangeTimeStamp);
       }
 
       // The project compare override shows its notice before the host's compare runs; once the

@@ -45,7 +45,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Storage
                     byte lesCfgSubVersion = (byte)lesCfgStream.ReadByte();
 
                     // New XML based file format
-                    if (lesCfgSubVersion > FileFormatMainVersionWithoutXML)
+                    if (lesCfgMainVersion > FileFormatMainVersionWithoutXML)
                     {
                         // The XML resolver is set to null, so no external entities or DTDs are
                         // fetched while parsing.
