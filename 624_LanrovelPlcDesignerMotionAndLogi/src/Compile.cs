@@ -901,7 +901,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin
                 if (param2 != null)
                 {
                     // Starts at 8 when the PDO has no "numberofentries" element; the loop below
-                    // starts at 1, so at most 7 entries are read then.
+                    // starts at 1, so at most 8 entries are read then.
                     Int16 elementsnr = 8;
                     Int32 cobid = 0;
 
@@ -930,7 +930,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin
                     // entries is collected.
                     if (cobid > 0)
                     {
-                        for (int loop = 1; loop < elementsnr; loop++)
+                        for (int loop = 1; loop <= elementsnr; loop++)
                         {
                             // Mapping entries sit 0x10 ids apart at a fixed offset from the PDO
                             // description.
@@ -970,6 +970,12 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin
                                             TmpParam.SubIndex = TmpParam.SubIndex.Insert(3, "0");
                                         }
                                     }
+                                }
+                                if (TmpParam.Index != null && TmpParam.SubIndex != null)
+                                {
+                                    uint IndexValue = TmpParam.Index.Contains("16#") ? System.Convert.ToUInt32(TmpParam.Index.Replace("16#", ""), 16) : System.Convert.ToUInt32(TmpParam.Index);
+                                    uint SubindexValue = System.Convert.ToUInt32(TmpParam.SubIndex.Replace("16#", ""), 16);
+                                    TmpParam.IndexSubindex = ((IndexValue * 65536) + SubindexValue).ToString();
                                 }
                                 IParameter12 param3 = (IParameter12)parset.GetParameter(lMapPID);
                                 if (param3 != null)
