@@ -67,6 +67,8 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.EcatSlaveSelec
 
         protected override void OnHandleCreated(EventArgs e)
         {
+            base.OnHandleCreated(e);
+
             MotionNodeUtilities.OnAxisConnectionChanged += new EventHandler<MotionNodeUtilities.AxisConnectionChangedArgs>(AxisConnectionChangedEvt);
 
             // Only fill the control here when the editor has already been populated. If not wait for
