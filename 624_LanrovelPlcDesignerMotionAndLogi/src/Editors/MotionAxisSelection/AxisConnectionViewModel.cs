@@ -257,8 +257,8 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSele
 		/// <param name="idToIndexMapping">Index of the column to sort on.</param>
 		public void SortByIndexMapping(Dictionary<string, int> idToIndexMapping)
 		{
-			// The mapping is stored in the comparer but its Compare only uses the case-folded axis
-			// name, so the order is alphabetical.
+			// Rows are ordered by their mapped index; rows missing from the mapping follow,
+			// ordered by the case-folded axis name.
 			this.UnderlyingModel.Sort(this.UnderlyingModel.Sentinel, false, new TextListComparerIndexMapping(idToIndexMapping));
 		}
 
@@ -368,6 +368,18 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSele
 			{
 				AxisConnectionViewNode tln1 = (AxisConnectionViewNode)o1;
 				AxisConnectionViewNode tln2 = (AxisConnectionViewNode)o2;
+
+				int i1 = 0, i2 = 0;
+				bool b1 = this.idToIndexMapping != null && this.idToIndexMapping.TryGetValue(tln1.Axis, out i1);
+				bool b2 = this.idToIndexMapping != null && this.idToIndexMapping.TryGetValue(tln2.Axis, out i2);
+				if (b1 && b2)
+				{
+					return i1.CompareTo(i2);
+				}
+				if (b1 != b2)
+				{
+					return b1 ? -1 : 1;
+				}
 
 				// ToLower uses the current culture, so the order can depend on the user's locale.
 				return String.Compare(tln1.Axis.ToLower(), tln2.Axis.ToLower());
