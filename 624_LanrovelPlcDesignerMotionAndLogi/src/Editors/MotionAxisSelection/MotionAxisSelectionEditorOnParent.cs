@@ -220,6 +220,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSele
 
         protected override void OnHandleCreated(EventArgs e)
         {
+            base.OnHandleCreated(e);
             // The event is static, so it is paired with the handle's lifetime. A destroyed page
             // then stops receiving updates, and a recreated handle does not subscribe twice.
             MotionNodeUtilities.OnAxisConnectionChanged += AxisConnectionChangedEvt;
@@ -258,13 +259,19 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSele
                     // A missing host or parent stops the fill for all remaining slots, not just
                     // this one.
                     if (host == null)
+                    {
+                        bIgnoreChangeForControlEvents = false;
                         return;
+                    }
                   
                     // The connector's own device is given as both start and child, so it is
                     // skipped and the walk stops at the first ancestor that is a device.
                     IDeviceObject parentDevice = GetParentDevice(conn.GetDeviceObject().MetaObject.ProjectHandle, conn.GetDeviceObject().MetaObject.ObjectGuid, conn.GetDeviceObject().MetaObject.ObjectGuid);
                     if (parentDevice == null)
+                    {
+                        bIgnoreChangeForControlEvents = false;
                         return;
+                    }
 
                     // Name under which a drive linked to this adapter and slot is shown. It is
                     // used below to find the current link.
