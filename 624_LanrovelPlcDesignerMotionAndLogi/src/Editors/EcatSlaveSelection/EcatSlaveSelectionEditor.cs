@@ -86,6 +86,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.EcatSlaveSelec
             // after its handle is gone. Removing with a new delegate works because delegates
             // compare equal by target and method.
             MotionNodeUtilities.OnAxisConnectionChanged -= new EventHandler<MotionNodeUtilities.AxisConnectionChangedArgs>(AxisConnectionChangedEvt);
+            base.OnHandleDestroyed(e);
         }
 
         private void FillEcatSlaveSelection2()

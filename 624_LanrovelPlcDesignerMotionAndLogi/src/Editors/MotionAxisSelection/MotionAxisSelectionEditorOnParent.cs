@@ -231,6 +231,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSele
         protected override void OnHandleDestroyed(EventArgs e)
         {
             MotionNodeUtilities.OnAxisConnectionChanged -= AxisConnectionChangedEvt;
+            base.OnHandleDestroyed(e);
         }
 
        private void FillMotionAxisSelection ()

@@ -76,6 +76,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSele
 
         protected override void OnHandleCreated(EventArgs e)
         {
+            base.OnHandleCreated(e);
             // The event is reached through the type, so this subscription keeps the control
             // referenced until it is removed in OnHandleDestroyed. A new delegate for the same
             // method and target removes the existing one.
@@ -95,6 +96,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Editors.MotionAxisSele
             MotionNodeUtilities.OnAxisConnectionChanged -=
                 new EventHandler<MotionNodeUtilities.AxisConnectionChangedArgs>(AxisConnectionChangedEvt);
             Model.SelectionUpdated -= SelectionUpdated;
+            base.OnHandleDestroyed(e);
         }
 
         private void SelectionUpdated(object sender, EventArgs e)
