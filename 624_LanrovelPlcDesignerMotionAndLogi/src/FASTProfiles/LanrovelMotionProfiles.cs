@@ -227,6 +227,16 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.FASTProfiles
 			catch (Exception ex)
 			{
 				Trace.WriteLine(string.Format("Error during determination of profile directory: {0}", ex.Message), "LanrovelMotion");
+				if (ProfileDir == null)
+				{
+					ProfileDir = OptionHelper.GetProfileDirectory();
+					if (ProfileDir == null)
+					{
+						var allUsersFolder = Environment.SpecialFolder.CommonApplicationData;
+						ProfileDir = Path.Combine(Environment.GetFolderPath(allUsersFolder), APEnvironment.Engine.OEMCustomization.ProductPathComponent, "LanrovelMotion");
+						OptionHelper.SetProfileDirectory(ProfileDir);
+					}
+				}
 			}
 		}
 		#endregion
