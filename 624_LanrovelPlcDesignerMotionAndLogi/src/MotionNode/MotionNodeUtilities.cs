@@ -154,8 +154,6 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode
                 //read, store
                 var CustomEntry = "";
 
-                MessageBox.Show(String.Format(conn.CustomItems.ToString()));
-
                 foreach (ICustomItem item in conn.CustomItems)
                 {
                     // The data of all custom items is joined with no separator, in enumeration
@@ -1232,7 +1230,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.MotionNode
                                                         (Common.PAR_ID_CONNECTED_SLAVE_INTERFACE_NAME);
                                                     if (parameter != null)
                                                     {
-                                                        parameter.Value = parameter.Value.Replace("'" + OldName + ".", "''" + NewName + ".");
+                                                        parameter.Value = parameter.Value.Replace("'" + OldName + ".", "'" + NewName + ".");
                                                         parameterSet = true;
                                                     }
                                                     break;
