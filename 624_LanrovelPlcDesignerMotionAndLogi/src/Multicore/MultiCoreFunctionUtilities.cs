@@ -144,9 +144,10 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
                             }
                         }
                     }
-                    // Saves the change; the call in finally then releases the object again, also
+                    // Saves and releases the change; the call in finally releases the object only
                     // after an exception.
                     APEnvironment.ObjectMgr.SetObject(thisObject, true, null);
+                    thisObject = null;
                 }
                 finally
                 {
