@@ -110,9 +110,9 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
             // "1" and "2". Each index becomes an array index into ascCpuCoreInfo.
             foreach (var item in msg.Replace(" ", "").Split(','))
             {
-                // Unlike the remaining-time watches, this path is fixed to the device name
-                // "Device" and the application name "Application".
-                IVarRef monitoredVar = APEnvironment.LanguageModelMgr.GetVarReference("Device.Application.FAST_Multicore_Settings.ascCpuCoreInfo[" + item.ToString() + "].uiCPUCoreLoad");
+                // Like the remaining-time watches, this path is built from the device name
+                // and the application name.
+                IVarRef monitoredVar = APEnvironment.LanguageModelMgr.GetVarReference(plcDevice.MetaObject.Name + "." + appObj.MetaObject.Name + ".FAST_Multicore_Settings.ascCpuCoreInfo[" + item.ToString() + "].uiCPUCoreLoad");
                 IOnlineVarRef monitoreVarRef = APEnvironment.OnlineMgr.CreateWatch(monitoredVar);
                 monitoreVarRef.ResumeMonitoring();
 
