@@ -42,6 +42,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
         private Guid TaskConfigGuid;
         private bool isOnline;
         private bool preventRedrawTable;
+        private IProjectStructure9 projectStructure;
 
         /// <summary>
         /// The title of the editor tab (or similar)
@@ -276,6 +277,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
                 if (ps != null)
                 {
                     ps.TransactionCompleted += Ps_TransactionCompleted;
+                    projectStructure = ps;
                 }
 
                 instructionPanel.SizeChanged += InstructionPanelResize;
@@ -423,6 +425,14 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
             instructionPanel.SizeChanged -= InstructionPanelResize;
             functionResetButton.Click -= functionResetButton_Click;
             onlineValueResetButton.Click -= onlineValueResetButton_Click;
+
+            if (projectStructure != null)
+            {
+                projectStructure.TransactionCompleted -= Ps_TransactionCompleted;
+                projectStructure = null;
+            }
+
+            base.OnHandleDestroyed(e);
         }
 
         private void functionResetButton_Click(object sender, EventArgs e)
@@ -645,7 +655,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
                     }
                 }
 
-                if (cyclicFunction)
+                if (cyclicFunction && functionTreeView.Nodes.Count > 0)
                 {
                     //Group acyclic functions in last task
                     TreeNode acyclicFunctions = functionTreeView.Nodes[functionTreeView.Nodes.Count - 1];
