@@ -116,9 +116,8 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 
                             if (((CellVariableData)child.GetValue(0)).Name == task.Name)
                             {
-                                // Column 5 is the core column. Here it is drawn with the
-                                // foreground color as its background as well.
-                                child.SetValue(5, new CellVariableData(null, core.ToString(), UiForeColorTaskOverview, UiForeColorTaskOverview, false));
+                                // Column 5 is the core column.
+                                child.SetValue(5, new CellVariableData(null, core.ToString(), UiForeColorTaskOverview, UiBackColorTaskOverview, false));
                             }
                         }
                     }
@@ -416,6 +415,11 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 
         internal void MulticoreSettings_AfterApplicationLogout(object sender, OnlineEventArgs e)
         {
+            if (e.GuidObject != ApplicationGuid)
+            {
+                return;
+            }
+
             IsOnline = false;
 
             UnsubscribeEntryChangedEvents();
@@ -434,6 +438,11 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 
         internal void MulticoreSettings_AfterApplicationLogin(object sender, OnlineEventArgs e)
         {
+            if (e.GuidObject != ApplicationGuid)
+            {
+                return;
+            }
+
             // // fix for multi download all
             if (IsOnline)
             {
@@ -443,8 +452,8 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
             }
 
             IsOnline = true;
-            // The application guid comes from the event arguments and not from this model, so
-            // monitoring follows whichever application logged in.
+            // Only logins to this model's application reach this point, so monitoring follows
+            // that application.
             SetupOnlineVarEvents(e.GuidObject);
         }
 
@@ -584,6 +593,7 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin.Multicore
 
             this.UnderlyingModel.ClearRootNodes();
             this.FillTable();
+            this.CheckForInvalidConfiguration();
         }
     }
 }
