@@ -345,13 +345,17 @@ namespace Lanrovel.PlcDesigner.MotionAndLogicDrive.Plugin
                 }
                 else if(psChange.AffectedNode != null)
                 {
-                    // Verify that removed tasks have motion properties
+                    // Verify that added tasks have motion properties
                     ITaskObject task = psChange.AffectedNode.GetObject(false) as ITaskObject;
-                    // A removed task without the motion property gets one added. The property is
-                    // added before the removal completes.
-                    if(task != null && psChange.Action == PSChangeAction.Remove && !MultiCoreTaskUtilities.HasMotionProperty(task))
+                    // An added task, including a pasted one, without the motion property gets one
+                    // added on a multicore-capable PLC, as in ObjectAdded.
+                    if(task != null && psChange.Action == PSChangeAction.Add && !MultiCoreTaskUtilities.HasMotionProperty(task))
                     {
-                        MultiCoreTaskUtilities.AddMotionProperty(task);
+                        IMetaObjectStub plcMeta = APEnvironment.DeviceMgr.GetPlcDevice(task.MetaObject.ProjectHandle, task.MetaObject.ObjectGuid);
+                        if (MultiCoreProjectHandler.IsPlcMulticoreCapable((IDeviceObject)APEnvironment.ObjectMgr.GetObjectToRead(plcMeta.ProjectHandle, plcMeta.ObjectGuid).Object))
+                        {
+                            MultiCoreTaskUtilities.AddMotionProperty(task);
+                        }
                     }
                 }
             }
