@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Text;
 
 
 namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin
@@ -54,8 +55,8 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin
 
             string csvContent = File.ReadAllText(csvFilePath);
 
-            // Replaces every occurrence, including ones inside quoted fields.
-            csvContent = csvContent.Replace(escapeChar, listSeperator);
+            // Replaces occurrences outside quoted fields and quotes values holding the new separator.
+            csvContent = ReplaceSeparatorOutsideQuotes(csvContent, escapeChar, listSeperator);
 
             // Each call makes a new random folder and file name under the temp path, so earlier
             // copies are not overwritten.
@@ -66,6 +67,48 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin
             csvChanged = true;
 
             return temporatyDirectory;
+        }
+
+        /// <summary>
+        /// Replaces the separator outside quoted fields and quotes unquoted values that contain the new separator.
+        /// </summary>
+        private static string ReplaceSeparatorOutsideQuotes(string content, string oldSeparator, string newSeparator)
+        {
+            StringBuilder result = new StringBuilder();
+            StringBuilder field = new StringBuilder();
+            bool inQuotes = false;
+            for (int i = 0; i <= content.Length; i++)
+            {
+                bool atEnd = i == content.Length;
+                bool isSeparator = !atEnd && !inQuotes && string.CompareOrdinal(content, i, oldSeparator, 0, oldSeparator.Length) == 0;
+                bool isLineBreak = !atEnd && !inQuotes && (content[i] == '\r' || content[i] == '\n');
+                if (atEnd || isSeparator || isLineBreak)
+                {
+                    string value = field.ToString();
+                    if (!value.StartsWith("\"") && value.Contains(newSeparator))
+                    {
+                        value = "\"" + value.Replace("\"", "\"\"") + "\"";
+                    }
+                    result.Append(value);
+                    field.Clear();
+                    if (isSeparator)
+                    {
+                        result.Append(newSeparator);
+                        i += oldSeparator.Length - 1;
+                    }
+                    else if (isLineBreak)
+                    {
+                        result.Append(content[i]);
+                    }
+                    continue;
+                }
+                if (content[i] == '"' && (field.Length == 0 || field[0] == '"'))
+                {
+                    inQuotes = !inQuotes;
+                }
+                field.Append(content[i]);
+            }
+            return result.ToString();
         }
 
         /// <summary>

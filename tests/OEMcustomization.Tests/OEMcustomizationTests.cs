@@ -124,5 +124,25 @@ namespace OEMcustomization.Tests
             File.Delete(file);
          }
       }
+
+      // Separators inside quoted values stay, and a value holding the new separator is quoted.
+      [Fact]
+      public void ACsvFileKeepsItsValuesWhenTheSeparatorChanges()
+      {
+         CultureInfo former = Thread.CurrentThread.CurrentCulture;
+         Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+         string file = Path.Combine(Path.GetTempPath(), "OEM." + Guid.NewGuid().ToString("N") + ".csv");
+         try
+         {
+            File.WriteAllText(file, "Name;Value\n\"a;b\";1,5\n15\";x\n");
+            string adapted = Helper.AdaptCsvToRegionSettings(file, out _);
+            Assert.Equal("Name,Value\n\"a;b\",\"1,5\"\n15\",x\n", File.ReadAllText(adapted));
+         }
+         finally
+         {
+            Thread.CurrentThread.CurrentCulture = former;
+            File.Delete(file);
+         }
+      }
    }
 }
