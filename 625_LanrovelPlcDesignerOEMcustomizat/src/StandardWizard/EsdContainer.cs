@@ -250,7 +250,10 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
                         break;
                     }
 
-                    manifestContent.ControllerVersion = item.InnerText;
+                    if (string.IsNullOrEmpty( manifestContent.ControllerVersion ))
+                    {
+                        manifestContent.ControllerVersion = item.InnerText;
+                    }
                 }
             }
 
@@ -285,6 +288,7 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
                         MessageBox.Show(
                             "Error resolve wildcards " + retval + " in " + fileName + ".\r\nAre all required device descriptions installed?",
                             Resources.Error );
+                        return pythonFiles;
                     }
                     pythonFiles.Add( file );
                 }
