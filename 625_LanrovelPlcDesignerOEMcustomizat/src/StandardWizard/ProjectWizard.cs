@@ -1013,11 +1013,11 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
             }
 
 
-            // Virtual axis and frequency output are only handled when the slave count is not "0".
+            // Slaves are only added when the slave count is not "0".
             // XML-sourced information leaves this field null, so it passes this test.
-            if (projectInformation != null && projectInformation.I950SystembusSlaves != "0")
+            if (projectInformation != null)
             {
-                if (listOfEtherCatMasterGuids != null)
+                if (listOfEtherCatMasterGuids != null && projectInformation.I950SystembusSlaves != "0")
                 {
                     // The count from the text file must be an integer. Otherwise Convert throws.
                     int columnNo = Convert.ToInt32(projectInformation.I950SystembusSlaves);
@@ -1104,7 +1104,7 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
 
             // This throws when no description of the type and id is installed, because the helper
             // then returns null.
-            string newDeviceDescVersion = GetDevDescWithHighestVersion(treeObjectType, treeObjectIdOld).DeviceIdentification.Version;
+            string newDeviceDescVersion = GetDevDescWithHighestVersion(treeObjectType, treeObjectIdNew).DeviceIdentification.Version;
 
             // The tree object is replaced only when the old device was found directly below the
             // controller.
@@ -1426,26 +1426,26 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
         private Stream GetProjectInfoXml(ProjectInformation pi)
         {
             String projInfo1 = "<?xml version='1.0' encoding='utf-8'?><project xmlns='http://www.plcopen.org/xml/tc6_0200'><fileHeader companyName='Lanrovel' productName='PLC Designer 3.21.0 (InternalTest - Manufacturer license)' productVersion='PLC Designer V3.21.0' creationDateTime='2020-03-02T11:29:58.9703669' /><contentHeader name='L_FAST_Standard' version='3.20.0.1' modificationDateTime='2020-03-02T11:29:21.9250877' organization='Lanrovel' author='Lanrovel'><Comment></Comment><coordinateInfo><fbd><scaling x='1' y='1' /></fbd><ld><scaling x='1' y='1' /></ld><sfc><scaling x='1' y='1' /></sfc></coordinateInfo><addData><data name='http://www.3s-software.com/plcopenxml/projectinformation' handleUnknown='implementation'><ProjectInformation>";
-            string projInfo2Part1 = "<property name=\"Company\" type=\"string\">" + pi.Company + "</property><property name=\"Project\" type=\"string\"></property><property name=\"Title\" type=\"string\">" + pi.Title + "</property><property name=\"Version\" type=\"version\">" + pi.Version + "</property>";
+            string projInfo2Part1 = "<property name=\"Company\" type=\"string\">" + System.Security.SecurityElement.Escape(pi.Company) + "</property><property name=\"Project\" type=\"string\"></property><property name=\"Title\" type=\"string\">" + System.Security.SecurityElement.Escape(pi.Title) + "</property><property name=\"Version\" type=\"version\">" + System.Security.SecurityElement.Escape(pi.Version) + "</property>";
             string projInfo3 = "</ProjectInformation></data></addData></contentHeader><types><dataTypes/><pous/></types><instances><configurations/></instances><addData><data name='http://www.3s-software.com/plcopenxml/projectstructure' handleUnknown='discard'><ProjectStructure><Object Name='Projektinformationen' ObjectId='11c0fc3a-9bcf-4dd8-ac38-efb93363e521'/></ProjectStructure></data></addData></project>";
 
             string allprojInfo = projInfo1;
             // "-1" marks a field that was not set in the text file, so the property is left out.
             if (pi.AtPlugin != null && pi.AtPlugin != "-1")
             {
-                allprojInfo += "<property name=\"AT_PlugIn\" type=\"version\">" + pi.AtPlugin + "</property>";
+                allprojInfo += "<property name=\"AT_PlugIn\" type=\"version\">" + System.Security.SecurityElement.Escape(pi.AtPlugin) + "</property>";
             }
             if (pi.Author != null && pi.Author != "-1")
             {
-                allprojInfo += "<property name=\"Author\" type=\"string\">" + pi.Author + "</property>";
+                allprojInfo += "<property name=\"Author\" type=\"string\">" + System.Security.SecurityElement.Escape(pi.Author) + "</property>";
             }
             if (pi.Description != null && pi.Description != "-1")
             {
-                allprojInfo += "<property name=\"Description\" type=\"string\">" + pi.Description + "</property>";
+                allprojInfo += "<property name=\"Description\" type=\"string\">" + System.Security.SecurityElement.Escape(pi.Description) + "</property>";
             }
             allprojInfo += projInfo2Part1 + projInfo3;
 
-            // Values are inserted as they are, without XML escaping. ASCII encoding turns
+            // Values are inserted with XML escaping. ASCII encoding turns
             // non-ASCII characters into '?'.
             return new MemoryStream(System.Text.Encoding.ASCII.GetBytes(allprojInfo));
         }
