@@ -113,7 +113,7 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
                     // ControllerVersion is below the device version are candidates, and the
                     // highest of them wins. The result is null when the controller key is unknown
                     // or every entry is newer than the device.
-                    int rc = deviceIdentification.Version.CompareTo(controllerCompilerVersion.ControllerVersion);
+                    int rc = CompareVersions(deviceIdentification.Version, controllerCompilerVersion.ControllerVersion);
                     if(rc == 0)
                     {
                         return controllerCompilerVersion;
@@ -128,7 +128,7 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
                         {
                             // With >=, an entry whose ControllerVersion equals the current
                             // favorite replaces it, so the later entry in the file wins a tie.
-                            if(controllerCompilerVersion.ControllerVersion.CompareTo(favoriteCompilerVersion.ControllerVersion) >= 0)
+                            if(CompareVersions(controllerCompilerVersion.ControllerVersion, favoriteCompilerVersion.ControllerVersion) >= 0)
                             {
                                 favoriteCompilerVersion = controllerCompilerVersion;
                             }
@@ -137,6 +137,17 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
                 }
             }
             return favoriteCompilerVersion;
+        }
+
+        private static int CompareVersions(string left, string right)
+        {
+            System.Version leftVersion;
+            System.Version rightVersion;
+            if (System.Version.TryParse(left, out leftVersion) && System.Version.TryParse(right, out rightVersion))
+            {
+                return leftVersion.CompareTo(rightVersion);
+            }
+            return left.CompareTo(right);
         }
 
         private Dictionary<string, List<ControllerCompilerVersion>> ReadControllerCompilerVersions(XmlTextReader reader)
