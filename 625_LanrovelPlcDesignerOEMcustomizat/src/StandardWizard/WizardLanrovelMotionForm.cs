@@ -533,7 +533,7 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
             }
             else
             {
-                this.cbOPCUA.SelectedText = Resources.WizardLanrovelMotionFormOptionNo;
+                this.cbOPCUA.SelectedItem = Resources.StandardWizardOpcUaPresettingsNo;
                 this.cbOPCUA.Visible = false;
                 this.lblOPCUA.Visible = false;
             }
@@ -546,7 +546,7 @@ namespace Lanrovel.PlcDesigner.OEMcustomization.Plugin.StandardWizard
             }
             else
             {
-                this.cbMulticore.SelectedText = Resources.WizardLanrovelMotionFormOptionNo;
+                this.cbMulticore.SelectedItem = Resources.StandardWizardMulticorePresettingsSelectionSingle;
                 this.cbMulticore.Visible = false;
                 this.lblMulticore.Visible = false;
             }
