@@ -144,7 +144,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin
 
                         if (lesDevice == null)
                         {
-                            break;
+                            continue;
                         }
 
                         try
