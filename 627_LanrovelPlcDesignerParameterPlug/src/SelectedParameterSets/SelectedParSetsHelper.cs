@@ -84,6 +84,9 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SelectedParameterSets
                 if (!int.TryParse(setValues[i], out number))
                     return null;
 
+                if (i + 1 >= setValues.Length)
+                    return null;
+
                 data.Add(new SelectableParSetData(i / 2, number, setValues[i+1]));
             }
 
