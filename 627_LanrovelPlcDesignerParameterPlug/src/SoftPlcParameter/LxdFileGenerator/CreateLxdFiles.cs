@@ -366,7 +366,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
                         }
                         // The oscilloscope list from the base device is built once per run. The
                         // application's own group is added later, during the completion step.
-                        if(!mirrorOrExtendedParameters.IsOszillocopParListFromLxdBaseDeviceGenerated)
+                        if(lxdDevicetmp != null && !mirrorOrExtendedParameters.IsOszillocopParListFromLxdBaseDeviceGenerated)
                         {
                             mirrorOrExtendedParameters.GenerateNewOszillocopParListFromLxdBaseDevice(lxdDevicetmp);
                         }
@@ -635,7 +635,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
                 if(attributeList.Count > 0)
                 {
                     WriteIpcStartTag(xmlWriter, ref ipcTagWritten);
-                    xmlWriter.WriteStartElement("IpcAttributes ");
+                    xmlWriter.WriteStartElement("IpcAttributes");
                     foreach (LanrovelParamTemplate.ParAttributes templateAttribute in attributeList)
                     {
                         switch (templateAttribute)
@@ -1834,7 +1834,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
                                         LXDLimits lml = lxdObjectOrRecord.GetLimits();
                                         string loMin;
                                         string loMax;
-                                        GetLimitAttributesValueForXml(mePar.LanrovelParamTemplate, 0, out loMin, out loMax, compilerVersionManager);
+                                        GetLimitAttributesValueForXml(mePar.LanrovelParamTemplate, ("" + mePar.LanrovelParamTemplate.Denorminator).Length - ("" + mePar.LanrovelParamTemplate.Numerator).Length, out loMin, out loMax, compilerVersionManager);
 
                                         if (mePar.LanrovelParamTemplate.MinValueInPragma)
                                         {
@@ -1916,9 +1916,8 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
                                                 }
                                                 if(!found)
                                                 {
-                                                    // A new bit text is created under the select list,
-                                                    // not the bit text list.
-                                                    LXDBitText newBitText = lxdObjectOrRecord.GetSelectList().CreateChild<LXDBitText>();
+                                                    // A new bit text is created under the bit text list.
+                                                    LXDBitText newBitText = lxdObjectOrRecord.BitTextList.CreateChild<LXDBitText>();
                                                     newBitText.BitPos = Convert.ToByte(bitCodedListEntry.Bit);
                                                     newBitText.CDATA = bitCodedListEntry.Text;
                                                     newBitText.RID = string.Format("I{0:X4}_S{1}_B{2}", mePar.Index, mePar.LanrovelParamTemplate.Subindex, bitCodedListEntry.Bit);
@@ -2125,9 +2124,9 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
         {
             if(lxdDevice == null)
             {
-                // With no base device there is nothing to copy. The result counts as success, so
-                // no error is reported.
-                return true;
+                // With no base device there is nothing to copy, so the parameter counts as not
+                // found.
+                return false;
             }
 
             LXDObject lxdObject = lxdDevice.ObjectList.GetObject(index);
@@ -2455,7 +2454,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
                         {
                             int indexValue = foundIndexParameter.Index;
                             indexValue += lanrovelParamTemplate.IndexOffset;
-                            xmlWriter.WriteStartElement("Index ");
+                            xmlWriter.WriteStartElement("Index");
                             xmlWriter.WriteAttributeString("Value", indexValue.ToString());
                             IndexParameterInst aconIp = foundIndexParameter as IndexParameterInst;
                             if(aconIp != null)
