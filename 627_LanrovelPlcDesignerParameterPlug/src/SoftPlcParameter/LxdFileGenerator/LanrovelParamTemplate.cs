@@ -1545,7 +1545,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
                 }
 
                 short parsedValue = 0;
-                // The bit number is parsed as short. A negative bit number passes here and is not
+                // The bit number is parsed as short. A negative bit number passes here and is
                 // rejected by the range check in CheckBitCoded.
                 if (short.TryParse(nameValuePair[0], out parsedValue))
                 {
@@ -1645,6 +1645,18 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
                 }
             }
 
+            if (minValue < minTypeValue)
+            {
+                errorMessage = string.Format(ResourceLxd.LxdErrorWrongMinValue, strMin);
+                return false;
+            }
+
+            if (maxValue > maxTypeValue)
+            {
+                errorMessage = string.Format(ResourceLxd.LxdErrorWrongMaxValue, strMax);
+                return false;
+            }
+
             if (minTypeValue != minValue || maxTypeValue != maxValue)
             {
                 if (this.dataType == TypeClass.REAL || this.dataType == TypeClass.LREAL)
@@ -1655,8 +1667,8 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
                 else
                 {
                     // Convert.ToInt64 rounds to the nearest even integer, so MIN "1.5" becomes 2
-                    // and MIN "2.5" also becomes 2. A value outside the long range throws instead
-                    // of returning false.
+                    // and MIN "2.5" also becomes 2. The limits lie within the type range here, so
+                    // the conversion does not overflow.
                     this.MinValue = Convert.ToInt64(minValue);
                     this.MaxValue = Convert.ToInt64(maxValue);
                 }
@@ -1834,7 +1846,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
             {
                 foreach (BitCodedListEntry entry in bitCodedListTemp)
                 {
-                    if (entry.Bit >= count)
+                    if (entry.Bit < 0 || entry.Bit >= count)
                     {
                         errorMessage = string.Format(ResourceLxd.LxdErrorWrongCountOfBitsForBitCodedDataType, entry.Bit, this.Variable.CompiledType.BaseType.Class.ToString());
                         return false;
@@ -1848,7 +1860,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
             {
                 foreach (BitCodedListEntry entry in bitCodedListTemp_DE)
                 {
-                    if (entry.Bit >= count)
+                    if (entry.Bit < 0 || entry.Bit >= count)
                     {
                         errorMessage = string.Format(ResourceLxd.LxdErrorWrongCountOfBitsForBitCodedDataType, entry.Bit, this.Variable.CompiledType.BaseType.Class.ToString());
                         return false;
