@@ -335,7 +335,7 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter
                     conn5 = moduleEditor.GetConnector(false);
                 }
             }
-            if (DevDescCustomItemsSoftPlcParameterDevice.IsSoftPlcParameterDeviceNode(conn5.GetDeviceObject()))
+            if (conn5 != null && DevDescCustomItemsSoftPlcParameterDevice.IsSoftPlcParameterDeviceNode(conn5.GetDeviceObject()))
             {
                 connectors.Add(conn5);
                 return true;
