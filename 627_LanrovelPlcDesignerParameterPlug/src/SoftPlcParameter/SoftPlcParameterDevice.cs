@@ -1286,7 +1286,8 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter
 		public void SetDirtyLesParameter()
 		{ 
 			// Uses UTC ticks as a change stamp. Only equality with the transfer stamp matters.
-			newTimeStampLesParameter = System.DateTime.UtcNow.Ticks;
+			long now = System.DateTime.UtcNow.Ticks;
+			newTimeStampLesParameter = now > oldTimeStampCustomItemTransfer ? now : oldTimeStampCustomItemTransfer + 1;
 		}
 
 		public void ClearDirtyCustomItemTransfer()
