@@ -236,7 +236,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
                     var existingItem5 = existingItem as IInputAssistantItem5;
                     if (existingItem5 != null && !string.IsNullOrEmpty(existingItem5.GVLPrefix))
                     {
-                        uniqueName += existingItem5.GVLPrefix;
+                        existingName += existingItem5.GVLPrefix + ".";
                     }
                     existingName += existingItem.Name;
                 }
@@ -602,8 +602,8 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
                     }
                 }
 
-                // A UDT found to be an interface counts as allowed when INTERFACE is listed; the
-                // check answers on the first INTERFACE entry, so later entries are not tried.
+                // A UDT found to be an interface counts as allowed when INTERFACE is listed;
+                // otherwise the later entries are still tried.
                 foreach (TypeClass allowedClass in typeClasses)
                 {
                     if (allowedClass == typeClass)
@@ -620,7 +620,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
                         {
                             return true;
                         }
-                        return false;
+                        continue;
                     }
                 }
                 return false;
