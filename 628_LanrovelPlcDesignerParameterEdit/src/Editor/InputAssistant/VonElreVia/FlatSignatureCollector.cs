@@ -287,12 +287,12 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
                         }
 
                         // A hidden variable has its type's components expanded under the parent
-                        // qualifier, and the loop then stops, so later variables of this signature
-                        // are not processed.
+                        // qualifier, and the remaining variables of this signature are still
+                        // processed.
                         if (var.GetFlag(VarFlag.Hidden))
                         {
                             AddComponents(pcc, var.Type, stQualifier, signature, null, hsRecursionCheck, 0);
-                            break;
+                            continue;
                         }
 
                         bool bIsStructured = Common.IsStructured(type);
