@@ -46,17 +46,18 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
 						{
 							if (Check(context, signature, signParent, variable))
 							{
+								String stVarQualifier = stQualifier;
 								if (variable.GetFlag(VarFlag.Alias))
 								{
 									// If it is a reference, the original name will be used, so that all global
 									// variables can be reached and set via the namespace path.
-									stQualifier = signature.OrgName;
+									stVarQualifier = signature.OrgName;
 								}
 
 								// With an empty qualifier the bare name is used, so no leading dot
 								// appears; qualifier "GVL" and variable "x" give "GVL.x".
-								String stResultOrgName = stQualifier.Length > 0
-									? stQualifier + "." + variable.OrgName
+								String stResultOrgName = stVarQualifier.Length > 0
+									? stVarQualifier + "." + variable.OrgName
 									: variable.OrgName;
 								VariableInputAssistantItem iaItemVariable = new VariableInputAssistantItem (
 									new IAPreCompileContext(context, context.Namespace, false, ""),
