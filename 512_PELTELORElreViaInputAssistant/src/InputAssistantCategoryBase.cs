@@ -136,8 +136,8 @@ namespace PELTELOR.ElreVia.InputAssistant
 			{			
 				if(_itemsFlat==null)
 				{
-                    // The category's NoSortedList flag only decides the first fill; a cached
-                    // unsorted list is sorted on the next request.
+                    // The category's NoSortedList flag keeps the flat list in its collected
+                    // order, also on later requests.
                     _bSorted = !Category.GetFlag(CategoryFlags.NoSortedList);
 					_itemsFlat = Common.CollectSignatures(this,_bSorted,_assistantScope);
 					if(_provider!=null)
@@ -152,7 +152,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 						_itemsFlat = items;
 
 					}
-				} else if (!_bSorted) {
+				} else if (!_bSorted && !Category.GetFlag(CategoryFlags.NoSortedList)) {
                         // string.Compare here is culture sensitive and case insensitive at the
                         // first difference level, and the sort also moves provider items out of
                         // the front.
@@ -349,7 +349,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 		/// <summary>
 		/// Reset to the category flag whenever the flat list is rebuilt.
 		/// </summary>
-		bool _bSorted;  // flat view list is sorted, sortflag of category applies only for first fill
+		bool _bSorted;  // flat view list is sorted
 		InputAssistantScope _assistantScope;
 		IAdditionalInputAssistantItemsProvider _provider;			// provider of additional items
 		#endregion

@@ -250,9 +250,8 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
             {
                 if (_itemsFlat == null)
                 {
-                    // When the category wants the original order, the flat list is first collected
-                    // unsorted and is only sorted on a later call that finds the cache already
-                    // filled.
+                    // When the category wants the original order, the flat list is collected
+                    // unsorted and stays unsorted while the category keeps asking for that order.
                     _bSorted = !Category.GetFlag(CategoryFlags.OrignalOrderForFlatItems);
                     _itemsFlat = Common.CollectSignatures(this, _bSorted, _assistantScope);
 
@@ -279,7 +278,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
                         _itemsFlat = allItems;
                     }
                 }
-                else if (!_bSorted)
+                else if (!_bSorted && !Category.GetFlag(CategoryFlags.OrignalOrderForFlatItems))
                 {
                     Array.Sort(_itemsFlat, delegate (IInputAssistantItem item1, IInputAssistantItem item2) { return String.Compare(item1.Name, item2.Name); });
                     _bSorted = true;

@@ -281,10 +281,9 @@ namespace PELTELOR.ElreVia.InputAssistant {
                         }
                         _itemsFlat = mergedItems;
                     }
-                } else if (!_bSorted) {
-                    // A cached unsorted flat array is sorted in place by Name on the second
-                    // request, so the first call after collecting returns the unsorted order and
-                    // later calls return the sorted order, provider items included.
+                } else if (!_bSorted && !Category.GetFlag(CategoryFlags.UnsortedFlatView)) {
+                    // A cached unsorted flat array is sorted in place by Name, provider items
+                    // included, only once the category no longer asks for the unsorted view.
                     Array.Sort(_itemsFlat, (item1, item2) => string.Compare(item1.Name, item2.Name));
                     _bSorted = true;
                 }
