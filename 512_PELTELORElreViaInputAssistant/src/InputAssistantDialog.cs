@@ -939,10 +939,9 @@ namespace PELTELOR.ElreVia.InputAssistant
 					}
 					_htCertItems.Clear();
 					// Name and thumbprint are filled in only when a certificate is present.
-					// Otherwise this reused array keeps the previous row's values.
-					string[] aItems = new string[4];
 					foreach (IInputAssistantItemCert certItem in category.GetItems(false, 0, Guid.Empty))
 					{
+						string[] aItems = new string[4];
 						int imageIndex = -1;
 						aItems[0] = certItem.CertID;
 						aItems[1] = certItem.CertInfo;//issuedFrom

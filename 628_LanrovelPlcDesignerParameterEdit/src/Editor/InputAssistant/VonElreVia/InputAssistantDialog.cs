@@ -1040,9 +1040,9 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
 
 						_htCertItems.Clear();
 
-						string[] texts = new string[4];
 						foreach (IInputAssistantItemCert certfItem in ia_category.GetItems(false, 0, Guid.Empty))
 						{
+							string[] texts = new string[4];
 							int nImageIndex = -1;
 
 							texts[0] = certfItem.CertID;
@@ -1203,7 +1203,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
 				IType baseType = ((AccessInputAssistantItem)item).BaseType;
 
 				// Accessed members give a signature only when their base is a user-defined type.
-				if (baseType.Class == TypeClass.UserdefType)
+				if (baseType != null && baseType.Class == TypeClass.UserdefType)
 				{
 					ISignature theSignature = (pcc != null) && (baseType != null) ? FindSignature(pcc, baseType) : null;
 
