@@ -312,9 +312,8 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
                         {
                             if (!string.IsNullOrEmpty(item5.GVLPrefix))
                             {
-                                // The stored entry's GVL prefix is appended to the new name, not
-                                // to the old one.
-                                stItemName += item5.GVLPrefix;
+                                // The stored entry's GVL prefix is appended to the old name.
+                                stOldItemName += item5.GVLPrefix + ".";
                             }
                         }
 
