@@ -122,7 +122,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputDialog
 		{
 			get
 			{
-				if (cbMenu.SelectedIndex == 0)
+				if (cbMenu.SelectedIndex <= 0)
 				{
 					return "-1"; // not selected
 				}
