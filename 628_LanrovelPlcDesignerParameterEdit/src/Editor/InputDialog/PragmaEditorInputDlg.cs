@@ -897,9 +897,13 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputDialog
       {
         if (tbDefaultValue.IsValid)
           tbDefaultValue.SetExternalErrorProvider(strMessage);
+        hasErrorDefaultValue = true;
       }
       else
+      {
         tbDefaultValue.ClearExternalErrorProvider();
+        hasErrorDefaultValue = !tbDefaultValue.IsValid;
+      }
       SetButtonOkState();
     }
 
