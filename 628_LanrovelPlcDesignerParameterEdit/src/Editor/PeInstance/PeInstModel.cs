@@ -322,8 +322,8 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeInstance
                                 return String.CompareOrdinal(o1PouGvl.PouOrGvlName, o2PouGvl.PouOrGvlName);
                             }
                             // Index columns order POU/GVL rows by the range of their base indexes:
-                            // the lower minimum comes first, otherwise the higher maximum comes
-                            // last, and everything else counts as equal.
+                            // the lower minimum comes first, on equal minimums the higher maximum
+                            // comes last, and only equal ranges count as equal.
                             if (iColumn == 3 || iColumn == 4)
                             {
                                 int min1, max1;
@@ -334,10 +334,10 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeInstance
                                 if (min1 == -1 || min2 == -1)
                                     return 0;
 
-                                if (min1 < min2)
-                                    return -1;
-                                if (max1 > max2)
-                                    return 1;
+                                if (min1 != min2)
+                                    return (min1 < min2) ? -1 : 1;
+                                if (max1 != max2)
+                                    return (max1 > max2) ? 1 : -1;
                             }
                             return 0;
                         }
