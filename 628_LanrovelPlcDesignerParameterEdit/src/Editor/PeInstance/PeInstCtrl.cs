@@ -392,7 +392,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeInstance
 
         private void TreeTableView_KeyDown( object sender, KeyEventArgs e )
         {
-            if ( e.KeyCode == Keys.Delete )
+            if ( e.KeyCode == Keys.Delete && !model.IsOnline )
             {
                 CommandHelper.Delete( treeTableView );
             }

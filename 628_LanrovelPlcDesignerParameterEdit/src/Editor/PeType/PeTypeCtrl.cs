@@ -270,7 +270,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType
 
         private void TreeTableView_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Delete)
+            if (e.KeyCode == Keys.Delete && !Model.IsOnline)
             {
                 CommandHelper.Delete(treeTableView);
             }
