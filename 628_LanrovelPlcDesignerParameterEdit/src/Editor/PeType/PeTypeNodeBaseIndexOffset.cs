@@ -128,8 +128,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType
         /// </returns>
         public object GetValue(int nColumnIndex)
         {
-            // As in IsEditable, the column index is mapped first; SetValue below compares the raw
-            // index instead.
+            // As in IsEditable, the column index is mapped first; SetValue below maps it as well.
             nColumnIndex = model.GetAdaptedColIndex(nColumnIndex);
             switch ((PeTypeModel.ColTypeIndex)nColumnIndex)
             {
@@ -171,7 +170,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType
             string textInputValue = value as string;
 
             // Check if base index offset
-            if (nColumnIndex == 3 && Helper.ConvertStringValue(
+            if (model.GetAdaptedColIndex(nColumnIndex) == (int)PeTypeModel.ColTypeIndex.Index && Helper.ConvertStringValue(
                     TypeClass.T_WORD,
                     textInputValue,
                     out object newBaseIndexOffsetConvert,
@@ -225,7 +224,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType
                 }
             }
 
-            // This event is also raised when the column is not 3 or the text did not convert, even
+            // This event is also raised when the column is not Index or the text did not convert, even
             // though nothing changed in that case.
             model.RaiseValueChanged(new TreeTableModelEventArgs(null, -1, this));
         }
