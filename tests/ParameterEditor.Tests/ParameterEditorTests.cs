@@ -8,6 +8,7 @@ using Lanrovel.PlcDesigner.ParameterEditor.Plugin;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeInstance;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
+using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model;
 using Moq;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
@@ -17,6 +18,7 @@ using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DUTObject;
 using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.TextDocument;
 using PELTELOR.ElreVia.VarDeclObject;
 using Xunit;
@@ -104,6 +106,28 @@ namespace ParameterEditor.Tests
             Assert.Equal(ResourcesEditor.ErrorWrongValue, parameter.ParTemplExt.IndexOffset);
             Assert.Contains("Index-Offset=\"7\"", text.Object.Text);
          }
+      }
+
+      // An instance picked for the instance page gets its pragma above its declaration line; the
+      // rest of the program's declaration stays as it was, also beside an instance whose name ends
+      // like this one's.
+      [Fact]
+      public void AnAddedInstanceGetsItsPragmaAndTheDeclarationStaysWhole()
+      {
+         int nHandle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
+         TestProjectManager.Primary = Mock.Of<IProject>(p => p.Handle == nHandle);
+         var text = new Mock<ITextDocument>();
+         text.SetupProperty(t => t.Text, "PROGRAM PLC_PRG\nVAR\n drive : FB_Drive;\n axis_drive : FB_Drive;\nEND_VAR");
+         var pou = new Mock<IPOUObject>();
+         pou.Setup(p => p.Interface).Returns(Mock.Of<ITextVarDeclObject>(i => i.TextDocument == text.Object));
+         pou.As<ICloneable>().Setup(p => p.Clone()).Returns(() => pou.Object);
+         Guid pouGuid = ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), pou.Object, "PLC_PRG", -1);
+         var drive = Mock.Of<IVariable>(v => v.OrgName == "drive");
+         TestLanguageModelManager.Context = Mock.Of<IPreCompileContext>(c => c.GetSignature(pouGuid) == Mock.Of<ISignature>(s => s.All == new[] { drive }));
+
+         new LanrovelParamInst(pouGuid, "PLC_PRG", "drive", "FB_Drive").WriteNewPragma();
+
+         Assert.Equal("PROGRAM PLC_PRG\nVAR\n {attribute 'LanrovelParamInst' := '' }\n drive : FB_Drive;\n axis_drive : FB_Drive;\nEND_VAR", text.Object.Text.TrimEnd('\n'));
       }
 
       // Only connectors of the editor's module type get it; the factory creates nothing for others.

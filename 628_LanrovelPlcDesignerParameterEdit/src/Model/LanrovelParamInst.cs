@@ -235,6 +235,10 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 
                     break;
                 }
+                if (!String.IsNullOrEmpty(txtdeclObjModified))
+                {
+                    break;
+                }
                 i++;
             }
 
