@@ -10,6 +10,7 @@ using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.PeType;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.Resources;
 using Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model;
 using Moq;
+using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
@@ -128,6 +129,32 @@ namespace ParameterEditor.Tests
          new LanrovelParamInst(pouGuid, "PLC_PRG", "drive", "FB_Drive").WriteNewPragma();
 
          Assert.Equal("PROGRAM PLC_PRG\nVAR\n {attribute 'LanrovelParamInst' := '' }\n drive : FB_Drive;\n axis_drive : FB_Drive;\nEND_VAR", text.Object.Text.TrimEnd('\n'));
+      }
+
+      // A variable added to a structure of the type page gets its pragma in the declaration and its
+      // row under the structure, with the variable and the first free index.
+      [Fact]
+      public void AnAddedVariableGetsItsPragmaAndItsRow()
+      {
+         int nHandle = ObjectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
+         TestProjectManager.Primary = Mock.Of<IProject>(p => p.Handle == nHandle);
+         var text = new Mock<ITextDocument>();
+         text.SetupProperty(t => t.Text, "TYPE ST_Drive :\nSTRUCT\n accel : INT;\nEND_STRUCT\nEND_TYPE");
+         var dut = new Mock<IDUTObject>();
+         dut.Setup(d => d.Interface).Returns(Mock.Of<ITextVarDeclObject>(i => i.TextDocument == text.Object));
+         dut.As<ICloneable>().Setup(d => d.Clone()).Returns(() => dut.Object);
+         Guid dutGuid = ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), dut.Object, "ST_Drive", -1);
+         TestLanguageModelManager.Context = Mock.Of<IPreCompileContext>(c => c.GetSignature(dutGuid) == Mock.Of<ISignature>(s => s.ObjectGuid == dutGuid));
+         var model = new PeTypeModel();
+         var structure = new PeTypeNodeFbDut(model, PeTypeNodeFbDut.NodeType.Dut, new LanrovelParamExist("ST_Drive", dutGuid));
+         model.AddRootNode(structure);
+
+         Assert.True(LanrovelParamTemplateExt.WriteNewParamTemplateExtPragma(new TreeTableView { Model = model }, structure, ObjectMgr.GetObjectToRead(nHandle, dutGuid), "accel"));
+
+         Assert.Contains("{attribute 'LanrovelParamTemplateExt_1' := 'Var=\"accel\", Index-Offset=\"0\", SubIndex=\"1\"", text.Object.Text);
+         var parameter = Assert.IsType<PeTypeNodeVar>(Assert.Single(structure.Children));
+         Assert.Equal("accel", parameter.ParTemplExt.VariableName);
+         Assert.Equal("0", parameter.ParTemplExt.IndexOffset);
       }
 
       // Only connectors of the editor's module type get it; the factory creates nothing for others.

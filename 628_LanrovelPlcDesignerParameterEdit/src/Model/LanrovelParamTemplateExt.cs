@@ -318,7 +318,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 				return null;
 			}
 			LanrovelParamTemplateExt obj = new LanrovelParamTemplateExt(preCompileContext.ApplicationGuid);
-			if (!obj.Parse(sigDutPou, attr, sigDutPou.GetAttributeValue(attr), devDescCustomItemsPlc))
+			if (!obj.Parse(sigDutPou, attr, attrValue, devDescCustomItemsPlc))
 				return null;
 
 			TypeClass eType = GetDataTypeFromVariable(langModelUtil, preCompileContext, allPreCompileContexts, guidApp, guidDutPou, dutPouName, obj.VariableName);
@@ -587,6 +587,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 				//key - IndexOffset as int
 				//value - list of used subindices
 				Dictionary<int, SortedList<int, int>> usedIndices = new Dictionary<int, SortedList<int, int>>();
+				if (nodeFbDut != null)
 				foreach (ITreeTableNode child in nodeFbDut.Children)
 				{
 					if (child is PeTypeNodeVar paramVar)
@@ -689,7 +690,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 						var sig = preCompileContext.GetSignature(moDutOrFb.ObjectGuid);
 						LanrovelParamTemplateExt newParamTempl = GetLanrovelParamTemplate(dummy, APEnvironment.LanguageModelUtilities,
 							preCompileContext, allPreCompileContexts, appGuid, moDutOrFb.ObjectGuid,
-							moDutOrFb.Name, sig, pragmaName, pragmaValue);
+							moDutOrFb.Name, sig, pragmaName, NameValuePair.RemoveStringMarks(pragmaValue));
 						PeTypeNodeVar node = new PeTypeNodeVar(nodeFbDut, treeTableView.Model as PeTypeModel, newParamTempl);
 						nodeFbDut?.Children.Add(node);
 						TreeTableViewNode viewNode = treeTableView.GetViewNode(nodeFbDut);
@@ -847,10 +848,9 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 					string inputText = tvdo.TextDocument.Text;
 					if (pragmaAttribute == null)
 						return true;
-					// Unlike the update path, the name is searched without quotes. The first match
-					// outside comments is taken, which can be a longer name that begins with this
-					// one.
-					int startPragmaAttr = Helper.FindTextOutsideOfComments(inputText, pragmaAttribute);
+					// As in the update path, the name is searched with its quotes, so a longer name
+					// that begins with this one does not match.
+					int startPragmaAttr = Helper.FindTextOutsideOfComments(inputText, "'" + pragmaAttribute + "'");
 					if (startPragmaAttr == -1)
 					{
 						// attribute not found - don't bother the user and return true
@@ -987,6 +987,10 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Model
 				sbPragma += $"{ITEM_NAME_MenuItem_2}=\"{MenuItem}\", ";
 			if (!string.IsNullOrEmpty(Description))
 				sbPragma += $"{ITEM_NAME_Description_2}=\"{Description}\", ";
+			if (!string.IsNullOrEmpty(Category))
+				sbPragma += $"{ITEM_NAME_Category_2}=\"{Category}\", ";
+			if (!string.IsNullOrEmpty(UserClass))
+				sbPragma += $"{ITEM_NAME_UserClass_2}=\"{UserClass}\", ";
 			// Every item ends in ", ". The last separator is cut off and the closing quote added.
 			// With no items the result is only the opening quote.
 			if (sbPragma.EndsWith(", "))
