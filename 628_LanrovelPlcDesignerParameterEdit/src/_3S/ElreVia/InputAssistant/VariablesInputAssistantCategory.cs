@@ -177,7 +177,7 @@ namespace _3S.ElreVia.InputAssistant
 
             //Don't show constants
             if (!GetFlag(CategoryFlags.Constants))
-                if (variable.GetFlag(VarFlag.ENUM))
+                if (variable.GetFlag(VarFlag.CONSTANT) || variable.GetFlag(VarFlag.ENUM))
                     return false;
 
             //Don't show locals
