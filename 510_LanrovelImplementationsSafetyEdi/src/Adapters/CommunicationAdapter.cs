@@ -82,8 +82,11 @@ namespace Lanrovel.Implementations.SafetyEditorController.Adapters
             // match wins when both exist.
             var parameterInstance = this.parameterManager.GetParameter(device, new CodeId(parameterAddress, parameterSubaddress))
                 ?? this.parameterManager.GetParameter(device, new IndexId(parameterAddress, parameterSubaddress));
+            if (parameterInstance == null)
+            {
+                return new CommunicationResult(false, null, string.Empty);
+            }
 
-            // parameterInstance is passed on even when neither lookup found a parameter.
             var result = this.parameterManager.Read(parameterInstance);
             if (result.HasError)
             {

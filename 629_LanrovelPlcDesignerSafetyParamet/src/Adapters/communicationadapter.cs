@@ -114,6 +114,11 @@ namespace Lanrovel.PlcDesigner.SafetyParameterList.Plugin.Adapters
             var parameter =
                 this.parameterManager.GetParameter(device, new CodeId(parameterAddress, parameterSubaddress))
                 ?? this.parameterManager.GetParameter(device, new IndexId(parameterAddress, parameterSubaddress));
+            if (parameter == null)
+            {
+                return new CommunicationResult(false, null, string.Empty);
+            }
+
             var result = this.parameterManager.Read(parameter);
             if (!result.HasError)
             {
