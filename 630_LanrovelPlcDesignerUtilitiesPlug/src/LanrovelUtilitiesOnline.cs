@@ -301,9 +301,9 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
                 switch (typeCode)
                 {
                     case TypeCode.SByte:
-                        // Convert.ToSByte throws for bytes above 127, so those give null instead
-                        // of a negative value.
-                        return Convert.ToSByte(byteArray[0]);
+                        // Bytes above 127 are read as two's complement and give a negative
+                        // value.
+                        return unchecked((sbyte)byteArray[0]);
 
                     case TypeCode.Int16:
                         // BitConverter uses the machine's byte order, which is little-endian on

@@ -55,6 +55,13 @@ namespace PlcDesigner8.Tests
          Assert.Equal(0xCBF43926u, Utilities.Checksum32Bit(new List<byte[]> { Encoding.ASCII.GetBytes("1234"), Encoding.ASCII.GetBytes("56789") }));
       }
    
+      // A SINT read from the device as one byte keeps its sign.
+      [Fact]
+      public void ANegativeSintIsReadFromItsByte()
+      {
+         Assert.Equal((sbyte)-1, Utilities.Online.ConvertByteArrayToGivenType(typeof(sbyte), new byte[] { 0xFF }));
+      }
+
       // The plc switches come from the device description's DevDescProject custom item; what it
       // leaves out keeps its default.
       [Fact]
