@@ -138,11 +138,16 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
 
             // The object is opened for modification before the loop; the finally block must always
             // release it, whether or not anything changed.
-            IMetaObject plcMetaObject = APEnvironment.ObjectMgr.GetObjectToModify(plcDevice.ProjectHandle, plcDevice.ObjectGuid);
+            IMetaObject plcMetaObject = APEnvironment.ObjectMgr.GetObjectToModify(plcDevice.ProjectHandle, ((IConnector9)etherCatConnector).GetDeviceObject().MetaObject.ObjectGuid);
             bool storeModified = false;
             try
             {
                 IDeviceObject2 plcObject = (IDeviceObject2)plcMetaObject.Object;
+                foreach (IConnector5 connector in plcObject.Connectors)
+                {
+                    if (connector.ConnectorId == etherCatConnector.ConnectorId && connector.DriverInfo != null)
+                        driverInfo = (IDriverInfo7)connector.DriverInfo;
+                }
                 if (taskObjectGuid == Guid.Empty)
                 {
                         driverInfo.BusCycleTaskGuid = Guid.Empty;
@@ -160,7 +165,7 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
                         // The task must exist and belong to this PLC; a guid of a task under
                         // another host leaves the assignment unchanged and the object is released
                         // unsaved.
-                        if (allTaskObjectStub.ObjectGuid == taskObjectGuid && hostStub.ObjectGuid == plcObject.MetaObject.ObjectGuid)
+                        if (allTaskObjectStub.ObjectGuid == taskObjectGuid && hostStub.ObjectGuid == plcDevice.ObjectGuid)
                         {
                             driverInfo.BusCycleTaskGuid = allTaskObjectStub.ObjectGuid;
                             driverInfo.BusCycleTask = allTaskObjectStub.Name;
@@ -275,6 +280,16 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
                     // interval 0 and the method still reports success.
                     double.TryParse(cycleTime.Substring(0, cycleTime.Length - 2), out intervalVal);                    
                 }
+                else if (cycleTime.IndexOf("us", StringComparison.Ordinal) == cycleTime.Length - 2)
+                {// #?us
+                    intervalUnit = "us";
+                    double.TryParse(cycleTime.Substring(0, cycleTime.Length - 2), out intervalVal);
+                }
+                else if (cycleTime.IndexOf("ns", StringComparison.Ordinal) == cycleTime.Length - 2)
+                {// #?ns
+                    intervalUnit = "ns";
+                    double.TryParse(cycleTime.Substring(0, cycleTime.Length - 2), out intervalVal);
+                }
                 else if (cycleTime.IndexOf("s", StringComparison.Ordinal) == cycleTime.Length - 1)
                 {// #?s
                     intervalUnit = "s";
@@ -298,6 +313,9 @@ namespace Lanrovel.PlcDesigner.Utilities.Plugin
                 case "s":
                     // Example: "t#2s" gives 2 * 1000 * 1000 = 2000000 µs.
                     intervalVal = intervalVal * 1000 * 1000; // cycletime in us
+                    break;
+                case "ns":
+                    intervalVal = intervalVal / 1000; // cycletime in us
                     break;
             }
 

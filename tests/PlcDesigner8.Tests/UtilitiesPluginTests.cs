@@ -8,6 +8,7 @@ using Moq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.TaskConfig;
 using Xunit;
 
 namespace PlcDesigner8.Tests
@@ -55,6 +56,16 @@ namespace PlcDesigner8.Tests
          Assert.Equal(0xCBF43926u, Utilities.Checksum32Bit(new List<byte[]> { Encoding.ASCII.GetBytes("1234"), Encoding.ASCII.GetBytes("56789") }));
       }
    
+      // A cyclic task's T# interval is read in µs, also when it is given in µs.
+      [Fact]
+      public void ACycleTimeInMicrosecondsIsReadAsSuch()
+      {
+         var task = Mock.Of<ITaskObject>(t => t.KindOf == KindOfTask.Cyclic && t.Interval == "T#500us" && t.Priority == "1");
+
+         Assert.True(Utilities.Tasks.GetCycleTaskProperties(task, out long interval, out int priority));
+         Assert.Equal(500L, interval);
+      }
+
       // A SINT read from the device as one byte keeps its sign.
       [Fact]
       public void ANegativeSintIsReadFromItsByte()

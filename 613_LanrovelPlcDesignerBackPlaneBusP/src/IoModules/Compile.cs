@@ -280,8 +280,8 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules
 
             if (task.KindOf != KindOfTask.Cyclic)
                 return false;
-            // Handles "t#10ms" or "t#2s" literals; without the prefix the number and IntervalUnit
-            // are read separately.
+            // Handles "t#10ms", "t#2s", "t#500us" or "t#100ns" literals; without the prefix the number
+            // and IntervalUnit are read separately.
             string sInterval = task.Interval.ToLower();
             string sunit = "";
 
@@ -294,6 +294,11 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules
                 if (sInterval.IndexOf("ms") == sInterval.Length - 2)
                 {
                     sunit = "ms";
+                    Double.TryParse(sInterval.Substring(0, sInterval.Length - 2), out dInterval);
+                }
+                else if (sInterval.IndexOf("us") == sInterval.Length - 2 || sInterval.IndexOf("ns") == sInterval.Length - 2)
+                {
+                    sunit = sInterval.Substring(sInterval.Length - 2);
                     Double.TryParse(sInterval.Substring(0, sInterval.Length - 2), out dInterval);
                 }
                 else if (sInterval.IndexOf("s") == sInterval.Length - 1)
@@ -318,6 +323,9 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules
                     break;
                 case "s":
                     dInterval *= 1000 * 1000;
+                    break;
+                case "ns":
+                    dInterval /= 1000;
                     break;
                 default:
                     break;
