@@ -291,7 +291,7 @@ namespace PELTELOR.ElreVia.ProjectArchive {
 				categoryNode.AddItemNode(itemNode);
 
 				//=== Select all (valid) items that the category wants to be selected on start-up
-				SetCheck(categoryNode, IsSelectedByDefault(item.Category, item.Id), false);
+				SetCheck(itemNode, IsSelectedByDefault(item.Category, item.Id), false);
 			}
 
 			//=== Resort the list with the valid, loaded items
