@@ -1093,6 +1093,7 @@ namespace PELTELOR.ElreVia.ProjectArchive
                         {
                             entryStream.CopyTo(dataStream);
                         }
+                        dataStream.Position = 0;
                         break;
                     }
                 }
