@@ -581,7 +581,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
                         Debug.Assert((entry.RightItems.Count == 0));
                         foreach (var item in entry.LeftItems)
                         {
-                            results.Add(new DiffItem(item, item, DiffState.Unchanged));
+                            results.Add(new DiffItem(item, null, DiffState.Left));
                         }
                         iPos += entry.LeftItems.Count;
                         break;
@@ -591,7 +591,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
                         Debug.Assert((entry.LeftItems.Count == 0));
                         foreach (var item in entry.RightItems)
                         {
-                            results.Add(new DiffItem(item, item, DiffState.Unchanged));
+                            results.Add(new DiffItem(null, item, DiffState.Right));
                         }
                         break;
 
@@ -727,7 +727,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
 
                     // Skips the whole conflict block that was just formatted, so the formatter
                     // runs once per block.
-                    while ((iPos < diffList.Count) && (diffList[iPos].SequenceState == Diff3SequenceState.NonMergeableConflict))
+                    while ((iPos < diffList.Count) && (diffList[iPos].SequenceState == diffItem.SequenceState))
                         ++iPos;
                 }
             }
@@ -854,7 +854,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
 
         private static IEnumerable<object> EnumerateConflictRange(IList<IDiff3Item> list, int offset, Func<IDiff3Item, object> selector)
         {
-            return list.Skip(offset).TakeWhile(i => i.SequenceState == Diff3SequenceState.NonMergeableConflict).Select(selector).Where(x => x != null);
+            return list.Skip(offset).TakeWhile(i => i.SequenceState == list[offset].SequenceState).Select(selector).Where(x => x != null);
         }
 
         public ConflictFormatter CreateSimpleConflictFormatter(object leftHeader, object baseHeader, object rightHeader, object footer, bool bOmitEmptySections = true)
