@@ -568,7 +568,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
               // - cancel
                 e.Cancel = !this.MaybeCommitChanges(true);
 
-                if (this.IsProjectDiffView)
+                if (!e.Cancel && this.IsProjectDiffView)
                 {
                     foreach (DiffView objectDiffView in DiffViewManager.Instance.GetObjectDiffViews().ToList())
                     { // close all object compare views that belongs to this project compare view
