@@ -308,10 +308,9 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		private IContainer components;
 
 		/// <summary>
-		/// Requires the selected viewer to implement IEmbeddedDiffViewer2; the cast throws
-		/// otherwise.
+		/// Null when the selected viewer does not implement IEmbeddedDiffViewer2.
 		/// </summary>
-		private IEmbeddedDiffViewer2 CurrentDiffViewer2 { get { return (IEmbeddedDiffViewer2)CurrentDiffViewer; } }
+		private IEmbeddedDiffViewer2 CurrentDiffViewer2 { get { return CurrentDiffViewer as IEmbeddedDiffViewer2; } }
 
 		public DiffDisplayMode CurrentDisplayMode { get { return MultiHelper.GetCombinedCurrentDisplayMode(_allDiffViewers2); } }
 		public DiffDisplayMode SupportedDisplayModes { get { return MultiHelper.GetCombinedSupportedDisplayModes(_allDiffViewers2); } }
