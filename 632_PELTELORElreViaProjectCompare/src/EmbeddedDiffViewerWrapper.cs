@@ -330,9 +330,9 @@ namespace PELTELOR.ElreVia.ProjectCompare
 			}
 			else
 			{
-				// When not committing, or when not in "accept all" mode, the viewer decides what
-				// to keep.
-				_embeddedViewer.Finish(bCommit);
+				// In "as selected" mode the viewer decides what to keep; in "nothing" mode its
+				// edits are discarded.
+				_embeddedViewer.Finish(bCommit && !_compatAcceptNothingRadioButton.Checked);
 			}
 		}
 
