@@ -123,7 +123,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
             }
             // Unlike DrawCell this adds no 2 px margin or 4 px gap after the icon, so the editable
             // area begins earlier than the drawn text.
-            if (data.Node != null && data.Node.Icon != null)
+            if (data != null && data.Node != null && data.Node.Icon != null)
             {
                 cellBounds.X += data.Node.Icon.Width;
                 cellBounds.Width -= data.Node.Icon.Width;
@@ -143,6 +143,9 @@ namespace PELTELOR.ElreVia.ProjectCompare
                 throw new ArgumentException("The node is not associated with a view.");
 
             var data = node.CellValues[nColumnIndex] as GenericDiffViewNodeData;
+
+            if (data == null)
+                return 0;
 
             int width = 0;
             if (data.Node != null && data.Node.Icon != null)
