@@ -125,7 +125,6 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.SoftPlcParameter
                 }
 
                 tempFolderInfo = APEnvironment.LanrovelParameter.LxdGenerator.PrepareTempFolder();
-                string[] astrFileName = fullLpkFileName.Split('.');
                 // Takes the file name without folder and extension as the base name.
                 // Example: "C:\p\TA_013.lpk" gives "TA_013".
                 string sBaseName = Path.GetFileNameWithoutExtension(fullLpkFileName);
