@@ -23,8 +23,8 @@ namespace PELTELOR.ElreVia.ProjectCompare
         {
             if (leftObject != null && rightObject != null)
             {
-                IEmbeddedObject[] leftEmbeddedObjects = leftObject.EmbeddedObjects;
-                IEmbeddedObject[] rightEmbeddedObjects = rightObject.EmbeddedObjects;
+                IEmbeddedObject[] leftEmbeddedObjects = leftObject.EmbeddedObjects ?? new IEmbeddedObject[0];
+                IEmbeddedObject[] rightEmbeddedObjects = rightObject.EmbeddedObjects ?? new IEmbeddedObject[0];
                 if (leftEmbeddedObjects.Length != rightEmbeddedObjects.Length)
                 {
                     return false;
