@@ -134,7 +134,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
                 {
                     // Primitive arrays are written as their raw bytes in Base64. Example: int[3]
                     // gives 3 * 4 = 12 bytes.
-                    byte[] bytes = new byte[nLength * System.Runtime.InteropServices.Marshal.SizeOf(tElement)];
+                    byte[] bytes = new byte[Buffer.ByteLength(objArr)];
                     Buffer.BlockCopy(objArr, 0, bytes, 0, bytes.Length);
                     writer.WriteBase64(bytes, 0, bytes.Length);
                 }
