@@ -464,9 +464,9 @@ namespace PELTELOR.ElreVia.ProjectCompare
 					// Root level nodes have no parent in the tree and are added at the top of the
 					// left project structure.
 					var guidLeftParent = node.Parent != null ? ((ProjectDiffViewNode)node.Parent).LeftObjectGuid : Guid.Empty;
-					if (guidLeftParent != Guid.Empty)
+					if (node.Parent != null)
 					{
-						var leftParent = leftPs.FindNode(guidLeftParent, true);
+						var leftParent = guidLeftParent != Guid.Empty ? leftPs.FindNode(guidLeftParent, true) : null;
 						// If the parent no longer exists on the left, nothing is added and no
 						// error is recorded.
 						if (leftParent != null)
@@ -1550,9 +1550,8 @@ namespace PELTELOR.ElreVia.ProjectCompare
 			var objRightId = oapRight.GetPermissionId(stVerb);
 			if (objRightId != Guid.Empty)
 			{
-				var objLeftId = oapLeft.GetPermissionId(stVerb);
-				// If oapLeft is null, GetPermissionId throws here; the caller catches it and stops
-				// filling the sets.
+				var objLeftId = oapLeft?.GetPermissionId(stVerb) ?? Guid.Empty;
+				// If oapLeft is null, the left state counts as unspecified.
 				var objLeftState = objLeftId == Guid.Empty ? PermissionState.Unspecified : GetPermissionState(oapLeft, groupIdLeft, objLeftId);
 				var stateRight = GetPermissionState(oapRight, groupRight.Id, objRightId);
 
@@ -1564,7 +1563,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
 			}
 			else
 			{
-				var objLeftId = oapLeft.GetPermissionId(stVerb);
+				var objLeftId = oapLeft?.GetPermissionId(stVerb) ?? Guid.Empty;
 				if (objLeftId != Guid.Empty && GetPermissionState(oapLeft, groupIdLeft, objLeftId) != PermissionState.Unspecified)
 				{
 					groupsInBoth.Add(groupNameRight);
