@@ -126,8 +126,12 @@ namespace PELTELOR.ElreVia.ProjectCompare
                 throw new ArgumentException("The node is not associated with a view.", "node");
             }
             ProjectDiffViewNodeDiffData val = node.CellValues[nColumnIndex] as ProjectDiffViewNodeDiffData;
-            // Assumes 16 pixels per icon, the same as the centring in DrawCell; the cell value
-            // must be diff data here, or this throws.
+            // Assumes 16 pixels per icon, the same as the centring in DrawCell; a cell without
+            // diff data has no icons and so no width.
+            if (val == null)
+            {
+                return 0;
+            }
             return 16 * val.Images.Length;
         }
 
