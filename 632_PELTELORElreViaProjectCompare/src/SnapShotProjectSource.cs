@@ -30,6 +30,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
         private readonly string _wcDir;
         private int _sourceHandle;
         private int _snapshotHandle;
+        private readonly int _snapshotProjectHandle;
 
         private readonly Dictionary<Guid, SnapShotNode<TDS, TNode>> _nodesByGuid = new Dictionary<Guid, SnapShotNode<TDS, TNode>>();
         private readonly List<IProjectSourceNode> _rootNodes = new List<IProjectSourceNode>();
@@ -70,6 +71,7 @@ namespace PELTELOR.ElreVia.ProjectCompare
             }
             IProject newProject = projects.CreateProject(_wcDir, Path.GetFileName(sourceProject.Path), profileName, profile, this, attributes);
             _snapshotHandle = newProject.Handle;
+            _snapshotProjectHandle = _snapshotHandle;
 
             // Subscribed last so that events fire only once the snapshot is complete.
             SubscribeToEvents();
@@ -135,10 +137,9 @@ namespace PELTELOR.ElreVia.ProjectCompare
 
         private void ObjectMgr_ProjectClosed(object sender, ProjectClosedEventArgs e)
         {
-            if (e.ProjectHandle == _snapshotHandle)
+            if (e.ProjectHandle == _snapshotProjectHandle)
             {
-                // Dispose sets the snapshot handle to -1, so this handler cannot match a second
-                // time.
+                // The handler unsubscribes itself below, so it cannot match a second time.
                 Dispose();
                 APEnvironment.ObjectMgr.ProjectClosed -= ObjectMgr_ProjectClosed;
                 // on application idle: try to delete the working directory
