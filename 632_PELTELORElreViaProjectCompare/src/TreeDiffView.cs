@@ -542,6 +542,15 @@ namespace PELTELOR.ElreVia.ProjectCompare
 				throw new ArgumentNullException("options");
 			}
 
+			// Pending changes of the previous comparison are committed or discarded, and its tree
+			// dropped, while its projects are still loaded; Cancel keeps the old comparison.
+			if (!SetProjectDiffViewer(null)) return;
+			foreach (IEmbeddedDiffViewer2 cachedViewer in _cachedDiffViewers.Values)
+			{
+				cachedViewer.EmbeddedControl.Dispose();
+			}
+			_cachedDiffViewers.Clear();
+			_currentObjectDiffViewer = null;
 			// Structure handlers are removed before the project fields change, since removal looks
 			// projects up by the handles held in those fields.
 			UnsubscribeFromProjectStructures();
@@ -570,9 +579,13 @@ namespace PELTELOR.ElreVia.ProjectCompare
 			                               	ExplicitNodeExpand = true
 			                               };
 			newProjectDiffViewer.Initialize(_leftProject, _rightProject, _options, null);
-			// False means the user cancelled the commit prompt for the previous comparison; the
-			// new viewer is then dropped and the old comparison stays.
-			if (!SetProjectDiffViewer(newProjectDiffViewer)) return;
+			SetProjectDiffViewer(newProjectDiffViewer);
+			// Finishing the previous comparison detached the close prompt; the new one needs it.
+			if (IsHandleCreated && APEnvironment.Engine.Frame is IFrame4)
+			{
+				((IFrame4)APEnvironment.Engine.Frame).ViewClosing -= OnViewClosing;
+				((IFrame4)APEnvironment.Engine.Frame).ViewClosing += OnViewClosing;
+			}
 
 			if (_options.ShowProjectsAreEqualMessage
 			    && newProjectDiffViewer.AdditionsCount == 0
@@ -969,12 +982,9 @@ namespace PELTELOR.ElreVia.ProjectCompare
 
 				if (_currentObjectDiffViewer != null)
 				{
-					// Keyboard handlers are detached only from a dirty viewer, while every display
+					// Keyboard handlers are detached from the previous viewer, since every display
 					// reattaches them.
-					if (_currentObjectDiffViewer.IsDirty())
-					{
-						DetachKeyboardEvents(_currentObjectDiffViewer.EmbeddedControl, OnKeyDownObjectView, MouseClickObjectHandler);
-					}
+					DetachKeyboardEvents(_currentObjectDiffViewer.EmbeddedControl, OnKeyDownObjectView, MouseClickObjectHandler);
 					_currentObjectDiffViewer = null;
 				}
 
