@@ -221,10 +221,10 @@ namespace _3S.ElreVia.ProjectCompare
 			switch (nColumnIndex)
 			{
 				case 0:	// left node
-					// Throws when that side is null, as with added or deleted rows.
-					return _leftNode.GetString();
+					// Returns an empty text when that side is null, as with added or deleted rows.
+					return _leftNode?.GetString() ?? string.Empty;
 				case 1:	// right node
-					return _rightNode.GetString();
+					return _rightNode?.GetString() ?? string.Empty;
 				default:
 					return string.Empty;
 			}
