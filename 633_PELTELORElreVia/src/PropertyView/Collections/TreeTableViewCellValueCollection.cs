@@ -53,10 +53,11 @@
                     }
                     else
                     {
+                        // Setting null without an earlier replacement leaves the current values
+                        // in place.
+                        if (_replacementBackup == null)
+                            return;
                         InnerList.Clear();
-                        // Setting null without an earlier replacement passes a null backup to
-                        // AddRange, which throws ArgumentNullException after the list was already
-                        // cleared.
                         InnerList.AddRange(_replacementBackup);
                         _replacementBackup = null;
                     }
