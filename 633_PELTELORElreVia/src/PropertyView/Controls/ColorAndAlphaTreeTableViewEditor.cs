@@ -98,9 +98,9 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 
                 object valueObj = node.CellValues[nColumnIndex];
 
-                // A value that is neither a Color nor a named color leaves this as the default
-                // Color, whose alpha of 0 becomes the initial alpha.
-                Color alphaBoundColor = new Color();
+                // A value that is neither a Color nor a named color leaves this as an opaque
+                // color, whose alpha of 255 becomes the initial alpha.
+                Color alphaBoundColor = Color.FromArgb(255, 0, 0, 0);
                 if (valueObj is Color)
                 {
                     Color value = (Color)valueObj;
