@@ -210,7 +210,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 					ColorFont value = (ColorFont)textbox.Tag;
 					// Text the converter cannot parse makes ConvertFromString throw. A null result
 					// from a missing converter leaves the font null.
-					value.Font = (Font)ConvertFromString(textbox.Text, value.Font.GetType());
+					value.Font = (Font)ConvertFromString(textbox.Text, typeof(Font));
 					return value;
 				}
 			}
