@@ -32,8 +32,8 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 				PropertyView2.ITreeTableView view = node.View;
 				NodeIndexCellData nodeIndexCellData = new NodeIndexCellData(node, nColumnIndex);
 				// The cast throws if the cell holds anything other than a ColorFont; a null cell
-				// value fails at the Font access below.
-				ColorFont colorFont = (ColorFont)node.CellValues[nColumnIndex];
+				// value is replaced by a ColorFont without a font.
+				ColorFont colorFont = (ColorFont)node.CellValues[nColumnIndex] ?? new ColorFont(Color.Black, null);
 				HorizontalAlignment horizontalAlignment = view.Columns2[nColumnIndex].TextAlign;
 				Rectangle bounds = node.GetBounds(nColumnIndex, PropertyView2.CellBoundsPortion.CellLabel);
 				TextBox textBox = new TextBox();
