@@ -377,7 +377,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
       // values.
       if (null == celldata)
         return string.Empty;
-      return celldata.Label.ToString();
+      return (null != celldata.Label) ? celldata.Label.ToString() : string.Empty;
     }
 
     /// <summary>
