@@ -120,6 +120,35 @@ namespace PropertyView.Tests
          }
       }
 
+      [Fact]
+      public void SelectAllSelectsEveryRowUpToTheLast()
+      {
+         var provider = new Provider { Roots = new IPropertyViewNode[] { Node("Width", 5), Node("Height", 7) } };
+         using (var control = new PropertyControl())
+         {
+            control.PropertyModelProvider = provider;
+            control.SelectAll();
+            Assert.Equal(2, control.GetSelectedNodes().Length);
+         }
+      }
+
+      [Fact]
+      public void ADropDownCellAtItsDefaultKeepsTheDefaultWhenTheEditIsAccepted()
+      {
+         var model = new DefaultTreeTableModel();
+         model.AddColumn("Name", HorizontalAlignment.Left, LabelTreeTableViewRenderer.NormalString, TextBoxTreeTableViewEditor.TextBox, false);
+         var editor = new DropDownEditableTreeTableViewEditor(-1, "Default");
+         model.AddColumn("Value", HorizontalAlignment.Left, LabelTreeTableViewRenderer.NormalString, editor, true);
+         using (var view = new TreeTableView())
+         {
+            view.Model = model;
+            model.AddRootNode(new PropertyNode(new PropertyItem { Name = "Windows", DataObject = (short)-1 }));
+            bool bEditComplete = false;
+            using (Control combo = editor.BeginEdit(view.Nodes[0], 1, '\0', ref bEditComplete))
+               Assert.Equal((short)-1, editor.AcceptEdit(view.Nodes[0], combo));
+         }
+      }
+
       private class HidingFilter : IPropertyFilter
       {
          public string SortByCategory { get; set; }

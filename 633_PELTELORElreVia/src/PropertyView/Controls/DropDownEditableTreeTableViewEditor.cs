@@ -53,7 +53,8 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 			// only the last assignment takes effect.
 			comboBox.DropDownStyle = ComboBoxStyle.DropDown;
 
-			comboBox.Items.Add(_sDefaultValue);
+			if (_sDefaultValue != null)
+				comboBox.Items.Add(_sDefaultValue);
 						
 			// A value equal to the default shows as empty text rather than as a number.
 			if (value != _defaultValue)
@@ -78,6 +79,10 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 			// default entry.
 			if(comboBox.SelectedIndex == -1)
 			{
+				// Empty text is how the default value is shown, so it keeps the default.
+				if (control.Text.Length == 0)
+					return _defaultValue;
+
 				if (control.Tag as Type != null)
 				{
 					// Typed text is parsed with the short converter, which throws on non-numeric
