@@ -108,8 +108,10 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
         public object AcceptEdit(ITreeTableViewNode node,
                                  Control control)
         {
-            // The raw text is returned, not a Font.
-            return control.Controls[0].Text;
+            // The text is converted back through the TypeConverter of the value's type, or Font.
+            Control textControl = control.Controls[0];
+            Type type = (textControl.Tag as Type) ?? typeof(System.Drawing.Font);
+            return ConvertFromString(textControl.Text, type);
         }
 
         public bool OneClickEdit(ITreeTableViewNode node, int nColumnIndex)
