@@ -345,6 +345,8 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 			if (propertyItem.EditorFactory != null)
 			{
                 ITreeTableViewEditor viewEditor = propertyItem.EditorFactory.CreateTreeTableViewEditor(propertyItem.EditorGuid);
+                if (viewEditor == null)
+                    viewEditor = TextBoxTreeTableViewEditor.TextBox;
                 return viewEditor.OneClickEdit(node, nColumnIndex);
 			}
 
