@@ -114,8 +114,8 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
 
             if (cImmediate == '\0')
             {
-                // A value that is not a string throws on this cast.
-                combobox.SelectedText = (string)value;
+                // A value that is not a string is shown by its string form.
+                combobox.SelectedText = Convert.ToString(value);
             }
             else
             {
