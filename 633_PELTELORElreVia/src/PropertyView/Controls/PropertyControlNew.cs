@@ -237,8 +237,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
                 TreeTableViewNode ndCurrent = _treeTableView.Nodes.Count > 0 ? _treeTableView.Nodes[0] : null;
                 while (ndCurrent != null)
                 {
-                    if (ndCurrent.NextVisibleNode != null)
-                        ndCurrent.Selected = true;
+                    ndCurrent.Selected = true;
 
                     ndCurrent = ndCurrent.NextVisibleNode;
                 }
@@ -641,10 +640,9 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
                 {
                     int totWidth = 0;
                     ListView.ColumnHeaderCollection columns = ttv.Columns;
-                    // The loop bound is the stored width count, so _nColumnWidths must already
-                    // hold one entry per column, as SetColumnWidths leaves it.
-                    int[] columnWidths = new int[_nColumnWidths.Length];
-                    for (int i = 0; i < _nColumnWidths.Length; i++)
+                    // The loop bound is the column count of the view.
+                    int[] columnWidths = new int[columns.Count];
+                    for (int i = 0; i < columns.Count; i++)
                     {
                         totWidth += columns[i].Width;
                         columnWidths[i] = columns[i].Width;
@@ -655,7 +653,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
                     // snapshot.
                     if (_bChangeOfColumnWidthByHeaderDoubleClick)
                     {
-                        _lastValidColumnsWidths = new int[_nColumnWidths.Length];
+                        _lastValidColumnsWidths = new int[columns.Count];
                         _lastValidColumnsWidths[0] = columns[0].Width;
                         _lastValidColumnsWidths[1] = _iAvailableHorizontalSpace - columns[0].Width;
                         columns[1].Width = _lastValidColumnsWidths[1];
@@ -666,7 +664,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
                     {
                         // The widths overflow the available space, so the last snapshot that
                         // fitted is put back. If no such snapshot exists yet, the overflow stays.
-                        for (int i = 0; i < _nColumnWidths.Length; i++)
+                        for (int i = 0; i < columns.Count; i++)
                         {
                             columns[i].Width = _lastValidColumnsWidths[i];
                         }
