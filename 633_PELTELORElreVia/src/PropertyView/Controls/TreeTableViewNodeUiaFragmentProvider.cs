@@ -97,9 +97,9 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
             {
                 var c = model.ColumnCount;
                 // Column 0's renderer text wins. The item text and then the raw cell value are
-                // used only when the renderer returns null, and an empty string is kept as the
-                // name.
-                name = model.GetColumnRenderer(0).GetStringRepresentation(_node, 0);
+                // used only when there is no renderer or it returns null, and an empty string is
+                // kept as the name.
+                name = c > 0 ? model.GetColumnRenderer(0)?.GetStringRepresentation(_node, 0) : null;
             }
             if (name == null)
             {
