@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
         return;
       }
       LList<object> values = value as LList<object>;
-      if (values.Count <= 0)
+      if (values == null || values.Count <= 0)
       {
         return;
       }
