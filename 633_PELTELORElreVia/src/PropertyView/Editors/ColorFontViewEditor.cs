@@ -52,8 +52,7 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 				throw new ArgumentException("The node is not associated with a view.");
 			}
 			NodeIndexCellData data = new NodeIndexCellData(node, nColumnIndex);
-			// The cell value must be a ColorFontView; the font is replaced on it directly, so the
-			// change shows before the edit is accepted.
+			// The cell value must be a ColorFontView.
 			ColorFontView fonttype = (ColorFontView)node.CellValues[nColumnIndex];
 			HorizontalAlignment alignment = view.Columns[nColumnIndex].TextAlign;
 			Rectangle rect = node.GetBounds(nColumnIndex, CellBoundsPortion.Editable);
@@ -64,10 +63,9 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
             
 			panel.Bounds = rect;
 
-            // The font is rebuilt in points from its size in points, so the text box shows a point
-            // size.
-            fonttype.Font = new Font(fonttype.Font.Name,
-                                fonttype.Font.SizeInPoints,
+            // A copy of the font is built in points, so the text box shows a point size.
+            Font pointFont = new Font(fonttype.Font.Name,
+                                fonttype.Font.Unit == GraphicsUnit.Pixel ? fonttype.Font.Size * 72f / 96f : fonttype.Font.SizeInPoints,
                                   fonttype.Font.Style,
                                   GraphicsUnit.Point);
 
@@ -96,7 +94,7 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 				textBox.ForeColor = view.ForeColor;
 
 				textBox.Text = (cImmediate == '\0')?
-					ConvertToString(fonttype.Font):
+					ConvertToString(pointFont):
 					cImmediate.ToString();
             
 				// Hack, as the current fontname is stored, but no the current font size at first call of the fonteditor
@@ -195,13 +193,16 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
 					// adaptation is parsed instead.
 					if (textBox.Text == s_stFontInitAdapted)
 					{
-						// If the converter cannot parse the text, fontEdited is null and the next
-						// line throws.
 						fontEdited = (Font) ConvertFromString(s_stFontInit, fonttype.Font.GetType());
 					}
 					else
 					{
 						fontEdited = (Font)ConvertFromString(textBox.Text, fonttype.Font.GetType());
+					}
+					// Text that gives no font, such as empty text, keeps the current font.
+					if (fontEdited == null)
+					{
+						return fonttype;
 					}
                     // Correction, see comment in 'BeginEdit()'
 					fonttype.Font = new Font(fontEdited.Name, (fontEdited.Size * 96 / 72), fontEdited.Style, GraphicsUnit.Pixel);

@@ -134,6 +134,10 @@ namespace PELTELOR.ElreVia.PropertyView2.Editors {
 					} else {
 						editValue = (Font)ConvertFromString(textbox.Text, nodeValue.Font.GetType());
 					}
+					// Text that gives no font, such as empty text, keeps the current font.
+					if (editValue == null) {
+						return nodeValue;
+					}
 					// Same 96/72 point-to-pixel conversion as the font dialog path.
 					nodeValue.Font = (new Font(editValue.Name, editValue.Size * 96f / 72f, editValue.Style, GraphicsUnit.Pixel));
 					nodeValue.FontName = editValue.Name;
