@@ -207,9 +207,11 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
             }
             // The background is drawn first so that a gradient with alpha below 255 lets it show
             // through. BackgroundImage must be set, since DrawImage throws on null.
-            Graphics g = this.CreateGraphics();
-            g.DrawImage(BackgroundImage, rect);
-            g.FillRectangle(gradientBrush, rect);
+            using (Graphics g = this.CreateGraphics())
+            {
+                g.DrawImage(BackgroundImage, rect);
+                g.FillRectangle(gradientBrush, rect);
+            }
         }
 
         /// <summary>
