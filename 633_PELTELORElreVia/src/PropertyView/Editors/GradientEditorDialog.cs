@@ -617,6 +617,8 @@ namespace PELTELOR.ElreVia.PropertyView.Editors
                     if (NamedColorHelper.IsNamedColor(this.GradientWnd_col1.SelectedNamedColor) && this._color_1.NamedColor != null) 
                         this._color_1.NamedColor[0] = c;
                 }
+                if (this.bUseOneColor.Checked)
+                    this.CalculateBrightness();
 			    { UpdatePreview(); }
             }
 		}
