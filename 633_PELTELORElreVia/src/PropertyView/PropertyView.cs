@@ -1304,8 +1304,8 @@ namespace PELTELOR.ElreVia.PropertyView
                     PELTELOR.ElreVia.PropertyView2.ITreeTableNode selectedNode = (PELTELOR.ElreVia.PropertyView2.ITreeTableNode)selectedNodes[0];
                     // Only writes when the text differs from the shown value, so completing
                     // without a change raises no property change; a null value in the column
-                    // throws here.
-                    if (selectedNode.GetValue(1).ToString() != stText && selectedNode is PropertyViewNode)
+                    // counts as differing.
+                    if (selectedNode.GetValue(1)?.ToString() != stText && selectedNode is PropertyViewNode)
                     {
                         PropertyViewNode propertyViewNode = (PropertyViewNode)selectedNode;
                         if (propertyViewNode.Model == null)
