@@ -43,8 +43,8 @@ namespace PELTELOR.ElreVia.PropertyView2.Editors {
 			Button button = new Button();
 
 			panel.Bounds = nodeBounds;
-			// Rebuilds the font in points so the converted text shows a point size.
-			nodeValue.Font = new Font(nodeValue.Font.Name, nodeValue.Font.SizeInPoints, nodeValue.Font.Style, GraphicsUnit.Point);
+			// Builds a copy of the font in points so the converted text shows a point size.
+			Font pointFont = new Font(nodeValue.Font.Name, nodeValue.Font.Unit == GraphicsUnit.Pixel ? nodeValue.Font.Size * 72f / 96f : nodeValue.Font.SizeInPoints, nodeValue.Font.Style, GraphicsUnit.Point);
 
 			// The "..." button is three times the view's font size in points wide, e.g. 9 pt gives
 			// 27 pixels; the text box takes the rest of the cell.
@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Editors {
 			textbox.ForeColor = view.ForeColor;
 			// A typed character starts the text with that character alone and puts the caret after
 			// it; a mouse click shows the whole font text selected.
-			textbox.Text = cImmediate == '\0' ? ConvertToString(nodeValue.Font) : cImmediate.ToString();
+			textbox.Text = cImmediate == '\0' ? ConvertToString(pointFont) : cImmediate.ToString();
 			// Both the raw and the adapted text are kept so AcceptEdit can tell an unchanged entry
 			// and convert the raw text instead of the adapted one.
 			s_stFontInit = textbox.Text;
