@@ -1141,7 +1141,7 @@ namespace PELTELOR.ElreVia.PropertyView2
                     ITreeTableNode item = (ITreeTableNode)properties[0];
                     // The value is only written when it differs from the current value, which
                     // avoids a change event for a no-op.
-                    if (item.GetValue(1).ToString() != stText && item is PropertyViewNode)
+                    if (item.GetValue(1)?.ToString() != stText && item is PropertyViewNode)
                     {
                         PropertyViewNode pItem = (PropertyViewNode)item;
                         if (pItem.Model == null)
