@@ -121,6 +121,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
                     // FillRectangle then throws.
                     if (gradProp.GradientType.Equals(GradientLookType.linear))
                     {
+                        gradientBrush?.Dispose();
                         gradientBrush = new LinearGradientBrush(brushRect, color_1, color_2, gradProp.Angle);
                     }
                     else if (gradProp.GradientType.Equals(GradientLookType.radial))
@@ -173,6 +174,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
                         colorBlend.Positions.SetValue(1, 3);
                         pathBrush.InterpolationColors = colorBlend;
 
+                        gradientBrush?.Dispose();
                         gradientBrush = pathBrush;
                     }
                     else if (gradProp.GradientType.Equals(GradientLookType.axial))
@@ -192,6 +194,7 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
                         var linearBrush = new LinearGradientBrush(brushRect, color_1, color_2, gradProp.Angle);
                         linearBrush.InterpolationColors = colorBlend;
 
+                        gradientBrush?.Dispose();
                         gradientBrush = linearBrush;
                     }
                     

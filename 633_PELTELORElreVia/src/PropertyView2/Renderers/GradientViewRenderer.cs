@@ -76,6 +76,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers
           // previous draw is used.
           if (objGradientView.GradientType.Equals(GradientLookType.linear)) 
           {
+            gradientBrush?.Dispose();
             gradientBrush = new LinearGradientBrush(rectBlackBorder, color1, color2,
               objGradientView.Angle);
           }
@@ -120,6 +121,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers
 
             pgb.InterpolationColors = blend;
 
+            gradientBrush?.Dispose();
             gradientBrush = pgb;
           }
           if (objGradientView.GradientType.Equals(GradientLookType.axial)) 
@@ -136,6 +138,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers
             blend.Positions.SetValue(0.55F, 2);
             blend.Positions.SetValue(1.0F, 3);
 
+            gradientBrush?.Dispose();
             gradientBrush = new LinearGradientBrush(rectBlackBorder, color1, color2,
               objGradientView.Angle) {InterpolationColors = blend};
           }
