@@ -95,9 +95,9 @@ namespace PELTELOR.ElreVia.PropertyView.Renderers
 				}
 				else
 				{
-					// This brush is created per draw and is not disposed here.
 					foreBrush = new SolidBrush(Color.FromArgb(0xFF, 0xAA, 0xAA, 0xAA));
 				}
+				using (foreBrush)
 				using (Font font = new Font(view.Font, GetFontStyle(node, nColumnIndex)))
 				{
 					g.DrawString(stText, font, foreBrush, boundsRect, stringFormat);

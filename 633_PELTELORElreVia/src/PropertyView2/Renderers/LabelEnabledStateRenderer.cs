@@ -51,6 +51,7 @@ namespace PELTELOR.ElreVia.PropertyView2.Renderers
 					// The fixed grey marks a disabled value whatever the view's colours.
 					foreground = new SolidBrush(Color.FromArgb(255, 170, 170, 170));
 				}
+				using(foreground)
 				using(Font font = new Font(view.Font, this.GetFontStyle(node, nColumnIndex)))
 				{
 					g.DrawString(stRepresentation, font, foreground, nodeBounds,
