@@ -2494,7 +2494,7 @@ namespace PELTELOR.ElreVia.PropertyView.Controls
                     if (ItemList[i].SubItems[0].Text.ToLower().StartsWith(text))
                     {
                         e.Index = i;
-                        break;
+                        return;
                     }
                 }
 
