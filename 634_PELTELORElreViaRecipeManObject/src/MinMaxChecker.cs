@@ -157,7 +157,11 @@ namespace PELTELOR.ElreVia.RecipeManObject
 				stError = ovEx.Message;
 				return false;
 			}
-			catch (FormatException) { return true; }
+			catch (FormatException fmtEx)
+			{
+				stError = fmtEx.Message;
+				return false;
+			}
 
 
 		}
