@@ -71,12 +71,13 @@ namespace PELTELOR.ElreVia.RecipeManObject
                             recipeVariable.VariableName);
                     }
 
-                    // This needs a meta object even when the resolver lookup above was skipped
-                    // because it was null.
+                    // Without a meta object the message falls back to an empty object guid and
+                    // the primary project.
                     IMessage message = new RecipeMessage(Severity.Error,
                         msg,
-                        recipeDefinition.MetaObject.ObjectGuid,
-                        recipeDefinition.MetaObject.ProjectHandle,
+                        recipeDefinition.MetaObject != null ? recipeDefinition.MetaObject.ObjectGuid : Guid.Empty,
+                        recipeDefinition.MetaObject != null ? recipeDefinition.MetaObject.ProjectHandle
+                            : APEnvironment.Engine.Projects.PrimaryProject.Handle,
                         recipeDefinition.SourcePositionHelper.GetSourcePosition(posInfo));
 
                     APEnvironment.MessageStorage.AddMessage(APEnvironment.RecipeMessageCategory, message);
