@@ -4174,7 +4174,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 				var stValue = value.Value;
 				// Values in this notation are converted at run time by a helper function rather
 				// than assigned directly.
-				if ((value.Type == TypeClass.REAL || value.Type == TypeClass.LREAL) && (stValue.ToUpperInvariant().IndexOf("F16#") >0))
+				if ((value.Type == TypeClass.REAL || value.Type == TypeClass.LREAL) && (stValue.ToUpperInvariant().IndexOf("F16#") >= 0))
 				{
 					_sbTemp.AppendFormat("\t{0}{1}(ADR('{2}'), {3}, {4});"
 						, sptValue.PositionPragma, _identifiers.RecipeMan_FctAnyFromString, stValue, stPointerVar
