@@ -297,8 +297,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 
         /// <summary>
         /// Halves recursively on EndOfBufferException until a write fits. If a single variable
-        /// still overflows, it recurses with one empty half and one half of that same single
-        /// variable, and never terminates.
+        /// still overflows, the exception is passed on to the caller.
         /// </summary>
         private void DoWriteRecipeVariables2(IOnlineApplication onlApp, List<RecipeOnlineVariableAndValue> vars)
         {
@@ -309,6 +308,10 @@ namespace PELTELOR.ElreVia.RecipeManObject
             }
             catch (EndOfBufferException)
             {
+                if (vars.Count <= 1)
+                {
+                    throw;
+                }
                 List<RecipeOnlineVariableAndValue> half1;
                 List<RecipeOnlineVariableAndValue> half2;
                 SplitListIntoHalfs(vars, out half1, out half2);
@@ -1308,7 +1311,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
         }
 
         /// <summary>
-        /// Waits for the next monitoring cycle to begin, for a logout, or at most 5 minutes,
+        /// Waits for the next monitoring cycle to finish, for a logout, or at most 5 minutes,
         /// pumping the UI meanwhile. Any one of these ends the wait. The handlers are always
         /// detached in finally, so repeated calls do not stack subscriptions.
         /// </summary>
@@ -1345,7 +1348,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
                 onlApp.AfterMonitoringCycleFinished += eh3;
                 var start = DateTime.UtcNow;
                 var maxWait = new TimeSpan(0, 5, 0);
-                while (!beforeCalled && !afterCalled && !loggedOut && (DateTime.UtcNow - start < maxWait))
+                while (!afterCalled && !loggedOut && (DateTime.UtcNow - start < maxWait))
                 {
                     ActiveWait(50);
                 }
@@ -1818,9 +1821,8 @@ namespace PELTELOR.ElreVia.RecipeManObject
                 throw new RecipesOnlineException("Unexpected type");
             }
             /// <summary>
-            /// Booleans count as greater-or-equal whenever either side is true. Only false against
-            /// false is also treated as true by falling through; that path returns false. Strings
-            /// use culture-sensitive string.Compare.
+            /// Booleans count as greater-or-equal unless the first is false and the second true.
+            /// Strings use culture-sensitive string.Compare.
             /// </summary>
             public bool GE(object obj1, object obj2)
             {
@@ -1832,8 +1834,8 @@ namespace PELTELOR.ElreVia.RecipeManObject
                         {
                             bool a = (bool)obj1;
                             bool b = (bool)obj2;
-                            // only set to true if at least one is true
-                            if (a || b)
+                            // only false if the first is false and the second is true
+                            if (a || !b)
                             {
                                 return true;
                             }
