@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 
 			// Unhooks the previous list first, so changes to a list that is no longer attached
 			// stop reaching these recipes.
-			if ((variableList != _variableList) && (_variableList != null))
+			if (_variableList != null)
 			{
 				_variableList.VariableAdded -= new VariableAddedEventHandler(OnVariableAdded);
 				_variableList.VariableInserted -= new VariableInsertedEventHandler(OnVariableInserted);
