@@ -592,7 +592,8 @@ cur : {2};
 				
 					// After an online change that only touched code, the manager is unlocked and
 					// everything else is skipped, so recipe data is not reloaded.
-					_sbTemp.AppendFormat("IF bOnlyCodeChanged THEN\r\n{0}.g_bRecipeManagerLocked := FALSE;\r\nRETURN;\r\nEND_IF", _identifiers.GVL_RecipeManCommands_Intern);
+					if (CompilerVersions.GE_35_5)
+						_sbTemp.AppendFormat("IF bOnlyCodeChanged THEN\r\n{0}.g_bRecipeManagerLocked := FALSE;\r\nRETURN;\r\nEND_IF", _identifiers.GVL_RecipeManCommands_Intern);
 
 					if (HasRecipeDefinitions)
 					{
