@@ -110,7 +110,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 		}
 		/// <summary>
 		/// Replaces every index with '*', e.g. a[3].b[1,2] becomes a[*].b[*]; a '[' without a
-		/// closing ']' restarts the scan at index 0.
+		/// closing ']' ends the scan, and the rest of the name is treated as its index.
 		/// </summary>
 		private string GetIndexIndependantArrayVarname(string stVarname)
 		{
@@ -127,6 +127,11 @@ namespace PELTELOR.ElreVia.RecipeManObject
 				stringBuilder.Append('*');
 				stringBuilder.Append(']');
 				i = stVarname.IndexOf(']', num + 1);
+				if (i < 0)
+				{
+					i = stVarname.Length;
+					break;
+				}
 				i++;
 				num = stVarname.IndexOf('[', i);
 			}

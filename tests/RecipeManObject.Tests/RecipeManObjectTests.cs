@@ -65,9 +65,9 @@ namespace RecipeManObject.Tests
          System.Reflection.Assembly.Load("PELTELOR.ElreVia.GVLObject");
          ObjectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 
-         // The application's compiled variables: PLC_PRG.iSpeed : INT and PLC_PRG.lrRatio : LREAL.
+         // The application's compiled variables: PLC_PRG.iSpeed : INT, PLC_PRG.lrRatio : LREAL and PLC_PRG.sText : STRING.
          var context = new Mock<IPreCompileContext>();
-         foreach (var variable in new[] { ("PLC_PRG.iSpeed", TypeClass.Int, "INT"), ("PLC_PRG.lrRatio", TypeClass.LReal, "LREAL") })
+         foreach (var variable in new[] { ("PLC_PRG.iSpeed", TypeClass.Int, "INT"), ("PLC_PRG.lrRatio", TypeClass.LReal, "LREAL"), ("PLC_PRG.sText", TypeClass.String, "STRING") })
          {
             var type = new Mock<IType>();
             type.Setup(t => t.Class).Returns(variable.Item2);
@@ -163,6 +163,40 @@ namespace RecipeManObject.Tests
          string[] loaded = Values(plant);
          Assert.Equal("1500", loaded[0]);
          Assert.Equal(0.1 + 0.2, double.Parse(loaded[1], CultureInfo.InvariantCulture));
+      }
+
+      [Fact]
+      public void ADollarSignInAStringValueIsReadBackFromTheFileAsWritten()
+      {
+         Plant plant = CreatePlant();
+         IMetaObject mo = ObjectMgr.GetObjectToModify(plant.Handle, plant.Definition);
+         var definition = (IRecipeDefinitionObject2)mo.Object;
+         IRecipeVariable text = definition.CreateVariable();
+         text.VariableName = "PLC_PRG.sText";
+         definition.Variables.Add(text);
+         IRecipe recipe = definition.CreateRecipe("Fast");
+         definition.Recipes.Add(recipe);
+         recipe.RecipeValues[0].Value = "'Net$$Total'";
+         ObjectMgr.SetObject(mo, true, null);
+         string stFile = Path.Combine(plant.Folder, "Fast.txtrecipe");
+
+         Definition(plant).CreateFileAccess().SaveRecipe("Fast", stFile, 1000);
+         Definition(plant).Recipes[0].RecipeValues[0].Value = "''";
+         Definition(plant).CreateFileAccess().LoadRecipe("Fast", stFile, null, null);
+
+         Assert.Equal(new[] { "'Net$$Total'" }, Values(plant));
+      }
+
+      [Fact]
+      public void AVariableNameWithAnUnclosedBracketIsTaken()
+      {
+         Plant plant = CreatePlant();
+         IRecipeVariable variable = Definition(plant).CreateVariable();
+
+         var naming = System.Threading.Tasks.Task.Run(() => variable.VariableName = "PLC_PRG.aSpeeds[1");
+
+         Assert.True(naming.Wait(10000));
+         Assert.Equal("PLC_PRG.aSpeeds[1", variable.VariableName);
       }
 
       [Fact]
