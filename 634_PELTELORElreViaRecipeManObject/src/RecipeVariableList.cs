@@ -86,7 +86,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
         {
             _alBase.Add(var);
 
-            // Without the editor, neither the caches nor VariableAdded are updated; lookups
+            // Without the editor, the caches are cleared and VariableAdded is not raised; lookups
             // rebuild the caches when they are null.
             if (!_bUsageWithoutEditor)
             {
@@ -94,6 +94,10 @@ namespace PELTELOR.ElreVia.RecipeManObject
                 // a list of 4.
                 this.AddRecipeVariableToCache(var, _alBase.Count-1, true);
                 RaiseVariableAdded(var);
+            }
+            else
+            {
+                this.InvalidateCaches();
             }
         }
 
