@@ -50,7 +50,8 @@ namespace PELTELOR.ElreVia.RecipeManObject
 			{
 				// Null when no recipe in rdo has the id.
 				IRecipe recipeFound = FindRecipeById(rdo.Recipes, Id);
-				result.Recipe = recipeFound;
+				if (recipeFound != null)
+					result.Recipe = recipeFound;
 
 				// Sub-kind 0 selects a value index and 0x100 selects the name. Any other sub-kind
 				// sets neither.
