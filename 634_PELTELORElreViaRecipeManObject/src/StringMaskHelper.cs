@@ -88,13 +88,28 @@ namespace PELTELOR.ElreVia.RecipeManObject
         {
             if (string.IsNullOrEmpty(st)) return st;
 
-            // Escapes are resolved before $$ is collapsed; "$$N" therefore becomes "$" plus a line
-            // feed.
-            foreach (KeyValuePair<string, string> kvp in s_dictMaskedStrings)
+            // Escapes and $$ are resolved in one left-to-right pass; "$$N" therefore becomes "$N".
+            StringBuilder sb = new StringBuilder(st.Length);
+            for (int i = 0; i < st.Length; i++)
             {
-                st = st.Replace(MaskingChar + kvp.Value, kvp.Key);
+                if (st[i] == MaskingChar[0] && i + 1 < st.Length)
+                {
+                    string next = st[i + 1].ToString();
+                    string key = (next == MaskingChar) ? MaskingChar : null;
+                    foreach (KeyValuePair<string, string> kvp in s_dictMaskedStrings)
+                    {
+                        if (key == null && kvp.Value == next) key = kvp.Key;
+                    }
+                    if (key != null)
+                    {
+                        sb.Append(key);
+                        i++;
+                        continue;
+                    }
+                }
+                sb.Append(st[i]);
             }
-            st = st.Replace(MaskingChar + MaskingChar, MaskingChar);
+            st = sb.ToString();
 
             return st;
         }
