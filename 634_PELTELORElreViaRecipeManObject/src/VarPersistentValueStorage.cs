@@ -390,6 +390,8 @@ namespace PELTELOR.ElreVia.RecipeManObject
                         // This branch runs when no reference context is available. It works from
                         // the passed signature and only adds variables, so stale entries stay in
                         // the list.
+                        if (noRecipe)
+                            rdo.Recipes.Add(rdo.CreateRecipe("PersVars"));
                         foreach (IVariable elem in signature.All)
                         {
                             if (elem.Type.Class == TypeClass.Userdef || elem.Type.Class == TypeClass.Array)
@@ -438,6 +440,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
                                         else
                                         {
                                             recursive = true;
+                                            alreadyCheckedList.Add(pVar);
                                             if (pVar.TypeUserdef == "Userdef")
                                             {
                                                 ICompileContext cc = APEnvironment.LanguageModelMgr.GetCompileContext(parentStub.ObjectGuid);
@@ -505,7 +508,6 @@ namespace PELTELOR.ElreVia.RecipeManObject
                                                 }
                                             }
 
-                                            alreadyCheckedList.Add(pVar);
                                         }
                                     }
                                     workingList.Clear();
