@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using PELTELOR.ElreVia;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 using PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal.Lexical;
@@ -60,7 +61,7 @@ namespace PELTELOR.ElreVia.SafetyChecker.SK1.SCCInternal
 			icur._nEnd = _nEnd;
 
 			// Copy the call stack so that the lookahead does not alter this cursor
-			icur._stackOfInstrNrOfSourroundingCalls = new Stack<int>(_stackOfInstrNrOfSourroundingCalls);
+			icur._stackOfInstrNrOfSourroundingCalls = new Stack<int>(_stackOfInstrNrOfSourroundingCalls.Reverse());
 			icur._instrNrSurroundingNetwork = _instrNrSurroundingNetwork;
 
 			return icur;
