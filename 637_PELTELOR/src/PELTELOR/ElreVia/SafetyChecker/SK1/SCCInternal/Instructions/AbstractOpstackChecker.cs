@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using _3S.ElreVia.SafetyChecker.CodeChecker;
 using _3S.ElreVia.SafetyChecker.SK1.SCCInternal.Diagnosis;
 
@@ -29,7 +30,7 @@ internal abstract class AbstractOpstackChecker : HierarchicalCheckerBase
 			{
 				// A single leftover operand that must be used only gets a no-effect warning; two
 				// or more such operands abort with the stack depth as detail.
-				if (Opstack.Count == 1)
+				if (Opstack.Count(op => op.Usage == OpUse.UseableMustUse) == 1)
 				{
 					OperandWarning(Warn.NoEffect, item, "I3wE_UnusedOperandX", item.Display);
 					continue;
