@@ -340,7 +340,7 @@ namespace PELTELOR.ElreVia.Safety.Application
                     CreateBlobFileFromConfigObject();
                     result |= true;
                 }
-                if (AuthFile.Exists(MyValFilePath) == false)
+                if (_abValFile != null && AuthFile.Exists(MyValFilePath) == false)
                 {
                     using (AuthFileStream streamVal = new AuthFileStream(MyValFilePath, System.IO.FileMode.Create))
                     {
@@ -350,7 +350,7 @@ namespace PELTELOR.ElreVia.Safety.Application
                         result |= true;
                     }
                 }
-                if (AuthFile.Exists(MyValCRCFilePath) == false)
+                if (_abValCrcFile != null && AuthFile.Exists(MyValCRCFilePath) == false)
                 {
                     using (AuthFileStream streamValCrc = new AuthFileStream(MyValCRCFilePath, System.IO.FileMode.Create))
                     {
