@@ -149,6 +149,7 @@ namespace PELTELOR.ElreVia.Safety.Application
 			// These subscriptions are paired with the removals in OnHandleDestroyed. Removing with
 			// a new delegate works because delegates compare equal by target and method.
 			APEnvironment.ObjectMgr.ObjectModified += new ObjectModifiedEventHandler(ObjectMgr_ObjectModified);
+			APEnvironment.ObjectMgr.ProjectClosing += new ProjectClosingEventHandler(OnProjectClosing);
             APEnvironment.OnlineMgr.AfterApplicationLogin += new AfterApplicationLoginEventHandler(OnlineMgr_AfterApplicationLogin);
             APEnvironment.OnlineMgr.AfterApplicationLogout += new AfterApplicationLogoutEventHandler(OnlineMgr_AfterApplicationLogout);
 		}
@@ -184,7 +185,7 @@ namespace PELTELOR.ElreVia.Safety.Application
 			APEnvironment.OnlineMgr.AfterApplicationLogin -= new AfterApplicationLoginEventHandler(OnlineMgr_AfterApplicationLogin);
 			APEnvironment.OnlineMgr.AfterApplicationLogout -= new AfterApplicationLogoutEventHandler(OnlineMgr_AfterApplicationLogout);
 			// Removing a handler that was not added has no effect, so this line is harmless when
-			// OnProjectClosing was never subscribed.
+			// OnProjectClosing already removed itself.
 			APEnvironment.ObjectMgr.ProjectClosing -= new ProjectClosingEventHandler(OnProjectClosing);
 
 			// This runs on every handle destruction, independent of _disposed.
