@@ -217,6 +217,25 @@ namespace SafetyNwl.Tests
          Assert.True(task.IsProgramCheckedInTaskList("SafetyPrg"));
          Assert.Equal(20, task.CycleTime);
       }
+      /// <summary>Pinning the application reads the pin's name and revision back from the pin just made.</summary>
+      [Fact]
+      public void PinningTheApplicationNamesItsPinFromTheNewPin()
+      {
+         var project = ProjectWithAnApplication();
+         AddProgram(project, "SafetyPrg", AndDeclarations, AndNetwork()).GenerateCode();
+         Guid guidTask = ObjectMgr.AddObject(project.nHandle, project.guidApplication, Guid.NewGuid(), Create<SafetyTaskObject>(SafetyTaskObjectTypeGuid), "SafetyTask", -1);
+         var task = (SafetyTaskObject)ObjectMgr.GetObjectToRead(project.nHandle, guidTask).Object;
+         task.UpdateTaskListEntries();
+         task.TaskListEntries.Single().Checked = true;
+         task.GenerateCode();
+         var app = (PELTELOR.ElreVia.Safety.Application.SafetyApplicationObject)ObjectMgr.GetObjectToRead(project.nHandle, project.guidApplication).Object;
+         app.GenerateCode();
+
+         app.PinCurrentList("Pin1");
+
+         Assert.Equal("Pin1", app.PinName);
+         Assert.Equal(1u, app.GetPinRevision());
+      }
       /// <summary>Code whose network code holds a line that is no instruction of the safety set does not rebuild the
       /// POU: loading it fails with the deserialization error (its text, named after its key, is the resource's).</summary>
       [Fact]

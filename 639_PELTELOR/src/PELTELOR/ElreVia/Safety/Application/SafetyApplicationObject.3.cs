@@ -413,9 +413,8 @@ namespace PELTELOR.ElreVia.Safety.Application
                 // sorting first keeps the stored order independent of the order objects were
                 // visited in.
                 pin = EditorPinUtil.CreatePin(stPinName, _pinCode, _currentEntries, _uDownloadCrc);
-                // Reads the descriptive values back from _pinCode, which at this point is still
-                // the previous pin, not the newly created one.
-                EditorPinUtil.GetPinInfoContent(_pinCode, out stDescribeName, out uDescribeRevision, out dtPinDescribeDate, out uDescribeAppCrc, out uDescribeReqDownloadCrc);
+                // Reads the descriptive values back from the newly created pin.
+                EditorPinUtil.GetPinInfoContent(pin, out stDescribeName, out uDescribeRevision, out dtPinDescribeDate, out uDescribeAppCrc, out uDescribeReqDownloadCrc);
                 // Only reached when CreatePin and GetPinInfoContent both succeed; on
                 // ArgumentException all pin fields keep their previous values.
                 _uPinDownloadCrc = _uDownloadCrc;
