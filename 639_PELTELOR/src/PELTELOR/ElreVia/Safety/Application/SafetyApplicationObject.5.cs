@@ -361,7 +361,10 @@ namespace PELTELOR.ElreVia.Safety.Application
                         if (list.Count > 0)
                         {
                             SafetyApplicationObject.IoHelper.CheckIfDevObjUnderSafetyApplication(affectedItem, ownerHandle, out devObject, out safetyApp);
-                            mappObj = safetyApp.GetSafetyMappingObject(affectedItem);
+                            if (safetyApp != null)
+                            {
+                                mappObj = safetyApp.GetSafetyMappingObject(affectedItem);
+                            }
 
                             IFindReplace findRepl = mappObj as IFindReplace;
 
@@ -373,7 +376,10 @@ namespace PELTELOR.ElreVia.Safety.Application
                             for (int i = list.Count - 1; i >= 0; i--)
                             {
                                 StoredReplacement repl = list[i];
-                                findRepl.Replace(repl.Position, repl.Length, repl.Replacement);
+                                if (findRepl != null)
+                                {
+                                    findRepl.Replace(repl.Position, repl.Length, repl.Replacement);
+                                }
                                 // This removes exactly the entry just replayed, because entry i is
                                 // always the last one at this point. Once the list is empty, the
                                 // device key is removed from the dictionary as well.
