@@ -182,8 +182,11 @@ namespace PELTELOR.ElreVia.Safety.Application
                 _projStruct = objMgr.GetProjectStructure(activeProject);
                 // Removing the handler before adding it keeps exactly one subscription even though
                 // every new instance runs this code.
-                _projStruct.Changed -= PProjStructHandling.OnProjStructChanged;
-                _projStruct.Changed += PProjStructHandling.OnProjStructChanged;
+                if (_projStruct != null)
+                {
+                    _projStruct.Changed -= PProjStructHandling.OnProjStructChanged;
+                    _projStruct.Changed += PProjStructHandling.OnProjStructChanged;
+                }
             }
 
             _objectMetaInfo.Type = CodeFormatObjectType.App;
