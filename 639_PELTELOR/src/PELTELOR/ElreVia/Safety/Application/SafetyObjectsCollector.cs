@@ -330,8 +330,8 @@ namespace PELTELOR.ElreVia.Safety.Application
                 }
             }
 
-            // Project FBs are added to the result only when sorting is requested; without bSort
-            // none are collected.
+            // Project FBs are put in download order only when sorting is requested; without bSort
+            // they are added in name order.
             if (bSort)
             {
                 // sort list: create a new instance to avoid sorting across applications in the download
@@ -339,6 +339,13 @@ namespace PELTELOR.ElreVia.Safety.Application
                 downloadOrderFixer.DetermineProperDownloadOrder();
 
                 foreach (AbstractSafetyPOUObject fb in downloadOrderFixer.GetProperDownloadOrder())
+                {
+                    _allObjects.Add(fb);
+                }
+            }
+            else
+            {
+                foreach (AbstractSafetyPOUObject fb in fbList)
                 {
                     _allObjects.Add(fb);
                 }
