@@ -507,12 +507,12 @@ namespace PELTELOR.ElreVia.Safety.GVL
 			// shared. The embedded declaration object is cloned and re-owned by the copy.
 			SafetyGVLObject newGVL = new SafetyGVLObject();
 			newGVL._objectMetaInfo = this._objectMetaInfo.Clone();
-			newGVL._code = (byte[])this._code.Clone();
+			newGVL._code = (this._code != null) ? (byte[])this._code.Clone() : null;
 			newGVL._bCanBuildObject = this._bCanBuildObject;
 			newGVL._checkerIdToLineNumber = 
 				(Hashtable)this._checkerIdToLineNumber.Clone();		
 			newGVL._extObjRef = new LMObjectIDs(this._extObjRef);
-			newGVL._declIdTable = (byte[])this._declIdTable.Clone();
+			newGVL._declIdTable = (this._declIdTable != null) ? (byte[])this._declIdTable.Clone() : null;
 			newGVL._interface = (ISafetyVarDeclObject)((ICloneable)this._interface).Clone();
 			newGVL._interface.OwnerObject = newGVL;
             newGVL._metaObject = this._metaObject;
