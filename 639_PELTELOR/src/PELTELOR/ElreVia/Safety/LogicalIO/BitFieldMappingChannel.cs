@@ -57,6 +57,7 @@ namespace PELTELOR.ElreVia.Safety.LogicalIO
 				// The replaced sub entries are not re-added to the clone's base entry children.
 				// That list comes from the cloned base entry.
 				clone._subEntries[i] = (SafetyLogicalIOMappingEntry)_subEntries[i].Clone();
+				clone._dictSubOffsetsToEntries[i] = clone._subEntries[i];
 			}
 			clone._hasOverrideChannel = _hasOverrideChannel;
 			if (_hasOverrideChannel)
