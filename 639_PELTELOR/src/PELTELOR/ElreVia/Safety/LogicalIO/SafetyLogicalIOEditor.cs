@@ -167,9 +167,14 @@ namespace PELTELOR.ElreVia.Safety.LogicalIO
                         stFileName = fsDev.Name;
                         stIParamSddFileName = PELTELOR.ElreVia.Utilities.LongPath.GetFileName(stFileName);
                     }
+                    if (IsAuthFileStreamViaReflection(stm, out var realDevName))
+                    {
+                        stFileName = realDevName;
+                        stIParamSddFileName = PELTELOR.ElreVia.Utilities.LongPath.GetFileName(stFileName);
+                    }
                     stm.Close();
                     // The I-parameter file is validated with stFileName, which stays null unless
-                    // the stream is a FileStream.
+                    // the stream is a FileStream or an AuthFileStream.
                     IOHelpers.CheckCrcFileValidation(abSddFileDevice, stFileName);
                     // The stored CRC is read from the companion file; if that file is absent,
                     // nSddDevDescCrc stays 0.
