@@ -450,7 +450,10 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
         else if (PropertiesChanged)
           PropertiesChanged = false;
       }
-
+    }
+    catch(PELTELOR.ElreVia.Core.Objects.InvalidProjectHandleException){
+    }
+    try {
       this.SizeChanged -= new System.EventHandler(this.OnSizeChanged);
       ((SafetyMappingAuxObject) _mapObjectCurrent).MappingObjectChanged -= _ioceh;
 
@@ -1818,7 +1821,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
             System.Windows.Forms.ToolStripMenuItem typeLabel = new System.Windows.Forms.ToolStripMenuItem();
             typeLabel.Text = StringsSafety.TypeColon;
             typeLabel.Enabled = false;
-            typeLabel.Font = boldFont;
+            typeLabel.Font = (System.Drawing.Font)boldFont.Clone();
             cms.Items.Add(typeLabel);
             foreach(string type in possibleTypesForChannel) {
               System.Windows.Forms.ToolStripMenuItem item = new System.Windows.Forms.ToolStripMenuItem();
