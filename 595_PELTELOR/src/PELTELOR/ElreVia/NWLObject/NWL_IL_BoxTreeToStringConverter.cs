@@ -34,10 +34,10 @@ namespace PELTELOR.ElreVia.NWLObject
 
                 if (operandStr != null)
                 {
-                    // The pattern is an underscore, a letter and a digit, with at least one more
-                    // character. For example, "_a1x" matches, while "_a1" is too short and "_ab1"
-                    // does not match.
-                    if (operandStr.Length > 3 && operandStr[0] == '_')
+                    // The pattern is an underscore, a letter and a digit, as Network.SetStatement
+                    // names an intermediate result. For example, "_a1" and "_a1x" match, "_ab1"
+                    // does not.
+                    if (operandStr.Length >= 3 && operandStr[0] == '_')
                     {
                         if (((operandStr[1] >= 'A' && operandStr[1] <= 'Z') || (operandStr[1] >= 'a' && operandStr[1] <= 'z')))
                         {

@@ -1184,7 +1184,7 @@ namespace PELTELOR.ElreVia.NWLObject
                 string output = boxTreeAssign.Outputs.List[0].OperandExpr;
                 // An output named underscore, a letter, then a digit (for example "_a1") is an
                 // intermediate result. A split point holding that name is placed just after the
-                // new tree. The name must be at least 4 characters long for this check.
+                // new tree. The name must be at least 3 characters long.
                 if (output.Length > 2 && output[0] == '_')
                 {
                     if ((output[1] >= 'A' && output[1] <= 'Z') || (output[1] >= 'a' && output[1] <= 'z'))

@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
                 //
                 // The expression starts with an underscore, a letter and a digit, e.g. _rA00 or _I0
                 if (sWork != null                           &&
-                    sWork.Length > 3                        &&
+                    sWork.Length >= 3                       &&
                     sWork[0] == '_'                         && // an underscore
                     (( sWork[1] >= 'A' && sWork[1] <= 'Z' ) || // an upper case letter
                      ( sWork[1] >= 'a' && sWork[1] <= 'z' ))&& // or a lower case letter
