@@ -125,9 +125,8 @@ namespace PELTELOR.ElreVia.NWLObject
                     for (int j = 0; j < _outputsFB.Count; j++)
                     {
                         // The operand is upper-cased before comparing, so the entries in
-                        // _outputsFB must already be upper case to match. A null OperandExpr
-                        // throws here.
-                        if (_outputsFB[j] != null && _outputsFB[j] == ibto.Operand.OperandExpr.ToUpperInvariant())
+                        // _outputsFB must already be upper case to match.
+                        if (_outputsFB[j] != null && ibto.Operand.OperandExpr != null && _outputsFB[j] == ibto.Operand.OperandExpr.ToUpperInvariant())
                         {
                             (ibtb as IBoxTreeBox6).ReplaceInput(i, _inw.GetTree(j));
                             _inw.RemoveNetworkItem(j); // callList == 0, Auto-Löschung erfolgt
@@ -144,7 +143,7 @@ namespace PELTELOR.ElreVia.NWLObject
             // searched for more outputs to merge.
             for (int i = 0; i < ibtb.InputItemList.Length; i++)
             {
-                if (!(ibtb.InputItemList[i] is IBoxTreeOperand)) // wenn operand, dann nix mehr tun
+                if (!(ibtb.InputItemList[i] is IBoxTreeOperand) && ibtb.InputItemList[i] != null) // wenn operand, dann nix mehr tun
                     ibtb.InputItemList[i].Visit(this);
             }
         }
@@ -157,7 +156,7 @@ namespace PELTELOR.ElreVia.NWLObject
                 // replace input: operand with FB
                 for (int i = 0; i < _outputsFB.Count; i++)
                 {
-                    if (_outputsFB[i] != null && _outputsFB[i] == ibto.Operand.OperandExpr.ToUpperInvariant())
+                    if (_outputsFB[i] != null && ibto.Operand.OperandExpr != null && _outputsFB[i] == ibto.Operand.OperandExpr.ToUpperInvariant())
                     {
                         ibta.RValue = _inw.GetTree(i);
                         _inw.RemoveNetworkItem(i); // callList == 0, Auto-Löschung erfolgt
@@ -171,7 +170,8 @@ namespace PELTELOR.ElreVia.NWLObject
                 return;
             }
 
-            ibta.RValue.Visit(this);
+            if (ibta.RValue != null)
+                ibta.RValue.Visit(this);
         }
 
         public void VisitDemux(IBoxTreeDemux ibtdm)

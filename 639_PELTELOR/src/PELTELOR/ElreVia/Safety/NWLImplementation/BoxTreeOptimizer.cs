@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
                         // Null entries are never matched. Removing the item and its name at the
                         // same index keeps both lists aligned; the break is needed because index j
                         // now refers to the next entry.
-                        if (_outputsFB[j] != null && _outputsFB[j] == rValue.Operand.OperandExpr.ToUpperInvariant())
+                        if (_outputsFB[j] != null && rValue.Operand.OperandExpr != null && _outputsFB[j] == rValue.Operand.OperandExpr.ToUpperInvariant())
                         {
                             (ibtb as IBoxTreeBox6).ReplaceInput(i, _inw.GetTree(j));
                             // The merged item is removed from the network so its result is not
@@ -62,7 +62,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
             for (int i = 0; i < ibtb.InputItemList.Length; i++)
             {
                 IBoxTreeOperand rValue = ibtb.InputItemList[i] as IBoxTreeOperand;
-                if(rValue == null)
+                if(rValue == null && ibtb.InputItemList[i] != null)
                     ibtb.InputItemList[i].Visit(this); 
             }
                                                          
@@ -76,7 +76,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
             {
                 for (int i = 0; i < _outputsFB.Count; i++)
                 {
-                    if ( _outputsFB[i] != null && _outputsFB[i] == rValue.Operand.OperandExpr.ToUpperInvariant())
+                    if ( _outputsFB[i] != null && rValue.Operand.OperandExpr != null && _outputsFB[i] == rValue.Operand.OperandExpr.ToUpperInvariant())
                     {
                         // A top-level operand is replaced like a box input; any other right side
                         // is walked so operands nested in it can be merged.
@@ -87,7 +87,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
                     }
                 }
             }
-            else
+            else if (ibta.RValue != null)
             {
                 ibta.RValue.Visit(this);
             }
