@@ -211,8 +211,8 @@ namespace PELTELOR.ElreVia.NWLObject
 
         #region Public Members
         /// <summary>
-        /// Resets everything a previous Find left behind except _bFindByReference and _itemToFind,
-        /// so an id search that follows a reference search still matches by reference.
+        /// Resets everything a previous Find left behind except _bFindByReference and _itemToFind;
+        /// the reference searches clear _bFindByReference again once they are done.
         /// </summary>
         private void Initialize()
         {
@@ -332,7 +332,14 @@ namespace PELTELOR.ElreVia.NWLObject
 
             // The search by reference delegates to the id search. Check then compares references,
             // so the id only drives the walk.
-            return Find(_itemToFind.Id, inw);
+            try
+            {
+                return Find(_itemToFind.Id, inw);
+            }
+            finally
+            {
+                _bFindByReference = false;
+            }
         }
 
         /// <summary>
@@ -347,7 +354,14 @@ namespace PELTELOR.ElreVia.NWLObject
             _bFindByReference = true;
             _itemToFind = itemToFind;
 
-            return Find(_itemToFind.Id, implObj);
+            try
+            {
+                return Find(_itemToFind.Id, implObj);
+            }
+            finally
+            {
+                _bFindByReference = false;
+            }
         }
 
         #endregion

@@ -49,8 +49,8 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 		private int _iIndexNetworkItem;
 		
 		/// <summary>
-		/// Never reset by Initialize, so once a reference search has run, later id searches on this
-		/// instance still compare by reference.
+		/// Never reset by Initialize; the reference overloads clear it again once their search
+		/// has finished.
 		/// </summary>
 		private bool _bFindByReference;
         /// <summary>
@@ -183,7 +183,14 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
             _itemToFind = itemToFind;
             // Delegates to the id overload; Check then compares by reference because
             // _bFindByReference is already set. itemToFind must not be null.
-            return Find(_itemToFind.Id, inw);
+            try
+            {
+                return Find(_itemToFind.Id, inw);
+            }
+            finally
+            {
+                _bFindByReference = false;
+            }
         }
 
         /// <summary>
@@ -197,7 +204,14 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
             Initialize();
             _bFindByReference = true;
             _itemToFind = itemToFind;
-            return Find(_itemToFind.Id, implObj);
+            try
+            {
+                return Find(_itemToFind.Id, implObj);
+            }
+            finally
+            {
+                _bFindByReference = false;
+            }
         }
 
 		/// <summary>
