@@ -1787,9 +1787,9 @@ namespace PELTELOR.ElreVia.NWLObject
                     else if (ibta.Flags.Ftrig || ibta.Flags.Rtrig)
                     {
                         //  semantic shift when used within boolean expression
+                        sbKepUsingNested.Append(_sExpression);
                         if (_bFlagWarnings)
                         {
-                            sbKepUsingNested.Append(_sExpression);
                             string warnEdge;
 
                             GuessAction action;
@@ -2185,7 +2185,7 @@ namespace PELTELOR.ElreVia.NWLObject
             }
 
             // With no callable branch every tree is regular, so i indexes both lists alike. The
-            // result is "in AND ((t1) OR (t2))", and this early return skips the stack pop.
+            // result is "in AND ((t1) OR (t2))".
             if (lCallableTermIndices.Count == 0)
             {
                 sbOut.Append(_sExpression + " AND (");
@@ -2205,6 +2205,7 @@ namespace PELTELOR.ElreVia.NWLObject
                     sbOut.Append(")");
                 }
                 _sExpression = sbOut.ToString();
+                _stack.Pop();
 
                 if (bTopLevelElement)
                 {

@@ -744,7 +744,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 					{
 						if (_bTransition && inputs.Length > 1)
 						{
-							if (_bInVersionsRangeB && !op.Infix)
+							if (_bInVersionsRangeB && !bInfix)
 							{
 								bHasOutputWithArgPointers = true;
 							}
@@ -1961,10 +1961,9 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 						}
 						else if (ibta.Flags.Ftrig || ibta.Flags.Rtrig)
 						{
+							sbImplicit.Append(_sExpression);
 							if (_bFlagWarnings)
 							{
-								sbImplicit.Append(_sExpression);
-
 								string stWarning;
 								GuessAction action;
 								string stHint = string.Empty;
@@ -2537,6 +2536,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 				}
 
 				this._sExpression = sb.ToString();
+				this._stack.Pop();
 
 				if (bTopLevelElement)
 				{
