@@ -134,7 +134,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
                         IOperand iop = ibtb.Outputs.List[1];
                         if (!CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 6, 20))
                         {
-                            if (IsWrongIdentifier(iop.OperandExpr))
+                            if (iop != null && IsWrongIdentifier(iop.OperandExpr))
                                 _implVars.Add(iop.Id, 0); // first output is not existing -> dummy output (connection of this box is an assignment)
                         }
                     }
