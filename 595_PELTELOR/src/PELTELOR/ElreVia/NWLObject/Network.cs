@@ -1349,8 +1349,8 @@ namespace PELTELOR.ElreVia.NWLObject
             }
 
             // Running backwards keeps indexes valid while removing. A split point is kept only
-            // when some earlier assignment's first output has the same name; otherwise it is
-            // dropped.
+            // when some earlier assignment's first output after a leading jump has the same name;
+            // otherwise it is dropped.
             for (int i = NetworkItemCount - 1; i >= 0; i--)
             {
                 IOperand splitOperand = GetSplitPoint(i);
@@ -1363,12 +1363,12 @@ namespace PELTELOR.ElreVia.NWLObject
                         if (tempAssign != null)
                         {
                             IOperand[] outputOperArray = tempAssign.Outputs.List;
-                            // iJmp is counted and never read.
+                            // A leading jump output is skipped.
                             int iJmp = 0;
                             if ((outputOperArray.Length != 0) && (outputOperArray[0] != null && outputOperArray[0].Flags.Jump))
                                 iJmp++;
 
-                            if ((outputOperArray.Length != 0) && (outputOperArray[0] != null && outputOperArray[0].OperandExpr == splitOperand.OperandExpr))
+                            if ((outputOperArray.Length > iJmp) && (outputOperArray[iJmp] != null && outputOperArray[iJmp].OperandExpr == splitOperand.OperandExpr))
                             {
                                 bResult = true;
                                 break;

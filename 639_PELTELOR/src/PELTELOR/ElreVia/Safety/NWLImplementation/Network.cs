@@ -664,9 +664,9 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
                             {
                                 ++iOutputIndex;
                             }
-                            // Only outputs[0] is compared. iOutputIndex is computed but not used
-                            // in the test.
-                            if (outputs.Length > 0 && outputs[0] != null && outputs[0].OperandExpr == iop.OperandExpr)
+                            // The output at iOutputIndex is compared, skipping a leading jump
+                            // output.
+                            if (outputs.Length > iOutputIndex && outputs[iOutputIndex] != null && outputs[iOutputIndex].OperandExpr == iop.OperandExpr)
                             {
                                 bReferenced = true;
                                 break;
