@@ -53,8 +53,8 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation {
 		/// <returns>false if no item has name</returns>
 		public bool SetType(string st, string stType) {
 			for (int i=0; i<_names.Count; i++) {
-				// Names match case-insensitively, and the first match wins. Null names throw here.
-				if (_names[i].ToLower() == st.ToLower()) {
+				// Names match case-insensitively, and the first match wins. Null names are skipped.
+				if (_names[i] != null && _names[i].ToLower() == st.ToLower()) {
 					// The types list may be shorter than the names list, so it is padded with
 					// nulls up to index i before being written.
 					while (_types.Count <= i)
