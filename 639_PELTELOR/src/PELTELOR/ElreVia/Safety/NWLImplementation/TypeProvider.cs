@@ -70,9 +70,8 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
         {
             IIdentifierInfo[] iinfos = null;
 
-            // The dictionary lookup needs a non-null OperandExpr, so a null expression fails here
-            // before the null check below.
-            if (_cache.TryGetValue(iop.OperandExpr, out iinfos))
+            // The dictionary lookup needs a non-null OperandExpr, so a null expression skips it.
+            if (iop.OperandExpr != null && _cache.TryGetValue(iop.OperandExpr, out iinfos))
                 return iinfos;
 
             string s = string.Empty;
