@@ -1881,6 +1881,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
                     _monitoringMgr = safetyApp.MonitoringManager;
 
                     // The cycle handler is attached only when there are rows to update.
+                    safetyApp.CycleCompleted -= new MonitoringCycleCompletedEventHandler(OnMonitoringCycleCompleted);
                     if (nodes.Count > 0)
                     {
                         safetyApp.CycleCompleted += new MonitoringCycleCompletedEventHandler(OnMonitoringCycleCompleted);
@@ -2631,7 +2632,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
 
                 SNVLDeclObj = (SafetyNVLReceiverDeclObject)GetVarDeclToModify();
                 // Returns false, leaving the entry unchanged, when the object cannot be modified.
-                if (!_metaObjectCache.IsToModify)
+                if (null == _metaObjectCache || null == SNVLDeclObj || !_metaObjectCache.IsToModify)
                 {
                     return false;
                 }
