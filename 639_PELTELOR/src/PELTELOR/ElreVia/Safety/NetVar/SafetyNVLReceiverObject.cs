@@ -1133,7 +1133,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
                 clone._code = (byte[])_code.Clone();
                 clone._bCanBuildObject = _bCanBuildObject;
                 clone._checkerIdToLineNumber = (Hashtable)_checkerIdToLineNumber.Clone();
-                clone._declIdTable = (byte[])_declIdTable.Clone();
+                clone._declIdTable = (_declIdTable != null) ? (byte[])_declIdTable.Clone() : null;
                 // The cloned declaration object must point back to the clone, not to the source.
                 clone._interface = (ISafetyNVLReceiverDeclObject)((ICloneable)_interface).Clone();
                 clone._interface.OwnerObject = clone;
@@ -2018,8 +2018,8 @@ namespace PELTELOR.ElreVia.Safety.NetVar
                     {
                         applicationGuid = (devobj.DriverInfo as IDriverInfo2).IoApplication;
                     }
-                    // devobj is dereferenced even when the root object is not an IDeviceObject5.
-                    languageModel = lmbuilder.CreateLanguageModel(applicationGuid, devobj.MetaObject.ObjectGuid, MetaObject.ObjectGuid, string.Empty);
+                    // The root node Guid is taken from its meta object, so it is also available when the root object is not an IDeviceObject5.
+                    languageModel = lmbuilder.CreateLanguageModel(applicationGuid, etpObj.ObjectGuid, MetaObject.ObjectGuid, string.Empty);
 
                     
                     IGVLBuilder gvl = APEnvironment.CreateGVLBuilderObject();

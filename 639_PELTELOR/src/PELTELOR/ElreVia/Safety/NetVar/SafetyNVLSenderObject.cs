@@ -851,8 +851,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
             result._code = (byte[])_code.Clone();
             result._bCanBuildObject = _bCanBuildObject;
             result._checkerIdToLineNumber = (Hashtable)_checkerIdToLineNumber.Clone();
-            // This assumes _declIdTable is set whenever _code is set.
-            result._declIdTable = (byte[])_declIdTable.Clone();
+            result._declIdTable = (null != _declIdTable) ? (byte[])_declIdTable.Clone() : null;
             result._interface = (ISafetyVarDeclObject)_interface.Clone();
             result._interface.OwnerObject = result;
             result._metaObject = _metaObject;
@@ -1885,7 +1884,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
             {
                 applicationGuid = ((realDevice.DriverInfo) as IDriverInfo2).IoApplication;
             }
-            var lm = lmbuilder.CreateLanguageModel(applicationGuid, realDevice.MetaObject.ObjectGuid, _metaObject.ObjectGuid, string.Empty);
+            var lm = lmbuilder.CreateLanguageModel(applicationGuid, devMeta.ObjectGuid, _metaObject.ObjectGuid, string.Empty);
 
             var gvlBUilder = APEnvironment.CreateGVLBuilderObject();
             if (null != gvlBUilder)
