@@ -283,5 +283,16 @@ namespace SafetyNwl.Tests
          Assert.Equal(new[] { "nK", "n0", "n1", "n2" }, boxes[1].InputItemList.Select(i => ((IBoxTreeOperand)i).Operand.OperandExpr));
          Assert.Equal("nOut", ((IBoxTreeAssign)networks[1].GetTree(0)).Outputs.List[0].OperandExpr);
       }
+
+      [Fact]
+      public void AddedReceiversOfASafetyNVLSenderGetListIdentifiersOfTheirOwn()
+      {
+         var sender = new PELTELOR.ElreVia.Safety.NetVar.SafetyNVLSenderObject();
+         Assert.Equal("1019", sender.ListIdentTo);
+
+         sender.MaxNumberOfReceivers = 12;
+
+         Assert.Equal("1023", sender.ListIdentTo);
+      }
    }
 }

@@ -1014,6 +1014,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
                 if (_maxNumberOfReceivers != value)
                 {
                     SNVLReceiverNetworkItems.Clear();
+                    _liNetVarIdents.Clear();
                 }
                 _maxNumberOfReceivers = value;
             }
@@ -2314,8 +2315,8 @@ namespace PELTELOR.ElreVia.Safety.NetVar
             int nValCounter = 0;
             int idenCounter = SNVLIdentStartValue;
 
-            // The loop is bounded by MaxNumberOfReceivers. If the receiver count changes, the
-            // cached identifier list keeps its old length until SNVLIdentRange clears it.
+            // The loop is bounded by MaxNumberOfReceivers. If the receiver count or the group
+            // changes, the cached identifier list is cleared and rebuilt for the new values.
             while( nValCounter < MaxNumberOfReceivers)
             {
                 // The even identifier is used for the sender frame and the odd one for the
