@@ -194,8 +194,9 @@ namespace PELTELOR.ElreVia.Safety
 
     public void AddGeneratorString(string stGeneratorString)
     {
+      if (_kvpGenerator == null)
+        _nStringCount++;
       _kvpGenerator = new KeyValuePair<string, int>(stGeneratorString, _nCurrentId++);
-      _nStringCount++;
     }
 
     /// <summary>
