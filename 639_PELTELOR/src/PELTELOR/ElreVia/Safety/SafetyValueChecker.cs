@@ -90,9 +90,10 @@ namespace PELTELOR.ElreVia.Safety
                     ulong ulValue;
                     bool bExplicitTypePrefix;
                     Operator opImplicitType;
-                    // bOverflow from the scanner is overwritten with false in every branch below,
-                    // so integer overflow is never reported.
-                    scanner.GetInteger(currentToken, out ulValue, out bExplicitTypePrefix, out opImplicitType, out bOverflow);
+                    bool bScanOverflow;
+                    // The overflow flag from the scanner is kept aside and reported after the
+                    // type selection below.
+                    scanner.GetInteger(currentToken, out ulValue, out bExplicitTypePrefix, out opImplicitType, out bScanOverflow);
 
                     // integer literals like -12 imply a negation
                     long lValue = (long)ulValue;
@@ -169,6 +170,8 @@ namespace PELTELOR.ElreVia.Safety
                             bOverflow = false;
                             break;
                     }
+
+                    bOverflow = bScanOverflow;
 
                     // The stored value is truncated to 32 bits. For example, 4294967295 is stored
                     // as -1.
