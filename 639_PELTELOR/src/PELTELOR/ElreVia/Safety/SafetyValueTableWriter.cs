@@ -197,9 +197,9 @@ namespace PELTELOR.ElreVia.Safety
     // not realy that elegant but working quite nice..
     private string BuildLookupKey(string stValue, string stType, string stValueInfo, string stLayoutInfo, string stUsage)
     {
-      // Concatenates value, type, value info, layout info and usage; e.g. 5, "SAFEINT", 3, 0,
-      // Normal gives "5SAFEINT30Normal".
-      string stLookupKey = stValue + stType + stValueInfo + stLayoutInfo + stUsage;
+      // Joins value, type, value info, layout info and usage with '|'; e.g. 5, "SAFEINT", 3, 0,
+      // Normal gives "5|SAFEINT|3|0|Normal".
+      string stLookupKey = stValue + "|" + stType + "|" + stValueInfo + "|" + stLayoutInfo + "|" + stUsage;
       return stLookupKey;
     }
   }
