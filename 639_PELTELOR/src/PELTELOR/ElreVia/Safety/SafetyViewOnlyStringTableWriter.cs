@@ -68,7 +68,7 @@ namespace PELTELOR.ElreVia.Safety
 
     public string GetStringAt(int index)
     {
-      if (index > 0 && index < _strings.Count)
+      if (_strings.ContainsKey(index))
         return _strings[index];
       
       throw new SafetyException(StringsSafety.InternalErrorOccured);
