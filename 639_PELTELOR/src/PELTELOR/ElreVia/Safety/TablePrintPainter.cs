@@ -188,6 +188,7 @@ namespace PELTELOR.ElreVia.Safety
             // 0.
             _nNextLine = y;
             _nPaintedColumns = 0;  // Reset horizontal page counter
+            _nPaintedHeaderColumns = 0;
 
             if (_nNextLine != _table.Count)
             {
