@@ -2366,7 +2366,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
                         ToolStripMenuItem tsmiScope = new ToolStripMenuItem();
                         tsmiScope.Text = StringsSafety.ScopeColon;
                         tsmiScope.Enabled = false;
-                        tsmiScope.Font = boldfont;
+                        tsmiScope.Font = (Font)boldfont.Clone();
                         cmsCtxtMenu.Items.Add(tsmiScope);
                         // Without user-code allowed lists no menu is shown; only the header item
                         // would have been added.
@@ -2385,7 +2385,7 @@ namespace PELTELOR.ElreVia.Safety.NetVar
                             ToolStripMenuItem tsmiType = new ToolStripMenuItem();
                             tsmiType.Text = StringsSafety.TypeColon;
                             tsmiType.Enabled = false;
-                            tsmiType.Font = boldfont;
+                            tsmiType.Font = (Font)boldfont.Clone();
                             cmsCtxtMenu.Items.Add(tsmiType);
                             if (!(objToRead is AbstractSafetyUserCodeObject)) { return; }
                             foreach (string allowedType in (objToRead as AbstractSafetyUserCodeObject).AllowedTypes)

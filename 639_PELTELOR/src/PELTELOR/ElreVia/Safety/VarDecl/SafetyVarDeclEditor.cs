@@ -1795,6 +1795,7 @@ namespace PELTELOR.ElreVia.Safety.VarDecl
                     _monitoringMgr = app.MonitoringManager;
 
                     // The cycle handler is attached only when there is at least one row.
+                    app.CycleCompleted -= OnMonitoringCycleCompleted;
                     if (declNodes.Count > 0)
                         app.CycleCompleted += OnMonitoringCycleCompleted;
 
@@ -2305,7 +2306,7 @@ namespace PELTELOR.ElreVia.Safety.VarDecl
                                 ToolStripMenuItem item = new ToolStripMenuItem();
                                 item.Text = StringsSafety.ScopeColon;
                                 item.Enabled = false;
-                                item.Font = boldFont;
+                                item.Font = (Font)boldFont.Clone();
                                 menu.Items.Add(item);
 
                                 // For an object that is not user code the method returns before
@@ -2333,7 +2334,7 @@ namespace PELTELOR.ElreVia.Safety.VarDecl
                                 ToolStripMenuItem item = new ToolStripMenuItem();
                                 item.Text = StringsSafety.TypeColon;
                                 item.Enabled = false;
-                                item.Font = boldFont;
+                                item.Font = (Font)boldFont.Clone();
                                 menu.Items.Add(item);
 
                                 if (!(obj is AbstractSafetyUserCodeObject))
