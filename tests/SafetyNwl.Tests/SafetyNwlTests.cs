@@ -4,6 +4,7 @@ using System.Linq;
 using Moq;
 using PELTELOR.ElreVia.Safety;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Safety.NWLObject;
 using Xunit;
 
@@ -113,6 +114,41 @@ namespace SafetyNwl.Tests
          Assert.Empty(implObj.GetLocalVariableNames(true));
          Assert.True(implObj.IsOwnerSafetyExtendedPOUObject());
          Assert.False(implObj.IsOwnerSafetyBasicPOUObject());
+      }
+
+      private static IExpression Visited<T>(Mock<T> expression, Action<IExprVisitor> visit) where T : class, IExpression
+      {
+         expression.Setup(e => e.AcceptVisitor(It.IsAny<IExprVisitor>())).Callback(visit);
+         return expression.Object;
+      }
+
+      private static IExpression Variable(string stName)
+      {
+         var variable = new Mock<IVariableExpression>();
+         variable.Setup(v => v.ToString()).Returns(stName);
+         return Visited(variable, v => v.visit(variable.Object));
+      }
+
+      private static IExpression Op(Operator code, params IExpression[] operands)
+      {
+         var op = new Mock<IOperatorExpression>();
+         op.Setup(o => o.Code).Returns(code);
+         op.Setup(o => o.Operands).Returns(operands);
+         return Visited(op, v => v.visit(op.Object));
+      }
+
+      [Fact]
+      public void ANegatedAndInsideAnAndStaysABoxOfItsOwn()
+      {
+         var builder = new _3S.ElreVia.Safety.NWLImplementation.NetworkBuilder(Guid.Empty);
+         Op(Operator.And, Variable("a"), Op(Operator.Neg, Op(Operator.And, Variable("b"), Variable("c")))).AcceptVisitor(builder);
+
+         IBoxTree[] inputs = ((IBoxTreeBox)builder.GetTree()).InputItemList;
+         Assert.Equal("a", ((IBoxTreeOperand)inputs[0]).Operand.OperandExpr);
+         var negated = (IBoxTreeBox)inputs[1];
+         Assert.True(((IFlags2)negated.Flags).Negation2);
+         Assert.Equal(new[] { "b", "c" }, negated.InputItemList.Select(i => ((IBoxTreeOperand)i).Operand.OperandExpr));
+         Assert.Equal(2, inputs.Length);
       }
    }
 }

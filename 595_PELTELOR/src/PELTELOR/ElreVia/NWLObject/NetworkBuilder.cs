@@ -12,10 +12,10 @@ namespace PELTELOR.ElreVia.NWLObject
 	/// </summary>
 	public class NetworkBuilder : IExprVisitor {
 		/// <summary>
-		/// Static, so the last intermediate result is shared by all builder instances and persists
-		/// across builds until a RETURN or jump consumes it.
+		/// Held per builder instance, so the last intermediate result persists between statements
+		/// of one build until a RETURN or jump consumes it.
 		/// </summary>
-		private static IOperand s_iopLastIntermediate;
+		private IOperand s_iopLastIntermediate;
 
 		/// <summary>
 		/// Each nested expression is built in its own frame, so a child result never overwrites the
@@ -462,8 +462,9 @@ namespace PELTELOR.ElreVia.NWLObject
 				if (IsExtensible(op.Code) && operandTree is BoxTreeBox) {
 					BoxTreeBox innerBox = operandTree as BoxTreeBox;
 					// For a + b + c, the inner ADD(a, b) is flattened, giving ADD(a, b, c) instead
-					// of two boxes.
-					if (innerBox.BoxType == box.BoxType) {
+					// of two boxes; a negated inner box is kept.
+					IFlags2 innerFlags = innerBox.Flags as IFlags2;
+					if (innerBox.BoxType == box.BoxType && (innerFlags == null || !innerFlags.Negation2)) {
 						foreach (IBoxTree input in innerBox.InputItemList) {
 							box.AppendInputItem(input);
 						}

@@ -35,10 +35,10 @@ namespace _3S.ElreVia.Safety.NWLImplementation
     LStack<NetworkBuilderStackContent> _stackAttributes = new LStack<NetworkBuilderStackContent>();
 
     /// <summary>
-    /// Static, so the remembered operand is shared by every builder instance and survives between
-    /// builds until a RETURN or jump without condition consumes it and sets it back to null.
+    /// Held per builder instance, so the remembered operand survives between statements of one
+    /// build until a RETURN or jump without condition consumes it and sets it back to null.
     /// </summary>
-    static IOperand s_iopLastIntermediate = null;
+    IOperand s_iopLastIntermediate = null;
 
     Guid _guidSignature = Guid.Empty;
 
@@ -324,13 +324,12 @@ namespace _3S.ElreVia.Safety.NWLImplementation
 
       boxtree.Instance.OperandExpr = null;
       IPreCompileContext pccx;
-      // pccx is dereferenced on the next line before its null check, so the check only guards the
-      // rest of this block.
+      // The precompile scope is created only after pccx is known to be non-null.
       ISignature iSignatureOfPou = APEnvironment.LanguageModelMgr.FindSignature(_guidSignature, out pccx);
-      IPrecompileScope pcscopex = pccx.CreatePrecompileScope(Guid.Empty);
       ISignature funcblocksignature = null;
       if (pccx != null)
       {
+        IPrecompileScope pcscopex = pccx.CreatePrecompileScope(Guid.Empty);
         IIdentifierInfo[] iio = pccx.GetIdentifierInfo(_guidSignature, call.Callee.ToString());
         if (iio != null && iio.Length > 0)
         {
@@ -578,12 +577,13 @@ namespace _3S.ElreVia.Safety.NWLImplementation
         ((IExprement)iexp).AcceptVisitor(this);
         firstitem = TopOfStack.CurrentBoxTree;
         Pop();
-        // For AND, OR, ADD and MUL a nested box of the same kind is merged by taking over its
-        // inputs, so a + (b + c) becomes one ADD box with three inputs.
+        // For AND, OR, ADD and MUL a nested, not negated box of the same kind is merged by taking
+        // over its inputs, so a + (b + c) becomes one ADD box with three inputs.
         if (IsExtensible(op.Code) && firstitem is BoxTreeBox)
         {
           BoxTreeBox bxt = firstitem as BoxTreeBox;
-          if (bxt.BoxType == boxtree.BoxType)
+          IFlags2 bxtflags = bxt.Flags as IFlags2;
+          if (bxt.BoxType == boxtree.BoxType && (bxtflags == null || !bxtflags.Negation2))
           {
             foreach (IBoxTree ibxt in bxt.InputItemList)
               boxtree.AppendInputItem(ibxt);
