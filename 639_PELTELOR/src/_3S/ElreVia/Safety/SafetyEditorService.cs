@@ -731,11 +731,12 @@ namespace _3S.ElreVia.Safety
                 ISafetyTableEntry actEntry = _currentNodes[nn].Entry;
                 
                 // Once the old list is exhausted, every remaining node counts as inserted. This
-                // path does not clear bIsDiffFree, so a table that only has rows appended after
-                // the old ones still returns true.
+                // path clears bIsDiffFree, so a table that only has rows appended after the old
+                // ones returns false.
                 if (no >= _oldEntries.Count)
                 {
                     // End oldEntries -> element must be new
+                    bIsDiffFree = false;
                     actNode.LineFlags.Inserted = true;
                     actNode.SetFlags(false, true);
                     nn += 1;    // Jump to next entry
@@ -858,6 +859,7 @@ namespace _3S.ElreVia.Safety
             // Mark entries after the last node as deleted if the old entries have remaining ones
             if (no < _oldEntries.Count && _currentNodes.Count > 0)
             {
+                bIsDiffFree = false;
                 _currentNodes[_currentNodes.Count - 1].LineFlags.DeletedAfter = _oldEntries.Count - no;
             }
             return bIsDiffFree;
