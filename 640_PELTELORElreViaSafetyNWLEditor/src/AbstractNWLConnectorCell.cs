@@ -400,7 +400,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
         {
             Color selBack = Selected ? Color.FromArgb(247, 226, 234) : BackColor;
             Color forecol = Selected ? ControlPaint.Dark(selBack) : ForeColor;
-            Color backcol = BackColor == Color.Transparent ? Color.White : ForeColor;
+            Color backcol = BackColor == Color.Transparent ? Color.White : BackColor;
 
             // black position
             Rectangle rBounds = AbsoluteBounds;
