@@ -131,6 +131,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 
                             return NWLOnlineValueType.TypeBool;
                         case TypeClass.DINT:
+                        case TypeClass.LINT:
                         case TypeClass.INT:
                         case TypeClass.SINT:
                             return NWLOnlineValueType.TypeSigned;
@@ -142,7 +143,6 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                         case TypeClass.USINT:
                         case TypeClass.WORD:
                         case TypeClass.LWORD:
-                        case TypeClass.LINT:
                             return NWLOnlineValueType.TypeUnsigned;
                         default:
                             return NWLOnlineValueType.TypeUnknown;
@@ -373,7 +373,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                 if(_stOperation != "AND" && _stOperation != "OR")
                     return false;
 
-                if (_ovTable.ValidExists(_lId) == true)
+                if (_lId != -1 && _ovTable.ValidExists(_lId) == true)
                     return _ovTable.GetValid(_lId);
 
                 // Valid only when every input is present and valid; an empty slot counts as
@@ -410,7 +410,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                     return FlowControlState.Monitored;
 
                 //there is a flow state:
-                if (_ovTable.FlowStateExists(_lId) == true)
+                if (_lId != -1 && _ovTable.FlowStateExists(_lId) == true)
                 {
                     FlowControlState? state = _ovTable.GetFlowControlState(_lId);
                     if(state != null)
