@@ -774,12 +774,14 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
         {
             ReconnectMonitoringEvent(true);
             _onlineVarRefToUiId.Clear();
+            _complexVarRefs.Clear();
         }
 
         public void ClearTablesAndUnregister(GfxEdControl gfxEdControl)
         {
             gfxEdControl.Cells.Clear();
             ReconnectMonitoringEvent(true);
+            _complexVarRefs.Clear();
             // ConverterTable.Singleton is shared, so clearing it here affects everything that uses
             // it.
             ConverterTable.Singleton.Clear();
