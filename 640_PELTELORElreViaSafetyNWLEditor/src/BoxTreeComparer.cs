@@ -208,6 +208,8 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 		{
 			// A null tree matches only another null tree. Otherwise the two trees match when
 			// either one contains the other, so a node that was wrapped or unwrapped still pairs.
+			if (ibt1 == null && ibt2 == null)
+				return true;
 			if (ibt1 == null && ibt2 != null || ibt1 != null && ibt2 == null)
 				return false;
 			BoxTreeContains btc = new BoxTreeContains(ibt1);
@@ -331,7 +333,8 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 						{
 							_ibtOld = (_ibtOld as IBoxTreeBox).InputItemList[n];
 							_ibtParent = ibtb;
-							ibtb.InputItemList[cnt].Visit(this);
+							if (ibtb.InputItemList[cnt] != null)
+								ibtb.InputItemList[cnt].Visit(this);
 							_ibtOld = ibtTmp;
 							if (bDeletedBefore)
 							{
