@@ -35,23 +35,23 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
             if ((_id == -1) || (_id == iop.Id))
             {
                 NWLTextCell cell;
-                // At most one cell per operand is updated: the first kind found in the order
-                // expression, comment, address, symbol comment.
+                // Every cell shown for the operand is updated: expression, comment, address and
+                // symbol comment.
                 if (_elements.TryGetValue(NWLElementPosition.Combine(iop.Id, OperandExpression), out cell))
                 {
                     cell.Text = iop.OperandExpr;
                 }
-                else if (_elements.TryGetValue(NWLElementPosition.Combine(iop.Id, Comment), out cell))
+                if (_elements.TryGetValue(NWLElementPosition.Combine(iop.Id, Comment), out cell))
                 {
                     cell.Text = iop.Comment;
                 }
-                else if (_elements.TryGetValue(NWLElementPosition.Combine(iop.Id, Address), out cell))
+                if (_elements.TryGetValue(NWLElementPosition.Combine(iop.Id, Address), out cell))
                 {
                     // IOperand5 supplies its own address and symbol comment text, which is used in
                     // preference to the base members.
                     cell.Text = iop5 != null ? iop5.TheAddress : iop.Address;
                 }
-                else if (_elements.TryGetValue(NWLElementPosition.Combine(iop.Id, SymbolComment), out cell))
+                if (_elements.TryGetValue(NWLElementPosition.Combine(iop.Id, SymbolComment), out cell))
                 {
                     cell.Text = iop5 != null ? iop5.TheSymbolComment : iop.SymbolComment;
                 }

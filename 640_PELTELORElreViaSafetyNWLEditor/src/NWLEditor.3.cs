@@ -504,15 +504,15 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                                 {
                                     textCell.Text = line.Operand.OperandExpr + line.PostFix;
                                 }
-                                else if (textCells.TryGetValue(NWLElementPosition.Combine(line.Operand.Id, NWLElementPosition.Comment), out textCell))
+                                if (textCells.TryGetValue(NWLElementPosition.Combine(line.Operand.Id, NWLElementPosition.Comment), out textCell))
                                 {
                                     textCell.Text = line.Operand.Comment;
                                 }
-                                else if (textCells.TryGetValue(NWLElementPosition.Combine(line.Operand.Id, NWLElementPosition.Address), out textCell))
+                                if (textCells.TryGetValue(NWLElementPosition.Combine(line.Operand.Id, NWLElementPosition.Address), out textCell))
                                 {
                                     textCell.Text = line.Operand is IOperand5 ? ((IOperand5)line.Operand).TheAddress : line.Operand.Address;
                                 }
-                                else if (textCells.TryGetValue(NWLElementPosition.Combine(line.Operand.Id, NWLElementPosition.SymbolComment), out textCell))
+                                if (textCells.TryGetValue(NWLElementPosition.Combine(line.Operand.Id, NWLElementPosition.SymbolComment), out textCell))
                                 {
                                     textCell.Text = line.Operand is IOperand5 ? ((IOperand5)line.Operand).TheSymbolComment : line.Operand.SymbolComment;
                                 }
