@@ -647,6 +647,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                 het.Location = new Point(pMainConnectorCell.Left, _currentLocation.Y);
                 het.Width = cx;
                 het.Height = cy;
+                csTopOnlineClosedBracket.Margins = het;
             }
 
             // Clearing _bTopLevel before the recursive visit makes every nested assign in the
@@ -885,7 +886,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                 // the atom's box. These subtractions assume the cross line exists, which holds
                 // only for nested assigns.
                 atom.Output = Point.Subtract(Point.Add(nccCellToMax.Location, new Size(nccCellToMax.Width, nccCellToMax.Height)), new Size(atom.BoundingBox.Location));
-                atom.Input = Point.Subtract(Point.Subtract(nccCellToMax.Location, new Size(nccCellToMax.Width, nccCellToMax.Height)), new Size(atom.BoundingBox.Location));
+                atom.Input = Point.Subtract(nccCellToMax.Location, new Size(atom.BoundingBox.Location));
                 // The atom-relative ends are moved into the AND formation's coordinates through
                 // the atom's offset within it.
                 Point pZero = Point.Subtract(atom.BoundingBox.Location, new Size( and.BoundingBox.Location));
