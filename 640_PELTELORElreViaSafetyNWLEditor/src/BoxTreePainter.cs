@@ -507,11 +507,10 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
             //Although cause of this problem is not found as it doesn't happen always but rare case, for safety this check is introduced.
             if (nwlItem != null && cell is AbstractNWLCell)
             {
-                // This assert only fires in debug builds. In release builds a duplicate Id reaches
-                // Hashtable.Add, which throws ArgumentException and leaves the cell already added
-                // to the container and the formation.
+                // This assert only fires in debug builds. In release builds a duplicate Id replaces
+                // the earlier entry in the table.
                 Debug.Assert(!_table.ContainsKey(nwlItem.Id));
-                _table.Add(nwlItem.Id, cell as AbstractNWLCell);
+                _table[nwlItem.Id] = cell as AbstractNWLCell;
             }
         }
 
