@@ -165,13 +165,13 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 		public void VisitAssign(IBoxTreeAssign ibta)
 		{
 			_bSafeFeedback = true; // assigns are append-only -> unrestricted safety
-			bool bSafe = true;
+			bool bSafe = false;
 			IOperand[] outputs = ibta.Outputs.List;
 			for (int i = 0; i < outputs.Length; ++i)
 			{
 				ISafetyOperand iSafeOp = outputs[i] as ISafetyOperand;
-				// A return or jump target is marked true here, but that has no effect because
-				// bSafe already starts as true.
+				// A return or jump target is marked true here, since it inherits the safety of
+				// its source.
 				if(iSafeOp.Flags.Return || iSafeOp.Flags.Jump)
 				{
 					bSafe = true;
