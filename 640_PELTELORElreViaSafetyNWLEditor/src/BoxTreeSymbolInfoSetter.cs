@@ -482,7 +482,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
             }
 
             // set instance variable
-            if (ibtb.Instance.OperandExpr != null)
+            if (instanceVariable)
             {
                 _stGuessType = ibtb.BoxType;
                 SetOperandInfo(ibtb.Instance);
