@@ -403,7 +403,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 									Debug.Assert( signaturesRed != null );
 									if( signaturesRed.Length > 0 )
 									{
-										foreach( ISignature pSignatureTemp in signatures )
+										foreach( ISignature pSignatureTemp in signaturesRed )
 										{
 											if( pSignatureTemp.ObjectGuid == signFound.ObjectGuid )
 											{
@@ -998,9 +998,9 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 						{
 							// A position of -1 or one beyond the list is clamped to the last item.
 							// For example, 5 with three inputs becomes 2. A position exactly equal
-							// to the length is not clamped, and an empty list gives -1, which
+							// to the length is clamped as well, and an empty list gives -1, which
 							// selects the box itself.
-							if( nPos == -1 || ( nPos > ibtb.InputItemList.Length ) )
+							if( nPos == -1 || ( nPos >= ibtb.InputItemList.Length ) )
 							{
 								nPos = ibtb.InputItemList.Length - 1;
 							}
@@ -1017,7 +1017,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 					}
 					else
 					{
-						if( nPos == -1 || ( nPos > ibtb.Outputs.List.Length ) )
+						if( nPos == -1 || ( nPos >= ibtb.Outputs.List.Length ) )
 						{
 							nPos = ibtb.Outputs.List.Length - 1;
 						}
@@ -1034,7 +1034,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 				}
 				else
 				{
-					if( nPos == -1 || ( nPos > ibtb.InputItemList.Length ) )
+					if( nPos == -1 || ( nPos >= ibtb.InputItemList.Length ) )
 					{
 						nPos = ibtb.InputItemList.Length - 1;
 					}
@@ -1053,7 +1053,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 			{
 				IBoxTreeAssign ibta = ibt as IBoxTreeAssign;
 
-				if( nPos == -1 || (nPos > ibta.Outputs.List.Length) )
+				if( nPos == -1 || (nPos >= ibta.Outputs.List.Length) )
 					nPos = ibta.Outputs.List.Length - 1;
 
 				// With no outputs, nPos becomes -1 here and the indexing throws, so an assign tree
@@ -1732,14 +1732,14 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 			}
 
 			// This type-based guess runs only when no dataflow input was found and the source box
-			// declares output types. If nIndexInInput is still -1 here, the type index is out of
-			// range.
+			// declares output types. If nIndexInInput is still -1 here, no output type of the
+			// source box is used.
 			if( ibtbInput != null && nIndexToInsert < 0 && ibtbInput.OutputParams.Types != null && ibtbInput.OutputParams.Types.Count() > 0)
 			{
 				LList<int> lstIndices = null;
 
 				if( string.IsNullOrEmpty( stInputOutputType ) )
-					stInputOutputType = ibtbInput.OutputParams.Types[nIndexInInput];
+					stInputOutputType = nIndexInInput >= 0 ? ibtbInput.OutputParams.Types[nIndexInInput] : String.Empty;
 
 				lstIndices = new LList<int>();
 				// The editor's preferable input is added first, so it always wins over inputs that
