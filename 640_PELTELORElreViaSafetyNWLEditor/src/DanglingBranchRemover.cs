@@ -30,11 +30,13 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
       while (_iSubNetwork < _inw.NetworkItemCount)
       {
         IBoxTree ibt = _inw.GetTree(_iSubNetwork);
+        int iCountBefore = _inw.NetworkItemCount;
         if (null != ibt)
         {
           ibt.Visit(this);
         }
-        _iSubNetwork++;
+        if (_inw.NetworkItemCount == iCountBefore)
+          _iSubNetwork++;
       }
     }
 

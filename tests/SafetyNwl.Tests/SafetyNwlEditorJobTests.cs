@@ -19,6 +19,7 @@ namespace SafetyNwl.Tests
       private static readonly Guid NWLEditorTypeGuid = new Guid("{B0304E91-5611-4b45-B847-B92AF7911903}");
       private static readonly Guid SafetyNWLImplementationObjectTypeGuid = new Guid("{CF2CFCE8-D0F1-4ec1-8159-87ED6EC03282}");
       private static readonly Guid NetworkTypeGuid = new Guid("{1049FE60-A863-49e9-BDB7-E395AF8B21EB}");
+      private static readonly Guid BoxTreeDemuxTypeGuid = new Guid("{BD8AF6F7-724B-40E6-8BDC-A80D572814C7}");
       private static readonly Guid BoxTreeOperandTypeGuid = new Guid("{C40C8C53-D061-4611-B830-313A150F6368}");
 
       private const long NetworkId = 100;
@@ -65,6 +66,25 @@ namespace SafetyNwl.Tests
 
          Assert.Contains(NWLToolBoxItem.SF_TON, items);
          Assert.Contains(NWLToolBoxItem.SF_EmergencyStop, items);
+      }
+
+      /// <summary>Normalising a network after an edit drops its lone operand and the branches that have no source, also
+      /// two in a row.</summary>
+      [Fact]
+      public void NormalizingANetworkRemovesTwoBranchesInARowThatHaveNoSource()
+      {
+         NWLEditor editor = EditorOfAPOU("bA");
+         INetwork network = ((ISafetyNWLImplementationObject)editor.GetImplementationObject(false)).GetNetwork(0);
+         foreach (int nVarId in new[] { 7, 8 })
+         {
+            var sink = Create<IBoxTreeDemux>(BoxTreeDemuxTypeGuid);
+            sink.VarId = nVarId;
+            network.AppendTree(sink);
+         }
+
+         editor.NormalizeNetwork(network);
+
+         Assert.Equal(0, network.NetworkItemCount);
       }
 
       /// <summary>The insert-network command's job as the editor runs it: its arguments are the direction and then the
