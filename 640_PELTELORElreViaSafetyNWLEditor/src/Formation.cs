@@ -328,7 +328,10 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 
 			// The cached box is moved along with the children, so no recalculation is needed after
 			// a move.
-			_rBoundingBox.Offset(x, y);
+			if (!_rBoundingBox.IsEmpty)
+			{
+				_rBoundingBox.Offset(x, y);
+			}
 		}
 		
 		
