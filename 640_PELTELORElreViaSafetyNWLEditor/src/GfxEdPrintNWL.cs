@@ -120,7 +120,9 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
             CalculateBounds(_control.Cells, ref ptLeftTop, ref ptRightBottom);
             _bounds = new Rectangle(ptLeftTop.X, ptLeftTop.Y, ptRightBottom.X - ptLeftTop.X, ptRightBottom.Y - ptLeftTop.Y);
 
-            // Only the size is scaled. The origin stays unscaled.
+            // Both the origin and the size are scaled.
+            _bounds.X = (int)(_bounds.X * scaleFactor);
+            _bounds.Y = (int)(_bounds.Y * scaleFactor);
             _bounds.Width = (int)(_bounds.Width * scaleFactor);
             _bounds.Height = (int)(_bounds.Height * scaleFactor);
 
