@@ -321,6 +321,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                 }
             }
             IBoxTree ibtParentCopy = _ibtParent;
+            int iIndexInParentCopy = _iIndexInParent;
             IBoxTree ibtParentParentCopy = _ibtParentParent;
             int iIndexInParentParentCopy = _iIndexInParentParent;
             if (_objFocused == null)
@@ -361,7 +362,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
             {
                 SetFocusedObject(ibta.RValue);
                 _ibtParent = ibta; _ibtParentParent = ibtParentCopy;
-                _iIndexInParent = 0; _iIndexInParentParent = 0;
+                _iIndexInParent = 0; _iIndexInParentParent = iIndexInParentCopy;
             }
         }
 

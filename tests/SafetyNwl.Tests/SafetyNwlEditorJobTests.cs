@@ -21,6 +21,9 @@ namespace SafetyNwl.Tests
       private static readonly Guid NetworkTypeGuid = new Guid("{1049FE60-A863-49e9-BDB7-E395AF8B21EB}");
       private static readonly Guid BoxTreeDemuxTypeGuid = new Guid("{BD8AF6F7-724B-40E6-8BDC-A80D572814C7}");
       private static readonly Guid BoxTreeOperandTypeGuid = new Guid("{C40C8C53-D061-4611-B830-313A150F6368}");
+      private static readonly Guid BoxTreeBoxTypeGuid = new Guid("{F0E5C6F3-BAA1-4953-9A4E-8EE17C5447F0}");
+      private static readonly Guid BoxTreeAssignTypeGuid = new Guid("{7EBC3E49-33CB-44ce-AC61-2A4680CEABDA}");
+      private static readonly Guid OperandTypeGuid = new Guid("{834C5BC2-815C-439b-9342-FBD54D781713}");
 
       private const long NetworkId = 100;
 
@@ -131,6 +134,40 @@ namespace SafetyNwl.Tests
          implObj.GetNetwork(0).Label = "Start";
          editor.InsertLabel(args);
          Assert.Equal("Start", implObj.GetNetwork(0).Label);
+      }
+
+      private static IBoxTreeAssign Assign(string stOutput, IBoxTree rValue)
+      {
+         var assign = Create<IBoxTreeAssign>(BoxTreeAssignTypeGuid);
+         var output = Create<IOperand>(OperandTypeGuid);
+         output.OperandExpr = stOutput;
+         assign.Outputs.AppendOutputItem(output);
+         assign.RValue = rValue;
+         return assign;
+      }
+
+      /// <summary>The delete job on the main connector of a nested assignment (y := bA AND (x := bB)): the assignment
+      /// goes, its value takes its own input of the box, and the box's other input stays.</summary>
+      [Fact]
+      public void DeletingANestedAssignmentPutsItsValueAtItsOwnInputOfTheBox()
+      {
+         NWLEditor editor = EditorOfAPOU("bA");
+         var implObj = (ISafetyNWLImplementationObject)editor.GetImplementationObject(false);
+         var box = Create<IBoxTreeBox>(BoxTreeBoxTypeGuid);
+         var first = Create<IBoxTreeOperand>(BoxTreeOperandTypeGuid);
+         var value = Create<IBoxTreeOperand>(BoxTreeOperandTypeGuid);
+         first.Operand.OperandExpr = "bA";
+         value.Operand.OperandExpr = "bB";
+         IBoxTreeAssign nested = Assign("x", value);
+         nested.Id = 4;
+         box.AppendInputItem(first);
+         box.AppendInputItem(nested);
+         implObj.GetNetwork(0).SetTree(0, Assign("y", box));
+         string stMainConnector = (4L | 5L << 44).ToString();
+
+         editor.Adapter.TrySpecificDelete(new NWLCurrentSelection(new[] { NetworkId.ToString(), stMainConnector + ",None", NetworkId.ToString(), "" }, 0, implObj, false));
+
+         Assert.Equal(new IBoxTree[] { first, value }, box.InputItemList);
       }
    }
 }
