@@ -392,6 +392,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 										}
 										else
 										{
+											demux1.SetInputTree(0, focusedTree);
 											// new last item
 											selStart.CurrentNetwork.
 												AppendTree(demux2);
