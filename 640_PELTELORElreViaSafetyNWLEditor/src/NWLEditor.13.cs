@@ -516,6 +516,13 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 				else
 				{
 					IBoxTree nb = NormalizeBoxTree(boxTreeAssign.RValue);
+					if(nb == null && boxTreeAssign.RValue is IBoxTreeBox)
+					{
+						IBoxTreeOperand trueOp = GetBoxTreeOperand();
+						trueOp.Operand.OperandExpr = "TRUE";
+						trueOp.Operand.Type = Ad.DefaultBooleanType;
+						nb = trueOp;
+					}
 					if(nb != boxTreeAssign.RValue)
 					{
 						boxTreeAssign.RValue = nb;
@@ -540,7 +547,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 				for(int i = 0; i < trees.Length; i++)
 				{										
 					IBoxTree newBranch = NormalizeBoxTree(trees[i]);					
-					if(trees[i] != newBranch)
+					if(trees[i] != newBranch && !(newBranch == null && trees[i] is IBoxTreeBox))
 					{
                         boxTreeBox.SetInputTree(i, newBranch);
 						//copy the flags, if the new input branch has also only one BOOL input (box tree of the branch)
@@ -612,8 +619,8 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                     //or/and box without inputs is removed
                     else if(trees.Length == 0)
 					{						
-                        // A null result tells the parent to drop this branch, as the parallel
-                        // handling below does.
+                        // A null result tells a parallel parent to drop this branch. Box and
+                        // assignment parents replace or remove the empty box themselves.
                         res = null;
 					}
                     // the split point was used in or/and boxes without any further labeled connectiveness

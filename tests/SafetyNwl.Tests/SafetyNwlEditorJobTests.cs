@@ -169,5 +169,21 @@ namespace SafetyNwl.Tests
 
          Assert.Equal(new IBoxTree[] { first, value }, box.InputItemList);
       }
+
+      /// <summary>An assignment whose right side, an AND of one empty OR, normalizes to nothing gets TRUE there.</summary>
+      [Fact]
+      public void AnAssignmentWhoseRightSideNormalizesAwayGetsTrue()
+      {
+         IBoxTreeBox and = APEnvironment.CreateBoxTreeBox(), or = APEnvironment.CreateBoxTreeBox();
+         and.BoxType = "AND";
+         or.BoxType = "OR";
+         and.AppendInputItem(or);
+         IBoxTreeAssign assign = APEnvironment.CreateBoxTreeAssign();
+         assign.RValue = and;
+
+         EditorOfAPOU("bEStopOk").NormalizeBoxTree(assign);
+
+         Assert.Equal("TRUE", Assert.IsAssignableFrom<IBoxTreeOperand>(assign.RValue).Operand.OperandExpr);
+      }
    }
 }
