@@ -632,7 +632,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 								sel.Parent.SetInputTree(sel.IndexInParent, boxTreeAssign.RValue);
 								tree2 = boxTreeAssign.RValue;
 							}
-							if (_dmView == NWLDisplayMode.Model && sel.IndexNetworkItem != -1)
+							if (_dmView == NWLDisplayMode.Model && sel.IndexNetworkItem != -1 && sel.IndexNetworkItem < sel.CurrentNetwork.NetworkItemCount)
 							{
 								NormalizeBoxTree(sel.CurrentNetwork.GetTree(sel.IndexNetworkItem));
 							}
