@@ -82,11 +82,11 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor {
 		}
 
 		private void ReleaseRegisteredDeclarations() {
-			// The list is not emptied here, so a second release pass would hit the same references
-			// again.
+			// The list is emptied after the release pass, so each reference is released only once.
 			foreach (IOnlineVarRef varRef in _dictPreregVarrefs) {
 				varRef.Release();
 			}
+			_dictPreregVarrefs.Clear();
 		}
 
 		public OnlineState OnlineState {
@@ -238,19 +238,19 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor {
 
 				// When an auxiliary cell exists it carries the prepared value text, and the main
 				// cell text stays empty.
-				if(monitoringTextCell.AuxMonitoringCell != null) {
+				if(monitoringTextCell != null && monitoringTextCell.AuxMonitoringCell != null) {
 					stText = "";
 					stAuxCellText = strActiveBindings;
 				}
 				else {
 					// Forced or constant values get a leading space, which leaves room for the
 					// marker drawn in front of the text.
-					stText = (monitoringTextCell.Forced | monitoringTextCell.Constant ? " " : "") + stValueToDisplay + strActiveBindings;
+					stText = (monitoringTextCell != null && (monitoringTextCell.Forced | monitoringTextCell.Constant) ? " " : "") + stValueToDisplay + strActiveBindings;
 					stAuxCellText = "";
 				}
 
 				// Boolean values on an operand with an auxiliary cell are shown by colour only.
-				if ((stValueToDisplay == "TRUE" || stValueToDisplay == "FALSE") && monitoringTextCell.AuxMonitoringCell != null) {
+				if ((stValueToDisplay == "TRUE" || stValueToDisplay == "FALSE") && monitoringTextCell != null && monitoringTextCell.AuxMonitoringCell != null) {
 					//Display the logical values in the operand cells.
 					cellWithMonitoringTest.Text = stText;
 					bool fInverse = false;
@@ -356,19 +356,21 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor {
 						}
 					}
 
-					monitoringTextCell.Forced = onlineVarRef.Forced;
-					monitoringTextCell.Prepared = onlineVarRef.PreparedValue;
+					if (monitoringTextCell != null) {
+						monitoringTextCell.Forced = onlineVarRef.Forced;
+						monitoringTextCell.Prepared = onlineVarRef.PreparedValue;
+					}
 				}
 
 
 				// Size is recomputed on the cell that actually carries the prepared text: the
 				// auxiliary cell if there is one, otherwise the main cell.
-				if (monitoringTextCell.AuxMonitoringCell != null) {
+				if (monitoringTextCell != null && monitoringTextCell.AuxMonitoringCell != null) {
 					monitoringTextCell.AuxMonitoringCell.Prepared = onlineVarRef.PreparedValue;
 					monitoringTextCell.AuxMonitoringCell.Text = stAuxCellText;
 					UpdateTextCellSize(monitoringTextCell.AuxMonitoringCell, monitoringTextCell.AuxMonitoringCell.SizeOriginal, onlineVarRef.PreparedValue != null, onlineVarRef.Forced);
 				}
-				else {
+				else if (monitoringTextCell != null) {
 					UpdateTextCellSize(monitoringTextCell, monitoringTextCell.SizeOriginal, onlineVarRef.PreparedValue != null, onlineVarRef.Forced);
 				}
 			}
