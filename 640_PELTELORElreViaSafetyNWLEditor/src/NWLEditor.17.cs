@@ -412,7 +412,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 
 					if (!bSelectionChanged)
 					{
-						SymbolInfoChange[] arrChange = UpdateSymbols(inw, iIndexFirstVisibleNetwork, iIndexLastVisibleNetwork, View);
+						SymbolInfoChange[] arrChange = UpdateSymbols(inw, iIndexFirstVisibleNetwork, Math.Min(iIndexLastVisibleNetwork + 1, inw.NetworkList.Length), View);
 						int iOffset = 0;
 						foreach (SymbolInfoChange change in arrChange)
 						{
