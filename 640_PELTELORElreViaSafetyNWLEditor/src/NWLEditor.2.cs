@@ -332,6 +332,10 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
             get
             {
                 INWLImplementationObject impObj = this.GetImplementationObject(false);
+                if (impObj == null)
+                {
+                    return _dmView;
+                }
                 if (impObj.DefaultViewMode == "Ld")
                 {
                     _dmView = NWLDisplayMode.LadderView;
@@ -454,6 +458,9 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                             {
                                 APEnvironment.Engine.MessageService.Information(Safety.Strings.NWLErrCouldNotConvertToIL + "\n" + strErrorNetworks);
                             }
+                            // Forces a content rebuild on the next update, since converted
+                            // networks change their cell layout.
+                            _bUpdate = true;
                         }
                     }
                     else
@@ -600,8 +607,8 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
         public int ComparePositions(long nPosition1, long nPosition2)
         {
             INWLImplementationObject impObj = GetImplementationObject(false);
-            string sZ1 = impObj.GetPositionText(nPosition1);
-            string sZ2 = impObj.GetPositionText(nPosition2);
+            string sZ1 = (impObj != null) ? impObj.GetPositionText(nPosition1) : null;
+            string sZ2 = (impObj != null) ? impObj.GetPositionText(nPosition2) : null;
             string sKeyword = "Network ";
             int nKeyWordLength = sKeyword.Length;
             int nE1, nE2, nZ1 = -1, nZ2 = -1;
