@@ -477,6 +477,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                                     {
                                         data = new DataObject("AP_EditorSelectionData", CreateEditorSelectionDataObjectString());
                                         _gfxEdControl.DoDragDrop(data, DragDropEffects.All);
+                                        return;
                                     }
                                 }
                                 else if (cs.Parent is IBoxTreeAssign 
