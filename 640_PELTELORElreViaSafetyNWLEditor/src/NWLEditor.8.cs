@@ -288,7 +288,8 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                             {
                                 // A non-BOOL operand cannot be joined by AND or OR, so the paste
                                 // is refused and nothing has been changed yet.
-                                if (string.Compare(ibtOperand.Operand.Type, "BOOL", StringComparison.OrdinalIgnoreCase) != 0)
+                                if (string.Compare(ibtOperand.Operand.Type, "BOOL", StringComparison.OrdinalIgnoreCase) != 0 &&
+                                    string.Compare(ibtOperand.Operand.Type, "SAFEBOOL", StringComparison.OrdinalIgnoreCase) != 0)
                                     return false;
                             }
 
@@ -374,9 +375,12 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                 if (nwlcursel.Parent is IBoxTreeParallel)
                 {
                     IBoxTreeParallel par = nwlcursel.Parent as IBoxTreeParallel;
-                    // In this branch the box gets no type or call type, and no action is recorded
-                    // or selection made before returning true.
+                    // The new box joins the selection and the pasted tree by OR for Up or Down and
+                    // by AND for Left or Right.
                     IBoxTreeBox boxNew = APEnvironment.CreateBoxTreeBox();
+                    boxNew.BoxType = (pos == Pos.Up || pos == Pos.Down) ? "OR" : "AND";
+                    boxNew.CallType = (pos == Pos.Up || pos == Pos.Down) ? Operator.lOR : Operator.lAND;
+                    boxNew.Instance.OperandExpr = null;
 
                     if (pos == Pos.Left || pos == Pos.Up)
                     {
@@ -396,6 +400,8 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                     else
                         par.Set(nwlcursel.IndexInParent, boxNew);
 
+                    PerformAction(new ReplaceNetworkAction(this, nwlcursel.IndexCurrentNetwork, nwlcursel.CurrentNetwork));
+                    Select(PositionHelper.CombinePosition(Common.GetElementPos(ibt, _dmView), 0), -1);
                     return true;
                 }
                 else if ((ibt is IBoxTreeOperand && _dmView == NWLDisplayMode.LD &&
