@@ -124,6 +124,9 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
         {
             if (disposing)
             {
+                // The handle is destroyed first so OnHandleDestroyed still finds the graphic control.
+                if (IsHandleCreated)
+                    DestroyHandle();
                 if (_gfxEdControl != null)
                 {
                     var listOfSTSnippetCells = Common.CollectCells<NWLSTSnippetCell>(_gfxEdControl.Cells);
