@@ -856,7 +856,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 					cellLabel.SetContext(contextLabel);
 				}
 				// Text ending in a brace is shown as it is. Any other label gets a trailing colon.
-				if (_inw.Label.Trim().EndsWith("}"))
+				if ((_inw.Label ?? string.Empty).Trim().EndsWith("}"))
 				{
 					// user has entered a pragma
 					cellLabel.Text = _inw.Label;

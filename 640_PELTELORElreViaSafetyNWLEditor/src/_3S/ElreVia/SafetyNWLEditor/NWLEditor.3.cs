@@ -547,7 +547,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                 NWLCurrentSelection nwlCSel = new NWLCurrentSelection(arguments, 0, impl, true);
                 // A label is added only to a network whose label is empty. An existing label is
                 // never overwritten.
-                if (nwlCSel.CurrentNetwork != null && nwlCSel.CurrentNetwork.Label.Length == 0)
+                if (nwlCSel.CurrentNetwork != null && string.IsNullOrEmpty(nwlCSel.CurrentNetwork.Label))
                 {
                     // The default label text "Label" is set through an action, so the change goes
                     // through PerformAction like every other edit.
