@@ -83,7 +83,11 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 
 		public void UpdateIndexes(Int32 iNetworkItemToDelete)
 		{
-			// Throws if the constructor found no split points, because _aebi is then null.
+			// Nothing to shift if the constructor found no split points, because _aebi is then null.
+			if (null == _aebi)
+			{
+				return;
+			}
 			for (Int32 i = 0; i < _aebi.Length; i++)
 			{
 				LegacyBranchInfo lbi = _aebi[i];
