@@ -32,9 +32,9 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 		{
 			if (selStart == null) { throw new ArgumentNullException("selStart"); }
 			if (selEnd == null) { throw new ArgumentNullException("selEnd"); }
-			// Only a pair that differs in both the network index and the network item index is
-			// rejected; a pair that matches on either one is accepted.
-			if (selStart.IndexCurrentNetwork != selEnd.IndexCurrentNetwork && ! (selStart.IndexNetworkItem == selEnd.IndexNetworkItem))
+			// A pair that differs in either the network index or the network item index is
+			// rejected; both must match to be accepted.
+			if (selStart.IndexCurrentNetwork != selEnd.IndexCurrentNetwork || ! (selStart.IndexNetworkItem == selEnd.IndexNetworkItem))
 			{ throw new ArgumentException("not the same tree"); }
 			_selStart = selStart;
 			_selEnd = selEnd;
@@ -109,7 +109,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 				// input is walked so that the input lands in the middle tree.
 				if (!_bRightCutProcessed)
 				{
-					ConnectToRight(ibtp, _nTreeIndex);
+					ConnectToRight(ibtp, nTreeIndexLocal);
 					if (ibtp.Input != null)
 					{
 						if (bCut)
@@ -121,7 +121,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 				}
 				else
 				{
-					ConnectToMiddle(ibtp, _nTreeIndex);
+					ConnectToMiddle(ibtp, nTreeIndexLocal);
 					if (ibtp.Input != null)
 					{
 						ibtp.Input.Visit(this);
@@ -486,7 +486,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 					if (ibtWorkObjectEnd != null && ibtInputs[i].Id == ibtWorkObjectEnd.Id)
 					{
 						nRightCut = i;
-						if (!_bRightCutProcessed && nLeftCut > -1 && nLeftCut != nRightCut)
+						if (!_bRightCutProcessed && nLeftCut > -1 && nLeftCut > nRightCut)
 						{
 							_bReverted = true;
 						}
