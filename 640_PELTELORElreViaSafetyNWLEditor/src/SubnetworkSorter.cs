@@ -52,10 +52,10 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
       //
       if (null != _branchInformations)
       {
-        // The walk starts with the branch whose source is sub network zero.
+        // The walk starts with the branch whose source is the initial sub network.
         _iWalker = 0;
 
-        BranchInformation bi = Common.GetOutputBranchBySource(_branchInformations, _iWalker);
+        BranchInformation bi = Common.GetOutputBranchBySource(_branchInformations, be.InitialSubnetwork);
         if (null != bi)
         {
           // The initial sub network comes first, followed by every destination in depth-first

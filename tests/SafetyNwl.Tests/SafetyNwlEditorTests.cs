@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Moq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Safety.NWLObject;
 using PELTELOR.ElreVia.SafetyNWLEditor;
@@ -36,6 +37,28 @@ namespace SafetyNwl.Tests
             tree.Visit(collector);
 
          Assert.Equal(new HashSet<string> { "bKnown", "TON1", "bStart" }, collector.CollectedVars);
+      }
+
+      /// <summary>A branch whose source (the initial sub network) stands behind its destination: the sorter puts the
+      /// source first and keeps both. (The network's clone is a new network, as the host's deep duplication makes it.)</summary>
+      [Fact]
+      public void TheSorterStartsWithTheInitialSubNetworkWhereverItStands()
+      {
+         IBoxTreeDemux destination = APEnvironment.CreateBoxTreeDemux(), source = APEnvironment.CreateBoxTreeDemux();
+         destination.VarId = source.VarId = 1;
+         source.SetInputTree(0, Operand("bStart"));
+         IBoxTreeBox box = APEnvironment.CreateBoxTreeBox();
+         box.AppendInputItem(destination);
+         var trees = new IBoxTree[] { box, source };
+         var network = new Mock<INetwork>();
+         network.Setup(n => n.NetworkItemCount).Returns(trees.Length);
+         network.Setup(n => n.GetTree(It.IsAny<int>())).Returns((int i) => trees[i]);
+         network.As<ICloneable>().Setup(c => c.Clone()).Returns(() => ComponentManager.Singleton.CreateInstance(new Guid("{1049FE60-A863-49e9-BDB7-E395AF8B21EB}")));
+
+         INetwork sorted = new SubnetworkSorter(network.Object).GetSortedNetwork();
+
+         Assert.Same(source, sorted.GetTree(0));
+         Assert.Same(box, sorted.GetTree(1));
       }
    }
 }
