@@ -111,6 +111,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 					for (int i = 0; i < ibts.Length; i++)
 					{
 						int iStartIndexAnd = _containerCell.Cells.Count;
+						int iLeftAlignIndexAnd = _sni.Alignments.Left.Count;
 
 						// Only the first AND element can be the first element; inside a ladder it
 						// also has to inherit the incoming _bFirstAnd, so nested ANDs keep the
@@ -155,7 +156,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 								GfxCell c1 = _containerCell.Cells[z];
 								c1.Location = new Point(c1.Location.X - _rect.Width, c1.Location.Y);
 							}
-							for (int z = iLeftAlignIndex; z < _sni.Alignments.Left.Count; z++)
+							for (int z = iLeftAlignIndex; z < iLeftAlignIndexAnd; z++)
 							{
 								// Left alignment sets created while visiting earlier elements must
 								// move with their cells, otherwise their margins would point at
@@ -172,7 +173,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 									GfxCell c1 = _containerCell.Cells[z];
 									c1.Location = new Point(c1.Location.X - _rect.Width, c1.Location.Y);
 								}
-								for (int z = iLeftAlignIndex; z < _sni.Alignments.Left.Count; z++)
+								for (int z = iLeftAlignIndex; z < iLeftAlignIndexAnd; z++)
 								{
 									_sni.Alignments.Left[z].Margins.Offset(-_rect.Width, 0);
 								}
