@@ -380,7 +380,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                                 }
                                 else
                                 {
-                                    selection.CurrentNetwork.SetTree(selection.IndexInParent, boxTreeContact);
+                                    selection.CurrentNetwork.SetTree(selection.IndexNetworkItem, boxTreeContact);
                                 }
                                 //Zieloperand wird Inhalt von ContactCell
                             }
