@@ -210,12 +210,20 @@ namespace PELTELOR.ElreVia.SafetyOnline
                 return false;
             }
 
-            // This assumes an editor is in front and that its object is a device; otherwise
-            // moDevice or doDevice is null and the next lines throw.
+            // When no editor is in front or its object is not a device, the check returns false.
+            if (APEnvironment.Engine.Frame == null ||
+                APEnvironment.Engine.Frame.EditorViewInFront == null)
+            {
+                return false;
+            }
             Guid selDeviceGuid = APEnvironment.Engine.Frame.EditorViewInFront.Editor.ObjectGuid;
 
             IMetaObject moDevice = GetMetaDeviceObject(selDeviceGuid);
-            IDeviceObject5 doDevice = moDevice.Object as IDeviceObject5;
+            IDeviceObject5 doDevice = (moDevice != null) ? moDevice.Object as IDeviceObject5 : null;
+            if (doDevice == null)
+            {
+                return false;
+            }
             Debug.Assert(doDevice != null);
             
             // The simulation-independent identification type is compared, so a device set to
