@@ -72,9 +72,9 @@ namespace PELTELOR.ElreVia.SafetyOnline.Commands
             // a null result disables the command.
             IOnlineApplication11 app = CommHelper.GetSafetyOnlineApp(APEnvironment.Engine.Projects.PrimaryProject.ActiveApplication);
 
-            // Download is enabled only while online and while the operating state equals the
-            // enum's default value; any other operating state disables it.
-            return (CommHelper.CheckIfActiveSafetyAppIsOnline()) && (app!=null) && (app.OperatingState == default(OperatingState));
+            // Download is enabled while online and while the application is found, whatever
+            // operating state flags are set.
+            return (CommHelper.CheckIfActiveSafetyAppIsOnline()) && (app!=null);
 
         }
         /// <summary>

@@ -85,8 +85,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.Commands
                 return false;
 
             // Enabled only when online, when the operating state differs from the enum's default
-            // and when an application state other than NONE is reported, which is the reverse of
-            // the operating-state test used for download.
+            // and when an application state other than NONE is reported.
             return (CommHelper.CheckIfActiveSafetyAppIsOnline()) && (OnlineApp.OperatingState != default(OperatingState)) && (OnlineApp.ApplicationState != Core.Online.ApplicationState.NONE);
 
         }
