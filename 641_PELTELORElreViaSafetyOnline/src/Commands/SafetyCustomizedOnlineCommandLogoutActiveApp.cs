@@ -56,13 +56,13 @@ namespace PELTELOR.ElreVia.SafetyOnline.Commands
             }
 
 
-            // Every exception here, including the argument checks below, is only written to debug
-            // output, so a failed logout never reaches the caller.
+            // Every exception here, including the argument checks below, is written to debug
+            // output and then passed on to the caller.
             try
             {
 
                 // The safety logout takes no arguments: null or any argument raises an exception,
-                // which the catch below then swallows.
+                // which the catch below logs and passes on.
                 if (arguments == null)
                 {
                     throw new ArgumentNullException("arguments");
@@ -85,6 +85,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.Commands
             {
 
                 System.Diagnostics.Debug.WriteLine(ex);
+                throw;
             }
 
         }
