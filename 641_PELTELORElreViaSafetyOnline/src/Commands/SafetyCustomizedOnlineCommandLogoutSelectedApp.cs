@@ -57,8 +57,8 @@ namespace PELTELOR.ElreVia.SafetyOnline.Commands
                 return;
             }
 
-            // All failures, including wrong arguments, are only written to debug output and never
-            // reach the caller.
+            // All failures, including wrong arguments, are written to debug output and passed on
+            // to the caller.
             try
             {
 
@@ -85,6 +85,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.Commands
             {
 
                 System.Diagnostics.Debug.WriteLine(ex);
+                throw;
             }
 
         }
