@@ -41,6 +41,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.CommandsAndDialogs
             if (null != s_devman)
             {
                 s_devman.DeviceAddressChanging += _daceh;
+                Disposed += (o, args) => { s_devman.DeviceAddressChanging -= _daceh; };
             }
         }
 
