@@ -221,7 +221,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineApplication
 
             if (i != listWriteForceVars.Count)
             {
-                writer.Write(0u, (uint)(i - 1));
+                writer.Write(0u, (uint)i);
                 service.SetData(writer.GetBuffer());
                 return true;
             }
