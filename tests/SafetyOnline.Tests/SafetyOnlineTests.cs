@@ -6,6 +6,7 @@ using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.SafetyOnline.OnlineCommands;
 using PELTELOR.ElreVia.SafetyOnline.OnlineDevice;
 using Xunit;
 
@@ -80,6 +81,25 @@ namespace SafetyOnline.Tests
 
          entry.SetSeverity(1);            // an invalid level
          Assert.Equal(LogSeverity.Debug, entry.GetSeverity());
+      }
+
+      /// <summary>A safety online command of the part that shows the device its batch arguments chose.</summary>
+      private class DeviceCommand : AbstractSafetyOnlineAutoConnectCommand
+      {
+         public DeviceCommand() : base(new[] { "safety", "test" }) { }
+         public Guid Device => SafetyOnlineDeviceGuid;
+      }
+
+      [Fact]
+      public void ACommandWithoutADeviceArgumentActsOnTheDeviceInFrontAndNotOnTheDeviceOfItsLastRun()
+      {
+         var command = new DeviceCommand();
+         Guid device = Guid.NewGuid();
+         command.ExecuteBatch(new[] { device.ToString() });
+         Assert.Equal(device, command.Device);
+
+         command.ExecuteBatch(new string[0]);
+         Assert.Equal(Guid.Empty, command.Device);
       }
    }
 }

@@ -187,8 +187,8 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
             {
                 throw new System.ArgumentNullException("arguments");
             }
-            // Zero or one argument is accepted; with zero arguments the device guid keeps its
-            // earlier value.
+            // Zero or one argument is accepted; with zero arguments the device guid is reset to
+            // Guid.Empty.
             if (arguments.Length > 1)
             {
                 throw new BatchTooManyArgumentsException(_batchCommand, arguments.Length, 0);
@@ -202,6 +202,10 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineCommands
                 // The Guid constructor throws FormatException when the argument is not a valid
                 // guid, and the stored guid is then not changed.
                 _safetyOnlineDeviceGuid = new Guid(arguments[0]);
+            }
+            else
+            {
+                _safetyOnlineDeviceGuid = Guid.Empty;
             }
         }
 
