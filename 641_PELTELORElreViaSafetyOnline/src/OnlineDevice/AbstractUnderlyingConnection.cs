@@ -124,12 +124,12 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineDevice
 	            if (!IsConnected)
 	            {
 	                // Connect is called through the AbstractSessionInterface type when the wrapped
-	                // device is one. Otherwise it is called through the interface.
+	                // device is one. Otherwise it is called through the interface, if a device is wrapped.
 	                if (_onldevInterfaceSafetySP is AbstractSessionInterface)
 	                {
 	                    ((AbstractSessionInterface) _onldevInterfaceSafetySP).Connect();
 	                }
-	                else
+	                else if (_onldevInterfaceSafetySP != null)
 	                {
 	                    _onldevInterfaceSafetySP.Connect();
 	                }
