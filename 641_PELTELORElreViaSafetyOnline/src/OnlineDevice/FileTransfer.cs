@@ -81,6 +81,10 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineDevice
             {
                 ActiveWait(haAsync);
             }
+            if (haAsync.Exception != null)
+            {
+                throw haAsync.Exception;
+            }
             haAsync.Dispose();
         }
 
@@ -191,7 +195,14 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineDevice
             {
                 Debug.WriteLine(e.Message + " " + e.StackTrace);
                 fspAsyncHandler.Exception = e;
-                fspAsyncHandler.SetCompletedSynchronously();
+                if (fspAsyncHandler.Continue && !fspAsyncHandler.IsCompleted)
+                {
+                    fspAsyncHandler.Complete();
+                }
+                else
+                {
+                    fspAsyncHandler.SetCompletedSynchronously();
+                }
             }
         }       
 
@@ -302,6 +313,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineDevice
                 else
                 {
                     // More data is pending, so the next read is chained from inside this callback.
+                    haAsync.Continue = true;
                     ExecuteUploadService(ref haAsync);
                 }
             }
@@ -658,6 +670,10 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineDevice
             {
                 ActiveWait(haAsync);
             }
+            if (haAsync.Exception != null)
+            {
+                throw haAsync.Exception;
+            }
 
             haAsync.Dispose();
         }
@@ -794,7 +810,14 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineDevice
             {
                 Debug.WriteLine(e.Message + " " + e.StackTrace);
                 fspAsyncHandler.Exception = e;
-                fspAsyncHandler.SetCompletedSynchronously();
+                if (fspAsyncHandler.Continue && !fspAsyncHandler.IsCompleted)
+                {
+                    fspAsyncHandler.Complete();
+                }
+                else
+                {
+                    fspAsyncHandler.SetCompletedSynchronously();
+                }
             }
         }
 
@@ -862,6 +885,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineDevice
                     else
                     {
                         // download next file chunk
+                        haAsync.Continue = true;
                         ExecuteDownloadService(ref haAsync);
                     }
                 }
