@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineDevice
 				// is dropped. This also keeps the division from hitting zero.
 				if (_nItemsTotal > 0)
 				{
-					_native.TaskProgress(stItem, 100 * (nItemsCompleted / _nItemsTotal));
+					_native.TaskProgress(stItem, (int)(100L * nItemsCompleted / _nItemsTotal));
 				}
 			}
 		}
