@@ -356,6 +356,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineDevice
 				// Authentication failures propagate so the caller can react. All other failures
 				// stay recorded on slsah.
 				if(ex is SrtsAuthenticationFailedException) throw;
+				slsah.CompleteAndCallCB();
 			}
 			if(!slsah.IsCompleted) slsah.ResetCompletedSynchronously();
 		}
@@ -426,6 +427,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.OnlineDevice
 			if (!asr.IsCompleted) ActiveWait(asr);
 			SafetyLoggerServiceAsyncHandler slsah = asr as SafetyLoggerServiceAsyncHandler;
 			if (slsah == null) throw new System.ArgumentException(string.Format("slsah"));
+			if (slsah.Exception != null) throw slsah.Exception;
 			List<LoggerEntry> log= new List<LoggerEntry>();
 			for(int i= 0; i < slsah.LogEntries.Count; i++)
 			{
