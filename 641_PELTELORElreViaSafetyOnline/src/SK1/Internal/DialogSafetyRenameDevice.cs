@@ -234,9 +234,11 @@ namespace PELTELOR.ElreVia.SafetyOnline.SK1.Internal
 			Justification = "Is only used in an object initializer which cannot be marked with the CAContract attribute.")]
 		private void IDTextChanged(object sender, EventArgs e)
 		{
-			// Each handler sets OK from its own field only, so whichever field was edited last
-			// decides the button state.
-			_okButton.Enabled = InternalHelper.CheckTextForValidCharacters(_tbInstanceId.Text);
+			// OK stays enabled only if the instance id and the new node name are both valid.
+			_okButton.Enabled = InternalHelper.CheckTextForValidCharacters(_tbInstanceId.Text)
+                && (_tbNewNodeName.Text != string.Empty)
+                && InternalHelper.CheckTextForValidCharacters(_tbNewNodeName.Text)
+                && (_tbNewNodeName.Text.Length < 80);
 		}
 
 		/// <summary>
@@ -258,10 +260,12 @@ namespace PELTELOR.ElreVia.SafetyOnline.SK1.Internal
 				// fxcop correction
 				InternalHelper.DoNothingButRespectCodingRules();
 
-				// ok button is enabled only if new node name is not empty, contains no forbidden chars and is not too long
+				// ok button is enabled only if new node name is not empty, contains no forbidden chars and is not too long,
+				// and the instance id is valid too
 				_okButton.Enabled = (_tbNewNodeName.Text != string.Empty)
                     && InternalHelper.CheckTextForValidCharacters(_tbNewNodeName.Text)
-                    && (_tbNewNodeName.Text.Length < 80);
+                    && (_tbNewNodeName.Text.Length < 80)
+                    && InternalHelper.CheckTextForValidCharacters(_tbInstanceId.Text);
 			}
 		}
 
