@@ -101,7 +101,6 @@ namespace _3S.ElreVia.SafetyOnline.OnlineCommands
                     }
                 }
             }
-            catch { }
             finally
             {
                 if ((device != null) && (lockObject != null))
