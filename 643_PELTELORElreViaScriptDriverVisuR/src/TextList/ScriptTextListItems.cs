@@ -50,8 +50,8 @@ namespace PELTELOR.ElreVia.ScriptDriverVisuRelated.TextList
         }
 
         /// <summary>
-        /// The bounds come from __len__, which skips empty rows. The read uses the raw storage
-        /// index, so the two can differ when empty rows come first.
+        /// The bounds come from __len__, which skips empty rows. The read skips empty rows as
+        /// well, so the index counts only the rows that scripts can see.
         /// </summary>
         public IScriptTextListRow this[int index]
         {
@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.ScriptDriverVisuRelated.TextList
             {
                 if (index < 0) { throw new ArgumentOutOfRangeException(nameof(index)); }
                 if (index >= this.__len__()) { throw new ArgumentOutOfRangeException(nameof(index)); }
-                var row = this.@base.GetReadable().GetTextListRowAt(index);
+                var row = Enumerable.Range(0, this.@base.GetReadable().Count).Select(i => this.@base.GetReadable().GetTextListRowAt(i)).Where(r => !Utilities.IsEmptyItem(r)).ElementAt(index);
                 if (row == null) { throw new KeyNotFoundException(); }
                 return this.Wrap(row);
             }
