@@ -32,35 +32,41 @@ namespace PELTELOR.ElreVia.ScriptDriverVisuRelated.TextList
         {
             bool result = false;
             var modifyable = _owner.GetModifyable();
-            if (modifyable.TextList != null)
+            try
             {
-                if (modifyable.TextList.Languages.Contains(language))
+                if (modifyable.TextList != null)
                 {
-                    int index = modifyable.TextList.Languages.IndexOf(language);
-                    int posStorage;
-                    if (modifyable.TextList.ContainsText(this.id, 0, out posStorage))
+                    if (modifyable.TextList.Languages.Contains(language))
                     {
-                        // Balancing runs before the indexed write, so the row has a slot for the
-                        // language index.
-                        _owner.BalanceTextListRow(_row);
-                        _row.LanguageTexts[index] = text;
-                        // The row is replaced by removing and reinserting at the same position,
-                        // which keeps the row order unchanged.
-                        modifyable.TextList.RemoveRow(posStorage);
-                        modifyable.TextList.InsertRow(_row, posStorage);
-                        modifyable.Commit();
-                        result = true;
+                        int index = modifyable.TextList.Languages.IndexOf(language);
+                        int posStorage;
+                        if (modifyable.TextList.ContainsText(this.id, 0, out posStorage))
+                        {
+                            // Balancing runs before the indexed write, so the row has a slot for the
+                            // language index.
+                            _owner.BalanceTextListRow(_row);
+                            _row.LanguageTexts[index] = text;
+                            // The row is replaced by removing and reinserting at the same position,
+                            // which keeps the row order unchanged.
+                            modifyable.TextList.RemoveRow(posStorage);
+                            modifyable.TextList.InsertRow(_row, posStorage);
+                            modifyable.Commit();
+                            result = true;
+                        }
                     }
                 }
+                // The failure path disposes the modifyable without committing, which releases it
+                // before the exception leaves.
+                if (!result)
+                {
+                    throw new ArgumentOutOfRangeException();
+                }
+                return result;
             }
-            // The failure path disposes the modifyable without committing, which releases it
-            // before the exception leaves.
-            if (!result)
+            finally
             {
                 modifyable.Dispose();
-                throw new ArgumentOutOfRangeException();
             }
-            return result;
         }
         /// <summary>
         /// Same rules as setlanguagetext: the row must still be found by id, otherwise nothing is
