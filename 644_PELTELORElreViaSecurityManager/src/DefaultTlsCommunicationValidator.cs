@@ -75,9 +75,12 @@ namespace PELTELOR.ElreVia.SecurityManager
         return false;
 
       var cert2 = certificate as X509Certificate2;
-      // The hard cast needs the provider to implement IX509CertificateProvider2. certStoreName is
+      // The store lookup is done only when the provider implements IX509CertificateProvider2. certStoreName is
       // only used later, in the chain-error path.
-      X509Certificate2 certFromControllerStore = ((IX509CertificateProvider2)SecurityManager.Singleton.X509CertificateProvider).GetCertForThumbprint(X509UseCase.TLsComminicationValidation, cert2.Thumbprint, out string certStoreName);
+      X509Certificate2 certFromControllerStore = null;
+      string certStoreName = null;
+      if (SecurityManager.Singleton.X509CertificateProvider is IX509CertificateProvider2 tlsCertProvider)
+        certFromControllerStore = tlsCertProvider.GetCertForThumbprint(X509UseCase.TLsComminicationValidation, cert2.Thumbprint, out certStoreName);
 
       if (sslPolicyErrors == SslPolicyErrors.None)
       {
