@@ -270,7 +270,7 @@ namespace PELTELOR.ElreVia.SecurityManager
             if (user != null)
             {
                 xml = "<UserProfile>" + NL;
-                xml += TAB + "<Name>" + user.Name + "</Name>" + NL;
+                xml += TAB + "<Name>" + System.Security.SecurityElement.Escape(user.Name) + "</Name>" + NL;
                 xml += TAB + "<CertDigitalSignature>" + user.SignatureThumbprint + "</CertDigitalSignature>" + NL;
                 xml += TAB + "<CertProjectEncryption>" + user.CryptoThumbprint + "</CertProjectEncryption>" + NL;
                 xml += TAB + "<CertCommunication>" + user.UserAuthenticationThumbprint + "</CertCommunication>" + NL;
