@@ -737,7 +737,7 @@ namespace PELTELOR.ElreVia.SecurityManager
 
 					// Decrypt using the Certificate private key.
 					envelCms.Decrypt(envelCms.RecipientInfos[0]);
-					signedCms.Decode(envelCms.Encode());
+					signedCms.Decode(envelCms.ContentInfo.Content);
 				}
 				catch
 				{
@@ -1669,7 +1669,7 @@ namespace PELTELOR.ElreVia.SecurityManager
 		public static void ActionCreateSignatureFile(string stPath, byte[] bytesToSign)
 		{
 			// don't sign if it is not enforced
-			if (!Singleton.X509CertificateProvider.IsUseCaseEnforced(X509UseCase.VerifyBytesSilent))
+			if (!Singleton.X509CertificateProvider.IsUseCaseEnforced(X509UseCase.SignProjectFile))
 				return;
 
 			// cert needed for sign
