@@ -144,7 +144,7 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
                         }
                         else
                         {
-                            x509Store = new X509Store(Enum.GetName(typeof(StoreName), i), scope);
+                            x509Store = new X509Store((StoreName)i, scope);
                             // OpenExistingOnly makes a missing store throw; the catch below logs
                             // it and the loop moves on to the next store.
                             x509Store.Open(OpenFlags.OpenExistingOnly);
