@@ -110,8 +110,8 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
 								if (appOb8 != null)
 								    {
 									// The X509 flag is checked first, so SimpleEncryption or
-									// EncryptedDownload below replaces its label. Its certificates
-									// are still collected and attached.
+									// EncryptedDownload below is only checked without it. Its certificates
+									// are collected and attached.
 									if (appOb8.EncryptedDownloadWithX509Certificates)
                                         {
                                         nodetype = EncryptionNodeType.X509Encryption;
@@ -136,7 +136,7 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
 									 // The direct cast expects every IApplicationObject8 to also
 									 // be an IApplicationObject5. An InvalidCastException here
 									 // ends up in the outer catch.
-									 if (((IApplicationObject5)metaOb.Object).SimpleEncryption)
+									 else if (((IApplicationObject5)metaOb.Object).SimpleEncryption)
 									 	nodetype = EncryptionNodeType.SimpleEncryption;
 									 else if (((IApplicationObject5)metaOb.Object).EncryptedDownload)
 									 	nodetype = EncryptionNodeType.WibuEncryption;
