@@ -69,9 +69,8 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
     bool IPasswordPolicyUIControl.IsValidPasswordAndUpdateControl(string password)
     {
       PasswordScore score;
-      var isValid = true;
-      // Validity comes from the score switch below, not from the return value of IsValid.
-      _validator.IsValid(password, out score);
+      // Validity comes from the return value of IsValid; an unrecognised score also makes it false.
+      var isValid = _validator.IsValid(password, out score);
 
       // The delays are in milliseconds: the hint shows after 0.8 s and stays for 10 s.
       var tooltip = new ToolTip()
@@ -83,7 +82,7 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
       };
       tooltip.SetToolTip(_tbPolicyState, _validator.PasswordPolicyHint);
 
-      // Every named score counts as valid, VeryWeak included. Only an unrecognised score clears
+      // Every named score is shown, VeryWeak included. An unrecognised score clears
       // the text and returns false.
       switch (score)
       {
