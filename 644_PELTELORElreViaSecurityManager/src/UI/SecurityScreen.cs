@@ -168,6 +168,11 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
             int? id = APEnvironment.Engine.Projects.PrimaryProject?.Handle;
             if (id != null)
             {
+                this._projectStructure = APEnvironment.ObjectMgr.GetProjectStructure((int)id) as IProjectStructure2;
+                if (this._projectStructure != null)
+                {
+                    this._projectStructure.TransactionCompleted += new EventHandler<PSChangedEventArgs>(this._projectStructure_TransactionCompleted);
+                }
                 APEnvironment.UserManagement.GetSession((int)id).LoggedOut += SecurityScreen_LoggedOut;
                 APEnvironment.UserManagement.GetSession((int)id).LoggedIn += SecurityScreen_LoggedIn;
             }
