@@ -345,7 +345,7 @@ namespace PELTELOR.ElreVia.SecurityManager.UI
 
         private bool AreErrorsInPasswords(out string msgCurrentPwPolViolations)
         {
-            ELREVIA.SecurityWin.IPasswordPolicyUIControl ctlPasswordStrength = _panPasswordStrength.Controls[0] as ELREVIA.SecurityWin.IPasswordPolicyUIControl;
+            ELREVIA.SecurityWin.IPasswordPolicyUIControl ctlPasswordStrength = _panPasswordStrength.Controls.Count > 0 ? _panPasswordStrength.Controls[0] as ELREVIA.SecurityWin.IPasswordPolicyUIControl : null;
             // A missing or foreign first child in the panel counts as an error, so OK cannot be
             // enabled without the strength control.
             bool errorsInPasswords = (null == ctlPasswordStrength) || !ctlPasswordStrength.IsValidPasswordAndUpdateControl(_passwordTextBox.Text);
