@@ -373,7 +373,6 @@ namespace Lanrovel.SmartMotor.Model
             document.Load(file.FullName);
 
             ParameterSet parameterSet = new ParameterSet(SmartMotorType.Unknown) { File = file };
-            parameterSet.ParameterSetName.Value = file.Name.Replace(file.Extension, string.Empty);
             foreach (Parameter parameter in parameterSet.Parameters)
             {
                 // The parameters are not given default values first; elements missing from the XML
@@ -381,6 +380,7 @@ namespace Lanrovel.SmartMotor.Model
                 LoadParameter(document.DocumentElement, parameter);
             }
 
+            parameterSet.ParameterSetName.Value = file.Name.Replace(file.Extension, string.Empty);
             parameterSet.IsSaved = true;
 
             return parameterSet;
@@ -448,9 +448,9 @@ namespace Lanrovel.SmartMotor.Model
         /// <param name="parameterSet">The parameter set.</param>
         public static void WriteDumpFile(string fileName, ParameterSet parameterSet)
         {
-            // OpenWrite does not truncate, so a shorter dump leaves the old trailing bytes in an
-            // existing file.
-            FileStream file = System.IO.File.OpenWrite(fileName);
+            // Create truncates an existing file, so no old trailing bytes remain after a shorter
+            // dump.
+            FileStream file = System.IO.File.Create(fileName);
             DataSetFormat3.WriteDumpFile(file, parameterSet);
             file.Close();
         }
