@@ -57,6 +57,8 @@ namespace PELTELOR.ElreVia.StaticAnalysisManager
             _lPosition = lPosition;
             _sPositionOffset = sPositionOffset;
             _bFound = false;
+            _nCurrentOffset = -1;
+            _nCurrentSize = -1;
             Offset = -1;
             Size = -1;
             stmt.AcceptVisitor(_stdTraverser);
