@@ -390,13 +390,15 @@ namespace PELTELOR.ElreVia.StaticAnalysisManager
 
         /// <summary>
         /// Forces the rules to be loaded first. If no participator supplied any rule, _htRules is
-        /// null and enumerating it throws.
+        /// null and no rule counts as active.
         /// </summary>
         private bool RulesActive
         {
             get
             {
                 this.InitialiseRules();
+                if (_htRules == null)
+                    return false;
 
                 foreach (IStaticAnalysisRule rule in _htRules.Values)
                 {
