@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.StaticAnalysisManager
             return false;
         }
         /// <summary>
-        /// Only the first rule entry in the text decides the result: "{-5 +7}" gives true for rule
+        /// The last entry for the rule in the text decides the result: "{-5 +7}" gives true for rule
         /// 5 and false for rule 7.
         /// </summary>
         private bool IsRuleDisabled(string stPragmaText, uint uiRuleId)
@@ -65,6 +65,7 @@ namespace PELTELOR.ElreVia.StaticAnalysisManager
 
             _scanner.Initialize(stPragmaText);
             
+            bool bDisabled = false;
             IToken refToken;
             _scanner.GetNext(out refToken);
             while (refToken.Type != TokenType.Eof)
@@ -86,19 +87,20 @@ namespace PELTELOR.ElreVia.StaticAnalysisManager
 
                     if (op == Operator.Minus && uiCurrentRuleId == uiRuleId)
                     {
-                        return true;
+                        bDisabled = true;
                     }
-                    else 
+                    else if (op == Operator.Plus && uiCurrentRuleId == uiRuleId)
                     {
-                        return false;
+                        bDisabled = false;
                     }
+                    _scanner.GetNext(out refToken);
                 }
                 else
                 {
                     _scanner.GetNext(out refToken);
                 }
             }  
-            return false;
+            return bDisabled;
         }
 
         //------------------------------------------------------------------------
