@@ -164,7 +164,7 @@ namespace _3S.ElreVia.StaticAnalysisManager
 				iColumnIndex < this._model.ColumnCount; iColumnIndex++)
 			{
 				iCurrentWidth += this._alColumnWidths[iColumnIndex];
-				if (iCurrentWidth > pageRect.Width)
+				if (iCurrentWidth > pageRect.Width && iColumnIndex > iFirstColumn)
 				{
 					// Calculate the column which will be printed last on the page
 					// and the column which has to be printed next on the new page.
