@@ -10,6 +10,8 @@ using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.StaticAnalysisManager;
+using PELTELOR.ElreVia.StaticAnalysisTreeModel;
+using _3S.ElreVia.StaticAnalysisManager;
 using Xunit;
 
 namespace StaticAnalysis.Tests
@@ -168,6 +170,21 @@ namespace StaticAnalysis.Tests
 
          Assert.DoesNotContain(texts, t => t.Contains("nIdle"));
          Assert.Equal(0, s_sam.ErrorCount);
+      }
+
+      [Fact]
+      public void AGroupCountsAsChangedWhenOnlyTheStatesOfItsRulesChanged()
+      {
+         IStaticAnalysisRule Rule(uint uiId, uint uiParentId, bool bActive) =>
+            Mock.Of<IStaticAnalysisRule>(r => r.Id == uiId && r.ParentId == uiParentId && r.Active == bActive);
+         var group = new RuleNode(null, Rule(1, 0, false), null);
+         group.Refill(null, new List<IStaticAnalysisRule> { Rule(2, 1, true), Rule(3, 1, false) });
+
+         // the user swaps the two rules: the group keeps its state
+         group.ChildList[0].State = ThreeCheckedStates.Unchecked;
+         group.ChildList[1].State = ThreeCheckedStates.CheckedRed;
+
+         Assert.True(group.Changed());
       }
    }
 }

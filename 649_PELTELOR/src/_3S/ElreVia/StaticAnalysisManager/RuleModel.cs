@@ -363,10 +363,9 @@ namespace _3S.ElreVia.StaticAnalysisManager
         {
             if (_alChildNodes.Count <= 0)
             {
-                // The text report reads the rule's Active flag but the node's state for the
-                // warning, so it reflects the edited state only after Save has copied the state
-                // back into the rule.
-                if(_rule.Active)
+                // The text report reads both the active and the warning flag from the node's
+                // state, so it reflects the edited state even before Save.
+                if (_state == ThreeCheckedStates.CheckedRed || _state == ThreeCheckedStates.CheckedYellow)
                 {
                     string stRuleState = Strings.ReportAsError;
                     if (_state == ThreeCheckedStates.CheckedYellow)
@@ -395,7 +394,7 @@ namespace _3S.ElreVia.StaticAnalysisManager
         /// <param name="xmlWriter"></param>
         public void WriteXml(XmlTextWriter xmlWriter)
         {
-            // Unlike Print, the XML report takes both flags from the current node state, so a
+            // Like Print, the XML report takes both flags from the current node state, so a
             // grayed or unchecked node is written as not activated and not a warning.
             bool bRuleActive = false;
             bool bRuleWarning = false;
@@ -458,11 +457,19 @@ namespace _3S.ElreVia.StaticAnalysisManager
         /// <returns></returns>
         public bool Changed()
         {
-            // Only the node's own state is compared, so a group can report unchanged while some of
-            // its leaves have changed.
+            // The node's own state is compared first, then every child is asked in turn, so a
+            // changed leaf is reported even when its group's state is the same.
             if (_state != _originalState)
             {
                 return true;
+            }
+
+            foreach (RuleNode node in _alChildNodes)
+            {
+                if (node.Changed())
+                {
+                    return true;
+                }
             }
 
             return false;
@@ -541,8 +548,8 @@ namespace _3S.ElreVia.StaticAnalysisManager
         /// <returns></returns>
         public bool StateChanged()
         {
-            // Only the top nodes below the sentinel are checked, and Changed does not look at
-            // descendants, so edits made only to leaves below them are not detected here.
+            // Only the top nodes below the sentinel are checked here, and Changed also looks at
+            // their descendants, so edits made only to leaves below them are detected too.
             for (int i = 0; i < Sentinel.ChildCount; i++)
             {
                 if ((Sentinel.GetChild(i) as RuleNode).Changed())
