@@ -59,9 +59,7 @@ namespace PELTELOR.ElreVia.ScriptDriverVisuRelated.TextList
             {
                 if (index < 0) { throw new ArgumentOutOfRangeException(nameof(index)); }
                 if (index >= this.__len__()) { throw new ArgumentOutOfRangeException(nameof(index)); }
-                var row = Enumerable.Range(0, this.@base.GetReadable().Count).Select(i => this.@base.GetReadable().GetTextListRowAt(i)).Where(r => !Utilities.IsEmptyItem(r)).ElementAt(index);
-                if (row == null) { throw new KeyNotFoundException(); }
-                return this.Wrap(row);
+                return this.ElementAt(index);
             }
         }
 

@@ -234,8 +234,15 @@ namespace PELTELOR.ElreVia.SafetyOnline.SK1.Internal
 			Justification = "Is only used in an object initializer which cannot be marked with the CAContract attribute.")]
 		private void IDTextChanged(object sender, EventArgs e)
 		{
-			// OK stays enabled only if the instance id and the new node name are both valid.
-			_okButton.Enabled = InternalHelper.CheckTextForValidCharacters(_tbInstanceId.Text)
+			_okButton.Enabled = AreInstanceIdAndNodeNameValid();
+		}
+
+		/// <summary>
+		/// OK stays enabled only if the instance id and the new node name are both valid.
+		/// </summary>
+		private bool AreInstanceIdAndNodeNameValid()
+		{
+			return InternalHelper.CheckTextForValidCharacters(_tbInstanceId.Text)
                 && (_tbNewNodeName.Text != string.Empty)
                 && InternalHelper.CheckTextForValidCharacters(_tbNewNodeName.Text)
                 && (_tbNewNodeName.Text.Length < 80);
@@ -262,10 +269,7 @@ namespace PELTELOR.ElreVia.SafetyOnline.SK1.Internal
 
 				// ok button is enabled only if new node name is not empty, contains no forbidden chars and is not too long,
 				// and the instance id is valid too
-				_okButton.Enabled = (_tbNewNodeName.Text != string.Empty)
-                    && InternalHelper.CheckTextForValidCharacters(_tbNewNodeName.Text)
-                    && (_tbNewNodeName.Text.Length < 80)
-                    && InternalHelper.CheckTextForValidCharacters(_tbInstanceId.Text);
+				_okButton.Enabled = AreInstanceIdAndNodeNameValid();
 			}
 		}
 
