@@ -19,11 +19,7 @@ namespace SafetyNwl.Tests
       private static readonly Guid NWLEditorTypeGuid = new Guid("{B0304E91-5611-4b45-B847-B92AF7911903}");
       private static readonly Guid SafetyNWLImplementationObjectTypeGuid = new Guid("{CF2CFCE8-D0F1-4ec1-8159-87ED6EC03282}");
       private static readonly Guid NetworkTypeGuid = new Guid("{1049FE60-A863-49e9-BDB7-E395AF8B21EB}");
-      private static readonly Guid BoxTreeDemuxTypeGuid = new Guid("{BD8AF6F7-724B-40E6-8BDC-A80D572814C7}");
       private static readonly Guid BoxTreeOperandTypeGuid = new Guid("{C40C8C53-D061-4611-B830-313A150F6368}");
-      private static readonly Guid BoxTreeBoxTypeGuid = new Guid("{F0E5C6F3-BAA1-4953-9A4E-8EE17C5447F0}");
-      private static readonly Guid BoxTreeAssignTypeGuid = new Guid("{7EBC3E49-33CB-44ce-AC61-2A4680CEABDA}");
-      private static readonly Guid OperandTypeGuid = new Guid("{834C5BC2-815C-439b-9342-FBD54D781713}");
 
       private const long NetworkId = 100;
 
@@ -80,7 +76,7 @@ namespace SafetyNwl.Tests
          INetwork network = ((ISafetyNWLImplementationObject)editor.GetImplementationObject(false)).GetNetwork(0);
          foreach (int nVarId in new[] { 7, 8 })
          {
-            var sink = Create<IBoxTreeDemux>(BoxTreeDemuxTypeGuid);
+            var sink = APEnvironment.CreateBoxTreeDemux();
             sink.VarId = nVarId;
             network.AppendTree(sink);
          }
@@ -138,8 +134,8 @@ namespace SafetyNwl.Tests
 
       private static IBoxTreeAssign Assign(string stOutput, IBoxTree rValue)
       {
-         var assign = Create<IBoxTreeAssign>(BoxTreeAssignTypeGuid);
-         var output = Create<IOperand>(OperandTypeGuid);
+         var assign = APEnvironment.CreateBoxTreeAssign();
+         var output = APEnvironment.CreateOperand();
          output.OperandExpr = stOutput;
          assign.Outputs.AppendOutputItem(output);
          assign.RValue = rValue;
@@ -153,9 +149,9 @@ namespace SafetyNwl.Tests
       {
          NWLEditor editor = EditorOfAPOU("bA");
          var implObj = (ISafetyNWLImplementationObject)editor.GetImplementationObject(false);
-         var box = Create<IBoxTreeBox>(BoxTreeBoxTypeGuid);
-         var first = Create<IBoxTreeOperand>(BoxTreeOperandTypeGuid);
-         var value = Create<IBoxTreeOperand>(BoxTreeOperandTypeGuid);
+         var box = APEnvironment.CreateBoxTreeBox();
+         var first = APEnvironment.CreateBoxTreeOperand();
+         var value = APEnvironment.CreateBoxTreeOperand();
          first.Operand.OperandExpr = "bA";
          value.Operand.OperandExpr = "bB";
          IBoxTreeAssign nested = Assign("x", value);

@@ -53,7 +53,7 @@ namespace SafetyNwl.Tests
          var network = new Mock<INetwork>();
          network.Setup(n => n.NetworkItemCount).Returns(trees.Length);
          network.Setup(n => n.GetTree(It.IsAny<int>())).Returns((int i) => trees[i]);
-         network.As<ICloneable>().Setup(c => c.Clone()).Returns(() => ComponentManager.Singleton.CreateInstance(new Guid("{1049FE60-A863-49e9-BDB7-E395AF8B21EB}")));
+         network.As<ICloneable>().Setup(c => c.Clone()).Returns(() => APEnvironment.CreateNetwork());
 
          INetwork sorted = new SubnetworkSorter(network.Object).GetSortedNetwork();
 
