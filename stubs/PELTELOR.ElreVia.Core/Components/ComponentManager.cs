@@ -22,7 +22,8 @@ namespace PELTELOR.ElreVia.Core.Components
       // Every class with a system interface, also those another class serves before under the same name.
       private readonly List<Type> _allSystemTypes = new List<Type>();
       private readonly Dictionary<Type, object> _systemInstances = new Dictionary<Type, object>();
-      private bool _bPlugInsFolderLoaded;
+      // The plug-ins folder loaded last; a root folder set after that (a test's) has its folder loaded as well.
+      private string _stLoadedPlugInsFolder;
 
       /// <summary>
       /// The last component manager created; one is created on first use where none is.
@@ -127,11 +128,11 @@ namespace PELTELOR.ElreVia.Core.Components
       }
 
       /// <summary>
-      /// Loads the assemblies of the plug-ins folder once, so that plug-ins not yet loaded are found.
+      /// Loads the assemblies of the plug-ins folder once for each folder, so that plug-ins not yet loaded are found.
       /// </summary>
       private void LoadPlugInsFolder()
       {
-         _bPlugInsFolderLoaded = true;
+         _stLoadedPlugInsFolder = PlugInsFolder;
          HashSet<string> loaded = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name), StringComparer.OrdinalIgnoreCase);
          foreach (string stFile in Directory.Exists(PlugInsFolder) ? Directory.GetFiles(PlugInsFolder, "*.dll") : new string[0])
          {
@@ -152,11 +153,16 @@ namespace PELTELOR.ElreVia.Core.Components
          }
       }
 
+      private bool PlugInsFolderLoaded
+      {
+         get { return _stLoadedPlugInsFolder == PlugInsFolder; }
+      }
+
       private Type FindType(Guid typeGuid)
       {
          Type type;
          Scan();
-         if (!_typesByGuid.TryGetValue(typeGuid, out type) && !_bPlugInsFolderLoaded)
+         if (!_typesByGuid.TryGetValue(typeGuid, out type) && !PlugInsFolderLoaded)
          {
             LoadPlugInsFolder();
             Scan();
@@ -192,7 +198,7 @@ namespace PELTELOR.ElreVia.Core.Components
             }
             // A newer interface version is served by a class that implements it, where the class serving the name does not.
             type = _systemTypes.Values.Concat(_allSystemTypes).FirstOrDefault(t => interfaceType.IsAssignableFrom(t));
-            if (type != null || _bPlugInsFolderLoaded)
+            if (type != null || PlugInsFolderLoaded)
             {
                return type;
             }
@@ -356,7 +362,7 @@ namespace PELTELOR.ElreVia.Core.Components
          List<object> created = new List<object>();
          lock (_lock)
          {
-            if (!_bPlugInsFolderLoaded)
+            if (!PlugInsFolderLoaded)
             {
                LoadPlugInsFolder();
             }
