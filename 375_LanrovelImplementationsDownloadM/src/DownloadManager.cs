@@ -147,7 +147,8 @@ namespace Lanrovel.Implementations.DownloadManagement
 		}
 
 		/// <summary>
-		/// Gets the watcher of the downloaded tool hint file; a change reads the tool state again.
+		/// Gets the watcher of the local tool hint file, the one of the installation folder that the
+		/// tools hint manager pauses it around writing; a change reads the tool state again.
 		/// </summary>
 		public FileSystemWatcher ToolHintsFileWatcher
 		{
@@ -155,7 +156,7 @@ namespace Lanrovel.Implementations.DownloadManagement
 			{
 				if (this.toolHintsFileWatcher == null)
 				{
-					this.toolHintsFileWatcher = new FileSystemWatcher(this.TempFolder.FullName, ToolHintFileName);
+					this.toolHintsFileWatcher = new FileSystemWatcher(SystemManager.GetService<IModuleRepository>().GlobalInstallationFolder.FullName, ToolHintFileName);
 					this.toolHintsFileWatcher.Changed += (sender, e) => this.UpdateToolState();
 				}
 				return this.toolHintsFileWatcher;

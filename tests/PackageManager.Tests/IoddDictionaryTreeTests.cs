@@ -55,48 +55,51 @@ namespace PackageManager.Tests
         [Fact]
         public void TreeShowsRepositoryByVendorAndFamilyAndChecksUpwards()
         {
-            var root = Directory.CreateDirectory(Path.Combine(PackageEnvironment.Root.FullName, "iodd"));
-            var repositoryDirectory = root.CreateSubdirectory("Repository");
-            var repository = new IoddRepository(repositoryDirectory);
-            Install(repository, root.FullName, "888", "Test Vendor", "4712", "Sensor B", "Sensors");
-            Install(repository, root.FullName, "888", "Test Vendor", "4711", "Sensor A", "Sensors");
-            Install(repository, root.FullName, "777", "Alpha Vendor", "1", "Valve", "Valves");
-            repository.UpdateDictionaryFile();
-
-            using (var tree = new IoddTree())
+            WindowThread.Run(() =>
             {
-                int changes = 0;
-                tree.SelectedIoddsChanged += (sender, e) => changes++;
-                tree.SetIodds(new IoddRepository(repositoryDirectory).LeafletList);
+                var root = Directory.CreateDirectory(Path.Combine(PackageEnvironment.Root.FullName, "iodd"));
+                var repositoryDirectory = root.CreateSubdirectory("Repository");
+                var repository = new IoddRepository(repositoryDirectory);
+                Install(repository, root.FullName, "888", "Test Vendor", "4712", "Sensor B", "Sensors");
+                Install(repository, root.FullName, "888", "Test Vendor", "4711", "Sensor A", "Sensors");
+                Install(repository, root.FullName, "777", "Alpha Vendor", "1", "Valve", "Valves");
+                repository.UpdateDictionaryFile();
 
-                var rootNode = Assert.Single(tree.Nodes.Cast<TreeNode>());
-                Assert.Equal("IO-Link Device Description File", rootNode.Text);
-                Assert.Equal(new[] { "Alpha Vendor", "Test Vendor" }, rootNode.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                var sensors = Assert.Single(rootNode.Nodes[1].Nodes.Cast<TreeNode>());
-                Assert.Equal("Sensors", sensors.Text);
-                Assert.Equal(new[] { "Sensor A (V1.0.2)", "Sensor B (V1.0.2)" }, sensors.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                Assert.True(TreeViewIoddDictionary.IsIoddNode(sensors.Nodes[0]));
-                Assert.False(TreeViewIoddDictionary.IsIoddNode(sensors));
-                Assert.Empty(tree.SelectedIodds);
+                using (var tree = new IoddTree())
+                {
+                    int changes = 0;
+                    tree.SelectedIoddsChanged += (sender, e) => changes++;
+                    tree.SetIodds(new IoddRepository(repositoryDirectory).LeafletList);
 
-                // One sensor checked: its family, vendor and the root show the intermediate state.
-                tree.Toggle(sensors.Nodes[0]);
-                Assert.Equal(4711u, Assert.Single(tree.SelectedIodds).DeviceId);
-                Assert.Equal(new[] { 2, 1, 1, 1 }, new[] { sensors.Nodes[0], sensors, rootNode.Nodes[1], rootNode }.Select(n => n.StateImageIndex));
+                    var rootNode = Assert.Single(tree.Nodes.Cast<TreeNode>());
+                    Assert.Equal("IO-Link Device Description File", rootNode.Text);
+                    Assert.Equal(new[] { "Alpha Vendor", "Test Vendor" }, rootNode.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    var sensors = Assert.Single(rootNode.Nodes[1].Nodes.Cast<TreeNode>());
+                    Assert.Equal("Sensors", sensors.Text);
+                    Assert.Equal(new[] { "Sensor A (V1.0.2)", "Sensor B (V1.0.2)" }, sensors.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.True(TreeViewIoddDictionary.IsIoddNode(sensors.Nodes[0]));
+                    Assert.False(TreeViewIoddDictionary.IsIoddNode(sensors));
+                    Assert.Empty(tree.SelectedIodds);
 
-                // Checking the family checks both sensors; the vendor is checked, the root still mixed.
-                tree.Toggle(sensors);
-                Assert.Equal(new uint[] { 4711, 4712 }, tree.SelectedIodds.Select(l => l.DeviceId));
-                Assert.Equal(new[] { 2, 2, 1 }, new[] { sensors, rootNode.Nodes[1], rootNode }.Select(n => n.StateImageIndex));
-                Assert.Equal(2, changes);
+                    // One sensor checked: its family, vendor and the root show the intermediate state.
+                    tree.Toggle(sensors.Nodes[0]);
+                    Assert.Equal(4711u, Assert.Single(tree.SelectedIodds).DeviceId);
+                    Assert.Equal(new[] { 2, 1, 1, 1 }, new[] { sensors.Nodes[0], sensors, rootNode.Nodes[1], rootNode }.Select(n => n.StateImageIndex));
 
-                // Unchecking the family clears both sensors and the states above; a null list leaves only the root.
-                tree.Toggle(sensors);
-                Assert.Empty(tree.SelectedIodds);
-                Assert.Equal(0, rootNode.StateImageIndex);
-                tree.SetIodds(null);
-                Assert.Empty(Assert.Single(tree.Nodes.Cast<TreeNode>()).Nodes);
-            }
+                    // Checking the family checks both sensors; the vendor is checked, the root still mixed.
+                    tree.Toggle(sensors);
+                    Assert.Equal(new uint[] { 4711, 4712 }, tree.SelectedIodds.Select(l => l.DeviceId));
+                    Assert.Equal(new[] { 2, 2, 1 }, new[] { sensors, rootNode.Nodes[1], rootNode }.Select(n => n.StateImageIndex));
+                    Assert.Equal(2, changes);
+
+                    // Unchecking the family clears both sensors and the states above; a null list leaves only the root.
+                    tree.Toggle(sensors);
+                    Assert.Empty(tree.SelectedIodds);
+                    Assert.Equal(0, rootNode.StateImageIndex);
+                    tree.SetIodds(null);
+                    Assert.Empty(Assert.Single(tree.Nodes.Cast<TreeNode>()).Nodes);
+                }
+            });
         }
     }
 }

@@ -18,27 +18,30 @@ namespace PackageManager.Tests
         [Fact]
         public void TheMainWindowExportsAndDeletesTheSelectedPackage()
         {
-            PackageEnvironment.Start();
-            var repository = SystemManager.GetService<IModuleRepository>();
-            var packageFile = PackageEnvironment.CreatePackageFile("main-form", "Documentation", "main.txt", "main text");
-            Assert.Null(repository.InstallPackage(packageFile, packageFile.FullName));
-            using (var form = new MainForm())
+            WindowThread.Run(() =>
             {
-                form.Show();
-                var item = form.Packages.Items.Cast<ListViewItem>().Single(i => ((PackageManifest)i.Tag).GetModule("main.txt") != null);
-                var manifest = (PackageManifest)item.Tag;
-                item.Selected = true;
+                PackageEnvironment.Start();
+                var repository = SystemManager.GetService<IModuleRepository>();
+                var packageFile = PackageEnvironment.CreatePackageFile("main-form", "Documentation", "main.txt", "main text");
+                Assert.Null(repository.InstallPackage(packageFile, packageFile.FullName));
+                using (var form = new MainForm())
+                {
+                    form.Show();
+                    var item = form.Packages.Items.Cast<ListViewItem>().Single(i => ((PackageManifest)i.Tag).GetModule("main.txt") != null);
+                    var manifest = (PackageManifest)item.Tag;
+                    item.Selected = true;
 
-                var exportFolder = new DirectoryInfo(Path.Combine(PackageEnvironment.Root.FullName, "main-form-export"));
-                form.ExportPackages(exportFolder);
-                Assert.Single(exportFolder.GetFiles("*.lpk"));
+                    var exportFolder = new DirectoryInfo(Path.Combine(PackageEnvironment.Root.FullName, "main-form-export"));
+                    form.ExportPackages(exportFolder);
+                    Assert.Single(exportFolder.GetFiles("*.lpk"));
 
-                // The list is read again after each command, so the package is selected anew.
-                form.Packages.Items.Cast<ListViewItem>().Single(i => manifest.Equals(i.Tag)).Selected = true;
-                form.DeletePackages();
-                Assert.False(repository.InstalledPackagesDictionary.Contains(manifest));
-                Assert.DoesNotContain(form.Packages.Items.Cast<ListViewItem>(), i => ((PackageManifest)i.Tag).GetModule("main.txt") != null);
-            }
+                    // The list is read again after each command, so the package is selected anew.
+                    form.Packages.Items.Cast<ListViewItem>().Single(i => manifest.Equals(i.Tag)).Selected = true;
+                    form.DeletePackages();
+                    Assert.False(repository.InstalledPackagesDictionary.Contains(manifest));
+                    Assert.DoesNotContain(form.Packages.Items.Cast<ListViewItem>(), i => ((PackageManifest)i.Tag).GetModule("main.txt") != null);
+                }
+            });
         }
     }
 }

@@ -216,7 +216,7 @@ namespace Lanrovel.PackageManager
                             // install, so the user cannot deselect them. A package whose manifest
                             // content is "EngineeringToolsEnvironment" is both internal and shown,
                             // so it is installed through the tree and through the internal list.
-                            if (this.packageManager.IsInternalPackage(packageManifest))
+                            if (this.PackageManager.IsInternalPackage(packageManifest))
                             {
                                 this.internalPackages.Add(importFileSupplement.Package, importFileSupplement);
                                 if (packageManifest.Content.Equals("EngineeringToolsEnvironment")) //is XBP package
