@@ -312,6 +312,19 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin
         }
 
         /// <summary>
+        /// The limits of the integer range editor: a non-integer lower limit is rounded down and a
+        /// non-integer upper limit is rounded up; limits beyond the Int64 range (REAL) are held at
+        /// its ends.
+        /// </summary>
+        public static void GetRangeEditorLimits(string min, string max, out long nMin, out long nMax)
+        {
+            double dMin = Math.Floor(Convert.ToDouble(min));
+            double dMax = Math.Ceiling(Convert.ToDouble(max));
+            nMin = dMin <= long.MinValue ? long.MinValue : (long)dMin;
+            nMax = dMax >= long.MaxValue ? long.MaxValue : (long)dMax;
+        }
+
+        /// <summary>
         /// Liefert alle gesteckten und nicht deaktivierten Slices.
         /// </summary>
         /// <param name="iOContainer">IOContainer, in dem sich die Slices befinden.</param>

@@ -60,13 +60,10 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider {
                     if (this.parameterHost.GetParameterRangeTypeValues(parameterID, out baseType, out min, out max)) {
                         RangedValueCell = true;
                         cell.Renderer = new NumericRangeTableCellRenderer("0", HorizontalAlignment.Left);
-                        // A non-integer lower limit is rounded down and a non-integer upper limit
-                        // is rounded up; limits beyond the Int64 range (REAL) are held at its ends.
-                        Double minValue = Math.Floor(Convert.ToDouble(min));
-                        Double maxValue = Math.Ceiling(Convert.ToDouble(max));
+                        Int64 minValue, maxValue;
+                        Common.GetRangeEditorLimits(min, max, out minValue, out maxValue);
                         cell.Editor = new GridTreeViewSample.NumericRangeTableCellEditor(baseType,
-                                                                                                minValue <= Int64.MinValue ? Int64.MinValue : (Int64)minValue,
-                                                                                                maxValue >= Int64.MaxValue ? Int64.MaxValue : (Int64)maxValue, 1, 0, false, "0");
+                                                                                                minValue, maxValue, 1, 0, false, "0");
 
                     }
                 }

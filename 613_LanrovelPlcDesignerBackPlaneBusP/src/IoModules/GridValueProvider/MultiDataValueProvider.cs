@@ -80,11 +80,9 @@ namespace Lanrovel.PlcDesigner.BackPlaneBus.Plugin.IoModules.GridValueProvider
                     {
                         RangedValueCell = true;
                         cell.Renderer = new NumericRangeTableCellRenderer("0", HorizontalAlignment.Left);
-                        // A non-integer lower limit is rounded down and a non-integer upper limit
-                        // is rounded up; limits beyond the Int64 range (REAL) are held at its ends.
-                        double minValue = Math.Floor(Convert.ToDouble(minVal));
-                        double maxValue = Math.Ceiling(Convert.ToDouble(maxVal));
-                        cell.Editor = new NumericRangeTableCellEditor(baseType, minValue <= long.MinValue ? long.MinValue : (long)minValue, maxValue >= long.MaxValue ? long.MaxValue : (long)maxValue, 1, 0, false, "0");
+                        long minValue, maxValue;
+                        Common.GetRangeEditorLimits(minVal, maxVal, out minValue, out maxValue);
+                        cell.Editor = new NumericRangeTableCellEditor(baseType, minValue, maxValue, 1, 0, false, "0");
                     }
                 }
                 // The description parameter id is kept in the Tag so that ValidateTextboxValue can
