@@ -38,9 +38,37 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.Commands
 
         private void btDownload_Click(object sender, EventArgs e)
         {
-            // Parse throws on empty, non-numeric or out-of-range text; the error is shown and
-            // nothing is transferred.
             uint slaveAddress, password, timeout, maxFileSize;
+            if (!ReadTransferSettings(out slaveAddress, out password, out timeout, out maxFileSize))
+            {
+                return;
+            }
+            string hostFile = tbHostFilePath.Text;
+            string slaveFile = tbSlaveFile.Text;
+
+            m_cmd.Download(slaveAddress, slaveFile, hostFile, password, timeout, maxFileSize);
+        }
+
+        private void btUpload_Click(object sender, EventArgs e)
+        {
+            uint slaveAddress, password, timeout, maxFileSize;
+            if (!ReadTransferSettings(out slaveAddress, out password, out timeout, out maxFileSize))
+            {
+                return;
+            }
+            string hostFile = tbHostFilePath.Text;
+            string slaveFile = tbSlaveFile.Text;
+
+            m_cmd.Upload(slaveAddress, slaveFile, hostFile, password, timeout, maxFileSize);
+        }
+
+        /// <summary>
+        /// Parse throws on empty, non-numeric or out-of-range text; the error is shown and false is
+        /// returned, so nothing is transferred.
+        /// </summary>
+        private bool ReadTransferSettings(out uint slaveAddress, out uint password, out uint timeout, out uint maxFileSize)
+        {
+            slaveAddress = password = timeout = maxFileSize = 0;
             try
             {
                 slaveAddress = UInt32.Parse(tbSlaveAddr.Text);
@@ -52,32 +80,11 @@ namespace Lanrovel.PlcDesigner.EtherCAT.Plugin.Commands
                 timeout = UInt32.Parse(tbTimeout.Text);
                 // Umrechnen der Eingabe in KB           
                 maxFileSize = UInt32.Parse(tbMaxFileSize.Text) * 1000;
+                return true;
             }
-            catch (FormatException ex) { MessageBox.Show(ex.Message); return; }
-            catch (OverflowException ex) { MessageBox.Show(ex.Message); return; }
-            string hostFile = tbHostFilePath.Text;
-            string slaveFile = tbSlaveFile.Text;
-
-            m_cmd.Download(slaveAddress, slaveFile, hostFile, password, timeout, maxFileSize);
-        }
-
-        private void btUpload_Click(object sender, EventArgs e)
-        {
-            uint slaveAddress, password, timeout, maxFileSize;
-            try
-            {
-                slaveAddress = UInt32.Parse(tbSlaveAddr.Text);
-                password = UInt32.Parse(tbPassword.Text, NumberStyles.HexNumber);
-                timeout = UInt32.Parse(tbTimeout.Text);
-                // Umrechnen der Eingabe in KB
-                maxFileSize = UInt32.Parse(tbMaxFileSize.Text) * 1000;
-            }
-            catch (FormatException ex) { MessageBox.Show(ex.Message); return; }
-            catch (OverflowException ex) { MessageBox.Show(ex.Message); return; }
-            string hostFile = tbHostFilePath.Text;
-            string slaveFile = tbSlaveFile.Text;
-
-            m_cmd.Upload(slaveAddress, slaveFile, hostFile, password, timeout, maxFileSize);
+            catch (FormatException ex) { MessageBox.Show(ex.Message); }
+            catch (OverflowException ex) { MessageBox.Show(ex.Message); }
+            return false;
         }
 
         public void Message(string msg)
