@@ -648,7 +648,7 @@ namespace _3S.ElreVia.StaticAnalysisManager
 				// Reserve some space for the vertical scroll bar if columns are not too narrow
 				int nProportionalColumnWidth = (this._treeTableView.Width - 25) / this._treeTableView.Columns.Count;
 				int nColumn0Width = nProportionalColumnWidth;
-				if (nColumn0Width < 200)
+				if (nColumn0Width < 200 && this._treeTableView.Columns.Count > 1)
 				{
 					nProportionalColumnWidth = (this._treeTableView.Width - 25 - 200) / (this._treeTableView.Columns.Count - 1);
 					nColumn0Width = 200;
@@ -911,7 +911,7 @@ namespace _3S.ElreVia.StaticAnalysisManager
 					// 0x02A1 = WM_MOUSEHOVER
 					case 0x02A1:
 						Point pnt = this._listView.PointToClient(Control.MousePosition);
-						int y = this._rectHeader.bottom + 10;
+						int y = this._rectHeader.bottom - this._rectHeader.top + 10;
 						int iColumn = this.GetColumnAt(pnt.X, y);
 						// Outside any column the tooltip is hidden, and base WndProc is skipped
 						// for this message.
