@@ -103,6 +103,7 @@ namespace Lanrovel.StrategyLibrary.Device8400.Logbook
             uint line = 0;
             bool dupicatedItemFound = false;
             LogbookDevice8400 logbookDevice = new LogbookDevice8400();
+            this.abortPending = false;
             // Exactly three trace item pairs get columns. Values still emits one pair per trace
             // item, so a different count shifts the cells out of line with the headers.
             logbookDevice.AddLogbookColumns(new LogbookColumn(TraceItemSourceHeader(0), TraceItemSourceHeader(0)));

@@ -129,6 +129,7 @@ namespace Lanrovel.StrategyLibrary.Device8400.LogbookBaseLine
             bool rewriteCount = false;
             // A new logbook on every call; items from earlier reads are not kept.
             LogbookDevice8400BaseLine wLogbookDevice8400 = new LogbookDevice8400BaseLine();
+            this.abortPending = false;
 
             subscriber.OnStateChanged(LogbookReaderState.Initializing, null, null);
             this.SetState(LogbookReaderState.Reading, subscriber);
@@ -138,7 +139,6 @@ namespace Lanrovel.StrategyLibrary.Device8400.LogbookBaseLine
             // SetState with a terminal state ends the loop. The explicit breaks leave at once.
             while (this.currentState == LogbookReaderState.Reading)
             {
-                // The abort flag is never reset, so every later Read call stops right away.
                 if (abortPending)
                 {
                     this.SetState(LogbookReaderState.Aborted, subscriber);
