@@ -418,12 +418,16 @@ namespace Lanrovel.StrategyLibrary.Device8400.Logbook
             LogbookItemDevice8400 item = value as LogbookItemDevice8400;
             if (item == null)
                 return 1;
-            // Equal when id, time and type match. Every other case, including "less than", returns
-            // 1, so this cannot be used to sort.
+            // Equal when id, time and type match. Other items are ordered by id, then time, then
+            // type.
             if ((this.ErrorId == item.ErrorId) && (this.Time == item.Time) && (this.ErrorTyp == item.ErrorTyp))
                 return 0;
+            else if (this.ErrorId != item.ErrorId)
+                return this.ErrorId.CompareTo(item.ErrorId);
+            else if (this.Time != item.Time)
+                return this.Time.CompareTo(item.Time);
             else
-                return 1;
+                return this.ErrorTyp.CompareTo(item.ErrorTyp);
         }
 
         /// <summary>

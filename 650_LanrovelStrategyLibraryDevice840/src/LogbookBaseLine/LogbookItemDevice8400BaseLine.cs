@@ -509,8 +509,8 @@ namespace Lanrovel.StrategyLibrary.Device8400.LogbookBaseLine
         /// <param name="value">An object to compare to the current instance.</param>
         public int CompareTo(object value)
         {
-            // Returns 0 only for another item with the same id, time and type. Every other case,
-            // including null, returns 1, so this cannot give a consistent sort order.
+            // Returns 0 only for another item with the same id, time and type. Other items are
+            // ordered by id, then time, then type. Null returns 1.
             LogbookItemDevice8400BaseLine wOtherLogbookItem = value as LogbookItemDevice8400BaseLine;
             if (wOtherLogbookItem == null)
             {
@@ -523,9 +523,17 @@ namespace Lanrovel.StrategyLibrary.Device8400.LogbookBaseLine
             {
                 return 0;
             }
+            else if (this.ErrorId != wOtherLogbookItem.ErrorId)
+            {
+                return this.ErrorId.CompareTo(wOtherLogbookItem.ErrorId);
+            }
+            else if (this.Time != wOtherLogbookItem.Time)
+            {
+                return this.Time.CompareTo(wOtherLogbookItem.Time);
+            }
             else
             {
-                return 1;
+                return this.ErrorTyp.CompareTo(wOtherLogbookItem.ErrorTyp);
             }
         }
 
