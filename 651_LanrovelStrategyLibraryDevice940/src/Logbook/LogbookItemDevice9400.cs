@@ -53,7 +53,7 @@ namespace Lanrovel.StrategyLibrary.Device9400.Logbook {
             this.eventTypeCounter = eventTypeCounter;
             this.text = text;
 
-            // The id is only used for the hash code; Equals compares device data instead.
+            // The id is not used for the hash code; Equals and GetHashCode compare device data.
             id = nextId++;
             SplitErrorCode();
         }
@@ -236,8 +236,8 @@ namespace Lanrovel.StrategyLibrary.Device9400.Logbook {
         }
 
         /// <summary>
-        /// Gives 0 only for the same error code, seconds and counter, and 1 otherwise, so it tells
-        /// equal from unequal but gives no order.
+        /// Gives 0 only for the same error code, seconds and counter, and otherwise orders by
+        /// seconds, then error code, then counter.
         /// </summary>
         public int CompareTo(object value) {
             var item = value as LogbookItemDevice9400;
@@ -249,7 +249,13 @@ namespace Lanrovel.StrategyLibrary.Device9400.Logbook {
                eventTypeCounter == item.eventTypeCounter) {
                 return 0;
             }
-            return 1;
+            if(timeStampSeconds != item.timeStampSeconds) {
+                return timeStampSeconds.CompareTo(item.timeStampSeconds);
+            }
+            if(errorCode != item.errorCode) {
+                return errorCode.CompareTo(item.errorCode);
+            }
+            return eventTypeCounter.CompareTo(item.eventTypeCounter);
         }
 
         public override string ToString() {
@@ -258,11 +264,15 @@ namespace Lanrovel.StrategyLibrary.Device9400.Logbook {
         }
 
         /// <summary>
-        /// Hashes the per-instance id while Equals compares device data, so equal items can hash
-        /// differently in hash-based collections.
+        /// Hashes the same device data that Equals compares, so equal items hash alike.
         /// </summary>
         public override int GetHashCode() {
-            return id.GetHashCode();
+            unchecked {
+                int hash = (int)errorCode;
+                hash = hash * 31 + (int)timeStampSeconds;
+                hash = hash * 31 + eventTypeCounter;
+                return hash * 31 + timeStampMilliSeconds;
+            }
         }
 
         public override bool Equals(object obj) {
