@@ -72,6 +72,7 @@ namespace Lanrovel.StrategyLibrary.Device9400.Logbook {
             uint lineNumber = 0;
 
             var logbook = new LogbookDevice9400();
+            abortPending = false;
 
             subscriber.OnStateChanged(LogbookReaderState.Starting, null, null);
 
