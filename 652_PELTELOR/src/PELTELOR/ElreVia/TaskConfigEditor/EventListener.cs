@@ -56,7 +56,7 @@ namespace PELTELOR.ElreVia.TaskConfigEditor
                 // Detach before dropping the reference so the old structure stops calling into
                 // this listener.
                 _projectStructure.Changed -= ProjectStructure_OnProjectChanged;
-                _projectStructure = null;
+                _projectStructure = (null == newProject) ? null : APEnvironment.ObjectMgr.GetProjectStructure(newProject.Handle);
             }
 
             // GetProjectStructure may return null, so subscribe only when a structure was
