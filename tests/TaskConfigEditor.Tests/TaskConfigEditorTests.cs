@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -189,6 +190,36 @@ namespace TaskConfigEditor.Tests
             view.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));   // undo
             ((IEditor)view).Save(true);
             Assert.Equal((8192u, true), SavedStackSize(nHandle, tco));
+         }
+      }
+
+      [Fact]
+      public void AStackSizeTypedWithTheDigitGroupingThePageShowsIsTaken()
+      {
+         CultureInfo culture = CultureInfo.CurrentCulture;
+         CultureInfo.CurrentCulture = new CultureInfo("en-US");
+         try
+         {
+            ITaskConfigObject7 tco = NewTaskConfiguration(out int nHandle);
+            using (var frame = new Form())
+            {
+               IEditorView view = OpenEditor(nHandle, tco, frame);
+               Control page = AllControls(view.Control).OfType<PELTELOR.ElreVia.TaskConfigEditor.StackUsage.StackUsageWindow>().Single();
+               AllControls(view.Control).OfType<TabControl>().Single().SelectedTab = (TabPage)page.Parent;
+               Application.DoEvents();
+
+               TestMessageService.Answer = PromptResult.Yes;
+               AllControls(page).OfType<CheckBox>().Single().Checked = true;
+               // the user edits the size as the page shows it, keeping its digit grouping
+               AllControls(page).Single(c => c.Name == "_tbStackSize").Text = "8,193";
+               ((IEditor)view).Save(true);
+
+               Assert.Equal((8193u, true), SavedStackSize(nHandle, tco));
+            }
+         }
+         finally
+         {
+            CultureInfo.CurrentCulture = culture;
          }
       }
    }

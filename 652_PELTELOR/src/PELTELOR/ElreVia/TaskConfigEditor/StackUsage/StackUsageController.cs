@@ -135,8 +135,9 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.StackUsage
 		public void StackSizeChanged( string stStackSize )
 		{
 			// Strips the digit grouping that "{0:n0}" adds for display, so "8.192" parses as 8192;
-			// other separators are left in and fail the parse.
+			// the current culture's group separator is removed too, other separators fail the parse.
 			stStackSize = stStackSize.Replace( ".", string.Empty );
+			stStackSize = stStackSize.Replace( System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator, string.Empty );
 
 			ITaskConfigObject8 tco = TaskConfigToRead as ITaskConfigObject8;
 			// Text that is not a number, is negative, or is above int.MaxValue puts the stored
