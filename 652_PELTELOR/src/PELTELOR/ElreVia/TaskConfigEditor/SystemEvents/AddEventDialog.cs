@@ -38,6 +38,7 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.SystemEvents {
             this._radioButtonApplication.Checked = true;
             this._radioButtonPOUs.Checked = false;
             FillLanguages(this._cbLanguage);
+            this._cbLanguage.SelectedIndexChanged += this.OnTextBoxFunctionNameTextChanged;
             // A null name falls back to the function name already configured at the event.
             this._tbFunctionName.Text = stFunctionToCallName == null ? sysevent.FunctionToCallName : stFunctionToCallName;
             this._tbFunctionName.Enabled = bFunctionIsEnabled;
@@ -60,6 +61,7 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.SystemEvents {
             this._radioButtonApplication.Checked = true;
             this._radioButtonPOUs.Checked = false;
             FillLanguages(this._cbLanguage);
+            this._cbLanguage.SelectedIndexChanged += this.OnTextBoxFunctionNameTextChanged;
             this.OnTextBoxFunctionNameTextChanged(null, null);
         }
 
@@ -86,14 +88,14 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.SystemEvents {
         }
 
         private void OnTextBoxFunctionNameTextChanged(object sender, EventArgs e) {
-            // OK is enabled only when the trimmed name is a valid identifier and at least one
-            // event is listed.
+            // OK is enabled only when the trimmed name is a valid identifier, at least one
+            // event is listed and a language is selected.
             if(!Helper.CheckIdentifier(this._tbFunctionName.Text.Trim())) {
                 this._okButton.Enabled = false;
                 this._errorProvider.SetError(this._tbFunctionName, Helper.I18N("InvalidFunctionName"));
             } else {
                 this._errorProvider.SetError(this._tbFunctionName, null);
-                if(this._cbEvents.Items.Count > 0) {
+                if(this._cbEvents.Items.Count > 0 && this._cbLanguage.SelectedItem != null) {
                     this._okButton.Enabled = true;
                 } else {
                     this._okButton.Enabled = false;
