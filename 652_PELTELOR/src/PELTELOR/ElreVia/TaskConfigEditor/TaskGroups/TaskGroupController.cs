@@ -29,8 +29,8 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.TaskGroups
 		private IList<int> _alCores;
 
 		/// <summary>
-		/// Kept between calls: SetEnabled only recomputes it when a node is selected, so it keeps
-		/// its last value after the selection is cleared.
+		/// Kept between calls: SetEnabled recomputes it on every call and clears it when no node is
+		/// selected or removing is not allowed.
 		/// </summary>
 		private bool _bRemoveEnabled;
 		
@@ -73,6 +73,7 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.TaskGroups
 		private void SetEnabled()
 		{
 			bool bAddEnabled = false;
+			_bRemoveEnabled = false;
 			
 			// Nothing can be added or removed while online, before the model exists, or when the
 			// target does not allow editing task groups.
@@ -130,9 +131,8 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.TaskGroups
 			}
 		}
 		/// <summary>
-		/// Builds the model from the task configuration. Any exception while reading is swallowed,
-		/// so the fields may stay at their defaults and the model is then built from whatever was
-		/// read.
+		/// Builds the model from the task configuration. Any exception while reading is swallowed;
+		/// the buttons are then updated and no model is built.
 		/// </summary>
 		public override void SetOwningEditor(TaskConfigEditor editor)
 		{
@@ -161,7 +161,11 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.TaskGroups
 				}
 				taskObjectsInTaskConfig = taskConfigToRead.Tasks;
 			}
-			catch {}
+			catch
+			{
+				SetEnabled();
+				return;
+			}
 			
 			List<TaskGroupTaskBundle> taskGroupsAndTasks = new List<TaskGroupTaskBundle>();
 			if (null != _taskGroups)
