@@ -54,6 +54,8 @@ namespace PELTELOR.ElreVia.TaskConfigEditor
 			{
 				ret = APEnvironment.OnlineMgr.CreateWatch(tovarRef);
 				System.Diagnostics.Debug.Assert(ret != null, "TaskObjectOnlineStateVariables.StartMonitoring: Unable to create IOnlineVarRef for " + expression);
+				if (ret == null)
+					return null;
 				IOnlineVarRef2 or2 = ret as IOnlineVarRef2;
 				if (or2 != null)
 				{
