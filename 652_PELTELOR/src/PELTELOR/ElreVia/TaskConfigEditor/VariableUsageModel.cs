@@ -59,11 +59,10 @@ namespace PELTELOR.ElreVia.TaskConfigEditor
 		/// </summary>
 		public void SetCompileContext(ICompileContext comconIn, Label incompleteLabel)
 		{
-			if (comconIn != null)
+			var comcon = comconIn as ICompileContext10;
+			if (comcon != null)
 			{
 				incompleteLabel.Hide();
-
-				var comcon = comconIn as ICompileContext10;
 
 				if (comcon != null)
 				{
