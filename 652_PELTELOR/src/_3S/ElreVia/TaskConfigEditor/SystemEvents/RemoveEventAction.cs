@@ -40,9 +40,9 @@ namespace PELTELOR.ElreVia.TaskConfigEditor.SystemEvents
         {
             get
             {
-                // The inner Format has no arguments and just returns the resource text; the outer
-                // one inserts the function name.
-                return string.Format(string.Format(APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "RemoveEventTreeTableNodeAction_Description")), _parameter._syseventAlreadyExisting.FunctionToCallName);
+                // The resource text is used as the format string;
+                // Format inserts the function name.
+                return string.Format(APEnvironment.Engine.ResourceManager.GetString(typeof(Resources), "RemoveEventTreeTableNodeAction_Description"), _parameter._syseventAlreadyExisting.FunctionToCallName);
             }
         }
 
