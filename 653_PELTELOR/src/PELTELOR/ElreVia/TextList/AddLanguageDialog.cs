@@ -62,8 +62,9 @@ namespace PELTELOR.ElreVia.TextList
 
             InitializeComponent();
 
-            // The dialog opens with no error mark. The OK button state is recomputed only when the
-            // text changes.
+            // The OK button state is computed once here and recomputed whenever the text changes.
+            // The dialog opens with no error mark.
+            OnTextBoxTextChanged(this, EventArgs.Empty);
             _errProviderLanguage.SetError(_textBox, "");
         }
 
