@@ -176,6 +176,7 @@ namespace PELTELOR.ElreVia.TextList
                             ITextListEnumerationObject tlEnumObject = APEnvironment.ObjectMgr.GetObjectToRead(selectedMos.ProjectHandle, selectedMos.ObjectGuid).Object as ITextListEnumerationObject;
                             if (tlEnumObject != null)
                             {
+                                bool removed = false;
                                 try
                                 {
                                     IDUTObject2 dutObject = APEnvironment.CreateDUTObject();
@@ -193,6 +194,7 @@ namespace PELTELOR.ElreVia.TextList
                                     if (CompilerVersions.GE_V35_13)
                                         ((ITextListEnumerationObject2)tlEnumObject).CleanUpLanguageModelAfterSwitchToDut();
                                     APEnvironment.ObjectMgr.RemoveObject(selectedMos.ProjectHandle, selectedMos.ObjectGuid);
+                                    removed = true;
 
                                     //add new dut
                                     Guid dutGuid = Guid.NewGuid();                                    
@@ -214,6 +216,8 @@ namespace PELTELOR.ElreVia.TextList
                                 catch
                                 {
                                     //maybe IEC-Check not working
+                                    if (removed)
+                                        throw;
                                 }
                             }
                         }
