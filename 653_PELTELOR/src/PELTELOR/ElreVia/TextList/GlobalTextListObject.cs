@@ -37,6 +37,7 @@ namespace PELTELOR.ElreVia.TextList
 		{
 			// Starts from an empty list of texts.
 			this._textList.Clear();
+			APEnvironment.ObjectMgr.ObjectRemoving += new ObjectCancelEventHandler(this.OnObjectRemoving);
 		}
 
 		#region ~GlobalTextListObject
