@@ -35,6 +35,7 @@ namespace PELTELOR.ElreVia.TextList
         {
             _iSearchingProjectHandle = iSearchingProject;
             _bApplicationGuid = bApplicationGuid;
+            _appGuid = Guid.Empty;
             _mosSearchingObject = APEnvironment.ObjectMgr.GetMetaObjectStub(_iSearchingProjectHandle, gdSearchingObject);
 
             // When the given object is not an application itself, its direct parent is taken as
