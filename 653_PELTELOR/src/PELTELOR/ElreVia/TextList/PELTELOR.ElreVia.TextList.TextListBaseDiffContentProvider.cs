@@ -437,14 +437,17 @@ namespace PELTELOR.ElreVia.TextList
 									{
 										if(i < textListRow.LanguageTexts.Count)
 										{
-											// The value goes into an existing column, or is
-											// appended when the row is still short. Appending puts
-											// it at the right index only if every column before it
-											// already exists.
+											// The value goes into an existing column; a short
+											// row is first padded up to the column, then the
+											// value is appended.
 											textListRow.LanguageTexts[i] = addValues.Value.ToString();
 										}
 										else
 										{
+											while(textListRow.LanguageTexts.Count < i)
+											{
+												textListRow.LanguageTexts.Add("");
+											}
 											textListRow.LanguageTexts.Add(addValues.Value.ToString());
 										}
 									}
