@@ -672,7 +672,7 @@ namespace PELTELOR.ElreVia.TextList
 					{
 						// Only existing columns are written; the caller must make sure the row has
 						// a text at index i.
-						row.LanguageTexts[i] =  value.ToString();
+						row.LanguageTexts[i] =  GetString(value);
 						// Stops at the first match, so if a language is listed twice only its
 						// first column is set.
 						return;
