@@ -51,11 +51,12 @@ namespace PELTELOR.ElreVia.TextList
 		/// <returns>-1 if the relationship is forbidden, otherwise the position where the next child may be inserted at the earliest</returns>
 		public static int CheckRelationships(IObject parentObject, IObject[] childObjects)
 		{
-			// Returns 0, the earliest position, for a project-level or application parent; any
-			// other parent is forbidden with -1. The children are not inspected.
+			// Returns 0, the earliest position, for a project-level, application or alarm configuration
+			// parent; any other parent is forbidden with -1. The children are not inspected.
 			if (parentObject != null)
 			{
-				if (ReflectionHelper.CheckImplementsInterface(parentObject, typeof(IApplicationObject).FullName))
+				if (ReflectionHelper.CheckImplementsInterface(parentObject, typeof(IApplicationObject).FullName) ||
+					Utilities.IsAlarmConfigObject(parentObject))
 					return 0;
 			}
 			else
