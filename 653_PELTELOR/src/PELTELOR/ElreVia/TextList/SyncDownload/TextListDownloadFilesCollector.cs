@@ -183,8 +183,8 @@ namespace PELTELOR.ElreVia.TextList.SyncDownload
             }
 
             long id = -1;
-            // The loop stops at Count - 1, so the last row is never visited.
-            for (int i = 0; i < textList.Count - 1; i++)
+            // The loop visits every row, including the last one.
+            for (int i = 0; i < textList.Count; i++)
             {
                 var textListRow = textList.GetTextListRowAt(i);
 
