@@ -140,7 +140,7 @@ namespace PELTELOR.ElreVia.TextList
             // The row is saved before it is removed.
             _row = tl.GetTextListRowAt(_iPos);
             tl.RemoveRow(_iPos);
-			Editor.Model.Remove(_iPos);
+			Editor.Model.Remove(_iIndex);
 			return null;
 		}
 
