@@ -571,7 +571,7 @@ namespace PELTELOR.ElreVia.TextList
 			do
 			{
 				bool bReadResult = reader.Read();
-				if (!bReadResult)
+				if (!bReadResult && !reader.EOF)
 				{
 					throw new ArgumentException("An element was expected but could not be read in");
 				}
