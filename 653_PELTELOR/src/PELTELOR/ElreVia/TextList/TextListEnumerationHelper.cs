@@ -108,7 +108,7 @@ namespace PELTELOR.ElreVia.TextList
             IConstantEvaluator a_oEvaluator = APEnvironment.LanguageModelUtilities.PreCompileUtils.CreateConstantEvaluator(ec);
 
             //get the localisations and delete all textlist rows
-            for (int i = 0; i < tloTarget.Count - 1; i++)
+            for (int i = 0; i < tloTarget.Count; i++)
             {
                 ITextListRow tlrTemp = tloTarget.GetTextListRowAt(i);
                 if (!String.IsNullOrEmpty(tlrTemp.ID))
