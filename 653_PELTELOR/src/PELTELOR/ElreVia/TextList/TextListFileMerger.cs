@@ -217,9 +217,8 @@ namespace PELTELOR.ElreVia.TextList
             }
 
             importRow.ID = row.ID;
-            // A generated ID is used only when the file row has none and the list is global. Other
-            // lists keep an empty ID.
-            if (string.IsNullOrEmpty(importRow.ID) && textList is IGlobalTextListObject)
+            // A generated ID is used only when the file row has none.
+            if (string.IsNullOrEmpty(importRow.ID))
             {
                 importRow.ID = stTheID;
             }
