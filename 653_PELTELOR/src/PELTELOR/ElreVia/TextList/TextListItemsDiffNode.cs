@@ -92,7 +92,7 @@ namespace PELTELOR.ElreVia.TextList
     }
 
     /// <summary>
-    /// Builds the row's texts in the order of the snapshot pairs, not the list's language order.
+    /// Builds the row's texts in the list's language order, matched by language name.
     /// Names the list does not have go to the provider as additional values. Missing entries are
     /// filled with empty strings.
     /// </summary>
@@ -101,15 +101,17 @@ namespace PELTELOR.ElreVia.TextList
       Debug.Assert(languages != null);
       Debug.Assert(languageValues != null);
       ArrayList languageTexts = new ArrayList();
+      for (int nLanguage = 0; nLanguage < languages.Count; nLanguage++)
+        languageTexts.Add("");
 
       foreach (LanguageNameAndValue languageValue in languageValues)
       {
         bool bExist = false;
-        foreach (string language in languages)
+        for (int nLanguage = 0; nLanguage < languages.Count; nLanguage++)
         {
-          if ((string)language == languageValue.LanguageName)
+          if ((string)languages[nLanguage] == languageValue.LanguageName)
           {
-            languageTexts.Add(languageValue.Value);
+            languageTexts[nLanguage] = languageValue.Value;
             bExist = true;
             break;
           }
