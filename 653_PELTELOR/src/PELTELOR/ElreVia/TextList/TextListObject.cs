@@ -123,14 +123,14 @@ namespace PELTELOR.ElreVia.TextList
 							i++;
 							sbAppend.Append('\"');
 							continue;
-						// A "$" followed by the separator yields ';' whatever the separator is, so
-						// with a ',' separator "$," unmasks to ';'. Any other unknown escape keeps
+						// A "$" followed by the separator yields the separator itself, so
+						// with a ',' separator "$," unmasks to ','. Any other unknown escape keeps
 						// the "$" and reprocesses the following character as plain text.
 						default:
 							if (bWithSeparator && stSource[i] == cSeparator)
 							{
 								i++;
-								sbAppend.Append(';');
+								sbAppend.Append(cSeparator);
 							}
 							else
 							{
@@ -1554,8 +1554,8 @@ VAR
 
 			string gvlDummyContent = string.Format("VAR_GLOBAL\ncrcDummy_{0} : LINT := {0};\n{1}END_VAR", crc32.Finish(), instanceOfTextList);
 			string gvlDummyName = string.Format("__{0}__GVL", MetaObject.Name);
-            // The GUID is derived from the object GUID and the name "GVL", while DeleteDummyGVL
-            // derives it from "__<Name>__GVL", so the two GUIDs differ.
+            // The GUID is derived from the object GUID and the name "GVL", the same way as in
+            // DeleteDummyGVL, so the two GUIDs match.
             Guid gvlDummyGuid = GuidHelper.CreateNameBasedGuid(Utilities.PLUGIN_GUID,
                 _metaObject.ObjectGuid, "GVL", GuidHelper.UUIDVersion.NameBased_SHA1);	//string, must not be localized
 
@@ -1619,7 +1619,7 @@ VAR
 		{
 			string gvlDummyName = string.Format("__{0}__GVL", MetaObject.Name);
             Guid gvlDummyGuid = GuidHelper.CreateNameBasedGuid(Utilities.PLUGIN_GUID,
-                _metaObject.ObjectGuid, gvlDummyName, GuidHelper.UUIDVersion.NameBased_SHA1);	//string, must not be localized
+                _metaObject.ObjectGuid, "GVL", GuidHelper.UUIDVersion.NameBased_SHA1);	//string, must not be localized
             APEnvironment.LanguageModelMgr.RemoveLanguageModelOfObject(MetaObject.ProjectHandle, gvlDummyGuid);
 		}
 		#endregion
