@@ -110,6 +110,33 @@ namespace TextList.Tests
          Assert.Equal("Limite atteinte", destination.GetTextFromID("Limit", "fr"));
       }
 
+      // The incoming list changed its one remaining row and deleted the other (a new list's empty
+      // row taken out first, so no row is unchanged): the merge takes both.
+      [Fact]
+      public void AThreeWayMergeTakesADeletionWhenNoRowIsUnchanged()
+      {
+         var lists = new TextListObject[3];
+         for (int i = 0; i < lists.Length; i++)
+         {
+            lists[i] = CreateTextList();
+            lists[i].RemoveRow(0);
+            lists[i].AddLanguage("de");
+            bool bAdded;
+            lists[i].AddText("Limit reached", "Limit", out bAdded);
+            lists[i].AddText("Ready", "Ready", out bAdded);
+         }
+         TextListObject destination = lists[0], baseList = lists[1], incoming = lists[2];
+         SetText(incoming, "Limit", 0, "Grenze erreicht");
+         int nRow;
+         Assert.True(incoming.ContainsText("Ready", 0, out nRow));
+         incoming.RemoveRow(nRow);
+         var merger = (IObject3WayMerger)ComponentManager.Singleton.CreateInstance(new Guid("{8CCACBF1-009D-427D-8564-90202C3F05B6}"));
+
+         Assert.Equal(MergeResult.Merged, merger.Merge(MergeFlags.None, destination, baseList, incoming));
+         Assert.Equal("Grenze erreicht", destination.GetTextFromID("Limit", "de"));
+         Assert.False(destination.ContainsText("Ready", 0, out nRow));
+      }
+
       [Fact]
       public void TextWithoutTheIdHeaderIsNotImported()
       {

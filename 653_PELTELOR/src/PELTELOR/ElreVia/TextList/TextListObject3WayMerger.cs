@@ -153,7 +153,7 @@ namespace PELTELOR.ElreVia.TextList
 			}
 
 			// If there are rows removed, we can't find them by comparing 1. to 2. because we would do no insert, therefor we have to compare 2. to 1., but we only need this if there was any deletion
-			if (changedRows.Count + insertedRows.Count != obj1.Count)
+			if (notChangedRows.Count + changedRows.Count != obj2.Count)
 			{
 				// compare not in changedrows or notchanged --> removed rows
 				for (int i = 0; i < obj2.Count; i++)
