@@ -88,9 +88,8 @@ namespace _3S.ElreVia.TextList
 		/// </summary>
 		public static Guid TypeGuid
 		{
-			// Reads the attribute from TextListEditorFactory, so this returns the local factory's
-			// guid rather than the one declared on this class.
-			get { return ((TypeGuidAttribute)typeof(TextListEditorFactory).GetCustomAttributes(typeof(TypeGuidAttribute), false)[0]).Guid; }
+			// Reads the attribute declared on this class.
+			get { return ((TypeGuidAttribute)typeof(GlobalTextListEditorFactory).GetCustomAttributes(typeof(TypeGuidAttribute), false)[0]).Guid; }
 		}
 
 		#endregion
