@@ -145,14 +145,14 @@ namespace PELTELOR.ElreVia.TraceObject
         #endregion
 
         /// <summary>
-        /// Begins online modification, which ObjectCreated ends later. It expects the wizard page
-        /// to have been built already, since it reads the selected task from it.
+        /// Begins online modification, which ObjectCreated ends later. It reads the selected task
+        /// from the wizard page when that page has been built, else keeps the default task.
         /// </summary>
         private TraceObject DoCreate()
         {
             BeginAllowOnlineModification();
 
-            string stTaskName = m_confWizard.SelectedTask;
+            string stTaskName = m_confWizard != null ? m_confWizard.SelectedTask : null;
 
             TraceObject t = new TraceObject();
             // A null or empty task selection leaves the record's default task in place.

@@ -95,6 +95,23 @@ namespace TraceObject.Tests
       }
 
       [Fact]
+      public void TheFactoryCreatesATraceInABatchWithoutShowingItsWizardPage()
+      {
+         // A batch or script command creates the object without the wizard page ever being shown.
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
+         var factory = (IObjectFactory)ComponentManager.Singleton.CreateInstance(TraceObjectFactoryTypeGuid);
+
+         var created = Assert.IsType<Trace>(factory.Create(new string[0]));
+         Guid gdTrace = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), created, "BatchTrace", -1);
+         factory.ObjectCreated(nProject, gdTrace);
+
+         var record = (TraceRecord)((Trace)objectMgr.GetObjectToRead(nProject, gdTrace).Object).Record;
+         Assert.Equal("BatchTrace", record.stRecordName);
+         Assert.Equal("Diagram 1", Assert.Single(record.Diagrams).Name);
+      }
+
+      [Fact]
       public void ARecordOfAnOlderVersionGetsItsTriggerFlagAndPostTriggerSamples()
       {
          // Versions before 3.4.2 stored no samples after the trigger, versions before 3.5.1 no trigger
