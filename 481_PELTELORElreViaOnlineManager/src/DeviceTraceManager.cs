@@ -789,10 +789,10 @@ namespace PELTELOR.ElreVia.OnlineManager
 				using (var br = new System.IO.BinaryReader(ms))
 				{
 					// Each sample is a 4-byte timestamp followed by a value whose width comes from
-					// the variable's type. Reading stops once 5 or fewer bytes remain unread. For
+					// the variable's type. Reading stops once fewer than 5 bytes remain unread. For
 					// example, with ContentSize 24 and 4-byte values, three samples are read at
 					// positions 0, 8 and 16, and the loop stops at position 24.
-					while (ms.Position < ms.Length - 5)
+					while (ms.Position <= ms.Length - 5)
 					{
 						ts.Add(br.ReadUInt32());
 						vs.Add(valReader.Read(br));

@@ -195,11 +195,11 @@ namespace ELREVIA.TraceOnlineCommunication
             using (var ts1 = new TagReaderStream(tag))
             using (var br = new BinaryReader(ts1))
             {
-                // Each sample is a 32-bit timestamp followed by a value. The loop stops when 5 or
-                // fewer bytes remain unread. For example, with Length 20 and 4-byte values,
+                // Each sample is a 32-bit timestamp followed by a value. The loop stops when fewer
+                // than 5 bytes remain unread. For example, with Length 20 and 4-byte values,
                 // samples start at 0 and 8, and the loop stops at 16, so the last 4 bytes are
                 // never read.
-                while (ts1.Position < (ts1.Length - 5))
+                while (ts1.Position <= (ts1.Length - 5))
                 {
                     ts.Add(br.ReadUInt32());
                     vs.Add(reader.Read(br));

@@ -150,5 +150,30 @@ namespace TraceOnline.Tests
          Assert.Equal((PacketState)2, packet.Object.tmsStatus.psPacketState);
          Assert.Equal(123456789UL, packet.Object.tmsStatus.ulTraceStartTimeStamp);
       }
+
+      [Fact]
+      public void ReadingAPacketKeepsTheLastSampleOfAOneByteVariable()
+      {
+         // a BYTE sample is 5 bytes (time stamp and value): the buffer ends right after the second
+         var requests = new List<KeyValuePair<int, Tag>>();
+         var controller = Controller(requests, (cmd, request) => Reply(
+            new Tag(0x87),
+            DataTag(0x41, BitConverter.GetBytes(3)),
+            DataTag(0x42, BitConverter.GetBytes(100u), new byte[] { 7 }, BitConverter.GetBytes(200u), new byte[] { 9 })));
+         IDeviceTraceManager6 manager = Factory.CreateDeviceTraceManager(controller.Object, Mock.Of<ITraceObjectFactory>());
+
+         var packet = new Mock<ITraceMgrPacket>().SetupAllProperties();
+         packet.Setup(p => p.tmsStatus).Returns(new Mock<ITraceMgrStatus>().SetupAllProperties().Object);
+         packet.Object.nPacketHandle = 7;
+         var variable = Variable("PLC_PRG.byState", 3);
+         variable.Object.tmiVariableInfo.tcTypeClass = TypeClass.T_BYTE;
+         variable.Object.tmiVariableInfo.uiSize = 1;
+         packet.Object.Variables = new ITraceMgrVariable[] { variable.Object };
+
+         Assert.True(manager.ReadPacket2(packet.Object));
+
+         Assert.Equal(new ulong[] { 100, 200 }, variable.Object.TimeStampBuffer);
+         Assert.Equal(new object[] { (byte)7, (byte)9 }, variable.Object.ValueBuffer);
+      }
    }
 }
