@@ -1071,16 +1071,15 @@ namespace PELTELOR.ElreVia.OnlineManager
 					case 132:
 						break;
 					default:
-						// Unknown tags are skipped. The error tag 65407 (0xFF7F) ends parsing
-						// early on Ok and returns the packet before trigger conversion and
-						// variable assignment.
+						// Unknown tags are skipped. The error tag 65407 (0xFF7F) throws unless it
+						// is Ok.
 						if (tagId != 65407)
 						{ continue; }
 
 						var errorResult = (ERROR)tagParam.ReadShort();
 						if (errorResult == ERROR.Ok)
 						{
-							return p;
+							continue;
 						}
 						OnlineUtility.ThrowResultException(errorResult);
 						continue;

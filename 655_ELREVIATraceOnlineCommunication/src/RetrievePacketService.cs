@@ -82,7 +82,7 @@ namespace ELREVIA.TraceOnlineCommunication
                             var result = (ERROR)readerTags.ReadShort();
                             if (result == ERROR.Ok)
                             {
-                                return tmp;
+                                break;
                             }
                             ResultHandling.ThrowResultException(result);
                         }
