@@ -146,7 +146,7 @@ namespace ELREVIA.TraceOnlineCommunication
             var parameters = command.AddDataTag((int)TraceManagerTags.FileName, ContentAlignment.Align40);
             parameters.Write(stFilename, STRING_ENCODING);
             // Pads the tag with zero bytes up to its alignment boundary; the string written before
-            // it has no terminator of its own.
+            // it carries its own zero terminator.
             parameters.AlignWithFillByte(0x00);
 
             IServiceReader resultReader = _onlineDevice.ExecuteService(command);
