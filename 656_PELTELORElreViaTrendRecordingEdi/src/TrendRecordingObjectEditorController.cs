@@ -254,9 +254,12 @@ namespace PELTELOR.ElreVia.TrendRecordingEditors
 
         public void OpenTrendStorageDialog(IWin32Window owner)
         {
-            // May be null when GetObjectToModify fails, and the next Initialize line dereferences
-            // it.
+            // May be null when GetObjectToModify fails; the dialog is then not opened.
             var metaObj = GetObjectToModify();
+            if (metaObj == null)
+            {
+                return;
+            }
 
             if (_trendStorageConfigurator == null)
             {
