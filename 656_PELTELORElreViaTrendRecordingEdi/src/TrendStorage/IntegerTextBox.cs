@@ -9,9 +9,16 @@ namespace PELTELOR.ElreVia.TrendRecordingEditors.TrendStorage
     {
         public IntegerTextBox() : base()
         {
-            // Only KeyDown is filtered. SuppressKeyPress stops the matching KeyPress, so a
-            // rejected character never reaches the text.
+            // KeyDown lets only digit, numpad and editing keys through. KeyPress then drops a typed
+            // character that is no digit: a shifted digit key gives a symbol on most layouts and the
+            // digit on others.
             KeyDown += OnKeyDown;
+            KeyPress += OnKeyPress;
+        }
+
+        private void OnKeyPress(object sender, KeyPressEventArgs e)
+        {
+            e.Handled = !char.IsControl(e.KeyChar) && (e.KeyChar < '0' || e.KeyChar > '9');
         }
 
         private void OnKeyDown(object sender, KeyEventArgs e)
