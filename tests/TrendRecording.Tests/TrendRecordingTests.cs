@@ -1,11 +1,13 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.RuntimeStorage;
+using PELTELOR.ElreVia.VisualElem;
 using PELTELOR.ElreVia.XmlArchive;
 using Xunit;
 using _3S.ElreVia.ProjectCompare;
@@ -19,6 +21,8 @@ namespace TrendRecording.Tests
       private static readonly Guid NoLimitTypeGuid = new Guid("{AE2496D7-9F83-4F98-820E-9A5FA48827B8}");
       private static readonly Guid TrendRecordingDiffViewerTypeGuid = new Guid("{54047696-57AE-453E-B304-1123894D3399}");
       private static readonly Guid TrendRecordingViewFactoryTypeGuid = new Guid("{B92DA5F2-BDE1-4AFC-9DE9-2BAA3E23CAD4}");
+      private static readonly Guid TrendRecordingTypeGuid = new Guid("{ABF325DA-EDEF-4010-9B49-0DE4EC1BB653}");
+      private static readonly Guid TrendStorageConfiguratorTypeGuid = new Guid("{B6A246FF-EA70-4361-80F0-F4ED65C5A4C3}");
 
       /// <summary>The plug-ins (this part, the parts it references) sit beside the tests.</summary>
       static TrendRecordingTests()
@@ -107,6 +111,40 @@ namespace TrendRecording.Tests
             Assert.True(view.Visible);
             Assert.IsAssignableFrom<IViewSupportsBeforeClose>(view).BeforeClose();
          }
+      }
+
+      /// <summary>The trend storage dialog (656) works on a copy of the recording: a storage size typed in it and then
+      /// cancelled leaves the recording's limit as it was (under xvfb).</summary>
+      [Fact]
+      public void ASizeTypedInTheTrendStorageDialogAndCancelledLeavesTheRecordingsLimitAsItWas()
+      {
+         var record = Assert.IsAssignableFrom<ITrendRecordingObject3>(ComponentManager.Singleton.CreateInstance(TrendRecordingTypeGuid));
+         var limit = Assert.IsAssignableFrom<IStorageSizeLimit>(ComponentManager.Singleton.CreateInstance(StorageSizeLimitTypeGuid));
+         limit.Size = 16;
+         record.Limit = limit;
+         var configurator = Assert.IsAssignableFrom<ITrendStorageConfigurator2>(ComponentManager.Singleton.CreateInstance(TrendStorageConfiguratorTypeGuid));
+         configurator.Initialize((IObject)record);
+
+         EventHandler typeAndCancel = null;
+         typeAndCancel = (sender, e) =>
+         {
+            Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+            if (dialog == null)
+               return;
+            Application.Idle -= typeAndCancel;
+            try
+            {
+               dialog.Controls.Find("_nudStorageSize", true).OfType<NumericUpDown>().Single().Value = 20;
+            }
+            finally
+            {
+               dialog.DialogResult = DialogResult.Cancel;
+            }
+         };
+         Application.Idle += typeAndCancel;
+         configurator.OpenTrendStorageDialog(null);
+
+         Assert.Equal(16UL, ((IStorageSizeLimit)record.Limit).Size);
       }
    }
 }

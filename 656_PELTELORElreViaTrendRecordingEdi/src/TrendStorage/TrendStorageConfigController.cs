@@ -44,21 +44,24 @@ namespace PELTELOR.ElreVia.TrendRecordingEditors.TrendStorage
 
             _storageSizeLimit = APEnvironment.CreateStorageSizeLimit();
 
-            // If the copied limit already has a count or size limit, that instance is used so the
-            // dialog starts from its values. Otherwise the fresh ones stay.
+            // If the copied limit already has a count or size limit, its values are copied into the
+            // fresh instance so the dialog starts from them. Otherwise the fresh ones stay.
             switch (_trendRecordingObjectWorkingCopy.Limit.Type)
             {
                 case FileLimit.CountRecords:
                     if (_trendRecordingObjectWorkingCopy.Limit is ICountRecordsLimit)
                     {
-                        _countRecordsLimit = (ICountRecordsLimit)_trendRecordingObjectWorkingCopy.Limit;
+                        _countRecordsLimit.CountRecords = ((ICountRecordsLimit)_trendRecordingObjectWorkingCopy.Limit).CountRecords;
+                        _trendRecordingObjectWorkingCopy.Limit = _countRecordsLimit;
                     }
                     break;
 
                 case FileLimit.StorageSize:
                     if (_trendRecordingObjectWorkingCopy.Limit is IStorageSizeLimit)
                     {
-                        _storageSizeLimit = (IStorageSizeLimit)_trendRecordingObjectWorkingCopy.Limit;
+                        _storageSizeLimit.Size = ((IStorageSizeLimit)_trendRecordingObjectWorkingCopy.Limit).Size;
+                        _storageSizeLimit.Unit = ((IStorageSizeLimit)_trendRecordingObjectWorkingCopy.Limit).Unit;
+                        _trendRecordingObjectWorkingCopy.Limit = _storageSizeLimit;
                     }
                     break;
             }
@@ -137,6 +140,10 @@ namespace PELTELOR.ElreVia.TrendRecordingEditors.TrendStorage
                 {
                     bOverflow = true;
                 }
+                catch (FormatException)
+                {
+                    bOverflow = true;
+                }
             }
 
             if (bOverflow)
@@ -161,6 +168,10 @@ namespace PELTELOR.ElreVia.TrendRecordingEditors.TrendStorage
                     _trendRecordingObjectWorkingCopy.StoreEveryNMilliseconds = Convert.ToUInt32(stStoreEveryNMilliseconds);
                 }
                 catch(OverflowException)
+                {
+                    bOverflow = true;
+                }
+                catch(FormatException)
                 {
                     bOverflow = true;
                 }
