@@ -32,7 +32,7 @@ namespace APExtensionMethods
             List<IMetaObjectStub> stubs = GetAllMetaObjectStubsProject(objectManager, nProjectHandle, typeToFind, applicationGuid);
             if (includePOUS)
             {
-                stubs.AddRange(GetAllMetaObjectStubsPOUS(objectManager, nProjectHandle, typeToFind));
+                stubs.AddRange(GetAllMetaObjectStubsPOUS(objectManager, nProjectHandle, typeToFind).Where(pou => !stubs.Any(s => s.ObjectGuid == pou.ObjectGuid)).ToList());
             }
             return ConvertObjectsToMetaObjects(objectManager, stubs);
         }
