@@ -165,8 +165,8 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects.Download
 
         /// <summary>
         /// Copies the template and then creates TblTrendData, TblVersion and the page size,
-        /// refreshing TblRootPages last. _stLocalFilePath is set only on success, so after a
-        /// failure it keeps its earlier value.
+        /// refreshing TblRootPages last. _stLocalFilePath is set only on success, and after a
+        /// failure it is null.
         /// </summary>
         internal void CreateLocalTrendStorageFile(string stDirectory)
         {
@@ -211,6 +211,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects.Download
             }
             catch (Exception ex)
             {
+                _stLocalFilePath = null;
                 APEnvironment.MessageService.Error(ex.Message, string.Empty);
             }
             finally
@@ -226,6 +227,10 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects.Download
         public override void Perform(IOnlineDevice3 onlineDevice, IProgressCallback cb)
         {
             CreateLocalTrendStorageFile(Utilities.TemporaryPath);
+            if (null == _stLocalFilePath)
+            {
+                return;
+            }
             base.Perform(onlineDevice, cb);
         }
 
@@ -235,6 +240,10 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects.Download
         public override FileStream GetFileStream()
         {
             CreateLocalTrendStorageFile(Utilities.TemporaryPath);
+            if (null == _stLocalFilePath)
+            {
+                throw new InvalidOperationException("The local trend storage file could not be created.");
+            }
             return base.GetFileStream();
         }
     }
