@@ -79,19 +79,19 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
         }
 
         /// <summary>
-        /// This toggles: the first switch subscribes to the new project's structure, and the next
-        /// switch only unsubscribes without subscribing to the newer project.
+        /// Each switch unsubscribes from the previous project's structure and subscribes to the
+        /// new project's structure.
         /// </summary>
         private void OnEngine_PrimaryProjectSwitched(IProject oldProject, IProject newProject)
         {
-            if (_projectStructure == null)
-            {
-                _projectStructure = APEnvironment.ObjectMgr.GetProjectStructure(newProject.Handle);
-            }
-            else
+            if (_projectStructure != null)
             {
                 _projectStructure.Changed -= ProjectStructure_OnProjectChanged;
                 _projectStructure = null;
+            }
+            if (newProject != null)
+            {
+                _projectStructure = APEnvironment.ObjectMgr.GetProjectStructure(newProject.Handle);
             }
 
             if (_projectStructure != null)
