@@ -302,13 +302,13 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 		private void AddBufferSizeVariableDeclaration(ILanguageModelBuilder lmbuilder, IGVLBuilder gvl, string stTrendRecordingInstanceKey, uint uiBufferSize, int iWhichTrendRecording)
 		{
 			string stName = $"g_sTrendRecordingKey_{iWhichTrendRecording}";
-			lmbuilder.CreateVariableDeclarationStatement(null, stName, lmbuilder.CreateSimpleType(TypeClass.String), lmbuilder.CreateLiteralExpression(null, stTrendRecordingInstanceKey), null);
+			gvl.AddVariableDeclaration(null, VarFlag.CONSTANT, stName, TypeClass.String, lmbuilder.CreateLiteralExpression(null, stTrendRecordingInstanceKey));
 			List<IAssignmentExpression> list = new List<IAssignmentExpression>();
 			list.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "psKey"), lmbuilder.CreateOperatorExpression(null, Operator.AddrOf, lmbuilder.CreateVariableExpression(null, stName))));
 			list.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "udiBufferSize"), lmbuilder.CreateLiteralExpression(null, (long)uiBufferSize)));
 			ICallExpression2 right = null;
 			right = ((!CompilerVersions.GE_V35_10_20) ? lmbuilder.CreateCallExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateVariableExpression(null, "GlobalInstances"), lmbuilder.CreateVariableExpression(null, "g_TrendBufferSizeManager")), lmbuilder.CreateVariableExpression(null, "AddBufferSize")), null, lmbuilder.CreateSimpleType(TypeClass.Bool), list, new List<IAssignmentExpression>()) : lmbuilder.CreateCallExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateVariableExpression(null, "VisuTrendStorageAccess"), lmbuilder.CreateVariableExpression(null, "GlobalInstances")), lmbuilder.CreateVariableExpression(null, "g_TrendBufferSizeManager")), lmbuilder.CreateVariableExpression(null, "AddBufferSize")), null, lmbuilder.CreateSimpleType(TypeClass.Bool), list, new List<IAssignmentExpression>()));
-			gvl.AddVariableDeclaration(null, VarFlag.CONSTANT, stName, TypeClass.Bool, right);
+			gvl.AddVariableDeclaration(null, VarFlag.CONSTANT, $"g_bTrendRecordingBufferSize_{iWhichTrendRecording}", TypeClass.Bool, right);
 		}
 
 		public Guid Namespace => TrendRecordingManagerObjectFactory.NAMESPACE;
