@@ -76,7 +76,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 							// Integer records per KB; for example 16 bytes per record gives 1024 /
 							// 16 = 64, so 6400 records yield 171 + 100 = 271 KB.
 							ulong num1 = (ulong)(1024 / dWord);
-							ulong num2 = (ulong)(171 + (ulong)iCountRecordsLimit.CountRecords / num1);
+							ulong num2 = (num1 != 0 ? (ulong)(171 + (ulong)iCountRecordsLimit.CountRecords / num1) : (ulong)(171 + (ulong)iCountRecordsLimit.CountRecords * dWord / 1024));
 							num = num2;
 							break;
 						}
