@@ -123,6 +123,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
             }
 
             // Assign( &Var, pis ) 
+            expression = GetExpression(stVariable, lExprPosition);
             sequenceStatement.AddStatement(lmbuilder.CreateExpressionStatement(lmbuilder.CreateOperatorExpression(null, Operator.Assignment, expression, lmbuilder.CreateVariableExpression(null, "pis"))));
 
             // if( pis.pVarAdr == 0 )                 
