@@ -248,7 +248,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
             // positive length is given. Otherwise the whole text is returned.
             if (nExtPos >= 0 && nExtPos < stText.Length && nLength > 0)
             {
-                stText = stText.Substring(nExtPos, nLength);
+                stText = stText.Substring(nExtPos, Math.Min(nLength, stText.Length - nExtPos));
             }
             return stText;
         }
