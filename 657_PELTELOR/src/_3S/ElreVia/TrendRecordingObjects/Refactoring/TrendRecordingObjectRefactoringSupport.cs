@@ -22,6 +22,8 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects.Refactoring
     [PELTELOR.ElreVia.Core.Components.TypeGuid("{EAD42843-513C-4123-9F25-6F1FC792D364}")]
     public class TrendRecordingObjectRefactoringSupport : ISupportExternalRefactoring
     {
+        private readonly Dictionary<long, List<KeyValuePair<int, int>>> m_splicesByPosition = new Dictionary<long, List<KeyValuePair<int, int>>>();
+
         #region Implementation of ISupportExternalRefactoring
 
         /// <summary>
@@ -66,6 +68,8 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects.Refactoring
             TrendRecordingObject trendRecordingObject = mo.Object as TrendRecordingObject;
             var modified = false;
             var alreadyProcessedPositions = new HashSet<long>();
+            var variableIndicesToRemove = new List<int>();
+            m_splicesByPosition.Clear();
 
             foreach (ICrossRefCollection refCol in cr.Values)
             {
@@ -105,11 +109,21 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects.Refactoring
                         IRefactoringRemoveVariableOperation itemInCollOperation = refCol[node] as IRefactoringRemoveVariableOperation;
                         if (itemInCollOperation != null)
                         {
-                            modified = PerformRemoveRefactoring(trendRecordingObject, modified, index, eEditorPosition);
+                            if (eEditorPosition == EEditorPosition.Var)
+                            {
+                                if (!variableIndicesToRemove.Contains(index))
+                                    variableIndicesToRemove.Add(index);
+                            }
+                            else
+                                modified = PerformRemoveRefactoring(trendRecordingObject, modified, index, eEditorPosition);
                         }
                     }
                 }
             }
+
+            variableIndicesToRemove.Sort();
+            for (int i = variableIndicesToRemove.Count - 1; i >= 0; i--)
+                modified = PerformRemoveRefactoring(trendRecordingObject, modified, variableIndicesToRemove[i], EEditorPosition.Var);
 
             return modified;
         }
@@ -235,7 +249,21 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects.Refactoring
             if (CrossReferenceMatchType.VariableRead == node.MatchType)
             {
                 int iOldNameLength = renameOperation.OldName.Length;
-                return stExpression.Substring(0, (int)node.PositionOffset) + renameOperation.NewName + stExpression.Substring(node.PositionOffset + iOldNameLength);
+                int iOffset = (int)node.PositionOffset;
+                List<KeyValuePair<int, int>> splices;
+                if (!m_splicesByPosition.TryGetValue((long)node.Position, out splices))
+                {
+                    splices = new List<KeyValuePair<int, int>>();
+                    m_splicesByPosition[(long)node.Position] = splices;
+                }
+                int iShift = 0;
+                foreach (KeyValuePair<int, int> splice in splices)
+                {
+                    if (splice.Key < iOffset)
+                        iShift += splice.Value;
+                }
+                splices.Add(new KeyValuePair<int, int>(iOffset, renameOperation.NewName.Length - iOldNameLength));
+                return stExpression.Substring(0, iOffset + iShift) + renameOperation.NewName + stExpression.Substring(iOffset + iShift + iOldNameLength);
             }
             return stExpression;
         }
