@@ -257,7 +257,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 
 					IExpression checkErrorExpres = lmbuilder.CreateOperatorExpression(
 						null,
-						Operator.NotEquals,
+						Operator.Equal,
 						lmbuilder.CreateVariableExpression(null, "udiResult"),
 						lmbuilder.CreateCompoAccessExpression(null,
 							errorCmpAccCreationRequestInfo,
@@ -273,7 +273,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 
 					IExpression checkInvalidHandleExpres = lmbuilder.CreateOperatorExpression(
 						null,
-						Operator.NotEquals,
+						Operator.Equal,
 						lmbuilder.CreateVariableExpression(null, "s_hTrendIntervalTask"),
 						lmbuilder.CreateCompoAccessExpression(
 							null,
