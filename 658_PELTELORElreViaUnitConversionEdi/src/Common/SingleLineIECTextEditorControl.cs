@@ -244,9 +244,9 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.Common
 
         private void OnButtonClick(object sender, EventArgs e)
         {
-            // The assistant opens only when a non-negative project handle is stored and a primary
-            // project exists.
-            if ((0 <= _iProjectHandle) && (APEnvironment.Engine.Projects.PrimaryProject != null))
+            // The assistant opens only when a primary project exists. A negative stored handle
+            // falls back to the primary project's handle.
+            if (APEnvironment.Engine.Projects.PrimaryProject != null)
             {
                 int projHandle = _iProjectHandle;
                 if (projHandle < 0)
