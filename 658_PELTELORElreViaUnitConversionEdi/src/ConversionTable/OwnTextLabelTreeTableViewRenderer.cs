@@ -25,17 +25,17 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTable
 
                     if (string.IsNullOrEmpty(str))
                     {
-                        SolidBrush br2 = new System.Drawing.SolidBrush(System.Drawing.Color.DarkGray);
                         str = Strings.NameEmpty;
-                        g.DrawString(str, View.Font, br2, rc, sf);
+                        using (SolidBrush br2 = new System.Drawing.SolidBrush(System.Drawing.Color.DarkGray))
+                            g.DrawString(str, View.Font, br2, rc, sf);
                         return;
                     }
 
                     // Only the display is changed, the cell value stays the same; "Meter" is drawn
                     // as "Meter : Meter_Impl".
                     string sTemp = str + " : " + str + "_Impl";
-                    SolidBrush br = new SolidBrush(View.ForeColor);
-                    g.DrawString(sTemp, View.Font, br, rc, sf);
+                    using (SolidBrush br = new SolidBrush(View.ForeColor))
+                        g.DrawString(sTemp, View.Font, br, rc, sf);
                     return;
                 }
             }
