@@ -27,6 +27,7 @@ namespace UnitConversion.Tests
       private static readonly Guid OffsetAndFactorTypeFactoryTypeGuid = new Guid("{5E5CCBE6-FCC9-45B8-A3B8-292606D1AB3D}");
       private static readonly Guid RefactoringSupportTypeGuid = new Guid("{B411F518-8F78-41ED-8066-7BF6732993FC}");
       private static readonly Guid UnitConversionEditorFactoryTypeGuid = new Guid("{110A6BEE-5BCB-4B25-822D-CD46A6EA0AB3}");
+      private static readonly Guid OnlyOffsetTypeFactoryTypeGuid = new Guid("{C4291662-FEB7-4902-A3F5-48A55263FA6D}");
 
       /// <summary>The plug-ins (the two parts, the parts they reference) sit beside the tests.</summary>
       static UnitConversionTests()
@@ -223,6 +224,55 @@ namespace UnitConversion.Tests
          Assert.True(bModified);
          Assert.Equal("rLevel + 1", ((TypeOffsetAndFactorObject)speed.ConversionType).Offset);
          Assert.Equal("* 2 + rLevel + 1", speed.ConversionSetting);
+      }
+
+      /// <summary>A conversion y = x + offset, of the type the editor's type factory makes.</summary>
+      private static IUnitConversionBase AddOnlyOffset(IUnitConversionObject obj, string stName, string stOffset)
+      {
+         var type = (TypeOnlyOffsetObject)((IConversionTypeFactory)ComponentManager.Singleton.CreateInstance(OnlyOffsetTypeFactoryTypeGuid)).CreateConversionType();
+         type.Offset = stOffset;
+         return obj.AddConversion(obj.CreateConversion(stName, type, type.TypeSettingsInfo(), ConversionCondition.None, string.Empty));
+      }
+
+      [Fact]
+      public void TheReverseMethodOfAnOffsetOnlyConversionTakesBackAnOffsetOfSeveralTerms()
+      {
+         IUnitConversionObject2 obj = CreateObject(out int nProject, out Guid objectGuid);
+         AddOnlyOffset(obj, "Level", "5 + 1");
+         var builder = new RecordingBuilder();
+
+         ((IStructuredLanguageModelProvider)obj).GetStructuredLanguageModel(builder.Builder.Object);
+
+         string stConvert = Assert.Single(builder.Body(builder.Pou("Convert")));
+         string stReverse = Assert.Single(builder.Body(builder.Pou("Reverse")));
+         Assert.Equal(9.0, Evaluate(stConvert, 3));
+         Assert.Equal(3.0, Evaluate(stReverse, 9));
+      }
+
+      [Fact]
+      public void ARenamedVariableIsRenamedOnceInTheOffsetOfAnOffsetOnlyConversion()
+      {
+         IUnitConversionObject2 obj = CreateObject(out int nProject, out Guid objectGuid);
+         IUnitConversionBase level = AddOnlyOffset(obj, "Level", "rOffset + 1");
+         var support = (ISupportExternalRefactoring)ComponentManager.Singleton.CreateInstance(RefactoringSupportTypeGuid);
+         // Found in Convert (position 1) and Reverse (position 2), one character into "{p n}(rOffset + 1)".
+         var rename = Mock.Of<IRefactoringRenameVariableOperation>(op => op.OldName == "rOffset" && op.NewName == "rLevel" && op.Signature == Mock.Of<ISignature>());
+         var byPosition = new Dictionary<long, ICrossRefCollection>();
+         var all = new List<ICrossReferenceNode>();
+         foreach (int nInfo in new[] { 1, 2 })
+         {
+            var position = new UnitConversionPosition();
+            position.SetConversionTypePos(level.ConversionId, nInfo);
+            ICrossReferenceNode node = Mock.Of<ICrossReferenceNode>(n => n.Position == position.Position && n.PositionOffset == 1 && n.MatchType == CrossReferenceMatchType.Primary);
+            all.Add(node);
+            byPosition[position.Position] = CrossReferences(new[] { node }, rename, null);
+         }
+         ICrossRefCollection crossReferences = CrossReferences(all, rename, byPosition);
+         IMetaObject mo = ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetObjectToModify(nProject, objectGuid);
+
+         Assert.True(support.Perform(new RefactoringExecutionPerformerEventArgs(nProject, nProject, null, crossReferences, true, null, null), mo, crossReferences));
+
+         Assert.Equal("rLevel + 1", ((TypeOnlyOffsetObject)level.ConversionType).Offset);
       }
 
       private static ICrossRefCollection CrossReferences(IList<ICrossReferenceNode> nodes, IRefactoringOperation operation, IDictionary<long, ICrossRefCollection> byPosition)

@@ -430,8 +430,13 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls
 				// errors in the forward expression at position 1.
 				conversionPosition.SetConversionTypePos( conversion.ConversionId, TypeOnlyOffsetObject._OffsetRevertPos );
 																
-				// Example: "x" with position 7 and offset "10" gives "x - {p 7}10". When the
+				// Example: "x" with position 7 and offset "10" gives "x - {p 7}(10)" (with GE_V35_13,
+				// as the other types; ReplaceInGenCode follows the same condition). When the
 				// offset is empty, the variable is returned without a message.
+				if (CompilerVersions.GE_V35_13)
+				{
+					return stVariable + " - {p " + conversionPosition.Position.ToString() + "}(" + this._offset.ToString() + ")";
+				}
 				return stVariable + " - {p " + conversionPosition.Position.ToString() + "}" + this._offset.ToString();				
 			}
 			else
@@ -498,7 +503,14 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls
             if (iPosition == TypeOnlyOffsetObject._OffsetRevertPos)
             {
                 TypeOnlyOffsetObject clon = (TypeOnlyOffsetObject)this.Clone();
-                clon.Offset = Utilities.Replace(this.Offset, iPosition, nPositionOffset, nLength, stReplacement);
+                if (CompilerVersions.GE_V35_13)
+                {
+                    clon.Offset = Utilities.ReplaceConsideringBrackets(this.Offset, iPosition, nPositionOffset, nLength, stReplacement);
+                }
+                else
+                {
+                    clon.Offset = Utilities.Replace(this.Offset, iPosition, nPositionOffset, nLength, stReplacement);
+                }
                 type = clon;
             }
             return type;
