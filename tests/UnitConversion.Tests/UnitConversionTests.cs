@@ -28,6 +28,7 @@ namespace UnitConversion.Tests
       private static readonly Guid RefactoringSupportTypeGuid = new Guid("{B411F518-8F78-41ED-8066-7BF6732993FC}");
       private static readonly Guid UnitConversionEditorFactoryTypeGuid = new Guid("{110A6BEE-5BCB-4B25-822D-CD46A6EA0AB3}");
       private static readonly Guid OnlyOffsetTypeFactoryTypeGuid = new Guid("{C4291662-FEB7-4902-A3F5-48A55263FA6D}");
+      private static readonly Guid BaseAndTargetRangeTypeFactoryTypeGuid = new Guid("{C9F51605-AB33-4B07-B9F4-544ECADCF991}");
 
       /// <summary>The plug-ins (the two parts, the parts they reference) sit beside the tests.</summary>
       static UnitConversionTests()
@@ -273,6 +274,26 @@ namespace UnitConversion.Tests
          Assert.True(support.Perform(new RefactoringExecutionPerformerEventArgs(nProject, nProject, null, crossReferences, true, null, null), mo, crossReferences));
 
          Assert.Equal("rLevel + 1", ((TypeOnlyOffsetObject)level.ConversionType).Offset);
+      }
+
+      [Fact]
+      public void TheReverseMethodOfARangeConversionTakesBackBoundsOfSeveralTerms()
+      {
+         IUnitConversionObject2 obj = CreateObject(out int nProject, out Guid objectGuid);
+         var type = (TypeBaseAndTargetRangeObject)((IConversionTypeFactory)ComponentManager.Singleton.CreateInstance(BaseAndTargetRangeTypeFactoryTypeGuid)).CreateConversionType();
+         type.BaseStart = "0";
+         type.BaseEnd = "100";
+         type.TargetStart = "2 + 2";
+         type.TargetEnd = "20";
+         obj.AddConversion(obj.CreateConversion("Current", type, type.TypeSettingsInfo(), ConversionCondition.None, string.Empty));
+         var builder = new RecordingBuilder();
+
+         ((IStructuredLanguageModelProvider)obj).GetStructuredLanguageModel(builder.Builder.Object);
+
+         string stConvert = Assert.Single(builder.Body(builder.Pou("Convert"))).Replace("ANY_TO_REAL", "");
+         string stReverse = Assert.Single(builder.Body(builder.Pou("Reverse"))).Replace("ANY_TO_REAL", "");
+         Assert.Equal(12.0, Evaluate(stConvert, 50));
+         Assert.Equal(50.0, Evaluate(stReverse, 12));
       }
 
       private static ICrossRefCollection CrossReferences(IList<ICrossReferenceNode> nodes, IRefactoringOperation operation, IDictionary<long, ICrossRefCollection> byPosition)

@@ -398,22 +398,22 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls {
 			//Convert to ST expression
 			string stResult = string.Empty;
 			// Inverse of the forward map: (y - TS) / ((TE - TS) / (BE - BS)) + BS. With base
-			// 0..100 and target 4..20, y = 12 gives 8 / 0.16 + 0 = 50. Here the bounds follow
-			// their "{p N}" marker without parentheses.
+			// 0..100 and target 4..20, y = 12 gives 8 / 0.16 + 0 = 50. Each bound follows its
+			// "{p N}" marker wrapped in parentheses.
 			if(CompilerVersions.GE_V35_12) {
 				stResult = "("+stVariable+ " - {p " +
-					                posSourceTargetStart.Position.ToString()+ "}"+_targetStart+ ") / "+
-				           "(ANY_TO_REAL({p "+posSourceTargetEnd.Position.ToString()+ "}"+_targetEnd+ 
-				           " - {p "+posSourceTargetStart.Position.ToString()+"}"+_targetStart+") / ({p "+
-				           posSourceBaseEnd.Position.ToString()+ "}"+_baseEnd+ " - {p "+posSourceBaseStart.Position.ToString()+"}"+_baseStart+")) "+
-				           " + {p "+posSourceBaseStart.Position.ToString()+"}"+_baseStart;
+					                posSourceTargetStart.Position.ToString()+ "}("+_targetStart+ ")) / "+
+				           "(ANY_TO_REAL({p "+posSourceTargetEnd.Position.ToString()+ "}("+_targetEnd+ 
+				           ") - {p "+posSourceTargetStart.Position.ToString()+"}("+_targetStart+")) / ({p "+
+				           posSourceBaseEnd.Position.ToString()+ "}("+_baseEnd+ ") - {p "+posSourceBaseStart.Position.ToString()+"}("+_baseStart+"))) "+
+				           " + {p "+posSourceBaseStart.Position.ToString()+"}("+_baseStart+")";
 			} else {
 				// Form (y - (TS - BS)) / ((TE - TS) / (BE - BS)). With base 0..100 and target
 				// 4..20, y = 12 gives 8 / 0.16 = 50.
-				stResult = "(" + stVariable+ " - ({p "+posSourceTargetStart.Position.ToString()+"}"+_targetStart+" - {p "+posSourceBaseStart.Position.ToString()+"}"+_baseStart+")) / "+
-				           "(ANY_TO_REAL({p "+posSourceTargetEnd.Position.ToString()+ "}"+_targetEnd+ " - {p "
-				           +posSourceTargetStart.Position.ToString()+"}"+_targetStart+") / ({p "+
-				           posSourceBaseEnd.Position.ToString()+ "}"+_baseEnd+ " - {p "+posSourceBaseStart.Position.ToString()+"}"+_baseStart+")) ";
+				stResult = "(" + stVariable+ " - ({p "+posSourceTargetStart.Position.ToString()+"}("+_targetStart+") - {p "+posSourceBaseStart.Position.ToString()+"}("+_baseStart+"))) / "+
+				           "(ANY_TO_REAL({p "+posSourceTargetEnd.Position.ToString()+ "}("+_targetEnd+ ") - {p "
+				           +posSourceTargetStart.Position.ToString()+"}("+_targetStart+")) / ({p "+
+				           posSourceBaseEnd.Position.ToString()+ "}("+_baseEnd+ ") - {p "+posSourceBaseStart.Position.ToString()+"}("+_baseStart+"))) ";
 			}
 			return stResult;
 		}
@@ -612,25 +612,25 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls {
 		/// <param name="stReplacement">The replacement string.</param>
 		/// <returns>Type IConversionType interface.</returns>
 		public IConversionType ReplaceInGenCode(int iPosition, short nPositionOffset, int nLength, string stReplacement) {
-			// Acts on reverse positions 5 to 8 only. A range that doesn't fit the entry is
-			// swallowed by the empty catch, and the clone comes back with that entry unchanged.
+			// Acts on reverse positions 5 to 8 only, whose offsets count in the bracketed form the
+			// reverse expression gives. A range that doesn't fit the entry leaves it unchanged.
 			TypeBaseAndTargetRangeObject newObject = (TypeBaseAndTargetRangeObject)this.Clone();
 			try{
                 if(iPosition == _baseStartPosRev){
                     string baseStart = BaseStart;
-                    baseStart = baseStart.Remove(nPositionOffset, nLength).Insert(nPositionOffset, stReplacement);
+                    baseStart = Utilities.ReplaceConsideringBrackets(baseStart, iPosition, nPositionOffset, nLength, stReplacement);
                     newObject.BaseStart = baseStart;
                 } else if (iPosition == _baseEndPosRev) {
                     string baseEnd = BaseEnd;
-                    baseEnd = baseEnd.Remove(nPositionOffset, nLength).Insert(nPositionOffset, stReplacement);
+                    baseEnd = Utilities.ReplaceConsideringBrackets(baseEnd, iPosition, nPositionOffset, nLength, stReplacement);
                     newObject.BaseEnd = baseEnd;
                 } else if (iPosition == _targetStartPosRev) {
                     string targetStart = TargetStart;
-                    targetStart = targetStart.Remove(nPositionOffset, nLength).Insert(nPositionOffset, stReplacement);
+                    targetStart = Utilities.ReplaceConsideringBrackets(targetStart, iPosition, nPositionOffset, nLength, stReplacement);
                     newObject.TargetStart = targetStart;
                 } else if (iPosition == _targetEndPosRev) {
                     string targetEnd = TargetEnd;
-                    targetEnd = targetEnd.Remove(nPositionOffset, nLength).Insert(nPositionOffset, stReplacement);
+                    targetEnd = Utilities.ReplaceConsideringBrackets(targetEnd, iPosition, nPositionOffset, nLength, stReplacement);
                     newObject.TargetEnd = targetEnd;
                 }
 			}
