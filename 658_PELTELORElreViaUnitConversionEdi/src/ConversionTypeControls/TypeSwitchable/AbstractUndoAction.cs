@@ -280,9 +280,12 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls.TypeSwitc
 
             //Get convevrsion
             ISwitchableTypeEntry editconversion;
-            // Takes the saved node id when the entry copy has no id (-1) or when bSetId was used.
-            if (SetId || RefConversion.EntryId == -1)
+            // Takes the same entry that redo edited: the saved node id when bSetId was used,
+            // otherwise the old entry index or the id of the entry copy.
+            if (SetId)
                 editconversion = owner.GetRefConversion(ID);
+            else if (_iOldEntryIndex != -1)
+                editconversion = owner.GetRefConversion(_iOldEntryIndex);
             else
                 editconversion = owner.GetRefConversion(RefConversion.EntryId);
             editconversion.RefConversionName = _storedOldInput.RefConversionName;
