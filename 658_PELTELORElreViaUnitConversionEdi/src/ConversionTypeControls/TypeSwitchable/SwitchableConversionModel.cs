@@ -237,11 +237,13 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls.TypeSwitc
 
             DeleteNode = FindNodeByEntryIndex(EntryIndex);
 
+            // Raised only when a row has this id, with the position the row had before removal.
             if (DeleteNode != null)
+            {
+                TreeTableModelEventArgs args = CreateEventArgs(DeleteNode);
                 RemoveRootNode(DeleteNode);
-
-            // Raised even when no row has this id. CreateEventArgs then throws on the null node.
-            RaiseRemoved(CreateEventArgs(DeleteNode));
+                RaiseRemoved(args);
+            }
             this.EnsureEmptyNode();
         }
 
