@@ -198,6 +198,18 @@ namespace UnitConversion.Tests
       }
 
       [Fact]
+      public void FindListsASwitchableConversionThatHasNoEntriesYetByItsName()
+      {
+         IUnitConversionObject2 obj = CreateObject(out int nProject, out Guid objectGuid);
+         var type = new TypeSwitchableObject();
+         obj.AddConversion(obj.CreateConversion("Mode", type, type.TypeSettingsInfo(), ConversionCondition.Variable, string.Empty));
+
+         SearchableTextBlock[] blocks = ((IFindReplace2)obj).GetSearchableTextBlocks();
+
+         Assert.Equal(new[] { "Mode" }, blocks.Select(b => b.Text));
+      }
+
+      [Fact]
       public void ARenamedVariableIsRenamedOnceInTheConversionThatReadsIt()
       {
          IUnitConversionObject2 obj = CreateObject(out int nProject, out Guid objectGuid);

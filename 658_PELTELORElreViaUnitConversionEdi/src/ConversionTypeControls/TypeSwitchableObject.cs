@@ -757,7 +757,7 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls
                 else if (conversion.ConversionCondition == ConversionCondition.VisuLanguageListMatches)
                 {
                     string ConvCondSettingVal = RefConversion.SwitchConditionValue;
-                    if (!String.IsNullOrEmpty(ConvCondSettingVal))
+                    if (!String.IsNullOrEmpty(ConvCondSettingVal) && ConvCondSettingVal.Split(new char[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries).Length > 0)
                     {
                         char[] delimiters = new char[] { ',', ';' };
                         // Languages are separated by ',' or ';' with empty parts dropped. For
@@ -772,8 +772,8 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls
                         }
 
                         // Removing the last three characters strips the trailing "OR " and leaves
-                        // a single trailing space before THEN. If the value holds only delimiters,
-                        // Condition is empty and Remove(-3) throws.
+                        // a single trailing space before THEN. A value holding only delimiters
+                        // takes the warning branch, so Condition is never empty here.
                         Condition = Condition.Remove(Condition.Length - 3);
                         Messagebody.AppendLine(string.Format("IF {0} THEN", Condition));
 
@@ -867,7 +867,7 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls
         public List<string> GetConditionValue()
         {
             List<string> tempValues = new List<string>();
-            foreach (ISwitchableTypeEntry entry in RefConversions)
+            foreach (ISwitchableTypeEntry entry in RefConversions ?? new List<ISwitchableTypeEntry>())
             {
                 tempValues.Add(entry.SwitchConditionValue);
             }
@@ -1142,7 +1142,7 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls
         public System.Collections.Generic.ICollection<string> AllReferencedConversions()
         {
             List<string> RefConvCollList = new List<string>();
-            foreach (ISwitchableTypeEntry entry in RefConversions)
+            foreach (ISwitchableTypeEntry entry in RefConversions ?? new List<ISwitchableTypeEntry>())
             {
                 RefConvCollList.Add(entry.RefConversionName);
             }
