@@ -87,7 +87,10 @@ namespace PELTELOR.ElreVia.UnitConversionEditor
                     ((ILanguageModelManager21)APEnvironment.LanguageModelMgr).PutLanguageModel(prvdr, false);
                 }
 
-                deletedNameAndIndex.Add(nodeData);
+                if (ucb != null)
+                {
+                    deletedNameAndIndex.Add(nodeData);
+                }
             }
             Editor.ClearConversionTypeControlGroupBox();
             Editor.HideAllConditionSettings();
