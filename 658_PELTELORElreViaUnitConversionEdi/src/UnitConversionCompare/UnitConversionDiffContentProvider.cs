@@ -236,6 +236,17 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.UnitConversionCompare {
                 return false;
             }
 
+            // Values of a conversion whose type uses a condition setting need a block accept.
+            IDiffGenericNodePair nodesConvParent = _parentViewer.GetParentNode(singleSelection.Left);
+            while ((nodesConvParent != null) && !(nodesConvParent.Left is ConversionDiffNode))
+            {
+                nodesConvParent = _parentViewer.GetParentNode(nodesConvParent.Left);
+            }
+            if ((nodesConvParent != null) && ((nodesConvParent.Left as ConversionDiffNode).Conversion.ConversionType is IConversionTypeUsesConditionSetting2))
+            {
+                return false;
+            }
+
             return CanModifySingle(singleSelection.Left, singleSelection.Right);
         }
 
