@@ -54,9 +54,14 @@ namespace PELTELOR.ElreVia.UnitConversionEditor
 				// to make things easier check is build framing brackets around the value
 				string stV = "(" + stValueOrg + ")";
 
-				// Trimming strips every leading '(' and trailing ')', including ones that were
-				// part of the value itself.
-				return stV.Remove(nPositionOffset, nLength).Insert(nPositionOffset, stReplacement).TrimStart(new char[] { '(' }).TrimEnd(new char[] { ')' });
+				// Only the single pair of framing brackets is removed again, so brackets that
+				// are part of the value itself stay.
+				string stR = stV.Remove(nPositionOffset, nLength).Insert(nPositionOffset, stReplacement);
+				if (stR.StartsWith("("))
+					stR = stR.Substring(1);
+				if (stR.EndsWith(")"))
+					stR = stR.Substring(0, stR.Length - 1);
+				return stR;
 			}
 			catch { }
 			return stReplaced;
