@@ -177,6 +177,36 @@ namespace UnitConversion.Tests
       }
 
       [Fact]
+      public void AVariableNoConversionReadsAnyMoreIsNotActivatedWhenTheModelIsBuiltAgain()
+      {
+         IUnitConversionObject2 obj = CreateObject(out int nProject, out Guid objectGuid);
+         AddOffsetAndFactor(obj, "Speed", "Scale.Factor", "0");
+         AddOffsetAndFactor(obj, "Torque", "2", "rOffset");
+         ((IStructuredLanguageModelProvider)obj).GetStructuredLanguageModel(new RecordingBuilder().Builder.Object);
+         obj.RemoveConversion("Speed");
+         var builder = new RecordingBuilder();
+
+         ((IStructuredLanguageModelProvider)obj).GetStructuredLanguageModel(builder.Builder.Object);
+
+         Assert.Equal(new[] { "VisuElems.Visu_FctActivateDatasourcesVar(ADR(rOffset), False)" },
+            Assert.Single(builder.PragmaIfBlocks).Statements.Select(st => st.ToString()).Where(st => st.Contains("Activate")));
+      }
+
+      [Fact]
+      public void ThePositionOfADeletedConversionHasNoContent()
+      {
+         IUnitConversionObject2 obj = CreateObject(out int nProject, out Guid objectGuid);
+         IUnitConversionBase speed = AddOffsetAndFactor(obj, "Speed", "2", "rOffset");
+         var position = new UnitConversionPosition();
+         position.SetConversionTypePos(speed.ConversionId, 2);
+         long nPosition = PositionHelper.CombinePosition(position.Position, 0);
+         int nLength = 0;
+         obj.RemoveConversion("Speed");
+
+         Assert.Equal(string.Empty, obj.GetContentString(ref nPosition, ref nLength, false));
+      }
+
+      [Fact]
       public void FindAndReplaceChangesTheNameAndTheFactorOfAConversionAndItsStoredSetting()
       {
          IUnitConversionObject2 obj = CreateObject(out int nProject, out Guid objectGuid);

@@ -425,10 +425,10 @@ namespace PELTELOR.ElreVia.UnitConversionObject
           nTextPosition = stText.Length;
 
           // Wraps the snippet to match the bracketed form in generated code, so the node's offsets
-          // fit. Insert at Length-1 puts ")" before the last character, not after it. For example
-          // "ab" becomes "(a)b", not "(ab)".
+          // fit. Insert at Length puts ")" after the last character. For example
+          // "ab" becomes "(ab)".
           stText = stText.Insert(0, "(");
-          stText = stText.Insert(stText.Length - 1, ")");
+          stText = stText.Insert(stText.Length, ")");
 
           //because of the fact that the refactoring expects two subnodes if there are some, the standard collection is used.
           if (crossRefColl.Count == 2)
@@ -461,7 +461,7 @@ namespace PELTELOR.ElreVia.UnitConversionObject
             nTextPosition = stText.Length;
 
             stText = stText.Insert(0, "(");
-            stText = stText.Insert(stText.Length - 1, ")");
+            stText = stText.Insert(stText.Length, ")");
           }
 
  
@@ -1061,6 +1061,8 @@ namespace PELTELOR.ElreVia.UnitConversionObject
       // Wird ein neues Languagemodel angelegt.
       ILanguageModel langModel = CreateTheLanguageModel(lmbuilder);
 
+      _assignmentValues.Clear();
+
       CreateConversionsGVL(ref lmbuilder, ref langModel);
 
       CreateTheConversionFBs(ref lmbuilder, ref langModel);
@@ -1321,10 +1323,12 @@ namespace PELTELOR.ElreVia.UnitConversionObject
                                           return (conv.ConversionId == conversionPos.ConversionId);
                                         });
 
+      // An id with no matching conversion gives an empty result, as in GetPositionText.
+      if (conversion == null)
+        return string.Empty;
+
       string stResult = string.Empty;
 
-      // conversion is not checked for null here, unlike GetPositionText; an id with no matching
-      // conversion throws NullReferenceException in every branch.
       if (conversionPos.ConversionType)
       {
         if (conversion.ConversionType is IConversionTypeUsesErrorPosition)
@@ -1605,8 +1609,7 @@ namespace PELTELOR.ElreVia.UnitConversionObject
         seqIf.AddStatement(beginCall);
 
         // Duplicates are removed so each variable is activated once. _assignmentValues was filled
-        // while the method bodies were built; it is not cleared after this, so it keeps growing
-        // with each rebuild until it is reduced here.
+        // while the method bodies were built; it is cleared at the start of each build.
         VariableExpressionCollector coll = new VariableExpressionCollector(_assignmentValues);
         _assignmentValues.Clear();
         _assignmentValues.AddRange(coll.DeleteDuplicates());
