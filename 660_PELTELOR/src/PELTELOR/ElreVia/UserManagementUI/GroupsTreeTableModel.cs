@@ -103,16 +103,18 @@ namespace PELTELOR.ElreVia.UserManagementUI
 				GroupTreeTableNode node = GetNode( groupId );
 				if( node != null )
 				{
-					// The node's group is replaced with a fresh lookup; this can be null if the
-					// group vanished before the event was handled.
-					node.Group = APEnvironment.UserManagement.GetGroups(_nProjectHandle)[groupId];
+					// The node's group is replaced with a fresh lookup; the lookup can be null if the
+					// group vanished before the event was handled, and then the node is left as it is.
+					IGroup group = APEnvironment.UserManagement.GetGroups(_nProjectHandle)[groupId];
+					if( group == null )
+						return;
+					node.Group = group;
 					int nNodeIndex = Sentinel.GetIndex( node );
-					// The row is announced changed first, then its member sub-tree is rebuilt from
-					// the group's current members.
-					RaiseStructureChanged( new TreeTableModelEventArgs( null, nNodeIndex, node ) );
-
-					// Also refill the sub-tree.
+					// The member sub-tree is rebuilt from the group's current members first, then
+					// the row is announced changed.
 					node.RefillChildren();
+
+					RaiseStructureChanged( new TreeTableModelEventArgs( null, nNodeIndex, node ) );
 				}
 			}
 			

@@ -117,13 +117,12 @@ namespace PELTELOR.ElreVia.UserManagementUI
 				UserTreeTableNode node = GetNode( userId );
 				if( node != null )
 				{
-					// Notifies the view for the root row, then rebuilds its membership children so
-					// the next read shows current groups.
+					// Rebuilds its membership children first, then notifies the view for the root
+					// row, so the view reads the current groups.
 					int nNodeIndex = Sentinel.GetIndex( node );
-					RaiseStructureChanged( new TreeTableModelEventArgs( null, nNodeIndex, node ) );
-
-					// Also refill the "is member of" sub-tree.
 					node.RefillChildren();
+
+					RaiseStructureChanged( new TreeTableModelEventArgs( null, nNodeIndex, node ) );
 				}
 			}
 			
