@@ -104,9 +104,8 @@ namespace PELTELOR.ElreVia.UserManagementUI
 		{
 			get
 			{
-				// Leading and trailing spaces are stripped here as well, so they never reach the
-				// caller.
-				return _passwordTextBox.Text.Trim();
+				// Unlike the user name, the password is passed on exactly as entered.
+				return _passwordTextBox.Text;
 			}
 			set
 			{
