@@ -33,6 +33,11 @@ namespace PELTELOR.ElreVia.UserManagementUI
 		private IUser _user;
 
 		/// <summary>
+		/// User created by an earlier OK attempt whose later steps did not complete
+		/// </summary>
+		private IUser _createdUser;
+
+		/// <summary>
 		/// Password changed indicator
 		/// </summary>
 		private bool _bPasswordChanged;
@@ -405,7 +410,7 @@ namespace PELTELOR.ElreVia.UserManagementUI
             //Instead an exception creates the 'disabled' message and cancels the dialog.
 
 			// First create the wrapped user if it doesn't exist yet.
-			IUser user = _user;
+			IUser user = _user != null ? _user : _createdUser;
 			if(user == null)
 			{
 				try
@@ -413,6 +418,7 @@ namespace PELTELOR.ElreVia.UserManagementUI
 					// A new user is created before its properties, name, password and groups are
 					// applied.
 					user =((IUserManagement)APEnvironment.UserManagement).GetUsers(_nProjectHandle).Create(_nameTextBox.Text.Trim());
+					_createdUser = user;
 				}
 				catch(Exception exc)
 				{
