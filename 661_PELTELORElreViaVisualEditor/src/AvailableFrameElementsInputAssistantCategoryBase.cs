@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
     public bool IsEmpty(int nProjectHandle, Guid objectGuid)
     {
-      return _TopLevelItems.Count != 0;
+      return GetItems(true, nProjectHandle, objectGuid).Length == 0;
     }
 
     public void SetFlag(CategoryFlags cfFlags, bool bSetTrue)
@@ -192,7 +192,7 @@ namespace PELTELOR.ElreVia.VisualEditor
               }
               _dictTopLevelItems.Add(innerItem.QualifiedName, innerItem);
 
-              FrameInputAssistantItemBase newInnerItem = new FrameInstancesInputAssistantItem(item.QualifiedName, innerItem, FrameType.None, true);
+              FrameInputAssistantItemBase newInnerItem = new FrameInstancesInputAssistantItem(innerItem.QualifiedName, innerItem, FrameType.None, true);
               childItem.AddChildItem(newInnerItem);
             }
 
