@@ -57,8 +57,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// <param name="gdrequestingObj">Guid of object from which the visualizations are requested</param>
 		private VisualizationInputAssistantItem[] CollectItems(int nRequestingProjHandle, Guid gdrequestingObj)
 		{
-		    // A null list with include set to true means no usage filter is applied.
-		    return GetItemsUsed(nRequestingProjHandle, gdrequestingObj, true, null);
+		    // A null list with include set to false means no usage filter is applied.
+		    return GetItemsUsed(nRequestingProjHandle, gdrequestingObj, false, null);
 		}
 
 	    /// <summary>
