@@ -339,9 +339,10 @@ namespace PELTELOR.ElreVia.VisualEditor.BrowserOnlineMode
                     // as well and continue with the rest of construction or exception
                     // handling.
                     dummyTask.ContinueWith(dummy => Frame.Continue = false);
+                    Dispatcher.PushFrame(Frame);
+                    Frame.Continue = true;
                     var task = result.EnsureCoreWebView2Async(dummyTask.GetAwaiter().GetResult());
                     task.ContinueWith(dummy => Frame.Continue = false);
-                    Frame.Continue = true;
                     Dispatcher.PushFrame(Frame);
 
                     // A failed initialization surfaces here. Its AggregateException is unwrapped
@@ -611,7 +612,7 @@ namespace PELTELOR.ElreVia.VisualEditor.BrowserOnlineMode
                     // A response can only be built while CoreWebView2 still exists. After the
                     // browser is gone, the failure is only traced.
                     if (_context.Browser?.CoreWebView2 != null)
-                        SendErrorResponse(e, System.Net.HttpStatusCode.BadRequest, unexpectedException);
+                        SendErrorResponse(e, System.Net.HttpStatusCode.BadRequest, "{0}", unexpectedException);
                     else
                         Trace.WriteLine($"{unexpectedException} + Stacktrace: {ex.StackTrace}");
                 }
