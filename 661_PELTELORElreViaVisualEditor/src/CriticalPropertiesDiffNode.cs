@@ -172,6 +172,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             }
             catch (Exception)
             {
+                throw;
             }
 
         }
