@@ -133,9 +133,8 @@ namespace PELTELOR.ElreVia.VisualEditor
             // "16#" marks an IEC-style hex literal. Example: "16#FF" becomes 255 as a long.
             if (value?.ToString()?.StartsWith("16#") ?? false)
             {
-                // Reads the raw node value rather than the derived one, so both have to carry the
-                // same prefix.
-                string intRepresentation = basicTypeNode2.Value.ToString().Substring(3);
+                // Reads the derived value, which is the one carrying the prefix.
+                string intRepresentation = value.ToString().Substring(3);
                 _assignments.Add(hierarchicalNodeId, long.Parse(intRepresentation, System.Globalization.NumberStyles.HexNumber));
                 return;
             }
