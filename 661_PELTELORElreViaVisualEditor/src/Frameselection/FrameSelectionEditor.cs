@@ -127,6 +127,8 @@ namespace PELTELOR.ElreVia.VisualEditor.Frameselection
             Debug.Assert(_recursionCache != null, "_recursionCache != null");
             Debug.Assert(node != null, "node != null");
             IVisuNavigatorVisuNode navigatorVisuNode = node as IVisuNavigatorVisuNode;
+            if (navigatorVisuNode == null)
+                return true;
 
             IMetaObject metaObject = APEnvironment.ObjectMgr
                 .GetObjectToRead(navigatorVisuNode.ProjectHandle, navigatorVisuNode.ObjectGuid);
