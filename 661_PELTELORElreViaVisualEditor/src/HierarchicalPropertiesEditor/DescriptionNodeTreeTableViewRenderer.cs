@@ -15,8 +15,8 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         /// </summary>
 		private readonly HierachicalPropertiesEditorModel _model;
 		/// <summary>
-		/// Shared by every caller; the model of the first call is kept and later models are
-		/// ignored.
+		/// Shared by callers of the same model; a new instance is made when a different model
+		/// is passed.
 		/// </summary>
 		private static DescriptionNodeTreeTableViewRenderer _renderer;
 
@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
         /// <returns>singleton-instance of the renderer</returns>
 		internal static ITreeTableViewRenderer GetSingletonRenderer(HierachicalPropertiesEditorModel model)
 		{
-			if( _renderer == null)
+			if( _renderer == null || _renderer._model != model)
 			{
 				_renderer = new DescriptionNodeTreeTableViewRenderer(model) ;
 			}

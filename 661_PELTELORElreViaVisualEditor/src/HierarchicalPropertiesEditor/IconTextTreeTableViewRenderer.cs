@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.VisualObject;
 namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 {
     /// <summary>
-    /// One shared instance is created lazily; later calls reuse it and ignore their model argument.
+    /// One shared instance is created lazily for a model; a call with another model makes a new one.
     /// </summary>
     internal class IconTextTreeTableViewRenderer : IconLabelTreeTableViewRenderer, ITreeTableViewRenderer2
     {
@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 
         internal static ITreeTableViewRenderer CreateIconLabelCellRenderer(HierachicalPropertiesEditorModel model)
         {
-            if (_renderer == null)
+            if (_renderer == null || _renderer._model != model)
                 _renderer = new IconTextTreeTableViewRenderer(model);
             return _renderer;
         }
