@@ -139,7 +139,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
     {
       // Built once and used both for NodeModified and for the redraw, so handlers see the same
       // args.
-      var eventArgs = new TreeTableModelEventArgs(node.Parent, Sentinel.GetIndex(node), node);
+      var eventArgs = new TreeTableModelEventArgs(node.Parent, node.Parent == null ? Sentinel.GetIndex(node) : node.Parent.GetIndex(node), node);
       NodeModifiedEventArgs modifiedTreeTableArgs = new NodeModifiedEventArgs(eventArgs, node, oldDataEntry);
       NodeModified?.Invoke(this, modifiedTreeTableArgs);
       RaiseChanged(eventArgs);
