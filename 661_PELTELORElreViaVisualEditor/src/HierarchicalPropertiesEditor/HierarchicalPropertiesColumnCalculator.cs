@@ -68,7 +68,7 @@ namespace PELTELOR.ElreVia.VisualEditor.HierarchicalPropertiesEditor
 			{
 				if ((int)column >= 4)
 				{
-					if ((int)column >= 6)
+					if ((int)column >= 8)
 					{
 						return (int)column - 2;
 					}
