@@ -143,6 +143,18 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
                             {
                                 noneIndex = i;
                             }
+                            else if ((i - 1) == noneIndex)
+                            {
+                                left = allNodes[i - 2].GetNodeAccessRight();
+
+                                if (left != current)
+                                {
+                                    if (!(left && !current))
+                                    {
+                                        allNodes[i].SetNodeAccessRight(left);
+                                    }
+                                }
+                            }
                             else if (left != current)
                             {
                                 if (!(left && !current))
