@@ -27,10 +27,9 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
             hotkey.InputAction = _storedOldInput.InputAction;
             hotkey.ElementId = _storedOldInput.ElementId;
             // AccessRights may be null, if it is to be associated with the Visu
-            if (_storedOldInput.AccessRights != null)
+            if (hotkey is IHotkeyInput2)
             {
-                // A non-null snapshot AccessRights implies that the live hotkey also implements
-                // IHotkeyInput2, so the cast is expected to succeed.
+                // The live hotkey implements IHotkeyInput2, so the cast succeeds.
                 IHotkeyInput2 hotkey2 = (IHotkeyInput2)hotkey;
                 hotkey2.AccessRights = _storedOldInput.AccessRights;
                 Editor.RefreshNode(hotkey2);
@@ -108,10 +107,9 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
             // Capture the Id so the reinserted entry keeps the identity that later edits and undos
             // look up by.
             HotkeyInputId = removedHotkey.Id;
-            // The reinserted entry is built from this action's New* values, not from the removed
-            // object.
+            // The removed object itself is reinserted, so all of its data is kept.
             IHotkeyInput insertedHotkey = hotkeys.InsertHotkeyAt(iNewIndex,
-                hotkeys.CreateHotkey(NewCanonicalKeyName, NewKewModifiers, NewReactToKeyDown, NewInputAction, NewVisualizationElementId));
+                removedHotkey);
             hotkeys.SetHotkeyInputId(insertedHotkey, HotkeyInputId);
             // Update the editor nodes only after the model has changed, so both keep the same
             // order.
