@@ -310,7 +310,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
 
             // When both positions resolve to different rows, the result is meant to follow the
             // rows' order in the list, not their raw position values.
-            return node1.GetIndex(node2) - node2.GetIndex(node2);
+            return node1.GetIndex(node1) - node2.GetIndex(node2);
         }
 
         public void GetSelection(out long nPosition, out int nLength)
