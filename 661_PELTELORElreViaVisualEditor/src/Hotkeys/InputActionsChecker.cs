@@ -45,17 +45,17 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
 			// Look for the matching created by our current input action factory
 			IExecuteMouseAction execMouseAction = hotkey.InputAction as IExecuteMouseAction;
 			IExecuteStandardAction execStandardAction = hotkey.InputAction as IExecuteStandardAction;
-			// Mouse actions match if an allowed action type is assignable to the hotkey's concrete
-			// type, so a derived allowed type also counts.
+			// Mouse actions match if the hotkey's concrete type is assignable to an allowed action
+			// type, so a derived hotkey type also counts.
 			if (execMouseAction != null)
 			{				
 				// Look among the allowed IInputAction types for one that we can assign
 				// the type of the IInputAction that we were asked to check.
 				foreach (InputActionFactoryInfo info in _allowedActionsInfo)
 				{
-					// Note the direction: the hotkey's runtime type must be the base or same type
-					// as the allowed factory type.
-					if (execMouseAction.GetType().IsAssignableFrom(info.FactoryWrapper.ActionType))
+					// Note the direction: the hotkey's runtime type must be the same type as, or
+					// derived from, the allowed factory type.
+					if (info.FactoryWrapper.ActionType.IsAssignableFrom(execMouseAction.GetType()))
 						return true;
 				}
 				return false;
