@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -8,6 +9,7 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.VisualEditor;
+using PELTELOR.ElreVia.VisualEditor.Hotkeys;
 using PELTELOR.ElreVia.VisualObject;
 using Xunit;
 
@@ -18,6 +20,7 @@ namespace VisualEditor.Tests
       private static readonly Guid HotkeysEditorTypeGuid = new Guid("{6A4AB60C-A1D1-4a3d-91C3-C41798FF1D40}");
       private static readonly Guid HotkeyConfigurationTypeGuid = new Guid("{5D3B9F96-753F-4768-BBCC-DBBD5F7B2788}");
       private static readonly Guid AllStandardKeysTypeGuid = new Guid("{CB73A13E-6CCC-4bc6-8859-F5AA98BB116B}");
+      private static readonly Guid AccessRightHotkeyInfoTypeGuid = new Guid("{A3B6B8FE-0798-47B4-87EC-1B2AF444EB76}");
       private const long HotkeysStart = 0x7000000000;
       private const long ElementNumberMask = 0xFFFF00000;
 
@@ -103,6 +106,77 @@ namespace VisualEditor.Tests
          Assert.Same(f1, config.InsertHotkeyAt(0, f1));
          Assert.Equal(new[] { "F1", "ESCAPE" }, config.ConfiguredHotkeys.Select(hotkey => hotkey.Hotkey.CanonicalKeyName));
          Assert.Same(f1, config.GetHotkey(f1.Id));
+      }
+
+      /// <summary>The hotkeys editor, as the host creates it, on a visualization of a project that holds the hotkeys;
+      /// its rows' model.</summary>
+      private static ITreeTableModel OpenEditor(IHotkeysConfiguration config, Form form, out HotkeysEditor editor)
+      {
+         int nProject = ObjectMgr.CreateProject(Path.GetTempPath(), "Test profile", new Profile());
+         Guid gdVisu = ObjectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), Visualization.Create(config), "Visu", -1);
+         var baseEditor = new Mock<IEditor>();
+         baseEditor.SetupGet(e => e.ProjectHandle).Returns(nProject);
+         baseEditor.SetupGet(e => e.ObjectGuid).Returns(gdVisu);
+         baseEditor.Setup(e => e.GetObjectToRead()).Returns(() => ObjectMgr.GetObjectToRead(nProject, gdVisu));
+         var toModify = new Lazy<IMetaObject>(() => ObjectMgr.GetObjectToModify(nProject, gdVisu));
+         baseEditor.Setup(e => e.GetObjectToModify()).Returns(() => toModify.Value);
+
+         editor = Assert.IsType<HotkeysEditor>(ComponentManager.Singleton.CreateInstance(HotkeysEditorTypeGuid));
+         var keys = Assert.IsAssignableFrom<IAvailableHotkeysProvider>(ComponentManager.Singleton.CreateInstance(AllStandardKeysTypeGuid));
+         editor.Dock = DockStyle.Fill;
+         form.Controls.Add(editor);
+         form.Show();
+         editor.Initialize(baseEditor.Object, new VisualObjectHotkeyConfigurationProvider(), keys);
+         Application.DoEvents();
+         return AllControls(editor).OfType<TreeTableView>().Single().Model;
+      }
+
+      /// <summary>A hotkey whose standard action has no input action chosen yet (the paste check lets it in) gets its
+      /// row like any other, with no action factory.</summary>
+      [Fact]
+      public void AHotkeyWithoutItsInputActionGetsARow()
+      {
+         IHotkeysConfiguration config = CreateConfiguration();
+         config.AddHotkeyInput(config.CreateHotkey("F2", HotkeyModifiers.None, true, config.ActionFactory.CreateStandardAction(null), -1));
+         using (var form = new Form())
+         {
+            ITreeTableNode sentinel = OpenEditor(config, form, out HotkeysEditor editor).Sentinel;
+
+            Assert.Equal(2, sentinel.ChildCount);
+            Assert.Equal("F2", sentinel.GetChild(0).GetValue(0));
+         }
+      }
+
+      /// <summary>The down button moves a hotkey below the next one with everything it holds, its user groups too;
+      /// positions of the two compare in the rows' order, and undo moves it back.</summary>
+      [Fact]
+      public void AMovedHotkeyKeepsItsGroupsAndItsPositionFollowsTheRows()
+      {
+         IHotkeysConfiguration config = CreateConfiguration();
+         var f1 = (IHotkeyInput2)config.AddHotkeyInput(config.CreateHotkey("F1", HotkeyModifiers.Ctrl, true, config.ActionFactory.CreateMouseAction(), 3));
+         var operators = Assert.IsAssignableFrom<IVisuAccessRightHotkeyInfo>(ComponentManager.Singleton.CreateInstance(AccessRightHotkeyInfoTypeGuid));
+         operators.GroupName = "Operators";
+         operators.IsOperable = true;
+         f1.AccessRights = new List<IVisuAccessRightHotkeyInfo> { operators };
+         IHotkeyInput esc = config.AddHotkeyInput(config.CreateHotkey("ESCAPE", HotkeyModifiers.None, false, null, -1));
+         using (var form = new Form())
+         {
+            ITreeTableNode sentinel = OpenEditor(config, form, out HotkeysEditor editor).Sentinel;
+            Assert.True(editor.ComparePositions(f1.Id, esc.Id) < 0);
+
+            var move = new MoveHotkeyInputUndoAction(editor, (HotkeysNode)sentinel.GetChild(0), 1);
+            move.Redo();
+
+            Assert.Equal(new[] { "ESCAPE", "F1" }, config.ConfiguredHotkeys.Select(hotkey => hotkey.Hotkey.CanonicalKeyName));
+            var moved = (IHotkeyInput2)config.GetHotkey(f1.Id);
+            Assert.Equal("Operators", moved.AccessRights.Single().GroupName);
+            Assert.Equal(3, moved.ElementId);
+            Assert.True(editor.ComparePositions(f1.Id, esc.Id) > 0);
+
+            move.Undo();
+            Assert.Equal(new[] { "F1", "ESCAPE" }, config.ConfiguredHotkeys.Select(hotkey => hotkey.Hotkey.CanonicalKeyName));
+            Assert.True(editor.ComparePositions(f1.Id, esc.Id) < 0);
+         }
       }
 
       /// <summary>A visualization made for the test (the visual object class is out for now): an object of a type

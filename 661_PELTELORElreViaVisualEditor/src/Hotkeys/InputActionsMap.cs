@@ -104,7 +104,8 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
 				throw new ArgumentNullException ("action");
 			}
 			InputActionEntry entry;
-			if (_dictActionType2Entry.TryGetValue (GetEffectiveActionType (action), out entry))
+			Type actionType = GetEffectiveActionType (action);
+			if (actionType != null && _dictActionType2Entry.TryGetValue (actionType, out entry))
 			{
 				return entry;
 			}
@@ -126,7 +127,8 @@ namespace PELTELOR.ElreVia.VisualEditor.Hotkeys
 			}
 			else if (action is IExecuteStandardAction)
 			{
-				return ((IExecuteStandardAction) action).InputAction.GetType ();
+				object inputAction = ((IExecuteStandardAction) action).InputAction;
+				return inputAction == null ? null : inputAction.GetType ();
 			}
 			else
 			{
