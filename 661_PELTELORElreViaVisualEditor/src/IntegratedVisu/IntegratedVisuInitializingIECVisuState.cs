@@ -160,9 +160,9 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
             visualizationsToRegister.Add(visuIec);
 
             IVisualizationCollector2 collector = APEnvironment.CreateVisualizationCollector2();
-            // The start screen's project handle is passed both as the application and the screen
-            // project; the three flags switch on all collection options this call takes.
-            collector.Initialize(nProjectHandleStartVisu, gdApplication, nProjectHandleStartVisu, gdStartVisu, true, true, true);
+            // The primary project's handle is passed for the application and the start screen's
+            // handle for the screen project; the three flags switch on all collection options this call takes.
+            collector.Initialize(nPrimaryProjectHandle, gdApplication, nProjectHandleStartVisu, gdStartVisu, true, true, true);
             IVisualObjectId[] visuToCollect = collector.VisualizationsToInstantiate;
             IVisualisationIEC additionalVisu = null;
             // A null or empty result just leaves the start screen alone in the list.
