@@ -202,7 +202,7 @@ namespace PELTELOR.ElreVia.VisualEditor.OfflinePainting
 
         private readonly IHtml5VisualElementPainter _htmlPainter;
 
-        private Dictionary<string/*Identifier: erdVisuElement.Name + 'TAB' + erdVisuElement.TypeName*/, IVisualElementIdentification> _htVisuElementsOfCurrentProfile;
+        private Dictionary<string/*Identifier: erdVisuElement.Name + 'TAB' + erdVisuElement.TypeName*/, IVisualElementIdentification> _htVisuElementsOfCurrentProfile = new Dictionary<string, IVisualElementIdentification>();
 
         #endregion
 
@@ -236,7 +236,7 @@ namespace PELTELOR.ElreVia.VisualEditor.OfflinePainting
         internal void FillVisuElementsHashtable()
         {
             // If the repository reports no installed elements, the table is left as it was, which
-            // after construction means it stays null and PaintElement would fail on the lookup.
+            // after construction means it stays empty and PaintElement falls through to the generated painter.
             if (APEnvironment.VisualElementRepository.AllInstalledElements != null)
             {
                 var elementDescriptions = APEnvironment.VisualElementRepository.AllInstalledElements;
