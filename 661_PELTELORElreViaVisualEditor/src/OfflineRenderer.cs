@@ -623,7 +623,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             Color colorBg;
             // A named colour is looked up in the style first, falling back to the stored ARGB
             // value if the style does not define it.
-            if (bgSettings.UseBackgroundColor && bgSettings is IBackgroundSettings2 && ((IBackgroundSettings2)bgSettings).NamedBackgroundColor != null &&
+            if (bgSettings != null && bgSettings.UseBackgroundColor && bgSettings is IBackgroundSettings2 && ((IBackgroundSettings2)bgSettings).NamedBackgroundColor != null &&
                                                                   NamedColorHelper.IsNamedColor(((IBackgroundSettings2)bgSettings).NamedBackgroundColor))
             {
                 IVisualizationStyle style = Utilities.DeriveStyleCached(this.ProjectHandle, this.ObjectGuid);
@@ -643,7 +643,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             {
                 // When the screen has no background colour of its own the style colour is used,
                 // which may be Empty.
-                colorBg = bgSettings.UseBackgroundColor ? Color.FromArgb(bgSettings.BackgroundColor) : colorStyle;
+                colorBg = bgSettings != null && bgSettings.UseBackgroundColor ? Color.FromArgb(bgSettings.BackgroundColor) : colorStyle;
             }
 
             return colorBg;
