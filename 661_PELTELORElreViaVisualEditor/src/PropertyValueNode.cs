@@ -138,8 +138,8 @@ namespace PELTELOR.ElreVia.VisualEditor
                 }
                 else
                 {
-                    // Strings compare by content; other values compare by reference, so boxed
-                    // values that are equal still count as changed.
+                    // Strings compare by content; other values compare with Equals, so boxed
+                    // values that are equal do not count as changed.
                     var replacedValue = VisualDiffContentProvider.GetElementProperty(key);
                     if (VisualDiffContentProvider.HasElementProperty(key + "_Right"))
                     {
@@ -154,7 +154,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                         }
                         else
                         {
-                            if (replacedValue != replacingValue)
+                            if (!object.Equals(replacedValue, replacingValue))
                             {
                                 _bHasCriticalNodeAttribute = true;
                             }
@@ -187,8 +187,8 @@ namespace PELTELOR.ElreVia.VisualEditor
             }
         }
         /// <summary>
-        /// Compares pairwise by index and assumes the second list is at least as long; it returns
-        /// on the first child that has children, so later siblings are not compared.
+        /// Compares pairwise by index and assumes the second list is at least as long; children
+        /// that have children are compared recursively before later siblings are compared.
         /// </summary>
         private bool HasEqualsFlatChilds(IList<IDiffGenericNode> childNodes1, IList<IDiffGenericNode> childNodes2)
         {
@@ -204,7 +204,10 @@ namespace PELTELOR.ElreVia.VisualEditor
                 }
                 if (childNodes1[i].ChildNodes.Count > 0)
                 {
-                    return HasEqualsFlatChilds(childNodes1[i].ChildNodes, childNodes2[i].ChildNodes);
+                    if (!HasEqualsFlatChilds(childNodes1[i].ChildNodes, childNodes2[i].ChildNodes))
+                    {
+                        return false;
+                    }
                 }
             }
             return true;
