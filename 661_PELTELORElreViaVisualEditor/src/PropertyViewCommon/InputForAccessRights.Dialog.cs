@@ -440,7 +440,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
                             // type throws InvalidCastException.
                             IVisualManagerObject5 tuserManagement = (IVisualManagerObject5)APEnvironment.ObjectMgr.GetObjectToRead(nHandle, newParent).Object;
                             _userMgmt = tuserManagement.VisuUserMgmt;
-                            returnvalue = true;
+                            returnvalue = _userMgmt != null;
                         }
                         else //let the user decide
                         {
