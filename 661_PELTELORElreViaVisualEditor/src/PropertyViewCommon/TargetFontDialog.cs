@@ -49,6 +49,7 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 		IVisualTargetFonts _fonts;
 		FontStyleFlags _additionalFontStyle;
 		int _iScriptIdentification;
+		List<int> _scriptIds = new List<int>();
 		bool _bInInit;
 		private System.Windows.Forms.GroupBox _gbScript;
 		private System.Windows.Forms.ComboBox _cbScript;
@@ -301,6 +302,8 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 							{
 								_cbInverted.Visible = true;
 								_cbCrossedOut.Visible = true;
+								_cbInverted.Checked = (_additionalFontStyle & FontStyleFlags.Inverted) == FontStyleFlags.Inverted;
+								_cbCrossedOut.Checked = (_additionalFontStyle & FontStyleFlags.CrossedOut) == FontStyleFlags.CrossedOut;
 							}
 						}
 					}
@@ -608,9 +611,10 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 
 		private void FillScripts(IEnumerable<ICharacterSet> charSets,bool bInit)
 		{
-			// Lists character sets by their "script_" resource or raw name. Nothing is selected
-			// here, and ScriptIdentification is not changed.
+			// Lists character sets by their "script_" resource or raw name; on init the one of
+			// ScriptIdentification is selected.
 			_cbScript.Items.Clear();
+			_scriptIds.Clear();
 
 			foreach (ICharacterSet charSet in charSets)
 			{
@@ -618,6 +622,11 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 				String display = String.IsNullOrEmpty(stScript2) ? charSet.Name : stScript2;
 				
 				_cbScript.Items.Add(display);
+				_scriptIds.Add(charSet.Identification);
+				if(bInit && charSet.Identification == _iScriptIdentification)
+				{
+					_cbScript.SelectedIndex = _cbScript.Items.Count - 1;
+				}
 			}
 		}
 		
@@ -690,7 +699,9 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 				return;
 			}
 			
+			_bInInit = true;
 			ChangeSelection(FONT_LIST);
+			_bInInit = false;
 		}
 
 		private void _lbvFontStyle_SelectedIndexChanged(object sender, EventArgs e)
@@ -720,6 +731,27 @@ namespace PELTELOR.ElreVia.VisualEditor.PropertyViewCommon
 			{
 				_colorFont.Color = _colorPicker.Color;
 			}
+		}
+
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			if(DialogResult == DialogResult.OK && _cbInverted.Visible)
+			{
+				_additionalFontStyle &= ~(FontStyleFlags.Inverted | FontStyleFlags.CrossedOut);
+				if(_cbInverted.Checked)
+				{
+					_additionalFontStyle |= FontStyleFlags.Inverted;
+				}
+				if(_cbCrossedOut.Checked)
+				{
+					_additionalFontStyle |= FontStyleFlags.CrossedOut;
+				}
+			}
+			if(DialogResult == DialogResult.OK && _cbScript.Visible && _cbScript.SelectedIndex >= 0)
+			{
+				_iScriptIdentification = _scriptIds[_cbScript.SelectedIndex];
+			}
+			base.OnFormClosing(e);
 		}
 		#endregion		
 	}	
