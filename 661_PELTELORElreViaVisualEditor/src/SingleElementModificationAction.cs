@@ -58,7 +58,8 @@ namespace PELTELOR.ElreVia.VisualEditor
         {
             // The call is made for its effect of getting the modifiable list before the lookup,
             // not only for the check.
-            Debug.Assert(GetModifiableVisualElemList() != null, "vel != null");
+            var vel = GetModifiableVisualElemList();
+            Debug.Assert(vel != null, "vel != null");
 
             IVisualElem visualElem = _editor.FindElementById(_elementId);
             Debug.Assert(visualElem != null, "visualElem != null");
