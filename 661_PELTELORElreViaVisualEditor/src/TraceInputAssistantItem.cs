@@ -117,8 +117,8 @@ namespace PELTELOR.ElreVia.VisualEditor
 		/// </summary>
 		public string Name
 		{
-			// Name returns the qualified name, not _stName, so the list shows the full path.
-			get { return _stQualifiedName; }
+			// Name returns the qualified name when one is set, else _stName, so the list shows the full path.
+			get { return string.IsNullOrEmpty(_stQualifiedName) ? _stName : _stQualifiedName; }
 		}
 
 		/// <summary>
