@@ -43,8 +43,7 @@ namespace PELTELOR.ElreVia.VisualEditor.VisuNavigator
         */
         internal VisuNodeData(string text, string optAnnotation, Color textColor, FontStyle fontStyle, Image icon)
         {
-            // text is required; annotation and icon may be null, yet the renderer reads Icon
-            // without a null check.
+            // text is required; annotation and icon may be null.
             if (text == null)
                 throw new ArgumentNullException("text");
 
@@ -137,7 +136,7 @@ namespace PELTELOR.ElreVia.VisualEditor.VisuNavigator
             // annotation if there is one.
             VisuNodeData data = node.CellValues[nColumnIndex] as VisuNodeData;
             
-            int minimumWidth = data.Icon.Width + 4;
+            int minimumWidth = data.Icon != null ? data.Icon.Width + 4 : 0;
 
             using (Font font = new Font(view.Font, data.TextFontStyle))
             {
@@ -173,8 +172,11 @@ namespace PELTELOR.ElreVia.VisualEditor.VisuNavigator
             // The edit box starts after the icon and its 4 px gap so that only the text is
             // covered.
             Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
-            bounds.X += data.Icon.Width + 4;
-            bounds.Width -= data.Icon.Width + 4;
+            if (data.Icon != null)
+            {
+                bounds.X += data.Icon.Width + 4;
+                bounds.Width -= data.Icon.Width + 4;
+            }
             return bounds;
         }
 
@@ -201,12 +203,15 @@ namespace PELTELOR.ElreVia.VisualEditor.VisuNavigator
             if (data != null)
             {
                 // draw icon and text
-                Rectangle iconRect = new Rectangle(r.Left, r.Top + (r.Height - data.Icon.Height) / 2, data.Icon.Width, data.Icon.Height);
-                g.DrawImage(data.Icon, iconRect);
-                // Drawing uses a 6 px gap after the icon, unlike the 4 px used when measuring and
-                // placing the edit box.
-                r.X += data.Icon.Width + 6;
-                r.Width -= data.Icon.Width + 6;
+                if (data.Icon != null)
+                {
+                    Rectangle iconRect = new Rectangle(r.Left, r.Top + (r.Height - data.Icon.Height) / 2, data.Icon.Width, data.Icon.Height);
+                    g.DrawImage(data.Icon, iconRect);
+                    // Drawing uses a 6 px gap after the icon, unlike the 4 px used when measuring and
+                    // placing the edit box.
+                    r.X += data.Icon.Width + 6;
+                    r.Width -= data.Icon.Width + 6;
+                }
 
                 const TextFormatFlags flags = TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPadding;
 
