@@ -89,9 +89,8 @@ namespace PELTELOR.ElreVia.VisualEditor {
 
     /// <summary>
     /// Collects into _identicalElems every left element whose id also exists on the right with the
-    /// same serialized bytes. Left elements with no right counterpart stay in the map until the
-    /// right pass, and because it removes only mismatches, those left-only elements also stay in
-    /// the map and are hidden from the element list as well.
+    /// same serialized bytes. Left elements with no right counterpart are removed after the
+    /// right pass, so they stay visible in the element list.
     /// </summary>
     private void preFilterElements() {
       IVisualObject leftVo = ((VisualEditor)_edLeft.VisualEditor).CurrentVisualObject;
@@ -104,11 +103,16 @@ namespace PELTELOR.ElreVia.VisualEditor {
       foreach (IVisualElem leftElem in leftFlatList) {
         _identicalElems.Add(((IVisualElem6)leftElem).Id, leftElem);
       }
+      HashSet<int> rightIds = new HashSet<int>();
       foreach (IVisualElem rightElem in rightFlatList) {
         IVisualElem6 elem6 = rightElem as IVisualElem6;
+        rightIds.Add(elem6.Id);
         if (_identicalElems.ContainsKey(elem6.Id) && !binaryEqual(rightElem, _identicalElems[elem6.Id])) {
           _identicalElems.Remove(elem6.Id);
         }
+      }
+      foreach (int id in _identicalElems.Keys.Where(k => !rightIds.Contains(k)).ToList()) {
+        _identicalElems.Remove(id);
       }
     }
 
@@ -182,11 +186,11 @@ namespace PELTELOR.ElreVia.VisualEditor {
       foreach (KeyValuePair<int, IVisualizationNode[]> idNodePair in htLeftIdNodes) {
         if (!htRightIdNodes.ContainsKey(idNodePair.Key)) {
           keysToRemove.Add(idNodePair.Key);
-          break;
+          continue;
         }
         if (idNodePair.Value.Count() != htRightIdNodes[idNodePair.Key].Count()) {
           keysToRemove.Add(idNodePair.Key);
-          break;
+          continue;
         }
         IVisualizationNode[] leftNodes = idNodePair.Value;
         IVisualizationNode[] rightNodes = htRightIdNodes[idNodePair.Key];
