@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.VisualEditor
             // The key is the translated type name followed by the Id, e.g. "Rectangle" with Id 7
             // gives "Rectangle7". It pairs the property order stored in the init pass with the
             // later pass for the same element and side.
-            string elemKey = stTranslatedElemType + elem6.Id.ToString();
+            string elemKey = stTranslatedElemType + (elem6 != null ? elem6.Id : -1).ToString();
 
 
             if (elem6 != null)
@@ -212,7 +212,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                                     // Records under the element key plus the property name that
                                     // this property had a value in the init pass. The stored value
                                     // is null.
-                                    vdcp.AddElementProperty(stTranslatedElemType + elem6.Id.ToString() + subNode.Item.Name, null);
+                                    vdcp.AddElementProperty(elemKey + subNode.Item.Name, null);
                                 }
                             }
                             // For dynamic arrays the array node is added instead of the property
