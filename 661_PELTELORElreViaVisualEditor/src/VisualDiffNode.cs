@@ -382,7 +382,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                 String returnValue = parameterList[0] == null ? "" : parameterList[0].ToString();
                 for (int i = 1; i < parameterList.Length; ++i)
                 {
-                    returnValue = returnValue + ", " + parameterList[i].ToString();
+                    returnValue = returnValue + ", " + (parameterList[i] == null ? "" : parameterList[i].ToString());
                 }
                 return returnValue;
             }
