@@ -107,24 +107,24 @@ namespace PELTELOR.ElreVia.VisualEditor
 				{
 					// AutoScrollPosition is read back negative but set with positive values, so
 					// e.NewValue can be assigned directly while the kept axis comes from the
-					// read-back point.
-					this._edRight.VisualEditor.AutoScrollPosition = new Point(plRight.X, e.NewValue);
+					// negated read-back point.
+					this._edRight.VisualEditor.AutoScrollPosition = new Point(-plRight.X, e.NewValue);
 				}
 				else if (sender == this._edRight.VisualEditor)
 				{
-					this._edLeft.VisualEditor.AutoScrollPosition = new Point(plLeft.X, e.NewValue);
+					this._edLeft.VisualEditor.AutoScrollPosition = new Point(-plLeft.X, e.NewValue);
 				}
 			}
 			else if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
 			{
 				if (sender == this._edLeft.VisualEditor)
 				{
-					this._edRight.VisualEditor.AutoScrollPosition = new Point(e.NewValue, plRight.Y);
+					this._edRight.VisualEditor.AutoScrollPosition = new Point(e.NewValue, -plRight.Y);
 
 				}
 				else if (sender == this._edRight.VisualEditor)
 				{
-					this._edLeft.VisualEditor.AutoScrollPosition = new Point(e.NewValue, plLeft.Y);
+					this._edLeft.VisualEditor.AutoScrollPosition = new Point(e.NewValue, -plLeft.Y);
 				}
 			}
 		}
@@ -559,7 +559,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 				}
 				if (pair.Right != null)
 				{
-					if (pair.Right is IDiffVisualNodeWithSimpleValue || pair.Left is ValueDiffNode)
+					if (pair.Right is IDiffVisualNodeWithSimpleValue || pair.Right is ValueDiffNode)
 					{
 						bool accepted = false;
 						// First acceptance stores true; later ones flip the stored value.
