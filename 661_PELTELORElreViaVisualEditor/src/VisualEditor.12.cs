@@ -626,10 +626,13 @@ namespace PELTELOR.ElreVia.VisualEditor
 
         private void LoadSomeVisualManagerValues()
         {
-            // Without an object GUID semi-transparency is turned on; the lookup below still runs
-            // afterwards.
+            // Without an object GUID semi-transparency is turned on and the lookup below is
+            // skipped.
             if (ObjectGuid == Guid.Empty)
+            {
                 LoadVisualManagerValuesForEmptyEditorGuid();
+                return;
+            }
 
             IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(ProjectHandle, ObjectGuid);
             // An object with no parent is a global visualization; it uses the visual manager of
