@@ -430,7 +430,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 
             set
             {
-                if (this._fZoomFactor <= 0)
+                if (value <= 0)
                 {
                     throw new ArgumentOutOfRangeException("Zoom factor must be positive.");
                 }
