@@ -576,11 +576,11 @@ namespace PELTELOR.ElreVia.VisualEditor
 						if (!string.IsNullOrEmpty(strAvailableVE))
 						{
 							// Each pipe-separated name becomes a key; a name appearing twice in
-							// the same list, or already present from an earlier call, makes Add
-							// throw.
+							// the same list, or already present from an earlier call, is stored
+							// once.
 							var availableVE = strAvailableVE.Split('|');
 							for (int i = 0; i < availableVE.Length; i++)
-								_htAvailableTargetVisualElements.Add(availableVE[i], null);
+								_htAvailableTargetVisualElements[availableVE[i]] = null;
 						}
 
 						if (prov2 is IAvailableTargetConstraintsProvider7 prov7)
@@ -590,7 +590,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 							{
 								var additionalAvailableVE = strAdditionalAvailableVE.Split('|');
 								for (int i = 0; i < additionalAvailableVE.Length; i++)
-									_htAdditionalAvailableTargetVisualElements.Add(additionalAvailableVE[i], null);
+									_htAdditionalAvailableTargetVisualElements[additionalAvailableVE[i]] = null;
 							}
 						}
 
@@ -599,7 +599,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 						{
 							var notAvailableVE = strNotAvailableVE.Split('|');
 							for (int i = 0; i < notAvailableVE.Length; i++)
-								_htNotAvailableTargetVisualElements.Add(notAvailableVE[i], null);
+								_htNotAvailableTargetVisualElements[notAvailableVE[i]] = null;
 						}
 
 						string strInverseAvailableVE = string.Empty;
@@ -610,7 +610,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 						{
 							var inverseAvailableVE = strInverseAvailableVE.Split('|');
 							for (int i = 0; i < inverseAvailableVE.Length; i++)
-								_htInverseAvailableTargetVisualElements.Add(inverseAvailableVE[i], null);
+								_htInverseAvailableTargetVisualElements[inverseAvailableVE[i]] = null;
 						}
 
 						// #42523, check if pen style, fill style and brush style gradient should be used
