@@ -345,7 +345,7 @@ namespace PELTELOR.ElreVia.VisualEditor
         /// <summary>
         /// Tab orders are kept per nesting group; the key is the parent element's Id, and -1 stands
         /// for the root level. Groups that are already known are rebuilt in place, while a parent
-        /// Id that has not been seen yet adds that parent and its whole subtree element by element.
+        /// Id that has not been seen yet gets a new tab order built from the elements of its group.
         /// </summary>
         public void BuildTabOrder()
         {
@@ -358,7 +358,10 @@ namespace PELTELOR.ElreVia.VisualEditor
                 if (_tabOrderCollection.ContainsKey(group.Key))
                     _tabOrderCollection[group.Key].BuildTabOrder(group.Value); // update tab order
                 else
-                    AddElementWithChildren(_editor.FindElementById(group.Key) as IVisualElem22);
+                {
+                    _tabOrderCollection[group.Key] = new ConfigurableTabOrder(_editor);
+                    _tabOrderCollection[group.Key].BuildTabOrder(group.Value); // new tab order
+                }
             }
         }
 
