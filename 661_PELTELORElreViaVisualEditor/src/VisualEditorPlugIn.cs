@@ -439,7 +439,7 @@ namespace PELTELOR.ElreVia.VisualEditor
                                 }
                                 else
                                     bUseHMISize = true;
-                                sizeHMI = new VisualizationTargetsettings(hmiVisualizationObject.HMIDeviceIdentification).TargetDisplaySize;
+                                sizeHMI = hmiVisualizationObject != null ? new VisualizationTargetsettings(hmiVisualizationObject.HMIDeviceIdentification).TargetDisplaySize : Size.Empty;
                                 // An HMI device with no display size falls back to
                                 // DEFAULT_TARGET_SIZE, which is 2000 x 2000.
                                 if (sizeHMI == Size.Empty)
