@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.VisualEditor.VisualElemList
 			{
 				iChild = UnderlyingModel.Sentinel.GetIndex(node);
 			}
-			TreeTableModelEventArgs eChanged = new TreeTableModelEventArgs(node, iChild, node);
+			TreeTableModelEventArgs eChanged = new TreeTableModelEventArgs(node.Parent, iChild, node);
 			base.RaiseChanged(eChanged);
 		}
 
@@ -399,6 +399,8 @@ namespace PELTELOR.ElreVia.VisualEditor.VisualElemList
 			}
 			catch (Exception)
 			{
+				// A failed load leaves the rows half updated, so the next load rebuilds them all.
+				_nodes = null;
 			}
 			finally
 			{
