@@ -56,6 +56,8 @@ namespace PELTELOR.ElreVia.VisualEditor
             if (_visualElem != null)
             {
                 refVisElem = Utilities.FindElementById(_visualElem.Id, veList) as IVisualElem6;
+                if (refVisElem == null)
+                    return;
                 veNestedElems = refVisElem.NestedElements;
             }
             else
