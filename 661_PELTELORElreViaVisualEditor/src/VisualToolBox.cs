@@ -1005,7 +1005,11 @@ namespace PELTELOR.ElreVia.VisualEditor
 			APEnvironment.Engine.InvokeInPrimaryThread(new Action(() =>
 			{
 				LoadImage(iPreferedSize);
-				ForceInvalidateToolbox();
+				Image cachedImage;
+				if (VisualObjectManager.Singleton.TryGetManagedVisualObjectImage(QualifiedItemId + iPreferedSize.ToString(), out cachedImage))
+				{
+					ForceInvalidateToolbox();
+				}
 			}), new object[0], true);
 
 			return null;
