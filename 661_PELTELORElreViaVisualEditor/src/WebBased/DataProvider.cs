@@ -146,8 +146,8 @@ namespace PELTELOR.ElreVia.VisualEditor.WebBased
                 }
             }
 
-            // For a frame id, the result is the first later id that matches an element of the
-            // frame's visualization, and it is returned directly, skipping the nested walk.
+            // For a frame id, the first later id that matches an element of the frame's
+            // visualization is taken, and the remaining ids are walked as nested elements of it.
             if(_frameVisus.TryGetValue(ids[0], out _))
             {
                 var frameVisu = _frameVisus[ids[0]];
@@ -158,6 +158,7 @@ namespace PELTELOR.ElreVia.VisualEditor.WebBased
                         if(elem.Id == ids[i])
                         {
                             baseIElem = elem;
+                            GetByIdNestedIf(ids.Skip(i).ToArray(), ref baseIElem);
                             return baseIElem;
                         }
                     }
