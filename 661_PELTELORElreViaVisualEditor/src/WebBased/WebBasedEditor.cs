@@ -301,9 +301,9 @@ namespace PELTELOR.ElreVia.VisualEditor.WebBased
 					{
 						// AddElemToBrowser runs synchronously only until its first await, so this
 						// assignment covers just that part of each call.
-						elem.NestedElementParent = (IVisualElem)elem;
+						((IVisualElem16)elem_).NestedElementParent = (IVisualElem)elem;
 						list.Add(AddElemToBrowser(browser, (IVisualElem16)elem_));
-						elem.NestedElementParent = null;
+						((IVisualElem16)elem_).NestedElementParent = null;
 					}
 					// The frame's elements are started in turn but awaited together, so they may
 					// finish in any order. A failure surfaces only after all of them complete.
