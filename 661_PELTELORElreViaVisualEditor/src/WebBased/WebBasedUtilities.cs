@@ -198,9 +198,9 @@ namespace PELTELOR.ElreVia.VisualEditor.WebBased
                 }
             }
             var snapLinesDataStr = linesData.ConvertAll(x => x.ToString());
-            // The count is of all lines, including border distance lines, which are left out of
+            // The count is of the lines in the data; border distance lines are left out of
             // the data.
-            return $"{lines.Count}, [{string.Join(",", snapLinesDataStr)}]";
+            return $"{linesData.Count / 9}, [{string.Join(",", snapLinesDataStr)}]";
         }
     }
 }
