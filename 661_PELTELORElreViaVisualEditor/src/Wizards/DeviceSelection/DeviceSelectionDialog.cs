@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.DeviceSelection
 			get
 			{
 				// Only the first id is read; MultiSelect is off, so at most one is expected.
-				if(_catalogue.SelectedDeviceIds != null)
+				if(_catalogue != null && _catalogue.SelectedDeviceIds != null)
 					return _catalogue.SelectedDeviceIds[0];
 				return null;
 			}
@@ -62,7 +62,7 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.DeviceSelection
 		{
 			get
 			{
-				return _catalogue.SelectedDevice;
+				return _catalogue != null ? _catalogue.SelectedDevice : null;
 			}
 		}
 

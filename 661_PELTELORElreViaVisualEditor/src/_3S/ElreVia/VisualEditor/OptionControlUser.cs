@@ -452,7 +452,7 @@ namespace PELTELOR.ElreVia.VisualEditor
         private void _bGS_Device_Click(object sender, EventArgs e)
         {
             PELTELOR.ElreVia.VisualEditor.Wizards.DeviceSelection.DeviceSelectionDialog dialog = new PELTELOR.ElreVia.VisualEditor.Wizards.DeviceSelection.DeviceSelectionDialog(this._devId);
-            if (dialog.ShowDialog() == DialogResult.OK)
+            if (dialog.ShowDialog() == DialogResult.OK && dialog.SelectedDevice != null)
             {
                 this._devId = dialog.SelectedDeviceId;
                 this._labelGS_DevName.Text = dialog.SelectedDevice.DeviceInfo.Name;
