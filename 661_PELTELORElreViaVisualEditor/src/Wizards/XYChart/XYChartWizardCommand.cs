@@ -139,6 +139,10 @@ namespace PELTELOR.ElreVia.VisualEditor.Wizards.XYChart
         public void ExecuteBatch(string[] arguments)
         {
             VisualEditor editor = VisualCommandHelper.CurrentOpenVisualEditorWithinCompoundElementList;
+            if (editor == null)
+            {
+                return;
+            }
 
             // Saves pending edits before the element list is read and changed, so the wizard works
             // on the current state.
