@@ -193,7 +193,7 @@ namespace PELTELOR.ElreVia.VisualEditor
 			}
 
 
-			IPropertyViewNodeDescription nodeDesc = new PropertyViewNodeDescription(bgSettings.BackgroundBitmapId, 
+			IPropertyViewNodeDescription nodeDesc = _nodeDesc = new PropertyViewNodeDescription(bgSettings.BackgroundBitmapId, 
 				textBoxBitmap.Font, 
 				textBoxBitmap.Bounds,
 				textBoxBitmap.ForeColor,
