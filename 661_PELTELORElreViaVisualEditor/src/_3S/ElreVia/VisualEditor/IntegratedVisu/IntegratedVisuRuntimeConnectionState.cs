@@ -64,11 +64,13 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
         public override bool Connect(int nProjectHandle, Guid gdStartVisuObject, out RuntimeConnectionStateBase followUp) {
             // A new registration request is sent on the first call and again every 2000 ticks
             // while no answer has arrived.
-            if (_start == 0 || Utilities.TickCount > _start + 2000) {
+            if (_lastRequest == 0 || Utilities.TickCount > _lastRequest + 2000) {
                 IOnlineVarRef varRef = CreateWatchForClientID(-1);
                 _bfinished = false;
                 varRef.Changed += new OnlineVarRefEventHandler(pollingVar_Changed);
-                _start = Utilities.TickCount;
+                if (_start == 0)
+                    _start = Utilities.TickCount;
+                _lastRequest = Utilities.TickCount;
             }
             followUp = this;
 
@@ -99,6 +101,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
         }
 
         private uint _start;
+        private uint _lastRequest;
 
         void pollingVar_Changed(IOnlineVarRef varRef) {
             Int32 diClientId = -1;
