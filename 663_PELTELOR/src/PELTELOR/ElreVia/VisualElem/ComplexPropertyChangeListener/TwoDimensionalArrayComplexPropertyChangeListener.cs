@@ -491,7 +491,7 @@ namespace PELTELOR.ElreVia.VisualElem.ComplexPropertyChangeListener
 
 			IVisualElementIdentification visualElementDescription = null;
 
-			if (_htVisuElementsOfCurrentProfile.TryGetValue(stKeyValue, out visualElementDescription))
+			if (_htVisuElementsOfCurrentProfile != null && _htVisuElementsOfCurrentProfile.TryGetValue(stKeyValue, out visualElementDescription))
 			{
 				IVisualElementIdentification5 visualElementDesc5 = visualElementDescription as IVisualElementIdentification5;
 
