@@ -63,7 +63,8 @@ namespace PELTELOR.ElreVia.VisualElem.ComplexPropertyChangeListener
 		}
 
 		/// <summary>
-		/// Only short and int values are read; anything else, or a missing member, gives 0.
+		/// Only short and int values are read; anything else gives 0. A missing member is created
+		/// with the value its property row shows.
 		/// </summary>
 		private int GetVisualElemMemberValue(IVisualElemMemberProvider visualElemMemberProvider, string stPath, ITypeNode typeNode, object currentValue)
 		{
@@ -75,7 +76,7 @@ namespace PELTELOR.ElreVia.VisualElem.ComplexPropertyChangeListener
 			}
 			else
 			{
-				IVisualElemMember visualElemMember = visualElemMemberProvider.GetVisualElemMember(stPath, true, currentValue);
+				IVisualElemMember visualElemMember = visualElemMemberProvider.GetVisualElemMember(stPath, true, null);
 				if (visualElemMember != null && visualElemMember.Value != null)
 				{
 					value = visualElemMember.Value;
