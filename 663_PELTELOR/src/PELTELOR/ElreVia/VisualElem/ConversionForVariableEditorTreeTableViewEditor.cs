@@ -276,7 +276,9 @@ namespace PELTELOR.ElreVia.VisualElem
             // later AcceptEdit returns the bare variable.
             Panel panel = control.Tag as Panel;
 
-            (panel.Tag as VariableWithConversion).Conversion = string.Empty;
+            VariableWithConversion varc = panel.Tag as VariableWithConversion;
+            if (varc != null)
+                varc.Conversion = string.Empty;
 
             ISingleLineIECTextEditor editor = panel.Controls[0] as ISingleLineIECTextEditor;
 
