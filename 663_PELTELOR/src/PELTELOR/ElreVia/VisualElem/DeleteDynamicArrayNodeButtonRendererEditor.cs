@@ -388,11 +388,11 @@ namespace PELTELOR.ElreVia.VisualElem
                 string stPath = ParentNode.CompletePath;
 
                 // The path must contain a bracket and end with one; the index is taken from the
-                // first bracket pair, and a non-numeric index leaves -1, so nothing is deleted.
+                // last bracket pair, and a non-numeric index leaves -1, so nothing is deleted.
                 if (stPath.IndexOf("[") >= 0 && stPath.EndsWith("]"))
                 {
                     int iIndex = -1;
-                    int start = stPath.IndexOf("[");
+                    int start = stPath.LastIndexOf("[");
                     if (start >= 0)
                     {
                         int end = stPath.IndexOf("]", start);
