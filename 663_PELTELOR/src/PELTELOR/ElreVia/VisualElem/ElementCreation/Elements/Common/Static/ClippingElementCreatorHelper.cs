@@ -54,11 +54,10 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
 		{
 			set
 			{
-				// The flag takes the assigned value. Assigning false therefore clears any pending
-				// write and never writes false. Assigning true and then false leaves the element
-				// member unchanged.
+				// The flag records that a value was assigned, so the last assigned value,
+				// true or false, is written to the element member.
 				this._bClipping = value;
-				this._bClippingSet = value;
+				this._bClippingSet = true;
 			}
 			get
 			{
@@ -69,9 +68,9 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
 		{
 			set
 			{
-				// Same rule as Clipping: only an assigned true is ever written.
+				// Same rule as Clipping: the last assigned value is written.
 				this._bShowFrame = value;
-				this._bShowFrameSet = value;
+				this._bShowFrameSet = true;
 			}
 			get
 			{
