@@ -52,7 +52,12 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements.Common.Static
 		{
 			// The enum name is written as a string. For example, INDEX_X is stored as "INDEX_X",
 			// not as its number.
-			if (0 <= (int)this._scaleType)
+			if (0 <= (int)this._scaleTypeExtended)
+			{
+				AbstractVisualElemCreator.SetVisualElementMember(genericVisualElem, this._stPath,
+					this._scaleTypeExtended.ToString());
+			}
+			else if (0 <= (int)this._scaleType)
 			{
 				AbstractVisualElemCreator.SetVisualElementMember(genericVisualElem, this._stPath,
 					this._scaleType.ToString());
