@@ -58,7 +58,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
             _scalingElementCreatorHelper.SetVisualElementMembers(genericVisualElem);
             _switchElementCreatorHelper.SetVisualElementMembers(genericVisualElem);
 
-            // The bitmap flags are only assigned in Fill.
+            // The bitmap flags are assigned in Fill and by the bitmap ID setters.
             CheckAndSet(genericVisualElem, _bBitmapIDOnSet, VISUAL_ELEM_MEMBER_BITMAP_ID_ON, _stBitmapIDOn);
             CheckAndSet(genericVisualElem, _bBitmapIDOffSet, VISUAL_ELEM_MEMBER_BITMAP_ID_OFF, _stBitmapIDOff);
             CheckAndSet(genericVisualElem, _bBitmapIDPushedSet, VISUAL_ELEM_MEMBER_BITMAP_ID_PRESSED, _stBitmapIDPushed);
@@ -69,19 +69,19 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
         public string BitmapIDOn
         {
             get { return _stBitmapIDOn; }
-            set { _stBitmapIDOn = value; }
+            set { _stBitmapIDOn = value; _bBitmapIDOnSet = true; }
         }
 
         public string BitmapIDOff
         {
             get { return _stBitmapIDOff; }
-            set { _stBitmapIDOff = value; }
+            set { _stBitmapIDOff = value; _bBitmapIDOffSet = true; }
         }
 
         public string BitmapIDPushed
         {
             get { return _stBitmapIDPushed; }
-            set { _stBitmapIDPushed = value; }
+            set { _stBitmapIDPushed = value; _bBitmapIDPushedSet = true; }
         }
 
         public VisuEnumSwitchBehaviour SwitchBehaviour
