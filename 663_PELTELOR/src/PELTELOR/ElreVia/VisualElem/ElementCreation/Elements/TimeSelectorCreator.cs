@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
 				}
 				// The list is rewritten only when the node has more than one child, and then only
 				// through its first child when that child is a dynamic array.
-				if (timesNode.ChildCount > 1 )
+				if (timesNode != null && timesNode.ChildCount > 1 )
 				{
 					timesNode = timesNode.GetChild(0);
 
