@@ -197,20 +197,20 @@ namespace PELTELOR.ElreVia.VisualElem
 			}
 			else if (_rbAssignExpression.Checked)
 			{
-				if (_iecTextEdFrameExpr.SelectionLength > 0 || _tbAssignExpr.SelectionLength > 0)
+				if ((_iecTextEdFrameExpr != null && _iecTextEdFrameExpr.SelectionLength > 0) || _tbAssignExpr.SelectionLength > 0)
 				{
-					nLength = _iecTextEdFrameExpr.SelectionLength;
+					nLength = _iecTextEdFrameExpr != null ? _iecTextEdFrameExpr.SelectionLength : _tbAssignExpr.SelectionLength;
 					// The shift binds tighter than the bitwise OR, so this is SelectionStart |
 					// 0x10000. For example, a start of 7 becomes 0x10007, which SetPositionOffset
 					// decodes back to field 1, position 7.
-					return ControlPositionHelper.CombinePosition(_iecTextEdFrameExpr.SelectionStart | 0x0001 << 16, nLength);
+					return ControlPositionHelper.CombinePosition((_iecTextEdFrameExpr != null ? _iecTextEdFrameExpr.SelectionStart : _tbAssignExpr.SelectionStart) | 0x0001 << 16, nLength);
 				}
 			}
 			
-			if(_iecTextEdIndex.SelectionLength > 0 || _tbIndex.SelectionLength > 0) 
+			if((_iecTextEdIndex != null && _iecTextEdIndex.SelectionLength > 0) || _tbIndex.SelectionLength > 0) 
 			{
-				nLength = _iecTextEdIndex.SelectionLength;
-				return ControlPositionHelper.CombinePosition(_iecTextEdIndex.SelectionStart | 0x0002 << 16, nLength);
+				nLength = _iecTextEdIndex != null ? _iecTextEdIndex.SelectionLength : _tbIndex.SelectionLength;
+				return ControlPositionHelper.CombinePosition((_iecTextEdIndex != null ? _iecTextEdIndex.SelectionStart : _tbIndex.SelectionStart) | 0x0002 << 16, nLength);
 			}
 
 			// Zero means no field has a selection.
