@@ -33,5 +33,22 @@ namespace VisualElem.Tests
          Assert.Same(panel, editor.PerformDeleteButtonClick(delete, delete));
          Assert.Equal("PLC_PRG.rSpeed", panel.Tag);
       }
+
+      /// <summary>An element whose static text member holds no value takes the text set on it.</summary>
+      [Fact]
+      public void AnElementWhoseTextMemberHoldsNoValueTakesTheTextSet()
+      {
+         IVisualElementIdentification installed = ComponentManager.Singleton.GetSystemInstance<IVisualElementRepository>()
+            .FindInstalledElement(InstalledElementsFixture.LampTypeName);
+         var elem = (GenericVisualElem)ComponentManager.Singleton.CreateInstance(new Guid("{F86C2928-8614-4cca-824B-E819AC4D58C4}"));
+         elem.Init(Mock.Of<IVisualElemInitData5>(d => d.TypeName == installed.TypeName && d.Identifier == "Lamp"
+            && d.ProjectHandle == _installed.ProjectHandle && d.OwningObjectGuid == Guid.Empty && d.InitByDefault));
+         Assert.Equal(string.Empty, elem.Text);
+         elem.GetVisualElemMember("m_StaticTexts.pstText").Value = null;
+
+         elem.Text = "Start";
+
+         Assert.Equal("Start", elem.Text);
+      }
    }
 }
