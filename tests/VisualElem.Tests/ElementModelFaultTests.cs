@@ -19,6 +19,16 @@ namespace VisualElem.Tests
          _installed = installed;
       }
 
+      /// <summary>A visualization node named outside a project (as a copied frame reference is) looks the visualization
+      /// up by signature only, reads no object, and keeps the name.</summary>
+      [Fact]
+      public void AVisualizationNodeNamedOutsideAProjectIsCopiedWithItsName()
+      {
+         var node = new VisualizationNode();
+         node.ReferencedVisualization = "visTarget";
+         Assert.Equal("visTarget", ((VisualizationNode)node.FlatCopy).ReferencedVisualization);
+      }
+
       /// <summary>The conversion cell's delete button on a plain variable (no conversion to clear) leaves the value as
       /// it is; the panel is laid out as the editor's BeginEdit lays it out.</summary>
       [Fact]

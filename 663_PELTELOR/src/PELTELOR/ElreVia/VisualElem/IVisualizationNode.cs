@@ -391,8 +391,8 @@ namespace PELTELOR.ElreVia.VisualElem
 					_ids.SetIDAlreadyUsed(n);
 			}
 			
-            // These stay 0 and Guid.Empty when the visualization is looked up only by signature.
-            // They are passed to GetObjectToRead in that state.
+            // These stay 0 and Guid.Empty when the visualization is looked up only by signature;
+            // the object is then not read.
             INT nVisuHandle = 0;
             Guid gdVis = Guid.Empty;
             ISignature signature = null;
@@ -427,13 +427,13 @@ namespace PELTELOR.ElreVia.VisualElem
             }
 
 
-            IMetaObject metaObject = APEnvironment.ObjectMgr.GetObjectToRead(nVisuHandle, gdVis);
-            Debug.Assert(metaObject != null);
-            Debug.Assert(metaObject.Object is IVisualObject);
+            IMetaObject metaObject = referencedVisuFound ? APEnvironment.ObjectMgr.GetObjectToRead(nVisuHandle, gdVis) : null;
+            Debug.Assert(!referencedVisuFound || metaObject != null);
+            Debug.Assert(metaObject == null || metaObject.Object is IVisualObject);
 
-            // The cast assumes the object manager returned a visual object. The asserts above
-            // check this in debug builds only.
-            IVisualObject visualObject = (IVisualObject)metaObject.Object;
+            // The visual object stays null when the object manager returned no visual object,
+            // for example when the visualization was looked up only by signature.
+            IVisualObject visualObject = metaObject?.Object as IVisualObject;
 
             // attention: can be null: global references of type node (see VisualizationNode.FillSignature()) etc.
             IVisualObject9 visualObject9 = visualObject as IVisualObject9;
