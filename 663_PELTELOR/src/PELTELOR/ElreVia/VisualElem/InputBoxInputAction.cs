@@ -270,13 +270,17 @@ namespace PELTELOR.ElreVia.VisualElem
             set
             {
                 bool bIsNew;
-                // Only the two Default pad types are stored twice. Any other value clears nothing,
-                // so an earlier _stInputTypeNew stays and keeps hiding the new value.
+                // Only the two Default pad types are stored twice. Any other value clears
+                // _stInputTypeNew, so the getter returns the new value.
                 _stInputType = DeriveCompabilityInputType(value, out bIsNew);
                 if (bIsNew)
                 {
                     // new InputType needs to be stored additionally
                     _stInputTypeNew = value;
+                }
+                else
+                {
+                    _stInputTypeNew = string.Empty;
                 }
             }
         }
@@ -1777,19 +1781,12 @@ namespace PELTELOR.ElreVia.VisualElem
                 }
 
                 // When the manager has no calling-element support, the dialog is opened without a
-                // position; it is positioned only when both position variables were found.
+                // position and without flags (InputWithLimits too); it is positioned only when both
+                // position variables were found.
                 IDialogManagerSupportsCallingElement dialogManager2 = dialogManager as IDialogManagerSupportsCallingElement;
                 if (dialogManager2 == null)
                 {
-                    if (Type.Equals("InputWithLimits"))
-                    {
-                        long lnestedInputDialog = Convert.ToInt64(arguments.EnumValueLookup.GetEnumValue("Visu_InputFlags", "NestedInputDialog"));
-                        dialogManager2.OpenDialog4(visualisationDialog, arguments.ClientData, true, null, null, lnestedInputDialog, null, context);
-                    }
-                    else
-                    {
-                        dialogManager.OpenDialog(visualisationDialog, arguments.ClientData, true, null, context);
-                    }
+                    dialogManager.OpenDialog(visualisationDialog, arguments.ClientData, true, null, context);
                 }
                 else
                 {
