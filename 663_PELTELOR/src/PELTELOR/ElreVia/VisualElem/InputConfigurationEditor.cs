@@ -596,6 +596,7 @@ namespace PELTELOR.ElreVia.VisualElem
                             {
                                 if (!string.IsNullOrEmpty(errMsg)) APEnvironment.MessageService.Error(errMsg, "VisualElem_InputConfigOkValidation_Error"); // neu: message key
                                 //show the control with the validation error
+                                _pnConfiguration.Controls.Clear();
                                 ShowControlByAction(action);
                                 //set the focus to the error
                                 if (errControl != null) errControl.Focus();
@@ -618,6 +619,7 @@ namespace PELTELOR.ElreVia.VisualElem
             catch (Exception ex)
             {
                 APEnvironment.MessageService.Error(ex.Message, "VisualElem_InputConfigOk_Error"); // neu: message key
+                this.DialogResult = DialogResult.None;
             }
             finally
             {
