@@ -154,9 +154,9 @@ namespace PELTELOR.ElreVia.VisualElem
 					diffNode = tmpNode;
 				}
 				tmpNode = walker.Right as InputExecuteCommandDiffNode;
-				if (tmpNode != null)
+				if (tmpNode != null && !(walker.Left is InputExecuteCommandDiffNode))
 				{
-					// The right side wins when both sides hold a command node.
+					// The left side wins when both sides hold a command node.
 					diffNode = tmpNode;
 				}
 
