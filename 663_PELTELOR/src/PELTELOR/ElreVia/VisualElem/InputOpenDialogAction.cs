@@ -364,6 +364,10 @@ namespace PELTELOR.ElreVia.VisualElem
                 Debug.Assert(null != idents);
 
                 // determine the variables to declare
+                if (null == _declaredVariables)
+                {
+                    _declaredVariables = new DeclaredVariables();
+                }
                 _declaredVariables.InputCodeGenerationData = data; // fx depends on codegen data being available
                 string stClientDataVar = _declaredVariables.ClientDataVariable;
                 string stDialogMngrVar = _declaredVariables.IDialogManager;
