@@ -387,11 +387,11 @@ namespace PELTELOR.ElreVia.VisualElem
             // A focused position editor takes priority over the stored _iFocus. This way clicking
             // into the editor is reflected even if SetPositionOffset was never called.
             if (_iecTextEdPositionX.Control.ContainsFocus)
-                _iFocus = (int)PositionId.PositionX;
+                _iFocus = (int)PositionId.PositionX + Parameters.Count;
             else if (_iecTextEdPositionY.Control.ContainsFocus)
-                _iFocus = (int)PositionId.PositionY;
+                _iFocus = (int)PositionId.PositionY + Parameters.Count;
             
-            switch ((PositionId)_iFocus)
+            switch ((PositionId)(_iFocus - Parameters.Count))
             {
                 case PositionId.PositionX:
                     iInnerOffset = _iecTextEdPositionX.SelectionStart;
