@@ -519,14 +519,15 @@ namespace PELTELOR.ElreVia.VisualElem
             object tag = variables[i].Tag;
             if (tag != null && tag is ICallExpression && InputSTUtilityFunctions.IsInputSTFunction((ICallExpression)tag))
             {
-              // The call check receives the index by reference and may move it past the call's
-              // arguments before the loop increments it again.
+              // The call check moves the index past the call's arguments; one step back, so that
+              // the loop's increment lands on the first variable of what follows the call.
               if (!InputSTUtilityFunctions.CheckFunctionCall((ICallExpression)tag, variables, ref i))
               {
                 this._stMessage = Strings.FunctionCallParameter_Error;
                 this._stMessage = String.Format(this._stMessage, LocalizedName);
                 bHasErrors = true;
               }
+              i--;
             }
             else 
             {
@@ -605,6 +606,7 @@ namespace PELTELOR.ElreVia.VisualElem
             if (callExpr != null && InputSTUtilityFunctions.IsInputSTFunction(callExpr))
             {
               InputSTUtilityFunctions.DoFunctionCall(arguments, callExpr, variables, ref i);
+              i--;
             }
             else
             {

@@ -124,9 +124,9 @@ namespace PELTELOR.ElreVia.VisualElem
                 || callExpression.Callee.ToString().Equals("VisuDlg_ProcessBackPrepare")
                 || callExpression.Callee.ToString().Equals("VisuDlg_ProcessBackW"))
             {
-                if (CheckParameters(variables, 5, ref iPos))
+                if (CheckParameters(variables, 6, ref iPos))
                     check = true;
-                iPos += 5;
+                iPos += 6;
             }
             else if (callExpression.Callee.ToString().Equals("VisuDlg_ProcessChangeSign"))
             {
@@ -231,26 +231,26 @@ namespace PELTELOR.ElreVia.VisualElem
                 bool bCharWithInitParam = stFunctionCall.Equals("VisuDlg_ProcessCharWithInit") || stFunctionCall.Equals("VisuDlg_ProcessCharW_WithInit") || stFunctionCall.Equals("VisuDlg_ProcessChangeSignExtended");
                 bool bProcessChangeSign = stFunctionCall.Equals("VisuDlg_ProcessChangeSign");
 
-                // These branches read variables from index 0, not from iPos, so their layouts
-                // assume the call's arguments start the list.
+                // These branches read variables from iPos, where the call's arguments start in
+                // the list.
                 if (bInitParam || bBackParam)
                 {
-                    varOutputValue = variables[0].OnlineVarRef;
-                    varVariableValue = variables[1].OnlineVarRef;
-                    varCaretPosition = variables[2].OnlineVarRef;
-                    varSelectionStart = variables[3].OnlineVarRef;
-                    varSelectionEnd = variables[4].OnlineVarRef;
+                    varOutputValue = variables[iPos].OnlineVarRef;
+                    varVariableValue = variables[iPos + 1].OnlineVarRef;
+                    varCaretPosition = variables[iPos + 2].OnlineVarRef;
+                    varSelectionStart = variables[iPos + 3].OnlineVarRef;
+                    varSelectionEnd = variables[iPos + 4].OnlineVarRef;
 
                     if (bInitParam)
                     {
                         // Only bit 0 of the integer decides the flag. For example, 3 gives true
                         // and 2 gives false.
-                        bHexselected = (Convert.ToInt16(variables[5].OnlineVarRef.Value) & 1) == 1;
-                        stDecimalPointKeyValue = (string)variables[6].OnlineVarRef.Value;
+                        bHexselected = (Convert.ToInt16(variables[iPos + 5].OnlineVarRef.Value) & 1) == 1;
+                        stDecimalPointKeyValue = (string)variables[iPos + 6].OnlineVarRef.Value;
                     }
                     else
                     {
-                        varbCasePassword = variables[5].OnlineVarRef;
+                        varbCasePassword = variables[iPos + 5].OnlineVarRef;
                         // A direct cast, so the variable must hold a boxed bool. Any other type
                         // throws InvalidCastException.
                         bInit = (bool)varbCasePassword.Value;
@@ -267,29 +267,29 @@ namespace PELTELOR.ElreVia.VisualElem
                 }
                 else if (bExpParam || bCharWithInitParam || bProcessChangeSign)
                 {
-                    varOutputValue = variables[0].OnlineVarRef;
-                    varVariableValue = variables[1].OnlineVarRef;
-                    varCaretPosition = variables[2].OnlineVarRef;
-                    varSelectionStart = variables[3].OnlineVarRef;
-                    varSelectionEnd = variables[4].OnlineVarRef;
+                    varOutputValue = variables[iPos].OnlineVarRef;
+                    varVariableValue = variables[iPos + 1].OnlineVarRef;
+                    varCaretPosition = variables[iPos + 2].OnlineVarRef;
+                    varSelectionStart = variables[iPos + 3].OnlineVarRef;
+                    varSelectionEnd = variables[iPos + 4].OnlineVarRef;
                     if (bProcessChangeSign)
                     {
-                        bHexselected = (Convert.ToInt16(variables[5].OnlineVarRef.Value) & 1) == 1;
+                        bHexselected = (Convert.ToInt16(variables[iPos + 5].OnlineVarRef.Value) & 1) == 1;
                     }
                     else
                     {
-                        varbCasePassword = variables[5].OnlineVarRef;
+                        varbCasePassword = variables[iPos + 5].OnlineVarRef;
                         bInit = (bool)varbCasePassword.Value;
-                        bHexselected = (Convert.ToInt16(variables[6].OnlineVarRef.Value) & 1) == 1;
+                        bHexselected = (Convert.ToInt16(variables[iPos + 6].OnlineVarRef.Value) & 1) == 1;
                         if (bCharWithInitParam)
                         {
                             if (stFunctionCall.Equals("VisuDlg_ProcessChangeSignExtended"))
                             {
-                                varWinCEFormatValue = variables[7].OnlineVarRef;
+                                varWinCEFormatValue = variables[iPos + 7].OnlineVarRef;
                                 iWinCEFormatValue = Convert.ToInt32(varWinCEFormatValue.Value);
                             }
                             else
-                                stDecimalPointKeyValue = (string)variables[7].OnlineVarRef.Value;
+                                stDecimalPointKeyValue = (string)variables[iPos + 7].OnlineVarRef.Value;
                         }
                     }
 
@@ -301,12 +301,12 @@ namespace PELTELOR.ElreVia.VisualElem
                 }
                 else if (stFunctionCall.Equals("VisuDlgUtil_SetbInitFormatValue"))
                 {
-                    varbHexSelected = variables[0].OnlineVarRef;
+                    varbHexSelected = variables[iPos].OnlineVarRef;
                     // Compares with the lowercase text "true". A value whose ToString gives
                     // "True", such as a boxed .NET bool, does not match.
-                    bInitFormatValue = variables[0].OnlineVarRef.Value.ToString().Equals("true");
+                    bInitFormatValue = variables[iPos].OnlineVarRef.Value.ToString().Equals("true");
                     // Only the exact text "1" sets the flag. "01" or "true" leave it false.
-                    bsmaller0 = variables[1].OnlineVarRef.Value.ToString().Equals("1");
+                    bsmaller0 = variables[iPos + 1].OnlineVarRef.Value.ToString().Equals("1");
                 }
                 else if (stFunctionCall.Equals("VisuDlg_ProcessClear"))
                 {
@@ -393,32 +393,32 @@ namespace PELTELOR.ElreVia.VisualElem
                     {
                         if (stFunctionCall.Equals("VisuDlg_CheckedChangeNumberFormat"))
                         {
-                            varWinCEMin = variables[2].OnlineVarRef;
+                            varWinCEMin = variables[iPos + 2].OnlineVarRef;
                             stWinCEMin = (string)varWinCEMin.Value;
-                            varWinCEMax = variables[3].OnlineVarRef;
+                            varWinCEMax = variables[iPos + 3].OnlineVarRef;
                             stWinCEMax = (string)varWinCEMax.Value;
-                            varWinCEFormatValue = variables[4].OnlineVarRef;
+                            varWinCEFormatValue = variables[iPos + 4].OnlineVarRef;
                             iWinCEFormatValue = Convert.ToInt32(varWinCEFormatValue.Value);
-                            if ((Convert.ToInt16(variables[5].OnlineVarRef.Value) & 1) == 1)
+                            if ((Convert.ToInt16(variables[iPos + 5].OnlineVarRef.Value) & 1) == 1)
                                 bHexselected = true;
-                            bsmaller0 = variables[6].OnlineVarRef.Value.ToString().Equals("1");
+                            bsmaller0 = variables[iPos + 6].OnlineVarRef.Value.ToString().Equals("1");
                         }
                         else if (stFunctionCall.Equals("VisuDlgUtil_CloseNumpadExtended"))
                         {
-                            varWinCEMin = variables[2].OnlineVarRef;
+                            varWinCEMin = variables[iPos + 2].OnlineVarRef;
                             stWinCEMin = (string)varWinCEMin.Value;
-                            varWinCEMax = variables[3].OnlineVarRef;
+                            varWinCEMax = variables[iPos + 3].OnlineVarRef;
                             stWinCEMax = (string)varWinCEMax.Value;
-                            varWinCEFormatValue = variables[4].OnlineVarRef;
+                            varWinCEFormatValue = variables[iPos + 4].OnlineVarRef;
                             iWinCEFormatValue = Convert.ToInt32(varWinCEFormatValue.Value);
-                            varbHexSelected = variables[5].OnlineVarRef;
-                            bInitFormatValue = variables[5].OnlineVarRef.Value.ToString().Equals("true");
+                            varbHexSelected = variables[iPos + 5].OnlineVarRef;
+                            bInitFormatValue = variables[iPos + 5].OnlineVarRef.Value.ToString().Equals("true");
 
-                            if ((Convert.ToInt16(variables[6].OnlineVarRef.Value) & 1) == 1)
+                            if ((Convert.ToInt16(variables[iPos + 6].OnlineVarRef.Value) & 1) == 1)
                                 bHexselected = true;
 
                         }
-                        else if ((Convert.ToInt16(variables[2].OnlineVarRef.Value) & 1) == 1)
+                        else if ((Convert.ToInt16(variables[iPos + 2].OnlineVarRef.Value) & 1) == 1)
                             bHexselected = true;
                     }
                     else if (!stFunctionCall.Equals("VisuDlg_CheckedClear"))
@@ -615,9 +615,9 @@ namespace PELTELOR.ElreVia.VisualElem
                 || stFunctionCallName.Equals("VisuDlg_ProcessBackPrepare")
                 || stFunctionCallName.Equals("VisuDlg_ProcessBackW"))
             {
-                if (CheckParameters(variables, 5, ref iPos))
-                    DoFunctionCall(arguments, callExpression.Callee.ToString(), variables, iPos, 5);
-                iPos += 5;
+                if (CheckParameters(variables, 6, ref iPos))
+                    DoFunctionCall(arguments, callExpression.Callee.ToString(), variables, iPos, 6);
+                iPos += 6;
             }
             else if (callExpression.Callee.ToString().Equals("VisuDlg_ProcessCharWithInit")
                 || callExpression.Callee.ToString().Equals("VisuDlg_ProcessCharW_WithInit")
@@ -654,7 +654,6 @@ namespace PELTELOR.ElreVia.VisualElem
             }
             else if (stFunctionCallName.Equals("VisuDlg_CheckedAppend")
                 || stFunctionCallName.Equals("VisuDlg_CheckedAppendW")
-                || stFunctionCallName.Equals("VisuDlg_CheckedChangeNumberFormat")
                 || stFunctionCallName.Equals("VisuDlg_CheckedChangeSignExtended"))
             {
                 if (CheckParameters(variables, 5, ref iPos))
@@ -844,8 +843,8 @@ namespace PELTELOR.ElreVia.VisualElem
 
         /// <summary>
         /// Switches the value between plain and E notation using float parsing. Before parsing, a
-        /// decimal point is replaced with a comma, and it is put back afterwards. float.Parse uses
-        /// the current culture, so the result depends on which separator that culture expects. Text
+        /// decimal point is replaced with a comma, and it is put back afterwards. float.Parse reads
+        /// the comma as the decimal separator, whatever the current culture. Text
         /// that does not parse throws FormatException.
         /// </summary>
         public static bool VisuDlg_ProcessExpFloatFormatSwitch(ref string stOutputValue, ref string stVariableValue, ref short iCaretPosition, ref short iSelectionStart, ref short iSelectionEnd, ref bool bInit, bool bPassword)
@@ -861,7 +860,7 @@ namespace PELTELOR.ElreVia.VisualElem
                 stVariableValue = stVariableValue.Remove(comaPosition, 1);
                 stVariableValue = stVariableValue.Insert(comaPosition, ",");
             }
-            _XFinalFloatValue = float.Parse(stVariableValue);
+            _XFinalFloatValue = float.Parse(stVariableValue, System.Globalization.NumberStyles.Float, CommaDecimalSeparator);
             if (_XExp == false)
             {
                 _XExp = true;
@@ -925,7 +924,7 @@ namespace PELTELOR.ElreVia.VisualElem
                     stValue = stValue.Remove(comaPosition, 1);
                     stValue = stValue.Insert(comaPosition, ",");
                 }
-                _XFinalFloatValue = float.Parse(stValue);
+                _XFinalFloatValue = float.Parse(stValue, System.Globalization.NumberStyles.Float, CommaDecimalSeparator);
                 _XExp = false;
                 stValue = _XFinalFloatValue.ToString("F");
                 comaPosition = stValue.IndexOf(',');
@@ -1011,8 +1010,8 @@ namespace PELTELOR.ElreVia.VisualElem
                 iFormatValue = 1;
                 formatChange = true;
             }
-            // An empty value is not converted, but iFormatValue has already been switched above.
-            if (stVariableValue == string.Empty)
+            // An empty value is not converted, but the limits still follow the switched format.
+            if (stVariableValue == string.Empty && !formatChange)
                 return true;
             if (formatChange)
             {
@@ -1020,7 +1019,7 @@ namespace PELTELOR.ElreVia.VisualElem
                 {
                     // Exponential text cannot be converted to hex directly, so it is first turned
                     // into plain form.
-                    if (_XExp)
+                    if (_XExp && stVariableValue != string.Empty)
                     {
                         VisuDlg_CheckedExpFloatFormatSwitch(ref stOutputValue, ref stVariableValue, bPassword);
                     }
@@ -1050,19 +1049,25 @@ namespace PELTELOR.ElreVia.VisualElem
                     // Convert.ToInt32 rounds to the nearest even number at .5, so 2.5 becomes 2
                     // and 3.5 becomes 4. Fractions are lost, and values outside the Int32 range
                     // throw OverflowException. For example, "255" becomes "FF".
-                    iValue = Convert.ToInt32(float.Parse(stVariableValue));
-                    stVariableValue = iValue.ToString("X");
-                    iValue = Convert.ToInt32(float.Parse(stMin));
+                    if (stVariableValue != string.Empty)
+                    {
+                        iValue = Convert.ToInt32(float.Parse(stVariableValue, System.Globalization.NumberStyles.Float, CommaDecimalSeparator));
+                        stVariableValue = iValue.ToString("X");
+                    }
+                    iValue = Convert.ToInt32(float.Parse(stMin, System.Globalization.NumberStyles.Float, CommaDecimalSeparator));
                     stMin = iValue.ToString("X");
-                    iValue = Convert.ToInt32(float.Parse(stMax));
+                    iValue = Convert.ToInt32(float.Parse(stMax, System.Globalization.NumberStyles.Float, CommaDecimalSeparator));
                     stMax = iValue.ToString("X");
                 }
                 else
                 {
                     // Hex text is read as a 32-bit two's-complement number, so "FFFFFFF6" gives
                     // -10. The limits must also be valid hex, or FormatException is thrown.
-                    iValue = Int32.Parse(stVariableValue, System.Globalization.NumberStyles.HexNumber);
-                    stVariableValue = iValue.ToString("D");
+                    if (stVariableValue != string.Empty)
+                    {
+                        iValue = Int32.Parse(stVariableValue, System.Globalization.NumberStyles.HexNumber);
+                        stVariableValue = iValue.ToString("D");
+                    }
                     iValue = Int32.Parse(stMin, System.Globalization.NumberStyles.HexNumber);
                     stMin = iValue.ToString("D");
                     iValue = Int32.Parse(stMax, System.Globalization.NumberStyles.HexNumber);
@@ -1193,9 +1198,9 @@ namespace PELTELOR.ElreVia.VisualElem
                 }
                 else
                 {
-                    // Only a lowercase 'e' is searched. An 'e' at index 0 is skipped, and an 'e'
+                    // Both 'e' and 'E' are searched. An 'e' at index 0 is skipped, and an 'e'
                     // as the last character makes the index past it throw.
-                    int posexp = stVariableValue.IndexOf('e');
+                    int posexp = stVariableValue.IndexOfAny(new char[] { 'e', 'E' });
                     if (posexp > 0)
                     {
                         if (stVariableValue[posexp + 1] == '-')
@@ -1447,6 +1452,12 @@ namespace PELTELOR.ElreVia.VisualElem
 
         private static readonly string PASSWORD_CHAR = "*";
         private static readonly string MINUS_CHAR = "-";
+
+        /// <summary>
+        /// Reads the comma that a decimal point is swapped for as the decimal separator, whatever
+        /// the current culture.
+        /// </summary>
+        private static readonly System.Globalization.NumberFormatInfo CommaDecimalSeparator = new System.Globalization.NumberFormatInfo { NumberDecimalSeparator = "," };
 
         #endregion
 
