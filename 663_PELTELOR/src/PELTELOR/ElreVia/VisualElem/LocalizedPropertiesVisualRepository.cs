@@ -172,10 +172,9 @@ namespace PELTELOR.ElreVia.VisualElem
                     return str;
             }
             ITypeNode3 tn3 = tn as ITypeNode3;
-            // A localizable ITypeNode3 whose LibraryId is null makes GetCachedLocalization throw
-            // ArgumentNullException.
+            // A localizable ITypeNode3 whose LibraryId is null keeps its default name.
             if (tn3 != null && tn3.IsLocalizable) {
-                String str = GetCachedLocalization(tn3.LibraryId, tn3.DisplayTextId);
+                String str = tn3.LibraryId != null ? GetCachedLocalization(tn3.LibraryId, tn3.DisplayTextId) : null;
                 if (!String.IsNullOrEmpty(str))
                     return str;
             } else if (tn.Parent == null || !(tn.Parent is IVisualizationNode)) {
