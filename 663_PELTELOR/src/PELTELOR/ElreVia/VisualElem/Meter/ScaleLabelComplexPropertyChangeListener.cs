@@ -371,11 +371,11 @@ namespace PELTELOR.ElreVia.VisualElem.Meter
             string fontName = "Arial";
             System.Single fontSize = 11;
             System.Drawing.FontStyle fontStyle = FontStyle.Regular;
-            // Read without assigning, because the edited value may belong to another property.
+            // The edited value is assigned only when it belongs to the font property.
             System.Collections.ArrayList aFontConfig =
                 GetVisualElemMemberValue(
                     visualElemMemberProvider,
-                    PATH_FONT, typeNode, currentValue, false) as System.Collections.ArrayList;
+                    PATH_FONT, typeNode, currentValue, true) as System.Collections.ArrayList;
             if (aFontConfig != null)
             {
                 if (FontArrayListHelper.IsArrayListFontConfiguration(aFontConfig))
