@@ -54,8 +54,8 @@ namespace PELTELOR.ElreVia.VisualElem
         {
             get
             {
-                // The constant takes precedence over both colors, because AssignStandardObject
-                // never clears it when a color or named color is assigned later.
+                // The constant takes precedence over both colors; AssignStandardObject clears it
+                // when a color or named color is assigned later.
                 if (_constantWithOptionalExpression != null)
                 {
                     return _constantWithOptionalExpression;
@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.VisualElem
                 return Color.FromArgb ((int) (uint) arrayObject[0]);
             }
 
-            if (arrayObject[0] is Color)
+            if (arrayObject[0] is Color || arrayObject[0] is IConstantWithOptionalExpression)
             {
                 return arrayObject[0];
             }
@@ -175,6 +175,7 @@ namespace PELTELOR.ElreVia.VisualElem
             {
                 _color      = (Color) obj;
                 _namedColor = null;
+                _constantWithOptionalExpression = null;
                 return;
             }
 
@@ -183,6 +184,7 @@ namespace PELTELOR.ElreVia.VisualElem
                 TypeSafeInteger colorValue = new TypeSafeInteger (obj);
                 _color      = Color.FromArgb (colorValue.AsInt);
                 _namedColor = null;
+                _constantWithOptionalExpression = null;
                 return;
             }
 
@@ -198,6 +200,7 @@ namespace PELTELOR.ElreVia.VisualElem
             // a different type throws InvalidCastException here.
             _namedColor = (object[]) obj;
             _color      = null;
+            _constantWithOptionalExpression = null;
         }
 
         public bool IsAllowedValueObject (object value)
@@ -791,12 +794,17 @@ namespace PELTELOR.ElreVia.VisualElem
 			int brightVal = ptColor.Brightness;
 			arrayObject.Add((int) brightVal);
 
-			// The brightness color is only ever written as a plain uint, and it is dropped when
-			// only a named color is set.
-			if (ptColor.Color_Brightness.Color != null)
+			// The brightness color is written as a plain uint, or as a NamedStyleColor when a
+			// named color is set.
+			if (ptColor.Color_Brightness.Color != null && ptColor.Color_Brightness.NamedColor == null)
 			{
 				int col_3 = Utilities.GetColorOrNamedColor(ptColor.Color_Brightness).ToArgb();
 				arrayObject.Add((uint) col_3);
+			}
+			else if (ptColor.Color_Brightness.NamedColor != null)
+			{
+				object[] namedColor = ptColor.Color_Brightness.NamedColor;
+				arrayObject.Add(new NamedStyleColor (NamedColorHelper.GetColor(namedColor), NamedColorHelper.GetCanonicalName(namedColor)));
 			}
 			return arrayObject;
 		}
