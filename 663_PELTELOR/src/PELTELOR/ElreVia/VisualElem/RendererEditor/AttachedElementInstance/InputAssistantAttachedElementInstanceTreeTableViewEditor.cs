@@ -124,14 +124,13 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.AttachedElementInstance
         }
 
         /// <summary>
-        /// Returns null when the old value was not a string, for example when the cell started
-        /// empty. A non-null return is the typed text, taken as it stands.
+        /// Returns null when the panel holds no text editor. A non-null return is the typed
+        /// text, taken as it stands.
         /// </summary>
         public object AcceptEdit(IPropertyViewNodeDescription nodeDescription, Control control)
         {
-            string stOldPath = control.Tag as string;
             ISingleLineIECTextEditor editor = control.Controls[0] as ISingleLineIECTextEditor;
-            if (stOldPath != null && editor != null)
+            if (editor != null)
             {
                 return editor.Text;
             }
@@ -268,7 +267,7 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.AttachedElementInstance
 
         /// <summary>
         /// Opens the selection dialog. control must be the "..." button, whose Tag is the panel.
-        /// The dialog runs only when the old value is a string and a primary project exists.
+        /// The dialog runs only when a primary project exists.
         /// </summary>
         public Control PerformButtonClick(System.Windows.Forms.IWin32Window owner, Control control)
         {
@@ -277,8 +276,7 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.AttachedElementInstance
                 Panel panel = control.Tag as Panel;
 
                 ISingleLineIECTextEditor editor = panel.Controls[0] as ISingleLineIECTextEditor;
-                string stOldPath = panel.Tag as string;
-                if (editor != null && stOldPath != null && APEnvironment.Engine.Projects.PrimaryProject != null)
+                if (editor != null && APEnvironment.Engine.Projects.PrimaryProject != null)
                 {
                     IInputAssistantService service = APEnvironment.CreateInputAssistantService();
 
