@@ -80,7 +80,7 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Trace
 			Guid applicationGuid = Guid.Empty;
 			IDataSourceObject ds = null;
 
-			if (APEnvironment.Engine.Projects.PrimaryProject != null)
+			if (bundle != null && APEnvironment.Engine.Projects.PrimaryProject != null)
 			{
 				nProjectHandle = APEnvironment.Engine.Projects.PrimaryProject.Handle;
 
@@ -88,7 +88,7 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.Trace
 										 nProjectHandle,
 										 this._gdObject);
 
-				// bundle.Element is read here before bundle is checked for null below.
+				// bundle is known to be non-null here.
 				var applicationObject = APEnvironment.ApplicationConfigurationEvaluator.GetDataContainingApplication(
 										 vElemObject,
 										 bundle.Element);
