@@ -376,12 +376,12 @@ namespace PELTELOR.ElreVia.VisualElem.RendererEditor.TrendRecording2
 
         public object AcceptEdit(IPropertyViewNodeDescription nodeDescription, Control control)
         {
-            // The old value has to be a string for the selection to be accepted. Otherwise the old
+            // The old value has to be a string or null for the selection to be accepted. Otherwise the old
             // Tag is returned and the cell keeps its value.
             string stOldValue = control.Tag as string;
             IconComboBox iconComboBox = control as IconComboBox;
 
-            if (null != stOldValue && null != iconComboBox && iconComboBox.SelectedItem is IconComboBoxItem)
+            if ((null != stOldValue || null == control.Tag) && null != iconComboBox && iconComboBox.SelectedItem is IconComboBoxItem)
             {
                 // 1. Holen der Instance vom TrendRecordingObject (ITrendRecordingObject2).
                 IconComboBoxItem item = iconComboBox.SelectedItem as IconComboBoxItem;
