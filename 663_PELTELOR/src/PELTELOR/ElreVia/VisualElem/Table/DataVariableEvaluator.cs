@@ -66,6 +66,10 @@ namespace PELTELOR.ElreVia.VisualElem.Table
         {
             var exprInfo = GetVariableExpressionInfo(sVariable, context);
             string variableDeclarationInfo = String.Empty;
+            if (exprInfo == null)
+            {
+                return variableDeclarationInfo;
+            }
             IType type = null;
             string stRef = String.Empty;
 
