@@ -300,6 +300,7 @@ namespace PELTELOR.ElreVia.VisualElem.ComplexPropertyChangeListener
 					 (TypeClass.Int == typeClass) ||
 					 (TypeClass.DInt == typeClass) ||
 					 (TypeClass.LInt == typeClass) ||
+					 (TypeClass.USInt == typeClass) ||
 					 (TypeClass.UInt == typeClass) ||
 					 (TypeClass.UDInt == typeClass) ||
 					 (TypeClass.ULInt == typeClass) ||

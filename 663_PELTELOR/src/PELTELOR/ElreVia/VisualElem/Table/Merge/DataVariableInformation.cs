@@ -171,6 +171,7 @@ namespace PELTELOR.ElreVia.VisualElem.Table.Merge
 				TypeClass.Int == typeClass ||
 				TypeClass.DInt == typeClass ||
 				TypeClass.LInt == typeClass ||
+				TypeClass.USInt == typeClass ||
 				TypeClass.UInt == typeClass ||
 				TypeClass.UDInt == typeClass ||
 				TypeClass.ULInt == typeClass ||
