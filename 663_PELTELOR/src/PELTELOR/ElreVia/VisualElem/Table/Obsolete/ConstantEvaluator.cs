@@ -81,7 +81,7 @@ namespace PELTELOR.ElreVia.VisualElem.Table.Obsolete
 
 		/// <summary>
 		/// Each operand is evaluated by its own evaluator in the same context and owner; a unary
-		/// operator uses zero as the right operand.
+		/// operator uses zero as the right operand, and a unary minus negates its operand.
 		/// </summary>
 		public void visit(IOperatorExpression op)
 		{
@@ -93,7 +93,7 @@ namespace PELTELOR.ElreVia.VisualElem.Table.Obsolete
 
 			if (operands.Length > 1)
 			{
-				rightValue = calculator.GetValue(operands[1], _guidLanguageModelContext, _stOwner);
+				rightValue = new ConstantEvaluator().GetValue(operands[1], _guidLanguageModelContext, _stOwner);
 			}
 
 			switch (op.Code)
@@ -105,7 +105,7 @@ namespace PELTELOR.ElreVia.VisualElem.Table.Obsolete
 					break;
 
 				case Operator.Minus:
-					_iConstValue = leftValue - rightValue;
+					_iConstValue = operands.Length > 1 ? leftValue - rightValue : -leftValue;
 					break;
 
 				case Operator.Star:
