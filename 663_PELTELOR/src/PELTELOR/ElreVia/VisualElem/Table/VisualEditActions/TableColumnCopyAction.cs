@@ -345,8 +345,8 @@ namespace PELTELOR.ElreVia.VisualElem.Table.VisualEditActions
 			List<IColumnAction> list = new List<IColumnAction>();
 			int iLastColIndex = _iCountCols - 1;
 
-			list.Add(new ColumnReadAction(iLastColIndex));
-			list.Add(new ColumnAppendAction(iLastColIndex + 1));
+			list.Add(new ColumnReadAction(iLastColIndex - 1));
+			list.Add(new ColumnAppendAction(iLastColIndex));
 
 			for (int i = iLastColIndex; i > _iDeleteColIndex; i--)
 			{
@@ -870,9 +870,12 @@ namespace PELTELOR.ElreVia.VisualElem.Table.VisualEditActions
 				{
 					list.Add(new ColumnTemplateWriteAction(iTargetColIndex));
 				}
-				// The source column's template is created again after the shift; with source equal
-				// to target the read template is left to this step instead of a separate write.
-				list.Add(new ColumnTemplateCreateAction(iSourceColIndex));
+				// With source equal to target the read template is created again after the shift
+				// instead of a separate write.
+				else
+				{
+					list.Add(new ColumnTemplateCreateAction(iSourceColIndex));
+				}
 			}
 
 			return CreateArray(list);
