@@ -534,9 +534,9 @@ namespace Lanrovel.PlcDesigner.Fast.Plugin.LanrovelErrorList
 			int nIndex = 0;
 			int nNext;
 			bool bMultiline = false;
-			// The loop condition is "> 0", not ">= 0", so a separator at position 0 stops the scan
-			// and the rest of the line stays one token.
-			while ((nNext = stText.IndexOf(sep, nIndex)) > 0)
+			// The loop condition is ">= 0", so a separator at position 0 yields an empty first
+			// token.
+			while ((nNext = stText.IndexOf(sep, nIndex)) >= 0)
 			{
 				string stToken = stText.Substring(nIndex, nNext - nIndex);
 				nIndex = nNext + 1;

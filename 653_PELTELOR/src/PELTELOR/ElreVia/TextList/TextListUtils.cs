@@ -99,9 +99,9 @@ namespace PELTELOR.ElreVia.TextList
             int nSep;
             int nSepLast = 0;
             bool bInsideQuotes = false;
-            // The loop condition is > 0, not >= 0. A separator at index 0 therefore ends the loop
-            // at once, and the whole text becomes one trailing component.
-            while ((nSep = stText.IndexOf(sep, nSepLast)) > 0)
+            // The loop condition is >= 0, so a separator at index 0 yields an empty first
+            // component.
+            while ((nSep = stText.IndexOf(sep, nSepLast)) >= 0)
             {
                 string stComponent = stText.Substring(nSepLast, nSep - nSepLast);
                 nSepLast = nSep + 1;
