@@ -355,27 +355,10 @@ namespace PELTELOR.ElreVia.VisualEditor
 
             foreach (var group in groupedLists)
             {
-                if (_tabOrderCollection.ContainsKey(group.Key))
-                    _tabOrderCollection[group.Key].BuildTabOrder(group.Value); // update tab order
-                else
-                {
-                    _tabOrderCollection[group.Key] = new ConfigurableTabOrder(_editor);
-                    _tabOrderCollection[group.Key].BuildTabOrder(group.Value); // new tab order
-                }
+                if (!_tabOrderCollection.ContainsKey(group.Key))
+                    _tabOrderCollection[group.Key] = new ConfigurableTabOrder(_editor); // new tab order
+                _tabOrderCollection[group.Key].BuildTabOrder(group.Value);
             }
-        }
-
-        /// <summary>
-        /// The element is placed into its own parent's group, and its children then go into the
-        /// group keyed by this element's Id. Recursion covers any nesting depth. A null
-        /// NestedElements is treated as having no children.
-        /// </summary>
-        private void AddElementWithChildren(IVisualElem22 element)
-        {
-            AddElement(element, GetGroupId(element));
-            IEnumerable<IVisualElem> children = ((IVisualElem5)element).NestedElements;
-            foreach (IVisualElem child in children ?? Enumerable.Empty<IVisualElem>())
-                AddElementWithChildren(child as IVisualElem22);
         }
 
         private Dictionary<int, List<IVisualElem22>> GroupElementListByParent(IEnumerable<IVisualElem> elemList)
@@ -413,17 +396,6 @@ namespace PELTELOR.ElreVia.VisualEditor
         public ConfigurableTabOrder GetTabOrder()
         {
             return _tabOrderCollection[-1];
-        }
-
-        private void AddElement(IVisualElem22 element, int groupId)
-        {
-            if (_tabOrderCollection.ContainsKey(groupId))
-                _tabOrderCollection[groupId].AddElement(element);
-            else
-            {
-                _tabOrderCollection[groupId] = new ConfigurableTabOrder(_editor);
-                _tabOrderCollection[groupId].AddElement(element);
-            }
         }
 
         private int GetGroupId(IVisualElem22 element)
