@@ -237,17 +237,29 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.UnitConversionCompare {
             }
 
             // Values of a conversion whose type uses a condition setting need a block accept.
-            IDiffGenericNodePair nodesConvParent = _parentViewer.GetParentNode(singleSelection.Left);
-            while ((nodesConvParent != null) && !(nodesConvParent.Left is ConversionDiffNode))
-            {
-                nodesConvParent = _parentViewer.GetParentNode(nodesConvParent.Left);
-            }
-            if ((nodesConvParent != null) && ((nodesConvParent.Left as ConversionDiffNode).Conversion.ConversionType is IConversionTypeUsesConditionSetting2))
+            if (OwningConversionUsesConditionSetting(singleSelection.Left))
             {
                 return false;
             }
 
             return CanModifySingle(singleSelection.Left, singleSelection.Right);
+        }
+
+        /// <summary>
+        /// Walks up to the conversion that owns the node and tells whether its type uses a
+        /// condition setting.
+        /// </summary>
+        private bool OwningConversionUsesConditionSetting(IDiffGenericNode node)
+        {
+            IDiffGenericNodePair nodes = _parentViewer.GetParentNode(node);
+            while (nodes != null)
+            {
+                if (nodes.Left is ConversionDiffNode)
+                    break;
+                else
+                    nodes = _parentViewer.GetParentNode(nodes.Left);
+            }
+            return nodes != null && (nodes.Left as ConversionDiffNode).Conversion.ConversionType is IConversionTypeUsesConditionSetting2;
         }
 
         private IEnumerable<KeyValuePair<IDiffGenericNodePair, bool>> DoAcceptBlock(IDiffGenericNodePair singleSelection)
@@ -272,23 +284,10 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.UnitConversionCompare {
         
         private bool DoAcceptSingle(IDiffGenericNodePair singleSelection)
         {
-            // Walks up to the conversion that owns the value. Values of a conversion whose type
-            // uses a condition setting are refused here and must be accepted as a block.
-            IDiffGenericNodePair nodes = _parentViewer.GetParentNode(singleSelection.Left);
-            while (nodes != null)
-            {
-                if (nodes.Left is ConversionDiffNode)
-                    break;
-                else
-                    nodes = _parentViewer.GetParentNode(nodes.Left);
-            }
-            if (nodes != null)
-            {
-                IUnitConversionBase convType = (nodes.Left as ConversionDiffNode).Conversion;
-                IConversionTypeUsesConditionSetting2 hasCondition = convType.ConversionType as IConversionTypeUsesConditionSetting2;
-                if (hasCondition != null)
-                    return false;
-            }
+            // Values of a conversion whose type uses a condition setting are refused here and must
+            // be accepted as a block.
+            if (OwningConversionUsesConditionSetting(singleSelection.Left))
+                return false;
 
             // Returns false after a successful single modification too, so no subtree is marked as
             // replaced.
