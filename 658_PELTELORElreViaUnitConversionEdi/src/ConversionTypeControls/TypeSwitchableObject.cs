@@ -757,7 +757,7 @@ namespace PELTELOR.ElreVia.UnitConversionEditor.ConversionTypeControls
                 else if (conversion.ConversionCondition == ConversionCondition.VisuLanguageListMatches)
                 {
                     string ConvCondSettingVal = RefConversion.SwitchConditionValue;
-                    if (!String.IsNullOrEmpty(ConvCondSettingVal) && ConvCondSettingVal.Split(new char[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries).Length > 0)
+                    if (!String.IsNullOrEmpty(ConvCondSettingVal) && ConvCondSettingVal.Trim(',', ';').Length > 0)
                     {
                         char[] delimiters = new char[] { ',', ';' };
                         // Languages are separated by ',' or ';' with empty parts dropped. For
