@@ -1617,7 +1617,6 @@ VAR
 
 		internal void DeleteDummyGVL()
 		{
-			string gvlDummyName = string.Format("__{0}__GVL", MetaObject.Name);
             Guid gvlDummyGuid = GuidHelper.CreateNameBasedGuid(Utilities.PLUGIN_GUID,
                 _metaObject.ObjectGuid, "GVL", GuidHelper.UUIDVersion.NameBased_SHA1);	//string, must not be localized
             APEnvironment.LanguageModelMgr.RemoveLanguageModelOfObject(MetaObject.ProjectHandle, gvlDummyGuid);
