@@ -57,17 +57,24 @@ namespace PELTELOR.ElreVia.VisualElem
             m_bInUpdate = true;
             if (bRegisterFileSystemWatcher)
             {
-                // Only the last write time is watched; a second registration replaces the watcher
-                // without disposing the first.
-                s_fsw = new FileSystemWatcher(Path.GetDirectoryName(s_stStandardTextFile), Path.GetFileName(s_stStandardTextFile));
-                s_fsw.NotifyFilter = NotifyFilters.LastWrite;
-                s_fsw.Changed += new FileSystemEventHandler(_fsw_Changed);
-                s_fsw.EnableRaisingEvents = true;
+                try
+                {
+                    // Only the last write time is watched; a second registration replaces the watcher
+                    // without disposing the first.
+                    s_fsw = new FileSystemWatcher(Path.GetDirectoryName(s_stStandardTextFile), Path.GetFileName(s_stStandardTextFile));
+                    s_fsw.NotifyFilter = NotifyFilters.LastWrite;
+                    s_fsw.Changed += new FileSystemEventHandler(_fsw_Changed);
+                    s_fsw.EnableRaisingEvents = true;
+                }
+                catch (Exception)
+                {
+                    // The file name has no watchable directory.
+                }
             }
 
-            // The table is emptied before reading, so a missing or malformed file leaves no
-            // entries.
-            s_ht = new Hashtable();
+            // A new empty table is filled and published after reading, so a missing or
+            // malformed file leaves no entries.
+            Hashtable ht = new Hashtable();
 
             try
             {
@@ -124,7 +131,7 @@ namespace PELTELOR.ElreVia.VisualElem
                         // rows read so far.
                         string key = stFields[nDefaultIndex];
                         // Keys double as values, so duplicate texts appear only once.
-                        s_ht[key] = key;
+                        ht[key] = key;
                         stLine2 = sr.ReadLine();
                     }
                     // We don't need to call close because it is in dispose
@@ -134,6 +141,7 @@ namespace PELTELOR.ElreVia.VisualElem
             {
                 // The file probably didn't exist or was malformed.
             }
+            s_ht = ht;
         this.m_bInUpdate = false;
         }
 
@@ -193,7 +201,8 @@ namespace PELTELOR.ElreVia.VisualElem
             // immediately.
             StandardTextFile = OptionHelper.StandardTextFile;
 
-            int nCount = s_ht.Count;
+            Hashtable ht = s_ht;
+            int nCount = ht.Count;
             int nCnt = 0;
             icons = new Icon[nCount];
             texts        = new string[nCount];
@@ -201,7 +210,7 @@ namespace PELTELOR.ElreVia.VisualElem
             string stText = String.Empty;
 
             // Hashtable order is unspecified, so suggestions appear in no defined order.
-            foreach (DictionaryEntry oDictionaryEntry in s_ht)
+            foreach (DictionaryEntry oDictionaryEntry in ht)
             {
                 bResult = true;
                 stText  = (string)(oDictionaryEntry.Key);
