@@ -131,7 +131,7 @@ namespace PELTELOR.ElreVia.VisualElem.Texteditor
                                                                System.Drawing.GraphicsUnit.Point);
             if (!stFontName.Equals(font.Name))
             {
-                currentValue = stFontNameOld;
+                currentValue = PATH_FONTHEIGHT.Equals(typeNode.CompletePath) ? (object)nFontHeightOld : stFontNameOld;
                 APEnvironment.MessageService.Warning(System.String.Format(Strings.UnknownFontName_Error, stFontName), string.Empty);
                 return true;
             }
@@ -168,8 +168,8 @@ namespace PELTELOR.ElreVia.VisualElem.Texteditor
                 
                 if (!bMonospaced)
                 {
-                    // The old name is restored even when the height was the edited property.
-                    currentValue = stFontNameOld;
+                    // The old value of the edited property is restored.
+                    currentValue = PATH_FONTHEIGHT.Equals(typeNode.CompletePath) ? (object)nFontHeightOld : stFontNameOld;
                     APEnvironment.MessageService.Warning(Strings.NoMonospacedFont_Error, string.Empty);
                 }
             }
