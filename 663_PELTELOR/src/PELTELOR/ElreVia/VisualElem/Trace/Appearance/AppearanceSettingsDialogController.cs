@@ -135,7 +135,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
                     AddAdditionalYAxis(axisSettings, false, bTrendTrcMgrVarDataProviderTabIsVisible);
                     // Because nothing is appended, the model index of this axis equals the loop
                     // counter.
-                    string sLabel = GetAdditionalYAxisDescrption(iAdditionalYAxis);
+                    string sLabel = GetOriginalAdditionalYAxisDescription(iAdditionalYAxis);
                     _htPreviousAxisLabels[sLabel] = axisSettings;
                     iAdditionalYAxis++;
                     // Description slots are numbered with 0 for the common Y axis and n for the
@@ -413,6 +413,18 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance
                 }
             }
             return sEmpty;
+        }
+
+        private string GetOriginalAdditionalYAxisDescription(int iWhichAdditionalYAxis)
+        {
+            IDiagramSettings4 iDiagramSettings = _appearanceSettingsOriginal.Diagram as IDiagramSettings4;
+            if (iDiagramSettings != null && iWhichAdditionalYAxis < iDiagramSettings.AdditionalYAxes.Length)
+            {
+                IAxisSettings axisSetting = iDiagramSettings.AdditionalYAxes[iWhichAdditionalYAxis];
+                if (axisSetting != null && axisSetting.DrawDescription && !String.IsNullOrEmpty(axisSetting.Description))
+                    return axisSetting.Description;
+            }
+            return string.Empty;
         }
 
         /// <summary>
