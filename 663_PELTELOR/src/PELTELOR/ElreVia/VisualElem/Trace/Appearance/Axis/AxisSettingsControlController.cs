@@ -400,11 +400,11 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Appearance.Axis
             // keeps the min < max test meaningful when only one side was edited.
             if (string.IsNullOrEmpty(stMinInitialValue))
             {
-                stMinInitialValue = axisSettings5.MinVal.ToString();
+                stMinInitialValue = ValueToStr(axisSettings5.MinVal);
             }
             if (string.IsNullOrEmpty(stMaxInitialValue))
             {
-                stMaxInitialValue = axisSettings5.MaxVal.ToString();
+                stMaxInitialValue = ValueToStr(axisSettings5.MaxVal);
             }
 
             double dMin;
