@@ -141,7 +141,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes
                 variable7 = variable as ITraceMgrVariable7;
             }
 
-            IDiagramSettings diagramSettings = packet.Appearance.Diagram;
+            IDiagramSettings diagramSettings = packet != null ? packet.Appearance.Diagram : null;
             // Each of these is null when the diagram does not implement the newer interface.
             IDiagramSettings3 diagramSettings3 = diagramSettings as IDiagramSettings3;
             IDiagramSettings4 diagramSettings4 = diagramSettings as IDiagramSettings4;
@@ -322,11 +322,11 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes
             if (_eConfigurationEntry == ConfigurationEntry.BgColor
                 || _eConfigurationEntry == ConfigurationEntry.BgStyleColor)
             {
-                if (value is Color)
+                if (value is Color && diagramSettings != null)
                 {
                     diagramSettings.BgColor = (Color)(value);
                 }
-                else if (value is INamedStyleColor)
+                else if (value is INamedStyleColor && diagramSettings3 != null)
                 {
                     // A named background color needs the diagram to implement IDiagramSettings3.
                     diagramSettings3.BgStyleColor = (INamedStyleColor)(value);
