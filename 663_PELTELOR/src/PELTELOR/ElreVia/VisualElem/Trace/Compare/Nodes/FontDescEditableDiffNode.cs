@@ -94,9 +94,8 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes {
 
         #region IDiffGenericNodeWithSimpleValue Members
         /// <summary>
-        /// Only IFontDesc values are compared by their display string. Two nodes where neither
-        /// holds an IFontDesc count as equal, and so do nodes holding different font descriptions
-        /// or named fonts.
+        /// Values are compared by their display string. A node holding an IFontDesc never equals
+        /// one that does not.
         /// </summary>
         public override bool EqualsFlat(IDiffGenericNode other) {
             FontDescEditableDiffNode tmpNode = other as FontDescEditableDiffNode;
@@ -106,7 +105,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes {
             IFontDesc fontDesc1 = this._value as IFontDesc;
             IFontDesc fontDesc2 = tmpNode._value as IFontDesc;
             if (fontDesc1 == null && fontDesc2 == null) {
-                return true;
+                return this.GetString().Equals(tmpNode.GetString());
             }
             if (fontDesc1 != null && fontDesc2 != null) {
                 return this.GetString().Equals(tmpNode.GetString());
