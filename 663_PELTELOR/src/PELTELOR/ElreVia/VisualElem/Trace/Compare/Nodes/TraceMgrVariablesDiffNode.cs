@@ -31,6 +31,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes {
 
                 //Lokal hoch-und runterzählen und auslesen, ob insert und delete statt finden
                 List<TraceMgrVariableDiffNode> listChanges = new List<TraceMgrVariableDiffNode>();
+                List<TraceMgrVariableDiffNode> listDeleteNodes = new List<TraceMgrVariableDiffNode>();
 
                 bool bInserts = false;
                 bool bDeletes = false;
@@ -49,15 +50,19 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes {
                 while (iEnumerator.MoveNext()) {
                     bDeletes = true;
                     listChanges.Add((TraceMgrVariableDiffNode)iEnumerator.Current);
+                    listDeleteNodes.Add((TraceMgrVariableDiffNode)iEnumerator.Current);
                 }
                 if (bInserts || bDeletes) {
-                    // The sorted list holds both insertions and deletions. Both loops below walk
-                    // this whole combined list.
+                    // The sorted list holds both insertions and deletions. Each loop below picks
+                    // only its own kind of node from this combined list.
                     listChanges.Sort(new ListMemberNodeComparer(bInsertAscending));
 
                     //Inserts
                     if (bInserts) {
                         foreach (TraceMgrVariableDiffNode node in listChanges) {
+                            if (listDeleteNodes.Contains(node)) {
+                                continue;
+                            }
                             // An index at or past the end appends, e.g. index 5 on a 3-item list
                             // adds at position 3.
                             if (node.VirtualIndex >= listVariables.Count) {
@@ -71,7 +76,15 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Compare.Nodes {
 
                     //Deletes
                     if (bDeletes) {
+                        // Deletions run from the highest virtual index down, so that a removal
+                        // does not shift the indices still to be removed.
+                        if (bInsertAscending) {
+                            listChanges.Reverse();
+                        }
                         foreach (TraceMgrVariableDiffNode node in listChanges) {
+                            if (!listDeleteNodes.Contains(node)) {
+                                continue;
+                            }
                             listVariables.RemoveAt(node.VirtualIndex);
                         }
                     }
