@@ -63,7 +63,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Converter
             // The application is set only when the trace belongs to a different application than
             // the visualization. For example, a trace under application B used in a visualization
             // under A records B's full name and GUID.
-            if (null != mosApplTrace && !mosApplTrace.ObjectGuid.Equals(mosAppl.ObjectGuid))
+            if (null != mosApplTrace && (null == mosAppl || !mosApplTrace.ObjectGuid.Equals(mosAppl.ObjectGuid)))
             {
                 INameGuidObject namedTraceObject = new NameGuidObject();
                 namedTraceObject.Name = APEnvironment.ObjectMgrUtilities.GetFullApplicationName(mosApplTrace);
@@ -154,9 +154,13 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Converter
                 INameGuidObject value = (INameGuidObject)traceMember.Value;
 
                 // find trace object
-                string[] splits = value.Name.Split('.');
-                value.Name = String.Join(".", splits, 0, splits.Length-1);
-                stPacketName = splits[splits.Length - 1];
+                string stTraceName = value.Name;
+                string[] splits = stTraceName.Split('.');
+                if (splits.Length > 1)
+                {
+                    stTraceName = String.Join(".", splits, 0, splits.Length-1);
+                    stPacketName = splits[splits.Length - 1];
+                }
 
 
                 try
@@ -175,7 +179,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Converter
                     rejectedTypes.Add(typeof(IApplicationObject));
                     rejectedTypes.Add(typeof(ITraceObject));
 
-                    IMetaObjectStub mosTrace = APEnvironment.ObjectMgrUtilities.FindObject(iProjectHandle, typeof(ITraceObject), value.Name, rejectedTypes);
+                    IMetaObjectStub mosTrace = APEnvironment.ObjectMgrUtilities.FindObject(iProjectHandle, typeof(ITraceObject), stTraceName, rejectedTypes);
                     if (null != mosTrace)
                     {
                         moTrace = APEnvironment.ObjectMgr.GetObjectToRead(iProjectHandle, mosTrace.ObjectGuid);
