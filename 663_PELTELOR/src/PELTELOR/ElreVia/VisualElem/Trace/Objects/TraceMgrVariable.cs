@@ -447,6 +447,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Objects
 			newVariable._nMinColor = _nMinColor;
 			newVariable._bDisplayVariableName = _bDisplayVariableName;
 			newVariable._stDescriptionTextID = _stDescriptionTextID;
+			newVariable._stDescriptionText = _stDescriptionText;
 		    newVariable._stAttachedYAxis = _stAttachedYAxis;
             newVariable._byLineWidth = _byLineWidth;
             newVariable._eLineStyle = _eLineStyle;
