@@ -1204,7 +1204,10 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Record
             }
             // This runs for every key press in either editor, not only for F2, and also when the
             // kind is Undefined.
-            ControlViewListener.BeforeVariableSelection(eKindOfVariable);
+            if (null != ControlViewListener)
+            {
+                ControlViewListener.BeforeVariableSelection(eKindOfVariable);
+            }
 
             // F2 opens the input assistant for the editor that has focus.
             if (Keys.F2 == e.KeyCode)

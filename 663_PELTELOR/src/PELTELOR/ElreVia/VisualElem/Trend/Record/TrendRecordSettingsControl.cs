@@ -725,7 +725,10 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Record
         kindOfVariable = EKindOfVariable.TrendMeasureSlowdownFactor;
       }
 
-      this.ControlViewListener.BeforeVariableSelection(kindOfVariable);
+      if (this.ControlViewListener != null)
+      {
+        this.ControlViewListener.BeforeVariableSelection(kindOfVariable);
+      }
       if (Keys.F2 == e.KeyCode)
       {
         if (kindOfVariable != EKindOfVariable.Undefined && this.ControlViewListener != null)
