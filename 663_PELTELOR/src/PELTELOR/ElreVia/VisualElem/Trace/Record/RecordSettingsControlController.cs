@@ -159,9 +159,16 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Record
             }
             else
             {
-                stLevel = HandleDateTimeLevel(eType.Class, stLevel);
+                try
+                {
+                    stLevel = HandleDateTimeLevel(eType.Class, stLevel);
 
-                if (!APEnvironment.DeviceTraceMgr.IsTriggerLevelValid(stLevel, eType.Class, _gdApplication))
+                    if (!APEnvironment.DeviceTraceMgr.IsTriggerLevelValid(stLevel, eType.Class, _gdApplication))
+                    {
+                        stError = Strings.InvalidTriggerLevel;
+                    }
+                }
+                catch (ArgumentOutOfRangeException)
                 {
                     stError = Strings.InvalidTriggerLevel;
                 }
