@@ -73,6 +73,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.TableModel
             }
             else
             {
+                nodeVariable.Parent = this;
                 _alVariableNodes.Insert(iIndex, nodeVariable);
             }
             _model.RaiseInserted(new TreeTableModelEventArgs(this, iIndex, nodeVariable));
