@@ -613,7 +613,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trend.Record
             
             var ulRecordSize = CalculateRecordSize();
 
-            var recordsPerPage = ulSqlitePageSize / ulRecordSize;
+            var recordsPerPage = Math.Max(1UL, ulSqlitePageSize / ulRecordSize);
             var realNumberOfRecordsToBe = ulCountRecords * 2 / recordsPerPage; // *2 because of Succ-Value fields, meaning not one but two values per row
             var dbPagesForDesiredNumberOfRecords = realNumberOfRecordsToBe;
 
