@@ -966,10 +966,9 @@ namespace PELTELOR.ElreVia.VisualElem
                 // Double branches round.
                 if(operand2.GetType() == typeof(System.Byte))
                     return        (Byte)((Byte)op1 / (Byte)operand2);
-                // Byte 200 is reinterpreted as SByte -56 before dividing. 200 / SByte 2 gives -28,
-                // returned as Byte 228.
+                // Byte 200 / SByte -2 gives int -100, cut to SByte and returned as Byte 156.
                 if(operand2.GetType() == typeof(System.SByte))
-                    return        (Byte)((SByte)((SByte)(Byte)op1 / (SByte)operand2));
+                    return        (Byte)((SByte)((Byte)op1 / (SByte)operand2));
                 if(operand2.GetType() == typeof(System.UInt16))
                     return        (Byte)((UInt16)((Byte)op1 / (UInt16)operand2));
                 // Byte 200 / Int16 -2 gives int -100, returned as Byte 156.
@@ -998,9 +997,9 @@ namespace PELTELOR.ElreVia.VisualElem
             else
             if(op1.GetType() == typeof(System.SByte))       // SByte instance as special case required to define the return type
             {
-                // SByte -4 is reinterpreted as Byte 252, so dividing by Byte 2 gives 126.
+                // SByte -4 / Byte 2 gives int -2, cut to Byte 254 and returned as SByte -2.
                 if(operand2.GetType() == typeof(System.Byte))
-                    return        (SByte)((Byte)((Byte)(SByte)op1 / (Byte)operand2));
+                    return        (SByte)((Byte)((SByte)op1 / (Byte)operand2));
                 // SByte promotes to int, so -128 / -1 gives 128. The cast then returns -128
                 // without an exception.
                 if(operand2.GetType() == typeof(System.SByte))
@@ -1033,10 +1032,10 @@ namespace PELTELOR.ElreVia.VisualElem
             else
             if(op1.GetType() == typeof(System.UInt16))      // UInt16 instance as special case required to define the return type
             {
-                // The dividend is cut to operand2's width first. UInt16 300 becomes Byte 44, so
-                // dividing by Byte 2 gives 22, not 150.
+                // The quotient is cut to operand2's width. UInt16 300 / Byte 2 gives 150, which
+                // fits in a Byte.
                 if(operand2.GetType() == typeof(System.Byte))
-                    return        (UInt16)((Byte)((Byte)(UInt16)op1 / (Byte)operand2));
+                    return        (UInt16)((Byte)((UInt16)op1 / (Byte)operand2));
                 if(operand2.GetType() == typeof(System.SByte))
                     return        (UInt16)((SByte)((SByte)(UInt16)op1 / (SByte)operand2));
                 if(operand2.GetType() == typeof(System.UInt16))
@@ -1066,7 +1065,7 @@ namespace PELTELOR.ElreVia.VisualElem
             if(op1.GetType() == typeof(System.Int16))       // Int16 instance as special case required to define the return type
             {
                 if(operand2.GetType() == typeof(System.Byte))
-                    return        (Int16)((Byte)((Byte)(Int16)op1 / (Byte)operand2));
+                    return        (Int16)((Byte)((Int16)op1 / (Byte)operand2));
                 if(operand2.GetType() == typeof(System.SByte))
                     return        (Int16)((SByte)((SByte)(Int16)op1 / (SByte)operand2));
                 if(operand2.GetType() == typeof(System.UInt16))
@@ -1096,7 +1095,7 @@ namespace PELTELOR.ElreVia.VisualElem
             if(op1.GetType() == typeof(System.UInt32))      // UInt32 instance as special case required to define the return type
             {
                 if(operand2.GetType() == typeof(System.Byte))
-                    return        (UInt32)((Byte)((Byte)(UInt32)op1 / (Byte)operand2));
+                    return        (UInt32)((Byte)((UInt32)op1 / (Byte)operand2));
                 if(operand2.GetType() == typeof(System.SByte))
                     return        (UInt32)((SByte)((SByte)(UInt32)op1 / (SByte)operand2));
                 if(operand2.GetType() == typeof(System.UInt16))
@@ -1128,7 +1127,7 @@ namespace PELTELOR.ElreVia.VisualElem
             if(op1.GetType() == typeof(System.Int32))       // Int32 instance as special case required to define the return type
             {
                 if(operand2.GetType() == typeof(System.Byte))
-                    return        (Int32)((Byte)((Byte)(Int32)op1 / (Byte)operand2));
+                    return        (Int32)((Byte)((Int32)op1 / (Byte)operand2));
                 if(operand2.GetType() == typeof(System.SByte))
                     return        (Int32)((SByte)((SByte)(Int32)op1 / (SByte)operand2));
                 if(operand2.GetType() == typeof(System.UInt16))
@@ -1162,7 +1161,7 @@ namespace PELTELOR.ElreVia.VisualElem
             if(op1.GetType() == typeof(System.UInt64))      // UInt64 instance as special case required to define the return type
             {
                 if(operand2.GetType() == typeof(System.Byte))
-                    return        (UInt64)((Byte)((Byte)(UInt64)op1 / (Byte)operand2));
+                    return        (UInt64)((Byte)((UInt64)op1 / (Byte)operand2));
                 if(operand2.GetType() == typeof(System.SByte))
                     return        (UInt64)((SByte)((SByte)(UInt64)op1 / (SByte)operand2));
                 if(operand2.GetType() == typeof(System.UInt16))
@@ -1194,7 +1193,7 @@ namespace PELTELOR.ElreVia.VisualElem
             if(op1.GetType() == typeof(System.Int64))       // Int64 instance as special case required to define the return type
             {
                 if(operand2.GetType() == typeof(System.Byte))
-                    return        (Int64)((Byte)((Byte)(Int64)op1 / (Byte)operand2));
+                    return        (Int64)((Byte)((Int64)op1 / (Byte)operand2));
                 if(operand2.GetType() == typeof(System.SByte))
                     return        (Int64)((SByte)((SByte)(Int64)op1 / (SByte)operand2));
                 if(operand2.GetType() == typeof(System.UInt16))
