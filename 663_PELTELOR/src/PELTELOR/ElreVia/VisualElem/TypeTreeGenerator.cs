@@ -371,9 +371,9 @@ namespace PELTELOR.ElreVia.VisualElem
 					switch (stAttribute)
 					{
 						case "DescriptionUseFromParent":
-							// Adding and removing DescriptionUseFromParent both result in
-							// useParentDescription being false.
-							newLocInfo = new LocalizationInfo(oldLocInfo.LibraryId, oldLocInfo.DisplayTextId, oldLocInfo.DescriptionTextId, useParentDescription: false, elementId: oldLocInfo.ElementId);
+							// useParentDescription follows whether the node now carries
+							// DescriptionUseFromParent.
+							newLocInfo = new LocalizationInfo(oldLocInfo.LibraryId, oldLocInfo.DisplayTextId, oldLocInfo.DescriptionTextId, useParentDescription: typeNode.Attributes.HasAttribute("DescriptionUseFromParent"), elementId: oldLocInfo.ElementId);
 							break;
 						case "DescriptionTextId":
 							// On removal stAttributeValue is null, so the description text id is
@@ -415,14 +415,15 @@ namespace PELTELOR.ElreVia.VisualElem
                     postprocessingPass.Postprocess(tn);
                 }
 
-                _tasks.AddRange(GetRecursivelyHideByNameInLegacyVisuOnlyTasks(tn));
+                var ownTasks = GetRecursivelyHideByNameInLegacyVisuOnlyTasks(tn).ToList();
+                _tasks.AddRange(ownTasks);
 
                 foreach (ITypeNode child in tn.Cast<ITypeNode>())
                 {
                     PostprocessNode(child);
                 }
 
-                foreach (var taskToRemove in GetRecursivelyHideByNameInLegacyVisuOnlyTasks(tn))
+                foreach (var taskToRemove in ownTasks)
                 {
                     _tasks.Remove(taskToRemove);
                 }
