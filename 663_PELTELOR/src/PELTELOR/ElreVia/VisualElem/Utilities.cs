@@ -1300,8 +1300,8 @@ namespace PELTELOR.ElreVia.VisualElem
         }
 
         /// <summary>
-        /// On a match below, this returns the direct child of tn that contains the match, not the
-        /// matching node itself. The public overload likewise returns the root that contains it.
+        /// On a match below, this returns the matching node itself, found in preorder. The public
+        /// overload likewise returns the matching node.
         /// </summary>
         private static ITypeNode FindFirstTypeNodeByCommonAttribute(ITypeNode tn,
             CommonAttributes ca, uint currentLanguageModelVersion, string stAttr)
@@ -1314,9 +1314,10 @@ namespace PELTELOR.ElreVia.VisualElem
             }
             foreach (ITypeNode node in tn)
             {
-                if (FindFirstTypeNodeByCommonAttribute(node, ca, currentLanguageModelVersion, stAttr) != null)
+                ITypeNode retVal = FindFirstTypeNodeByCommonAttribute(node, ca, currentLanguageModelVersion, stAttr);
+                if (retVal != null)
                 {
-                    return node;
+                    return retVal;
                 }
             }
             return null;
@@ -1329,9 +1330,10 @@ namespace PELTELOR.ElreVia.VisualElem
             {
                 foreach (ITypeNode tn in tnt.TypeNodes)
                 {
-                    if (FindFirstTypeNodeByCommonAttribute(tn, ca, currentLanguageModelVersion, stAttr) != null)
+                    ITypeNode retVal = FindFirstTypeNodeByCommonAttribute(tn, ca, currentLanguageModelVersion, stAttr);
+                    if (retVal != null)
                     {
-                        return tn;
+                        return retVal;
                     }
                 }
             }
