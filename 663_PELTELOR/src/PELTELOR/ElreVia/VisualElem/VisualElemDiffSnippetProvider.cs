@@ -243,6 +243,7 @@ namespace PELTELOR.ElreVia.VisualElem
             {
                 // Fill values in the modifications table, which is applied in Finish.
                 _modifications.AcceptValueModification(selection);
+                return true;
             }
             // Any selection that doesn't match the branches above is ignored and reports false.
             return false;
@@ -436,16 +437,16 @@ namespace PELTELOR.ElreVia.VisualElem
                         }
                         foreach (IVisualElem b in sub)
                         {
-                            e = b as IVisualElem6;
-                            if (e != null)
+                            IVisualElem6 se = b as IVisualElem6;
+                            if (se != null)
                             {
-                                if (iId != -1 && e.Id == iId)
+                                if (iId != -1 && se.Id == iId)
                                 {
-                                    return e;
+                                    return se;
                                 }
-                                else if (iId == -1 && (!String.IsNullOrEmpty(stInstanceName)) && e.InstanceName.Equals(stInstanceName))
+                                else if (iId == -1 && (!String.IsNullOrEmpty(stInstanceName)) && se.InstanceName.Equals(stInstanceName))
                                 {
-                                    return e;
+                                    return se;
                                 }
                             }
                         }
