@@ -466,7 +466,7 @@ namespace PELTELOR.ElreVia.VisualElem
                 {
                     // check if the elements are the same
 
-                    if (GetVisualElem(i).IsClicked(x, y))
+                    if (GetVisualElem(i).IsClicked(x, y) && nCounter < MAX_RING_ELEMENTS)
                     {
                         // they are the same => write to array
 
@@ -713,9 +713,9 @@ namespace PELTELOR.ElreVia.VisualElem
                                 Color c = Color.FromArgb((int)col);
                                 if (c.A < 255)  
                                 {
-                                    foreach (IVisualElem15 ve15 in _vecElemList)
+                                    foreach (IVisualElem ve in _vecElemList)
                                     {
-                                        if (ve15 != elem15 && ((IVisualElem)elem15).IsClicked(x, y))
+                                        if (ve != rootElem && ve.IsClicked(x, y))
                                         {
                                             bDoNotSelect = true;
                                             break;
