@@ -216,7 +216,7 @@ namespace PELTELOR.ElreVia.VisualElem
 							// are skipped.
 							if (lstFrameMembers.Count > 0)
 							{
-								for (int i = 0; i < nCount; ++i)
+								for (int i = 0; i < nCount && i < pDynAryNode.ChildCount; ++i)
 								{
 									ITypeNode pChildNode = pDynAryNode.GetChild(i);
 									VisualElemMemberList frameVemList = null;
