@@ -116,9 +116,13 @@ namespace PELTELOR.ElreVia.VisualElem
 		public IVisualElemMember this[int nIndex]
 		{
 			get { return (_vecElemMemberList[nIndex]); }
-			// Replaces the list entry without updating the Id table or setting the new member's
-			// owner.
-			set { _vecElemMemberList[nIndex] = value; }
+			// Replaces the list entry and drops the old member's Id from the table, without adding
+			// the new member to the table or setting the new member's owner.
+			set
+			{
+				m_htIdToElementMember.Remove(_vecElemMemberList[nIndex].Id);
+				_vecElemMemberList[nIndex] = value;
+			}
 		}
 
 		private int IndexOf(object visualElemMember)
