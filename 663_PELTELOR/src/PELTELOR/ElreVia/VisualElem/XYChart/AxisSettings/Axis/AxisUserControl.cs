@@ -1717,7 +1717,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.AxisSettings.Axis
 		/// <param name="e">event parameters</param>
 		private void LabelIDTextChanged(object sender, EventArgs e)
 		{
-			if (_controlViewListener != null)
+			if (!_fromController && _controlViewListener != null)
 			{
 				if (sender == _textBoxLabelID)
 				{
