@@ -106,10 +106,20 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart.Compare.Nodes
           if (thisProp != null && otherProp != null)
           {
             // Do not compare color names
+            var thisNamedColors = thisProp.NamedColors;
+            var otherNamedColors = otherProp.NamedColors;
             thisProp.NamedColors = null;
             otherProp.NamedColors = null;
 
-            isEqual = thisProp.Equals(otherProp);
+            try
+            {
+              isEqual = thisProp.Equals(otherProp);
+            }
+            finally
+            {
+              otherProp.NamedColors = otherNamedColors;
+              thisProp.NamedColors = thisNamedColors;
+            }
           }
         }
       }
