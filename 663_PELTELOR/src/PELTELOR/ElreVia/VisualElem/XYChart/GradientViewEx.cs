@@ -128,6 +128,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
             _useTwoColors = gradient.UseTwoColors;
             _brightness = gradient.Brightness;
 
+            _colorBrightness = gradient.Color_Brightness.Color.Value.ToArgb();
             if (gradient.Color_Brightness.NamedColor != null)
             {
                 _namedColorBrightness = new object[3];
@@ -234,7 +235,7 @@ namespace PELTELOR.ElreVia.VisualElem.XYChart
 
         public override object Clone()
         {
-            return this;
+            return MemberwiseClone();
         }
 
         /// <summary>
