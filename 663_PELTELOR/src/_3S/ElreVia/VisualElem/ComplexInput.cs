@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.VisualElem {
 
 		private Hashtable _htPropertyItem2TypeNodeId = new Hashtable();
 		private Hashtable _htObject2PropertyNode = new Hashtable();
-		private string _stDescriptionLocalized = string.Empty;
+		private string _stDescriptionLocalized;
 
 		#endregion
 
