@@ -513,15 +513,10 @@ namespace PELTELOR.ElreVia.VisualElem.ElementCreation.Elements
 
       var points = new List<Point>();
 
-      // Reads points until GetPoint returns an empty point. A point at (0,0) therefore ends the
-      // list, and any points after it are not collected.
-      int i = 0;
-      Point point = polygon.GetPoint(i);
-      while (!point.IsEmpty)
+      // Reads every point of the polygon, including points at (0,0).
+      for (int i = 0; i < polygon.PointCount; i++)
       {
-        points.Add(point);
-        i++;
-        point = polygon.GetPoint(i);
+        points.Add(polygon.GetPoint(i));
       }
 
       // Marks the position as set, so a later SetVisualElementMembers writes these points back.
