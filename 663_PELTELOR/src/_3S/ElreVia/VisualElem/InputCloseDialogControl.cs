@@ -146,7 +146,8 @@ namespace PELTELOR.ElreVia.VisualElem
                 // display text is not recognized here.
                 if (dialogName.Equals(THIS_DIALOG))
                 {
-                    _cbDialog.SelectedIndex = 0;
+                    if (_cbDialog.Items.Count > 0)
+                        _cbDialog.SelectedIndex = 0;
                     return;
                 }
 
