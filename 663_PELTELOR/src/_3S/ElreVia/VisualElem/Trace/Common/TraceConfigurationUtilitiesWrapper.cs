@@ -20,10 +20,10 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Common
         /// <returns>Time duration as a string using the appropriate and the unique physical time unit.</returns>
         internal static string TimeToStr(double dTimeInMillis, double dTickDist)
         {
-            // The utilities work in microseconds, so 2.5 ms becomes 2500 µs. dTickDist is passed
-            // on as given, without conversion.
+            // The utilities work in microseconds, so 2.5 ms becomes 2500 µs. dTickDist is converted
+            // to microseconds in the same way.
             double dTimeInMicros = dTimeInMillis * 1000;
-            return APEnvironment.TraceConfigurationUtilities.TimeToStr(dTimeInMicros, dTickDist);
+            return APEnvironment.TraceConfigurationUtilities.TimeToStr(dTimeInMicros, dTickDist * 1000);
         }
 
         /// <summary>
