@@ -434,6 +434,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
                                 _variableSettingsControlModelListener.ShowError(EditorPosition.Description, Strings.TraceTextInGlobalTextListNotFound_Error);
                             }
                             _variableSettingsControlModelListener.ShowDescription(_stDescriptionOriginal);
+                            stDescription = _stDescriptionOriginal;
                         }
                         _bShowTrendVariableDescriptionWarning = false;
                     }
@@ -589,7 +590,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
 
         /// <summary>
         /// Shows both halves of a combined graph type. The line style and line width editors are
-        /// enabled only for ITraceMgrVariable5 working copies and for the None or Step line kinds.
+        /// enabled only for ITraceMgrVariable5 working copies and for the Line or Step line kinds.
         /// </summary>
         private void ShowGraphType(EGraphType eGraphType)
         {
@@ -600,7 +601,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
             bool bEnable = false;
             if (_traceMgrVariableWorkingCopy is ITraceMgrVariable5)
             {
-                bEnable = (ELineType.None == eLineType) || (ELineType.Step == eLineType);
+                bEnable = (ELineType.Line == eLineType) || (ELineType.Step == eLineType);
             }
             _variableSettingsControlModelListener.SetEnabled(EditorPosition.LineStyle, bEnable);
             _variableSettingsControlModelListener.SetEnabled(EditorPosition.LineWidth, bEnable);
