@@ -296,9 +296,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
         private static string CreateTemporaryFileCopy(System.IO.Stream stream)
         {
-            // A bare random file name is a relative path, so the temporary file lands in the
-            // current working directory.
-            string stTempFile = System.IO.Path.GetRandomFileName();
+            // The random file name is combined with the temporary folder, so the temporary file
+            // lands there.
+            string stTempFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
 
             AuthFileStream fileStream = null;
             try

@@ -164,7 +164,7 @@ namespace PELTELOR.ElreVia.VisualStyles
 
 		private string ExtractStreamToTempFile(Stream stream)
 		{
-			string stTempFileName = Path.GetRandomFileName();
+			string stTempFileName = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 			using (PELTELOR.ElreVia.Utilities.AuthFileStream tempFile = PELTELOR.ElreVia.Utilities.AuthFile.Open(stTempFileName, FileMode.Create))
 			{
 				Utilities.CopyStream(stream, tempFile);
