@@ -382,7 +382,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository
                     // path form count as unchanged and skip the check and the prompt.
                     string stNormOriginalFolder = Utilities.NormalizePath(this.SelectedRepository.RootFolder).ToLowerInvariant();
                     string stNormNewFolder = Utilities.NormalizePath(dialog.ReposLocation).ToLowerInvariant();
-					if ((stNormNewFolder != stNormOriginalFolder) && AssertConsistency(stNormNewFolder, dialog.ReposName))
+					if ((stNormNewFolder != stNormOriginalFolder) && !AssertConsistency(stNormNewFolder, dialog.ReposName))
+						return;
+					if (stNormNewFolder != stNormOriginalFolder)
 					{
                         string text = Strings.ModifyRepositoryPrompt;
                         switch (APEnvironment.MessageService.Prompt(text, PromptChoice.YesNoCancel, PromptResult.Yes, "VisualElemRepository_ReposLocationsModify_Prompt"))
