@@ -983,9 +983,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 
         internal void SaveTextsTable(PersistantTextsTable persistantTextsTable)
         {
-            // FileMode.Open requires the file to exist and does not truncate it. A shorter table
-            // would leave trailing bytes from the old content.
-            using (AuthFileStream afs = new AuthFileStream(PersistentTextsFile, FileMode.Open, FileAccess.Write))
+            // FileMode.Truncate requires the file to exist and discards its old content before
+            // the table is written.
+            using (AuthFileStream afs = new AuthFileStream(PersistentTextsFile, FileMode.Truncate, FileAccess.Write))
             {
                 LoadSaveHelper.SaveObject(persistantTextsTable, afs);
             }
