@@ -374,9 +374,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 							
 							try
 							{
-								// The list is cleared for each element, so the content built at
-								// the end holds only the inputs of the last loaded element.
-								inputs.Clear();
+								// The list collects the inputs of all elements; each element gets
+								// only the inputs added for it.
+								int iFirstInput = inputs.Count;
 
 								// check for formatversion!
                                 new VersionInfo(Path.Combine(stHtml5ControlNameFolder, "formatinfo"), FileSystemRepositorySourceWrapper.ENCODING);
@@ -409,7 +409,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 										// entry.
 										inputs.Add(new VisualElementInputInformation());
 									}
-									element.AvailableInputs = inputs.ToArray();
+									element.AvailableInputs = inputs.GetRange(iFirstInput, inputs.Count - iFirstInput).ToArray();
 									#endregion
 								}
 							}
