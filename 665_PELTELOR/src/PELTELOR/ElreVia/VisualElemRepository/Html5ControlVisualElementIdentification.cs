@@ -109,9 +109,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 				return;
 			}
 
-			// First throws when HierarchicalProperties exist but contain no description node; a
-			// missing property tree returns early.
-			IHierarchicalDescriptionNode hst = html5ControlDataModel.HierarchicalProperties?.Entries.OfType<IHierarchicalDescriptionNode>().First();
+			// A missing property tree or a tree without a description node returns early.
+			IHierarchicalDescriptionNode hst = html5ControlDataModel.HierarchicalProperties?.Entries.OfType<IHierarchicalDescriptionNode>().FirstOrDefault();
 			if (hst == null)
 				return;
 			if (dle == DescriptionLocalizationOrigin.DescNodeDefaultValue)
