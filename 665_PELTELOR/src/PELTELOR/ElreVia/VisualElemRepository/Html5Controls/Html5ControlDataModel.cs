@@ -348,6 +348,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
             Company = otherDataModel.Company;
             Description = otherDataModel.Description;
             VersionString = otherDataModel.VersionString;
+            ControlTextlist = otherDataModel.ControlTextlist;
             HierarchicalProperties = otherDataModel.HierarchicalProperties;
             // The localization table is shared with the other model, not copied; AdditionalFiles,
             // however, gets a new list.
