@@ -239,9 +239,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Html5Controls
                 stXml = _reader.ReadInnerXml();
 
                 var stream = new ChunkedMemoryStream();
-                // If no encoding was declared, _encoding is still null and this call throws a
-                // NullReferenceException.
-                var buffer = this._encoding.GetBytes(stXml.ToCharArray());
+                // If no encoding was declared, _encoding is still null and UTF-8, the XML default,
+                // is used.
+                var buffer = (this._encoding ?? Encoding.UTF8).GetBytes(stXml.ToCharArray());
 
                 stream.Write(buffer, 0, buffer.Count());
                 stream.Position = 0;
