@@ -425,9 +425,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                     }
                     if (elem.ElementName.Equals("RadioButton"))
                     {
-                        // heightNode first holds iHeight from m_StaticPosition, but it is
-                        // overwritten when iAreasCount is found, so the group height is written to
-                        // whichever node came last.
+                        // heightNode holds iHeight from m_StaticPosition, and the group height is
+                        // written to it.
                         IBasicTypeNode heightNode = null;
                         // Defaults are 1 column and 2 areas, used when the element lacks those
                         // nodes.
@@ -503,10 +502,10 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                                                 }
                                                 if (tnRadioButtonArea.Name.Equals("iAreasCount"))
                                                 {
-                                                    heightNode = tnRadioButtonArea as IBasicTypeNode;
-                                                    if (heightNode != null)
+                                                    IBasicTypeNode areasCountNode = tnRadioButtonArea as IBasicTypeNode;
+                                                    if (areasCountNode != null)
                                                     {
-                                                        nAreaCount = Convert.ToInt32(heightNode.Value);
+                                                        nAreaCount = Convert.ToInt32(areasCountNode.Value);
                                                         // Leaves the RadioButtonArea child scan once the
                                                         // count is read, so children after iAreasCount are
                                                         // not visited.
