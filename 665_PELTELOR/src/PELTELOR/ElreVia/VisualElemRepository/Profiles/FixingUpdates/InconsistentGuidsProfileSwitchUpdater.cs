@@ -65,11 +65,16 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
             // VisuInputsFBGuid, so a shared one is no longer shared after the update.
             vo5.LanguageModelGuidInfo.Update();
 
-            foreach (IVisualElem ve in vo.VisualElemList)
+            IFlatVisualElementList flatWrapper = APEnvironment.CreateFlatVisualElementWrapper();
+            flatWrapper.Initialize(vo.VisualElemList);
+            foreach (IVisualElem ve in flatWrapper)
             {
-                // Only top-level elements are re-owned and re-guided here, while IsToUpdate also
-                // walks the flat list and sub-elements.
-                ve.OwningObjectGuid = vo.MetaObject.ObjectGuid;
+                // The same elements that IsToUpdate walks, the flat list and sub-elements, are
+                // re-owned and re-guided here.
+                foreach (IVisualElem subVe in AllVisuElements(ve))
+                {
+                    subVe.OwningObjectGuid = vo.MetaObject.ObjectGuid;
+                }
                 IVisualElem4 ve4 = ve as IVisualElem4;
                 if (ve4 != null)
                 {
