@@ -52,11 +52,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                 // serves every element of the object.
                 IVisualElementPainter3 veOfflinePainter = APEnvironment.CreateGeneratedAssemblyBasedOfflinePainter();
                 veOfflinePainter.Initialize(vo.MetaObject.ProjectHandle, vo.MetaObject.ObjectGuid);
-                // Declared outside the loop, so each element starts from the value left by the
-                // previous element before DrawElement updates it by ref.
+                // Declared outside the loop and reset for each element before DrawElement
+                // updates it by ref.
                 bool isStatic = true;
                 foreach (IVisualElem visuElement in flatvisuElementList)
                 {
+                    isStatic = true;
                     if (visuElement is IVisualElem8)
                     {
                         veOfflinePainter.DrawElement(visuElement, true, null, ByteOrder.LittleEndian, ref isStatic);
