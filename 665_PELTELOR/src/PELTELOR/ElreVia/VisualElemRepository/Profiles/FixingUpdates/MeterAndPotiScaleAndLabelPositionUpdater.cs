@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                             }
                             // positioningNode may still be null here if the tree has no
                             // m_PositioningValues node.
-                            if (bLabelsOutside)
+                            if (bLabelsOutside && positioningNode != null)
                             {
                                 // Only update the values for the scales and the label position when the labels are positioned outside
                                 UpdatePositioningValues(positioningNode, bUsesDefaultBackgroundImage, parameters);
