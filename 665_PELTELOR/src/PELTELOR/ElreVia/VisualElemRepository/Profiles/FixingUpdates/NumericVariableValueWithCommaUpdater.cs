@@ -123,9 +123,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
 							if (subChildNode.Attributes.HasAttribute("DirectlyAssignable"))
 							{
 								// A "DirectlyAssignable" subnode that is not a basic node becomes
-								// null here, so ChangeBasicNode would fail on it.
+								// null here and is skipped.
 								IBasicTypeNode bNode = subChildNode as IBasicTypeNode;
-								ChangeBasicNode(bNode, elem, vo);
+								if (bNode != null)
+								{
+									ChangeBasicNode(bNode, elem, vo);
+								}
 							}
 						}
 					}
