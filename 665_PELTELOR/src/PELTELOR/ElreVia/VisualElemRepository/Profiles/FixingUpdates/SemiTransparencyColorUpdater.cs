@@ -205,7 +205,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
       // A font value is preferably written through the element's member for this node's CRC id;
       // the basic node is set directly only when no member is found.
       IVisualElemMember mem = (_CurrentElem as IVisualElemMemberProvider).GetVisualElemMember(node.CRCIdNumber, null, true, newFontVal);
-      if (mem != null)
+      if (mem != null && newFontVal != null)
       {
         mem.Value = newFontVal;
         return;
@@ -362,6 +362,10 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
         {
           ArrayList arr = new ArrayList();
           IFontDescription2 newFont = APEnvironment.CreateFontDescription();
+          if (newColValue == null)
+          {
+            newColValue = UpdateColor(hval);
+          }
           newFont.SetColor(newColValue);
           newFont.SetFontProperties(fontname, style, Height);
           arr.Add(newFont);
@@ -369,8 +373,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
         }
       }
 
-      // Null when no known font form was found; the caller then writes null only through a member
-      // and never to the basic node.
+      // Null when no known font form was found; the caller then writes nothing.
       return FontValue;
     }
 
