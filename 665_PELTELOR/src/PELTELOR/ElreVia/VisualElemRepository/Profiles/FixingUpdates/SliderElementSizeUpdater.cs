@@ -91,6 +91,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                                 // stays -1, and the indexer lookup there is reached only when the
                                 // scale is shown.
                                 _iIndexScaleNode = -1;
+                                _bShowScaleLabels = false;
                                 _CurrentElem = visuElem;
 
                                 short i = 0;
@@ -305,8 +306,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                             if (basicNode != null)
                             {
                                 // Labels count as shown only when the format string is not empty.
-                                // _bShowScaleLabels is never set back to false, so once one slider
-                                // has labels, every later slider is treated as labelled.
+                                // _bShowScaleLabels is reset for each slider in Update.
                                 if (basicNode.Value != null && !String.IsNullOrEmpty(basicNode.Value.ToString()))
                                 {
                                     _bShowScaleLabels = true;
@@ -905,7 +905,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                         _NewiX = 0;
 
                     // When the member wrapper is available, the write goes through it. Otherwise
-                    // the value is written onto the position node itself, not onto its child.
+                    // the value is written onto the child node directly.
                     IVisualElemMember member = provider.GetVisualElemMember(visuNode.CRCIdNumber, null, true, _NewiX);
                     if (member != null)
                     {
@@ -913,7 +913,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                     }
                     else
                     {
-                        IBasicTypeNode basicNode = node as IBasicTypeNode;
+                        IBasicTypeNode basicNode = visuNode as IBasicTypeNode;
                         if (basicNode != null)
                             basicNode.Value = _NewiX;
                     }
@@ -931,7 +931,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                     }
                     else
                     {
-                        IBasicTypeNode basicNode = node as IBasicTypeNode;
+                        IBasicTypeNode basicNode = visuNode as IBasicTypeNode;
                         if (basicNode != null)
                             basicNode.Value = _NewiY;
                     }
@@ -946,7 +946,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                     }
                     else
                     {
-                        IBasicTypeNode basicNode = node as IBasicTypeNode;
+                        IBasicTypeNode basicNode = visuNode as IBasicTypeNode;
                         if (basicNode != null)
                             basicNode.Value = _NewiWidth;
                     }
@@ -960,7 +960,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                     }
                     else
                     {
-                        IBasicTypeNode basicNode = node as IBasicTypeNode;
+                        IBasicTypeNode basicNode = visuNode as IBasicTypeNode;
                         if (basicNode != null)
                             basicNode.Value = _NewiHeight;
                     }
@@ -991,7 +991,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                         }
                         else
                         {
-                            IBasicTypeNode basicNode = node as IBasicTypeNode;
+                            IBasicTypeNode basicNode = visuNode as IBasicTypeNode;
                             if (basicNode != null)
                                 basicNode.Value = _NewiScaleProportion;
                         }
