@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                                                 // Copies the font read above into the new text
                                                 // properties; oldFont can be null, in which case
                                                 // only the member path writes it.
-                                                IVisualElemMember member = (elem as IVisualElemMemberProvider).GetVisualElemMember(s.CRCIdNumber, null, true, oldFont);
+                                                IVisualElemMember member = (elem is IVisualElemMemberProvider) ? (elem as IVisualElemMemberProvider).GetVisualElemMember(s.CRCIdNumber, null, true, oldFont) : null;
                                                 if (member != null)
                                                 {
                                                     member.Value = oldFont;
