@@ -85,9 +85,11 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles.FixingUpdates
                             }
                         }
 
-                        // Only the first TabControl is examined; its result stands for the whole
-                        // object.
-                        return AttributesHaveToBeUpdated();
+                        // A library version crossing applies to every TabControl of the object.
+                        if (AttributesHaveToBeUpdated())
+                        {
+                            return true;
+                        }
                     }
                 }
             }
