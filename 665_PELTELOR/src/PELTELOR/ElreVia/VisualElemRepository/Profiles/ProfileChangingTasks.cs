@@ -845,6 +845,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
                     IMetaObject elem = null;
 
                     bool bModify = false;
+                    bool bAnyModified = false;
 
                     if (typeof(IVisualObject).IsAssignableFrom(mos.ObjectType))
                     {
@@ -919,6 +920,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
                                         // set directly; otherwise the children are searched again.
                                         if (bModify)
                                         {
+                                            bAnyModified = true;
                                             if (iColorAreaPos != -1)
                                             {
                                                 ITypeNode subNode = node.GetChild(iColorAreaPos);
@@ -1006,9 +1008,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository.Profiles
                             }
                         }
                     }
-                    // The object is handed back here whether or not it was opened; bModify decides
+                    // The object is handed back here whether or not it was opened; bAnyModified decides
                     // whether it is saved.
-                    APEnvironment.ObjectMgr.SetObject(elem, bModify, null);
+                    APEnvironment.ObjectMgr.SetObject(elem, bAnyModified, null);
                 }
             }
         }
