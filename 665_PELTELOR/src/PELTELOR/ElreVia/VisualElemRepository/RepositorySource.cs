@@ -847,17 +847,27 @@ namespace PELTELOR.ElreVia.VisualElemRepository
 		/// </summary>
 		internal VisualizationProfile[] PreloadedProfiles(bool searchAllProfiles = false)
 		{
-			// The cache is rebuilt when empty or when asked with a different scope than last time,
-			// so switching between all and partial searches rereads the folder each time.
+			// The cache is rebuilt when empty or when asked with a different scope than last time;
+			// instances already cached are kept on a rebuild.
 			if (_preLoadedprofiles.Count == 0 || _preLoadedProfilesSearchedAll != searchAllProfiles)
 			{
+				List<VisualizationProfile> previous = new List<VisualizationProfile>(_preLoadedprofiles);
 				_preLoadedprofiles.Clear();
 
 				FileSystemRepositorySourceWrapper wrapper =
 					FileSystemRepositorySourceWrapper.ForReading(this);
 				wrapper.ReadStructural(searchAllProfiles);
 
-				_preLoadedprofiles.AddRange(wrapper.PreLoadedProfiles);
+				foreach (VisualizationProfile prf in wrapper.PreLoadedProfiles)
+				{
+					VisualizationProfile existing = previous.Find(
+						delegate(VisualizationProfile p)
+						{
+							return p.Name.Equals(prf.Name, StringComparison.OrdinalIgnoreCase);
+						}
+					);
+					_preLoadedprofiles.Add(existing ?? prf);
+				}
 				_preLoadedProfilesSearchedAll = searchAllProfiles;
 			}
 
