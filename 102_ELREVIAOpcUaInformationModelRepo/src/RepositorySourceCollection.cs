@@ -280,15 +280,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
             RaiseSourceMoving(src, iOldIndex, iNewIndex);
             // After removing the old package at index iOldIndex, every package behind iOldIndex moves one index forward
             _lstSources.RemoveAt(iOldIndex);
-            // For correct placement of the item at the desired index, we need to fix the index if cur index is smaller. Else, this is not necessary.
-            if (iOldIndex < iNewIndex - 1)
-            {
-                _lstSources.Insert(iNewIndex - 1, _src);
-            }
-            else
-            {
-                _lstSources.Insert(iNewIndex, _src);
-            }
+            _lstSources.Insert(iNewIndex, _src);
             RaiseSourceMoved(src, iNewIndex);
         }
 

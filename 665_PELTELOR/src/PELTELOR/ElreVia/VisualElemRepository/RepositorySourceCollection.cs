@@ -228,17 +228,13 @@ namespace PELTELOR.ElreVia.VisualElemRepository {
 				throw aea.CancelException;
 
 			_alCollection.RemoveAt(iOldIndex);
-			// Removing first shifts later items down by one, so a forward target is reinserted one
-			// slot earlier. With A,B,C,D, moving A to 3 removes it, giving B,C,D, then inserts at
-			// 2 to give B,C,A,D. A move of exactly one step forward (old 1, new 2) inserts at 2
-			// after removal, landing after the next item.
-			if (iOldIndex < iNewIndex - 1)
-				_alCollection.Insert(iNewIndex - 1, src);
-			else
-				_alCollection.Insert(iNewIndex, src);
+			// Removing first shifts later items down by one, so inserting at the requested index
+			// places the source exactly there. With A,B,C,D, moving A to 3 removes it, giving B,C,D,
+			// then inserts at 3 to give B,C,D,A. A move of exactly one step forward (old 1, new 2)
+			// inserts at 2 after removal, landing after the next item.
+			_alCollection.Insert(iNewIndex, src);
 
-			// Listeners receive the requested index, which for forward moves can differ from the
-			// position the source ends up at.
+			// Listeners receive the requested index, which is the position the source ends up at.
 			RaiseSourceMoved(new RepositorySourceMovedEventArgs(src, iNewIndex));
 		}
 

@@ -222,8 +222,8 @@ namespace PELTELOR.ElreVia.VisualStyles {
         }
 
         /// <summary>
-        /// The index is counted in the list before removal. Example with [a,b,c,d]: moving a to 3
-        /// removes it and inserts it at 2, giving [b,c,a,d]. Moving a to 1 gives [b,a,c,d].
+        /// The source ends up at iNewIndex. Example with [a,b,c,d]: moving a to 3 gives [b,c,d,a].
+        /// Moving a to 1 gives [b,a,c,d].
         /// </summary>
         public void MoveRepositorySource(IRepositorySource src, int iNewIndex) {
             if (src == null) throw new ArgumentNullException("src");
@@ -244,13 +244,7 @@ namespace PELTELOR.ElreVia.VisualStyles {
             RaiseSourceMoving(src, iOldIndex, iNewIndex);
             _lstSources.RemoveAt(iOldIndex);
 
-            if (iOldIndex < iNewIndex - 1) {
-                //when not moved to first place: index shortened by 1 because this entry was removed above!
-                _lstSources.Insert(iNewIndex - 1, srcToRemove);
-            }
-            else {
-                _lstSources.Insert(iNewIndex, srcToRemove);
-            }
+            _lstSources.Insert(iNewIndex, srcToRemove);
             RaiseSourceMoved(src, iNewIndex);
         }
 
