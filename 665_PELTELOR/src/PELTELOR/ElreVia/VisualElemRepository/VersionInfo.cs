@@ -96,9 +96,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository
         {
             get
             {
-                // Both parts are compared separately, so 3.0 or 3.1 yields false even though they
+                // Compared as a whole version, so 3.0 or 3.1 yields true because they
                 // come after 2.2.
-                return _iMajorVersion >= 2 && _iMinorVersion >= 2; //Added with 2.2
+                return GE(2, 2); //Added with 2.2
             }
         }
 		#endregion
