@@ -298,7 +298,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 			catch(ConversionException)
 			{
 				// Without converter messages the original exception is rethrown unchanged; with
-				// messages it is replaced by one carrying the aggregated text, which drops the
+				// messages to report it is replaced by one carrying the aggregated text, which drops the
 				// original stack trace.
 				if(null == messages)
 					// There are no messages, no need to analyze the exception
@@ -306,6 +306,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 
 				Severity s;
 				string stMessages = RetrieveMessages(messages, out s);
+				if(string.IsNullOrEmpty(stMessages))
+					throw;
 				throw new ConversionException(stMessages);
 			}
 			catch(Exception e)
@@ -462,6 +464,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 			IUndoManager undoManager = APEnvironment.ObjectMgr.GetUndoManager(APEnvironment.Engine.Projects.PrimaryProject.Handle);
 
 			undoManager.BeginCompoundAction("AddingImplicitObjects");
+			bool bCompoundActionOpen = true;
+			try
+			{
 
 			// create the temporary device
 			gdDevice = Guid.NewGuid();
@@ -492,10 +497,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 					LoadNecessaryLibraries(elements, hNewProject, applicationGuid, out bVisuElemsGE3_5_2_0found);
 
 				undoManager.EndCompoundAction();
+				bCompoundActionOpen = false;
 
 				((IPreCompileUtilities6) APEnvironment.LanguageModelUtilities.PreCompileUtils).EnforcePresenceOfAllPreCompileContexts(new DummyCallback());
 
 				undoManager.BeginCompoundAction("AddingImplicitObjects2");
+				bCompoundActionOpen = true;
 
 				int nCount = 0;
 
@@ -609,6 +616,14 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 				stVersionInfo = CreateVersionInfo(elements, hNewProject, applicationGuid);
 
 				undoManager.EndCompoundAction();
+				bCompoundActionOpen = false;
+			}
+			}
+			catch
+			{
+				if(bCompoundActionOpen)
+					undoManager.EndCompoundAction();
+				throw;
 			}
 
 
