@@ -78,7 +78,10 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 			isb.Indent();
 
 			bool bFirst = true;
-			foreach (VisuElementFactoryEntry entry in _lstEntries)
+			// Entries are emitted newest first, so the last class registered for a type name wins.
+			List<VisuElementFactoryEntry> lstOrdered = new List<VisuElementFactoryEntry>(_lstEntries);
+			lstOrdered.Reverse();
+			foreach (VisuElementFactoryEntry entry in lstOrdered)
 			{
 				CreateElementCase(converterContext, isb, entry, bFirst);
 				bFirst = false;
