@@ -51,8 +51,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter.VisualElem
 						sb.Append(indentation.Indent).AppendLine("{");
 						indentation.IncrementIndentation();
 
-						// A matching handler with no inputs gets an empty branch, which is never
-						// called, so execution falls through to return false.
+						// A matching handler with no inputs is called with the global context
+						// argument only.
 						if (subSignature.AllInputs != null && subSignature.AllInputs.Length > 0)
 						{
 							IDataType dataType = null;
@@ -78,6 +78,12 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter.VisualElem
 							// left by the loop.
 							converterContext.Utilities.AddGlobalContextParameter(stParameters, converterContext, false);
 
+							sb.Append(indentation.Indent).AppendLine(String.Format("return {0}({1});", converterContext.IdentifierGenerator.GetNormalizedIdentifier(subSignature.Name, IdentifierType.Method), stParameters.ToString()));
+						}
+						else
+						{
+							StringBuilder stParameters = new StringBuilder();
+							converterContext.Utilities.AddGlobalContextParameter(stParameters, converterContext, false);
 							sb.Append(indentation.Indent).AppendLine(String.Format("return {0}({1});", converterContext.IdentifierGenerator.GetNormalizedIdentifier(subSignature.Name, IdentifierType.Method), stParameters.ToString()));
 						}
 
@@ -199,11 +205,11 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter.VisualElem
 
                             varType = GetArrayOrPointerToAssignmentExpression(converterContext, node, signature.LibraryPath);
 
-                            if (varType != null)
+                            if (!string.IsNullOrEmpty(varType))
                             {
                                 // The cast has the form "(Type)value". Removing the first
                                 // character and everything from the last ')' leaves the bare type
-                                // name for new. A null cast skips the allocation.
+                                // name for new. A null or empty cast skips the allocation.
                                 varType = varType.Remove(0, 1);
                                 varType = varType.Remove(varType.LastIndexOf(")"));
                             }
