@@ -318,6 +318,10 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
                 }
                 else
                 {
+                    if (currentLineNumber >= newInterfaceList.Count)
+                    {
+                        break;
+                    }
                     if (bCheckVersion)
                     {
                         // In strict mode any change to an existing entry line requires a version
