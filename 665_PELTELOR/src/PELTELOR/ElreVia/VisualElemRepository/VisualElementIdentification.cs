@@ -244,6 +244,10 @@ namespace PELTELOR.ElreVia.VisualElemRepository
                     try
                     {
                         _iMinOfflinePaintBufferSize = UInt32.Parse(attVal);
+                        if (_iMinOfflinePaintBufferSize == 0)
+                        {
+                            _iMinOfflinePaintBufferSize = DEFAULT_OFFLINE_PAINT_BUFFER_SIZE;
+                        }
                     }
                     catch (Exception)
                     {
@@ -425,8 +429,8 @@ namespace PELTELOR.ElreVia.VisualElemRepository
                             {
                                 System.Diagnostics.Debug.Assert(existingEntry[j] == null);
                                 var defaultSubElementEntry = subElementInfo.TypeNames2Localization[j];
-                                // Default entry always exists.
-                                existingEntry[j] = defaultSubElementEntry.Value.GetDefault();
+                                // Default entry may be missing; fall back to the best available text.
+                                existingEntry[j] = GetBestPossibleDefaultLocalization(defaultSubElementEntry);
                             }
                         }
                         existingEntry[i] = keyTextPair.Value;
