@@ -892,8 +892,9 @@ namespace PELTELOR.ElreVia.VisualElemRepository {
 			foreach (DictionaryEntry de in htAttrs) {
 				if (de.Value == null)
 					throw new ArgumentException("htAttrs");
-				// Only the EventSink2 attribute, matched without regard to case, is taken from
-				// htAttrs here; it sets both the event to call and the event method flag. If
+				this._htAttributes[de.Key] = de.Value;
+				// The EventSink2 attribute, matched without regard to case, also sets both the
+				// event to call and the event method flag. If
 				// several keys match, the last one enumerated wins, and Hashtable enumeration
 				// order is not defined.
 				if (String.Compare((string)de.Key, "EventSink2", StringComparison.OrdinalIgnoreCase) == 0) {
