@@ -94,7 +94,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 			#region additionalFactoryInterface
 
 			// When null, _additionalPublicObjectFactoryInterfaces stays null and
-			// GetAdditionalPublicObjectFactoryInterfaceDeclaration cannot iterate it.
+			// GetAdditionalPublicObjectFactoryInterfaceDeclaration declares no interface.
 			if (additionalPublicObjectFactoryInterfaces != null)
 			{
 				// One extra slot for the fixed factory interface at index 0; for two dictionary
@@ -705,7 +705,7 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter
 		{
 			StringBuilder sb = new StringBuilder();
 	
-			for (int index = 0; index < _additionalPublicObjectFactoryInterfaces.Length; index++)
+			for (int index = 0; _additionalPublicObjectFactoryInterfaces != null && index < _additionalPublicObjectFactoryInterfaces.Length; index++)
 			{
 				// Every entry starts with ", " because the result is appended after an existing
 				// interface list.
