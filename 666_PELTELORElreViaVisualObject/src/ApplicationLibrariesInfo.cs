@@ -270,8 +270,8 @@ namespace PELTELOR.ElreVia.VisualObject
                 IProject curSearchedProject = APEnvironment.Engine.Projects.GetProjectByHandle(projectHandle);
                 if (curSearchedProject != null)
                 {
-                    // Only existing projects get an id; a handle without a project makes the
-                    // lookup below throw.
+                    // Only existing projects get an id; a handle without a project is skipped
+                    // by the lookup below.
                     dictProjectHandle2ProjectId.Add(projectHandle, curSearchedProject.Id);
                 }
             }
@@ -302,7 +302,11 @@ namespace PELTELOR.ElreVia.VisualObject
                     {
                         foreach (int curProHandle in hashSetToSearchFor)
                         {
-                            string strProId = dictProjectHandle2ProjectId[curProHandle];
+                            string strProId;
+                            if (!dictProjectHandle2ProjectId.TryGetValue(curProHandle, out strProId))
+                            {
+                                continue;
+                            }
                             if (string.Equals(node.ManagedLibrary.DisplayName, strProId, StringComparison.OrdinalIgnoreCase))
                             {
                                 // Throws if two searched handles share an id, because the same
