@@ -341,8 +341,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         {
             string sourceHaderPositionPragma = string.Empty;
             string variablePositionPragma = string.Empty;
-            // NodeSourcePosition may return null, and this dereference would then throw.
-            long currentPosition = NodeSourcePosition(node).Position;
+            // NodeSourcePosition may return null, and then no position pragma is added.
+            long currentPosition = NodeSourcePosition(node)?.Position ?? 0;
             if (currentPosition != 0)
             {
                 
