@@ -94,9 +94,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 {
                     IVisualElemList childList = _codeGen._context.VisualElemList;
                     int count = childList.Count;
-                    // The bound stops one short of the last child, so a "TextInputElement" that is
-                    // the last element in the list is never found and no case is produced.
-                    for (int i = 0; i < count - 1; ++i)
+                    // Every child is checked, including the last one in the list.
+                    for (int i = 0; i < count; ++i)
                     {
                         if (childList[i].InstanceName.Equals("TextInputElement"))
                         {
