@@ -496,8 +496,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 						IExpression currAddUserCountExpr = LMBuilder.CreateCompoAccessExpression(null, LMHelp.CreateDerefCompo(LMHelp.CreateVarExpr(VisuFbBaseClassMember.ClientDataPtr), "GlobalData"), LMHelp.CreateVarExpr("CurrentAdditionalUserGroupCount"));
 
 						IExpression currAddUserCount_gt_0 = LMBuilder.CreateOperatorExpression(null, Operator.Greater, DUP(currAddUserCountExpr), LMHelp.Value_1_Literal);
-						IExpression currAddUserCount_lt_10 = LMBuilder.CreateOperatorExpression(null, Operator.Less, DUP(currAddUserCountExpr), LMHelp.Value_0_Literal);
-						IExpression currAddUserCount_10 = LMBuilder.CreateOperatorExpression(null, Operator.GreaterEqual, DUP(currAddUserCountExpr), LMBuilder.CreateLiteralExpression(null, uniqueAccessRights.Count));
+						IExpression currAddUserCount_lt_10 = LMBuilder.CreateOperatorExpression(null, Operator.Greater, DUP(currAddUserCountExpr), LMHelp.Value_0_Literal);
+						IExpression currAddUserCount_10 = LMBuilder.CreateOperatorExpression(null, Operator.Less, DUP(currAddUserCountExpr), LMBuilder.CreateLiteralExpression(null, uniqueAccessRights.Count + 1));
 
 						IExpression ifCondition = LMBuilder.CreateOperatorExpression(null, Operator.And, currAddUserCount_lt_10, currAddUserCount_10);
 
