@@ -538,7 +538,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 				{
 					IExpression functionCallExpression = LMHelp.CreateFunctionCallExpression(
 						"VisuElems.Visu_FctIsAccessRightEvent",
-						argument);
+						DUP<IExpression>(argument));
 
 
 					IExpression accessIntExpr = LMHelp.CreateFunctionCallExpression(
