@@ -487,7 +487,6 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 getContainerPropertyImp.AddStatement(LMBuilder.CreatePragmaStatement2(null, "implicit off"));
                 containerPropertyGetterInFb.Implementation = getContainerPropertyImp;
 
-                getContainerPropertyImp.AddStatement(LMBuilder.CreatePragmaStatement2(null, "returnlabelposition"));
                 var setContainerBackendCall = LMHelp.CreateMethodCallStatement(
                     LMHelp.CreateVarExpr("_Container"),
                     "SetContainerSize", new IExpression[] { LMHelp.CreateVarExpr("iWidth"), LMHelp.CreateVarExpr("iHeight") });
