@@ -171,11 +171,10 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
         public System.Collections.IEnumerator GetEnumerator()
         {
-            if (_enum != null)
-                return _enum;
+            if (_enum == null)
+                _enum = CreateEnumerator();
 
-            _enum = CreateEnumerator();
-            return _enum;
+            return ((TypeNodeEnumerator)_enum).CreateCopy();
         }
 
         private System.Collections.IEnumerator CreateEnumerator()
@@ -223,6 +222,13 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             public int Count
             {
                 get { return m_allNodesFlat.Length; }
+            }
+
+            public TypeNodeEnumerator CreateCopy()
+            {
+                TypeNodeEnumerator copy = (TypeNodeEnumerator)MemberwiseClone();
+                copy.Reset();
+                return copy;
             }
             #endregion
 
