@@ -590,13 +590,17 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration {
 
 					var i = 0;
 					foreach (var compact in _hierarchies) {
-						DeclareLibReferences(sb, "roots", i++, compact.GetHierarchy());
+						if (compact.GetHierarchy().Any()) {
+							DeclareLibReferences(sb, "roots", i, compact.GetHierarchy());
+						}
+						i++;
 					}
 
 					sb.AppendFormat("hierarchies: ARRAY[0..{0}] OF {1} := [", _hierarchies.Count() - 1, _idents.VisuStructLibHierarchy);
 					i = 0;
 					foreach (var compact in _hierarchies) {
-						sb.AppendFormat("(numRoots := {0}, pRoots := ADR(roots{1}))", compact.GetHierarchy().Count(), i++);
+						sb.AppendFormat("(numRoots := {0}, pRoots := {1})", compact.GetHierarchy().Count(), compact.GetHierarchy().Any() ? string.Format("ADR(roots{0})", i) : "0");
+						i++;
 						if(compact != _hierarchies.Last()) {
 							// Separators come only between entries: a hierarchy that is
 							// reference-equal to the last one gets no trailing ", ". With
