@@ -220,7 +220,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 int iPairsNeeded = 2 * _lstOccurrences.Count;
                 //Check if element class is IVisualElem3 
                 IVisualElem3 ve3 = this._ve as IVisualElem3;
-                if (ve3 == null || ve3.GetElementSpecificLanguageModelGuids().Length < iPairsNeeded)
+                if (_lstOccurrences.Count > 0 && (ve3 == null || ve3.GetElementSpecificLanguageModelGuids().Length < iPairsNeeded))
                 {
                     this.AddError(Strings.Error_ComplexElemInit_UnsupportedIVisualElem3_Pattern, _ve.ElementName);
                 }
