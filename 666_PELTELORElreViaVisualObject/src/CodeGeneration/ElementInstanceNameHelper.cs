@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         /// Maps each instance name to its array access, both as text and as an expression.
         /// </summary>
         private Dictionary<string, KeyValuePair<string,IExpression>> _dictInstanceName2ArrayAccess =
-            new Dictionary<string, KeyValuePair<string,IExpression>>();
+            new Dictionary<string, KeyValuePair<string,IExpression>>(StringComparer.OrdinalIgnoreCase);
         /// <summary>
         /// The case-insensitive sorted keys fix the order of the generated array declarations per
         /// type.
@@ -81,8 +81,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     visualElementTypeList = new List<string>();
                     _dictVisualElemTypeList.Add(type, visualElementTypeList);
                 }
-                // The lookup here is case-sensitive, but HandleDuplicateInstance searches without
-                // regard to case.
+                // The lookup here is case-insensitive, like the search in HandleDuplicateInstance.
                 if (_dictInstanceName2ArrayAccess.ContainsKey(ive.InstanceName))
                 {
                     HandleDuplicateInstance(visualElemList, i, ive);
