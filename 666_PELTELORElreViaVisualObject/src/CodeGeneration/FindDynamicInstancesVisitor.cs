@@ -367,9 +367,10 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     }
                 }
 
-                // Reset after every animation FB, instanced or not, so a trigger found inside one
-                // FB never marks the next sibling FB as used.
-                _usedAnimation = false;
+                // Reset after every animation FB not nested directly in another, instanced or not,
+                // so a trigger found inside one FB never marks the next sibling FB as used.
+                if (PeekAnimationType() != AnimationType.ANIMATION)
+                    _usedAnimation = false;
             }
         }
 
