@@ -108,8 +108,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     IExpression expName = instanceNames.GetArrayInstanceNameExpr(dictTemp[i].InstanceName);
 
                     // Only names with these two prefixes count toward choosing the loop form; any
-                    // other name blocks it only by not being counted, since both lists must then
-                    // still satisfy the conditions below.
+                    // other name blocks it, since the chosen list must cover every frame.
                     if (expName.ToString().StartsWith("_visufbframe"))
                     {
                         listVisuFbFrame.Add(expName.ToString());
@@ -122,12 +121,12 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                 // A loop is only emitted when all frames share one array prefix and there are at
                 // least two, e.g. three _visufbframe names and no tab controls; a mix of both
                 // kinds falls back to one statement per frame.
-                if (listVisuFbFrame.Count > 1 && listVisuFbTabControl.Count == 0)
+                if (listVisuFbFrame.Count > 1 && listVisuFbTabControl.Count == 0 && listVisuFbFrame.Count == _dictCalculatedFrames.Count)
                 {
                     //we can use optimization and use _visufbframe for index
                     bUseOptimization = true;
                 }
-                else if (listVisuFbTabControl.Count > 1 && listVisuFbFrame.Count == 0)
+                else if (listVisuFbTabControl.Count > 1 && listVisuFbFrame.Count == 0 && listVisuFbTabControl.Count == _dictCalculatedFrames.Count)
                 {
                     //we can use optimization and use _visufbtabcontrol for index
                     bUseTabControls = true;
