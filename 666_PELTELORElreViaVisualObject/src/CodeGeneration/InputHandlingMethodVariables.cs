@@ -15,8 +15,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
     internal class InputHandlingMethodVariables
     {
         /// <summary>
-        /// Holds only the value from the last AddDefaultEditTypeInfo call; a later action with a
-        /// non-default type resets it to false.
+        /// True once any action added through AddDefaultEditTypeInfo has the default type; a later
+        /// action with a non-default type does not reset it.
         /// </summary>
         private bool _bVariableForEditTypeDefault;
         private Dictionary<IInputAction, IVariableToDeclare[]> _action2Variables = new Dictionary<IInputAction, IVariableToDeclare[]>();
@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
         public void AddDefaultEditTypeInfo(IInputActionTypeDefault action)
         {
-            _bVariableForEditTypeDefault = action.ActionTypeIsDefault;
+            _bVariableForEditTypeDefault |= action.ActionTypeIsDefault;
         }
 
         public void AddInputActionDeclarations(IInputActionHasDeclaration2 action, int nProjectHandle, Guid gdOwningObject, IVisualElem elem)
