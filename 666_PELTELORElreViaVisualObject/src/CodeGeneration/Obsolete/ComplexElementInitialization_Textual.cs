@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
             {
                 return Fun.ToArr(Fun.Map(new Fun1<KeyValuePair<string, long>, string>((KeyValuePair<string, long> error) =>
                 {
-                    return string.Format("{{p {0}}}{{error '{1}' show_compile'}}", error.Value, error.Key);
+                    return string.Format("{{p {0}}}{{error '{1}' show_compile}}", error.Value, error.Key);
                 }), _errors));
             }
         }
