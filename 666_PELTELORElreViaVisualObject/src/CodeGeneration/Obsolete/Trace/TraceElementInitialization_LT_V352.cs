@@ -576,7 +576,7 @@ END_IF");
                 cw.AppendWithoutPrefix("nStarting := {0}.TraceManager.m_arrTraceVars[0].instTrace.COUNTER;", _stTracePrgName);
             }
 			// This is emitted from an unsigned subtraction in C#. If uiBufferEntries is 0 it wraps
-			// to a large unsigned value before reaching the generated code, and nLength = 0 would
+			// to a large unsigned value before reaching the generated code, and nLength = -1 would
 			// make the MOD below divide by zero.
 			cw.AppendWithoutPrefix("nLength := {0};", ((ITraceMgrPacket)_tr).uiBufferEntries - 1u);
 			cw.AppendWithoutPrefix("IF {0}.TraceManager.m_arrTraceVars[iCount].bSet THEN", _stTracePrgName);
@@ -586,10 +586,9 @@ END_IF");
 			// 99.
 			cw.AppendWithoutPrefix("FOR i := nStarting TO nLength + nStarting DO");
 			cw.AppendWithoutPrefix("nIndexWrite := i - nStarting;");
-			// The read index wraps modulo nLength, which is uiBufferEntries - 1, not
-			// uiBufferEntries. With 100 entries and nStarting 5, reads go 5..98, then 0..5, so
-			// slot 5 is read twice.
-			cw.AppendWithoutPrefix("nIndexRead := i MOD nLength;");
+			// The read index wraps modulo nLength + 1, which is uiBufferEntries. With 100
+			// entries and nStarting 5, reads go 5..99, then 0..4, so each slot is read once.
+			cw.AppendWithoutPrefix("nIndexRead := i MOD (nLength + 1);");
 			cw.AppendWithoutPrefix("// set data for X axis");
             // The byte-order-aware conversion is used only where that POU exists. It is passed
             // toSwap, or FALSE when there is no data-server query.
@@ -628,7 +627,7 @@ END_IF");
 			cw.AppendWithoutPrefix("ELSE");
 			cw.AppendWithoutPrefix("FOR i := nStarting TO nLength + nStarting DO");
 			cw.AppendWithoutPrefix("nIndexWrite := i - nStarting;");
-			cw.AppendWithoutPrefix("nIndexRead := i MOD nLength;");
+			cw.AppendWithoutPrefix("nIndexRead := i MOD (nLength + 1);");
 			// For a variable whose bSet is false, the X data still comes from timestamps when
 			// variable 0 is set, and the Y data is zeroed. The point count per graph therefore
 			// stays the same.
