@@ -1669,7 +1669,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 		private PELTELOR.ElreVia.VisualElem.ITypeNode GetPointerChildNode(PELTELOR.ElreVia.VisualElem.IPointerTypeNode pnode)
 		{
 			IEnumerator enumChildren = pnode.GetEnumerator();
-			Debug.Assert(enumChildren.MoveNext());
+			bool bHasChild = enumChildren.MoveNext();
+			Debug.Assert(bHasChild);
 			PELTELOR.ElreVia.VisualElem.ITypeNode node = (PELTELOR.ElreVia.VisualElem.ITypeNode) enumChildren.Current;
 			Debug.Assert(! enumChildren.MoveNext());
 			return node;
