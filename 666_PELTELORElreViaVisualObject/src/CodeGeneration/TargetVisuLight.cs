@@ -44,6 +44,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         private int             _nProjectHandle;
         private System.Guid     _objectGuid = System.Guid.Empty;
         private VisualizationTargetsettings _vts;
+        private bool            _bNested;
 
 
 
@@ -72,7 +73,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
             
             // If the object is a top level visualization manager -> search all visualization managers of the primary project
-            if (objectGuid != System.Guid.Empty &&
+            if (!_bNested && objectGuid != System.Guid.Empty &&
                 APEnvironment.ObjectMgr.ExistsObject(nProjectHandle, objectGuid) &&
                 APEnvironment.ObjectMgr.GetMetaObjectStub(nProjectHandle, objectGuid).ParentObjectGuid == System.Guid.Empty &&
                 (APEnvironment.Engine.Projects.PrimaryProject != null) )
@@ -102,7 +103,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     foreach (IMetaObjectStub visuMgr in visuMgrList)
                     {
                         targetVisuManager   = visuMgr;
-                        targetVisu          = new TargetVisuLight(visuMgr.ProjectHandle, visuMgr.ObjectGuid);
+                        targetVisu          = new TargetVisuLight();
+                        targetVisu._bNested = true;
+                        targetVisu.Initialize(visuMgr.ProjectHandle, visuMgr.ObjectGuid);
                         isAllTargetVisuLight = isAllTargetVisuLight && targetVisu.IsTargetVisuLight();
                     }
                     if (isAllTargetVisuLight && targetVisuManager != null)
