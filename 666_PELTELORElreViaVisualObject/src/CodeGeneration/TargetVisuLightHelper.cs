@@ -2335,8 +2335,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                     IMetaObject mo = APEnvironment.ObjectMgr.GetObjectToRead(stub.ProjectHandle, stub.ObjectGuid);
                     IImagePoolObject ipo = mo.Object as IImagePoolObject;
 
-                    // Pools with zero or one item contribute nothing to the bitmap table.
-                    if (ipo.Count > 1)
+                    // Pools with no items contribute nothing to the bitmap table.
+                    if (ipo.Count > 0)
                     {
                         for (int i = 0; i < ipo.Count; i++)
                         {
@@ -2394,7 +2394,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                                             {
                                                 imageByteFormat = pd;
                                             }
-                                            sbDecl.AppendLine(string.Format("_udiImagePoolItem{0}Size : UDINT := {1};", (lUniqueItems.Count - 1), Math.Max(0, imageByteFormat.Count() - 1)));
+                                            sbDecl.AppendLine(string.Format("_udiImagePoolItem{0}Size : UDINT := {1};", (lUniqueItems.Count - 1), Math.Max(0, imageByteFormat.Count())));
 							                VarInfo virt1 = VarInfo.Create(@"_pImagePoolItem" + (lUniqueItems.Count - 1).ToString(), string.Format(@"POINTER TO STRING({0})", Math.Max(0, imageByteFormat.Count())));
 
                                             virt1.sourceposition = _basePos;
@@ -2519,7 +2519,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         }
         private static void AddToListDependingByteOrder(List<byte> listOfColors, byte[] bArray, ByteOrder byteorder)
         {
-            if (byteorder == ByteOrder.LittleEndian)
+            if ((byteorder == ByteOrder.LittleEndian) != BitConverter.IsLittleEndian)
             {
                 Array.Reverse(bArray);
             }
