@@ -288,7 +288,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
         private void HandleMultipleInstancePointer(IPointerTypeNode pnode, LazyDuplicateExpression curAccess)
         {
             // Pointer instances shared by several usages are assigned only in the init method.
-            if (!_assignLocation.InitMethod && _optDynamicInstances == null)
+            if (!_assignLocation.InitMethod || _optDynamicInstances == null)
             {
                 return;
             }
