@@ -344,13 +344,13 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
                         string stExpression;
                         if (VisualizationProfileVersions.GE_V35_12)
                         {
-                            stExpression = string.Format("({0}{1})*4.0/3)", stPragma, fontSizeObject.Expression);
+                            stExpression = string.Format("(({0}{1})*4.0/3)", stPragma, fontSizeObject.Expression);
                         }
                         else
                         {
                             // With integer 4/3 the result truncates when the expression is an
                             // integer, e.g. 10 pt gives 40/3 = 13 instead of 13.33.
-                            stExpression = string.Format("({0}{1})*4/3)", stPragma, fontSizeObject.Expression);
+                            stExpression = string.Format("(({0}{1})*4/3)", stPragma, fontSizeObject.Expression);
                         }
                         value = this.LMBuilder.ParseExpression(stExpression);
                     }
