@@ -283,7 +283,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             }
 
             // Plain strings are quoted as ST string literals, while expressions are not.
-            DoAddStringSetting(stKey, new StringEntry(stValue, !bExpression, bImplicit));
+            string stEntryValue = bExpression ? stValue : stValue.Replace("$", "$$").Replace("'", "$'");
+            DoAddStringSetting(stKey, new StringEntry(stEntryValue, !bExpression, bImplicit));
         }
 
         /// Defines a special integer and the source code position for the visu.
