@@ -122,7 +122,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 				{
 					valNdigits = values[1].Length;
 				}
-				if (Convert.ToInt32(format.Split('.')[1].Substring(0, 1)) < valNdigits)
+				var formatParts = format.Split('.');
+				if (formatParts.Length > 1 && Convert.ToInt32(formatParts[1].Substring(0, 1)) < valNdigits)
 				{
 					bAdditionalWarning = true;
 				}
