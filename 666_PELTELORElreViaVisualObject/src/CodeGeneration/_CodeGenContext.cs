@@ -683,9 +683,9 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
 		private void CheckConfigErrors(VisualizationInterfaceInfo info, LanguageModelHelper helper)
 		{
-			// Without a helper no config error statements can be built, so an empty list is stored
+			// Without a helper or interface info no config error statements can be built, so an empty list is stored
 			// and NoErrors can still call Any() on it.
-			if (helper != null)
+			if (helper != null && info != null)
 				_configErrors = info.ErrorStatements(helper);
 			else _configErrors = new List<IStatement>();
 		}
