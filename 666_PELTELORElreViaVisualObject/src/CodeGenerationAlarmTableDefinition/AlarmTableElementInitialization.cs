@@ -329,7 +329,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGenerationAlarmTableDefinition
                 // The font table is built only for compiler 3.5.2 and later. Below that version
                 // _usedFonts stays null, and the font loop in the init implementation is also
                 // skipped there.
-                if (CompilerVersions.GE_V35_2 && _alarmClasses != null)
+                if (CompilerVersions.GE_V35_2)
                 {
                     // The dictionary serves as a set, so each distinct font description appears
                     // once in the generated table.
@@ -390,7 +390,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGenerationAlarmTableDefinition
 
                     // Collects a font for every alarm state of each class, from 0 through the highest,
                     // ActiveAcknowledged; a value between that names no state has no display options.
-                    for (int c = 0; c < _alarmClasses.Length; c++)
+                    for (int c = 0; _alarmClasses != null && c < _alarmClasses.Length; c++)
                     {
                         for (AlarmState state = 0; state <= AlarmState.ActiveAcknowledged; ++state)
                         {
@@ -624,10 +624,15 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGenerationAlarmTableDefinition
                 _iArrayUpperBoundIndexRowSpan = -1;
                 stRowSpans = string.Empty;
             }
+            else
+            {
+                _iArrayUpperBoundIndexRowSpan = _iArrayUpperBoundIndexAlarmStorage;
+                stRowSpans = String.Format("gen_iarrRowSpans : ARRAY [0..{0}] OF USINT;", _iArrayUpperBoundIndexRowSpan);
+            }
 
-            // _usedFonts must be non-null here. Every path that returns early from Initialize sets
-            // it, except when the compiler is older than 3.5.2 or no classes were determined.
-            string stAdditionalMembers = String.Format(
+            // _usedFonts is null only when the compiler is older than 3.5.2 or Initialize returned
+            // before building it; no font array is declared then.
+            string stAdditionalMembers = _usedFonts == null ? string.Empty : String.Format(
                 "  gen_arrFonts : ARRAY [0..{0}] OF VisuElemsAlarm.VisuStructFont;",
                 _usedFonts.Length - 1);
 
