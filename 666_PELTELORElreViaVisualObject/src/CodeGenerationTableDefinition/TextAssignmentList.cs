@@ -61,11 +61,11 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGenerationTableDefinition
 				    if(bDeclareWSTRING) {
 				        sbDecl.Append(stGenInstanceName).Append(" : WSTRING(");
 				        sbDecl.Append(stV.Length).Append(") := \"");
-				        sbDecl.Append(stV).Append("\";");
+				        sbDecl.Append(Utilities.MakeIecString(stV, true)).Append("\";");
 				    } else {
 				        sbDecl.Append(stGenInstanceName).Append(" : STRING(");
 				        sbDecl.Append(stV.Length).Append(") := '");
-				        sbDecl.Append(stV).Append("';");
+				        sbDecl.Append(Utilities.MakeIecString(stV, false)).Append("';");
 				    }
 					arrDecls[i] = sbDecl.ToString();
 				}
