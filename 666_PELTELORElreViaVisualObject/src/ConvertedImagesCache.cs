@@ -444,8 +444,11 @@ namespace PELTELOR.ElreVia.VisualObject
             }
             catch
             {
+                _path2image.Clear();
                 if (_cacheFile != null) _cacheFile.Close();
                 if (_afsCacheStream != null) _afsCacheStream.Close();
+                _cacheFile = null;
+                _afsCacheStream = null;
                 DeleteFile(this.ZipFileName);
             }
         }
