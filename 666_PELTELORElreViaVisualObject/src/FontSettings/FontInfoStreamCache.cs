@@ -108,7 +108,7 @@ namespace PELTELOR.ElreVia.VisualObject.FontSettings
                     {
                         // One line per font: file name, font name, size, numeric style and range,
                         // separated by tabs. ReadCacheIndex expects exactly this order.
-                        sw.WriteLine(string.Format("{0}\t{1}\t{2}\t{3}\t{4}", pair.Key, info.Fontname, info.Fontsize.ToString(), ((int)info.Style).ToString(),info.FontRange));
+                        sw.WriteLine(string.Format("{0}\t{1}\t{2}\t{3}\t{4}", pair.Key, info.Fontname, info.Fontsize.ToString(), ((int)info.Style).ToString(),info.FontRange ?? "null"));
                     }
                 }
             }
@@ -237,7 +237,7 @@ namespace PELTELOR.ElreVia.VisualObject.FontSettings
                         fontinfo.Fontname = fontname;
                         fontinfo.Fontsize = Int32.Parse(fontsize);
                         fontinfo.Style = (System.Drawing.FontStyle)Int32.Parse(fontstyle);
-                        fontinfo.FontRange = fontrange;
+                        fontinfo.FontRange = (fontrange != "null") ? fontrange : null;
                     }
                     // Entries are loaded lazily from the open zip. This is why the zip stays open
                     // until Dispose.
