@@ -212,7 +212,11 @@ namespace PELTELOR.ElreVia.VisualObject
         /// </summary>
         public void Replace(long nPosition, int nLength, string stReplacement)
         {
-            VisualSourcePosition position = new VisualSourcePosition(nPosition);
+            // Find and replace packs the match's offset into the position's lower 16 bits.
+            long positionId;
+            short offset;
+            PositionHelper.SplitPosition(nPosition, out positionId, out offset);
+            VisualSourcePosition position = new VisualSourcePosition(positionId);
             if (position.HotkeyPosition)
             {
                 IFindReplace frHotkeys = _hotkeys as IFindReplace;

@@ -215,11 +215,15 @@ namespace PELTELOR.ElreVia.VisualObject.FontSettings
         {
             // Order: null dictionaries first, then entry count, then per-language Language,
             // Fontname and SizeFactor; a larger count sorts earlier (returns -1).
-            if (_Configuration == null && other.Configuration != null)
+            if (_Configuration == null && other._Configuration == null)
+            {
+                return 0;
+            }
+            if (_Configuration == null && other._Configuration != null)
             {
                 return 1;
             }
-            if (_Configuration != null && other.Configuration == null)
+            if (_Configuration != null && other._Configuration == null)
             {
                 return -1;
             }
@@ -303,15 +307,15 @@ namespace PELTELOR.ElreVia.VisualObject.FontSettings
 
         public void Replace(long nPosition, int nLength, string stReplacement)
         {
-            VisualSourcePosition pos = new VisualSourcePosition(nPosition);
-            // Only positions marked as text-list positions are handled; anything else is ignored.
-            if (!pos.VisuManagerTextlistPosition || _Configuration == null) return;
-
             long positionId;
             short col;
             // col is the character offset inside the font name where the match begins, taken from
             // the packed position.
             PositionHelper.SplitPosition(nPosition, out positionId, out col);
+
+            VisualSourcePosition pos = new VisualSourcePosition(positionId);
+            // Only positions marked as text-list positions are handled; anything else is ignored.
+            if (!pos.VisuManagerTextlistPosition || _Configuration == null) return;
 
             int iColumn = pos.Column;
             int iRow = pos.Row;
