@@ -184,7 +184,7 @@ namespace PELTELOR.ElreVia.VisualObject.Hotkeys
 					uIdxUsed = unboundIdx;
 					unboundIdx++;
 				}
-				IExpression expr = this.LMBuilder.CreateOperatorExpression(null, Operator.Equal, iGroup, this.LMBuilder.CreateLiteralExpression(null, uIdxUsed));
+				IExpression expr = this.LMBuilder.CreateOperatorExpression(null, Operator.Equal, DUP(iGroup), this.LMBuilder.CreateLiteralExpression(null, uIdxUsed));
 				args.Add(expr);
 			}
 		}
@@ -425,7 +425,7 @@ namespace PELTELOR.ElreVia.VisualObject.Hotkeys
 
 			if (CompilerVersions.GE_V35_6)
 			{
-				IExpression conditionIsNull = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, elementInstance));
+				IExpression conditionIsNull = LMBuilder.CreateDefinedExpression(null, LMBuilder.CreateVariableReference(null, DUP(elementInstance)));
 				ISequenceStatement2 trueStat = _lmHelp.CreateSequenceStatement();
 				ISequenceStatement2 falseStat = _lmHelp.CreateSequenceStatement();
 				trueStat = code;
