@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.VisualObject.Hotkeys
 				IExecuteStandardAction standardAction = ihotinp.InputAction as IExecuteStandardAction;
 				// Matching is a substring test on the action's string form, so a search string
 				// that occurs inside another action name also matches it.
-				if (standardAction?.InputAction.ToString().Contains(inputActionString) == true)
+				if (standardAction?.InputAction?.ToString().Contains(inputActionString) == true)
 				{
 					varsToDeclare.Add(_varDeclTable.GetVariablesToDeclare(standardAction.InputAction));
 				}
