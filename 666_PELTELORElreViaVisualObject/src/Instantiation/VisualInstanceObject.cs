@@ -48,15 +48,14 @@ namespace PELTELOR.ElreVia.VisualObject.Instantiation
 		public IVisualObjectIdentification VisualizationIdentification
 		{
 			get { return _id; }
-			// The new identification is checked only when the current one already names an object;
-			// otherwise an identification whose screen cannot be found is accepted.
+			// The new identification is checked whenever it names an object;
+			// an empty identification clears the reference.
 			set
             {
                 if (value == null)
                     throw new ArgumentNullException("VisualizationIdentification");
 
-                if (_id.LibraryDisplayName != string.Empty &&
-                    _id.ObjectGuid != Guid.Empty &&
+                if (value.ObjectGuid != Guid.Empty &&
                     ObjectUtils.FindVisualObject(value.LibraryDisplayName, value.ObjectGuid) == null)
 
 					throw new VisualObjectNotExistingException(value);
