@@ -133,8 +133,8 @@ namespace PELTELOR.ElreVia.VisualObject
 				ILibManItem libManItem = libsInfo.RootLibManObject.Find(libNode.Id);
 				Debug.Assert(libManItem != null, "lmi != null");
 				list.Add(libManItem.Namespace);
-				// The item that just opened a container path already holds its own namespace in
-				// the snapshot, so it is not appended a second time.
+				// A container path stops at the ancestor that opened it, so once one is open no
+				// higher namespace is appended to it.
 				if (!flag)
 				{
 					foreach (List<string> current in list2)
@@ -142,7 +142,7 @@ namespace PELTELOR.ElreVia.VisualObject
 						current.Add(libManItem.Namespace);
 					}
 				}
-				flag = false;
+				flag = list2.Count > 0;
 				IExtendedLibManItemAttributes extendedLibManItemAttributes = libManItem as IExtendedLibManItemAttributes;
 				if (extendedLibManItemAttributes != null && extendedLibManItemAttributes.PublishSymbolsInContainer)
 				{
