@@ -279,6 +279,9 @@ namespace PELTELOR.ElreVia.VisualObject.NativeElement
                 }
                 catch (Exception)
                 {
+                    // As when the bounds are first resolved, a bound that cannot be evaluated
+                    // becomes 0..0, so the array keeps all its dimensions.
+                    dimensions.Add(new ArrayDimension(0, 0));
                 }
             }
 
