@@ -68,9 +68,14 @@ namespace PELTELOR.ElreVia.VisualObject.NativeElement
 				}
 				else if (info.Type.Class == TypeClass.Enum)
 				{
-					// An enum member keeps the outer variable's type and uses the enum's base type
+					// An enum member uses its own enum type and the enum's base type
 					// for the description.
-					IScopedVariable enumScopedVariable = new ScopedVariableBase(scopedVariable.Type, NativeElementTypeGeneratorUtilities.BaseType(info.Type));
+					IScopedVariable memberScopedVariable = new ScopedVariable(typeGenerator.ParseType(
+						NativeElementTypeGeneratorUtilities.GetQualfiedTypeName(pcc,
+							info.Type,
+							info.Signature,
+							info.Variable.OrgName)));
+					IScopedVariable enumScopedVariable = new ScopedVariableBase(memberScopedVariable.Type, NativeElementTypeGeneratorUtilities.BaseType(info.Type));
 
 					member = typeGenerator.CreateEnumType(enumScopedVariable, htCreatedTypes, ref iCurrentIndex, stOrgMemberName);
 				}
