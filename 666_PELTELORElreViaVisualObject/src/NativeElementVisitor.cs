@@ -1098,6 +1098,7 @@ namespace PELTELOR.ElreVia.VisualObject
 
             _optClientAnimations?.Push(node);
             _optClientAnimations?.Handle(node);
+            _optClientAnimations?.Pop();
 
             foreach (ITypeNode child in node)
                 child.Accept(this);
@@ -1270,17 +1271,18 @@ namespace PELTELOR.ElreVia.VisualObject
             // than as methods.
             if (node.Attributes.HasAttribute("VisuBlobInit"))
             {
+                var enclosingCollector = _blobInitCollector;
                 _blobInitCollector = new BlobInitCollector(APEnvironment.LMServiceProvider.CreatorService.CreateLanguageModelBuilder(), node);
 
                 foreach (ITypeNode child in node)
                     child.Accept(this);
 
                 // Only the struct that created the collector attaches it; a nested VisuBlobInit
-                // struct has already replaced and attached its own.
+                // struct attaches its own and restores the enclosing collector.
                 if (_blobInitCollector.Node == node)
                 {
                     CurrentNativeElement.AddBlobInitCollector(_blobInitCollector);
-                    _blobInitCollector = null;
+                    _blobInitCollector = enclosingCollector;
                 }
             }
             else
