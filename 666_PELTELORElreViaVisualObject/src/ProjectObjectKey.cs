@@ -189,7 +189,7 @@ internal class ProjectObjectKey
 		/// <summary>
 		/// Only concrete VisualizationClientsReference items are kept; other implementations are
 		/// silently skipped. Items are ordered by checksum so the result does not depend on set
-		/// order. The subtraction can overflow for far-apart checksums.
+		/// order.
 		/// </summary>
 		public static ICollection<VisualizationClientsReference> GetSortedClientsList (ICollection<IVisualizationClientsReference> clients)
 			{
@@ -210,7 +210,7 @@ internal class ProjectObjectKey
 				delegate(VisualizationClientsReference clientLeft,
 					VisualizationClientsReference clientRight)
 				{
-				return (int)clientLeft.CalculateChecksum() - (int)clientRight.CalculateChecksum();
+				return ((int)clientLeft.CalculateChecksum()).CompareTo((int)clientRight.CalculateChecksum());
 				});
 
 			return sorted;
@@ -235,7 +235,7 @@ internal class ProjectObjectKey
 			foreach(Guid gdClient in mosVisuManager.SubObjectGuids)
 				{
 				// Unknown client objects are reported and skipped. A sub-object that is neither
-				// unknown nor a client makes cl null.
+				// unknown nor a client makes cl null and is skipped.
 				IMetaObject moClient = APEnvironment.ObjectMgr.GetObjectToRead(mosVisuManager.ProjectHandle, gdClient);
 				if (moClient.Object is IUnknownObject)
 					{
@@ -244,6 +244,8 @@ internal class ProjectObjectKey
 					}
 
 				IVisualizationClientObject cl = moClient.Object as IVisualizationClientObject;
+				if (cl == null)
+					continue;
 				if (cl.RequiresDownloadedVisualization)
 					dependantClients.Add (cl);
 				else
