@@ -132,16 +132,18 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring
             int position = oldName.Length;
             string strThatShouldBeOldName = string.Empty;
             int pos = node.PositionOffset;
-            // The bounds check does not include the "param::" prefix length. For device
-            // parameters, Substring can therefore throw when the expression is short.
+            // For device parameters, the "param::" prefix length is checked separately below.
             if (stExpression.Length >= node.PositionOffset + position)
             {
                 if (bDeviceParameter)
                 {
                     // Device parameter expressions carry a "param::" prefix before the name. For
                     // example, offset 0 gives pos 7.
-                    pos = node.PositionOffset + "param::".Length;
-                    strThatShouldBeOldName = stExpression.Substring(pos, position);
+                    if (stExpression.Length >= node.PositionOffset + "param::".Length + position)
+                    {
+                        pos = node.PositionOffset + "param::".Length;
+                        strThatShouldBeOldName = stExpression.Substring(pos, position);
+                    }
                 }
                 else
                 {
