@@ -99,7 +99,9 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring {
 									// The position kinds are tested in this order and only the
 									// first match is used. A type-node position is never treated
 									// as an input position.
-									if (position.IsTypeNodePosition) {
+									if (null == visualElem) {
+										// No element matches the number, so there is nothing to rewrite.
+									} else if (position.IsTypeNodePosition) {
 										bHandled |= PerformTypeNodeRefactoring(position, visualElem, rh3, refactoringEvent, singleNodeCollection, mo.ObjectGuid, node);
 									} else if (position.IsElementSpecificPosition(out usSpecialPositionInfo)) {
 										bHandled |= PerformElementSpecificRefactoring(usSpecialPositionInfo, visualElem, rh3, refactoringEvent, singleNodeCollection, mo.ObjectGuid, node);
@@ -407,7 +409,8 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring {
 					return typeNode;
 				}
 			}
-			// The element must have an input configuration here.
+			// The element may lack an input configuration.
+			if (null != elem.InputConfiguration)
 			foreach (IComplexInput complexInputCur in elem.InputConfiguration.ComplexInputs) {
 				foreach (ITypeNode type in complexInputCur.DescriptionTree.TypeNodes) {
 					ITypeNode typeNode = this.FindTypeNodeById(type, sId, stSubstringToCheck);
@@ -423,6 +426,7 @@ namespace PELTELOR.ElreVia.VisualObject.Refactoring {
 				IVisualElemList subList = elemSubs.GetSubElements();
 				if (null != subList && 0 < subList.Count) {
 					foreach (IVisualElem sub in subList) {
+						if (null != sub.InputConfiguration)
 						foreach (IComplexInput complexInputCur in sub.InputConfiguration.ComplexInputs) {
 							foreach (ITypeNode type in complexInputCur.DescriptionTree.TypeNodes) {
 								ITypeNode typeNode = this.FindTypeNodeById(type, sId, stSubstringToCheck);
