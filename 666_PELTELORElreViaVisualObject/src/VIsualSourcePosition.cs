@@ -795,7 +795,7 @@ namespace PELTELOR.ElreVia.VisualObject
       set
       {
         // The column mask keeps only 8 bits, so values above 255 are cut by the mask.
-        var sColumn = (short)(value & 0xFFFF);
+        var sColumn = (short)(value & 0xFF);
         Position &= ~Constants.PositionDetails.ColumnMask;
         Position |= (long)sColumn << 8;
       }
