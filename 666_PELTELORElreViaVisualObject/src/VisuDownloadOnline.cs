@@ -528,12 +528,15 @@ namespace PELTELOR.ElreVia.VisualObject
                 var stream = memDataFile.Stream;
                 string destinationPath = Path.Combine(stPath, Path.GetFileName(memDataFile.FileName)).ToLowerInvariant();
                 // The stream was read while collecting, so it is rewound before writing. A
-                // MemoryDataFile built from null or empty data has no stream, and this line would
-                // then throw.
-                stream.Position = 0;
+                // MemoryDataFile built from null or empty data has no stream, and an empty file
+                // is then written.
                 using (AuthFileStream afs = new AuthFileStream(destinationPath, FileMode.Create, FileAccess.Write))
                 {
-                    Utilities.CopyStream(stream, afs);
+                    if (stream != null)
+                    {
+                        stream.Position = 0;
+                        Utilities.CopyStream(stream, afs);
+                    }
                 }
             }
         }
