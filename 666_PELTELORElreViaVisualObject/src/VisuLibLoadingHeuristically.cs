@@ -125,6 +125,8 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// </summary>
 		private void OnLoaderStart(object sender, EventArgs e)
 		{
+			if (_ticking)
+				return;
 			_ticking = true;
 			Application.Idle += OnIdle;
 		}
