@@ -434,9 +434,9 @@ namespace PELTELOR.ElreVia.VisualObject {
                         FillUsedVariables_FrameVisualizations_AddReference(context, frref);
 
                         // When only counting, every reference is walked again, so repeated frames
-                        // are counted each time. Otherwise the reference stack blocks recursive
-                        // frames and visited visualizations are skipped.
-                        if (countOnly || (!context.ReferenceStack.Contains(voName) && !AlreadyVisited(voName, context))){
+                        // are counted each time. The reference stack always blocks recursive
+                        // frames, and otherwise visited visualizations are skipped.
+                        if (!context.ReferenceStack.Contains(voName) && (countOnly || !AlreadyVisited(voName, context))){
                             context.ReferenceStack.Push(voName);
 
                             IFrameVisualizationReferenceInfo2 frref2 = (IFrameVisualizationReferenceInfo2)frref;
