@@ -192,7 +192,14 @@ namespace PELTELOR.ElreVia.VisualObject
                     // Decrement by one
                     factor--;; 
                     // Postfix Varname with '#', to discern factor'ed variables
-                    context.AllVariables.Add(varNameReplaced + "#", factor);
+                    if (context.AllVariables.Contains(varNameReplaced + "#"))
+                    {
+                        context.AllVariables[varNameReplaced + "#"] = (int)context.AllVariables[varNameReplaced + "#"] + factor;
+                    }
+                    else
+                    {
+                        context.AllVariables.Add(varNameReplaced + "#", factor);
+                    }
                 }                       
             }
 
