@@ -1062,7 +1062,7 @@ namespace PELTELOR.ElreVia.VisualObject
 							short sEnd = (short)((short)elem.GetVisualElemMember(stEnd).Value % 360);
 							if (sBegin == sEnd)
 							{
-								elem.GetVisualElemMember(stEnd).Value = (short)elem.GetVisualElemMember(stEnd).Value + 1;
+								elem.GetVisualElemMember(stEnd).Value = (short)((short)elem.GetVisualElemMember(stEnd).Value + 1);
 							}
 						}
 					}
@@ -1961,7 +1961,7 @@ namespace PELTELOR.ElreVia.VisualObject
 					CheckFreeElemId(_visualElemList.GetVisualElem(n) as IVisualElem6, nElemId, ref bFreeElemIdFound);
 				}
 			}
-			_nLastElementId = nElemId;
+			_nLastElementId = nElemId + 1;
 			return nElemId;
 		}
 
