@@ -1006,9 +1006,11 @@ namespace PELTELOR.ElreVia.VisualObject
                     }
                     else
                     {
-                        // The raw combo item is stored here. The combo handler instead stores the
-                        // dictionary value for that item.
-                        prop.ToolboxCategory = (string)_cmbToolboxCategory.SelectedItem;
+                        // The dictionary value for the selected combo item is stored here, as in
+                        // the combo handler.
+                        string selectedCategory = (string)_cmbToolboxCategory.SelectedItem;
+                        prop.ToolboxCategory = (selectedCategory != null && _toolboxCategories.ContainsKey(selectedCategory))
+                            ? _toolboxCategories[selectedCategory] : string.Empty;
                     }
                 }
                 else
