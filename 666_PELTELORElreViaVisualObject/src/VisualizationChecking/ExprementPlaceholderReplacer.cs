@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
 			/// </summary>
 			public string GetReplacement()
 			{
-				if(!string.IsNullOrEmpty(_stReplacement))
+				if(_itfVar == null || !string.IsNullOrEmpty(_stReplacement))
 					return _stReplacement;
 
 				return string.Format("__CAST(1, {0})", _itfVar.Type);
