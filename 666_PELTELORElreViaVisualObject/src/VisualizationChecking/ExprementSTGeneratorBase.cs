@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
     {
       _sbResult.Append("WHILE ");
       whilst.Condition.AcceptVisitor(this);
-      _sbResult.AppendLine("DO");
+      _sbResult.AppendLine(" DO");
       whilst.Controlled.AcceptVisitor(this);
       _sbResult.AppendLine("END_WHILE");
     }
@@ -334,8 +334,7 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
     public virtual void visit(ICallExpression call)
     {
       // A conditional call is wrapped as CALC(condition, callee(...)). The closing parenthesis of
-      // CALC is never appended here, so the output for such a call has one open parenthesis left
-      // unbalanced.
+      // CALC is appended after the argument list.
       if (call.Condition != null)
       {
         _sbResult.Append("CALC(");
@@ -373,9 +372,8 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
         first = false;
       } /* foreach (IAssignmentExpression inp in call.InputAssigns) */
 
-      // Only the separator flag is reset here, so when there are inputs the first output is
-      // written without a leading ", " after the last input.
-      first = true;
+      // The separator flag is kept, so when there are inputs the first output is written with a
+      // leading ", " after the last input.
       foreach (IAssignmentExpression outp in call.OutputAssigns)
       {
         if (!first)
@@ -396,6 +394,8 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
         first = false;
       }
       _sbResult.Append(")");
+      if (call.Condition != null)
+        _sbResult.Append(")");
     }
 
 
