@@ -2290,6 +2290,8 @@ namespace PELTELOR.ElreVia.VisualObject.VisualizationChecking
 
 			bPlaceholdersReplaced = false;
 			IExprement exprReplaced = ReplacePlaceholders(expr, bIsStatement, out replacedPositions);
+			if (exprReplaced == null)
+				exprReplaced = expr;
 			if (exprReplaced != null && exprReplaced != expr)
 			{
 				bPlaceholdersReplaced = true;
