@@ -497,6 +497,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     return null;
                 }
                 // merge all KeyWords (Settings) in on Hashtable
+                targetSection = null;
                 foreach (ITargetSection targetSectionTemp in sections)
                 {
                     if ((targetSectionTemp.Name).Equals("TargetVisualElementProperties"))
