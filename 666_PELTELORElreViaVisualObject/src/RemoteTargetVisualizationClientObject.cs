@@ -224,9 +224,9 @@ namespace PELTELOR.ElreVia.VisualObject
 			if (pos.IsVisuClientPosition
 				&& pos.VisuClientPosition == 0)
 			{
-				// A length shorter than the current name means part of it is replaced; otherwise
+				// A non-negative length shorter than the current name means part of it is replaced; otherwise
 				// the whole name is overwritten.
-				if (nLength < ViewSettings.StartVisu.Length)
+				if (nLength >= 0 && nLength < ViewSettings.StartVisu.Length)
 				{
 					// use LONG mask for reading an internal position in Short (ProgramPartID)
 					short nOffset;

@@ -327,10 +327,10 @@ namespace PELTELOR.ElreVia.VisualObject
 			if (pos.IsVisuClientPosition
 				&& pos.VisuClientPosition == 0)
 			{
-				// A length shorter than the current name means part of it is replaced; for
+				// A non-negative length shorter than the current name means part of it is replaced; for
 				// example, name "MainVisu", offset 4, length 4, replacement "Page" gives
 				// "MainPage".
-				if (nLength < ViewSettings.StartVisu.Length)
+				if (nLength >= 0 && nLength < ViewSettings.StartVisu.Length)
 				{
 					// use LONG mask for reading an internal position in Short (ProgramPartID)
 					short nOffset;

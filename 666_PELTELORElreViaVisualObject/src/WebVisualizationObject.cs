@@ -367,9 +367,9 @@ namespace PELTELOR.ElreVia.VisualObject
                 {
                     if (pos.VisuClientPosition == 0)
                     {
-                        // A length shorter than the current name replaces only that span at the
+                        // A non-negative length shorter than the current name replaces only that span at the
                         // index split from nPosition; otherwise the whole name is replaced.
-                        if (nLength < WebViewSettings.StartVisu.Length)
+                        if (nLength >= 0 && nLength < WebViewSettings.StartVisu.Length)
                         {
                             long x;
                             short index;
@@ -383,7 +383,7 @@ namespace PELTELOR.ElreVia.VisualObject
                     }
                     if (pos.VisuClientPosition == 1)
                     {
-                        if (nLength < WebViewSettings.LoginVisu.Length)
+                        if (nLength >= 0 && nLength < WebViewSettings.LoginVisu.Length)
                         {
                             long x;
                             short index;
