@@ -61,10 +61,9 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// </value>
 		public static Guid Guid
 		{
-			// Reads the TypeGuid attribute of VisualProperty, not of this class, so the result is
-			// not this class's own TypeGuid. It throws IndexOutOfRangeException if VisualProperty
-			// carries no such attribute.
-			get { return ((TypeGuidAttribute)typeof(VisualProperty).GetCustomAttributes(typeof(TypeGuidAttribute), false)[0]).Guid; }
+			// Reads the TypeGuid attribute of this class, so the result is this class's own
+			// TypeGuid.
+			get { return ((TypeGuidAttribute)typeof(WebVisualizationViewSettings).GetCustomAttributes(typeof(TypeGuidAttribute), false)[0]).Guid; }
 		}
 		#region IWebVisualizationViewSettings Mitglieder
 		/// <summary>
