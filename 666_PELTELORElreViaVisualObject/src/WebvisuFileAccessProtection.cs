@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.VisualObject
     {
         /// <summary>
         /// None keeps .svg names, All replaces every SVG extension, KeepTiny replaces it only for
-        /// SVGs whose profile is not Full.
+        /// SVGs whose profile is Full.
         /// </summary>
         enum SVGREPLACEMENT_FLAGS { None, All, KeepTiny };
 
@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.VisualObject
             if (stFileName.EndsWith(SVG_FILE_EXT) && (svgReplacementFlag != SVGREPLACEMENT_FLAGS.None))
             {
                 IFileReference fr = Utilities.GetFileReferenceById(imagePoolItem.FileID, imagePool.MetaObject.ProjectHandle, imagePool.MetaObject.ObjectGuid);
-                if (svgReplacementFlag == SVGREPLACEMENT_FLAGS.All || (fr != null && (APEnvironment.SVGFileInfoCache.DeriveSVGProfileType(fr) != ImagePool.SVGProfileType.Full)))
+                if (svgReplacementFlag == SVGREPLACEMENT_FLAGS.All || (fr != null && (APEnvironment.SVGFileInfoCache.DeriveSVGProfileType(fr) == ImagePool.SVGProfileType.Full)))
                 {
                     // Keeps the dot and swaps only the extension text, so "logo.svg" with "png"
                     // becomes "logo.png".
