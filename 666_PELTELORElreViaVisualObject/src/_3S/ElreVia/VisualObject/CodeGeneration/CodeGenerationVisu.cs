@@ -369,7 +369,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             IStatement setAntialiasingInactiveCall1 = LMHelp.CreateFunctionCallStatement("_pCurrentClientData^.GlobalData.DrawingContext.SetAntialiasingInactive", LMHelp.CreateVariableArrayAccess("_axGenAntialisingInactive", LOOP_VAR), globalDataAddr);
 
             setAntialiasingInactiveCall1 = LMBuilder.CreateAssignmentStatement(null, LMBuilder.CreateVariableExpression(null, ANTIALIASING_INACTIVE), ((IExpressionStatement)setAntialiasingInactiveCall1).Expr);
-            IStatement setAntialiasingInactiveCall2 = LMHelp.CreateFunctionCallStatement("_pCurrentClientData^.GlobalData.DrawingContext.SetAntialiasingInactive", LMBuilder.CreateVariableExpression(null, ANTIALIASING_INACTIVE), globalDataAddr);
+            IStatement setAntialiasingInactiveCall2 = LMHelp.CreateFunctionCallStatement("_pCurrentClientData^.GlobalData.DrawingContext.SetAntialiasingInactive", LMBuilder.CreateVariableExpression(null, ANTIALIASING_INACTIVE), DUP(globalDataAddr));
 
             statements.Add(setAntialiasingInactiveCall1);
             statements.Add(stmt);
