@@ -448,8 +448,8 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration.Obsolete
 					case VisualizationStyleEntryType.String:
 						stSuffix = "StyleString";
 						_stValueComponent = "pstrValue";
-						// The string value is inserted into the quotes as it stands.
-						_stValue = string.Format("ADR('{0}')", styleEntry.Value);
+						// The string value is escaped for an IEC string literal before it is inserted into the quotes.
+						_stValue = string.Format("ADR('{0}')", Utilities.MaskIecEscapeCharacters(Convert.ToString(styleEntry.Value)));
 						break;
 
 					case VisualizationStyleEntryType.Font:
