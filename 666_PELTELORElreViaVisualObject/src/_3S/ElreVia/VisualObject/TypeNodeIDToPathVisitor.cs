@@ -49,6 +49,7 @@ namespace PELTELOR.ElreVia.VisualObject
 			_lID = id;
 			// Resets the stop flag so a previous hit does not cut this search short.
 			_cancelled = false;
+			_stPath = string.Empty;
 
 			if (_htIdToPath.ContainsKey(id))
 				return (string)_htIdToPath[id];
@@ -58,8 +59,7 @@ namespace PELTELOR.ElreVia.VisualObject
 			foreach (ITypeNode node in _tree.TypeNodes)
 				HelpVisit(node);
 
-			// When nothing matches, this returns the path from the previous successful search, or
-			// an empty string if there has been none.
+			// When nothing matches, this returns an empty string.
 			return _stPath;
 		}
 
