@@ -431,7 +431,7 @@ namespace PELTELOR.ElreVia.VisualObject
 								writer.WritePropertyName("BaseType");
 								writer.WriteStartObject();
 								writer.WritePropertyName("Class");
-								writer.WriteValue(baseNode.Class.ToString());
+								writer.WriteValue(baseNode != null ? baseNode.Class.ToString() : null);
 								writer.WriteEndObject();
 								writer.WriteEndObject();
 							}
@@ -760,7 +760,7 @@ namespace PELTELOR.ElreVia.VisualObject
 								string sFileName = string.Empty;
 								string sLinkType = string.Empty;
 								bool bImageembedded = false;
-								for (i = 0; i < (count - 1); i++)
+								for (i = 0; i < count; i++)
 								{
 									IImagePoolItem item = ip[i];
 									if (item is IImagePoolItem3 && !string.IsNullOrEmpty(item.ID))
