@@ -54,8 +54,8 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 		{
 			Debug.Assert(points != null, "points != null");
 
-			int minX = 0, maxX = 0;
-			int minY = 0, maxY = 0;
+			int minX = points.Length > 0 ? points[0].X : 0, maxX = minX;
+			int minY = points.Length > 0 ? points[0].Y : 0, maxY = minY;
 
 			foreach(var p in points)
 			{
