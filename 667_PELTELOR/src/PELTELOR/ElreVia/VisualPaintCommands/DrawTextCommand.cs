@@ -145,10 +145,10 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
         // TextRenderer ignores the scale part of the Graphics transform, so the font and rectangle
         // are scaled by the X scale factor (Elements[0]). For example, a scale of 1.5 turns a 10
         // pt font into 15 pt.
-        rect = ScaleRectangle(rect, g.Transform.Elements[0]);
+        Rectangle scaledRect = ScaleRectangle(rect, g.Transform.Elements[0]);
 
 
-        TextRenderer.DrawText(g, LinebreakProcessor.Instance.ProcessLinebreaks(m_rawStText.String, false), font, rect, color, flags);
+        TextRenderer.DrawText(g, LinebreakProcessor.Instance.ProcessLinebreaks(m_rawStText.String, false), font, scaledRect, color, flags);
 				
 				g.TextRenderingHint = trh;
 			}
