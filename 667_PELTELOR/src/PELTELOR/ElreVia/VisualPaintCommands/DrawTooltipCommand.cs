@@ -106,6 +106,18 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 		
 		private byte[] GetRectangleAsBytes(Rectangle r, Boolean bIntelByteorder)
 		{
+			if (!bIntelByteorder) {
+				return new byte[] {
+					(byte)(r.Left >> 8 & 0xFF),
+					(byte)(r.Left & 0xFF),
+					(byte)(r.Top >> 8 & 0xFF),
+					(byte)(r.Top & 0xFF),
+					(byte)(r.Right >> 8 & 0xFF),
+					(byte)(r.Right & 0xFF),
+					(byte)(r.Bottom >> 8 & 0xFF),
+					(byte)(r.Bottom & 0xFF)
+				};
+			}
 			return new byte[] {
 				(byte)(r.Left & 0xFF),
 				(byte)(r.Left >> 8 & 0xFF),
