@@ -60,8 +60,9 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
             {
                 switch (eScanState)
                 {
-                    // This state only classifies the first character and does not advance, so that
-                    // character is processed again in the chosen state; a leading LF is kept.
+                    // This state only classifies the first character and, except for a CR that is
+                    // left pending, does not advance, so that character is processed again in the
+                    // chosen state; a leading LF is kept.
                     case ScanState.BeforeScan:
                     {
                         switch (rechData[nCharCounter])
@@ -75,6 +76,7 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
                             case '\r':
                             {
                                 eScanState = ScanState.CollectCRLF;
+                                ++nCharCounter;
                             }
                             break;
 
