@@ -262,7 +262,7 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
                 }
                 else
                 {
-                    currObject = currObject.GetType().InvokeMember(tokens[1], BindingFlags.InvokeMethod, null, currObject, args);
+                    currObject = currObject.GetType().InvokeMember(tokens[0], BindingFlags.InvokeMethod, null, currObject, args);
                 }
 
                 stMethodName = stMethodName.Substring(stMethodName.IndexOf('.') + 1);
@@ -623,7 +623,7 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 			for (int i=0; i<iColorCount; i++)
 			{
 				// calculate the light colors
-				byte	btL = Real2Byte(btBaseL + ((i+1) * (128-btBaseL / 2)/iColorCount));
+				byte	btL = Real2Byte(Math.Min(255, btBaseL + ((i+1) * (128-btBaseL / 2)/iColorCount)));
 				_lightColors[iColorCount-1-i] = GetColorFromHSL(btBaseH, btBaseS, btL, btAlpha);
 
 				//calculate the dark colors
