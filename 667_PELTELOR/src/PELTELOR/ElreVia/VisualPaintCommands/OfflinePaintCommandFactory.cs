@@ -79,10 +79,10 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 			// Leading tag; CreateCommand switches on this first double word.
 			WriteDWord( commandBytes1, 19u );
 			WriteWord( commandBytes1, 0 );
-			// The length field holds the character count, while the bytes appended after it come
-			// from the encoding's byte count; the two differ once UTF-8 needs more than one byte
-			// per character.
-			WriteWord( commandBytes1, (ushort) stBitmapId.Length );
+			// The length field holds the encoded byte count, matching the bytes appended after it,
+			// which can exceed the character count once UTF-8 needs more than one byte per
+			// character.
+			WriteWord( commandBytes1, (ushort) stzBitmapId.Length );
 			commandBytes1.AddRange( stzBitmapId );
 			// The rectangle is written as four corners clockwise from top left; each coordinate is
 			// cut to 16 bits.
