@@ -20,8 +20,8 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 			if( yFact < 0 )
 				y = ptRef.Y - (y - ptRef.Y); // point reflected at ptRef.Y
 
-			x = ((x - ptRef.X) * xFact) + ptRef.X;
-			y = ((y - ptRef.Y) * yFact) + ptRef.Y;
+			x = ((x - ptRef.X) * Math.Abs( xFact )) + ptRef.X;
+			y = ((y - ptRef.Y) * Math.Abs( yFact )) + ptRef.Y;
 
 			// A rectangle with a positive size never shrinks below 1, so tiny factors don't make
 			// it vanish. Example: width 3 times 0.1 gives 1, not 0.3.
