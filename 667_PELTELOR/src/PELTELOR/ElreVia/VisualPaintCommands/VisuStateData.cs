@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
             if( data is VisuStateData )
                 return (VisuStateData) data;
 
-            // Only Tag, RenderLocation and AutoFontSizeReduction are copied; Utf8Encoding and the
+            // Only Tag, RenderLocation, AutoFontSizeReduction and Utf8Encoding are copied; the
             // rest start at their defaults.
             VisuStateData result = new VisuStateData();
 
@@ -47,6 +47,9 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 
             if( data is IVisuStateData2 )
                 result._bAutoFontSizeReduction = ( ( IVisuStateData2 ) data ).AutoFontSizeReduction;
+
+            if( data is IVisuStateData3 )
+                result.Utf8Encoding = ( ( IVisuStateData3 ) data ).Utf8Encoding;
 
             return result;
         }
