@@ -71,9 +71,8 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 
     public void Offset(int x, int y)
     {
-        // Unlike the pie command, this treats x and y as the new absolute location rather than as
-        // a shift relative to the current position.
-        Rectangle = new Rectangle(x, y, Rectangle.Width, Rectangle.Height);
+        // Like the pie command, this treats x and y as a shift relative to the current position.
+        Rectangle = new Rectangle(Rectangle.X + x, Rectangle.Y + y, Rectangle.Width, Rectangle.Height);
     }
     #endregion
 
