@@ -119,11 +119,15 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
       {
         _startAngle = TransformAngle (r, startAngle);
         // The sweep is the difference between the two converted end angles, wrapped into 0 to 360.
-        // A full 360 sweep may therefore collapse to about 0.
+        // A sweep of a full turn or more is kept as given, so the whole ellipse is drawn.
         _sweepAngle = TransformAngle (r, startAngle + sweepAngle) - _startAngle;
         if (_sweepAngle < 0)
         {
           _sweepAngle += 360;
+        }
+        if (Math.Abs (sweepAngle) >= 360)
+        {
+          _sweepAngle = sweepAngle;
         }
       }
 
