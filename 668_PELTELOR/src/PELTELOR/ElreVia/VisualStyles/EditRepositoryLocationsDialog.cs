@@ -350,10 +350,11 @@ namespace PELTELOR.ElreVia.VisualStyles
 
 					// With the folder unchanged there is no prompt and only the entry is updated,
 					// with bMove false.
-					if (bLocationChanged &&
+					bool bConsistent = !bLocationChanged ||
 						this.AssertConsistency(
 							stNewRootFolder,
-							dlg.ReposName))
+							dlg.ReposName);
+					if (bLocationChanged && bConsistent)
 					{
 						string stMsg = Strings.ModifyRepositoryPrompt;
 						switch (APEnvironment.Engine.MessageService.Prompt(stMsg, PromptChoice.YesNo, PromptResult.Yes))
@@ -372,7 +373,8 @@ namespace PELTELOR.ElreVia.VisualStyles
 								return;
 						}
 					}
-					this.Model.Modify(this.SelectedRepository, dlg.ReposLocation, dlg.ReposName, bMove);
+					if (bConsistent)
+						this.Model.Modify(this.SelectedRepository, dlg.ReposLocation, dlg.ReposName, bMove);
 				}
 			}
 			catch (Exception ex)
