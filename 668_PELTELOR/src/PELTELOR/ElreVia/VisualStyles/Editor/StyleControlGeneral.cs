@@ -80,7 +80,7 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
       // A model that is not a StyleModel leaves _model null, just as passing null does.
       _model = model as StyleModel;
 
-      if (model == null)
+      if (_model == null)
       {
         // reset displayed data
         try
