@@ -456,7 +456,7 @@ namespace PELTELOR.ElreVia.VisualStyles.Editor
 
         private bool IsArbitraryType(VisualizationStyleEntryType type)
         {
-            return type == VisualizationStyleEntryType.Integer || type == VisualizationStyleEntryType.CssString || type == VisualizationStyleEntryType.Hash;
+            return type == VisualizationStyleEntryType.Integer || type == VisualizationStyleEntryType.CssString || type == VisualizationStyleEntryType.Hash || type == VisualizationStyleEntryType.Special;
         }
 
 
