@@ -579,6 +579,9 @@ namespace PELTELOR.ElreVia.VisualStyles {
             
             foreach (IVisualizationStyleIdentification ident in source.GetAllStyles()) {                
                 var style = source.FindStyleByIdentUnchecked(ident);
+                if (style == null) {
+                    continue;
+                }
                 style.ResolveBaseStyles(source);
 
                 if (style.BaseStyleInfo.State != BaseStyleResolutionInfo.StylesResolved) {
