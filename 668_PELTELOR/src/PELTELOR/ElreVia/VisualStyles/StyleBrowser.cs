@@ -611,9 +611,9 @@ namespace PELTELOR.ElreVia.VisualStyles
             {
                 if (y is StyleVersionNode)
                 {
-                    string stV1 = ((StyleVersionNode)x).Version;
-                    string stV2 = ((StyleVersionNode)y).Version;
-                    return string.Compare(stV1, stV2, StringComparison.OrdinalIgnoreCase);
+                    Version v1 = ((StyleVersionNode)x).Style.Version;
+                    Version v2 = ((StyleVersionNode)y).Style.Version;
+                    return v1.CompareTo(v2);
                 }
                 else
                 {
