@@ -308,6 +308,8 @@ namespace PELTELOR.ElreVia.VisualStyles
             // an earlier run.
             AuthFile.Copy(CachePath, TempCachePath, false);
 
+            try
+            {
             // Entries are rebuilt from their names alone. All other entry metadata is dropped.
             using (ZipOutputStream zipOut = CreateZip())
             {
@@ -323,7 +325,16 @@ namespace PELTELOR.ElreVia.VisualStyles
                     }
                 }
             }
-            AuthFile.Delete(TempCachePath);
+            }
+            catch
+            {
+                AuthFile.Copy(TempCachePath, CachePath, true);
+                throw;
+            }
+            finally
+            {
+                AuthFile.Delete(TempCachePath);
+            }
         }
     }
 
