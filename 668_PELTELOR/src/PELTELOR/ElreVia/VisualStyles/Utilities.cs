@@ -93,6 +93,8 @@ namespace PELTELOR.ElreVia.VisualStyles
                     return "string";
                 case VisualizationStyleEntryType.TypeUDint:
                     return "udint";
+                case VisualizationStyleEntryType.TypeFontColor:
+                    return "fontcolor";
                 default:
                     Debug.Assert(false);
                     return "<unexpected type>";
