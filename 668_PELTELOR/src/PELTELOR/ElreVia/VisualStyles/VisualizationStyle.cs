@@ -94,15 +94,14 @@ namespace PELTELOR.ElreVia.VisualStyles
                 _base = BaseStyleResolution.DirectBaseMissing;
                 return;
             }
+            visitedStyles.Add(_ident.DisplayName);
+            baseSt.ResolveBaseStyles(src, visitedStyles);
             // A required version set on this style takes precedence; otherwise the direct base's
             // value is taken.
             if (_optRequiredVersion == null)
             {
                 _optRequiredVersion = baseSt.OptionalRequiredVisuLibraryVersion;
             }
-
-            visitedStyles.Add(_ident.DisplayName);
-            baseSt.ResolveBaseStyles(src, visitedStyles);
             // Complete only when the base itself resolved completely. Any other state of the base,
             // a cycle included, is reported here as SubBaseMissing.
             BaseStyleResolutionInfo state = baseSt.BaseStyleInfo.State == BaseStyleResolutionInfo.Complete ? BaseStyleResolutionInfo.Complete : BaseStyleResolutionInfo.SubBaseMissing;
@@ -113,14 +112,14 @@ namespace PELTELOR.ElreVia.VisualStyles
         {
             // Walks from the direct base outward, so nearer styles are merged first and their
             // entries win over those of farther ones.
+            _localEntries = _entries;
+            _entries = _localEntries.Clone(); //Preserve unchanged copy in _localEntries
+            _localizationLocally = _localization;
             for (IVisualizationStyle2 style = _base.Base; style != null; style = style.BaseStyleInfo.Base)
             {
-                _localEntries = _entries;
-                _entries = _localEntries.Clone(); //Preserve unchanged copy in _localEntries
                 _entries.AddIfNew(style.StyleEntries); //merges entris of visu styles along the base style hierarchy to one dictionary
 
                 ILocalizationTableMergeable mergeable = style.Localization as ILocalizationTableMergeable;
-                _localizationLocally = _localization;
                 _localization = _localization.MergedClone(mergeable); //merges localization table along the hierarchy to one dictionary
 
                 // Each own text whose key also names an entry is given to that entry as its
@@ -335,7 +334,7 @@ namespace PELTELOR.ElreVia.VisualStyles
             {
                 return new StyleEntriesCollection()
                 {
-                    _dictEntries = new Dictionary<string, IVisualizationStyleEntry>(_dictEntries),
+                    _dictEntries = new Dictionary<string, IVisualizationStyleEntry>(_dictEntries, StringComparer.OrdinalIgnoreCase),
                     _lstEntries = new LinkedList<IVisualizationStyleEntry>(_lstEntries)
                 };
             }
