@@ -89,7 +89,7 @@ namespace VisuUtilities
 		{
 			if (node.Attributes.GetAttributeValue("EditorType") == "ImageConstantOrVariable")
 			{
-				if (stImageId.StartsWith("'") && stImageId.EndsWith("'"))
+				if (stImageId != null && stImageId.StartsWith("'") && stImageId.EndsWith("'"))
 				{
 					stImageId = stImageId.Trim(new char[] { '\'' });
 
