@@ -66,8 +66,11 @@ namespace PELTELOR.VisualStylesEditor.Commands
 
                 // Any file already at the target name is removed first so the move cannot fail on
                 // an existing file.
-                LongPathFile.Delete(destStyleFilePath, false, true);
-                LongPathFile.Move(srcStyleFilePath, destStyleFilePath);
+                if (!String.Equals(srcStyleFilePath, destStyleFilePath, StringComparison.OrdinalIgnoreCase))
+                {
+                    LongPathFile.Delete(destStyleFilePath, false, true);
+                    LongPathFile.Move(srcStyleFilePath, destStyleFilePath);
+                }
                 // The copy gets a placeholder name, company and version before it is opened.
                 RenameStyle(destStyleFilePath);
                 // The copy is opened with focus on the general page, where the new name can be
