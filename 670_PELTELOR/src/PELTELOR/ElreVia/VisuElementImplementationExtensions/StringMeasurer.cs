@@ -157,6 +157,11 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
                     }
                     else
                     {
+                        if (countWidth == 0)
+                        {
+                            stCurrentText = string.Empty;
+                            break;
+                        }
                         if (bInsertLineBreaks)
                             lines.Add(stCurrentText);
                         sCountLines++;
