@@ -102,5 +102,17 @@ namespace VisualObject.Tests
          Assert.True(restricted.ContainsKey("font_variables_color"));
          Assert.Null(new VisualizationTargetsettings(Mock.Of<ITargetSettings>(t => t.Sections == new Sections())).NotSupportedElementProperties);
       }
+
+      /// <summary>A device whose target constraints have a fonts section but no TargetVisualElementProperties
+      /// section restricts no element property.</summary>
+      [Fact]
+      public void ConstraintsWithoutThePropertiesSectionRestrictNothing()
+      {
+         var root = new Sections();
+         Section constraints = Add(Add(root, "visualization").SubSections, "TargetConstraints");
+         Add(Add(constraints.SubSections, "TargetFonts"), "Arial", SettingType.String, "12");
+
+         Assert.Null(new VisualizationTargetsettings(Mock.Of<ITargetSettings>(t => t.Sections == root)).NotSupportedElementProperties);
+      }
    }
 }
