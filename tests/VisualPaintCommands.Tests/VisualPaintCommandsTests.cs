@@ -153,7 +153,7 @@ namespace VisualPaintCommands.Tests
       }
 
       // The visual editor's renderer (661, not built): its current fill and line are red.
-      private sealed class TestRenderer : IVisualEditorRenderer, IVisuState
+      internal sealed class TestRenderer : IVisualEditorRenderer, IVisuState
       {
          public IVisuStateData Data { get; set; }
 
