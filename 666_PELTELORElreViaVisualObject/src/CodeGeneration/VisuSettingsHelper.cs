@@ -283,7 +283,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
             }
 
             // Plain strings are quoted as ST string literals, while expressions are not.
-            string stEntryValue = bExpression ? stValue : stValue.Replace("$", "$$").Replace("'", "$'");
+            string stEntryValue = bExpression ? stValue : Utilities.MaskIecEscapeCharacters(stValue);
             DoAddStringSetting(stKey, new StringEntry(stEntryValue, !bExpression, bImplicit));
         }
 
