@@ -53,39 +53,30 @@ namespace PELTELOR.ElreVia.VisualElemRepository.VisuCodeConverter.VisualElem
 
 						// A matching handler with no inputs is called with the global context
 						// argument only.
-						if (subSignature.AllInputs != null && subSignature.AllInputs.Length > 0)
+						IDataType dataType = null;
+						StringBuilder stParameters = new StringBuilder();
+						int paramId = 0;
+						for (int paramIndex = 0; subSignature.AllInputs != null && paramIndex < subSignature.AllInputs.Length; paramIndex++)
 						{
-							IDataType dataType = null;
-							StringBuilder stParameters = new StringBuilder();
-							int paramId = 0;
-							for (int paramIndex = 0; paramIndex < subSignature.AllInputs.Length; paramIndex++)
+							// Inputs whose names start with "__" are not read from the
+							// hashtable or passed on. Parameters are numbered from 1 in
+							// declaration order over the remaining inputs.
+							if (!subSignature.AllInputs[paramIndex].Name.StartsWith("__"))
 							{
-								// Inputs whose names start with "__" are not read from the
-								// hashtable or passed on. Parameters are numbered from 1 in
-								// declaration order over the remaining inputs.
-								if (!subSignature.AllInputs[paramIndex].Name.StartsWith("__"))
-								{
-									dataType = converterContext.DataTypeFactory.GetDataType(subSignature.AllInputs[paramIndex].Type);
-									paramId++;
-									// Hashtable keys are the lower-cased input names, so callers
-									// must use lower-case keys. A missing key yields null before
-									// the cast.
-									sb.Append(indentation.Indent).AppendLine(String.Format("{0} param{1} = ({0})htParameters{2}\"{3}\"{4};", dataType.GetCode(converterContext), paramId, converterContext.TargetLanguageSpecials.HashtableAccessPrefix, subSignature.AllInputs[paramIndex].Name.ToLowerInvariant(), converterContext.TargetLanguageSpecials.HashtableAccessSuffix));
-									stParameters.Append(String.Format("param{0}, ", paramId));
-								}
+								dataType = converterContext.DataTypeFactory.GetDataType(subSignature.AllInputs[paramIndex].Type);
+								paramId++;
+								// Hashtable keys are the lower-cased input names, so callers
+								// must use lower-case keys. A missing key yields null before
+								// the cast.
+								sb.Append(indentation.Indent).AppendLine(String.Format("{0} param{1} = ({0})htParameters{2}\"{3}\"{4};", dataType.GetCode(converterContext), paramId, converterContext.TargetLanguageSpecials.HashtableAccessPrefix, subSignature.AllInputs[paramIndex].Name.ToLowerInvariant(), converterContext.TargetLanguageSpecials.HashtableAccessSuffix));
+								stParameters.Append(String.Format("param{0}, ", paramId));
 							}
-							// This appends the global context argument after the trailing ", "
-							// left by the loop.
-							converterContext.Utilities.AddGlobalContextParameter(stParameters, converterContext, false);
+						}
+						// This appends the global context argument after the ", " that the loop
+						// leaves behind each passed input.
+						converterContext.Utilities.AddGlobalContextParameter(stParameters, converterContext, false);
 
-							sb.Append(indentation.Indent).AppendLine(String.Format("return {0}({1});", converterContext.IdentifierGenerator.GetNormalizedIdentifier(subSignature.Name, IdentifierType.Method), stParameters.ToString()));
-						}
-						else
-						{
-							StringBuilder stParameters = new StringBuilder();
-							converterContext.Utilities.AddGlobalContextParameter(stParameters, converterContext, false);
-							sb.Append(indentation.Indent).AppendLine(String.Format("return {0}({1});", converterContext.IdentifierGenerator.GetNormalizedIdentifier(subSignature.Name, IdentifierType.Method), stParameters.ToString()));
-						}
+						sb.Append(indentation.Indent).AppendLine(String.Format("return {0}({1});", converterContext.IdentifierGenerator.GetNormalizedIdentifier(subSignature.Name, IdentifierType.Method), stParameters.ToString()));
 
 						indentation.DecrementIndentation();
 						sb.Append(indentation.Indent).AppendLine("}");
