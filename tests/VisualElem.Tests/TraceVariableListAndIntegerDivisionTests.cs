@@ -13,16 +13,16 @@ using Xunit;
 namespace VisualElem.Tests
 {
    /// <summary>Issue 52: trace variable lists and integer division that gave a wrong result or lost data.</summary>
-   public class TraceVariableListAndIntegerMendTests
+   public class TraceVariableListAndIntegerDivisionTests
    {
       private static readonly Guid TracePacketTypeGuid = new Guid("{FEE3662D-4A4F-4476-A66F-BBAB4723D827}");
       private static readonly Guid TraceVariableTypeGuid = new Guid("{0EB41098-5220-4127-8787-FE04D49C366B}");
       private static readonly Guid VariableContextTypeGuid = new Guid("{B50AC343-8FFC-416D-8042-F9E7FC60D032}");
       private static readonly Guid VariableProviderTypeGuid = new Guid("{6460ACC1-7A18-43FB-A5EC-F6444B61C664}");
 
-      static TraceVariableListAndIntegerMendTests()
+      static TraceVariableListAndIntegerDivisionTests()
       {
-         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(TraceVariableListAndIntegerMendTests).Assembly.Location));
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(TraceVariableListAndIntegerDivisionTests).Assembly.Location));
          ComponentManager.SetRelativePlugInsFolder(".");
       }
 
