@@ -41,8 +41,10 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace.Obsolete
 					errorHandling = _initParams.VisualizationData.ErrorHandling;
 				} // else prefer null as fallback
 				// The update flag refreshes the plot data, and the init flag builds the plot. The
-				// init path must have run before an update can use the paint vectors and _tr.
-				if (dwFlags == visuGlobalContextAccess.GetVisuComplexUpdateValue())
+				// init path must have run before an update can use the paint vectors and _tr; both
+				// are skipped when no plot configuration was found.
+				if (dwFlags == visuGlobalContextAccess.GetVisuComplexUpdateValue()
+					&& _plPlotLib != null)
 				{
 					bRet = Update(globalContext);
 					// The error state is set only when an error text is pending. This can come
@@ -56,7 +58,8 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace.Obsolete
 						visualElementIECGenericAccess.SetErrorText(_stErrMsg);
 					}
 				}
-				else if (dwFlags == visuGlobalContextAccess.GetVisuComplexInitValue())
+				else if (dwFlags == visuGlobalContextAccess.GetVisuComplexInitValue()
+					&& _plPlotLib != null)
 				{
 					Initialize(pVisElement, errorHandling, globalContext);
                     // Variables are registered after the plot setup and before the paint vectors
