@@ -33,8 +33,8 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace.Obsolete
 			stBufferName = string.Format("{0}_{1}_Visu.TraceManager", stTrace, pTr.stRecordName);
 			iNrOfVariables = pTr.VariableList.Count;
 			iNrOfEntries = (int)pTr.uiBufferEntries;
-			// Slots stay null for variables whose type could not be found, so IsVariableGood and
-			// GetVariableValue(int,int,...) throw on those indices.
+			// Slots stay null for variables whose type could not be found; such a variable is never
+			// good, and its value is answered as an empty string.
 			this.apVariables = new IVisuOnlineVariable[iNrOfVariables];
 
 			stVarName = null;
@@ -125,7 +125,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace.Obsolete
 
 		internal bool IsVariableGood(int i, IGlobalContext globalContext)
 		{
-			return this.apVariables[i].IsGood(globalContext);
+			return this.apVariables[i] != null && this.apVariables[i].IsGood(globalContext);
 		}
 
 		internal float GetVariableValue(int i, int iIndex, IGlobalContext globalContext)
@@ -185,7 +185,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace.Obsolete
 
 			// An index past the array gives bOk false and an empty string instead of an exception;
 			// a negative index is not checked.
-			if (iVariableIndex < this.apVariables.Length && this.apVariables[iVariableIndex].IsGood(globalContext))
+			if (iVariableIndex < this.apVariables.Length && this.apVariables[iVariableIndex] != null && this.apVariables[iVariableIndex].IsGood(globalContext))
 			{
 				object[] arrValues = (object[])this.apVariables[iVariableIndex].GetValue(globalContext);
 				if(iTimestampPos<arrValues.Length)
