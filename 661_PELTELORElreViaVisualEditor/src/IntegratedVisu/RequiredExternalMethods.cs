@@ -720,7 +720,7 @@ namespace PELTELOR.ElreVia.VisualEditor.IntegratedVisu
         {
             // A single null is appended only when it is missing. "abc" becomes "abc\0", while
             // "abc\0" stays unchanged. A null string throws.
-            if (!stString.EndsWith(NULL_CHAR))
+            if (!stString.EndsWith(NULL_CHAR, StringComparison.Ordinal))
                 stString += NULL_CHAR;
             return stString;
         }

@@ -202,7 +202,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions
         {
             // Adds exactly one terminator, never a second one, so the result is always
             // null-terminated.
-            if (!stString.EndsWith(NULL_CHAR))
+            if (!stString.EndsWith(NULL_CHAR, StringComparison.Ordinal))
                 stString += NULL_CHAR;
             return stString;
         }

@@ -907,7 +907,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.AlarmTable
         {
             // IEC strings are null terminated; the terminator is added only once, so calling this
             // on an already terminated string leaves it unchanged.
-            if ( !stString.EndsWith( NULL_CHAR ) )
+            if ( !stString.EndsWith( NULL_CHAR, StringComparison.Ordinal ) )
             {
                 stString += NULL_CHAR;
             }

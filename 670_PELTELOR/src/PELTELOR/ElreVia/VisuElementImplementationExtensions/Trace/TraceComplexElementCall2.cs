@@ -909,7 +909,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace {
         internal static string ToIecString(string stString)
         {
             // Relates to the static member variable IdbS_Trace::NULLCHAR in the generated code.
-            if (!stString.EndsWith(NULL_CHAR))
+            if (!stString.EndsWith(NULL_CHAR, StringComparison.Ordinal))
             {
                 stString += NULL_CHAR;
             }
@@ -1303,7 +1303,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trace {
                             LongWrapper flags = new LongWrapper(); // relates to the "pdwFlags" argument in the generated code. But it is not evaluated further.
                             // The suppress style string is only checked if the flags come back as
                             // zero; only the exact text "TRUE" suppresses the background.
-                            string stSuppress = _visualizationStyle.GetString(VisuStyleKeySuppressWhiteBackground, "FALSE",flags, globalContext);
+                            string stSuppress = _visualizationStyle != null ? _visualizationStyle.GetString(VisuStyleKeySuppressWhiteBackground, "FALSE",flags, globalContext) : "FALSE";
                             if (flags.value == 0)
                             {
                                bSuppress = "TRUE".Equals(stSuppress);

@@ -528,7 +528,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
     {
       // The terminator is added only once, so a value already ending in the null character is not
       // extended. Example: "ab" becomes three characters, 'a', 'b' and the null character.
-      if (!stString.EndsWith(NULL_CHAR))
+      if (!stString.EndsWith(NULL_CHAR, StringComparison.Ordinal))
       {
         stString += NULL_CHAR;
       }
