@@ -353,9 +353,8 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trend {
                            long liCurrentTimestamp = 0;
                            //suche mittels binärer Suche
                            int leftsearchindex = 0;
-                           // The right bound starts at the sample count, not count - 1, so the
-                           // search can probe one position past the last stored sample.
-                           int rightsearchindex = iCountDatapoints;
+                           // The right bound starts at the last stored sample, count - 1.
+                           int rightsearchindex = iCountDatapoints - 1;
                            int actsearchindex = -1;
                            // The loop stops on an exact timestamp match or when the bounds cross.
                            // When they cross, iActualSearchIndex and liCurrentTimestamp still hold
@@ -379,7 +378,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trend {
                               // requested one. It is then moved back while the timestamp is newer.
                               // So it ends on the last sample at or before the requested time, or
                               // on index 0 if every sample is later.
-                              for (; iActualSearchIndex < iCountDatapoints && liCurrentTimestamp < liTimeStamp; liCurrentTimestamp = tracePlotData.GetDataPointX(++iActualSearchIndex, globalContext)) ;
+                              for (; iActualSearchIndex < iCountDatapoints - 1 && liCurrentTimestamp < liTimeStamp; liCurrentTimestamp = tracePlotData.GetDataPointX(++iActualSearchIndex, globalContext)) ;
                               for (; 0 < iActualSearchIndex && liTimeStamp < liCurrentTimestamp; liCurrentTimestamp = tracePlotData.GetDataPointX(--iActualSearchIndex, globalContext)) ;
                               actsearchindex = iActualSearchIndex;
                            }
