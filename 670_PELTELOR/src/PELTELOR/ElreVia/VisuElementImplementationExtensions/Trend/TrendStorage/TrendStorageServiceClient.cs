@@ -681,7 +681,7 @@ namespace PELTELOR.ElreVia.VisuElementImplementationExtensions.Trend.TrendStorag
 
                                     // Packet variables beyond the decoded ones still get a point
                                     // at each timestamp, so every series keeps the same time axis.
-                                    for (v = iNrSampleVariables; v < iCountVariables && v < plotDataSource.Length; v++)
+                                    for (v = iNrSampleVariables; plotDataSource != null && v < iCountVariables && v < plotDataSource.Length; v++)
                                         (plotDataSource[v] as IVisuTracePlotData2).AddSample(
                                             allTimestamps[i],
                                             fNullValue,
