@@ -117,8 +117,9 @@ namespace PELTELOR.ElreVia.VisuGenerated.I18N
 				if(typeof(PELTELOR.ElreVia.ApplicationObject.IApplicationObject).IsAssignableFrom(loggedOutObj.ObjectType) && loggedOutObj.ObjectGuid != _appGuid) // this line is crucial to separate between GlobalVariables, application objects and others. /scm9202
 					return; // the logout concerns not the top app;
 			}
-			// _appGuid is not reset here, so the next text list collection still uses the last
-			// known application unless a login or SetApplicationGuid changes it.
+			// A logout of the top application clears _appGuid, so the next login sets it again.
+			if (e.GuidObject == _appGuid)
+				_appGuid = Guid.Empty;
 			this._currentLanguageObject = null;
 			this._defaultLanguageObject = null;
 			this._textlists = null;
