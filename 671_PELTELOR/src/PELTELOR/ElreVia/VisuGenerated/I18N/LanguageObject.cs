@@ -177,7 +177,8 @@ namespace PELTELOR.ElreVia.VisuGenerated.I18N
 			IConstantEvaluator constEvaluator = APEnvironment.LanguageModelUtilities.PreCompileUtils.CreateConstantEvaluator(context);
 			// increment id at each row
 			long id = -1;
-			// Rows are copied up to Count-1, so the last row of the source is not in the result.
+			// The source's last row is the empty row every text list keeps for new entries; the
+			// new list has its own, so rows are copied up to Count-1.
 			for (int i = 0; i < textObj.Count-1; ++i)
 			{
 				ITextListRow newRow = APEnvironment.CreateTextListRow();
@@ -234,7 +235,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.I18N
 		/// </summary>
 		private static void EvaluateTextListEnumerationDetermineLiteralId(IConstantEvaluator constEvaluator, ITextListRow evalRow, ref long id)
 		{
-			ILiteralValue literalValue = constEvaluator.Evaluate(evalRow.Default);
+			ILiteralValue literalValue = constEvaluator.Evaluate(evalRow.ID);
 			// Any literal kind other than signed or unsigned leaves id unchanged, so such a row
 			// reuses the previous id.
 			switch (literalValue.KindOf)
