@@ -241,7 +241,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Input
                 {
                     inputEvents = visualElem.InputConfiguration.InputEvents;
                 }
-                if (inputEvents.Length > 0)
+                if (inputEvents != null && inputEvents.Length > 0)
                 {
                     bool bFound = false;
                     int i = 0;
