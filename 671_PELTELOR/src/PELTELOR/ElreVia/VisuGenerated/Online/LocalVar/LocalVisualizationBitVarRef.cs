@@ -297,6 +297,15 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
 
         private void OnBaseVariableChanged(object sender, System.EventArgs e)
         {
+            _localVisualizationVariableBit.Changed -= OnBitVariableChanged;
+            try
+            {
+                _localVisualizationVariableBit.WriteValue(GetBitValue(), _globalContext);
+            }
+            finally
+            {
+                _localVisualizationVariableBit.Changed += OnBitVariableChanged;
+            }
             RaiseChanged();
         }
 
