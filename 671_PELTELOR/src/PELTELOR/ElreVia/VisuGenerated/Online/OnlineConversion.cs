@@ -525,7 +525,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
                     _ReverseVarRef = _VisualizationData.GetOnlineVarRefCreateArgumentsFactory().CreateInstance(_FctReverse, TypeDecl);
                 }
 
-                if (_stCondition != null)
+                if (_stCondition != null && _conditionLanguages == null)
                 {
                     TypeDecl = PluginAccess.LanguageModelManagerAccess.CreateParser2(_stCondition).ParseTypeDeclaration();
                     _ConditionVarRef = _VisualizationData.GetOnlineVarRefCreateArgumentsFactory().CreateInstance(_stCondition, TypeDecl);
