@@ -35,6 +35,11 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
         /// </summary>
         private bool _bInitializedConversion = false;
 
+        /// <summary>
+        /// Has this variable resumed the shared conversion since its last Suspend
+        /// </summary>
+        private bool _bConversionResumed = false;
+
         #endregion
 
         #region constructors
@@ -150,6 +155,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
             // live variable beneath it.
             base.Resume(globalContext);
             OnlineManager.ResumeConversion(_stConversionName);
+            _bConversionResumed = true;
 
             return bFirstCall;
         }
@@ -167,6 +173,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
             if (_bInitializedConversion)
             {
                 OnlineManager.SuspendConversion(_stConversionName);
+                _bConversionResumed = false;
                 base.Suspend(globalContext);
             }
         }
@@ -340,6 +347,15 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
         {
             GetOnlineVarFromBaseClassAndSetItInConversion();
             OnlineManager.GetStateConversion(_stConversionName);
+
+            // Only a resume this variable still holds is given back, so a conversion shared with
+            // other variables keeps running for them.
+            if (_bConversionResumed)
+            {
+                OnlineManager.SuspendConversion(_stConversionName);
+                _bConversionResumed = false;
+            }
+            base.Release(globalContext);
         }
 
         /// <summary>
