@@ -91,8 +91,9 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online
                 }
             }
 
-            // TryGetValue writes the default enum value on a miss, replacing the Void set above.
-            _htMapping.TryGetValue(sVisuTypesValue, out retval);
+            // TryGetValue writes the default enum value on a miss, so Void is set again then.
+            if (!_htMapping.TryGetValue(sVisuTypesValue, out retval))
+                retval = TypeClass.Void;
             return retval;
         }
 
