@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
 
     #region IFrameAssignmentsCollector
     /// <summary>
-    /// Runs the collection again on every read, so repeated reads add duplicates to the same list.
+    /// Runs the collection again on every read, after clearing the list from the previous read.
     /// Only _assignments is returned; the out arrays are discarded.
     /// </summary>
     public IAssignment[] FrameAssignments
@@ -34,6 +34,10 @@ namespace PELTELOR.ElreVia.VisuGenerated.VisualElement.TypeNode
       {
         IUpdateAssignment[] updateAssignments;
         IAssignment[] initializeAssignments;
+        if (_assignments != null)
+        {
+            _assignments.Clear();
+        }
         CollectAssignments(_treeToCheck, 0, out initializeAssignments, out updateAssignments);
         if (_assignments != null && _assignments.Count > 0)
         {
