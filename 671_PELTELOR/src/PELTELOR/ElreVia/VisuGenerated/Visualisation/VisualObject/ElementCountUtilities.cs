@@ -44,9 +44,9 @@ namespace PELTELOR.ElreVia.VisuGenerated.Visualisation.VisualObject
             if (elem == null)
                 throw new ArgumentNullException("elem");
 
-            // The cast targets the newer interface but is stored as the older one, so elements
-            // that implement only the older interface are not counted as groups here.
-            IVisualElem5 elem5 = elem as IVisualElem6;
+            // The cast targets the older interface, so elements that implement only the older
+            // interface are counted as groups here too.
+            IVisualElem5 elem5 = elem as IVisualElem5;
 
             if (elem.IsFrame)
             {
@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Visualisation.VisualObject
             else
                 if ((elem5 is IVisualElem5) && (elem5.NestedElements != null) && (elem5.NestedElements.Length > 0))  // elements with child elements (includes group)
                 {
-                    return CalculateMaxElementCountOfGroupedElement(nSearchingProjectHandle, gdVisuSearchApplication, elem5);
+                    return CalculateMaxElementCountOfGroupedElement(nSearchingProjectHandle, gdVisuSearchApplication, elem5, objStack);
                 }
                 else
                 {
@@ -100,15 +100,15 @@ namespace PELTELOR.ElreVia.VisuGenerated.Visualisation.VisualObject
             return nMaxNormalCount + 1; // plus Frame selbst
         }
 
-        private int CalculateMaxElementCountOfGroupedElement(int nSearchingProjectHandle, Guid gdVisuSearchApplication, IVisualElem5 elem5)
+        private int CalculateMaxElementCountOfGroupedElement(int nSearchingProjectHandle, Guid gdVisuSearchApplication, IVisualElem5 elem5, Stack objStack)
         {
             // The group itself takes one ID plus the IDs of all its children.
             int nResult = 1;
             for (int i = 0; i < elem5.NestedElements.Length; i++)
             {
-                // This overload passes a null stack, so cycle detection starts again inside each
+                // The current stack is passed on, so cycle detection continues inside each
                 // nested element.
-                nResult += CalculateMaximalElementCountInElement(elem5.NestedElements[i], nSearchingProjectHandle, gdVisuSearchApplication);
+                nResult += CalculateMaximalElementCountInElement(elem5.NestedElements[i], nSearchingProjectHandle, gdVisuSearchApplication, objStack);
             }
             return nResult;
         }
