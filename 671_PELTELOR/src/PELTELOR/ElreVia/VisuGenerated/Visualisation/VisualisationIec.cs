@@ -173,8 +173,8 @@ namespace PELTELOR.ElreVia.VisuGenerated.Visualisation
                     _createArguments.VisuMessageManager.SetCurrentVisualization(this);
                     _createArguments.VisuMessageManager.Filter = true;
                     // The flag is set only after the collector's BeforeProcessing and the message
-                    // manager setup, and it is never reset, so after an exception part way
-                    // through, later calls skip initialization and _bInitialized stays false.
+                    // manager setup, and it is reset in the finally block, so a failed
+                    // initialization is tried again on the next call.
                     _bDuringInitialization = true;
 
                     ITypeNodeCollector3 typeNodeCollector = Utilities.TypeNodeCollector5;
@@ -444,6 +444,7 @@ namespace PELTELOR.ElreVia.VisuGenerated.Visualisation
                     _createArguments.VisuMessageManager.Filter = false;
                     _createArguments.VisuMessageManager.RemoveCurrentVisualization();
                     Utilities.TypeNodeCollector5.AfterProcessing(this);
+                    _bDuringInitialization = false;
                 }
             }
         }
@@ -1762,10 +1763,10 @@ namespace PELTELOR.ElreVia.VisuGenerated.Visualisation
                     if (VisualElement9 != null)
                     {
                         IInputConfiguration config = ((IVisualElem4)VisualElement9).GetInputConfiguration(VisualElement9.GetDescriptionTree(VisualTargetType.Undefined));
-                        // Without an input configuration this call throws, since config is used
-                        // for StandardInputhandling.
+                        // Without an input configuration the element counts as having no
+                        // configured input.
                         bUseInputConfig = HasConfiguredInputByInputConfiguration(config) ||
-                            config.StandardInputhandling;
+                            (config != null && config.StandardInputhandling);
                     }
                     //remember last processed element for error tooltip handling
                     if (bUseInputConfig)
