@@ -79,9 +79,9 @@ namespace PELTELOR.ElreVia.VisuGenerated.Visualisation
 
                         if (PELTELOR.ElreVia.VisualElem.BasicTypeNodeFlags.visublkOutput == assignment.Type)
                         {
-                            // If defaultValue is null here, ToString throws
-                            // NullReferenceException; the null check comes only after this block.
-                            if (assignment.Value == null)
+                            // If defaultValue is null here, the value stays unset; the null check
+                            // after this block then skips the parameter.
+                            if (assignment.Value == null && defaultValue != null)
                                 assignment.Value = defaultValue.ToString();
 
                             // Hashtable.Add throws ArgumentException if two output assignments
