@@ -162,9 +162,10 @@ namespace PELTELOR.ElreVia.VisuGenerated.Online.LocalVar
 						case TypeClass.TimeOfDay:
 							// These four types take a plain integer count here, so a literal like
 							// "T#5s" is not parsed and keeps the default.
-							if (Int64.TryParse(stInitialValue, out temp))
+							uint timeValue = 0;
+							if (UInt32.TryParse(stInitialValue, out timeValue))
 							{
-								_value = temp;
+								_value = timeValue;
 							}
 							break;
 						case TypeClass.LTime:
