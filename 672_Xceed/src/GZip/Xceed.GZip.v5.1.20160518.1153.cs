@@ -653,8 +653,7 @@ namespace Xceed.FileSystem
     protected override FileSystemItem ListCopyTo( FileSystemEventsSession session, bool replaceExistingFiles )
     {
       // Fetches the first pair before the loop so its target can be returned afterwards. If the
-      // session yields no pair at all, firstPair is null and the return below throws a
-      // NullReferenceException.
+      // session yields no pair at all, firstPair is null and null is returned.
       ItemPair firstPair = session.GetNextItemPair( true );
       ItemPair pair = firstPair;
       do
@@ -676,7 +675,7 @@ namespace Xceed.FileSystem
 
       // The result is the target of the first pair taken from the session, not of the last item
       // copied. It is returned even when an abort stopped the loop partway.
-      return firstPair.target;
+      return ( firstPair != null ) ? firstPair.target : null;
     }
 
     protected override void ListCreate( FileSystemEventsSession session )
@@ -729,21 +728,17 @@ namespace Xceed.FileSystem
           break;
         }
 
-        // Each pass takes two pairs from the session. The first is remembered as sourcePair and
-        // the second is the one moved, so the session is expected to yield pairs in twos.
+        // Each pass takes one pair from the session, remembers it as sourcePair and moves it.
         pair = session.GetNextItemPair( true );
 
         if( pair != null )
         {
           sourcePair = pair;
-          pair = session.GetNextItemPair( true );
-          // This may be called with a null pair when the session runs out after the first pair of
-          // a couple. The loop condition only checks for null after this call.
           this.ListMoveToCore( session, pair, replaceExistingFiles );
         }
       } while( pair != null );
 
-      // sourcePair holds the first pair of the last couple read. It stays null when an abort
+      // sourcePair holds the last pair read. It stays null when an abort
       // happens before any pair is read, or when the session yields nothing, and then the
       // exception below is thrown.
       if( sourcePair != null )
