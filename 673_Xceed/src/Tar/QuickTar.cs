@@ -40,10 +40,11 @@ namespace Xceed.Tar
     // Needed in the event handlers for abort information.
     static private MultipleItemListFolder mg_multipleItemListFolder = null;
     /// <summary>
-    /// Shared static state: callbacks and the abort target are per call, so concurrent QuickTar
-    /// calls on different threads can overwrite each other's callbacks.
+    /// Shared static state: callbacks and the abort target are per call, so QuickTar calls
+    /// that use them are run one at a time under mg_syncRoot.
     /// </summary>
     static QuickTarCompression mg_quickTarCompression = new QuickTarCompression();
+    static private readonly object mg_syncRoot = new object();
 
     #region Public methods
 
@@ -75,6 +76,8 @@ namespace Xceed.Tar
 
     public static void Tar( string tarFileName, bool replaceExistingFiles, bool recursive, bool preservePaths, bool compressTar, ByteProgressionCallback byteProgressionCallback, ItemProgressionCallback itemProgressionCallback, object userParams, params string[] filesToTar )
     {
+      lock( mg_syncRoot )
+      {
       Licenser.VerifyLicense( FeatureID.QuickTar );
       // Clears callbacks left by a previous call so they are not invoked for this one.
       mg_quickTarCompression.ResetUserData();
@@ -140,6 +143,7 @@ namespace Xceed.Tar
         // caller unchanged.
         throw new QuickTarException( "An error occurred while adding files to the tar file.", ex );
       }
+      }
     }
 
     public static void Untar( string tarFileName, string destinationFolder, bool isTarCompressed, params string[] filesToUntar )
@@ -155,6 +159,8 @@ namespace Xceed.Tar
 
     public static void Untar( string tarFileName, string destinationFolder, bool replaceExistingFiles, bool recursive, bool preservePaths, bool isTarCompressed, ByteProgressionCallback byteProgressionCallback, ItemProgressionCallback itemProgressionCallback, object userParams, params string[] filesToUntar )
     {
+      lock( mg_syncRoot )
+      {
       Licenser.VerifyLicense( FeatureID.QuickTar );
       mg_quickTarCompression.ResetUserData();
       try
@@ -232,6 +238,7 @@ namespace Xceed.Tar
       {
         throw new QuickTarException( "An error occurred while extracting files from the tar file.", ex );
       }
+      }
     }
 
     /// <summary>
@@ -240,6 +247,8 @@ namespace Xceed.Tar
     /// </summary>
     public static void Untar( string tarFileName, string destinationFolder, bool replaceExistingFiles, bool isTarCompressed, ByteProgressionCallback byteProgressionCallback, ItemProgressionCallback itemProgressionCallback, object userParams )
     {
+      lock( mg_syncRoot )
+      {
       Licenser.VerifyLicense( FeatureID.QuickTar );
       // No ResetUserData here, so a callback left from a previous call stays registered unless it
       // is replaced below.
@@ -299,6 +308,7 @@ namespace Xceed.Tar
       {
         throw new QuickTarException( "An error occurred while extracting files from the tar file. See the InnerException property for details.", ex );
       }
+      }
     }
     
     public static void Remove( string tarFileName, bool recursive, params string [] filesToRemove )
@@ -309,6 +319,8 @@ namespace Xceed.Tar
 
     public static void Remove( string tarFileName, bool recursive, bool isTarCompressed, params string [] filesToRemove )
     {
+      lock( mg_syncRoot )
+      {
       Licenser.VerifyLicense( FeatureID.QuickTar );
       mg_quickTarCompression.ResetUserData();
       try
@@ -350,6 +362,7 @@ namespace Xceed.Tar
       {
         throw new QuickTarException( "An error occurred while removing files from the tar file.", ex );
       }
+      }
     }
 
     public static QuickTarItem [] GetTarContents( string tarFileName, bool recursive, params string [] filters )
@@ -360,6 +373,8 @@ namespace Xceed.Tar
 
     public static QuickTarItem [] GetTarContents( string tarFileName, bool recursive, bool isTarCompressed, params string [] filters )
     {
+      lock( mg_syncRoot )
+      {
       Licenser.VerifyLicense( FeatureID.QuickTar );
       mg_quickTarCompression.ResetUserData();
       QuickTarItem [] fileList = null;
@@ -397,6 +412,7 @@ namespace Xceed.Tar
         fileList = new QuickTarItem[ 0 ];
 
       return fileList;
+      }
     }
 
     #endregion
