@@ -27,7 +27,7 @@ namespace Xceed.Tar.Streaming
       string directorySeparator = tarReadItemsSession.DirectorySeparator;
       AbstractFolder destinationFolder = handler.DestinationFolder;
       bool replaceExistingFiles = handler.ReplaceExistingFiles;
-      string itemsFilter = handler.Filters;
+      Filter[] itemsFilter = handler.Filters;
 
       string fullName = this.FullName;
 
