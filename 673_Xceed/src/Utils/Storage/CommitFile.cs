@@ -242,14 +242,14 @@ namespace Xceed.Utils.Storage
     }
 
     /// <summary>
-    /// Delegates to the target's own non-public IsSameAs, passing the matching file, so comparison
+    /// Delegates to the target's own public IsSameAs, passing the matching file, so comparison
     /// happens against the real item rather than this wrapper. Returns false when the target type
     /// has no such method.
     /// </summary>
     public override bool IsSameAs( FileSystemItem target )
     {
       MethodInfo isSameAs = target.GetType().GetMethod( "IsSameAs",
-        System.Reflection.BindingFlags.NonPublic );
+        System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public );
       if( isSameAs == null )
         return false;
       return (bool)isSameAs.Invoke( target, new object[] { m_matchingFile } );
@@ -260,7 +260,7 @@ namespace Xceed.Utils.Storage
       // Asks the matching file's type to judge the path, because rooting rules belong to that file
       // system. Returns false when no such method is found.
       MethodInfo isPathRooted = m_matchingFile.GetType().GetMethod( "IsPathRooted",
-        System.Reflection.BindingFlags.NonPublic );
+        System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic );
       if( isPathRooted == null )
         return false;
 
@@ -383,7 +383,13 @@ namespace Xceed.Utils.Storage
             // Cannot allow an existing file to be overwritten silently.
             // We cannot call m_matchingFile.SilentDelete(), because this would cause the m_matchingFile's stream to be closed.
 
-            throw new ItemAlreadyExistsException( "The output file already exists.", m_writingFile );
+            AbstractFile existingFile = m_writingFile;
+            m_writingFile = null;
+            m_sameParent = false;
+            m_matchingFile.Name = m_originalName;
+            m_originalName = string.Empty;
+
+            throw new ItemAlreadyExistsException( "The output file already exists.", existingFile );
           }
 
           try
