@@ -212,9 +212,17 @@ namespace Xceed.Utils.Streams
 						// No, but a sequence match has just been broken, so start over!
 						_bufferIndex -= _comparisonOffset;
 					
+						// A broken match that began in an earlier read is read again from the byte after its start.
+						if( ( _bufferIndex < 0 ) && m_stream.CanSeek )
+						{
+							m_stream.Seek( _bufferIndex + 1 - _bytesRead, SeekOrigin.Current );
+							_comparisonOffset = 0;
+							break;
+						}
+
 						// ..But we still need to validate the current byte, so rewind the buffer as well.
 						if( _bufferIndex < 0 )
-							_bufferIndex = 0;
+							_bufferIndex = -1;
 
 						// Arrrg. Start over!
 						_comparisonOffset = 0;
@@ -246,7 +254,7 @@ namespace Xceed.Utils.Streams
 		protected virtual bool ReverseFindImpl( byte[] value, bool withinRange )
 		{
 			int _bytesread = 0;
-			long _length =  m_stream.Length;
+			long _length =  m_stream.Position;
 			byte[] _buffer = new byte[1024];
 			int _bufferIndex = 0;
 			// _offset counts down through the value from its last byte, because the bytes are
@@ -256,19 +264,12 @@ namespace Xceed.Utils.Streams
 
 			while( _length > 0)
 			{
-        //Moving the pointer back from the End of Stream
-        if(_length < _buffer.Length)
-        {
-          m_stream.Seek( 0, SeekOrigin.Begin);
-        }
-        else
-        {
-          m_stream.Seek(-_buffer.Length, SeekOrigin.Current);
-        }
+        //Moving the pointer back to the start of the block that ends where the scan stands
+        m_stream.Seek( Math.Max( 0, _length - _buffer.Length ), SeekOrigin.Begin );
 				if((_bytesread = m_stream.Read( _buffer, 0,_length < _buffer.Length ? (int)_length:_buffer.Length)) > 0)
 				{
 					//Read the buffer byte by byte to find the value
-					_bufferIndex = _buffer.Length;
+					_bufferIndex = _bytesread;
 
 					while( _bufferIndex > 0)
 					{
@@ -293,6 +294,14 @@ namespace Xceed.Utils.Streams
 							// where the partial match began.
 							_bufferIndex += value.Length - _offset - 1;
 							_offset = value.Length;
+
+							// When that byte lies in the block read before, the scan goes on from it in a new
+							// read: after the subtraction below, the next block ends right above that byte.
+							if( _bufferIndex > _bytesread )
+							{
+								_length += _bufferIndex;
+								break;
+							}
 						}
 		
 					}
