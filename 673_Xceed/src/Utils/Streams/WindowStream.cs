@@ -222,7 +222,7 @@ namespace Xceed.Utils.Streams
             }
             else
             {
-              _result = ( m_innerStream.Length + offset );
+              _result = ( m_innerStream.Length - m_beginOffset + offset );
             }
 
             break;
@@ -287,10 +287,10 @@ namespace Xceed.Utils.Streams
       // the self-tracked m_position, which counts from zero and not from the base.
       if( m_length != -1 )
       {
-        long _position = ( m_innerSeekable == true ) ? m_innerStream.Position : m_position;
+        long _position = ( m_innerSeekable == true ) ? ( m_innerStream.Position - m_beginOffset ) : m_position;
 
-        if( ( _position - m_beginOffset + count ) > m_length )
-          count = (int)( m_length - ( _position - m_beginOffset ) );
+        if( ( _position + count ) > m_length )
+          count = (int)( m_length - _position );
       }
 
       count = m_innerStream.Read( buffer, offset, count );
@@ -324,10 +324,10 @@ namespace Xceed.Utils.Streams
       // in EndRead, once the real count is known.
       if( m_length != -1 )
       {
-        long _position = ( m_innerSeekable == true ) ? m_innerStream.Position : m_position;
+        long _position = ( m_innerSeekable == true ) ? ( m_innerStream.Position - m_beginOffset ) : m_position;
 
-        if( ( _position - m_beginOffset + count ) > m_length )
-          count = (int)( m_length - ( _position - m_beginOffset ) );
+        if( ( _position + count ) > m_length )
+          count = (int)( m_length - _position );
       }
 
       return m_innerStream.BeginRead( buffer, offset, count, callback, state );
