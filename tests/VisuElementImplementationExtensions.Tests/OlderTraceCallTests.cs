@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.TraceObject;
 using PELTELOR.ElreVia.VisualElem;
+using PELTELOR.ElreVia.VisuElementImplementationExtensions;
 using PELTELOR.ElreVia.VisuGenerated;
 using PELTELOR.ElreVia.VisuInterfaceExtensions.Trace;
 using Xunit;
@@ -123,6 +124,46 @@ namespace VisuElementImplementationExtensions.Tests
          var answer = query.As<IGenericSetterProvider>();
          Assert.True(call.ElementCall(traceElement.Object, Mock.Of<IVisualisationIEC>(), query.Object, globalContext));
          answer.Verify(a => a.SetValueGeneric("sValue", "PLC_PRG.rTorque"));
+      }
+   
+
+      /// <summary>When the element's trace holds no record named after its draw space, the init call reports that and
+      /// builds no plot, and the update calls after it leave the plot alone.</summary>
+      [Fact]
+      public void AnOlderTraceWithoutItsRecordBuildsNoPlot()
+      {
+         Guid gdTrace = Guid.NewGuid();
+         var trace = new Mock<ITraceObject5>();
+         trace.SetupGet(t => t.RecordList).Returns(Mock.Of<ITraceRecordList>(l => l.Count == 0));
+         var metaTrace = Mock.Of<IMetaObject>(m => m.Name == "SpeedTrace" && m.ObjectGuid == gdTrace && m.Object == trace.Object);
+         trace.SetupGet(t => t.MetaObject).Returns(metaTrace);
+         var objectMgr = new Mock<IObjectManager>();
+         objectMgr.Setup(o => o.ExistsObject(It.IsAny<int>(), gdTrace)).Returns(true);
+         objectMgr.Setup(o => o.GetObjectToRead(It.IsAny<int>(), gdTrace)).Returns(metaTrace);
+         TraceCallTests.SetHostServices(setMore: (bagType, bag) =>
+         {
+            TraceCallTests.Shared(bagType, bag, "ObjectMgrProvider", objectMgr.Object);
+            TraceCallTests.Single(bagType, bag, "TraceComplexElementCallDelegateProvider",
+               (ITraceComplexElementCallDelegate)ComponentManager.Singleton.CreateInstance(new Guid("{33A9F00F-4C4B-40f8-A4D1-8F3BEBD53D88}")));
+         });
+         var element = new Mock<IVisualElem>();
+         element.Setup(e => e.GetVisualElemMember("Trace"))
+            .Returns(Mock.Of<IVisualElemMember>(m => m.Value == (object)Mock.Of<INameGuidObject>(n => n.Guid == gdTrace && n.Name == "App.Missing")));
+         var messages = new Mock<IVisuMessageManager>();
+         var initParams = new Mock<IComplexElementCallInitializeParameters> { DefaultValue = DefaultValue.Mock };
+         initParams.SetupGet(p => p.VisualizationData).Returns(Mock.Of<IVisualizationData>(d => d.GetVisualElem(It.IsAny<IVisualElementIEC>()) == element.Object));
+         initParams.SetupGet(p => p.VisuMessageManager).Returns(messages.Object);
+         var call = (IComplexElementCall)ComponentManager.Singleton.CreateInstance(new Guid("{F5266E15-2EF3-4160-8E97-3CB0DBE3AAB8}"));
+         ((IComplexElementCallInitialized)call).Initialize(initParams.Object);
+         var traceElement = new Mock<IVisualElementIEC>();
+         traceElement.As<IGenericGetterProvider>().Setup(g => g.GetValueGeneric("m_plotLib")).Returns(_plotLib.Object);
+         IGlobalContext globalContext = GlobalContext();
+
+         Assert.True(call.ElementCall(traceElement.Object, Mock.Of<IVisualisationIEC>(), InitFlags, globalContext));
+         call.ElementCall(traceElement.Object, Mock.Of<IVisualisationIEC>(), UpdateFlags, globalContext);
+
+         messages.Verify(m => m.AddError(StringsVisuElementImplementationExtensions.TraceUnknownDrawspaceName_Error, It.IsAny<long>()));
+         _plotLib.Verify(p => p.__setInitialized(true, It.IsAny<IGlobalContext>()), Times.Never());
       }
    }
 }

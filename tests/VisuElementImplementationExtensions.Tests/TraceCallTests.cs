@@ -213,5 +213,20 @@ namespace VisuElementImplementationExtensions.Tests
          provider.Setup(p => p.Create()).Returns(value);
          bagType.GetProperty(property).GetSetMethod(true).Invoke(bag, new object[] { provider.Object });
       }
+   
+
+      /// <summary>A diagram drawn white or written, in a visualization without a style, gets its background colour: the
+      /// style's default ("FALSE") suppresses nothing.</summary>
+      [Fact]
+      public void AWhiteOrWrittenDiagramWithoutAStyleKeepsItsBackground()
+      {
+         IComplexElementCall call = CreateCall(appearance => ((IDiagramSettings4)appearance.Diagram).DrawBackground = EDiagramBackground.WhiteOrWritten);
+         Mock<IVisuStructElementCallParamTrace9> init = CallParams(0, out IVisualElementIEC traceElement);
+
+         Assert.True(call.ElementCall(traceElement, Mock.Of<IVisualisationIEC>(), init.Object, null));
+
+         _factory.As<IGeneratedTraceAssemblyObjectFactory3>()
+            .Verify(f => f.CreateIVisuStructPlotDiagramConfig(It.IsAny<long>(), It.IsAny<long>(), true, null));
+      }
    }
 }

@@ -270,5 +270,33 @@ namespace VisuElementImplementationExtensions.Tests
          range.Verify(p => p.Set_litimestampto(9000L));
          range.Verify(p => p.Set_liabspacketstarttime(500L));
       }
+   
+
+      /// <summary>The value query (call type 11) at a time later than every stored sample answers each variable's last
+      /// sample, and reads no sample past the last one.</summary>
+      [Fact]
+      public void AValueQueryAfterTheLastSampleAnswersTheLastSamples()
+      {
+         IComplexElementCall call = CreateOnlineCall();
+         Mock<IVisuStructElementCallParamTrace9> init = CallParams(0, out IVisualElementIEC element);
+         Assert.True(call.ElementCall(element, Mock.Of<IVisualisationIEC>(), init.Object, null));
+         long[] timestamps = { 5000L, 6000L };
+         float[][] samples = { new[] { 1.5f, 3.5f }, new[] { 2.5f, 4.5f } };
+         for (int v = 0; v < _plotData.Count; v++)
+         {
+            float[] values = samples[v];
+            _plotData[v].As<IPlotData>().Setup(d => d.GetCount(It.IsAny<IGlobalContext>())).Returns(timestamps.Length);
+            _plotData[v].Setup(d => d.GetDataPointX(It.IsAny<int>(), It.IsAny<IGlobalContext>())).Returns((int i, IGlobalContext gc) => timestamps[i]);
+            _plotData[v].Setup(d => d.GetDataPointY(It.IsAny<int>(), It.IsAny<IGlobalContext>())).Returns((int i, IGlobalContext gc) => values[i]);
+         }
+
+         Mock<IVisuStructElementCallParamTrace9> query = CallParams(11, out _);
+         query.Setup(p => p.Get_litimestamp()).Returns(9000L);
+         float[] answer = null;
+         query.Setup(p => p.Set_parvalues(It.IsAny<float[]>())).Callback((float[] a) => answer = a);
+         Assert.True(call.ElementCall(element, Mock.Of<IVisualisationIEC>(), query.Object, null));
+
+         Assert.Equal(new[] { 3.5f, 4.5f }, answer);
+      }
    }
 }
