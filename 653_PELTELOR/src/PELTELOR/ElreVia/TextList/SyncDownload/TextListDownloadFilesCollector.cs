@@ -183,8 +183,8 @@ namespace PELTELOR.ElreVia.TextList.SyncDownload
             }
 
             long id = -1;
-            // The loop visits every row, including the last one.
-            for (int i = 0; i < textList.Count; i++)
+            // The last row is the empty row every text list keeps for new entries; it is not resolved.
+            for (int i = 0; i < textList.Count - 1; i++)
             {
                 var textListRow = textList.GetTextListRowAt(i);
 
