@@ -99,6 +99,7 @@ namespace PELTELOR.ElreVia.Ethercat.EL6224
         Core.Device.IDeviceIdentification ident = (metaObj?.Object as DeviceObject.IDeviceObject5)?.DeviceIdentificationNoSimulation;
         // Device identifications starting with "24_" use one combined identity check box and a
         // cycle time of at least 1.0.
+        _bIsCombinedDeviceIdent = false;
         if (ident?.Id.StartsWith("24_") == true)
         {
           _bIsCombinedDeviceIdent = true;
@@ -159,7 +160,7 @@ namespace PELTELOR.ElreVia.Ethercat.EL6224
       {
         int.TryParse(stValue, out iValue);
         // The stored cycle time is an integer scaled by 1000; for example, 2500 shows as 2.5.
-        this._numCycleTime.Value = (decimal)iValue / 1000m;
+        this._numCycleTime.Value = Math.Max(this._numCycleTime.Minimum, (decimal)iValue / 1000m);
       }
 
       stValue = par.SubElements["CycleTime"]?.DefaultValue;
