@@ -346,8 +346,8 @@ namespace PELTELOR.ElreVia.Ethercat
 		// calculate all global constants
 		private void CalcAllData()
 		{
-			// These locals are declared once, outside the master loop, and are never reset per
-			// master. A later master's totals therefore include the earlier masters' slaves.
+			// These locals are declared once, outside the master loop, and are reset at the start
+			// of each master, so each master's totals hold only its own slaves.
 			int iLocalDev = 0;
 			int iLocalSDO = 0;
 			int iLocalIn = 0;
@@ -373,6 +373,11 @@ namespace PELTELOR.ElreVia.Ethercat
 				int nProjectHandle = APEnvironment.Engine.Projects.PrimaryProject.Handle;
 				for ( int i = 0; i < masters.Length; i++ )
 				{
+					iLocalDev = 0;
+					iLocalSDO = 0;
+					iLocalIn = 0;
+					iLocalOut = 0;
+
 					if ( masters[i].Object is IDeviceObject )
 					{
 						IDeviceObject host = (IDeviceObject)masters[i].Object;
