@@ -338,8 +338,8 @@ namespace PELTELOR.ElreVia.Ethercat
             bool bUseLRW = false;
             bool bUseSyncUnits = false;
 
-            // The running counters start at the default in and out starts, even when the master
-            // overrides the start addresses.
+            // The running counters start at the default in and out starts, and are moved to the
+            // master's start addresses when the master overrides them.
             uint uiLastInAddress = uiInStartBitAddress;
             uint uiLastOutAddress = uiOutStartBitAddress;
 
@@ -365,6 +365,10 @@ namespace PELTELOR.ElreVia.Ethercat
 							bool.TryParse(con.HostParameterSet.GetParameter(ETCConstants.ETC_MASTER_USELRW).Value, out bUseLRW);
 						if (con.HostParameterSet.Contains(ETCConstants.ETC_MASTER_ENABLESYNCUNITS))
 							bool.TryParse(con.HostParameterSet.GetParameter(ETCConstants.ETC_MASTER_ENABLESYNCUNITS).Value, out bUseSyncUnits);
+						uiInBitAddress = uiInStartBitAddress;
+						uiOutBitAddress = uiOutStartBitAddress;
+						uiLastInAddress = uiInStartBitAddress;
+						uiLastOutAddress = uiOutStartBitAddress;
 
                         IUndoManager undoManager = null;
                         // All slave edits are grouped into one undo action. Exceptions are
@@ -1151,6 +1155,7 @@ namespace PELTELOR.ElreVia.Ethercat
 					}
 
 					// Microseconds
+					iSync1CycleTimeNanoSeconds = (int)(dSync1CycleTime);
 					string iNanoSeconds = ((int)dSync1CycleTime).ToString();
 					if (bCheckOnly)
 					{
@@ -1238,8 +1243,8 @@ namespace PELTELOR.ElreVia.Ethercat
                           Int32 iVal;
                           Int32.TryParse(split[1], out iVal);
 
-                          // The Sync1 shift uses iSync1CycleTimeNanoSeconds, which is set only by
-                          // the branch above. Elsewhere it stays 0, so the shift comes out as 0.
+                          // The Sync1 shift uses iSync1CycleTimeNanoSeconds, which is set from
+                          // the Sync1 cycle time above.
                           if (split[0] == "x")
                               sShiftTime = (iSync1CycleTimeNanoSeconds * iVal).ToString();
                           else
@@ -1331,6 +1336,8 @@ namespace PELTELOR.ElreVia.Ethercat
 
                 // Set Sync unit cycle times and interpolation
                 CalcAutoSdos(iMasterCycleTime, ref bHasChanged, cpy);
+                for (int i = xhelper.GetSDOList.Count; i < cpy.Count; i++)
+                    xhelper.GetSDOList.Add(cpy[i]);
 
                 if (bHasChanged)
                     xhelper.SaveSDOToConfig(con); // save
