@@ -248,9 +248,9 @@ namespace PELTELOR.ElreVia.Ethercat
 
                         if (!string.IsNullOrEmpty(strSyncUnitList))
                         {
-                            // The brackets are stripped before splitting, so "['A','B']" yields
-                            // the entries 'A' and 'B', with their quotes kept.
-                            string[] arSyncUnitList = strSyncUnitList.Replace("[", "").Replace("]", "").Split(',');
+                            // The brackets and quotes are stripped before splitting, so "['A','B']" yields
+                            // the entries A and B.
+                            string[] arSyncUnitList = strSyncUnitList.Replace("[", "").Replace("]", "").Replace("'", "").Split(',');
                             syncUnitList.AddRange(arSyncUnitList);
                         }
                     }
