@@ -293,8 +293,8 @@ namespace PELTELOR.ElreVia.Ethercat
                 {
                     IMetaObjectStub moHost = GetHostStub(iProjectHandle, o);
 
-                    // This assumes GetHostStub returns a non-null stub for every project object.
-                    if (hostStub.ObjectGuid != moHost.ObjectGuid)
+                    // Objects without a host stub are skipped.
+                    if (moHost == null || hostStub.ObjectGuid != moHost.ObjectGuid)
                         continue;
 
                     IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(iProjectHandle, o);
