@@ -206,10 +206,10 @@ namespace PELTELOR.ElreVia.Ethercat
 														{
 															if (connector.ConnectorRole == ConnectorRole.Child)
 															{
-																// Adds once per child connector, so a mapped device
-																// with more than one child connector would hit
-																// Dictionary.Add with a duplicate key.
-																dicSafetyConnections.Add(item, moMappedObject.ObjectGuid);
+																// Set once per child connector, so a mapped device
+																// with more than one child connector keeps a
+																// single entry for this logical I/O.
+																dicSafetyConnections[item] = moMappedObject.ObjectGuid;
 															}
 														}
 													}
@@ -971,9 +971,9 @@ namespace PELTELOR.ElreVia.Ethercat
 														}
 													}
 
-													// A start at bit 0 counts as not found here, so
-													// nothing is stored and the offsets stay 0.
-													if (lBeginOfNewDataIn > 0 || lBeginOfNewDataOut > 0)
+													// A start at bit 0 counts as found; when neither
+													// is found nothing is stored and the offsets stay 0.
+													if (lBeginOfNewDataIn >= 0 || lBeginOfNewDataOut >= 0)
 													{
 														dicArrayOffsets[moConn.ObjectGuid] = new long[] {
 															lBeginOfNewDataIn + uiArrayOffsetIn * 8,
