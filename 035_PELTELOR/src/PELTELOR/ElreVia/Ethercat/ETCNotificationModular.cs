@@ -166,7 +166,7 @@ namespace PELTELOR.ElreVia.Ethercat
                     }
                     if (!man_moddef)
                     {
-                        ETCHelper.CheckDeviceProperties(stub, ref man_moddef, ETCConstants.hs_mod_Coupler_Device);
+                        ETCHelper.CheckDeviceProperties(stub, ref man_moddef, ETCConstants.mod_Coupler_Device);
                     }
 
                     if (!man_moddef)
