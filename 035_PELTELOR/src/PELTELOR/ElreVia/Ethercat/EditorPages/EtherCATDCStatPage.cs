@@ -164,6 +164,18 @@ namespace PELTELOR.ElreVia.Ethercat.EditorPages
 			string stFBName = string.Empty;
 
 			_numVars = _varname.Length;
+			if (_ovr != null)
+			{
+				for (int i = 1; i < _ovr.Length; i++)
+				{
+					if (_ovr[i] != null)
+					{
+						_ovr[i].Changed -= new OnlineVarRefEventHandler(OnOvrChanged);
+						_ovr[i].Release();
+						_ovr[i] = null;
+					}
+				}
+			}
 			_ovr = new IOnlineVarRef[_numVars];
 
 			IDeviceObject device = this.ConnectorEditorFrame?.GetAssociatedDeviceObject(false);
