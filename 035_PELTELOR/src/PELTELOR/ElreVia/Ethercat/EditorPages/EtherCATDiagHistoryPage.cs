@@ -327,7 +327,8 @@ namespace PELTELOR.ElreVia.Ethercat.EditorPages
         {
             byte[] byCoeData;
             uint uiErrorCode;
-            if (!APEnvironment.EthercatService.CoESdoRead(_onlineDevice, device, (ushort)0x10F3, (byte)iSubIndex, out byCoeData, out uiErrorCode))
+            if (!APEnvironment.EthercatService.CoESdoRead(_onlineDevice, device, (ushort)0x10F3, (byte)iSubIndex, out byCoeData, out uiErrorCode)
+                || byCoeData == null || byCoeData.Length == 0 || uiErrorCode != 0)
             {
                 return;
             }
@@ -428,7 +429,7 @@ namespace PELTELOR.ElreVia.Ethercat.EditorPages
                     // The local base is read only while the cached value is 0, so it is computed
                     // once per page instance. If that read fails, the base stays 0 and event times
                     // are counted from DateTime ticks zero.
-                    if ((_uiLocalTimeStamp == 0) && (APEnvironment.EthercatService.CoESdoRead(_onlineDevice, device, (ushort)0x10F8, 0, out byCoEData, out uiErrorCode)))
+                    if ((_uiLocalTimeStamp == 0) && (APEnvironment.EthercatService.CoESdoRead(_onlineDevice, device, (ushort)0x10F8, 0, out byCoEData, out uiErrorCode)) && byCoEData != null && byCoEData.Length >= 8)
                     {
                         _uiLocalTimeStamp = BitConverter.ToUInt64(byCoEData, 0);
                         // Base = now minus the device's current time in ticks, so base + event
