@@ -81,7 +81,7 @@ namespace PELTELOR.ElreVia.Ethercat.EditorPages
 				// Root nodes have no parent node and are indexed through the sentinel.
 				nIndex = UnderlyingModel.Sentinel.GetIndex(node);
 			}
-			RaiseChanged(new TreeTableModelEventArgs(node, nIndex, node));
+			RaiseChanged(new TreeTableModelEventArgs(node.Parent, nIndex, node));
 		}
 
 		public EthercatMasterOverviewModel(TreeTableView view, bool bIsOnline, bool bAutoConfig)
