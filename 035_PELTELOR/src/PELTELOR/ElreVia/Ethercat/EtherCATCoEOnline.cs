@@ -723,7 +723,8 @@ namespace PELTELOR.ElreVia.Ethercat
         {
             if (coeservice.bySDOCommand == ETCCoERequestResponse.ETCCoESDOCommands.SDOERROR)
             {
-                string sMessage = string.Format(Strings.ErrorSdoService, coeservice.uiIndex.ToString("X"), coeservice.bySubIndex.ToString("X"), BitConverter.ToUInt32(coeservice.byData, 0).ToString("X"));
+                string sAbortCode = (coeservice.byData != null && coeservice.byData.Length >= 4) ? BitConverter.ToUInt32(coeservice.byData, 0).ToString("X") : "---";
+                string sMessage = string.Format(Strings.ErrorSdoService, coeservice.uiIndex.ToString("X"), coeservice.bySubIndex.ToString("X"), sAbortCode);
                 IDeviceObject slaveDevice = ConnectorEditorFrame.GetAssociatedDeviceObject(false);
                 EtherCATMessage emsg = new EtherCATMessage(sMessage, Severity.Warning, slaveDevice.MetaObject.ObjectGuid, 0);
                 APEnvironment.MessageStorage.AddMessage(EtherCATMessageCategory.Instance, emsg);
@@ -1082,9 +1083,8 @@ namespace PELTELOR.ElreVia.Ethercat
                     }
                     else
                     {
-                        if (_dictDescriptions.Count < _AllObjects.IndexList.Count - 1)
+                        if (_dictDescriptions.Count < _AllObjects.IndexList.Count)
                         {
-                            _AllObjects.IndexList.RemoveAt(_dictDescriptions.Count);
                             GetOnlineDescription(_AllObjects.IndexList[_dictDescriptions.Count]);
                         }
                         else
@@ -1097,8 +1097,8 @@ namespace PELTELOR.ElreVia.Ethercat
         }
 
         /// <summary>
-        /// When no type name is known, the bit length picks an unsigned type: under 8 gives USINT,
-        /// under 16 UINT, under 32 UDINT, and anything longer ULINT. Enum data types also queue a
+        /// When no type name is known, the bit length picks an unsigned type: up to 8 gives USINT,
+        /// up to 16 UINT, up to 32 UDINT, and anything longer ULINT. Enum data types also queue a
         /// read of their subindex 0.
         /// </summary>
         private string GetDefaultDataType(ETCStructCanSdoInfoEntryDescription subitem)
@@ -1111,11 +1111,11 @@ namespace PELTELOR.ElreVia.Ethercat
                 if (!_liEnumsRead.Contains(uiKey))
                     _liEnumsRead.Add(uiKey);
             }
-            if (subitem.BitLength < 8)
+            if (subitem.BitLength <= 8)
                 sDataType = "USINT";
-            else if (subitem.BitLength < 16)
+            else if (subitem.BitLength <= 16)
                 sDataType = "UINT";
-            else if (subitem.BitLength < 32)
+            else if (subitem.BitLength <= 32)
                 sDataType = "UDINT";
             else
                 sDataType = "ULINT";
