@@ -601,8 +601,11 @@ namespace PELTELOR.ElreVia.Ethercat
 					};
 					if (slaveData.bSync0ShiftInputBased)
 					{
-						slave.DC.ShiftTime += (int)this._lSync0ShiftOutputs;
 						slave.DC.ShiftTime += (int)this._lSync0ShiftInputBased;
+					}
+					else
+					{
+						slave.DC.ShiftTime += (int)this._lSync0ShiftOutputs;
 					}
 					slave.DC.ShiftTimeSpecified = true;
 				}
