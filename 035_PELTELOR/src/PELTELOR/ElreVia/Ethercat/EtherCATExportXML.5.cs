@@ -82,7 +82,7 @@ namespace PELTELOR.ElreVia.Ethercat
                     GenerateFSoEConnections( nProjectHandle );
 
                     // copy commands for singles slaves in EL6900
-                    GenerateFSoECopyInfos( nProjectHandle, masterGuid );
+                    GenerateFSoECopyInfos( nProjectHandle, master.MetaObject.ObjectGuid );
 
                     // The master parameters are exported before the slaves, so the slave export
                     // runs after the master settings are in the config.
@@ -146,7 +146,7 @@ namespace PELTELOR.ElreVia.Ethercat
                     GenerateFSoEConnections( nProjectHandle );
 
                     // copy commands for singles slaves in EL6900
-                    GenerateFSoECopyInfos( nProjectHandle, masterGuid );
+                    GenerateFSoECopyInfos( nProjectHandle, master.MetaObject.ObjectGuid );
 
                     ExportMasterParameters(master, theConfig.Config);
 
