@@ -233,7 +233,7 @@ namespace PELTELOR.ElreVia.Ethercat
             _btUpload.Enabled = bOn;
             _btWriteEeprom.Enabled = bOn;
             _btReadEeprom.Enabled = bOn;
-            _btWriteEEpromXML.Enabled = bOn;
+            _btWriteEEpromXML.Enabled = bOn && (Editor == null || Editor.XmlHelper == null || Editor.XmlHelper.ConfigData.Length != 0);
         }
 
         private void SetOpMode(EtcOpModes opMode)
@@ -386,12 +386,15 @@ namespace PELTELOR.ElreVia.Ethercat
                     EtherCATMessage _message = new EtherCATMessage(error, Severity.Error, Guid.Empty, 0);
                     APEnvironment.MessageStorage.AddMessage(EtherCATMessageCategory.Instance, _message);
                 }
-                OnOffButtons(true);
             }
             catch (Exception e1)
             {
                 Trace.TraceError(e1.Message);
                 return;
+            }
+            finally
+            {
+                OnOffButtons(true);
             }
         }
 
@@ -418,8 +421,7 @@ namespace PELTELOR.ElreVia.Ethercat
                             OnOffButtons(false);
                             _progress.Maximum = 1536;
                             // Must be set before the transfer starts so the callback counts
-                            // fragments instead of reading percentages. It is reset afterwards,
-                            // but not when an exception skips the reset.
+                            // fragments instead of reading percentages. It is reset afterwards.
                             _bIsEEpromUpDownload = true;
                             IDeviceObject slave = ConnectorEditorFrame.GetAssociatedDeviceObject(false);
                             string error;
@@ -429,12 +431,15 @@ namespace PELTELOR.ElreVia.Ethercat
                                 EtherCATMessage _message = new EtherCATMessage(error, Severity.Error, Guid.Empty, 0);
                                 APEnvironment.MessageStorage.AddMessage(EtherCATMessageCategory.Instance, _message);
                             }
-                            _bIsEEpromUpDownload = false;
-                            OnOffButtons(true);
                         }
                         catch (Exception e1)
                         {
                             Trace.TraceError(e1.Message);
+                        }
+                        finally
+                        {
+                            _bIsEEpromUpDownload = false;
+                            OnOffButtons(true);
                         }
                     }
                 }
@@ -529,12 +534,15 @@ namespace PELTELOR.ElreVia.Ethercat
                         APEnvironment.MessageStorage.AddMessage(EtherCATMessageCategory.Instance, _message);
                     }
 
-                    _bIsEEpromUpDownload = false;
-                    OnOffButtons(true);
                 }
                 catch (Exception e1)
                 {
                     Trace.TraceError(e1.Message);
+                }
+                finally
+                {
+                    _bIsEEpromUpDownload = false;
+                    OnOffButtons(true);
                 }
             }
         }
@@ -542,13 +550,29 @@ namespace PELTELOR.ElreVia.Ethercat
         IOnlineVarRef[] _ovr;  // online variable references
         int _numVars;
 
+        private void ReleaseWatches()
+        {
+            if (_ovr != null)
+            {
+                for (int i = 0; i < _ovr.Length; i++)
+                {
+                    if (_ovr[i] != null)
+                    {
+                        _ovr[i].Changed -= new OnlineVarRefEventHandler(this.OnOvrChanged);
+                        _ovr[i].Release();
+                        _ovr[i] = null;
+                    }
+                }
+            }
+        }
+
         public void PrepareWatchParameter()
         {
             string path = String.Empty;
             _numVars = _varname.Length;
-            // Reallocating drops the previous watches without releasing them or unhooking their
-            // Changed handlers. The release in CreateWatchParameter therefore only ever sees null
-            // here.
+            // The previous watches are released and their Changed handlers unhooked before
+            // reallocating.
+            ReleaseWatches();
             _ovr = new IOnlineVarRef[_numVars];
 
             IDeviceObject slave = ConnectorEditorFrame.GetAssociatedDeviceObject(false);
@@ -735,18 +759,7 @@ namespace PELTELOR.ElreVia.Ethercat
             APEnvironment.OnlineMgr.AfterApplicationLogin -= new AfterApplicationLoginEventHandler(this.OnlineMgr_AfterApplicationLogin);
             APEnvironment.OnlineMgr.AfterApplicationLogout -= new AfterApplicationLogoutEventHandler(this.OnlineMgr_AfterApplicationLogout);
             ((PELTELOR.ElreVia.Core.Online.IOnlineManager6)APEnvironment.OnlineMgr).AfterApplicationDownload -= new AfterApplicationDownloadEventHandler(this.OnlineMgr_AfterApplicationDownload);
-            if (_ovr != null)
-            {
-                for (int i = 0; i < _ovr.Length; i++)
-                {
-                    if (_ovr[i] != null)
-                    {
-                        _ovr[i].Changed -= new OnlineVarRefEventHandler(this.OnOvrChanged);
-                        _ovr[i].Release();
-                        _ovr[i] = null;
-                    }
-                }
-            }
+            ReleaseWatches();
             this.DoDLLStatus(false);
         }
 
