@@ -76,9 +76,8 @@ namespace PELTELOR.ElreVia.Ethercat
 				int smIndex = 0;
 				foreach (ETCSM sm in dev.sm)
 				{
-					// Stays false unless one of the rules below sets it; an SM type string shorter
-					// than two characters makes Substring throw, so the type is matched whole
-					// first.
+					// Stays false unless one of the rules below sets it; a type string shorter
+					// than two characters can only match on the whole type.
 					bool matches = false;
 					if (!string.IsNullOrEmpty(fmmu.sType))
 					{
@@ -86,7 +85,7 @@ namespace PELTELOR.ElreVia.Ethercat
 						// is not a DYNAMIC type, so an FMMU of type Outputs also takes an SM typed
 						// Out-something.
 						if (sm.sType.ToUpperInvariant() == fmmu.sType.ToUpperInvariant()
-							|| sm.sType.ToUpperInvariant().Substring(0, 2) == fmmu.sType.ToUpperInvariant().Substring(0, 2) && !sm.sType.ToUpperInvariant().StartsWith("DYNAMIC"))
+							|| sm.sType.Length >= 2 && fmmu.sType.Length >= 2 && sm.sType.ToUpperInvariant().Substring(0, 2) == fmmu.sType.ToUpperInvariant().Substring(0, 2) && !sm.sType.ToUpperInvariant().StartsWith("DYNAMIC"))
 						{
 							if (string.IsNullOrEmpty(stSm))
 							{
