@@ -346,7 +346,7 @@ namespace PELTELOR.ElreVia.Ethercat
 			}
 
 			SetDataType(sdoitem.sDataType);
-			_htEnum = sdoitem.htEnumTexts;
+			_htEnum = sdoitem.htEnumTexts ?? new SortedList();
 			label4.Visible = false;
             // Runs the list handler once by hand, because the checkbox raised no change event when
             // it stayed unchecked.
@@ -356,7 +356,7 @@ namespace PELTELOR.ElreVia.Ethercat
             }
 			// Real types are edited as text, so the stored text is shown even though the numeric
 			// path also ran.
-			if (sdoitem.sDataType.ToLowerInvariant().Contains("real")) 
+			if (sdoitem.sDataType != null && sdoitem.sDataType.ToLowerInvariant().Contains("real")) 
 				_tbList.Text = sdoitem.sValue;
         }
 
@@ -645,11 +645,11 @@ namespace PELTELOR.ElreVia.Ethercat
         {
             _stDatatype = _comboDataType.SelectedItem.ToString();
             string stDatatype = _stDatatype.ToUpperInvariant();
-            // BOOL and BIT are one bit. Other types take their byte size times 8; for example,
-            // DWORD gives 32.
+            // BOOL and BIT are one bit, or one byte in startup mode. Other types take their byte
+            // size times 8; for example, DWORD gives 32.
             if ((stDatatype == "BOOL") || (stDatatype == "BIT"))
             {
-                _numLength.Value = 1;
+                _numLength.Value = _bPDOMappable ? 1 : 8;
             }
             else
             {
