@@ -1480,6 +1480,17 @@ namespace PELTELOR.ElreVia.Ethercat
             string strFBName = string.Empty;
 
             _numVars = _varname.Length;
+            if (_ovr != null)
+            {
+                foreach (IOnlineVarRef oldOvr in _ovr)
+                {
+                    if (oldOvr != null)
+                    {
+                        oldOvr.Changed -= new OnlineVarRefEventHandler(OnOvrChanged);
+                        oldOvr.Release();
+                    }
+                }
+            }
             _ovr = new IOnlineVarRef[_numVars];
 
             //get communication instance
@@ -2296,7 +2307,11 @@ namespace PELTELOR.ElreVia.Ethercat
 
                 if (child.Object is IExplicitConnector)
                 {
-                    UpdateSlavesRecursive(nProjectHandle, child.SubObjectGuids);
+                    if (UpdateSlavesRecursive(nProjectHandle, child.SubObjectGuids) == false)
+                    {
+                        bReturn = false;
+                        break;
+                    }
                 }
 
                 IDeviceObject device = child.Object as IDeviceObject;
@@ -2310,7 +2325,11 @@ namespace PELTELOR.ElreVia.Ethercat
                             bReturn = false;
                             break;
                         }
-                        UpdateSlavesRecursive(nProjectHandle, child.SubObjectGuids);
+                        if (UpdateSlavesRecursive(nProjectHandle, child.SubObjectGuids) == false)
+                        {
+                            bReturn = false;
+                            break;
+                        }
                     }
 
                     bReturn |= UpdateModule(nProjectHandle, subguid, device);
