@@ -856,12 +856,18 @@ namespace PELTELOR.ElreVia.Ethercat
                 ++pdoEntryCount;
                 }
               }
+            else
+              {
+              _lvOutputs.Items.Add(new ListViewItem(new string[] {"---","",""}));
+              _lvOutputs.SetIndexDisabledState(icount + piCounter + 1, false);
+              ++pdoEntryCount;
+              }
             }
           _lvOutputs.SetIndexDisabledState(icount, false);
           _lvOutputs.Items[icount].Checked = _iOutputSync.Contains(pdo.iSm);
-          // Advances by the rows actually added. ActualizeOutputs and the ItemCheck handlers
-          // advance by iPdoEntryCount + 1 instead, so the two agree only when every declared entry
-          // exists in pdo.Entry.
+          // Advances by the rows actually added. Declared entries missing from pdo.Entry get a
+          // placeholder row, so this matches the iPdoEntryCount + 1 used by ActualizeOutputs and
+          // the ItemCheck handlers.
           icount += pdoEntryCount + 1;
           }
         }
@@ -1001,6 +1007,12 @@ namespace PELTELOR.ElreVia.Ethercat
                 _lvInputs.SetIndexDisabledState(icount + piCounter + 1, false);
                 ++pdoEntryCount;
                 }
+              }
+            else
+              {
+              _lvInputs.Items.Add(new ListViewItem(new string[] {"---","",""}));
+              _lvInputs.SetIndexDisabledState(icount + piCounter + 1, false);
+              ++pdoEntryCount;
               }
             }
 
