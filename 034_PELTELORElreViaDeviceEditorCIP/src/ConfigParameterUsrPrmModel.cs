@@ -257,7 +257,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             }
             // Root nodes have no Parent, so their index comes from the sentinel.
             int index = node.Parent?.GetIndex(node) ?? UnderlyingModel.Sentinel.GetIndex(node);
-            base.RaiseChanged(new TreeTableModelEventArgs(node, index, node));
+            base.RaiseChanged(new TreeTableModelEventArgs(node.Parent, index, node));
         }
 
         /// <summary>

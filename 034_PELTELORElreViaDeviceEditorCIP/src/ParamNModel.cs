@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 			// Root nodes have no parent, so their index comes from the sentinel that holds all
 			// root nodes.
 			int nIndex = node.Parent != null ? node.Parent.GetIndex(node) : UnderlyingModel.Sentinel.GetIndex(node);
-			RaiseChanged(new TreeTableModelEventArgs(node, nIndex, node));
+			RaiseChanged(new TreeTableModelEventArgs(node.Parent, nIndex, node));
 		}
 
 		public void RemoveNode(ParamNNode node){

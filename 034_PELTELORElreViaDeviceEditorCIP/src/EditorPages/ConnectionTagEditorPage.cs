@@ -352,7 +352,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
             {
                 nIndex = this.UnderlyingModel.Sentinel.GetIndex(node);
             }
-            this.RaiseChanged(new TreeTableModelEventArgs(node, nIndex, node));
+            this.RaiseChanged(new TreeTableModelEventArgs(node.Parent, nIndex, node));
         }
         /// <summary>
         /// Redetermines all data and updates the representation in the control.

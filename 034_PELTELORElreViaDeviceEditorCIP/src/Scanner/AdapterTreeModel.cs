@@ -73,7 +73,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Scanner
             // GetIndex.
             int idx = node.Parent != null ? node.Parent.GetIndex(node) : this.UnderlyingModel.Sentinel.GetIndex(node);
 
-            base.RaiseChanged(new TreeTableModelEventArgs(node, idx, node));
+            base.RaiseChanged(new TreeTableModelEventArgs(node.Parent, idx, node));
         }
         #endregion
 

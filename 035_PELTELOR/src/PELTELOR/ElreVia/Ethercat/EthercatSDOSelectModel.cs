@@ -139,7 +139,7 @@ namespace PELTELOR.ElreVia.Ethercat
                 nIndex = base.UnderlyingModel.Sentinel.GetIndex(node);
             
             
-            base.RaiseChanged(new TreeTableModelEventArgs(node, nIndex, node));
+            base.RaiseChanged(new TreeTableModelEventArgs(node.Parent, nIndex, node));
         }
 
 

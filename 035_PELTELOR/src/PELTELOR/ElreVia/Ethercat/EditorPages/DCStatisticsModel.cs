@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.Ethercat.EditorPages
             // DCStatisticsNode always reports a null Parent, so its index comes from the root
             // sentinel.
             int index = (node.Parent != null) ? node.Parent.GetIndex(node) : UnderlyingModel.Sentinel.GetIndex(node);
-            RaiseChanged(new TreeTableModelEventArgs(node, index, node));
+            RaiseChanged(new TreeTableModelEventArgs(node.Parent, index, node));
         }
 
         internal void AdjustColumnWidths()

@@ -689,7 +689,7 @@ namespace PELTELOR.ElreVia.Ethercat.EditorPages
             }
             // These nodes have no parent, so their index is looked up on the root sentinel.
             int index = node.Parent != null ? node.Parent.GetIndex(node) : UnderlyingModel.Sentinel.GetIndex(node);
-            base.RaiseChanged(new TreeTableModelEventArgs(node, index, node));
+            base.RaiseChanged(new TreeTableModelEventArgs(node.Parent, index, node));
         }
 
         internal void AdjustColumnWidths()

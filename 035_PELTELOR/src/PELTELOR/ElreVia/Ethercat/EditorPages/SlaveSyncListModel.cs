@@ -116,10 +116,9 @@ namespace PELTELOR.ElreVia.Ethercat.EditorPages
     {
       if (node == null)
         throw new ArgumentNullException("node");
-      // Same root-index rule as RemoveNode; the event names the node as both source and changed
-      // node.
+      // Same root-index rule as RemoveNode; the event names the node's parent and the changed node.
       int nIndex = node.Parent == null ? UnderlyingModel.Sentinel.GetIndex(node) : node.Parent.GetIndex(node);
-      RaiseChanged(new TreeTableModelEventArgs(node, nIndex, node));
+      RaiseChanged(new TreeTableModelEventArgs(node.Parent, nIndex, node));
     }
     #endregion Public methods
 

@@ -82,7 +82,7 @@ namespace PELTELOR.ElreVia.Ethercat.EditorPages
       if (node == null)
         throw new ArgumentNullException("node");
       int nIndex = node.Parent == null ? UnderlyingModel.Sentinel.GetIndex(node) : node.Parent.GetIndex(node);
-      RaiseChanged(new TreeTableModelEventArgs(node, nIndex, node));
+      RaiseChanged(new TreeTableModelEventArgs(node.Parent, nIndex, node));
     }
     #endregion Public methods
 

@@ -57,7 +57,7 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
             // SafetyDiagnosisNode.Parent is always null, so for these nodes the index comes from
             // the root sentinel.
             Int32 index = node.Parent != null ? node.Parent.GetIndex(node) : UnderlyingModel.Sentinel.GetIndex(node);
-            base.RaiseChanged(new TreeTableModelEventArgs(node, index, node));
+            base.RaiseChanged(new TreeTableModelEventArgs(node.Parent, index, node));
         }
 
         internal void AdjustColumnWidths()

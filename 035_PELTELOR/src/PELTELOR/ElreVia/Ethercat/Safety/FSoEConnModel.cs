@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
 
             // Root nodes have no parent, so their index is taken from the sentinel.
             int nIndex = node.Parent != null ? node.Parent.GetIndex(node) : UnderlyingModel.Sentinel.GetIndex(node);
-            RaiseChanged(new TreeTableModelEventArgs(node, nIndex, node));
+            RaiseChanged(new TreeTableModelEventArgs(node.Parent, nIndex, node));
         }
 
         internal void AdjustColumnWidths()
