@@ -851,7 +851,10 @@ namespace PELTELOR.ElreVia.Ethercat
         public void PrepareWatchParameter()
         {
             string stFBName = string.Empty;
-            _ovr = new IOnlineVarRef[_varname.Length];
+            if (_ovr == null)
+            {
+                _ovr = new IOnlineVarRef[_varname.Length];
+            }
 
             IDeviceObject device = ConnectorEditorFrame != null ? ConnectorEditorFrame.GetAssociatedDeviceObject(false) : null;
             if (device == null)
@@ -1301,6 +1304,9 @@ namespace PELTELOR.ElreVia.Ethercat
         private void LoadWatchdog()
         {
             IConverterFromIEC converter = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
+            _ckbRegister400.Checked = false;
+            _ckbRegister410.Checked = false;
+            _ckbRegister420.Checked = false;
             var param = GetRegister400Parameter(false);
             if (param != null)
             {
@@ -1342,6 +1348,7 @@ namespace PELTELOR.ElreVia.Ethercat
 
         private void LoadRevisionCheck()
         {
+            _ckbRevisionNbr.Checked = false;
             var param = GetCheckRevsionParameter(false);
             if (param != null)
             {
