@@ -275,16 +275,13 @@ namespace PELTELOR.ElreVia.Ethercat
         /// <param name="mmu">The mmu.</param>
         internal void SetFMMU(ETCStructMMUChannel mmu)
         {
-            try
-            {
-                _tbGlobStartAddr.Value = mmu.dwGlobStartAdr;
-                _tbPhysStartAddr.Value = mmu.uiPhysStartAdr;
-                _tbLength.Value = mmu.uiLength;
-                _tbStartBit.Value = mmu.byStartBit;
-                _tbEndBit.Value = mmu.byEndBit;
-                _tbLogStartBit.Value = mmu.byLogicalStartBit;
-            }
-            catch { }//could be out of bounds, no matter
+            //each could be out of bounds, no matter
+            try { _tbGlobStartAddr.Value = mmu.dwGlobStartAdr; } catch { }
+            try { _tbPhysStartAddr.Value = mmu.uiPhysStartAdr; } catch { }
+            try { _tbLength.Value = mmu.uiLength; } catch { }
+            try { _tbStartBit.Value = mmu.byStartBit; } catch { }
+            try { _tbEndBit.Value = mmu.byEndBit; } catch { }
+            try { _tbLogStartBit.Value = mmu.byLogicalStartBit; } catch { }
             //access
             if ((mmu.byAccess & 1) != 0) _ckbRead.Checked = true;
             if ((mmu.byAccess & 2) != 0) _ckbWrite.Checked = true;
