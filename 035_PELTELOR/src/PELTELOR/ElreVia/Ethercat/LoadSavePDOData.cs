@@ -1490,6 +1490,12 @@ namespace PELTELOR.ElreVia.Ethercat
 											{
 												param.AlwaysMapping = bSafety && !bLogicalParameter;
 											}
+
+											if (param is IParameter16)
+											{
+												(param as IParameter16).AlwaysMapping = (entry.bAlwaysMapping || bSafety) && !bLogicalParameter;
+												(param as IParameter16).AlwaysMappingMode = entry.mappingMode;
+											}
 										}
 
 										if (param != null)
