@@ -285,11 +285,14 @@ namespace PELTELOR.ElreVia.Ethercat.ModularDevice
                 {
                     uint.TryParse(param.SubElements["VendorID"]?.Value, out uiVendor);
                     uint.TryParse(param.SubElements["DeviceID"]?.Value, out uiDeviceId);
-                    // Each TryParse writes 0 to its output on failure, replacing the defaults set
-                    // by the caller, such as a cycle time of 2300 or physics 2. When several
+                    // The cycle time and physics keep the defaults set by the caller (2300 and 2)
+                    // when they are missing or cannot be parsed. When several
                     // connectors carry parameter 1003, the last one wins.
-                    uint.TryParse(param.SubElements["CycleTime"]?.Value, out uiMinCycleTime);
-                    uint.TryParse(param.SubElements["Physics"]?.Value, out uiPhysics);
+                    uint uiParsed;
+                    if (uint.TryParse(param.SubElements["CycleTime"]?.Value, out uiParsed))
+                        uiMinCycleTime = uiParsed;
+                    if (uint.TryParse(param.SubElements["Physics"]?.Value, out uiParsed))
+                        uiPhysics = uiParsed;
                     bool.TryParse(param.SubElements["SioSupported"]?.Value, out bSioSupported);
                     
                     if (con.ModuleType == 0xA2) 
