@@ -273,22 +273,23 @@ namespace PELTELOR.ElreVia.Ethercat.ModularDevice
             {
                 if (dirtyDevices.Contains(mdpGuid))
                 {
-                    // The mark is removed before updating, so if the update throws, the device is
-                    // not retried on the next compile or save.
-                    dirtyDevices.Remove(mdpGuid);
+                    // The mark is removed only after a successful update, so a device that could not
+                    // be updated is retried on the next compile or save.
                     EthercatSlaveConnectorEditor slaveEditor;
                     // When an editor is open, the update goes through its device object and the
                     // editor saves it. Otherwise the object is checked out and written directly.
                     if (editorRefs.TryGetValue(mdpGuid, out slaveEditor))
                     {
                         IDeviceObject device = slaveEditor.ConnectorEditorFrame.GetAssociatedDeviceObject(true);
-                        this.UpdateDevice(device);
+                        if (this.UpdateDevice(device))
+                            dirtyDevices.Remove(mdpGuid);
                         if (slaveEditor.ConnectorEditorFrame?.Editor != null)
                             slaveEditor.ConnectorEditorFrame.Editor.Save(true);
                     }
                     else
                     {
-                        this.UpdateObject(mdpGuid);
+                        if (this.UpdateObject(mdpGuid))
+                            dirtyDevices.Remove(mdpGuid);
                     }
                 }
             }
@@ -627,10 +628,9 @@ namespace PELTELOR.ElreVia.Ethercat.ModularDevice
             {
                 foreach (var mapping in oldEntry._dictMappingVariable)
                 {
-                    // Dictionary.Add throws if the same mapping key is already present, which
-                    // happens when two old entries share index and subindex. Comments use the
-                    // indexer and overwrite instead.
-                    entry._dictMappingVariable.Add(mapping.Key, mapping.Value);
+                    // Mappings and comments use the indexer, so a key already present from another
+                    // old entry with the same index and subindex is overwritten.
+                    entry._dictMappingVariable[mapping.Key] = mapping.Value;
                 }
                 foreach (var comment in oldEntry._dictComments)
                 {
@@ -827,7 +827,7 @@ namespace PELTELOR.ElreVia.Ethercat.ModularDevice
             int iBitSize;
             item.sDataType = GetDataTypeString(sdo.Type, out iBitSize);
             // For example 64 bits of UDINT gives ARRAY [0..1] OF UDINT.
-            if (iBitSize != sdo.BitSize && iBitSize != 0)
+            if (iBitSize != sdo.BitSize && iBitSize != 0 && sdo.BitSize > 1)
             {
                 int length = (int)(sdo.BitSize / iBitSize) - 1;
                 item.sDataType = string.Format("ARRAY [0..{0}] OF {1}", length, item.sDataType);
