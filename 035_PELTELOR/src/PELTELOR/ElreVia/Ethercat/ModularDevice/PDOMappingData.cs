@@ -115,8 +115,8 @@ namespace PELTELOR.ElreVia.Ethercat.ModularDevice
 	                                        Param = null;
                                         }
                                         // A rename keeps the parameter if the string table is
-                                        // available; otherwise it is recreated under the new name.
-                                        if (Param != null && Param.VisibleName != itmentr.sName)
+                                        // available; otherwise the parameter keeps its old name.
+                                        if (Param != null && stringTable != null && Param.VisibleName != itmentr.sName)
                                         {
 	                                        if (Param != null && stringTable != null)
 	                                        {
@@ -254,7 +254,7 @@ namespace PELTELOR.ElreVia.Ethercat.ModularDevice
 	                                            con.HostParameterSet.RemoveParameter(lID);
 	                                            Param = null;
                                             }
-                                            if (Param != null && Param.VisibleName != itmentr.sName)
+                                            if (Param != null && stringTable != null && Param.VisibleName != itmentr.sName)
                                             {
 	                                            if (Param != null && stringTable != null)
 	                                            {
