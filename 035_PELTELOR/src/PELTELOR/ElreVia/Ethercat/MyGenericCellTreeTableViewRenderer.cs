@@ -152,14 +152,13 @@ namespace PELTELOR.ElreVia.Ethercat
                         {
                             // Store all data from FixedChoice.DataItem
                             Int32 i = 0;
-                            // Setting SelectedIndex inside the loop leaves the last item selected
-                            // once the loop ends.
+                            // Only the item matching the stored selection is selected in the loop.
                             foreach (FixedChoice.DataItem dataItem in myCellData.GetFixedChoice.Data)
                             {
                                 combo.Items.Add(dataItem);
-                                // With n items, the final SelectedIndex is n - 1, whatever the
-                                // stored selection was.
-                                combo.SelectedIndex = i;
+                                // Select the item whose index matches the stored selection.
+                                if (i == myCellData.GetFixedChoice.SelectedIndex)
+                                    combo.SelectedIndex = i;
                                 i++;
                             }
                         }
