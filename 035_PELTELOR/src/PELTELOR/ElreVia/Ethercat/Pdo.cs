@@ -210,8 +210,8 @@ namespace PELTELOR.ElreVia.Ethercat
             _liIndexToRead.Add(0x1C00);
 
             _UploadTimer.Interval = 50;
-            // The handler is removed only when an upload finishes with nothing left to read, so
-            // starting again while one is running would attach a second handler.
+            // The handler is removed only when an upload finishes, with nothing left to read or on
+            // an error, so starting again while one is running would attach a second handler.
             _UploadTimer.Tick += UploadProcess;
             _UploadTimer.Enabled = true;
         }
@@ -247,6 +247,7 @@ namespace PELTELOR.ElreVia.Ethercat
             // answers just collected. The loop below turns round-one sync manager types into
             // assign indices, then assign entries into mapping indices, so each round goes one
             // level deeper.
+            bool bError = _bError;
             ResetData();
 
             //Fill the array with the needed indices
@@ -279,10 +280,10 @@ namespace PELTELOR.ElreVia.Ethercat
                 }
             }
 
-            // An empty queue ends the upload: the timer is stopped and unhooked. Otherwise the
-            // step is still 0 from ResetData, so the next tick starts a new round over the new
-            // indices.
-            if (_liIndexToRead.Count == 0)
+            // An empty queue or an error ends the upload: the timer is stopped and unhooked.
+            // Otherwise the step is still 0 from ResetData, so the next tick starts a new round
+            // over the new indices.
+            if (_liIndexToRead.Count == 0 || bError)
             {
                 _UploadTimer.Stop();
                 _UploadTimer.Tick -= UploadProcess;
@@ -415,7 +416,8 @@ namespace PELTELOR.ElreVia.Ethercat
         /// </summary>
         private void UploadProcessChecks()
         {
-            if (_uiTimeout > 100)
+            bool bTimeout = _uiTimeout > 100;
+            if (bTimeout)
             {
                 _bError = true;
             }
@@ -425,7 +427,7 @@ namespace PELTELOR.ElreVia.Ethercat
                 FinishUpload();
             }
 
-            if (_uiTimeout > 100)
+            if (bTimeout)
             {
                 APEnvironment.MessageService.Error(SafetyStrings.ErrorTimeout, "ErrorTimeout");
             }
