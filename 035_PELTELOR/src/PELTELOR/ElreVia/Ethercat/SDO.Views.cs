@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.Ethercat
 			// root list.
 			int indexValue = ReferenceEquals(node.Parent, null) ? UnderlyingModel.Sentinel.GetIndex(node) : node.Parent.GetIndex(node);
 
-			RaiseChanged(new TreeTableModelEventArgs(node, indexValue, node));
+			RaiseChanged(new TreeTableModelEventArgs(node.Parent, indexValue, node));
 		}
 
 		public void RemoveNode(SDONode node)
