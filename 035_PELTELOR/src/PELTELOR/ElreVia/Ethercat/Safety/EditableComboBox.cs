@@ -95,7 +95,7 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
             var combo = new ComboBox();
 
             // With no items the combo box is returned unconfigured, at default bounds and style.
-            if ((value.Items != null) && (value.Items.Count > 0))
+            if ((value != null) && (value.Items != null) && (value.Items.Count > 0))
             {
                 combo.BackColor = view.BackColor;
                 combo.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Text);
