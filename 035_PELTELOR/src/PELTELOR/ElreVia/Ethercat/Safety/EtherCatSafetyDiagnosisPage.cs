@@ -297,9 +297,9 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
                                 {
                                     // Subindex 0 holds the entry count. It is copied out first
                                     // because the reads below overwrite abyData. A count of 3
-                                    // reads subindices 1 and 2.
+                                    // reads subindices 1 to 3.
                                     Int32 nArraySize = abyData[0];
-                                    for (Int32 nValCounter = 1; nValCounter < nArraySize; nValCounter++)
+                                    for (Int32 nValCounter = 1; nValCounter <= nArraySize; nValCounter++)
                                     {
                                         //0xF190:0X FSoE connection state X = SubIndex
                                         if (APEnvironment.EthercatService.CoE_SdoRead(device, 0xF190, (Byte)nValCounter, out abyData, out uiHandlerRetVal))
