@@ -37,6 +37,9 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
         /// </summary>
         private bool _bIsHidden = true;
 
+        // Slave that the master referenced before the current save, so an unpairing can reach it
+        private Guid _guidPrevSDevice = Guid.Empty;
+
         // Holds the ID of the connector that is currently selected
         internal int ConnectorId { get; set; } = -1;
 
@@ -400,12 +403,36 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
         }
 
         /// <summary>
-        /// Writes the master side first, then the slave that safeconn.GuidConnection points to.
+        /// Writes the master side first, then the slave that safeconn.GuidConnection points to, or
+        /// when unpairing, the slave that the master referenced before.
         /// </summary>
         private void SaveFSoEConnection(int nProjectHandle, Guid GuidMDevice, SafetyConnection safeconn)
         {
+            _guidPrevSDevice = GetStoredSDevice(nProjectHandle, GuidMDevice);
             SaveFSoEMConnection(nProjectHandle, GuidMDevice, safeconn);
             SaveFSoESConnection(nProjectHandle, safeconn);
+        }
+
+        /// <summary>
+        /// Reads the slave GUID currently stored on the master's FSoE connector, or Guid.Empty.
+        /// </summary>
+        private Guid GetStoredSDevice(int nProjectHandle, Guid GuidMDevice)
+        {
+            var dev = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, GuidMDevice)?.Object as IDeviceObject;
+            if (dev != null)
+            {
+                foreach (IConnector con in dev.Connectors)
+                {
+                    IParameter param = (con.HostParameterSet as IParameterSet2)?.GetParameter(ETCConstants.ETC_FSOECONNECTIONGUID);
+                    if (con.ModuleType == FSOE_MODULE_TYPE && param != null)
+                    {
+                        Guid guid = ConvertHelper.ConvertStringArrayGuid(param.Value);
+                        if (guid != Guid.Empty && APEnvironment.ObjectMgr.ExistsObject(nProjectHandle, guid))
+                            return guid;
+                    }
+                }
+            }
+            return Guid.Empty;
         }
 
         /// <summary>
@@ -461,7 +488,7 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
             IMetaObject moConnectedDevice = null;
             try
             {
-                moConnectedDevice = APEnvironment.ObjectMgr.GetObjectToModify(nProjectHandle, safeconn.GuidConnection);
+                moConnectedDevice = APEnvironment.ObjectMgr.GetObjectToModify(nProjectHandle, safeconn.GuidConnection != Guid.Empty ? safeconn.GuidConnection : _guidPrevSDevice);
                 var dev = moConnectedDevice?.Object as IDeviceObject;
                 if (dev != null)
                 {
