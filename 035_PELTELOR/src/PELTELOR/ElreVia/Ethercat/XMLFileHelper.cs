@@ -1176,8 +1176,8 @@ namespace PELTELOR.ElreVia.Ethercat
         private void AddSDOItem(int iIndex, int iSubIndex, int iMaxSub)
         {
             SDOITEM item = GetItemData(iIndex, iSubIndex, iMaxSub);
-            LList<SDOITEM> itemList = FindItemsInArray((UInt32)iIndex);
-            if (itemList == null)
+            LList<SDOITEM> itemList;
+            if (!SdoArray.TryGetValue((UInt32)iIndex, out itemList))
             {
                 itemList = new LList<SDOITEM>();
                 SdoArray.Add((UInt32)iIndex, itemList);
@@ -1429,7 +1429,6 @@ namespace PELTELOR.ElreVia.Ethercat
                                 if (guid != Guid.Empty)
                                 {
                                     uiIndexOfSlot++;
-                                    uiSlotGroupArray[uiSlotGroup]++;
                                     SlotData slot = null;
                                     if (_liSlotData.Count > uiSlot && _liSlotData[(int)uiSlot].uiSlotGroup != (uint)UInt32.MaxValue)
                                     {
@@ -1437,6 +1436,7 @@ namespace PELTELOR.ElreVia.Ethercat
                                         uiSlotGroup = slot.uiSlotGroup;
                                         bFoundSlot = true;
                                     }
+                                    uiSlotGroupArray[uiSlotGroup]++;
                                     IMetaObject metaObjSlave = APEnvironment.ObjectMgr.GetObjectToRead(Device.MetaObject.ProjectHandle, guid);
                                     if (metaObjSlave != null)
                                     {
@@ -2877,7 +2877,7 @@ namespace PELTELOR.ElreVia.Ethercat
                         }
                         if (param.SubElements.Contains(ETCConstants.SERCOS_PARAMETER_SOE_TRANSITION))
                         {
-                            IDataElement iValue = param.SubElements[ETCConstants.CAN_PARAMETER_SDO_TRANSITION];
+                            IDataElement iValue = param.SubElements[ETCConstants.SERCOS_PARAMETER_SOE_TRANSITION];
                             if (iValue.IsEnumeration)
                             {
                                 item.sTransition = iValue.EnumerationValue.VisibleName;
@@ -3935,7 +3935,11 @@ namespace PELTELOR.ElreVia.Ethercat
                 {
                     if (kvp.Value == uiModule)
                     {
-                        stText = FindMessageText(kvp.Key, uiTextId);
+                        string stModuleText = FindMessageText(kvp.Key, uiTextId);
+                        if (!string.IsNullOrEmpty(stModuleText))
+                        {
+                            stText = stModuleText;
+                        }
                     }
                 }
                 if (string.IsNullOrEmpty(stText))
