@@ -557,6 +557,7 @@ namespace PELTELOR.ElreVia.Ethercat {
                         coeCommand.bySDOCommand = ETCCoERequestResponse.ETCCoESDOCommands.SDOREAD;
                         coeCommand.uiIndex = 0x100A;
                         coeCommand.bySubIndex = 0;
+                        coeCommand.uiPacketOffset = 0;
                         if (!_services.SendETCService(
                                        ETCOnlineServiceType.etcCOMMU_COE,
                                        coeCommand,
