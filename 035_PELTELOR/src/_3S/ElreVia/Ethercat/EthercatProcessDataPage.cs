@@ -1715,21 +1715,26 @@ namespace PELTELOR.ElreVia.Ethercat
 			try
 			{
 				IConnector connector = this.ConnectorEditorFrame.GetConnector(this.ConnectorId, true);
-				// Each removal shifts later rows up by one, so ixAdj compensates for rows already
-				// deleted in this loop.
+				// The selected PDOs are collected first, so removals cannot shift the indexes read
+				// from the view. ixAdj counts the deleted PDOs.
 				int ixAdj = 0;
+				List<PDOITEM> liDelete = new List<PDOITEM>();
 				foreach (ListViewItem lvi in this._lvPDOList.SelectedItems)
 				{
 					int iPDOIndex;
-					int.TryParse(this._lvPDOList.Items[lvi.Index - ixAdj].SubItems[5].Text, out iPDOIndex);
+					int.TryParse(lvi.SubItems[5].Text, out iPDOIndex);
+					liDelete.Add((PDOITEM)(this._PDOItems[iPDOIndex]));
+				}
+				foreach (PDOITEM pdoDelete in liDelete)
+				{
 					if (connector != null) 
 					{
-						this._loadsave.DeletePDOItem(this._PDOItems, (PDOITEM)(this._PDOItems[iPDOIndex]), connector);
+						this._loadsave.DeletePDOItem(this._PDOItems, pdoDelete, connector);
 					}
 					this._bReload = false;
-					// The removal goes by model index, read before the row shifts, so the loadsave
-					// call still sees the item in the list.
-					this._PDOItems.RemoveAt(iPDOIndex);
+					// The removal goes by item after the loadsave call, so that call still sees
+					// the item in the list.
+					this._PDOItems.Remove(pdoDelete);
 					ixAdj ++;
 				}
 				
