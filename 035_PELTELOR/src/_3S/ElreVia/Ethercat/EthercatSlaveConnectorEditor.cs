@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.Ethercat
 
         /// <summary>
         /// Forwards a new frame to each page that already exists. Pages not built yet pick up the
-        /// frame in Reload. The distributed clock page is not updated here.
+        /// frame in Reload. The distributed clock page is updated here as well.
         /// </summary>
         public override void SetConnectorEditorFrame(IConnectorEditorFrame parentFrame)
         {
@@ -96,6 +96,10 @@ namespace PELTELOR.ElreVia.Ethercat
             if (_diagHistoryPage != null)
             {
                 _diagHistoryPage.ConnectorEditorFrame = parentFrame;
+            }
+            if (_dcPage != null)
+            {
+                _dcPage.ConnectorEditorFrame = parentFrame;
             }
         }
 
