@@ -95,7 +95,7 @@ namespace PELTELOR.ElreVia.DeviceEditorNetX
                      return TryParseNumeric<uint>((paraArea as IDataElement).Value, out nSize) && nSize != 0;
                   }
                }
-               return bEnabled;
+               return false;
             }
          }
 
