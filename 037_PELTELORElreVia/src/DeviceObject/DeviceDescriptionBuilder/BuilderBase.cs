@@ -12,6 +12,7 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
     {
         private readonly string[] _childNames;
         private NodeBuilder[] _childNodes;
+        private NodeBuilder[] _childFirstNodes;
         protected BuilderContext _context;
         protected NodeBuilder _xmlElement;
         /// <summary>
@@ -161,7 +162,7 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
             int nCount = _childNodes.Length;
             for (int i = nStart + 1; i < nCount; i++)
             {
-                xmlNode = _childNodes[i];
+                xmlNode = _childFirstNodes[i];
                 if (xmlNode != null)
                 {
                     return xmlNode;
@@ -186,9 +187,10 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 
             if (_childNodes == null)
             {
-                // Created on first use, with one slot per child name. Each slot records the node
-                // stored for that name.
+                // Created on first use, with one slot per child name. Each slot records the last
+                // node stored for that name.
                 _childNodes = new NodeBuilder[nCount];
+                _childFirstNodes = new NodeBuilder[nCount];
             }
 
             InsertChildInner(xmlChild, nCount);
@@ -210,13 +212,15 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
                     if (xmlLastInsert != null)
                     {
                         // A repeat of a name already present is placed directly after the node
-                        // recorded for that name. The slot keeps the first node.
+                        // recorded for that name. The slot then records the new node.
                         _xmlElement.InsertAfter(xmlChild, xmlLastInsert);
+                        _childNodes[i] = xmlChild;
                         return;
                     }
                     else
                     {
                         _childNodes[i] = xmlChild;
+                        _childFirstNodes[i] = xmlChild;
                         xmlLastInsert = FindFirstOptional(i); // FindBefore
                         if (xmlLastInsert != null)
                         {
