@@ -256,7 +256,7 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 
 			if (child._parent != null || child._prev != null || child._next != null)
 			{
-				for (NodeBuilder node = _child; node != null; node = node._parent)
+				for (NodeBuilder node = _child; node != null; node = node._next)
 				{
 					if (node == child)
 					{
@@ -399,7 +399,7 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 			// Each child is cloned under its own name; only the top node is renamed.
 			for (NodeBuilder child = _child; child != null; child = child._next)
 			{
-				clone.AppendChild(child.CloneNode());
+				clone.AppendChild(child._xmlContent != null ? new NodeBuilder(child._stName, child._xmlContent) : child.CloneNode());
 			}
 
 			return clone;
