@@ -152,6 +152,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
 				}
 				catch (Core.Components.TypeNotFoundException)	// add-on missing?
 				{
+					_converter = null;
 					// Item3 names the add-on that provides the converter. Entries registered by
 					// add-ons carry an empty name here.
 					_liMessages.Add(new ConverterMessage(DeviceDescriptionMessageSeverity.Error, String.Format(Strings.ErrorMissingAddon, converterInfo.Item3), String.Empty));
