@@ -208,13 +208,13 @@ namespace PELTELOR.ElreVia.DeviceRepository
 
 		public int GetHashCode(IDeviceIdentification obj)
 		{
-			// Only Id is upper-cased before hashing. Version and ModuleId are hashed as they are,
-			// so two values equal under Equals that differ in case there can hash differently.
-			int iHash = obj.Type.GetHashCode() ^ obj.Id.ToUpperInvariant().GetHashCode() ^ obj.Version.GetHashCode();
+			// Id, Version and ModuleId are upper-cased before hashing, so values that differ only
+			// in case hash alike, matching Equals.
+			int iHash = obj.Type.GetHashCode() ^ obj.Id.ToUpperInvariant().GetHashCode() ^ obj.Version.ToUpperInvariant().GetHashCode();
 			IModuleIdentification module = obj as IModuleIdentification;
 			if (module != null)
 			{
-				iHash ^= module.ModuleId.GetHashCode();
+				iHash ^= module.ModuleId.ToUpperInvariant().GetHashCode();
 			}
 			return iHash;
 		}
