@@ -238,8 +238,8 @@ namespace PELTELOR.ElreVia.DeviceRepository
 		/// </summary>
 		private void OnCancelButtonClick(object sender, EventArgs e)
 		{
-			_downloadButton.Enabled = true;
-			_closeButton.Enabled = true;
+			_downloadButton.Enabled = false;
+			_closeButton.Enabled = false;
 			_progressBar.Visible = false;
 			_cancelButton.Visible = false;
 			_state = DialogState.CANCEL;
