@@ -192,6 +192,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
             RefillVendors();
             APEnvironment.DeviceRepository.CheckRepositoryChange();
             _bDuringUpdate = false;
+            RefillDevicesView(VendorSpecificStructure);
 
             // Needs the window handle, which exists by OnLoad. A wParam of 0 hides the cue text
             // while the box has focus.
