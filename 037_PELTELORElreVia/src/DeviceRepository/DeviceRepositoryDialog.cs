@@ -971,9 +971,9 @@ namespace PELTELOR.ElreVia.DeviceRepository
                 splitContainer1.Panel2Collapsed = false;
                 DeviceInstallModel.Instance.Clear();
 
+                var createdIds = new LList<IDeviceIdentification>();
                 if (converter != null)
                 {
-                    var createdIds = new LList<IDeviceIdentification>();
                     DeviceInstallNode modelNode = null;
 
                     try
@@ -1249,9 +1249,9 @@ namespace PELTELOR.ElreVia.DeviceRepository
                         }
                     }
 
-                    // converter here is the last one used, so this count reflects only the last
-                    // file; when it is zero the cache is not saved and the tree is not updated.
-                    if (converter.DeviceDescriptionCount > 0)
+                    // The identifications gathered over all files decide whether anything was
+                    // installed; when none is, the cache is not saved and the tree is not updated.
+                    if (createdIds.Count > 0)
                     {
                         APEnvironment.DeviceRepository.SaveDeviceCache();
 
@@ -1311,7 +1311,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
 
                 // Missing descriptions are recomputed because newly installed devices may cover
                 // entries in the download list.
-                if (converter != null && converter.DeviceDescriptionCount > 0)
+                if (createdIds.Count > 0)
                 {
                     CheckMissingDescriptions();
                     RefillNavigator();
