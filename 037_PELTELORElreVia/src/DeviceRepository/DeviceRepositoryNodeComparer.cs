@@ -66,7 +66,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
 				{
 					return ((DeviceFamilyNode)node1).CompareTo(node2);
 				}
-				else if (node2 is DeviceDescriptionNode)
+				else if (node2 is DeviceDescriptionNode || node2 is DefinedDeviceCategoryNode)
 				{
 					return -1;
 				}
@@ -94,6 +94,10 @@ namespace PELTELOR.ElreVia.DeviceRepository
 				{
 					// Subcategories are ordered by their SubCategory values.
 					return (node1 as SubCategoryNode).SubCategory.CompareTo((node2 as SubCategoryNode).SubCategory);
+				}
+				else if (node2 is MiscellaneousDeviceCategoryNode)
+				{
+					return 1;
 				}
 				else
 				{
