@@ -29,6 +29,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
         private int _nLastDownloadProgressPercentageReported;
         private bool _bDownloadError;
         private bool _bErrorFileNotFound;
+        private volatile bool _bDownloadCompleted;
         private const string USER_AGENT_HEADER = "user-agent";
         private const string USER_AGENT = "ELREVIA";
 
@@ -196,7 +197,16 @@ namespace PELTELOR.ElreVia.DeviceRepository
                                                         {
                                                             if (System.IO.Directory.Exists(stExtractionPath))
                                                             {
-                                                                System.IO.Directory.Delete(stExtractionPath, true);
+                                                                try
+                                                                {
+                                                                    System.IO.Directory.Delete(stExtractionPath, true);
+                                                                }
+                                                                catch (IOException)
+                                                                {
+                                                                }
+                                                                catch (UnauthorizedAccessException)
+                                                                {
+                                                                }
                                                             }
                                                             if (!System.IO.Directory.Exists(stExtractionPath))
                                                             {
@@ -317,11 +327,12 @@ namespace PELTELOR.ElreVia.DeviceRepository
                 _nLastDownloadProgressPercentageReported = 0;
 
                 item.DownloadState = DevicesDownloadState.Downloading;
+                _bDownloadCompleted = false;
                 client.DownloadFileAsync(downloadUrl, stPath, item);
 
-                // The loop ends when the completion handler sets DownloadFinished, when an error
-                // flag is set, or when an abort sets Canceled.
-                while (item.DownloadState == DevicesDownloadState.Downloading && !_bDownloadError)
+                // The loop ends when the completion handler has run. An abort sets Canceled and
+                // cancels the transfer, and the loop still waits for its completion.
+                while (!_bDownloadCompleted)
                 {
                     if (bReportDownloadProgress)
                     {
@@ -362,8 +373,8 @@ namespace PELTELOR.ElreVia.DeviceRepository
         }
 
         /// <summary>
-        /// A certificate is accepted only with no policy errors. Setting the flag ends the polling
-        /// loop without waiting for the completion event.
+        /// A certificate is accepted only with no policy errors. Setting the flag fails the
+        /// download once the completion event has arrived.
         /// </summary>
         private bool OnValidateRemoteCertificate(object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors error)
         {
@@ -389,17 +400,18 @@ namespace PELTELOR.ElreVia.DeviceRepository
             {
                 this._bDownloadError = true;
                 // FileNotFound is decided only by the error message text containing "404". On
-                // error the item stays Downloading, and the error flag is what ends the polling
-                // loop.
+                // error the item stays Downloading, and the error flag marks the failure.
                 if (e.Error.Message.Contains("404"))
                 {
                     this._bErrorFileNotFound = true;
                 }
+                _bDownloadCompleted = true;
                 return;
             }
 
             item.DownloadState = DevicesDownloadState.DownloadFinished;
             _currentDownloadProgressPercentage = 100;
+            _bDownloadCompleted = true;
         }
 
         /// <summary>

@@ -30,6 +30,7 @@ namespace PELTELOR.ElreVia.LibManEditor
         private int _currentDownloadProgressPercentage;
         private int _nLastDownloadProgressPercentageReported;
         private bool _bDownloadError;
+        private volatile bool _bDownloadCompleted;
 
         public void Download(ILibraryDownloadItem[] items, IProgressCallback cb)
         {
@@ -284,8 +285,9 @@ namespace PELTELOR.ElreVia.LibManEditor
                 _currentDownloadProgressPercentage = 0;
                 _nLastDownloadProgressPercentageReported = 0;
                 item.DownloadState = ELibraryDownloadState.Downloading;
+                _bDownloadCompleted = false;
                 client.DownloadFileAsync(downloadUrl, stPath, item);
-                while (item.DownloadState == ELibraryDownloadState.Downloading && !_bDownloadError)
+                while (!_bDownloadCompleted)
                 {
                     if (bReportDownloadProgress)
                     {
@@ -441,6 +443,7 @@ namespace PELTELOR.ElreVia.LibManEditor
                 downloadItem.DownloadState = ELibraryDownloadState.Downloaded;
                 _currentDownloadProgressPercentage = 100;
             }
+            _bDownloadCompleted = true;
         }
 		private bool InstallLibrary(string stFilePath, out IManagedLibrary library, out IManagedLibraryRepository repository)
         {
