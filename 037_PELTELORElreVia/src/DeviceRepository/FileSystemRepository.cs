@@ -447,7 +447,8 @@ namespace PELTELOR.ElreVia.DeviceRepository
 			// Load the first <signature> node.  
 			signedXml.LoadXml((XmlElement)nodeList[0]);
 
-			return true;
+			// Check the signature and return the result.
+			return signedXml.CheckSignature(Key);
 		}
 
 		#endregion Import
