@@ -153,9 +153,10 @@ namespace PELTELOR.ElreVia.DeviceRepository
         public Boolean ResolveString(String stNamespace, String stIdentifier, String stDefault,
             out String stValue)
         {
-            // The GUI key always contains a hyphen and is never empty, so this overload always
-            // takes the explicit-language path and never uses the per-namespace best fit.
-            return ResolveString(stNamespace, _GUILanguageHash.Text, stIdentifier, stDefault, out stValue);
+            // A namespace with a stored best fit is resolved through the per-namespace best fit;
+            // otherwise this overload takes the explicit-language path with the GUI key.
+            bool bHasBestFit = !String.IsNullOrEmpty(stNamespace) && this._bestFittingLanguageHashByNamespace.ContainsKey(stNamespace);
+            return ResolveString(stNamespace, bHasBestFit ? String.Empty : _GUILanguageHash.Text, stIdentifier, stDefault, out stValue);
         }
 
         public bool ResolveString(string stNamespace, string stLanguage, String stIdentifier, String stDefault,
