@@ -252,6 +252,8 @@ namespace PELTELOR.ElreVia.DeviceRepository
             }
             catch
             {
+                DeleteFile(tempFile);
+                throw;
             }
 
             FileStream fs = FileSystemRepository.OpenRead(tempFile);
