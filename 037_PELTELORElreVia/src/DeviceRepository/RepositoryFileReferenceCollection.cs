@@ -14,6 +14,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
 		{
 			_fileTable = fileTable;
 			_stName = node.GetAttribute("name");
+			_stDefault = node.InnerText;
 		}
 
 		public RepositoryFileReference(XmlReader reader, LocalizedFileTable fileTable)
