@@ -231,7 +231,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
 			rc.Width -= _iOuterPadding;
 
 			// set usable bounds reduced by icon to be painted
-			if (cellData.Image != null)
+			if (cellData != null && cellData.Image != null)
 			{
 				rc.X += SystemInformation.SmallIconSize.Width + _iOuterPadding;
 				rc.Width -= SystemInformation.SmallIconSize.Width + _iOuterPadding;
@@ -280,13 +280,13 @@ namespace PELTELOR.ElreVia.DeviceRepository
 			}
 
 			// add icon extent
-			if (cellData.Image != null)
+			if (cellData != null && cellData.Image != null)
 			{
 				nResult += SystemInformation.SmallIconSize.Width + _iInnerPadding;
 			}
 
 			// add add icon extent
-			if (cellData.AdditionalImage != null)
+			if (cellData != null && cellData.AdditionalImage != null)
 			{
 				nResult += SystemInformation.SmallIconSize.Width + _iInnerPadding;
 			}
@@ -313,7 +313,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
 				return cellData.ToolTip;
 			}
 
-			TypeConverter converter = TypeDescriptor.GetConverter(cellData.Label);
+			TypeConverter converter = cellData != null ? TypeDescriptor.GetConverter(cellData.Label) : null;
 			if (converter != null && converter.CanConvertTo(typeof(string)))
 			{
 				return converter.ConvertToString(cellData.Label);
