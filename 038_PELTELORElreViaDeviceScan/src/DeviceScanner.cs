@@ -384,7 +384,7 @@ namespace PELTELOR.ElreVia.DeviceScan
                         // matching connector at the scanned slot number, counted from 1.
                         if (subdevice.uiModuleType != 0)
                         {
-                            foreach (IConnector conn in ((subParent.Object as IDeviceObject).Connectors))
+                            foreach (IConnector conn in ((subParent.Object is IExplicitConnector ? ((IExplicitConnector)subParent.Object).GetDeviceObject() : subParent.Object as IDeviceObject).Connectors))
                             {
                                 if (conn.ConnectorRole != ConnectorRole.Child && conn.ModuleType == subdevice.uiModuleType)
                                 {
@@ -697,7 +697,7 @@ namespace PELTELOR.ElreVia.DeviceScan
                                         ident = subdevdesc.DeviceIdentification;
                                         IModuleIdentification modIdent = (IModuleIdentification)ident;
                                         if (subdevdesc.DeviceInfo.Name == subdevice.DeviceType &&
-                                            modIdent.Equals(subdevice.devIdent))
+                                            modIdent.Id == subdevice.DeviceID)
                                         {
                                             deviceId = subdevdesc.DeviceIdentification;
                                             break;
@@ -749,7 +749,7 @@ namespace PELTELOR.ElreVia.DeviceScan
                                 IAdapter adap = null;
                                 if (subdevice.uiModuleType != 0)
                                 {
-                                    foreach (IConnector conn in ((subParent.Object as IDeviceObject).Connectors))
+                                    foreach (IConnector conn in ((subParent.Object is IExplicitConnector ? ((IExplicitConnector)subParent.Object).GetDeviceObject() : subParent.Object as IDeviceObject).Connectors))
                                     {
                                         if (conn.ConnectorRole != ConnectorRole.Child && conn.ModuleType == subdevice.uiModuleType)
                                         {
@@ -893,9 +893,6 @@ namespace PELTELOR.ElreVia.DeviceScan
                                 guidSubDevice = APEnvironment.ObjectMgr.AddObject(nProjectHandle, subParentGuid, Guid.NewGuid(), newDevice, stUniqueIdentifier, insertindex);
                                 factory.ObjectCreated(nProjectHandle, guidSubDevice);
                                 subdevice.GuidDevice = guidSubDevice;
-                                // bOk is set back to true here, so a failure from an earlier step
-                                // of the same device is cleared by a successful add.
-                                bOk = true;
                             }
                             catch
                             {
@@ -1473,12 +1470,13 @@ namespace PELTELOR.ElreVia.DeviceScan
                                 catch
                                 {
                                 }
-                                // Leaves the factory loop once a type was found; the outer
-                                // connector loop still continues unless the driver branch broke
-                                // it.
+                                // Leaves the factory loop once a type was found.
                                 if (type != 0)
                                     break;
                             }
+                            // The connector loop also ends at the first found type.
+                            if (type != 0)
+                                break;
                         }
                     }
                 }
