@@ -876,6 +876,8 @@ namespace PELTELOR.ElreVia.DeviceScan
             {
                 ScanDeviceFromTarget.Instance.Factory = _factory;
                 DeviceScanNode selNode = GetSelectedNode();
+                if (selNode == null)
+                    return;
                 ScanDeviceFromTarget.Instance.UploadDeviceDescription(_rootdevice, selNode.ItemData);
                 if (_factory != null)
                 {
@@ -1555,14 +1557,15 @@ namespace PELTELOR.ElreVia.DeviceScan
                             }
                             if (conRight is IConnector7 || conLeft is IConnector7)
                             {
-                                if ((conRight as IConnector7).AdditionalInterfaces.Contains(conLeft.Interface) && conRight.ConnectorRole == conrole)
+                                if (conRight is IConnector7 && (conRight as IConnector7).AdditionalInterfaces.Contains(conLeft.Interface) && conRight.ConnectorRole == conrole)
                                 {
                                     return true;
                                 }
 
+                                if (conLeft is IConnector7)
                                 foreach (string intfLeft in (conLeft as IConnector7).AdditionalInterfaces)
                                 {
-                                    if (intfLeft == conRight.Interface || (conRight as IConnector7).AdditionalInterfaces.Contains(intfLeft))
+                                    if (intfLeft == conRight.Interface || (conRight is IConnector7 && (conRight as IConnector7).AdditionalInterfaces.Contains(intfLeft)))
                                     {
                                         if (conRight.ConnectorRole == conrole)
                                         {
@@ -2748,7 +2751,7 @@ namespace PELTELOR.ElreVia.DeviceScan
                                                     devList = subdev.subDevices;
                                                     bAlreadyFound = true;
                                                     if (count == 0)
-                                                        lastnewitem = newitem;
+                                                        lastnewitem = subdev;
                                                 }
                                             }
                                         }
