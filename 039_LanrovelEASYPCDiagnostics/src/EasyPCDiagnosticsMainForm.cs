@@ -343,7 +343,17 @@ namespace Lanrovel.EASYPCDiagnostics
             // is visible, so any error box has a shown owner.
             if (!string.IsNullOrEmpty(commandLineReportName))
             {
-                if (!diagnosticsReport.Load(new FileInfo(commandLineReportName)))
+                bool loaded;
+                try
+                {
+                    loaded = diagnosticsReport.Load(new FileInfo(commandLineReportName));
+                }
+                catch (Exception exception)
+                {
+                    EasyPCDiagnosticsLogger.Log(exception.Message, EasyPCDiagnosticsLogType.Error);
+                    loaded = false;
+                }
+                if (!loaded)
                 {
                     MessageBox.Show(this, Resources.ReportLoadFailed, Resources.ReportLoadSuccessfulTitle);
                     return;
