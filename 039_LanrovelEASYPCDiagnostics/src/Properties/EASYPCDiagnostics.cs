@@ -1183,6 +1183,10 @@ namespace Lanrovel.EASYPCDiagnostics.HelperClasses
 				e.Cancel = true;
 				global::System.Threading.Thread.ResetAbort();
 			}
+			finally
+			{
+				this.workerThread = null;
+			}
 		}
 		public void Abort()
 		{
