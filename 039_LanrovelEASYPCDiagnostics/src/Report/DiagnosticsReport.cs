@@ -113,7 +113,12 @@ namespace Lanrovel.EASYPCDiagnostics.Report
 
         public bool Load(FileInfo fileInfo)
         {
-            archive = new ZipArchive(new DiskFile(fileInfo.FullName));
+            // The report is opened from a working copy in the temporary directory, so saving never
+            // writes into the opened file. CloseReport deletes this copy again.
+            temporaryArchiveFilePath = Path.Combine(temporaryDirectory.FullName, Guid.NewGuid().ToString() + ".zip");
+            File.Copy(fileInfo.FullName, temporaryArchiveFilePath, true);
+            archive = new ZipArchive(new DiskFile(temporaryArchiveFilePath));
+            sectionsFolder = null;
             AbstractFile? serviceReportFile = ServiceReportFile;
             if (serviceReportFile != null && serviceReportFile.Exists)
             {
@@ -393,7 +398,7 @@ namespace Lanrovel.EASYPCDiagnostics.Report
         /// <summary>
         /// The result is cached after the first lookup. A new report uses the root. A loaded report
         /// uses the root when the XML sits there, otherwise the single top-level folder, and the
-        /// value stays null if there are several. CloseReport and a failed Load clear the cache.
+        /// value stays null if there are several. CloseReport and Load clear the cache.
         /// </summary>
         private AbstractFolder? SectionsFolder
         {
