@@ -157,7 +157,7 @@ namespace Lanrovel.EASYPCDiagnostics.Sections.EngineerCatalogs
                 bool deperecatedPath = false;
                 if (File.Exists(regFile))
                 {
-                    stream = new FileStream(regFile, FileMode.Open);
+                    stream = new FileStream(regFile, FileMode.Open, FileAccess.Read);
                 }
                 else
                 {
@@ -224,11 +224,15 @@ namespace Lanrovel.EASYPCDiagnostics.Sections.EngineerCatalogs
                             }
 
                             catalogStatus = false;
+                            catalogData.Status = catalogStatusMessage;
+                            catalogData.CatalogStatus = catalogStatus;
+                            catalogEngineerData.ListCatalogAdd(catalogData);
+                            continue;
                         }
 
-                        // With no .afc file, files[0] throws. The catch below logs it, and this
-                        // catalog is not added. With several files, only the first returned is
-                        // checked.
+                        // With no .afc file, the catalog is added above with its status and the
+                        // remaining checks are skipped. With several files, only the first returned
+                        // is checked.
                         var doc = new XPathDocument(files[0]);
                         XPathNavigator nav = doc.CreateNavigator();
                         expr = nav.Compile(@"/Catalog/inProcess");
