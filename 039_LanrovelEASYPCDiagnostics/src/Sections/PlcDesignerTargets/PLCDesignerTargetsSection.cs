@@ -224,10 +224,10 @@ namespace Lanrovel.EASYPCDiagnostics.Sections.PlcDesignerTargets
                         if (registryKey == null) continue;
                         var targets = new Targets();
 
-                        name = EasyPCDiagnosticUtility.ReadRegistryKeyValues(registryKey, "Name") ?? name;
-                        targetId = EasyPCDiagnosticUtility.ReadRegistryKeyValues(registryKey, "Id") ?? targetId;
-                        location = EasyPCDiagnosticUtility.ReadRegistryKeyValues(registryKey, "Location") ?? location;
-                        setupVersion = EasyPCDiagnosticUtility.ReadRegistryKeyValues(registryKey, "Lanrovel_TargetSetupVersion") ?? setupVersion;
+                        name = EasyPCDiagnosticUtility.ReadRegistryKeyValues(registryKey, "Name") ?? "-";
+                        targetId = EasyPCDiagnosticUtility.ReadRegistryKeyValues(registryKey, "Id") ?? "-";
+                        location = EasyPCDiagnosticUtility.ReadRegistryKeyValues(registryKey, "Location") ?? "-";
+                        setupVersion = EasyPCDiagnosticUtility.ReadRegistryKeyValues(registryKey, "Lanrovel_TargetSetupVersion") ?? "-";
 
                         // RegistryKey.ToString gives the full key name including the hive, and
                         // that is what the report shows.
