@@ -192,13 +192,13 @@ namespace Lanrovel.EASYPCDiagnostics.Sections.PlcLibraries
                     {
                         RegistryKey appRegKey = targetRegKey.OpenSubKey(targetDir);
 
-                        // name, id and location live outside the loop, so a value missing from
-                        // this subkey keeps the one read from an earlier subkey.
-                        name = EasyPCDiagnosticUtility.ReadRegistryKeyValues(appRegKey, NameElement) ?? name;
+                        // name, id and location are read afresh for each subkey, so a value missing
+                        // from this subkey is null rather than the one read from an earlier subkey.
+                        name = EasyPCDiagnosticUtility.ReadRegistryKeyValues(appRegKey, NameElement);
 
-                        id = EasyPCDiagnosticUtility.ReadRegistryKeyValues(appRegKey, "Id") ?? id;
+                        id = EasyPCDiagnosticUtility.ReadRegistryKeyValues(appRegKey, "Id");
 
-                        location = EasyPCDiagnosticUtility.ReadRegistryKeyValues(appRegKey, "Location") ?? location;
+                        location = EasyPCDiagnosticUtility.ReadRegistryKeyValues(appRegKey, "Location");
 
                         // Nothing is collected until both an Id and a non-empty Location have been
                         // read.
