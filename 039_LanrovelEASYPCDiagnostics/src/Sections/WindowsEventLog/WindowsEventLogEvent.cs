@@ -2,7 +2,7 @@ namespace Lanrovel.EASYPCDiagnostics.Sections.WindowsEventLog
 {
     /// <summary>
     /// Holder for one event entry. All values are strings as written to and read from the report:
-    /// EventId holds the InstanceId text and Timestamp the yyyy-MM-dd hh:mm:ss text.
+    /// EventId holds the InstanceId text and Timestamp the yyyy-MM-dd HH:mm:ss text.
     /// </summary>
     public class WindowsEventLogEvent
     {

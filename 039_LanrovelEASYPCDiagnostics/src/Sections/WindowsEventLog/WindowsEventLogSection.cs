@@ -75,7 +75,7 @@ namespace Lanrovel.EASYPCDiagnostics.Sections.WindowsEventLog
                                     EventId = eventLogEntry.InstanceId.ToString(CultureInfo.InvariantCulture),
                                     Message = eventLogEntry.Message,
                                     EventSource = eventLogEntry.Source,
-                                    Timestamp = eventLogEntry.TimeGenerated.ToString("yyyy-MM-dd hh:mm:ss", CultureInfo.InvariantCulture)
+                                    Timestamp = eventLogEntry.TimeGenerated.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)
                                 };
 
                                 events.Add(eventDetails);
@@ -103,7 +103,7 @@ namespace Lanrovel.EASYPCDiagnostics.Sections.WindowsEventLog
                             EventId = eventLogEntry.InstanceId.ToString(CultureInfo.InvariantCulture),
                             Message = eventLogEntry.Message,
                             EventSource = eventLogEntry.Source,
-                            Timestamp = eventLogEntry.TimeGenerated.ToString("yyyy-MM-dd hh:mm:ss", CultureInfo.InvariantCulture)
+                            Timestamp = eventLogEntry.TimeGenerated.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)
                         };
 
                         events.Add(eventDetails);
