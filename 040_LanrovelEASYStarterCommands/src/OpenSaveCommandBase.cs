@@ -508,14 +508,17 @@ namespace Lanrovel.EASYStarter.Commands
                         {
                             var file = new FileInfo(Path.Combine(targetDirectory.FullName, "info.xml"));
 
-                            var xDoc = new XmlDocument();
-                            var rootElement = xDoc.CreateElement("FolderInfo");
-                            rootElement.SetAttribute("FormatVersion", new Version(1, 0, 0, 0).ToString());
-                            xDoc.AppendChild(rootElement);
-                            var descriptionElement = xDoc.CreateElement("Description");
-                            rootElement.AppendChild(descriptionElement);
-                            descriptionElement.AppendChild(xDoc.CreateCDataSection(""));
-                            xDoc.Save(file.FullName);
+                            if (!file.Exists)
+                            {
+                                var xDoc = new XmlDocument();
+                                var rootElement = xDoc.CreateElement("FolderInfo");
+                                rootElement.SetAttribute("FormatVersion", new Version(1, 0, 0, 0).ToString());
+                                xDoc.AppendChild(rootElement);
+                                var descriptionElement = xDoc.CreateElement("Description");
+                                rootElement.AppendChild(descriptionElement);
+                                descriptionElement.AppendChild(xDoc.CreateCDataSection(""));
+                                xDoc.Save(file.FullName);
+                            }
 
                             OfflineFrameFacade.WriteDoubleAxisInformation(file, doubleAxesTuplesList);
                         }
