@@ -550,9 +550,9 @@ namespace EcWrapperDotNet
                 case DN_EC_T_DEFTYPE.INTEGER64:
                     return Int64.Parse(value);
                 case DN_EC_T_DEFTYPE.REAL32:
-                    return Single.Parse(value);
+                    return Single.Parse(value, CultureInfo.InvariantCulture);
                 case DN_EC_T_DEFTYPE.REAL64:
-                    return Double.Parse(value);
+                    return Double.Parse(value, CultureInfo.InvariantCulture);
                 case DN_EC_T_DEFTYPE.VISIBLESTRING:
                     return value;
                 case DN_EC_T_DEFTYPE.OCTETSTRING:
@@ -660,8 +660,8 @@ namespace EcWrapperDotNet
                 case DN_EC_T_DEFTYPE.REAL32:
                     {
                         // The invariant culture keeps '.' as the decimal separator, so the text
-                        // does not depend on the locale. The Parse calls in ConvValueFromString,
-                        // however, use the current culture.
+                        // does not depend on the locale. The Parse calls in ConvValueFromString
+                        // use the invariant culture as well.
                         return ((Single)value).ToString(CultureInfo.InvariantCulture);
                     }
                 case DN_EC_T_DEFTYPE.REAL64:
@@ -868,7 +868,12 @@ namespace EcWrapperDotNet
             }
             // The array is pinned so the garbage collector cannot move it while native code writes
             // through the raw pointer; the handle is freed once the call returns.
-            GCHandle oDataPtr = GCHandle.Alloc(pwReadData, GCHandleType.Pinned);
+            Byte[] pwReadBuf = pwReadData;
+            if ((UInt32)pwReadData.Length < ((dwReadLen + 1) / 2) * 2)
+            {
+                pwReadBuf = new Byte[((dwReadLen + 1) / 2) * 2];
+            }
+            GCHandle oDataPtr = GCHandle.Alloc(pwReadBuf, GCHandleType.Pinned);
             IntPtr userDataPtr = oDataPtr.AddrOfPinnedObject();
             
             UInt32 dwNumOutData = 0;
@@ -882,6 +887,10 @@ namespace EcWrapperDotNet
             // returned give 6 bytes, reported as 5.
             pdwNumOutData = ((dwNumOutData * 2) < dwReadLen) ? (dwNumOutData * 2) : dwReadLen;
             oDataPtr.Free();
+            if (pwReadBuf != pwReadData)
+            {
+                Array.Copy(pwReadBuf, pwReadData, (int)pdwNumOutData);
+            }
             return retVal;
         }
 
@@ -895,11 +904,16 @@ namespace EcWrapperDotNet
             UInt32 dwTimeout
         )
         {
-            // Only null or empty data is rejected here; the shown code does not compare dwWriteLen
-            // with the buffer length.
-            if ((pwWriteData == null) || (pwWriteData.Length == 0))
+            // Null or empty data, or a buffer shorter than dwWriteLen, is rejected here.
+            if ((pwWriteData == null) || (pwWriteData.Length == 0) || ((UInt32)pwWriteData.Length < dwWriteLen))
             {
                 return ECError.EC_INVALIDPARM;
+            }
+            if ((UInt32)pwWriteData.Length < ((dwWriteLen + 1) / 2) * 2)
+            {
+                Byte[] pwPadded = new Byte[((dwWriteLen + 1) / 2) * 2];
+                Array.Copy(pwWriteData, pwPadded, (int)dwWriteLen);
+                pwWriteData = pwPadded;
             }
             // The array is pinned for the length of the native call so its address stays fixed;
             // the handle is freed afterwards.
