@@ -438,11 +438,12 @@ namespace EcWrapperDotNet
                     oCEcRasParams.pfLogMsgCallBack = pfLogMsgCallBack;
                     oCEcRasParams.dwLogLevel = (uint)oRasParams.dwLogLevel;
 
-                    // On failure the counter has already been incremented, so a later
-                    // DeinitInstance still decrements it consistently.
+                    // On failure the counter is decremented again, so a later instance retries
+                    // the client init.
                     result = (ECError)CEcWrapper.ecwRasClntInit(m_dwMasterInstanceId, ref oCEcRasParams, false);
                     if (ECError.EC_NOERROR != result)
                     {
+                        m_dwRasConnectionCounter--;
                         ReportLastWrapperError(DN_EC_LOG_TYPE.RASCLIENT);
                         return result;
                     }
@@ -481,6 +482,7 @@ namespace EcWrapperDotNet
                     result = (ECError)CEcWrapper.ecwMbxGatewayClntInit(m_dwMasterInstanceId, ref oCEcMbxGatewayClientParams);
                     if (ECError.EC_NOERROR != result)
                     {
+                        m_dwMbxGatewayConnectionCounter--;
                         ReportLastWrapperError(DN_EC_LOG_TYPE.MBXGATEWAY);
                         return result;
                     }
