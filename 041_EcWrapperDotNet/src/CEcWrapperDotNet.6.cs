@@ -643,7 +643,7 @@ namespace EcWrapperDotNet
             // word through it, whatever dwReadLen asks for.
             pwReadData = 0;
             UInt16             iReadData           = (UInt16)CEcWrapperTypes.Conv(pwReadData);
-            UInt32             iReadLen            = (UInt32)CEcWrapperTypes.Conv(dwReadLen);
+            UInt32             iReadLen            = (UInt32)CEcWrapperTypes.Conv(Math.Min(dwReadLen, 1u));
             // pdwNumOutData is ref, so the caller's value goes in and the native count comes back
             // in the same variable.
             UInt32             iNumOutData         = (UInt32)CEcWrapperTypes.Conv(pdwNumOutData);
