@@ -20,7 +20,7 @@ namespace EcWrapperDotNet
 			// Only a single UInt16 is copied into a local, and that local is passed by reference.
 			// Whatever the native side writes back into it is not copied out to pwWriteData.
 			UInt16 t_pwWriteData = (UInt16)CEcWrapperTypes.Conv(pwWriteData);
-			UInt32 t_dwWriteLen = (UInt32)CEcWrapperTypes.Conv(dwWriteLen);
+			UInt32 t_dwWriteLen = (UInt32)CEcWrapperTypes.Conv(Math.Min(dwWriteLen, 1u));
 			UInt32 t_dwTimeout = (UInt32)CEcWrapperTypes.Conv(dwTimeout);
 			// Every call goes to the native master selected by m_dwMasterInstanceId. The native
 			// result is mapped to an ECError by ConvResAsError rather than thrown.
@@ -116,7 +116,7 @@ namespace EcWrapperDotNet
 			// holds one id, not an array.
 			adwSlaveId = 0;
 			UInt32 t_adwSlaveId = (UInt32)CEcWrapperTypes.Conv(adwSlaveId);
-			UInt32 t_dwMaxNumSlaveIds = (UInt32)CEcWrapperTypes.Conv(dwMaxNumSlaveIds);
+			UInt32 t_dwMaxNumSlaveIds = (UInt32)CEcWrapperTypes.Conv(Math.Min(dwMaxNumSlaveIds, 1u));
 			ECError err_return = ConvResAsError(CEcWrapper.ecwHCGetSlaveIdsOfGroup(this.m_dwMasterInstanceId, t_dwGroupIndex, ref t_adwSlaveId, t_dwMaxNumSlaveIds));
 			adwSlaveId = t_adwSlaveId;
 			return err_return;
