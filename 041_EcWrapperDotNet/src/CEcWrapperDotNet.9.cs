@@ -173,7 +173,9 @@ namespace EcWrapperDotNet
             UInt32 ldwDuration = (UInt32)CEcWrapperTypes.Conv(dwDuration);
             UInt32 ldwCount = (UInt32)CEcWrapperTypes.Conv(dwCount);
 
-            return ConvResAsError(CEcWrapper.ecwDaqConfigAddTriggerByValue(m_dwMasterInstanceId, ref lphTrigger, lpszName, lpszValue, leOperator, lbEnable, lbStart, ldwDuration, ldwCount));
+            ECError hr = ConvResAsError(CEcWrapper.ecwDaqConfigAddTriggerByValue(m_dwMasterInstanceId, ref lphTrigger, lpszName, lpszValue, leOperator, lbEnable, lbStart, ldwDuration, ldwCount));
+            phTrigger = lphTrigger;
+            return hr;
         }
 
         public ECError DaqConfigAddTriggerByVariable(ref IntPtr phTrigger, string pszName1, string pszName2, DN_EC_T_DAQ_OPERATOR eOperator, bool bEnable, bool bStart, UInt32 dwDuration, UInt32 dwCount)
@@ -187,7 +189,9 @@ namespace EcWrapperDotNet
             UInt32 ldwDuration = (UInt32)CEcWrapperTypes.Conv(dwDuration);
             UInt32 ldwCount = (UInt32)CEcWrapperTypes.Conv(dwCount);
 
-            return ConvResAsError(CEcWrapper.ecwDaqConfigAddTriggerByVariable(m_dwMasterInstanceId, ref lphTrigger, lpszName1, lpszName2, leOperator, lbEnable, lbStart, ldwDuration, ldwCount));
+            ECError hr = ConvResAsError(CEcWrapper.ecwDaqConfigAddTriggerByVariable(m_dwMasterInstanceId, ref lphTrigger, lpszName1, lpszName2, leOperator, lbEnable, lbStart, ldwDuration, ldwCount));
+            phTrigger = lphTrigger;
+            return hr;
         }
 
         public ECError DaqTriggerEnable(IntPtr hTrigger)
