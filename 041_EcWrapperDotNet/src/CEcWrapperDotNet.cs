@@ -354,7 +354,7 @@ namespace EcWrapperDotNet
 
                                 // notify about external RAS Server notification. Use this if just want to notify 
                                 // within registered instance.
-                                if (m_dwRasCookie == 0 || m_dwRasCookie == ui64Cookie)
+                                if (obj.m_dwRasCookie == 0 || obj.m_dwRasCookie == ui64Cookie)
                                 {
                                     obj.ReportRasNotification((DN_NotifyType)((int)CEcWrapper.ecwParseNotificationType(dwCode)), code, data, errMsgs);
                                 }
