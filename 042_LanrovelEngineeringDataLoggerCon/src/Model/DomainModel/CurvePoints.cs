@@ -125,9 +125,11 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel
         /// </summary>
         public void Clear()
         {
-            // Only the points are removed. MinimumCurveYValue and MaximumCurveYValue keep their
-            // old values, so later points are compared against them.
+            // The points are removed and MinimumCurveYValue and MaximumCurveYValue are reset, so
+            // the next point seeds both again.
             this.curvePoints.Clear();
+            this.maxCurveYValue = null;
+            this.minCurveYValue = null;
         }
     }
 }
