@@ -180,23 +180,27 @@ namespace Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel
         /// <returns>True if they are equal else false.</returns>
         private static bool CompareLists(List<ModuleIdentity> objModule1, List<ModuleIdentity> objModule2)
         {
-            // Equal counts are required. Each module of the first list only needs some module of
-            // the same HardwareType in the second list. Matches are not used up, so duplicates are
-            // not counted: [A, A] equals [A, B].
+            // Equal counts are required. Each module of the first list needs its own module of
+            // the same HardwareType in the second list. Matches are used up, so duplicates are
+            // counted: [A, A] does not equal [A, B].
             if (objModule1 == null || objModule2 == null || objModule1.Count != objModule2.Count)
             {
                 return false;
             }
 
+            List<ModuleIdentity> unmatched = new List<ModuleIdentity>(objModule2);
+
             foreach (ModuleIdentity objectOfModuleIdentity in objModule1)
             {
                 bool foundMatch = false;
 
-                foreach (ModuleIdentity objectOfModuleIdentityToCompare in objModule2)
+                for (int i = 0; i < unmatched.Count; i++)
                 {
+                    ModuleIdentity objectOfModuleIdentityToCompare = unmatched[i];
                     if (objectOfModuleIdentity.HardwareType == objectOfModuleIdentityToCompare.HardwareType)
                     {
                         foundMatch = true;
+                        unmatched.RemoveAt(i);
                         break;
                     }
                 }
