@@ -140,8 +140,8 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies
                 }
 
                 // Can return null when the package holds no .ldp module; callers then receive
-                // null, not the original description.
-                return CreateDeviceDescription(lpkFile);
+                // the original description.
+                return CreateDeviceDescription(lpkFile) ?? deviceDescription;
             }
             catch (Exception ex)
             {

@@ -98,7 +98,7 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.StrategyLibrary.Identif
         /// </summary>
         /// <param name="deviceDescription">The description of the intended device.</param>
         /// <param name="progress">Instance to inform about progress.</param>
-        /// <returns>Returns original device description when no refinement or refined device description, otherwise <see langword="null"/>.</returns>
+        /// <returns>Returns original device description when no refinement or refined device description.</returns>
         public IDeviceDescription RefineDeviceDescription(IDeviceDescription deviceDescription, IProgress<Percentage> progress)
         {
             try
@@ -145,9 +145,9 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.StrategyLibrary.Identif
                     stream.Close();
                 }
 
-                // May return null when the package contains no .ldp file, unlike the other paths,
-                // which return the original description.
-                return this.CreateDeviceDescription(lpkTempFile);
+                // A package without an .ldp file gives no description; the original is returned
+                // then, as on the other paths.
+                return this.CreateDeviceDescription(lpkTempFile) ?? deviceDescription;
             }
             catch (Exception ex)
             {
