@@ -93,8 +93,8 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies
                     String encodedType = deviceModuleResult.SelectedDescription.Identity.EncodedType;
                     Version version = deviceModuleResult.SelectedDescription.Identity.Version;
 
-                    // Every matching description with the same encoded type and version is merged
-                    // into the current slot, so duplicates are merged more than once. The identity
+                    // Only the first matching description with the same encoded type and version is
+                    // merged into the current slot, so duplicates are merged once. The identity
                     // and version of each matching description are read without a null check.
                     foreach (IDeviceModuleDescription matchingDescription in deviceModuleResult.MatchingDescriptions)
                     {
@@ -104,6 +104,7 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies
                         {
                             // Next merge the device module to the resultDescription
                             resultDescription.Merge(matchingDescription, slot);
+                            break;
                         }
                     }
 

@@ -114,9 +114,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
 
                 string type = moduleResult.SelectedDescription.Identity.EncodedType;
                 Version version = moduleResult.SelectedDescription.Identity.Version;
-                // Only matching descriptions with the same encoded type and version as the
-                // selected one are merged; several equal entries are all merged into the same
-                // slot.
+                // Only the first matching description with the same encoded type and version as
+                // the selected one is merged, so several equal entries are merged once.
                 foreach (IDeviceModuleDescription moduleDescription in moduleResult.MatchingDescriptions)
                 {
                     if (moduleDescription.Identity.EncodedType != type)
@@ -130,6 +129,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
                     }
 
                     deviceDescription.Merge(moduleDescription, slotIndex);
+                    break;
                 }
                 slotIndex++;
             }
