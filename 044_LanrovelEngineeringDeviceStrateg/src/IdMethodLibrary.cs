@@ -730,9 +730,10 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies
                 // The raw firmware value is divided by 10000, so for example 12000 becomes 1.2 and
                 // parses as version 1.2.0.0.
                 var onlineFirmwareVersionString = Convert.ToDouble(readFirmwareVersionResult.ResultObject) / Convert.ToDouble(10000);
-                // A whole-number quotient gives no dot, so 10000 becomes "1" and parses as
-                // 1.0.0.0.
-                if (!IsCompatibleFirmwareVersion(onlineFirmwareVersionString.ToString(CultureSettings.InvariantSettings),lxdIdentity.LanrovelSoftwareIdentification.TypedVersion))
+                // The quotient is compared as a decimal number with the description's major.minor,
+                // so 1.09 ranks below 1.1.
+                var typedVersion = lxdIdentity.LanrovelSoftwareIdentification.TypedVersion;
+                if (typedVersion != null && Convert.ToDecimal(onlineFirmwareVersionString) < decimal.Parse(typedVersion.Major.ToString(CultureInfo.InvariantCulture) + "." + typedVersion.Minor.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture))
                 {
                     return false;
                 }

@@ -736,10 +736,10 @@ namespace Lanrovel.Engineering.StrategyLibrary
                     return false;
                 }
 
-                // Check for device 93XX
-                if (!IsCompatibleFirmwareVersion(
-                    (Convert.ToDouble(versionResult9300Begin.ResultObject) / Convert.ToDouble(10000)).ToString(CultureSettings.InvariantSettings),
-                    lxdIdentity.LanrovelSoftwareIdentification.TypedVersion))
+                // Check for device 93XX: the quotient is compared as a decimal number with the
+                // description's major.minor, so 1.09 ranks below 1.1.
+                var typedVersion = lxdIdentity.LanrovelSoftwareIdentification.TypedVersion;
+                if (typedVersion != null && Convert.ToDecimal(Convert.ToDouble(versionResult9300Begin.ResultObject) / Convert.ToDouble(10000)) < decimal.Parse(typedVersion.Major.ToString(CultureInfo.InvariantCulture) + "." + typedVersion.Minor.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture))
                 {
                     //Type changed inside the major version
                     return false;
