@@ -471,6 +471,10 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Logbook
                 {
                     break;
                 }
+                catch (IndexOutOfRangeException)
+                {
+                    break;
+                }
             }
         }
 
@@ -552,7 +556,7 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Logbook
             {
                 case 2:
                     messageParameter.Type = MessageParameter.ParameterType.Integer8;
-                    messageParameter.Value = this.diagnosisMessage[byteIndex];
+                    messageParameter.Value = unchecked((sbyte)this.diagnosisMessage[byteIndex]);
                     return messageParameter;
 
                 case 3:
@@ -651,8 +655,8 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Logbook
                 {
                     // all remaining parameters should consume their parameter data
                     var parameter = this.GetParameter(parameterIndex++);
-                    // Integer8 and Unsigned8 values are stored as bytes, so an Integer8 prints
-                    // unsigned; for example 0xFF shows as 255.
+                    // Integer8 values are stored as signed bytes and Unsigned8 values as bytes, so
+                    // 0xFF shows as -1 or 255 respectively.
                     if (c == 'd' || c == 'u')
                     {
                         if (parameter == null)

@@ -285,6 +285,10 @@ namespace Lanrovel.Engineering.StrategyLibrary.Logbook
                 {
                     break;
                 }
+                catch (IndexOutOfRangeException)
+                {
+                    break;
+                }
             }
         }
 
@@ -348,7 +352,7 @@ namespace Lanrovel.Engineering.StrategyLibrary.Logbook
             {
                 case 2:
                     messageParameter.Type = MessageParameter.ParameterType.Integer8;
-                    messageParameter.Value = this.diagnosisMessage[byteIndex];
+                    messageParameter.Value = unchecked((sbyte)this.diagnosisMessage[byteIndex]);
                     break;
 
                 case 3:
