@@ -26,8 +26,8 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Logbook
         #region Fields
         private readonly ITracing tracing;
         /// <summary>
-        /// The device's maximum entry count, or 0 when it cannot be read; it sets both the loop
-        /// length and the wrap point of the ring.
+        /// The device's maximum entry count, or, when it cannot be read, the count of message
+        /// subindices in use; it sets both the loop length and the wrap point of the ring.
         /// </summary>
         private byte maxmimumMessages;
         /// <summary>
@@ -143,6 +143,11 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Logbook
                 return logbook;
             }
             
+            if (this.maxmimumMessages == 0)
+            {
+                this.maxmimumMessages = (byte)(numberOfMessages - 5);
+            }
+
             int currentIndex;
             int newestMessageCount;
 
@@ -491,11 +496,12 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Logbook
         /// <returns>The decoded image.</returns>
         private static Image ConvertByteArrayToImage(byte[] byteArray)
         {
-            // The image is drawn from the stream while it is still open; the stream is then closed
-            // before the image is used.
+            // The image is copied from the stream while it is still open, so the copy stays usable
+            // after the stream is closed.
             using (var memoryStream = new System.IO.MemoryStream(byteArray))
+            using (var image = Image.FromStream(memoryStream))
             {
-                return Image.FromStream(memoryStream);
+                return new Bitmap(image);
             }
         }
         

@@ -92,7 +92,8 @@ public class LogbookReaderEtherCAT : ILogbookStrategy
         var logbook = this.CreateLogbook() as LogbookEtherCAT;
         subscriber.OnStateChanged(LogbookReaderState.Initializing, Resources.LogbookStateInitialize);
         // Must run before the loop: the maximum message count sizes the wrap-around read and the
-        // wrap point of the ring buffer. It stays 0 when the parameter is missing or unreadable.
+        // wrap point of the ring buffer. When the parameter is missing or unreadable, the count of
+        // message subindices in use is taken below.
         this.ReadMaximumMessages();
 
         subscriber.OnStateChanged(LogbookReaderState.Loading, Resources.LogbookStateLoading);
@@ -141,6 +142,11 @@ public class LogbookReaderEtherCAT : ILogbookStrategy
             subscriber.OnProgressChanged(1, 1);
             this.tracing.LeaveMethod();
             return logbook;
+        }
+
+        if (this.maxmimumMessages == 0)
+        {
+            this.maxmimumMessages = (byte)(messageCount - 5);
         }
 
         int messageId;
