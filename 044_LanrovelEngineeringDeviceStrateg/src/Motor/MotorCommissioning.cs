@@ -495,7 +495,7 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Motor
             }
 
             // For example, "0.00005" counts as zero here, while "0.0002" does not.
-            return itemValueDouble < 0.0001;
+            return Math.Abs(itemValueDouble) < 0.0001;
         }
         #endregion
     }
