@@ -197,7 +197,8 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Motor
             new IndexId(11265, 2),
             new IndexId(11265, 3),
             new IndexId(11265, 5),
-            new IndexId(11265, 7)
+            new IndexId(11265, 7),
+            new IndexId(11265, 4)
         };
 
         // Indices of SLVC controller parameters, which are determined by strategy
@@ -421,7 +422,7 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Motor
             {
                 // Motor name goes to 11265/10 when the device has that parameter, and to 25608
                 // otherwise.
-                var motorNameParameter = parameterManager.GetIndexParameter(device, 11265 + parameterOffset, 10);
+                var motorNameParameter = ParameterManager.GetIndexParameter(device, 11265 + parameterOffset, 10);
                 if (motorNameParameter != null)
                 {
                     AddValueStringToResultList(device, parameterOffset, ParameterManager, 11265, 10, motorDescription.MotorName, 1.0, outputParameterValueList);
@@ -2041,6 +2042,17 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Motor
                     ++nMissingInputValues;
                 }
 
+                id = new IndexId(11265 + parameterOffset, 4); // Cw065/4
+                pv = GetParameterValueWithIndexId(inputParameterValueList, id);
+                if (pv != null)
+                {
+                    pParamStorage.u16Motornenndrehzahl = Convert.ToUInt16(pv.DeviceValue, CultureInfo.InvariantCulture);
+                }
+                else if (!ParameterIsOutputOfPreviousStep(outputIndexIdListOfPreviousSteps, id))
+                {
+                    ++nMissingInputValues;
+                }
+
                 // next value is no input value, so it is not checked for completeness
                 double fTemp = (double)(pParamStorage.u16Motornennfrequenz * 0.1) * 60.0 / pParamStorage.u16Motornenndrehzahl;
                 double fMPZTemp = Math.Truncate(fTemp);
@@ -2855,6 +2867,13 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Motor
             {
                 // Slvc controller
                 var outputIndexIdList = GetIndexIdListWithOffset(OutputIndexIdListSlvcController, parameterOffset);
+                outputIndexIdListsStepwise.Add(outputIndexIdList);
+            }
+
+            if (0 != ((uint) initializationFlags & (uint) InitializationFlags.FixBoostSettings))
+            {
+                // Fix boost controller
+                var outputIndexIdList = GetIndexIdListWithOffset(OutputIndexIdListFixBoost, parameterOffset);
                 outputIndexIdListsStepwise.Add(outputIndexIdList);
             }
 
