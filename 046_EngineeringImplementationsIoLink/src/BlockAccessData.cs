@@ -76,9 +76,9 @@ namespace Engineering.Implementations.IoLink
 
                 if (filteredSubIndices.Count == 1 && filteredSubIndices.Contains(0))
                 {
-                    // An index requested only through sub-index 0 counts as full access without
-                    // querying the parameter manager.
-                    accessClassifications.Add(index, IndexAccessClassification.AccessToAllSubIndices);
+                    // An index requested only through sub-index 0 counts as overall access via
+                    // sub-index zero without querying the parameter manager.
+                    accessClassifications.Add(index, IndexAccessClassification.AccessToOverallIndexViaSubIndexZero);
                 }
                 else
                 {
@@ -143,14 +143,16 @@ namespace Engineering.Implementations.IoLink
         }
 
         /// <summary>
-        /// For an index that was never classified, TryGetValue leaves the default enum value, so
-        /// the result is AccessToOverallIndexViaSubIndexZero and never null.
+        /// For an index that was never classified, the result is null.
         /// </summary>
         internal IndexAccessClassification? GetIndexAccessClassification(ushort index)
         {
             IndexAccessClassification indexAccessClassification;
 
-            accessClassifications.TryGetValue(index, out indexAccessClassification);
+            if (!accessClassifications.TryGetValue(index, out indexAccessClassification))
+            {
+                return null;
+            }
 
             return indexAccessClassification;
         }
