@@ -27,9 +27,9 @@ namespace Engineering.Implementations.IoLink
         {
             if (signalFlow?.SignalPool != null && signalFlow.SignalPool.Type == SignalPoolType.Binary)
             {
-                // Only the first binary block is configured. The null check covers only a missing
-                // Output, and indexing an empty list throws.
-                OutputSignalBlock binarySignalBlock = terminalCapabilities.Output?.BinarySignalBlockList[0];
+                // Only the first binary block is configured. A missing Output, or a missing or
+                // empty list, gives no block.
+                OutputSignalBlock binarySignalBlock = terminalCapabilities.Output?.BinarySignalBlockList?.FirstOrDefault();
                 if (binarySignalBlock != null)
                 {
                     // Without configuration parameters no setting is touched, and the signal pool
@@ -57,8 +57,8 @@ namespace Engineering.Implementations.IoLink
             }
             else if (signalFlow?.SignalPool != null && signalFlow.SignalPool.Type == SignalPoolType.Analog)
             {
-                // As for binary, only the first analog block is used, and an empty list throws.
-                OutputSignalBlock analogSignalBlock = terminalCapabilities.Output?.AnalogSignalBlockList[0];
+                // As for binary, only the first analog block is used, and an empty list gives none.
+                OutputSignalBlock analogSignalBlock = terminalCapabilities.Output?.AnalogSignalBlockList?.FirstOrDefault();
                 if (analogSignalBlock != null)
                 {
                     IList<IParameter> configurationParameter = GetConfigurationParameter(device, analogSignalBlock);

@@ -267,9 +267,9 @@ namespace Engineering.Implementations.IoLink
 
         if (pdOutUsage != null && ioDescription.PdiOutDescription != null)
         {
-          // As for input, an empty output block list throws. Only the first block is used.
-          OutputSignalBlock binarySignalBlock = terminalCapabilities.Output?.BinarySignalBlockList[0];
-          OutputSignalBlock analogSignalBlock = terminalCapabilities.Output?.AnalogSignalBlockList[0];
+          // Only the first block is used; a missing or empty output block list gives none.
+          OutputSignalBlock binarySignalBlock = terminalCapabilities.Output?.BinarySignalBlockList?.FirstOrDefault();
+          OutputSignalBlock analogSignalBlock = terminalCapabilities.Output?.AnalogSignalBlockList?.FirstOrDefault();
 
           PdOutUsage newPdOutUsage = new PdOutUsage()
           {
