@@ -97,9 +97,9 @@ namespace Engineering.Implementations.IoLink
                         if (outputSignalBlock.InputTypeAddress is not null)
                         {
                             int? inputType = null;
-                            if (oldOutputSignalFlow?.SignalPool?.OutputType is not null)
+                            if (oldOutputSignalFlow?.SignalPool?.InputType is not null)
                             {
-                                inputType = oldOutputSignalFlow.SignalPool.OutputType.DeviceValue;
+                                inputType = oldOutputSignalFlow.SignalPool.InputType.DeviceValue;
                             }
 
                             newOutputSignalFlow.SignalPool.InputType =
