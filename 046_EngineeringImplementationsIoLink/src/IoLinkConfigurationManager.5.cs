@@ -47,7 +47,7 @@ namespace Engineering.Implementations.IoLink
         foreach (MappingEntry mappingEntry in terminalFunction.Predecessor.InputMapping.MappingEntryList.Values)
         {
           // An empty entry ends the used part of the old mapping; entries after it are ignored.
-          if (mappingEntry.IsEmpty) break;
+          if ((null != mappingEntry.Parameter) && mappingEntry.IsEmpty) break;
 
           if (null != mappingEntry.Parameter)
           {
@@ -193,7 +193,7 @@ namespace Engineering.Implementations.IoLink
         List<int> alreadySelectedBitOffsets = new List<int>();
         foreach (MappingEntry mappingEntry in terminalFunction.Predecessor.OutputMapping.MappingEntryList.Values)
         {
-          if (mappingEntry.IsEmpty) break;
+          if ((null != mappingEntry.Parameter) && mappingEntry.IsEmpty) break;
 
           if (null != mappingEntry.Parameter)
           {
@@ -336,10 +336,10 @@ namespace Engineering.Implementations.IoLink
       int bitOffset = 0;
       foreach (MappingEntry mappingEntry in mappingEntryList.Values)
       {
-        if (mappingEntry.IsEmpty) break;
+        if ((null != mappingEntry.Parameter) && mappingEntry.IsEmpty) break;
 
-        // Entries without a parameter are not skipped here and would throw on Equals.
-        if (mappingEntry.Parameter.Equals(parameter))
+        // Entries without a parameter match nothing but still advance the bit offset.
+        if ((null != mappingEntry.Parameter) && mappingEntry.Parameter.Equals(parameter))
         {
           allBitOffsets.Add(bitOffset);
         }
