@@ -1733,11 +1733,11 @@ namespace Engineering.Implementations.IoLink
 		/// </summary>
 		private string GetTempSubDirName(string parentDirectory)
 		{
-			// The name is the time elapsed since this instance was created, in ticks, as
-			// hexadecimal. For example, 1.5 seconds is 15,000,000 ticks, which gives "E4E1C0". Two
-			// calls within the same tick return the same directory name.
+			// The name begins with the time elapsed since this instance was created, in ticks, as
+			// hexadecimal. For example, 1.5 seconds is 15,000,000 ticks, which gives "E4E1C0". A
+			// random suffix keeps names from calls within the same tick apart.
 			TimeSpan daytime = DateTime.Now.Subtract(startPoint);
-			return Path.Combine(parentDirectory, daytime.Ticks.ToString("X"));
+			return Path.Combine(parentDirectory, daytime.Ticks.ToString("X") + "_" + Guid.NewGuid().ToString("N"));
 		}
 
 		private void Assign(IDevice device, int portNumber, IoLinkDeviceDescription ioLinkDeviceDescription)
