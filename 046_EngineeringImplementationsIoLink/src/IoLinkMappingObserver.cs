@@ -286,11 +286,12 @@ namespace Engineering.Implementations.IoLink
             if (mappingDataSource == MappingDataSource.Observe)
             {
                 lock (this.inputMappingDataLock)
+                lock (this.outputMappingDataLock)
                 {
                     if (!this.inputMappingDataOfDevices.ContainsKey(device))
                     {
-                        // StartObservationInternal also touches the output dictionary while only
-                        // the input lock is held here; the other callers hold both locks.
+                        // StartObservationInternal also touches the output dictionary, so both
+                        // locks are held here, input first, like the other callers.
                         this.StartObservationInternal(device);
                     }
 
@@ -300,14 +301,12 @@ namespace Engineering.Implementations.IoLink
                     }
 
                     List<PortMapping> inputMappingDataList = this.inputMappingDataOfDevices[device];
-                    // Only the upper bound is checked; a terminal number of zero or less would
-                    // index out of range.
-                    if (inputMappingDataList.Count >= terminalNumber)
+                    // Entries are matched by their port number, so ports skipped while the list is
+                    // filled do not shift the others.
+                    PortMapping inputMappingData = inputMappingDataList.Find(m => m.PortNumber == terminalNumber);
+                    if (inputMappingData != null)
                     {
-                        // The list is positional: port N is assumed at position N-1. Ports whose
-                        // capabilities were null, or whose read returned nothing, are skipped when
-                        // the list is filled, which shifts every later port down by one position.
-                        return inputMappingDataList[terminalNumber - 1];
+                        return inputMappingData;
                     }
                 }
                 return null;
@@ -338,10 +337,17 @@ namespace Engineering.Implementations.IoLink
                         {
                             this.inputMappingDataOfDevices.Add(device, new List<PortMapping>());
                         }
-                        // This appends instead of replacing, so repeated device reads for the same
-                        // port make the list longer and break the port-to-position rule the
-                        // observed path depends on.
-                        this.inputMappingDataOfDevices[device].Add(inputMap);
+                        // An existing entry for the same port is replaced; otherwise the entry is added.
+                        List<PortMapping> inputMappingDataList = this.inputMappingDataOfDevices[device];
+                        int existingIndex = inputMappingDataList.FindIndex(m => m.PortNumber == terminalNumber);
+                        if (existingIndex >= 0)
+                        {
+                            inputMappingDataList[existingIndex] = inputMap;
+                        }
+                        else
+                        {
+                            inputMappingDataList.Add(inputMap);
+                        }
                     }
                 }
                 return inputMap;
@@ -358,12 +364,13 @@ namespace Engineering.Implementations.IoLink
 
             if (mappingDataSource == MappingDataSource.Observe)
             {
+                lock (this.inputMappingDataLock)
                 lock (this.outputMappingDataLock)
                 {
                     if (!this.outputMappingDataOfDevices.ContainsKey(device))
                     {
-                        // StartObservationInternal also touches the input dictionary while only
-                        // the output lock is held here; the other callers hold both locks.
+                        // StartObservationInternal also touches the input dictionary, so both
+                        // locks are held here, input first, like the other callers.
                         this.StartObservationInternal(device);
                     }
 
@@ -373,9 +380,10 @@ namespace Engineering.Implementations.IoLink
                     }
 
                     List<PortMapping> outputMappingDataList = this.outputMappingDataOfDevices[device];
-                    if (outputMappingDataList.Count >= terminalNumber)
+                    PortMapping outputMappingData = outputMappingDataList.Find(m => m.PortNumber == terminalNumber);
+                    if (outputMappingData != null)
                     {
-                        return outputMappingDataList[terminalNumber - 1];
+                        return outputMappingData;
                     }
                 }
                 return null;
@@ -406,7 +414,16 @@ namespace Engineering.Implementations.IoLink
                             this.outputMappingDataOfDevices.Add(device, new List<PortMapping>());
                         }
 
-                        this.outputMappingDataOfDevices[device].Add(outputMap);
+                        List<PortMapping> outputMappingDataList = this.outputMappingDataOfDevices[device];
+                        int existingIndex = outputMappingDataList.FindIndex(m => m.PortNumber == terminalNumber);
+                        if (existingIndex >= 0)
+                        {
+                            outputMappingDataList[existingIndex] = outputMap;
+                        }
+                        else
+                        {
+                            outputMappingDataList.Add(outputMap);
+                        }
                     }
                 }
 
