@@ -298,8 +298,9 @@ namespace Engineering.Implementations.IoLink
                 return noAccessParameterWriteResult;
             }
 
-            // access must be with SubIndex 0, whether they have sub index or not
-            SmiAccessResult smiAccessResult = this.SmiAccessWrite(ioLinkParameterValue.Parameter.Address.Index, 0, byteArrayToWrite, smiAccessParameter, terminalNumber, responseWaitTime);
+            // access is with SubIndex 0, unless the device supports direct sub index access
+            byte subIndexToWriteWith = ioLinkParameterValue.Parameter.DirectAccessToSubIndexSupported ? ioLinkParameterValue.Parameter.Address.SubIndex : (byte)0;
+            SmiAccessResult smiAccessResult = this.SmiAccessWrite(ioLinkParameterValue.Parameter.Address.Index, subIndexToWriteWith, byteArrayToWrite, smiAccessParameter, terminalNumber, responseWaitTime);
 
             ParameterWriteResult parameterWriteResult;
             if (smiAccessResult == null || smiAccessResult.Error != null)
