@@ -230,6 +230,7 @@ namespace Engineering.Implementations.IoLink
             }
             catch
             {
+                throw;
             }
 
             this.tracing?.LeaveService();
