@@ -1203,12 +1203,9 @@ namespace Engineering.Implementations.IoLink
 
 					// Load embedded ApplicationConfiguration or identify ApplicationConfiguration (=> SignalFlows)
 					ApplicationConfiguration embeddedApplicationConfiguration = this.ioLinkDeviceDescriptionManager.GetConfigurationForEmbeddedIodd(device, ioLinkDeviceDescription?.Identifier);
-					// Because options is non-null on every path that reaches this point from
-					// RefreshIoddAssignments, the embedded configuration loaded just above is
-					// always replaced by the identified one in that case. It is kept only when
-					// options is null and the terminal function already has an
-					// ApplicationConfiguration.
-					if (options != null || terminalFunction.ApplicationConfiguration == null)
+					// The embedded configuration loaded just above is kept when the IODD
+					// provides one. Only when it provides none is the configuration identified.
+					if (embeddedApplicationConfiguration == null)
 					{
 						// Identify ApplicationConfiguration
 						embeddedApplicationConfiguration = this.IdentifyApplicationConfiguration(device, terminalFunction, options);
