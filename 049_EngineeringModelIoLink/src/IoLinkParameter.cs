@@ -87,7 +87,7 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Model
 							var value = new BitArray(BitLength);
 							for (var i = 0; i < intBitArray.Length; i++)
 							{
-								if (i < BitLength)
+								if (i < BitLength - 1)
 								{
 									value[i] = intBitArray[i];
 								}
@@ -107,7 +107,7 @@ namespace Lanrovel.Engineering.IoLink.Contracts.Model
 							// The value is negative. Find the highest bit that is 0; every bit
 							// above it is a sign-extension 1.
 							var intBitArray = new BitArray(BitConverter.GetBytes(parsedInt));
-							var highestBit = intBitArray.Length - 1;
+							var highestBit = -1;
 							for (var i = intBitArray.Length - 1; i >= 0; i--)
 							{
 								if (!intBitArray[i])
