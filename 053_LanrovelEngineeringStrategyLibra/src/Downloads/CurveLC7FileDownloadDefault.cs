@@ -63,6 +63,7 @@ namespace Lanrovel.Engineering.StrategyLibrary.EASYStarter.Downloads
 
         public bool DownloadCurveLC7File(string curveLC7File, ICurveLC7FileTransferNotification notification)
         {
+            aborted = false;
             bool result = false;
             var lines = new List<string>();
             try
@@ -139,8 +140,7 @@ namespace Lanrovel.Engineering.StrategyLibrary.EASYStarter.Downloads
 
         public void Abort()
         {
-            // The flag is never reset here, so every later download on this instance returns false
-            // at the first value.
+            // The flag is cleared when the next download starts.
             aborted = true;
         }
 

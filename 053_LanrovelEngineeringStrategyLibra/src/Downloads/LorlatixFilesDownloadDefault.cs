@@ -604,21 +604,20 @@ namespace Lanrovel.Engineering.StrategyLibrary.EASYStarter.Downloads
 
 						if (changeResult.HasError)
 						{
-							// The curve result is in changeResult, but the message and the Done
-							// check below read the main chain result.
-							string errorMessage = string.Format(CultureSettings.RegionalSettings, "Command {0}: Error: {1}", result.DownloadCmd, result.ErrorObject ?? result.Result);
+							// The message and the Done check below read the curve result.
+							string errorMessage = string.Format(CultureSettings.RegionalSettings, "Command {0}: Error: {1}", changeResult.DownloadCmd, changeResult.ErrorObject ?? changeResult.Result);
 							notification.NotifyError(errorMessage);
 						}
-						else if (!result.Done)
+						else if (!changeResult.Done)
 						{
 							string errorMessage;
-							if (result.Result == UserAbort)
+							if (changeResult.Result == UserAbort)
 							{
 								errorMessage = string.Format(CultureSettings.RegionalSettings, "User abort");
 							}
 							else
 							{
-								errorMessage = string.Format(CultureSettings.RegionalSettings, "Error (Timeout) at command: {0}", result.DownloadCmd);
+								errorMessage = string.Format(CultureSettings.RegionalSettings, "Error (Timeout) at command: {0}", changeResult.DownloadCmd);
 							}
 							notification.NotifyError(errorMessage);
 						}
@@ -665,6 +664,7 @@ namespace Lanrovel.Engineering.StrategyLibrary.EASYStarter.Downloads
 				// The final 100 % notification is sent on every exit, whether the download
 				// succeeded or failed.
 				notification.NotifyProgress(100, 100, fixed_text);
+				aborted = false;
 			}
 		}
 
