@@ -90,8 +90,8 @@ namespace Lanrovel.Engineering.StrategyLibrary.EASYStarter.UserMenu
 
             // The value packs code and subcode as a decimal number: the integer part is the code,
             // and the fraction times 1000 is the subcode. For example, 20.003 gives code 20 and
-            // subcode 3. Convert.ToInt32 rounds to nearest, which absorbs float error such as
-            // 2.9999 becoming 3.
+            // subcode 3. Convert.ToInt64 rounds the value times 1000 to nearest, which absorbs
+            // float error such as 20002.9999 becoming 20003.
             double parameterValueCode = System.Convert.ToDouble(readResult.ParameterValue.Value, CultureInfo.InvariantCulture);
             // A zero element marks an unused menu slot.
             if (parameterValueCode == 0)
@@ -99,8 +99,9 @@ namespace Lanrovel.Engineering.StrategyLibrary.EASYStarter.UserMenu
                 return null;
             }
 
-            int number = System.Convert.ToInt32(parameterValueCode);
-            int index = System.Convert.ToInt32((parameterValueCode - number) * 1000);
+            long packed = System.Convert.ToInt64(parameterValueCode * 1000);
+            int number = (int)(packed / 1000);
+            int index = (int)(packed % 1000);
             return new List<ParameterId>{new CodeId(number, index)};
         }
 
