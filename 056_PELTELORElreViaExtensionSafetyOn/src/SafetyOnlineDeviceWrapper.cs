@@ -273,9 +273,9 @@ namespace PELTELOR.ElreVia.ExtensionSafetyOnline
             Thread.CurrentThread.ManagedThreadId);
         });
         thread.Start();
-        // When Join times out after 100 ms, TopLevelAsyncResult may still be null, and the
-        // CompletedSynchronously check below would then fail.
-        thread.Join(100);
+        // Wait until the worker thread has started the request, so that TopLevelAsyncResult is set
+        // before the CompletedSynchronously check below.
+        thread.Join();
       }
       else
       {
