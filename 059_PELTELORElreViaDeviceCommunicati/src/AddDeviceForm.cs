@@ -371,6 +371,9 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
                         return;
                     }
+
+                    _stName = _tbAddress.Text.Trim();
+                    return;
                 }
                 else
                 {
@@ -710,14 +713,13 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                             // false network
                             else
                             {
-                                this._errorProvider.SetError(this._tbAddress, Strings.NoRouteToHost);
-                                return false;
+                                continue;
                             }
                         }
                     }
                 }
 
-                // Reached when no adapter has any address with a nonzero mask.
+                // Reached when no adapter has an address with a nonzero mask in the target's subnet.
                 this._errorProvider.SetError(this._tbAddress, ((IEngine)APEnvironment.Engine).ResourceManager.GetString(typeof(Strings), "NoRouteToHost"));
                 return false;
 
