@@ -76,9 +76,10 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
             foreach (string stUserMember in _astUserMembers)
             {
                 UserNode userNode = _userListModel.GetNode(stUserMember);
-                // GetNode may return null for a name not shown as a root user, which makes
-                // ModifyNode throw.
-                _userListModel.ModifyNode(userNode, true);
+                // GetNode may return null for a name not shown as a root user; such names
+                // are skipped.
+                if (userNode != null)
+                    _userListModel.ModifyNode(userNode, true);
             }
 
             if (_rightsMgmtPage != null)
@@ -109,7 +110,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
             foreach (string stUserMember in _astUserMembers)
             {
                 UserNode userNode = _userListModel.GetNode(stUserMember);
-                _userListModel.ModifyNode(userNode, true);
+                if (userNode != null)
+                    _userListModel.ModifyNode(userNode, true);
             }
 
             if (_rightsMgmtPage != null)
