@@ -270,17 +270,20 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					callback.NextTask(Strings.FileTransfer + ": " + stPathRts, (int)stream.Length, " bytes");
 				}
 
-				IFileDownload2 fileTransfer2 = online.CreateFileDownload(stream, stPathRts) as IFileDownload2;
-
-				ICheckedFileTransfer checkedFileTransfer = fileTransfer2 as ICheckedFileTransfer;
-				// Checked transfer is turned off when the transfer object supports it; otherwise
-				// the download goes on unchanged.
-				checkedFileTransfer?.DisableCheckedFileTransfer();
-
-				IAsyncResult result = fileTransfer2.BeginDownload(true, null, null);
+				IFileDownload2 fileTransfer2 = null;
+				IAsyncResult result = null;
 
 				try
 				{
+					fileTransfer2 = online.CreateFileDownload(stream, stPathRts) as IFileDownload2;
+
+					ICheckedFileTransfer checkedFileTransfer = fileTransfer2 as ICheckedFileTransfer;
+					// Checked transfer is turned off when the transfer object supports it; otherwise
+					// the download goes on unchanged.
+					checkedFileTransfer?.DisableCheckedFileTransfer();
+
+					result = fileTransfer2.BeginDownload(true, null, null);
+
 					// Polls every 10 ms instead of blocking, pumping Windows Forms messages so the
 					// progress dialog stays responsive and the user can cancel.
 					while (!result.AsyncWaitHandle.WaitOne(10, false))
@@ -356,16 +359,19 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
 				bool bFirstTimeAfterGetFileInfo = true;
 
-				IFileUpload2 fileTransfer2 = online.CreateFileUpload(stream, stPathRts) as IFileUpload2;
-				IFileUpload3 fileTransfer3 = fileTransfer2 as IFileUpload3;
-				fileTransfer3?.SetHostPath(stPathHost);
-
-				ICheckedFileTransfer checkedFileTransfer = fileTransfer2 as ICheckedFileTransfer;
-				checkedFileTransfer?.DisableCheckedFileTransfer();
-
-				IAsyncResult result = fileTransfer2.BeginUpload(true, null, null);
+				IFileUpload2 fileTransfer2 = null;
+				IAsyncResult result = null;
 				try
 				{
+					fileTransfer2 = online.CreateFileUpload(stream, stPathRts) as IFileUpload2;
+					IFileUpload3 fileTransfer3 = fileTransfer2 as IFileUpload3;
+					fileTransfer3?.SetHostPath(stPathHost);
+
+					ICheckedFileTransfer checkedFileTransfer = fileTransfer2 as ICheckedFileTransfer;
+					checkedFileTransfer?.DisableCheckedFileTransfer();
+
+					result = fileTransfer2.BeginUpload(true, null, null);
+
 					if (callback != null)
 					{
 						// Size is unknown until the device reports file info, so the task starts
