@@ -881,6 +881,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
 				LList<NodeData> compNodes = new LList<NodeData>();
 				LList<NodeData> fileNodes = new LList<NodeData>();
+				LList<NodeData> allFileNodes = new LList<NodeData>();
 
 				string strComponent = string.Empty;
 
@@ -925,6 +926,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					NodeData fileNode = new NodeData(string.Empty, entry.Path, entry.FileSize.ToString(), null, entry.Flags);
 
 					fileNodes.Add(fileNode);
+					allFileNodes.Add(fileNode);
 				}
 
                 // deselect applications of the backup which are not part of the project
@@ -932,9 +934,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			    IList<string> validBackupApps = BRHelper.GetValidBootApplications(info);
                 // traverse first level of backup file entries
                 bool isDeSelectedZombieAdded = false;
-			    // fileNodes holds only the files of the last component, because the list is
-			    // replaced each time a new component starts, so only those files are checked here.
-			    foreach (NodeData fileEntry in fileNodes)
+			    // allFileNodes holds the files of every component, so all of them are checked here.
+			    foreach (NodeData fileEntry in allFileNodes)
 			    {
 			        if (DeSelectZombieApp(fileEntry, knownPrjApps, validBackupApps))
 			        {
