@@ -544,6 +544,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
             do
             {
                 nHandle = ReadBackupDetailsRecursively(info, bStart, nHandle);
+                bStart = false;
                 //nHandle == 0 => last answer telegram (handle==0, state==0)
                 //nHandle > 0 => fragmented answer telegram (handle!=0, state==24736)
             }
@@ -750,7 +751,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
             catch
             { }
 
-            if (bam == BackupAndRestoreMode.Simple)
+            if (bam != BackupAndRestoreMode.Simple)
             {
                 ITaggedServiceWriter serviceWriter = _online.CreateService(0x20, 1);
 
