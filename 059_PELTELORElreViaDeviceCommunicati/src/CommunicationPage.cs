@@ -159,10 +159,12 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
             // Notify only if we are really in the editor that was clicked
             if (this._comEditor.DeviceEditorFrame != null && e.ObjectGuid == this._comEditor.DeviceEditorFrame.Editor.ObjectGuid)
+            {
                 if (ActivePathChanged != null)
                     ActivePathChanged(this, new EventArgs());
 
-            _networkModel.SetActiveDevice(null, false, true);				
+                _networkModel.SetActiveDevice(null, false, true);
+            }
         }
 
         #endregion
@@ -956,6 +958,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				if (device != null)
 				{
 					s_bInUpdate = true;
+					try
+					{
 
 					DeviceNetworkNode node = _networkModel.ActiveDeviceNode;
 					if (node != null)
@@ -1008,7 +1012,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					if (_comEditor.UpDownloadPage != null)
 						_comEditor.UpDownloadPage.Reset();
 
-					s_bInUpdate = false;
+					}
+					finally
+					{
+						s_bInUpdate = false;
+					}
 				}
 			}
 
@@ -2561,6 +2569,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                     if (CommSettingsFilterPassed(devDesc))
 					{
 						DeviceNetworkNode node = _networkModel.AddDevice ( gwNode, devDesc );
+						if (node == null)
+							node = _networkModel.FindDevice(gwNode.Gateway.GatewayGuid, devDesc.Address);
 						// The gateway is expanded only when the first device appears, so a
 						// collapse by the user during the scan is kept.
 						if (node.Parent.ChildCount == 1) // Expand Scan Results once
