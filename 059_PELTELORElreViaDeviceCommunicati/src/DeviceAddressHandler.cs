@@ -31,8 +31,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		NodeResolverInfo _nodeInfo = null;
 		internal IDeviceAddress GetDeviceAddressForIPAddress(System.Net.IPAddress ip, ushort usPort, IGateway gateway, BlockDriverType type, BlockDriverFlags flags)
 		{
-			// A gateway without IGateway2 yields whatever address the last lookup left behind,
-			// which may be null.
+			// A gateway without IGateway2 yields no address.
+			_address = null;
 			if (!(gateway is IGateway2))
 			{
 				return _address;
@@ -100,6 +100,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
 		public IDeviceAddress GetDeviceAddressForName(string stDeviceName, IGateway gateway)
 		{
+			_address = null;
 			if (!(gateway is IGateway2))
 			{
 				return _address;
@@ -282,7 +283,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					}
 					else
 					{
-						_asyncResForEnumDevices = gateway2.BeginResolveAddress(bIndex, bAddressBytes, new EnumDevicesCallback(DeviceCallbackResolveName), new AsyncCallback(ScanComplete), gateway);
+						_asyncResForEnumDevices = gateway2.BeginResolveAddress(bIndex, bAddressBytes, new EnumDevicesCallback(DeviceCallbackResolveAddress), new AsyncCallback(ScanCompleteWithoutResetNodeInfo), gateway);
 
 						if (_asyncResForEnumDevices.CompletedSynchronously == false)
 						{
