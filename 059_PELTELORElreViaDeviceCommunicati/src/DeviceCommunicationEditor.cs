@@ -541,10 +541,10 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 				return true;
 			}
 
-			// An invalid volatile node name returns "no error" with gateway set but device null.
+			// An invalid volatile node name is reported as an error carrying the validation message.
 			if (!DeviceCommunicationHelper.IsValidUnicodeIdentifier(volatileNodeName, out string stErr))
 			{
-				return false;
+				throw new ArgumentException(stErr, nameof(volatileNodeName));
 			}
 
 			// Only an IGateway3 can be cancelled later through FinishResolveOperation.
