@@ -196,9 +196,12 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                 switch (columnName)
                 {
                     case "MaxRouters":
-                        // The value is checked as a byte, so the -1 "use default" marker is
-                        // reported as an error by this check.
-                        Validator.CheckNumber<byte>(MaxRouters.ToString(), out _lastError);
+                        // The value is checked as a byte; the -1 "use default" marker is
+                        // accepted without this check.
+                        if (MaxRouters == -1)
+                            _lastError = string.Empty;
+                        else
+                            Validator.CheckNumber<byte>(MaxRouters.ToString(), out _lastError);
                         break;
                     default:
                         _lastError = string.Empty;
