@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
         private int _instanceNr = -1;
         private readonly Guid _guidAssociatedDriver = Guid.NewGuid();
         private List<GatewayDefaultConfigSetting> _InterfaceSettings;
-        private List<GatewayOnlineConfigSetting> _InterfaceSettingsOnline;
+        private List<GatewayOnlineConfigSetting> _InterfaceSettingsOnline = new List<GatewayOnlineConfigSetting>();
 
         public string HumanReadableName
         {
@@ -61,8 +61,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
         /// <summary>
         /// Only ROUTER settings are accepted; the value is recorded once for each known default
         /// setting whose ConfigString matches, so duplicate defaults give duplicate online entries.
-        /// Nothing in this class creates either list, so the setting list must be filled through
-        /// InterfaceSettingsAvailable and the online list must exist before this is called.
+        /// The setting list is only created by InterfaceSettingsAvailable, so it must be filled
+        /// through that property before this is called.
         /// </summary>
         public void AddGatewayOnlineConfigSetting(GatewayConfigInterfaceType AssociatedInterface, string ConfigString, string Value)
         {
