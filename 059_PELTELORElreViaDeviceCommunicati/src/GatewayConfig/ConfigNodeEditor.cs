@@ -31,10 +31,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 		{
 			_bIsInEdit = false;
 			// Builds a new ConfigNodeData rather than changing the old one, keeping every field
-			// except the setting, which becomes control.Text. A node without ConfigNodeData in the
-			// interface column throws here.
+			// except the setting, which becomes control.Text, or the checked state for a checkbox.
+			// A node without ConfigNodeData in the interface column throws here.
 			var editData = node.CellValues[Helper.COLUMN_INTERFACE] as ConfigNodeData;
-			return new ConfigNodeData(editData.InterfaceType, editData.ConfigType, editData.ConfigEditor, editData.NetworkIcon,editData.ConfigString,editData.ID,control.Text);
+			var checkBox = control as CheckBox;
+			return new ConfigNodeData(editData.InterfaceType, editData.ConfigType, editData.ConfigEditor, editData.NetworkIcon,editData.ConfigString,editData.ID,checkBox != null ? (checkBox.Checked ? Strings.TRUE : Strings.FALSE) : control.Text);
 		}
 
 		/// <summary>
