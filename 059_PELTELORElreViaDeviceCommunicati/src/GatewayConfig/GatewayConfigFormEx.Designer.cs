@@ -635,6 +635,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                     if (this._controller.Load(device))
                     {
                         this._treeTableView.BeginUpdate();
+                        try
+                        {
 
                         //add Maxrouters row:
                         if (!_controller.OnlineRouter.UseDefaultMaxRouters && _controller.OnlineRouter.MaxRouters > -1)
@@ -677,7 +679,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                                 }//end if driver != null
                             }
                         }//end foreach
-                        _treeTableView.EndUpdate();
+                        }
+                        finally
+                        {
+                            _treeTableView.EndUpdate();
+                        }
                         this._nNumShmMemDrivers = this._controller.OnlineNumShmDrivers;
                         typeLoadInfo = Strings.Info_SelectItemForAdditionalInfo;
                         bOnlineConnectionOK = true;
@@ -927,7 +933,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                     IGatewayConfigInterface interf = inst.MainNet.Driver as IGatewayConfigInterface;
                     if (interf != null && interf.AssociatedDriverGuid == ((ConfigNode)node.Parent).AssociatedDriverGuid)
                     {
-                        List<IBlockDriverReference> newList = new List<IBlockDriverReference>();
+                        List<IBlockDriverReference> newList = new List<IBlockDriverReference>(inst.SubnetInterfaces);
                         inst.SubnetInterfaces = null; //reset the list because it does not support setting the new order
                         inst.SubnetInterfaces = newList;
                     }
