@@ -125,6 +125,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 
                 // we must have the immidiate child node invovled in search.
                 int nIndex = -1;
+                ConfigNode storedChild = child;
                 // Nodes are matched by their instance Guid rather than by reference, so an
                 // equal-Guid node finds the index of the stored child.
                 for (int nChild = 0; nChild < parent.Children.Length; nChild++)
@@ -133,6 +134,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                     if (theChild.UniqueInstanceObjectGuid == child.UniqueInstanceObjectGuid)
                     {
                         nIndex = nChild;
+                        storedChild = theChild;
                         break;
                     }
                 }
@@ -141,12 +143,12 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                 if (nIndex == -1)
                     nIndex = parent.GetIndex(child);
 
-                // RemoveChild is passed the caller's object, so it takes effect only when that
-                // object is the one actually stored in the parent.
-                parent.RemoveChild(child);
+                // RemoveChild is passed the stored child matched above, or the caller's object
+                // when no stored child matched.
+                parent.RemoveChild(storedChild);
 
                 // fire the tree update notification
-                RaiseRemoved(new TreeTableModelEventArgs(parent, nIndex, child));
+                RaiseRemoved(new TreeTableModelEventArgs(parent, nIndex, storedChild));
             }
 
             catch (Exception e)
