@@ -326,6 +326,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                                     ShmDrv shm = new ShmDrv();
                                     shm.Name = DefaultDrivers.SharedMemory;
                                     _shmDrivers.Insert(0, shm);
+                                    bHasPredefinedShmDrv = true;
                                 }
                             }
                         }
@@ -1055,6 +1056,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                     SaveRouters();
                     SaveUsbDrivers();
                     SaveCanClientDrivers();
+                    bSaved = true;
                 }
                 else
                 {
@@ -1240,7 +1242,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
                 // subnets written means slots 3 to 15 are removed.
                 for (int j = subnetInstance; j < 16; j++)
                 {
-                    _gatewayData.RemoveSubnetFromRouter(ix, j);
+                    _gatewayData.RemoveSubnetFromRouter(routerInstance, j);
                 }
 
                 // A subnet counter is written only when at least one subnet was added. Otherwise
