@@ -1210,12 +1210,9 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
             UdpDrv udpDriver = null;
 
             // avoid multiple interface entries for simple "ether x" device
-            if (configUdpItf["name"].Load() == "ether x" && _defaultUdpDrv != null)
-            {
-                return _defaultUdpDrv;
-            }
+            bool useDefaultDrv = configUdpItf["name"].Load() == "ether x" && _defaultUdpDrv != null;
 
-            udpDriver = new UdpDrv();
+            udpDriver = useDefaultDrv ? _defaultUdpDrv : new UdpDrv();
 
             // These shared options come from the interface being loaded and go into the UdpDrv
             // statics. The recorded online setting goes on this interface only.
@@ -1260,8 +1257,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
             }
 
             // This is read with a lowercase key, the same key the default-driver check above uses.
-            udpDriver.Name = configUdpItf["name"].Load();
-            if (!string.IsNullOrEmpty(udpDriver.Name))
+            if (!useDefaultDrv) udpDriver.Name = configUdpItf["name"].Load();
+            if (!useDefaultDrv && !string.IsNullOrEmpty(udpDriver.Name))
             {
                 udpDriver.AddGatewayOnlineConfigSetting(GatewayConfigInterfaceType.UDP, "Name", udpDriver.Name);
             }
