@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 						{
 							// connection with a main gateway on the same pc
 							ipAddress.SetAddress(stBlkDrvPort.ToUpperInvariant());
-							break;
+							return (IOnlineDevice5)APEnvironment.OnlineMgr.CreateOnlineDevice(gwNode.Gateway.Name, ipAddress);
 						}
 						else
 						{
