@@ -611,11 +611,24 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				return;
 			}
 
-			// With an unresolved address the scan stops here without completing the async result
-			// or calling the callback, so a waiter on the handle never returns.
+			// With an unresolved address the scan stops here; the async result is completed and,
+			// outside a synchronous call, the callback is run.
 			if (_nodeResolverInfo != null && _nodeResolverInfo.AddressString == AddressMode.UNRESOLVED_ADDRESS)
 			{
 				Debug.WriteLine("UnresolvedAddress");
+				_networkScanAsyncResult.SetComplete(bSynchronousCall, null);
+				if (!bSynchronousCall)
+				{
+					try
+					{
+						if (_networkScanAsyncResult.Callback != null)
+							_networkScanAsyncResult.Callback(_networkScanAsyncResult);
+					}
+					catch
+					{
+						// Fehler im Callback werden ignoriert.
+					}
+				}
 				return;
 			}
 
