@@ -130,10 +130,18 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                         }
                         catch
                         {
-                            // On failure only the current group is removed from the device data;
-                            // groups added earlier in this loop stay, while the added-names list
-                            // is cleared.
+                            // On failure the current group and the groups added earlier in this
+                            // loop are removed again, and the added-names list is cleared.
                             _userMgmt.GroupList.Remove(stGroupName);
+
+                            foreach (string stAddedName in _lstGroupNamesAdded)
+                            {
+                                _userMgmt.GroupList.Remove(stAddedName);
+
+                                GroupNode addedNode = _groupListModel.GetNode(stAddedName);
+                                if (addedNode != null)
+                                    _groupListModel.RemoveNode(addedNode);
+                            }
 
                             _lstGroupNamesAdded.Clear();
 
