@@ -328,6 +328,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					EndGetNewLogEntries(resultOfGetLoggerEntries);
 				}
 			}
+			catch
+			{
+				_isGettingEntries = false;
+				throw;
+			}
 			finally
 			{
 				State = ModelState.Idle;
@@ -530,6 +535,10 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			catch (ObjectDisposedException)
 			{
 				// This can happen as BeginGetLogEntries() is invoked by timer which can happen after the dialog is closed (while loading # of log entries from device)
+			}
+			catch (Exception ex)
+			{
+				System.Diagnostics.Debug.WriteLine("[LogPage] Getting log entries failed: " + ex.Message);
 			}
 		}
 
