@@ -606,6 +606,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			iWidth1 = 0;
 			iWidth2 = 0;
 			List<int> widths = new List<int>();
+			font = new Font(font, font.Style);
 
 			foreach (var token in this._tokens)
 			{
@@ -617,6 +618,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
 				widths.AddRange(iLengths);
 			}
+			font.Dispose();
 
 			int i = 0;
 

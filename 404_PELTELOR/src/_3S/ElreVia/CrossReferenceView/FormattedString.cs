@@ -221,16 +221,18 @@ namespace _3S.ElreVia.CrossReferenceView
       widthPrefix = 0;
       widthMatch = 0;
       var substringWidths = new List<int>();
+      font = new Font(font, font.Style);
       foreach (var t in _tokens)
       {
-        // Font is passed by ref, so style tokens replace and dispose the caller's font along the
-        // way.
+        // Font is passed by ref, so style tokens replace and dispose this copy, not the caller's
+        // font.
         int[] iWidths = t.MeasureString(ref font);
         if (iWidths != null)
         {
           substringWidths.AddRange(iWidths);
         }
       }
+      font.Dispose();
 
       int i;
       // Assumes iIndex is no larger than the total character count; a larger one throws
