@@ -660,7 +660,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                 // The writer is created before the inner try. The inner finally closes it even
                 // when serialization fails. Failures while opening the file are caught by the
                 // outer catch, which shows no message.
-                XmlTextWriter writer = new XmlTextWriter(AuthFile.OpenWrite(dlgSaveExportLogEntries.FileName), _encoding);
+                XmlTextWriter writer = new XmlTextWriter(AuthFile.Create(dlgSaveExportLogEntries.FileName), _encoding);
 
                 writer.Formatting = Formatting.Indented;
 

@@ -539,7 +539,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			{
 				Cursor = Cursors.WaitCursor;
 
-				using (XmlTextWriter xmlWriter = new XmlTextWriter(AuthFile.OpenWrite(_saveToDiskDialog.FileName), null))
+				using (XmlTextWriter xmlWriter = new XmlTextWriter(AuthFile.Create(_saveToDiskDialog.FileName), null))
 				{
 					xmlWriter.Formatting = Formatting.Indented;
 					xmlWriter.WriteStartDocument();

@@ -1279,7 +1279,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
                 // The XML declaration and end are written around the device's Save output.
                 // Disposing the writer closes the file.
-                using (XmlTextWriter writer = new XmlTextWriter(AuthFile.OpenWrite(_saveToDiskDialog.FileName), null))
+                using (XmlTextWriter writer = new XmlTextWriter(AuthFile.Create(_saveToDiskDialog.FileName), null))
                 {
                     writer.Formatting = Formatting.Indented;
                     writer.WriteStartDocument();
