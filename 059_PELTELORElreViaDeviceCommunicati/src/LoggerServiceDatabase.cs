@@ -71,7 +71,16 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					};
 
 				_connection.ConnectionString = connStringBuilder.ConnectionString;
-				_connection.Open();
+				try
+				{
+					_connection.Open();
+				}
+				catch
+				{
+					_connection.Dispose();
+					_connection = null;
+					throw;
+				}
 
 				// This column order defines the ordinals GetEntries reads through DatabaseColumns,
 				// so the two must change together.
