@@ -116,7 +116,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.LoggerTexts
                 }
                 else
                 {
-                    device = MetaObject.Object as IDeviceObject;
+                    device = MetaObject?.Object as IDeviceObject;
                 }
                 return device;
             }
@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.LoggerTexts
                 {
                     // This uses the raw object, not the Device property, so a slot object that is
                     // not itself an IDeviceObject yields a null provider here.
-                    _ioProvider = CreateIoProvider(MetaObject.Object as IDeviceObject);
+                    _ioProvider = CreateIoProvider(MetaObject?.Object as IDeviceObject);
                 }
 
                 return _ioProvider;
