@@ -1213,16 +1213,16 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                                         try
                                         {
                                             _bInReload = true;
-                                            //Inherit gateway from parent PLC
-                                            objConnectionSettingChildPlcDev.CommunicationSettings.Gateway = device.CommunicationSettings.Gateway;
-                                            // The gateway is written on the read copy before the
-                                            // object is fetched for modification. Only the address
-                                            // set below is on the object that SetObject stores.
+                                            // The object is fetched for modification first, so the
+                                            // gateway and address set below are on the object that
+                                            // SetObject stores.
                                             objConnectionSettingChildPlcDev = (APEnvironment.ObjectMgr.GetObjectToModify(
                                                                                                     device.MetaObject.ProjectHandle,
                                                                                                     objConnectionSettingChildPlcDev.MetaObject.ObjectGuid).
                                                                                                         Object as IDeviceObject);
 
+                                            //Inherit gateway from parent PLC
+                                            objConnectionSettingChildPlcDev.CommunicationSettings.Gateway = device.CommunicationSettings.Gateway;
                                             objConnectionSettingChildPlcDev.CommunicationSettings.Address = devAddressAtty;
                                             Cursor.Current = Cursors.WaitCursor;
 
@@ -1327,13 +1327,13 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
         /// <summary>
         /// A result is hidden when its host name starts with a known device name, ignoring case. An
-        /// empty device name in the list therefore hides every result that has a host name.
+        /// empty device name in the list is skipped.
         /// </summary>
         private bool FilterExtendedScanResult(ExtendedNetworkScanResultNode n)
         {
             foreach (string sDevice in _foundDevices)
             {
-                if(!string.IsNullOrEmpty(n.HostName) && n.HostName.StartsWith(sDevice, true, null))
+                if(!string.IsNullOrEmpty(sDevice) && !string.IsNullOrEmpty(n.HostName) && n.HostName.StartsWith(sDevice, true, null))
                     return true;
             }
             return false;
