@@ -36,6 +36,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 		bool _bReloadActive = false;
 		bool _bDuringFillIoApplicationList = false;
 		bool _bReloadEditors = false;
+		bool _bSaveRefused = false;
 		#endregion
 
 		#region Win designer
@@ -269,6 +270,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 						}
 					} else {
 						// Reload settings
+						_bSaveRefused = true;
 						Reload();
 					}
 				}
@@ -681,8 +683,14 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor {
 					if (deviceObject != null) {
 						IDriverInfo2 drvInfo = (IDriverInfo2)deviceObject.DriverInfo;
 						if (drvInfo != null) {
+							Guid guidOldIoApp = drvInfo.IoApplication;
 							drvInfo.IoApplication = ((IoApplicationItem)_comboIoApp.SelectedItem).ApplicationGuid;
+							_bSaveRefused = false;
 							SaveSettings();
+							if (_bSaveRefused) {
+								drvInfo.IoApplication = guidOldIoApp;
+								Reload();
+							}
 						} else {
 							FillIoApplicationList();
 						}
