@@ -81,7 +81,7 @@ public class PasswordPolicyDialog : System.Windows.Forms.Form
         }
 
         cobPasswordExpirationScope.Text = settings.PasswordExpirationScope;
-        nbPasswordExpirationTimeoutDays.Value = settings.PasswordExpirationTimeoutDays;
+        nbPasswordExpirationTimeoutDays.Value = Math.Min(Math.Max(settings.PasswordExpirationTimeoutDays, nbPasswordExpirationTimeoutDays.Minimum), nbPasswordExpirationTimeoutDays.Maximum);
 
         cbLoginLockActive.Checked = settings.LoginLockActive;
         LoginLockActiveCheckedChanged(null, null);
