@@ -59,8 +59,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		}
 
 		/// <summary>
-		/// The per-ticket results are ignored, so this returns false only when the enumeration
-		/// itself fails or a repository is missing.
+		/// Returns false when any ticket is rejected, the enumeration itself fails or a
+		/// repository is missing.
 		/// </summary>
 		public bool AddTickets(IList<ISingleLicenseStoreTicket> tickets)
 		{
@@ -69,7 +69,10 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			{
 				foreach (var ticket in tickets)
 				{
-					this.AddTicket(ticket);
+					if (!this.AddTicket(ticket))
+					{
+						result = false;
+					}
 				}
 			}
 			catch (Exception ex)
