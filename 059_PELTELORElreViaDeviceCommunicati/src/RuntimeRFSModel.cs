@@ -259,15 +259,15 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		public void GetDirectoryEntriesCallbackSync(IAsyncResult asyncResult)
 		{
 			DirServiceStateInformation state = asyncResult.AsyncState as DirServiceStateInformation;
-			// A non-null empty array is set first, so the waiting loop ends even when
+			// On failure a non-null empty array is set, so the waiting loop ends even when
 			// EndGetDirectoryInfo throws.
-			state.Infos = new IDirInfo[0];
 			try
 			{
 				state.Infos = state.DirService.EndGetDirectoryInfo(asyncResult);
 			}
 			catch (Exception e)
 			{
+				state.Infos = new IDirInfo[0];
 				((IMessageServiceWithKeys)APEnvironment.MessageService).Error(e.Message, "Error_GettingDirsCallbackFailed");
 			}
 			finally
@@ -482,7 +482,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					}
 				}
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
 				try
 				{
@@ -492,6 +492,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				{ }
 				// Disconnect happens here only on failure. On success CBRenameDir disconnects.
 				_bIsInOnlineOperation = false;
+				((IMessageServiceWithKeys)APEnvironment.MessageService).Error(e.Message, "Error_RenamingDirsCallbackFailed");
 			}
 		}
 
@@ -575,7 +576,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 					}
 				}
 			}
-			catch
+			catch (Exception e)
 			{
 				try
 				{
@@ -585,6 +586,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				{ }
 
 				_bIsInOnlineOperation = false;
+				((IMessageServiceWithKeys)APEnvironment.MessageService).Error(e.Message, "Error_RenamingFileCallback");
 			}
 		}
 
