@@ -1096,9 +1096,9 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                 catch (Exception e)
                 {
                     Debug.WriteLine(e.Message);
-                    // One gateway that throws ends the rebuild of all gateways that come after it;
+                    // A gateway that throws is skipped and the rebuild goes on with the next one;
                     // the finally still disconnects the gateway that failed.
-                    throw;
+                    continue;
                 }
                 finally
                 {
