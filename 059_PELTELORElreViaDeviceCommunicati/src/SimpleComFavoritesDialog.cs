@@ -191,7 +191,17 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 						APEnvironment.MessageService.Error(exception.Message, "ManageGatewaysFailed_Cancel");
 					}
 				}
+				_gatewaysAdded.Clear();
 			}
+		}
+
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			if (DialogResult != DialogResult.OK)
+			{
+				_cancelButton_Click(this, EventArgs.Empty);
+			}
+			base.OnFormClosed(e);
 		}
 
 		private void _btnMoveDown_Click(object sender, EventArgs e)
