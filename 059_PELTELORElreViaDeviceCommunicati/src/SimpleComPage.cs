@@ -339,8 +339,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			_lbGwInfo.Text = String.Empty;
 			_lbPlcInfo.Text = String.Empty;
 
-			// Checks IDeviceObject4 but reads SimulationMode through an IDeviceObject12 cast.
-			if (device is IDeviceObject4 && (device as IDeviceObject12).SimulationMode)
+			// Reads SimulationMode through an IDeviceObject12 cast.
+			if (device is IDeviceObject12 && (device as IDeviceObject12).SimulationMode)
 			{
 				_bSimulationMode = true;
 				_comboGateway.Text = Strings.SimulationMode;
@@ -1575,9 +1575,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		/// <summary>
 		/// Calls SetActivePath once, then retries only while the failure is a
 		/// DeviceNotReadyYetException. The wait is one second per try, up to 60 tries, so the user
-		/// sees the wait text for about a minute at most. The loop blocks the UI thread with
-		/// Thread.Sleep. Escape can only stop it between tries, through _abortRetryScan, which
-		/// ProcessDialogKey sets.
+		/// sees the wait text for about a minute at most. The wait pumps messages, so Escape can
+		/// stop it through _abortRetryScan, which ProcessDialogKey sets.
 		/// </summary>
 		private bool TriggerActivePathSubSetActivePathWithRetry(Guid guidGateway, string stIdentifier, DeviceTrackingMode trackingMode, bool bStoreCommunicationSettingInProject, out Exception exception)
 		{
@@ -1611,7 +1610,16 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                 // text followed by "...".
                 progressDots += ".";
                 this._lbPlcInfo.Text = waitForDevice + Environment.NewLine + progressDots;
-                Thread.Sleep(1000); // wait a second
+                DateTime waitStart = DateTime.UtcNow;
+                while (DateTime.UtcNow - waitStart < TimeSpan.FromSeconds(1) && !_abortRetryScan)
+                {
+                    Application.DoEvents(); // wait a second, keep UI responsive
+                    Thread.Sleep(10);
+                }
+                if (_abortRetryScan)
+                {
+                    break; // canceled by user
+                }
                 result = this._comEditor.SetActivePath(guidGateway, stIdentifier, trackingMode, bStoreCommunicationSettingInProject, _stVolatileNodeName, _volatileAddress, out exception);
 
 				//Retry until timeout or cancel by user
@@ -2862,6 +2870,10 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			}
 
 			IDeviceObject device = this._comEditor.DeviceEditorFrame.GetDeviceObject(false);
+			if (device == null)
+			{
+				return;
+			}
 			ITargetSettings target = APEnvironment.TargetSettingsMgr.Settings.GetTargetSettingsById(device.DeviceIdentification);
 
 			// Encryption button can only work with a specific RTS version
