@@ -33,8 +33,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				throw new ArgumentNullException("stGroup");
 
 			// Values are returned only when both maps hold the group; otherwise both masks read as
-			// 0. The result is always true, so callers' "no explicit entry" branches never run for
-			// this type.
+			// 0. The result is false when the group has no explicit entry.
 			if ((_explicitelyAllowedPermissions.ContainsKey(stGroup)) && (_explicitelyDeniedPermissions.ContainsKey(stGroup)))
 			{
 				explicitelyGrantedPermissions = _explicitelyAllowedPermissions[stGroup];
@@ -43,7 +42,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			}
 			explicitelyGrantedPermissions = 0;
 			explicitelyDeniedPermissions = 0;
-			return true;
+			return false;
 		}
 
 		public void SetPermissions(String stGroup, DevicePermissions explicitelyGrantedPermissions, DevicePermissions explicitelyDeniedPermissions)
