@@ -241,10 +241,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 								Debug.Assert((provider.ControlToSelect is CheckBox), "Unexpected new control in DontAskAgainProvider!");
 								_bDontAskAgain = ((CheckBox)provider.ControlToSelect).Checked;
 								_bAlwaysUpdateChildren = (result == PromptResult.Yes);
-							} else
+							} else if (APEnvironment.MessageService is IMessageServiceWithKeys)
 							{
-								// This branch is reached only when MessageService is null, and in
-								// that case the call itself would fail.
 								result = ((IMessageServiceWithKeys)APEnvironment.MessageService).Prompt(message, PromptChoice.YesNo, PromptResult.No, "PromptModifyAllChilds");
 							}
 						}

@@ -211,7 +211,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 								_bDontAskAgain = ((CheckBox)dontAskAgainProvider.ControlToSelect).Checked;
 								_bAlwaysUpdateChildren = (rslt == PromptResult.Yes);
 							}
-							else
+							else if (APEnvironment.MessageService is IMessageServiceWithKeys)
 							{
 								rslt = ((IMessageServiceWithKeys)APEnvironment.MessageService).Prompt(question, PromptChoice.YesNo, PromptResult.No, "PromptModifyAllChilds");
 							}
