@@ -527,6 +527,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                     }
                     catch
                     {
+                        throw;
                     }
                 }
             }

@@ -520,8 +520,6 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
                                 var errorResult = tagReader.ReadShort();
 
                                 // A nonzero result is reported to the user once per request.
-                                // Exceptions from the call are swallowed, so the loop still goes
-                                // on to the remaining groups.
                                 if (errorResult != 0)
                                 {
                                     APEnvironment.MessageService.Information(Strings.ErrorWriteSymbolRights, "ErrorWriteSymbolRights");
@@ -531,7 +529,7 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
                     }
                     catch
                     {
-
+                        throw;
                     }
                 }
             }
