@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 						return -1;
 					}
 
-					return 1;
+					return stX.Length > stY.Length ? 1 : 0;
 				}
 				catch
 				{
