@@ -1285,7 +1285,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			if (e.KeyCode == System.Windows.Forms.Keys.Delete)
 			{
 				// _hostNodes is set only by a selection change; before the first one it is null.
-				if (_hostNodes.Length > 0)
+				if (_hostNodes != null && _hostNodes.Length > 0)
 					if (_deleteHostItemButton.Enabled == true)
 						if (APEnvironment.MessageService.Prompt(Strings.FileDeleteAreYouSure, PromptChoice.YesNo, PromptResult.Cancel, "Prompt_FileDeleteAreYouSure") == PromptResult.Yes)
 							DeleteHostItem();
@@ -1470,18 +1470,28 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 				
 				AuthFileStream fsHost;
 				fsHost = new AuthFileStream(stPathHost, FileMode.Create);
-				IFileUpload2 upload = _onlineDevice.CreateFileUpload(fsHost, stPathRts) as IFileUpload2;
-				IFileUpload3 upload3 = upload as IFileUpload3;
-				if(upload3 != null)
-					upload3.SetHostPath(stPathHost);
+				IFileUpload2 upload = null;
+				IAsyncResult ar = null;
+				try
+				{
+					upload = _onlineDevice.CreateFileUpload(fsHost, stPathRts) as IFileUpload2;
+					IFileUpload3 upload3 = upload as IFileUpload3;
+					if(upload3 != null)
+						upload3.SetHostPath(stPathHost);
 
-				if(upload is ICheckedFileTransfer)
-					((ICheckedFileTransfer)upload).DisableCheckedFileTransfer();
+					if(upload is ICheckedFileTransfer)
+						((ICheckedFileTransfer)upload).DisableCheckedFileTransfer();
 
-				// The upload runs asynchronously. The loop below polls every 10 ms and pumps
-				// messages with Application.DoEvents so the progress dialog stays responsive and
-				// can report an abort.
-				IAsyncResult ar = upload.BeginUpload(true, null, null);
+					// The upload runs asynchronously. The loop below polls every 10 ms and pumps
+					// messages with Application.DoEvents so the progress dialog stays responsive and
+					// can report an abort.
+					ar = upload.BeginUpload(true, null, null);
+				}
+				catch
+				{
+					fsHost.Close();
+					throw;
+				}
 				long ullTotalPos = 0;
 				long lSize = -1;
 				long ullProgressDiff = 0;
@@ -1775,23 +1785,24 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 							stPathRts = stFile;
 
 						IFileDownload2 download = null;
+						IAsyncResult ar = null;
 						try
 						{
 							download = _onlineDevice.CreateFileDownload(fs, stPathRts) as IFileDownload2;
 							if(download is ICheckedFileTransfer)
 								((ICheckedFileTransfer)download).DisableCheckedFileTransfer();
+
+							//Issue download to the embedded file system
+							ar = download.BeginDownload(true, null, null);
 						}
 						catch
 						{
-							// The stream is closed here only if creating the download fails. After
-							// that, the finally block further down owns closing it.
+							// The stream is closed here only if creating or starting the download
+							// fails. After that, the finally block further down owns closing it.
 							if(fs != null)
 								fs.Close();
 							throw;
 						}
-
-						//Issue download to the embedded file system
-						IAsyncResult ar = download.BeginDownload(true, null, null);
 						try
 						{
 							//Monitor and update progress info in a loop
@@ -2681,7 +2692,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			if (e.KeyCode == System.Windows.Forms.Keys.Delete)
 			{
 				// _runtimeNodes is null until the first runtime selection change.
-				if (_runtimeNodes.Length > 0)
+				if (_runtimeNodes != null && _runtimeNodes.Length > 0)
 					if (_deleteRuntimeItemButton.Enabled == true)
 						OnRuntimeDeleteButtonActivate(this, new EventArgs());
 				e.Handled = true;
