@@ -66,7 +66,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 		}
 
 		/// <summary>
-		/// Throws if the description passed to the constructor was not an ITargetDescription3,
+		/// Throws if the description passed to the constructor was not an ITargetDescription2,
 		/// because the cast there leaves the field null.
 		/// </summary>
 		public override string GetNodeAddress()
@@ -421,15 +421,15 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			_lTargetID = lTargetID;
 			_lTargetType = lTargetType;
 
-			// Only descriptions implementing ITargetDescription3 are kept. For any other type the
-			// field becomes null, and the TypeName check below throws.
-			_deviceDescription = deviceDescription as ITargetDescription3;
+			// Only descriptions implementing ITargetDescription2 are kept. For any other type the
+			// field becomes null, and the TypeName check below is skipped.
+			_deviceDescription = deviceDescription as ITargetDescription2;
 
 			if (deviceDescription.Name != null)
 				_stName = deviceDescription.Name;
 		
 			// The placeholder type name marks the node as a dummy from the start.
-			if (_deviceDescription.TypeName == "89A6DC71-DA43-43e6-BD3C-DAEC43D49856")
+			if (_deviceDescription != null && _deviceDescription.TypeName == "89A6DC71-DA43-43e6-BD3C-DAEC43D49856")
 			{
 				_bIsDummy = true;
 			}
