@@ -590,7 +590,7 @@ namespace ELREVIA.Storages
                 throw new ArgumentException("sourceDir is not a directory");
             }
 
-            if (!sourceDir.LocalPath.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
+            if (!sourceDir.AbsolutePath.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
             {
                 sourceDir = new Uri(sourceDir + Path.AltDirectorySeparatorChar.ToString());
             }
