@@ -38,11 +38,10 @@ namespace Lanrovel.Implementations.ServiceDataUpload {
         private readonly object logbookReadLock = new object();
 
         /// <summary>
-        /// A named, system-wide auto-reset handle: one Set releases exactly one WaitOne and then
-        /// resets. Because it is named, other instances using the same name share the same kernel
-        /// event.
+        /// An auto-reset handle: one Set releases exactly one WaitOne and then
+        /// resets. Because it is unnamed, each instance has its own event.
         /// </summary>
-        private readonly EventWaitHandle eventWaitHandle = new EventWaitHandle(false, EventResetMode.AutoReset, "Log book event handle");
+        private readonly EventWaitHandle eventWaitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
 
         #endregion
 
@@ -132,6 +131,7 @@ namespace Lanrovel.Implementations.ServiceDataUpload {
             State = TransferState.Running;
             Error = null;
             logbook = null;
+            eventWaitHandle.Reset();
             try {
                 ConnectionManager.ConnectionStateChanged += OnConnectionStateChanged;
                 var parameterValues = new List<IParameterValue>();
@@ -225,7 +225,7 @@ namespace Lanrovel.Implementations.ServiceDataUpload {
                 extension.Abort();
             }
             // Releases a GetLogbookEntries wait that may be blocked. If nothing is waiting, the
-            // auto-reset handle stays signalled, and the next WaitOne returns at once.
+            // auto-reset handle stays signalled until the next Execute resets it.
             eventWaitHandle.Set();
             // Set last, after the readers have been told to stop. Execute checks this value before
             // reporting Ok.
