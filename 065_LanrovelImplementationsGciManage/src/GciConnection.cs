@@ -171,9 +171,9 @@ namespace Lanrovel.Implementations.GciManager
                 if (!definitionResult.HasError)
                 {
                     IItemDefinition item = definitionResult.ResultObject;
-                    // Reads through the backing field, not the Channel property, so a channel that
-                    // was never fetched is passed as null here.
-                    IResult<IItemDefinition, object> result = this.Communication.Read(this.channel, item);
+                    // Reads through the Channel property, so a channel that was never fetched is
+                    // taken from the connection here.
+                    IResult<IItemDefinition, object> result = this.Communication.Read(this.Channel, item);
 
                     if (!result.HasError)
                     {
