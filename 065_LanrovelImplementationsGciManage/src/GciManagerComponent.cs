@@ -687,7 +687,7 @@ namespace Lanrovel.Implementations.GciManager
                 {
                     temp += nextEntry + Environment.NewLine;
 
-                    // The directory handle is not closed with CloseDir after listing.
+                    // The directory handle is closed with CloseDir after listing.
                     IReadDirNextResult readDirNext = this.ReadDirNext(gciConnection, readDirStartResult.DirectoryHandle);
 
                     if (readDirNext == null)
@@ -699,6 +699,7 @@ namespace Lanrovel.Implementations.GciManager
                     nextEntry = nextEntry?.Replace("\0", string.Empty);
                 }
 
+                this.CloseDir(gciConnection, readDirStartResult.DirectoryHandle);
                 readDirResult = new ReadDirResult(temp);
             }
             catch (Exception e)
@@ -979,9 +980,12 @@ namespace Lanrovel.Implementations.GciManager
                 while (writtenBytes < size)
                 {
                     // If the reader reaches its end early, ReadBytes returns fewer or zero bytes;
-                    // a zero-length chunk leaves writtenBytes unchanged and the loop does not
-                    // advance.
+                    // a zero-length chunk aborts the transfer.
                     byte[] data = reader.ReadBytes(Convert.ToInt32(Math.Min(maxBlockSize, size - writtenBytes)));
+                    if (data.Length == 0)
+                    {
+                        throw new GciServiceFailedException("WriteFile: Data error!");
+                    }
 
                     // write with some retries if fails:
                     int tries = 0;

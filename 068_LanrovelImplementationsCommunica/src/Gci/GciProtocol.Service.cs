@@ -20,6 +20,7 @@ namespace Lanrovel.Implementations.Communication.Gci
 		internal const byte DirectoryChange = 171;
 		internal const byte DirectoryReadStart = 172;
 		internal const byte DirectoryReadNext = 173;
+		internal const byte DirectoryClose = 174;
 		internal const byte DirectoryGetSize = 176;
 		internal const byte GetSegmentSize = 209;
 

@@ -407,6 +407,7 @@ namespace Lanrovel.Implementations.Communication.Gci
 						directoryLine = directoryLine?.Replace("\x00", "");
 					}
 
+					connectionSingle.SendGciMessage(new GciService(GciService.DirectoryClose) { P3 = readDirectoryResult.DirectoryHandle }, out _);
 					result = new Result<string>(directoryListing, null);
 				}
 				catch (Exception e)
