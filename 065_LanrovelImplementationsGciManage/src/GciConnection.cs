@@ -166,7 +166,7 @@ namespace Lanrovel.Implementations.GciManager
 
             try
             {
-                IResult<IConnection, IItemDefinition> definitionResult = this.Communication.CreateItemDefinitionByCode(this.Connection, 200, 0, ItemDataType.Int, 0);
+                IResult<IConnection, IItemDefinition> definitionResult = this.Communication.CreateItemDefinitionByCode(this.Connection, 200, 0, ItemDataType.VisibleString, 0);
 
                 if (!definitionResult.HasError)
                 {

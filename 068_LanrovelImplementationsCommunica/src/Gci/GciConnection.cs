@@ -168,7 +168,7 @@ namespace Lanrovel.Implementations.Communication.Gci
             {
                 // A failed read of C200 is only traced, and the device is then treated as not
                 // being a gateway.
-                var resultCreateItem = this.communication.CreateItemDefinitionByCode(this.connection, 200, 0, ItemDataType.Unsigned8, 0);
+                var resultCreateItem = this.communication.CreateItemDefinitionByCode(this.connection, 200, 0, ItemDataType.VisibleString, 0);
                 
                 if (!resultCreateItem.HasError)
                 {
