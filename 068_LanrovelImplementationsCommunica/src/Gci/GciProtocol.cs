@@ -522,7 +522,11 @@ namespace Lanrovel.Implementations.Communication.Gci
 			try
 			{
 				var fileSizeResult = this.GetFileSize(connection, path);
-				if (fileSizeResult != null && fileSizeResult.ResultObject > 0)
+				if (fileSizeResult != null && fileSizeResult.HasError)
+				{
+					result = new Result<bool>(false, "Error when getting the size of a file at the device");
+				}
+				else if (fileSizeResult != null && fileSizeResult.ResultObject > 0)
 				{
 					result = new Result<bool>(true, null);
 				}
