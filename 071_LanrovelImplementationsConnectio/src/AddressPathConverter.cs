@@ -160,14 +160,13 @@ namespace Lanrovel.Implementations.ConnectionManager
             var re = new Regex(@"IPC:\d+_\d+_\d+_\d+.DM.");
             if (re.Match(connectionId).Success)
             {
-                // Counting every run of digits across the whole id assumes exactly four numbers.
-                // Digits elsewhere in the id overflow the array, and int.Parse throws on a run too
-                // large for Int32.
+                // Counting every run of digits in the matched address assumes exactly four numbers,
+                // and int.Parse throws on a run too large for Int32.
                 object[] values = new object[4];
 
                 int count = 0;
                 Regex r = new Regex(@"\d+");
-                foreach (Match m in r.Matches(connectionId))
+                foreach (Match m in r.Matches(re.Match(connectionId).Value))
                 {
                     values[count] = int.Parse(m.Value);
                     ++count;
@@ -187,7 +186,7 @@ namespace Lanrovel.Implementations.ConnectionManager
 
                 int count = 0;
                 Regex r = new Regex(@"\d+");
-                foreach (Match m in r.Matches(connectionId))
+                foreach (Match m in r.Matches(re.Match(connectionId).Value))
                 {
                     values[count] = int.Parse(m.Value);
                     ++count;
@@ -210,7 +209,7 @@ namespace Lanrovel.Implementations.ConnectionManager
 
                 int count = 0;
                 Regex r = new Regex(@"\d+");
-                foreach (Match m in r.Matches(connectionId))
+                foreach (Match m in r.Matches(re.Match(connectionId).Value))
                 {
                     values[count] = int.Parse(m.Value);
                     ++count;
