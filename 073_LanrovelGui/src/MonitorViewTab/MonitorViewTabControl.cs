@@ -99,6 +99,7 @@ namespace Lanrovel.Gui.MonitorViewTab
             }
 
             InitParameterLists();
+            UpdateView();
 
             Configuration.ConfigurationValueChanged += Configuration_configurationValueChanged;
 
@@ -153,6 +154,10 @@ namespace Lanrovel.Gui.MonitorViewTab
   
             // Destination is a favourites slot index, or -1 when the drop is not on a grid row.
             int destination = GetRowIndex(sender, e, out int dataGridRowIndex, out DataGridView dataGrid);
+            if (destination == -1)
+            {
+                return;
+            }
   
             int tmp = destination;
               //  source - copy goes out, destination - copy will be inserted here
@@ -201,11 +206,11 @@ namespace Lanrovel.Gui.MonitorViewTab
                 Point clientPoint = dataGrid.PointToClient(new Point(e.X, e.Y));
                 dataGridRowIndex = dataGrid.HitTest(clientPoint.X, clientPoint.Y).RowIndex;
                 //add +1 because parameter in index 0 is not favorite
-                if (ParameterListExtension != null)
+                if (ParameterListExtension != null && dataGridRowIndex >= 0)
                 {
                     // The first list holds slots 1 to 4, so row 0 maps to slot 1; the second list
                     // holds the following slots, so row 0 maps to slot 5. A hit test off any row
-                    // gives -1 and so slot 0 or 4 here.
+                    // gives -1 and leaves the result at -1.
                     indexTo = control.Name == NameofParameterListControl2 ? dataGridRowIndex + 5 : dataGridRowIndex + 1;
                 }
             }
