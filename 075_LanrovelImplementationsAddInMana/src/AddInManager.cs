@@ -69,7 +69,14 @@ namespace Lanrovel.Implementations.AddInManagement
 
             foreach (var addIn in addIns)
             {
-                addIn.ShutDownAddIn();
+                try
+                {
+                    addIn.ShutDownAddIn();
+                }
+                catch (Exception exception)
+                {
+                    this.tracing.Exception("Shut down of add-in failed.", exception);
+                }
             }
             // After shutdown the list is emptied, so a second ShutDown does not stop the same
             // add-ins again.
