@@ -23,9 +23,13 @@ namespace Lanrovel.Engineering.DeviceC5x0.Strategies.FunctionStrategies
             // Only the high byte of Minor is shown; 0x0305 shows as 3. The minor value is then a
             // number from 0 to 255.
             var minor = (version.Minor & 0xFF00) >> 8;
-            // The Version constructor throws if version had no build or revision, because those
-            // read as -1.
-            var newVersion = new Version(version.Major, minor, version.Build, version.Revision);
+            // A missing build or revision reads as -1, so those parts are left out of the new
+            // version.
+            var newVersion = version.Build < 0
+                ? new Version(version.Major, minor)
+                : version.Revision < 0
+                    ? new Version(version.Major, minor, version.Build)
+                    : new Version(version.Major, minor, version.Build, version.Revision);
             // encodedType is not used; every device is formatted the same way.
             return newVersion.ToString();
             }

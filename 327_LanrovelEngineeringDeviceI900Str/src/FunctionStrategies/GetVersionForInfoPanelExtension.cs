@@ -29,9 +29,8 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.FunctionStrategies
         /// </returns>
         public string GetVersionForInfoPanel(string encodedType, Version version)
         {
-            // Full four-part text is the fallback for a null, malformed or unparsable encoded
-            // type; Version.ToString(4) throws if Build or Revision is undefined.
-            string defaultVersionText = version.ToString(4);
+            // Full text is the fallback for a null, malformed or unparsable encoded type.
+            string defaultVersionText = version.ToString();
 
             if (encodedType == null)
             {
@@ -48,7 +47,13 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.FunctionStrategies
             }
 
             int nominalValue = (version.Minor & 0xFF00) >> 8;
-            Version temporaryVersion = new Version(version.Major, nominalValue, version.Build, version.Revision);
+            // A missing build or revision reads as -1, so those parts are left out of the new
+            // version.
+            Version temporaryVersion = version.Build < 0
+                ? new Version(version.Major, nominalValue)
+                : version.Revision < 0
+                    ? new Version(version.Major, nominalValue, version.Build)
+                    : new Version(version.Major, nominalValue, version.Build, version.Revision);
             int tAVersion = version.Minor & 0xFF;
 
             string acknowledge = codeTypeSplit[2];
