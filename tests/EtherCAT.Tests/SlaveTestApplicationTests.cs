@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -122,6 +123,19 @@ namespace EtherCAT.Tests
                 Assert.StartsWith("ERROR: Invalid data format", tbReadData.Text);
             }
             finally { oForm.Close(); }
+        }
+
+        [Fact]
+        public void RealValueTextIsReadBackOnACommaDecimalLocale()
+        {
+            CultureInfo oCulture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                string szText = CEcWrapperDotNet.ConvValueToString(DN_EC_T_DEFTYPE.REAL64, 1.5);
+                Assert.Equal(1.5, CEcWrapperDotNet.ConvValueFromString(DN_EC_T_DEFTYPE.REAL64, szText));
+            }
+            finally { Thread.CurrentThread.CurrentCulture = oCulture; }
         }
     }
 }
