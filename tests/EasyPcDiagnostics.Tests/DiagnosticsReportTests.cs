@@ -89,5 +89,34 @@ namespace EasyPcDiagnostics.Tests
                 File.Delete(reportFile);
             }
         }
+
+        [Fact]
+        public void SavingALoadedReportElsewhereLeavesTheLoadedFileAsItWas()
+        {
+            string reportFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zip");
+            string copyFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zip");
+            try
+            {
+                using (ZipArchive zip = ZipFile.Open(reportFile, ZipArchiveMode.Create))
+                using (var writer = new StreamWriter(zip.CreateEntry("ServiceReport.xml").Open()))
+                {
+                    writer.Write("<EasyPCDiagnostic Version=\"2\"><RegistryLanrovel /></EasyPCDiagnostic>");
+                }
+
+                byte[] before = File.ReadAllBytes(reportFile);
+                var report = new CompositionContainer(new AssemblyCatalog(typeof(SectionsManager).Assembly)).GetExportedValue<DiagnosticsReport>();
+                Assert.True(report.Load(new FileInfo(reportFile)));
+                report.Save(new FileInfo(copyFile));
+                report.CloseReport();
+
+                Assert.Equal(before, File.ReadAllBytes(reportFile));
+                Assert.True(File.Exists(copyFile));
+            }
+            finally
+            {
+                File.Delete(reportFile);
+                File.Delete(copyFile);
+            }
+        }
     }
 }
