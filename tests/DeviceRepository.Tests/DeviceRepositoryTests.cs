@@ -86,6 +86,95 @@ namespace DeviceRepository.Tests
          }
       }
 
+      /// <summary>Connectors are written in the order they were added, also from the third one on.</summary>
+      [Fact]
+      public void BuiltConnectorsKeepTheirOrder()
+      {
+         var builder = (IBuilder)ComponentManager.Singleton.CreateInstance(new Guid("{7BAC9D1C-3D8C-4ce4-B614-108CF39EEEF3}"));
+         builder.SetStringsNamespace("local");
+         IBuilderDevice device = builder.CreateDevice(builder.CreateDeviceIdentification(4096, "0000 5679", "2.0.0.0"),
+            builder.CreateDeviceInfo(builder.AddStringRef("en", "Name", "Built drive"), null, builder.AddStringRef("en", "Vendor", "Builder vendor"), "B-2", null, null));
+         for (int n = 1; n <= 3; n++)
+            device.AddConnector(n, "Bus" + n, device.CreateVarAdapter());
+         var stream = new MemoryStream();
+         builder.BuildDeviceDescription(stream);
+         stream.Position = 0;
+
+         var doc = new System.Xml.XmlDocument();
+         doc.Load(stream);
+         var moduleTypes = doc.GetElementsByTagName("Connector").Cast<System.Xml.XmlElement>().Select(c => c.GetAttribute("moduleType"));
+         Assert.Equal(new[] { "1", "2", "3" }, moduleTypes);
+      }
+
+      private const string EnglishOnlyDescription = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<DeviceDescription xmlns=""http://www.3s-software.com/schemas/DeviceDescription-1.0.xsd"">
+  <Strings namespace=""local"">
+    <Language lang=""en"">
+      <String identifier=""Name"">English drive</String>
+    </Language>
+  </Strings>
+  <Device>
+    <DeviceIdentification>
+      <Type>4096</Type>
+      <Id>0000 4321</Id>
+      <Version>1.0.0.0</Version>
+    </DeviceIdentification>
+    <DeviceInfo>
+      <Name name=""local:Name"">Default drive</Name>
+      <Vendor name=""local:Vendor"">Test vendor</Vendor>
+    </DeviceInfo>
+  </Device>
+  <ImportPluginVersion />
+</DeviceDescription>";
+
+      private static IDeviceIdentification ImportText(IDeviceRepository repository, IRepositorySource source, string stFolder, string stXml)
+      {
+         var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(stXml));
+         return repository.ImportDevice(stream, source, Path.Combine(stFolder, "text.devdesc.xml"));
+      }
+
+      /// <summary>A description that ends with an empty ImportPluginVersion element is read to its end.</summary>
+      [Fact]
+      public void EmptyImportPluginVersionIsRead()
+      {
+         string stFolder = NewFolder();
+         try
+         {
+            IDeviceRepository repository = RepositoryIn(stFolder, out IRepositorySource source);
+
+            var import = System.Threading.Tasks.Task.Run(() => ImportText(repository, source, stFolder, EnglishOnlyDescription));
+
+            Assert.True(import.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Equal("0000 4321", import.Result.Id);
+         }
+         finally
+         {
+            Directory.Delete(stFolder, true);
+         }
+      }
+
+      /// <summary>Under a German user interface, a name given in English only is shown in English, not as the default text.</summary>
+      [Fact]
+      public void EnglishOnlyNameIsShownUnderGermanUI()
+      {
+         string stFolder = NewFolder();
+         var culture = System.Threading.Thread.CurrentThread.CurrentUICulture;
+         try
+         {
+            System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("de-DE");
+            IDeviceRepository repository = RepositoryIn(stFolder, out IRepositorySource source);
+
+            IDeviceIdentification id = ImportText(repository, source, stFolder, EnglishOnlyDescription.Replace("<ImportPluginVersion />", "").Replace("0000 4321", "0000 4322"));
+
+            Assert.Equal("English drive", repository.GetDevice(id).DeviceInfo.Name);
+         }
+         finally
+         {
+            System.Threading.Thread.CurrentThread.CurrentUICulture = culture;
+            Directory.Delete(stFolder, true);
+         }
+      }
+
       /// <summary>A description written by the device description builder, as converters make it, is
       /// imported from its stream and found with the builder's identification and texts.</summary>
       [Fact]
