@@ -89,6 +89,7 @@ namespace Connection.Tests
         [InlineData("can:/2/dev7/", "007 Adapter 2")]
         [InlineData("can:/dev12/", "012")]
         [InlineData("IPC:10_0_0_5.DM.", "10.0.0.5")]
+        [InlineData("IPC:10_0_0_5.DM.2", "10.0.0.5")]
         [InlineData("IPC:10_0_0_5.ECAT.ecat1.dev3.", "10.0.0.5/ECAT1/3")]
         [InlineData("IPC:10_0_0_5.CAN.can2.dev4.", "10.0.0.5/CAN2/4")]
         [InlineData("DDCMP:/HW-12:/", "12")]
