@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
 using Lanrovel.Engineering.GciManager.Contracts.Model;
 using Lanrovel.Engineering.GciManager.Contracts.Services;
@@ -98,6 +99,20 @@ namespace Gci.Tests
             Assert.False(success);
             // Three blocks are due for 40 bytes; the fourth short block ends the read.
             Assert.Equal(4, gciDevice.Services.Count(s => s == 144));
+            Assert.Equal(143, gciDevice.Services.Last());
+        }
+
+        [Fact]
+        public void WriteStopsWhenTheReaderHoldsFewerBytesThanTheGivenSize()
+        {
+            var gciDevice = new GciDevice { SegmentSize = 16 };
+            var manager = GciSystem.Get<IGciManager>();
+            IGciConnection connection = manager.GetGciConnection(GciSystem.CreateDevice(gciDevice));
+
+            var write = Task.Run(() => manager.WriteFile(connection, "a", new BinaryReader(new MemoryStream(Content)), 50));
+
+            Assert.True(write.Wait(10000));
+            Assert.False(write.Result);
             Assert.Equal(143, gciDevice.Services.Last());
         }
 
