@@ -81,6 +81,15 @@ namespace DeviceControl.Tests
             Assert.Null(new FunctionStrategyFactoryC500().GetFunctionStrategy<IResetErrorFunctionStrategy>(this.device));
         }
 
+        [Fact]
+        public void TheInfoPanelShowsAVersionWithoutBuildAndRevision()
+        {
+            var extension = new FunctionStrategyFactoryC500().GetFunctionStrategy<IGetVersionForInfoPanelExtension>(this.device);
+
+            // Only the high byte of the minor part is shown.
+            Assert.Equal("3.2", extension.GetVersionForInfoPanel(this.encodedType, new Version(3, 0x0205)));
+        }
+
         private object Answer(string method, object[] args)
         {
             switch (method)
