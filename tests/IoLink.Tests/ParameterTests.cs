@@ -30,6 +30,18 @@ namespace IoLink.Tests
 		}
 
 		[Fact]
+		public void SignedItemTakesMinusOneButNoPositiveValueThatNeedsItsSignBit()
+		{
+			string path = IoddTests.WriteTestIodd(IoddTests.NewDirectory());
+			File.WriteAllText(path, File.ReadAllText(path).Replace("\"UIntegerT\"", "\"IntegerT\""));
+			IoLinkDeviceDescription description = new IoddReader().Read(path, new IoddReaderOptions { LanguageIdForAbstractionModel = "en" });
+			IoLinkParameter parameter = new IoLinkParameter(new IoLinkParameterAddress(64, 0), description.VariableDescriptions["V_Threshold"].VariableItemDescriptionList[0]);
+
+			Assert.Equal("-1", parameter.Parse("-1").GetValueText());
+			Assert.Null(parameter.Parse("200"));
+		}
+
+		[Fact]
 		public void ParameterListEntryParsesTextInItsMenuDisplayFormat()
 		{
 			IoLinkParameter parameter = ThresholdParameter();
