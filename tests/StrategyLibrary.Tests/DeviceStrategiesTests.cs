@@ -152,6 +152,35 @@ namespace StrategyLibrary.Tests
             Assert.Equal(LogbookReaderState.Error, states.Last());
         }
 
+        /// <summary>
+        /// Without a readable ring size the subindices in use (subindex 0) set the ring, so a
+        /// wrapped logbook is still read from the oldest to the newest message.
+        /// </summary>
+        [Fact]
+        public void EtherCatLogbookWithoutRingSizeReadsTheSubindicesInUse()
+        {
+            var device = Fake<IDevice>.Create();
+            var manager = CreateManager("ILogbookStrategy", "LogbookReaderEtherCAT", (method, args) =>
+            {
+                var id = (IndexId)args[1];
+                return method == "ReadByte" ? new Result<ParameterId, byte>(id, (byte)(id.SubIndex == 2 ? 7 : 8))
+                    : method == "ReadByteArray" ? new Result<ParameterId, byte[]>(id, Message((ushort)(0x1000 + id.SubIndex), (ulong)id.SubIndex * 1000000000UL))
+                    : (object)null;
+            });
+            SystemManager.RegisterInstance<IParameterManager>(Fake<IParameterManager>.Create((method, args) => null));
+            var items = new List<ILogbookItem>();
+            var observer = Fake<ILogbookReaderObserver>.Create((method, args) =>
+            {
+                if (method == "OnItemRead") items.Add((ILogbookItem)args[0]);
+                return null;
+            });
+
+            manager.GetStrategy<ILogbookStrategy>(device).Read(observer);
+
+            // Newest 7 of 8 in use: the ring of subindices 6 to 8 is read from 8 on, wrapping to 6, 7.
+            Assert.Equal(new uint?[] { 0x1008, 0x1006, 0x1007 }, items.Select(item => item.ErrorCode).ToArray());
+        }
+
         /// <summary>A diagnosis message: source 0xE000, DS402 code, type 0, text id, time stamp.</summary>
         private static byte[] Message(ushort ds402Code, ulong nanoseconds)
         {
