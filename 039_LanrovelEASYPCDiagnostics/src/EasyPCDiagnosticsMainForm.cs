@@ -355,7 +355,7 @@ namespace Lanrovel.EASYPCDiagnostics
                 }
                 if (!loaded)
                 {
-                    MessageBox.Show(this, Resources.ReportLoadFailed, Resources.ReportLoadSuccessfulTitle);
+                    MessageBox.Show(this, Resources.ReportLoadFailed, Resources.ReportLoadFailedTitle);
                     return;
                 }
                 foreach (var section in sectionsManager.Sections)
