@@ -300,16 +300,10 @@ namespace Engineering.Implementations.IoLink
                         return null;
                     }
 
-                    List<PortMapping> inputMappingDataList = this.inputMappingDataOfDevices[device];
                     // Entries are matched by their port number, so ports skipped while the list is
                     // filled do not shift the others.
-                    PortMapping inputMappingData = inputMappingDataList.Find(m => m.PortNumber == terminalNumber);
-                    if (inputMappingData != null)
-                    {
-                        return inputMappingData;
-                    }
+                    return this.inputMappingDataOfDevices[device].Find(m => m.PortNumber == terminalNumber);
                 }
-                return null;
             }
             else
             {
@@ -333,21 +327,7 @@ namespace Engineering.Implementations.IoLink
                 {
                     lock (this.inputMappingDataLock)
                     {
-                        if (!this.inputMappingDataOfDevices.ContainsKey(device))
-                        {
-                            this.inputMappingDataOfDevices.Add(device, new List<PortMapping>());
-                        }
-                        // An existing entry for the same port is replaced; otherwise the entry is added.
-                        List<PortMapping> inputMappingDataList = this.inputMappingDataOfDevices[device];
-                        int existingIndex = inputMappingDataList.FindIndex(m => m.PortNumber == terminalNumber);
-                        if (existingIndex >= 0)
-                        {
-                            inputMappingDataList[existingIndex] = inputMap;
-                        }
-                        else
-                        {
-                            inputMappingDataList.Add(inputMap);
-                        }
+                        StorePortMapping(this.inputMappingDataOfDevices, device, terminalNumber, inputMap);
                     }
                 }
                 return inputMap;
@@ -379,14 +359,8 @@ namespace Engineering.Implementations.IoLink
                         return null;
                     }
 
-                    List<PortMapping> outputMappingDataList = this.outputMappingDataOfDevices[device];
-                    PortMapping outputMappingData = outputMappingDataList.Find(m => m.PortNumber == terminalNumber);
-                    if (outputMappingData != null)
-                    {
-                        return outputMappingData;
-                    }
+                    return this.outputMappingDataOfDevices[device].Find(m => m.PortNumber == terminalNumber);
                 }
-                return null;
             }
             else
             {
@@ -409,25 +383,33 @@ namespace Engineering.Implementations.IoLink
                 {
                     lock (this.outputMappingDataLock)
                     {
-                        if (!this.outputMappingDataOfDevices.ContainsKey(device))
-                        {
-                            this.outputMappingDataOfDevices.Add(device, new List<PortMapping>());
-                        }
-
-                        List<PortMapping> outputMappingDataList = this.outputMappingDataOfDevices[device];
-                        int existingIndex = outputMappingDataList.FindIndex(m => m.PortNumber == terminalNumber);
-                        if (existingIndex >= 0)
-                        {
-                            outputMappingDataList[existingIndex] = outputMap;
-                        }
-                        else
-                        {
-                            outputMappingDataList.Add(outputMap);
-                        }
+                        StorePortMapping(this.outputMappingDataOfDevices, device, terminalNumber, outputMap);
                     }
                 }
 
                 return outputMap;
+            }
+        }
+
+        /// <summary>
+        /// An existing entry for the same port is replaced; otherwise the entry is added.
+        /// </summary>
+        private static void StorePortMapping(IDictionary<IDevice, List<PortMapping>> mappingDataOfDevices, IDevice device, int terminalNumber, PortMapping portMapping)
+        {
+            if (!mappingDataOfDevices.ContainsKey(device))
+            {
+                mappingDataOfDevices.Add(device, new List<PortMapping>());
+            }
+
+            List<PortMapping> mappingDataList = mappingDataOfDevices[device];
+            int existingIndex = mappingDataList.FindIndex(m => m.PortNumber == terminalNumber);
+            if (existingIndex >= 0)
+            {
+                mappingDataList[existingIndex] = portMapping;
+            }
+            else
+            {
+                mappingDataList.Add(portMapping);
             }
         }
 

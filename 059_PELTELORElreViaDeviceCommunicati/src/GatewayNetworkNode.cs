@@ -616,19 +616,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			if (_nodeResolverInfo != null && _nodeResolverInfo.AddressString == AddressMode.UNRESOLVED_ADDRESS)
 			{
 				Debug.WriteLine("UnresolvedAddress");
-				_networkScanAsyncResult.SetComplete(bSynchronousCall, null);
-				if (!bSynchronousCall)
-				{
-					try
-					{
-						if (_networkScanAsyncResult.Callback != null)
-							_networkScanAsyncResult.Callback(_networkScanAsyncResult);
-					}
-					catch
-					{
-						// Fehler im Callback werden ignoriert.
-					}
-				}
+				CompleteNetworkScan(bSynchronousCall);
 				return;
 			}
 
@@ -712,9 +700,19 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 			// if Gateway changed during scan then return and ignore the call
 			if (asyncRes.AsyncState != _gatewayForEnumDevices)
 				return;
-			// Completion is set before the user callback so IsCompleted is already true inside it.
 			Debug.Assert(_networkScanAsyncResult != null);
-			_networkScanAsyncResult.SetComplete(false, null);
+			CompleteNetworkScan(false);
+		}
+
+		/// <summary>
+		///     Completes the scan's async result and, outside a synchronous call, runs the callback.
+		/// </summary>
+		private void CompleteNetworkScan(bool bSynchronousCall)
+		{
+			// Completion is set before the user callback so IsCompleted is already true inside it.
+			_networkScanAsyncResult.SetComplete(bSynchronousCall, null);
+			if (bSynchronousCall)
+				return;
 			try
 			{
 				// Callback auf Anwendungsebene aufrufen

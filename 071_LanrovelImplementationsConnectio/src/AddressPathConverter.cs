@@ -158,7 +158,8 @@ namespace Lanrovel.Implementations.ConnectionManager
         private string GetControllerAddressPath(string connectionId)
         {
             var re = new Regex(@"IPC:\d+_\d+_\d+_\d+.DM.");
-            if (re.Match(connectionId).Success)
+            Match match = re.Match(connectionId);
+            if (match.Success)
             {
                 // Counting every run of digits in the matched address assumes exactly four numbers,
                 // and int.Parse throws on a run too large for Int32.
@@ -166,7 +167,7 @@ namespace Lanrovel.Implementations.ConnectionManager
 
                 int count = 0;
                 Regex r = new Regex(@"\d+");
-                foreach (Match m in r.Matches(re.Match(connectionId).Value))
+                foreach (Match m in r.Matches(match.Value))
                 {
                     values[count] = int.Parse(m.Value);
                     ++count;
@@ -180,13 +181,14 @@ namespace Lanrovel.Implementations.ConnectionManager
         private string GetGatewayEthercatAddressPath(string connectionId)
         {
             var re = new Regex(@"IPC:\d+_\d+_\d+_\d+.ECAT.ecat\d+.dev\d+.");
-            if (re.Match(connectionId).Success)
+            Match match = re.Match(connectionId);
+            if (match.Success)
             {
                 object[] values = new object[6];
 
                 int count = 0;
                 Regex r = new Regex(@"\d+");
-                foreach (Match m in r.Matches(re.Match(connectionId).Value))
+                foreach (Match m in r.Matches(match.Value))
                 {
                     values[count] = int.Parse(m.Value);
                     ++count;
@@ -201,7 +203,8 @@ namespace Lanrovel.Implementations.ConnectionManager
         private string GetGatewayCanAddressPath(string connectionId)
         {
             var re = new Regex(@"IPC:\d+_\d+_\d+_\d+.CAN.can\d+.dev\d+.");
-            if (re.Match(connectionId).Success)
+            Match match = re.Match(connectionId);
+            if (match.Success)
             {
                 // The same six-number layout as the EtherCAT gateway, with the CAN line in the
                 // place of the ECAT index.
@@ -209,7 +212,7 @@ namespace Lanrovel.Implementations.ConnectionManager
 
                 int count = 0;
                 Regex r = new Regex(@"\d+");
-                foreach (Match m in r.Matches(re.Match(connectionId).Value))
+                foreach (Match m in r.Matches(match.Value))
                 {
                     values[count] = int.Parse(m.Value);
                     ++count;

@@ -1468,6 +1468,22 @@ namespace PELTELOR.ElreVia.Ethercat
 
         #region watch variables from registered plugin
 
+        private void ReleaseWatches()
+        {
+            if (_ovr != null)
+            {
+                for (int i = 0; i < _ovr.Length; i++)
+                {
+                    if (_ovr[i] != null)
+                    {
+                        _ovr[i].Changed -= new OnlineVarRefEventHandler(OnOvrChanged);
+                        _ovr[i].Release();
+                        _ovr[i] = null;
+                    }
+                }
+            }
+        }
+
         /// <summary>
         /// Rebuilds the watch list from scratch, so it is run again after login, a change of
         /// operating state and a download. The instance path is taken from an "iodrvethercat"
@@ -1480,17 +1496,7 @@ namespace PELTELOR.ElreVia.Ethercat
             string strFBName = string.Empty;
 
             _numVars = _varname.Length;
-            if (_ovr != null)
-            {
-                foreach (IOnlineVarRef oldOvr in _ovr)
-                {
-                    if (oldOvr != null)
-                    {
-                        oldOvr.Changed -= new OnlineVarRefEventHandler(OnOvrChanged);
-                        oldOvr.Release();
-                    }
-                }
-            }
+            ReleaseWatches();
             _ovr = new IOnlineVarRef[_numVars];
 
             //get communication instance
@@ -1723,18 +1729,7 @@ namespace PELTELOR.ElreVia.Ethercat
             APEnvironment.OnlineMgr.AfterDeviceLogout -= new AfterDeviceLogoutEventHandler(OnlineMgr_AfterDeviceLogout);
             ((PELTELOR.ElreVia.Core.Online.IOnlineManager6)APEnvironment.OnlineMgr).AfterApplicationDownload -= new AfterApplicationDownloadEventHandler(OnlineMgr_AfterApplicationDownload);
 
-            if (_ovr != null)
-            {
-                for (int i = 0; i < _ovr.Length; i++)
-                {
-                    if (_ovr[i] != null)
-                    {
-                        _ovr[i].Changed -= new OnlineVarRefEventHandler(OnOvrChanged);
-                        _ovr[i].Release();
-                        _ovr[i] = null;
-                    }
-                }
-            }
+            ReleaseWatches();
         }
 
         /// <summary>

@@ -1716,8 +1716,7 @@ namespace PELTELOR.ElreVia.Ethercat
 			{
 				IConnector connector = this.ConnectorEditorFrame.GetConnector(this.ConnectorId, true);
 				// The selected PDOs are collected first, so removals cannot shift the indexes read
-				// from the view. ixAdj counts the deleted PDOs.
-				int ixAdj = 0;
+				// from the view.
 				List<PDOITEM> liDelete = new List<PDOITEM>();
 				foreach (ListViewItem lvi in this._lvPDOList.SelectedItems)
 				{
@@ -1735,7 +1734,6 @@ namespace PELTELOR.ElreVia.Ethercat
 					// The removal goes by item after the loadsave call, so that call still sees
 					// the item in the list.
 					this._PDOItems.Remove(pdoDelete);
-					ixAdj ++;
 				}
 				
 				SetManualConfig(connector);

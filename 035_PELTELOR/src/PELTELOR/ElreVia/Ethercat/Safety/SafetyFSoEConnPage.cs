@@ -37,9 +37,6 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
         /// </summary>
         private bool _bIsHidden = true;
 
-        // Slave that the master referenced before the current save, so an unpairing can reach it
-        private Guid _guidPrevSDevice = Guid.Empty;
-
         // Holds the ID of the connector that is currently selected
         internal int ConnectorId { get; set; } = -1;
 
@@ -408,9 +405,9 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
         /// </summary>
         private void SaveFSoEConnection(int nProjectHandle, Guid GuidMDevice, SafetyConnection safeconn)
         {
-            _guidPrevSDevice = GetStoredSDevice(nProjectHandle, GuidMDevice);
+            Guid GuidSDevice = safeconn.GuidConnection != Guid.Empty ? safeconn.GuidConnection : GetStoredSDevice(nProjectHandle, GuidMDevice);
             SaveFSoEMConnection(nProjectHandle, GuidMDevice, safeconn);
-            SaveFSoESConnection(nProjectHandle, safeconn);
+            SaveFSoESConnection(nProjectHandle, GuidSDevice, safeconn);
         }
 
         /// <summary>
@@ -483,12 +480,12 @@ namespace PELTELOR.ElreVia.Ethercat.Safety
             }
         }
 
-        private void SaveFSoESConnection(int nProjectHandle, SafetyConnection safeconn)
+        private void SaveFSoESConnection(int nProjectHandle, Guid GuidSDevice, SafetyConnection safeconn)
         {
             IMetaObject moConnectedDevice = null;
             try
             {
-                moConnectedDevice = APEnvironment.ObjectMgr.GetObjectToModify(nProjectHandle, safeconn.GuidConnection != Guid.Empty ? safeconn.GuidConnection : _guidPrevSDevice);
+                moConnectedDevice = APEnvironment.ObjectMgr.GetObjectToModify(nProjectHandle, GuidSDevice);
                 var dev = moConnectedDevice?.Object as IDeviceObject;
                 if (dev != null)
                 {
