@@ -49,7 +49,7 @@ namespace Dep8400BaseLine
                     // subindices, so without this a switch would keep entries from the previous
                     // mode. The fills must come after these loops, or the loops would erase them.
                     // Subindex 0 is never written here.
-                    for (var index = 1; index < 5; index++)
+                    for (var index = 1; index < 6; index++)
                     {
                         dependencyFacade.SetValue(offset_c7 + 700, index, 0d);
                     }
