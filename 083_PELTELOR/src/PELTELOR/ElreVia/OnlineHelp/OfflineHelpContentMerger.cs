@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.OnlineHelp
         _messageStorage?.AddMessage(OfflineHelpMessage.Category, new OfflineHelpMessage(string.Format(Strings.OfflineHelp_OfflineHelpNotInstalled), Core.Messages.Severity.Information));
         return;
       }
-      // Any exception in any language or product ends the whole run without a message. Languages
+      // Any exception in any language or product ends the whole run and logs its message. Languages
       // and products after the failing one are left unmerged, and files already rewritten stay
       // rewritten.
       try
@@ -165,9 +165,10 @@ namespace PELTELOR.ElreVia.OnlineHelp
           }
         }
       }
-      catch
+      catch (Exception ex)
       {
-        //for production remove possble info for possible attackers
+        //log the error so that the aborted merge is visible
+        _messageStorage?.AddMessage(OfflineHelpMessage.Category, new OfflineHelpMessage(ex.Message, Severity.Error));
       }
     }
 
@@ -377,8 +378,8 @@ namespace PELTELOR.ElreVia.OnlineHelp
     {
       foreach (var item in items)
       {
-        // An item whose url is null throws here when the key starts with "*".
-        if ((item.url == key && isTopLevelObject) || (key.StartsWith("*") && item.url.EndsWith(key.Substring(1))))
+        // An item whose url is null never matches a key that starts with "*".
+        if ((item.url == key && isTopLevelObject) || (key.StartsWith("*") && item.url != null && item.url.EndsWith(key.Substring(1))))
         {
           if (item.children == null)
           {
@@ -405,7 +406,7 @@ namespace PELTELOR.ElreVia.OnlineHelp
       {
         // IndexOf finds the first item with the same reference, which is this item, so the new
         // object goes directly after it in the same list.
-        if ((item.url == key && isTopLevelObject) || (key.StartsWith("*") && item.url.EndsWith(key.Substring(1))))
+        if ((item.url == key && isTopLevelObject) || (key.StartsWith("*") && item.url != null && item.url.EndsWith(key.Substring(1))))
         {
           int index = items.IndexOf(item);
           // The list is changed during the foreach, which is allowed only because the method
