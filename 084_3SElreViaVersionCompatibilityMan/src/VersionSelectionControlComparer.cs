@@ -19,12 +19,16 @@ class VersionSelectionControlComparer : IComparer<IVersionSelectionControl2> {
 	}
 
 	public int Compare(IVersionSelectionControl2 x, IVersionSelectionControl2 y) {
-		if (_htProviderSortOrder.TryGetValue(x.Provider, out int iXOrder) &&
-			_htProviderSortOrder.TryGetValue(y.Provider, out int iYOrder)) {
+		bool bXKnown = _htProviderSortOrder.TryGetValue(x.Provider, out int iXOrder);
+		bool bYKnown = _htProviderSortOrder.TryGetValue(y.Provider, out int iYOrder);
+		if (bXKnown && bYKnown) {
 			// Orders start at 10 and rise by one, so the difference stays small with no overflow.
 			return iXOrder - iYOrder;
 		}
-		// A control whose provider has no standard order compares equal to every other control.
+		// A control whose provider has no standard order sorts after the standard ones and compares equal to other such controls.
+		if (bXKnown != bYKnown) {
+			return bXKnown ? -1 : 1;
+		}
 		return 0;
 	}
 }
