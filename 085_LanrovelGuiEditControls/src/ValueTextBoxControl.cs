@@ -103,7 +103,9 @@ namespace Lanrovel.Gui.EditControls
             }
             else
             {
+                programmaticChange = true;
                 Text = string.Empty;
+                programmaticChange = false;
             }
 
             isValueChanged = false;
