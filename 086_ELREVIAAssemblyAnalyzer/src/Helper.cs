@@ -36,10 +36,10 @@ namespace ELREVIA.AssemblyAnalyzer
 		private static readonly Regex s_assemblyRegex = new Regex(@"\[(\.module|\.assembly) ?[^\]]+\]", RegexOptions.Compiled | RegexOptions.Singleline);
 
 		/// <summary>
-		/// This is greedy: it removes everything from the first '[' to the last ']' in one replace.
-		/// For example, "A`1[[B]C]" becomes "A`1".
+		/// This is greedy: it removes everything from the '[' or '&lt;' right after the generic arity
+		/// to the last ']' or '&gt;' in one replace. For example, "A`1[[B]C]" becomes "A`1".
 		/// </summary>
-		private static Regex s_GenericTypeRegex = new Regex(@"\[.*\]", RegexOptions.Compiled | RegexOptions.Singleline);
+		private static Regex s_GenericTypeRegex = new Regex(@"(?<=`\d+)(\[.*\]|<.*>)", RegexOptions.Compiled | RegexOptions.Singleline);
 
 		/// <summary>
 		/// Converts a full key to a key token by using SHA1 in the byte array.
