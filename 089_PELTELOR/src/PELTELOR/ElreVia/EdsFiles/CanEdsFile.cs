@@ -140,6 +140,8 @@ namespace PELTELOR.ElreVia.EdsFiles
                 // The file is read a second time with the reader's own default encoding, because
                 // the first pass found no sections at all. Both passes load into the same IniFile
                 // instance.
+                if (stream.CanSeek)
+                    stream.Position = 0;
                 reader = new StreamReader(stream);
                 pEDSAccess.Load(reader);
             }
@@ -1079,8 +1081,8 @@ namespace PELTELOR.ElreVia.EdsFiles
         public bool SupportsMultipleSDOChannels()
         {
             List<AccessType> accessList = GetSDOServerChannelAccessRights();
-            // Only the list count is tested.
-            return (accessList != null && accessList.Count > 0);
+            // Only the list count is tested. The first entry is always the default SDO server.
+            return (accessList != null && accessList.Count > 1);
         }
 
         /// <summary>
@@ -1799,7 +1801,7 @@ namespace PELTELOR.ElreVia.EdsFiles
             if (nIndex < 0)
                 uiReturn = (uint)nSubIndex;
             else
-			    uiReturn = (uint)GetDataTypeIndex(nIndex, nSubIndex);
+			    uiReturn = (uint)GetDataTypeIndex(nIndex, nSubIndex, iModule, bSubExtends);
 			switch (uiReturn)
 			{
                 //Signed Basistyp
