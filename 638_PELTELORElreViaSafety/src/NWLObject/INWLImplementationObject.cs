@@ -1304,7 +1304,7 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
         EmbeddPositions = 2,
         /// <summary>Generate implicit variable declarations</summary>
         [ReleasedEnumMember]
-        GenerateImplicitVars = 3,
+        GenerateImplicitVars = 8,
         /// <summary>Use implicit variables</summary>
         [ReleasedEnumMember]
         UseImplicitVars = 4,
@@ -1313,7 +1313,7 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
         /// the global EN and ENO variables. (apply only to functions)
         /// </summary>
         [ReleasedEnumMember]
-        IgnoreEnEno = 5,
+        IgnoreEnEno = 16,
         /// <summary>
         /// If set to true a localized snippet is generated at the corresponding
         /// instance that interferes with certain options in the snippet generator algorithm. Actually this flag
@@ -1321,7 +1321,7 @@ namespace PELTELOR.ElreVia.Safety.NWLObject
         /// the time.
         /// </summary>
         [ReleasedEnumMember]
-        StopOnInstance = 6,
+        StopOnInstance = 32,
     }
 
     /// <summary>

@@ -202,7 +202,7 @@ namespace _3S.ElreVia.NWLObject
 		/// Parser is to insert implicit variable definitions in the structured nwl code.
 		/// </summary>
 		[ReleasedEnumMember]
-		GenerateImplicitVars = 3,
+		GenerateImplicitVars = 8,
 		/// <summary>
 		/// Parser is to use implicit variables in the structured nwl code.
 		/// </summary>
@@ -212,12 +212,12 @@ namespace _3S.ElreVia.NWLObject
 		/// Box EN/ENO behavior
 		/// </summary>
 		[ReleasedEnumMember]
-		IgnoreEnEno = 5,
+		IgnoreEnEno = 16,
 		/// <summary>
 		/// Parser stops on instances.
 		/// </summary>
 		[ReleasedEnumMember]
-		StopOnInstance = 6
+		StopOnInstance = 32
 	}
 
 	/// <summary>
