@@ -189,7 +189,8 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 						"\t\t\t\t\t\r\n" +
 						"\t\t\t\t\tIF acttime > maxtime THEN\r\n" +
 						"\t\t\t\t\t\tmaxtime := acttime;\r\n" +
-						"\t\t\t\t\tELSIF acttime < mintime THEN\r\n" +
+						"\t\t\t\t\tEND_IF\r\n" +
+						"\t\t\t\t\tIF acttime < mintime THEN\r\n" +
 						"\t\t\t\t\t\tmintime := acttime;\r\n" +
 						"\t\t\t\t\tEND_IF\r\n" +
 						"\r\n" +
@@ -198,7 +199,11 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 						"\t\t\t\t\tsumsqrtime := sumsqrtime + (racttime * racttime);\r\n" +
 						"\t\t\t\t\t\r\n" +
 						"\t\t\t\t\tavgtime := sumtime / count;\r\n" +
-						"\t\t\t\t\tvartime := (count * sumsqrtime - sumtime * sumtime) / (count * (count - 1));\r\n" +
+						"\t\t\t\t\tIF count > 1.0 THEN\r\n" +
+						"\t\t\t\t\t\tvartime := (count * sumsqrtime - sumtime * sumtime) / (count * (count - 1));\r\n" +
+						"\t\t\t\t\tELSE\r\n" +
+						"\t\t\t\t\t\tvartime := 0.0;\r\n" +
+						"\t\t\t\t\tEND_IF\r\n" +
 						"\t\t\t\t\t\r\n" +
 						"\t\t\t\t\tIF __PRF_COUNT <> 0 THEN\t\t\t\t\t\t\r\n" +
 						"\t\t\t\t\t\tavgcount := count / DWORD_TO_LREAL(__PRF_COUNT);\r\n" +
