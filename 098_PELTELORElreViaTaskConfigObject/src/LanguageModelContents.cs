@@ -1074,7 +1074,7 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 				{
 					//HINT For internal storage of parent task name
 					if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 12, 0))
-						stbBody.AppendFormat("__dummy__{0}: STRING({1}) := '{2}';", task.Name, task.Name.Length, (task as ITaskObject4).ParentSynchronTask);
+						stbBody.AppendFormat("__dummy__{0}: STRING({1}) := '{2}';", task.Name, (task as ITaskObject4).ParentSynchronTask.Length, (task as ITaskObject4).ParentSynchronTask);
 					else
 						stbBody.AppendFormat("__dummy__{0}: STRING(10) := '{1}';", task.Name, (task as ITaskObject4).ParentSynchronTask);
 					stbBody.AppendLine();
