@@ -216,9 +216,10 @@ namespace PELTELOR.ElreVia.TaskConfigObject
         void AddImplicitTaskGroupInfoLanguageModel(XmlTextWriter xmlwriter)
         {
             // The task group struct is only emitted when a task info layout can point to it, which
-            // happens with task groups or with the parent sync task type.
+            // happens with task groups, with the parent sync task type or with configurable stack size.
             if( _tco.UseTaskGroups
-                || _tco.SupportNewParentSyncTaskType )
+                || _tco.SupportNewParentSyncTaskType
+                || _tco.SupportsConfigurableStackSize )
             {
                 xmlwriter.WriteStartElement("data-type");
                 xmlwriter.WriteAttributeString("object-id", _tco.MetaObject.ObjectGuid.ToString());
