@@ -77,11 +77,11 @@ namespace PELTELOR.ElreVia.TaskConfigObject
             Guid objGuid = _tco.MetaObject.ParentObjectGuid;
             int hProj = _tco.MetaObject.ProjectHandle;
             // The cast may give null if the returned profiler is not an IProfiler2;
-            // GetProfilingTask then reads CurrentTaskGuid from it.
+            // such a profiler is treated as inactive.
             IProfiler2 profiler = APEnvironment.ProfilerMgr.GetProfiler(objGuid, hProj) as IProfiler2;
             // GetProfilingTask is checked first, so HasUnits is only asked of a profiler whose
             // current task belongs to this configuration.
-            if ((GetProfilingTask(profiler) != null) 
+            if (profiler != null && (GetProfilingTask(profiler) != null) 
                 && profiler.HasUnits())
             {
                 // Order matters for the generated module: the external function and the profiler
@@ -397,11 +397,15 @@ END_IF
             }
             else if (node.Coverage)
             {
-                // Clears only row 0 of the coverage array; the bound <= Lines/32 matches the upper
-                // index in the declaration.
-                for (int i = 0; i <= (node.Lines / 32); i++)
+                // Clears every row of the coverage array; the bounds match the upper indices in
+                // the declaration.
+                int nRows = (node.Instances.Length > 0) ? node.Instances.Length - 1 : 0;
+                for (int j = 0; j <= nRows; j++)
                 {
-                    stb.AppendFormat("\t{0}{1}_LINES[0,{2}]:=0;", "__PRF_", node.Name, i);
+                    for (int i = 0; i <= (node.Lines / 32); i++)
+                    {
+                        stb.AppendFormat("\t{0}{1}_LINES[{3},{2}]:=0;", "__PRF_", node.Name, i, j);
+                    }
                 }
             }
 
