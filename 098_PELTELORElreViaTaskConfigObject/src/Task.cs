@@ -78,9 +78,9 @@ namespace PELTELOR.ElreVia.TaskConfigObject
 		private string _priority = "0";
 
 		/// <summary>
-		/// Shallow duplication shares this watchdog object between a task and its copy.
+		/// Deep duplication gives each copy its own watchdog object.
 		/// </summary>
-		[DefaultDuplication(DuplicationMethod.Shallow)]
+		[DefaultDuplication(DuplicationMethod.Deep)]
 		[DefaultSerialization("Watchdog")]
 		[StorageVersion("3.3.0.0")]
 		private Watchdog _watchdog = new Watchdog();
