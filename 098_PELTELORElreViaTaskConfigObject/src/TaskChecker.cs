@@ -153,9 +153,9 @@ namespace PELTELOR.ElreVia.TaskConfigObject {
 			// Check for Literals
 			if (ScanDuration(stInterval, out var uiInterval)) {
 				// The duration literal is scanned in milliseconds, so it is scaled to microseconds
-				// before the range checks; ulInterval still returns the millisecond count.
+				// before the range checks; ulInterval returns the microsecond count.
 				ulong ulInterval_us = uiInterval * 1000UL;
-				ulInterval = uiInterval;
+				ulInterval = ulInterval_us;
 
 				if (ulInterval_us > uiMaxInterval
 					|| ulInterval_us < uiMinInterval
