@@ -47,7 +47,7 @@ namespace Lanrovel.Implementations.ProjectManager.ProjectElements
             get
             {
                 lock (children)
-                    return new ReadOnlyCollection<ProjectElement>(children);
+                    return new ReadOnlyCollection<ProjectElement>(children.ToArray());
             }
         }
 
