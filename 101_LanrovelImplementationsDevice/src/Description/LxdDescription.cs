@@ -74,9 +74,10 @@ namespace Lanrovel.Implementations.Device.Description
         /// </summary>
         public virtual void ResolvePreview()
         {
-            // Replaces the preview with the full description; on a read error Lxd becomes null and
-            // later access through Lxd fails.
-            Lxd = LoadLxdFromFile(EnclosingDocumentPackageFile.FullName);
+            // Replaces the preview with the full description; on a read error the preview is kept.
+            LXD loadedLxd = LoadLxdFromFile(EnclosingDocumentPackageFile.FullName);
+            if (loadedLxd != null)
+                Lxd = loadedLxd;
         }
 
         protected LXD LoadLxdFromFile(string fileName)
