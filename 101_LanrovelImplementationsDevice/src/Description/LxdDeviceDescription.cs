@@ -122,15 +122,19 @@ namespace Lanrovel.Implementations.Device.Description
             {
                 if (passiveDeviceModuleDescriptions == null)
                 {
-                    passiveDeviceModuleDescriptions = new List<LxdPassiveDeviceModuleDescription>();
+                    List<LxdPassiveDeviceModuleDescription> descriptions = new List<LxdPassiveDeviceModuleDescription>();
                     // A device without a passive module list gives an empty list, never null.
                     if (LxdDevice.PassiveDeviceModuleList != null)
                     {
                         foreach (LXDPassiveDeviceModule lxdPassiveDeviceModule in LxdDevice.PassiveDeviceModuleList.PassiveDeviceModules)
                         {
                             LxdPassiveDeviceModuleDescription passiveDescription = new LxdPassiveDeviceModuleDescription(lxdPassiveDeviceModule, EnclosingDocumentPackageFile);
-                            passiveDeviceModuleDescriptions.Add(passiveDescription);
+                            descriptions.Add(passiveDescription);
                         }
+                    }
+                    lock (assigningPassiveModuleLock)
+                    {
+                        passiveDeviceModuleDescriptions = descriptions;
                     }
                 }
             }
@@ -159,7 +163,7 @@ namespace Lanrovel.Implementations.Device.Description
             {
                 if (slotDescriptions == null)
                 {
-                    slotDescriptions = new List<LxdSlotDescription>();
+                    List<LxdSlotDescription> descriptions = new List<LxdSlotDescription>();
                     LXDSlotList slotList = LxdDevice.SlotList;
 
                     if (slotList != null)
@@ -172,14 +176,18 @@ namespace Lanrovel.Implementations.Device.Description
                             {
                                 for (int i = 1; i <= slot.MaxCount; i++)
                                 {
-                                    slotDescriptions.Add(new LxdSlotDescription(slot, i));
+                                    descriptions.Add(new LxdSlotDescription(slot, i));
                                 }
                             }
                             else
                             {
-                                slotDescriptions.Add(new LxdSlotDescription(slot));
+                                descriptions.Add(new LxdSlotDescription(slot));
                             }
                         }
+                    }
+                    lock (assigningSlotDescriptionsLock)
+                    {
+                        slotDescriptions = descriptions;
                     }
                 }
             }
