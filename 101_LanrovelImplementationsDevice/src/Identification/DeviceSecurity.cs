@@ -36,7 +36,7 @@ namespace Lanrovel.Implementations.Device.Identification
         return CheckIfDeviceAuthenticationIsRequiredResult == CheckIfDeviceAuthenticationIsRequiredResult.NotRequired
             || (
                   CheckIfDeviceAuthenticationIsRequiredResult == CheckIfDeviceAuthenticationIsRequiredResult.Required
-                  && DeviceAuthenticationResult == DeviceAuthenticationResult.NotAuthenticated
+                  && DeviceAuthenticationResult == DeviceAuthenticationResult.Success
                );
       }
     }
