@@ -135,7 +135,7 @@ namespace ELREVIA.OpcUaInformationModelRepository.DetailsDialog
 			// 
 			// InformationModelDetailsDialog
 			// 
-			this.AcceptButton = this._cancelButton;
+			this.AcceptButton = this._okButton;
 			resources.ApplyResources(this, "$this");
 			this.CancelButton = this._cancelButton;
 			this.Controls.Add(this._lblUninstallDocumentation);
