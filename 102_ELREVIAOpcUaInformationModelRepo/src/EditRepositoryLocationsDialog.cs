@@ -201,6 +201,10 @@ namespace ELREVIA.OpcUaInformationModelRepository
                                     return; //no Modify
                             }
                         }
+                        else
+                        {
+                            return; //no Modify
+                        }
                     }
                     Model.Modify(SelectedRepository, dlg.ReposLocation, dlg.ReposName, bMove);
                 }

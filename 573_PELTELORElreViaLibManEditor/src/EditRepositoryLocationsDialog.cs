@@ -438,9 +438,12 @@ namespace PELTELOR.ElreVia.LibManEditor
                         string stOldRepositoryPathNormalized = Common.NormalizePath(this.SelectedRepository.RootFolder).ToLowerInvariant();
                         string stNewRepositoryPathNormalized = Common.NormalizePath(dialog.ReposLocation).ToLowerInvariant();
                         // The move question is asked only for a new path that passes the
-                        // consistency check; a new path that fails it goes straight to Modify with
-                        // bMove false.
-                        if ((stOldRepositoryPathNormalized != stNewRepositoryPathNormalized) && this.AssertConsistency(stNewRepositoryPathNormalized))
+                        // consistency check; a new path that fails it leaves the repository unchanged.
+                        if ((stOldRepositoryPathNormalized != stNewRepositoryPathNormalized) && !this.AssertConsistency(stNewRepositoryPathNormalized))
+                        {
+                            return;
+                        }
+                        if (stOldRepositoryPathNormalized != stNewRepositoryPathNormalized)
                         {
                             string stPrompt = APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "ModifyRepositoryPrompt");
                             switch (APEnvironment.MessageService.Prompt(stPrompt, PromptChoice.YesNoCancel, PromptResult.Yes, "ModifyRepositoryPrompt"))
