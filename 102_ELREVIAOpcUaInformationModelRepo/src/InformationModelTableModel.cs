@@ -385,6 +385,11 @@ namespace ELREVIA.OpcUaInformationModelRepository
             // is only queued.
             if (_nSuspendUpdate == 0)
             {
+                if (_repositoryFilter != null && !ReferenceEquals(_repositoryFilter, e.RepositorySource))
+                {
+                    return; // not affecting current view
+                }
+
                 var model = e.InformationModel;
                 this.AddNodesForInformationModel_Flat(model.Identification, e.RepositorySource);
 
