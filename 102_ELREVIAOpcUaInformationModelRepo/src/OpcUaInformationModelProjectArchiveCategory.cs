@@ -262,7 +262,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
             // characters, including the slashes of the date, are masked, and every entry point
             // unmasks before parsing. The layout "uri, date (publisher)" must match what
             // TryParseArchiveItemId splits on.
-            string strPubDate = ident.PublicationDate.ToString(CultureInfo.InvariantCulture.DateTimeFormat.ShortDatePattern);
+            string strPubDate = ident.PublicationDate.ToString(CultureInfo.InvariantCulture.DateTimeFormat.ShortDatePattern, CultureInfo.InvariantCulture);
             return string.Format("{0}, {1} ({2})", modeluri, strPubDate, ident.Publisher)
                 .Replace(":", "&colon;")
                 .Replace("/", "&slash;");
