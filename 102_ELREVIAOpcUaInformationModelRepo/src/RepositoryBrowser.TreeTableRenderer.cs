@@ -71,6 +71,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
                 // Text starts 4 px after the icon. Example: X = 10 and a 16 px icon give text X =
                 // 30.
                 bounds.X += (icon.Width + 4);
+                bounds.Width -= (icon.Width + 4);
             }
 
             infoModelNode.DrawNodeText(g, view, bounds, STRING_FORMAT);

@@ -77,6 +77,7 @@ namespace PELTELOR.ElreVia.LibManEditor.BrowserControl
                 // nodes receive dy to line up with the icon themselves.
                 bounds.Y -= dy;
                 bounds.X += icon.Width + 4;
+                bounds.Width -= icon.Width + 4;
             }
 
             if (ttn is LibraryCategoryNode lcn)

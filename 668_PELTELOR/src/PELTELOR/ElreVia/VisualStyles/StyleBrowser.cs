@@ -419,6 +419,7 @@ namespace PELTELOR.ElreVia.VisualStyles
                 DrawIconVerticallyCentered(g, icon, bounds);
                 // Text starts 4 pixels to the right of the icon.
                 bounds.X += icon.Width + 4;
+                bounds.Width -= icon.Width + 4;
             }
 
             if (model is StyleNameCompanyNode)
