@@ -145,7 +145,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
             if (informationModelMeta == null)
                 return null;
 
-            return InformationModelPathFromIdent(ident);
+            return InformationModelPathFromIdent(informationModelMeta.Identification);
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
             if (!ExistsFolder(stRootFolder, ident, out stInstallationFolder))
                 return FolderPathFromIdent(stRootFolder, ident);
 
-            return FolderPathFromIdentSafe(stRootFolder, ident);
+            return stInstallationFolder;
         }
 
         internal void Install(OpcUaInformationModel informationModel, Stream stream)
@@ -617,7 +617,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
             if (optStream == null)
             {
                 var optModel = FindNewerVersion(modelIdent);
-                if (optModel != null)
+                if (optModel != null && optModel.Identification.PublicationDate > modelIdent.PublicationDate)
                     optStream = GetInformationModelContent(optModel.Identification);
             }
 
@@ -665,8 +665,8 @@ namespace ELREVIA.OpcUaInformationModelRepository
         }
 
         /// <summary>
-        /// Keyed by display name, compared case-insensitively. Add throws on a duplicate key, so
-        /// callers only add after a failed lookup.
+        /// Keyed by display name, compared case-insensitively. Add replaces any entry with the
+        /// same key.
         /// </summary>
         private class InformationModelCache
         {
@@ -675,7 +675,7 @@ namespace ELREVIA.OpcUaInformationModelRepository
 
             internal void Add(OpcUaInformationModel informationModel)
             {
-                _cache.Add(informationModel.Identification.DisplayName, informationModel);
+                _cache[informationModel.Identification.DisplayName] = informationModel;
             }
 
             internal bool TryGetValue(IOpcUaInformationModelIdentification ident, out OpcUaInformationModel informationModel)
