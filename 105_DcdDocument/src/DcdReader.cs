@@ -114,7 +114,7 @@ namespace DcdDocument
             // Only the root attributes are read, so validation is skipped even for a file that
             // would fail the schema.
             var dcd = Read(path, new ReaderOptions{DocumentElementOnly = true});
-            if (!string.IsNullOrEmpty(dcd.Format))
+            if (!string.IsNullOrEmpty(dcd?.Format))
             {
                 // The Version constructor throws on text it cannot parse, such as "1" or "abc";
                 // "1.0" gives major 1, minor 0.
