@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Xml;
 using System.Collections.Generic;
 
@@ -157,7 +158,9 @@ namespace DcdDocument
         {
             // Each subtype needs a constructor taking just the parent; creating it under
             // parentOfClone already adds the clone to that parent.
-            Element toReturn = Activator.CreateInstance(GetType(), parentOfClone) as Element;
+            Element toReturn = Activator.CreateInstance(GetType(),
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+                null, new object[] { parentOfClone }, null) as Element;
             if (toReturn == null)
             {
                 throw new ApplicationException("Error while creating clone for type "
@@ -241,7 +244,11 @@ namespace DcdDocument
         public List<Element> GetChildren(string name)
         {
             List<Element> toReturn = null;
-            // Throws when the element has no children, since the list is then null.
+            // No children gives null, since no child can match.
+            if (_childList == null)
+            {
+                return null;
+            }
             foreach (Element child in _childList)
             {
                 // Compares the raw field, so a child with a null name makes Equals throw.
@@ -272,7 +279,7 @@ namespace DcdDocument
         {
             Element toReturn = null;
 
-            // No children yields null rather than an exception, unlike the other lookups.
+            // No children yields null rather than an exception, as in the other lookups.
             if (_childList == null)
             {
                 return null;
@@ -303,8 +310,8 @@ namespace DcdDocument
         /// </returns>
         public int IndexOfChild(Element childElement)
         {
-            // Throws when there is no child list.
-            return _childList.IndexOf(childElement);
+            // No child list gives -1.
+            return _childList?.IndexOf(childElement) ?? -1;
         }
 
         /// <summary>
@@ -336,7 +343,11 @@ namespace DcdDocument
         public bool HasChild(string name)
         {
             bool result = false;
-            // Throws on an element without children, since the list is null.
+            // An element without children has no such child.
+            if (_childList == null)
+            {
+                return false;
+            }
             foreach (Element child in _childList)
             {
                 if (child._elementName.Equals(name))
@@ -357,8 +368,8 @@ namespace DcdDocument
         /// </param>
         public void RemoveAttribute(string name)
         {
-            // Throws when no attribute has ever been added; an unknown name is ignored.
-            _attributes.Remove(name);
+            // An unknown name, or no attributes at all, is ignored.
+            _attributes?.Remove(name);
         }
 
         /// <summary>
@@ -431,7 +442,7 @@ namespace DcdDocument
         {
             Element toReturn = null;
             // An empty path yields null rather than this element.
-            if (selectPathSplit.Length == 0)
+            if (selectPathSplit.Length == 0 || _childList == null)
             {
                 return null;
             }
@@ -474,8 +485,8 @@ namespace DcdDocument
         public void SetAttribute(string name,
                                  string value)
         {
-            // Needs an attribute dictionary to exist, unlike AddAttribute, which creates one.
-            _attributes[name] = value;
+            // Same as AddAttribute, which creates the attribute dictionary when needed.
+            AddAttribute(name, value);
         }
 
         /// <summary>
@@ -805,9 +816,11 @@ namespace DcdDocument
             newArgs[0] = this;
             args.CopyTo(newArgs, 1);
 
-            // The constructors are internal, so this depends on Activator reaching non-public
-            // constructors; the new child is already attached by its constructor.
-            return Activator.CreateInstance(typeOfChild, newArgs) as T;
+            // The constructors are internal, so non-public constructors are searched too; the
+            // new child is already attached by its constructor.
+            return Activator.CreateInstance(typeOfChild,
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+                null, newArgs, null) as T;
         }
 
         /// <summary>
@@ -940,8 +953,8 @@ namespace DcdDocument
         {
             get
             {
-                // Throws when no attribute has ever been added; AttributesCount covers that case.
-                return _attributes.Count > 0;
+                // AttributesCount covers the case where no attribute has ever been added.
+                return AttributesCount > 0;
             }
         }
 
@@ -952,8 +965,8 @@ namespace DcdDocument
         {
             get
             {
-                // Throws when the element has no children; ChildCount covers that case.
-                return _childList.Count > 0;
+                // ChildCount covers the case where the element has no children.
+                return ChildCount > 0;
             }
         }
 
