@@ -80,6 +80,18 @@ namespace DcdDocument
         #region == public properties =======================================
 
         /// <summary>
+        /// Returns the name of this element.
+        /// </summary>
+        /// <value>The DriveSolution.Motor element name.</value>
+        public override string ElementName
+        {
+            get
+            {
+                return _elementName ?? ConstMotor;
+            }
+        }
+
+        /// <summary>
         /// Returns the OperatingPoint element of this Motor.
         /// </summary>
         /// <value>The DriveSolution.Motor.OperatingPoint.</value>
