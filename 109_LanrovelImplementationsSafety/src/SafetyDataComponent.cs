@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.ExceptionServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -309,13 +310,22 @@ namespace Lanrovel.Implementations.Safety
                 {
                     // The current thread is not an STA thread, so the initialization runs
                     // in a separate STA thread.
+                    ExceptionDispatchInfo workerError = null;
                     Thread w = new Thread(() =>
                     {
-                        InitializeSafetyParameterset(device);
+                        try
+                        {
+                            InitializeSafetyParameterset(device);
+                        }
+                        catch (Exception ex)
+                        {
+                            workerError = ExceptionDispatchInfo.Capture(ex);
+                        }
                     });
                     w.SetApartmentState(ApartmentState.STA);
                     w.Start();
                     w.Join();
+                    workerError?.Throw();
                 }
                 else
                 {
@@ -359,12 +369,14 @@ namespace Lanrovel.Implementations.Safety
                 }
             }
 
-            if (!passwordRequired)
+            if (!passwordRequired && device != null)
             {
                 IDeviceDescription description = DescriptionManager.GetDescription(device);
+                string encodedType = description?.Identity?.EncodedType;
 
-                if (IsI900AndHasExtendedSafety(description.Identity.EncodedType)
-                    || this.HasParameterisedSafetyOptionISeriesMotec(description))
+                if (encodedType != null
+                    && (IsI900AndHasExtendedSafety(encodedType)
+                        || this.HasParameterisedSafetyOptionISeriesMotec(description)))
                 {
                     passwordRequired = true;
                 }
