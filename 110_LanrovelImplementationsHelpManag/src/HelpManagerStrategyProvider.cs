@@ -80,11 +80,11 @@ namespace Lanrovel.Implementations.HelpManager.Utilities
                 return retI500;
             }
 
-            // With no match, the default strategy is cached but null is returned. A later call
-            // with the same type then returns the cached default instead of null.
+            // With no match, the default strategy is cached and also returned, so a later call
+            // with the same type returns the same cached default.
             _deviceHintsStrategy = new DeviceDefaultHintsStrategy();
 
-            return null;
+            return _deviceHintsStrategy;
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace Lanrovel.Implementations.HelpManager.Utilities
                 return retController;
             }
 
-            // Unlike the hints lookup, the default strategy is cached and also returned, so the
+            // As in the hints lookup, the default strategy is cached and also returned, so the
             // result is non-null for any non-empty type.
             _deviceChmStrategy = new DeviceDefaultChmStrategy();
 
