@@ -163,9 +163,9 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
 			}
 			try
 			{
-				// The two masks together keep only the low 24 bits, for example 0x0123ABCD gives
-				// topic 0x23ABCD.
-				return (int)errorCode & 0x3FFFFFF & 0xFFFFFF;
+				// The two masks together keep only the low 16 bits, for example 0x0123ABCD gives
+				// topic 0xABCD.
+				return (int)errorCode & 0x3FFFFFF & 0xFFFF;
 			}
 			catch (Exception exception)
 			{

@@ -82,8 +82,8 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Services.Strategies
         {
             try
             {
-                // Keeps the low 26 bits of the error code; the bits above 25 are dropped before
-                // the category and slot are taken out.
+                // Keeps the low 26 bits of the error code for the category; the slot is read from
+                // the bits above 25 of the full code.
                 var actualErrorId = errorCode & 67108863;
                 // Category is bits 16 to 25 of the masked code. For example, 0x012C0005 gives
                 // 0x12C, which is 300.
@@ -95,7 +95,7 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Services.Strategies
                     case 0: // communication 
                     case 200: // safe   
                         // decide which module device it is
-                        int selectSlot = (int)((actualErrorId >> 26) & 7);
+                        int selectSlot = (int)((errorCode >> 26) & 7);
                         var parameterManager = SystemManager.GetService<IParameterManager>();
                         IParameter parameterModuleType = null;
                         switch (selectSlot)
@@ -229,10 +229,10 @@ namespace Lanrovel.Engineering.HelpManager.Contracts.Services.Strategies
 
             try
             {
-                // Both masks together leave the low 24 bits, so the topic id is the error code
+                // Both masks together leave the low 16 bits, so the topic id is the error code
                 // without its category bits. For example, 0x012C0005 gives 5. The cast cannot
                 // overflow.
-                return (int)(errorCode & 67108863 & 16777215);
+                return (int)(errorCode & 67108863 & 65535);
             }
             catch (Exception ex)
             {
