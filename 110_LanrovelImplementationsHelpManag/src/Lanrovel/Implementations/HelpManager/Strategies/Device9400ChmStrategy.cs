@@ -65,7 +65,7 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
 				case 0u:
 				case 200u:
 				{
-					uint moduleIndex = (code >> 26) & 7;
+					uint moduleIndex = (errorCode >> 26) & 7;
 					IParameterManager parameterManager = SystemManager.GetService<IParameterManager>();
 					IParameter parameter = null;
 					if (moduleIndex == 0)
