@@ -34,8 +34,8 @@ namespace Lanrovel.Implementations.HelpManager.Utilities.Strategies
         /// <returns></returns>
         public string GetTDInfoDeviceType(string encodedType)
         {
-            // At least 8 characters are needed because the code below reads the characters at
-            // index 6 and 7.
+            // At least 8 characters are needed; the code below reads the characters at
+            // index 5 and 6.
             if (string.IsNullOrEmpty(encodedType) || encodedType.Length < 8)
             {
                 return string.Empty;
@@ -46,10 +46,10 @@ namespace Lanrovel.Implementations.HelpManager.Utilities.Strategies
             string lowerOrder = encodedType.ToUpperInvariant().Substring(3, 1);
             if (lowerOrder == "A")
             {
-                string upperOrder = encodedType.ToUpperInvariant().Substring(6, 2);
+                string upperOrder = encodedType.ToUpperInvariant().Substring(5, 2);
 
                 // The two-character codes are tried first. Only when none of them matches does the
-                // single character at index 6 decide, e.g. "Hx" gives "HighLine_C".
+                // single character at index 5 decide, e.g. "Hx" gives "HighLine_C".
                 switch (upperOrder)
                 {
                     case "BC": return "BaseLine_C";
@@ -60,7 +60,7 @@ namespace Lanrovel.Implementations.HelpManager.Utilities.Strategies
                     case "TA": return "TopLine";
                     case "TP": return "TopLine";
                     default:
-                        upperOrder = encodedType.ToUpperInvariant().Substring(6, 1);
+                        upperOrder = encodedType.ToUpperInvariant().Substring(5, 1);
                         switch (upperOrder)
                         {
                             case "H": return "HighLine_C";
@@ -103,7 +103,8 @@ namespace Lanrovel.Implementations.HelpManager.Utilities.Strategies
                     {"protec_sl","Protec_SL"},
                     {"protec_hl","Protec_HL"},
                     {"highline", "HighLine_C"},
-                    {"Topline","TopLine"}
+                    {"Topline","TopLine"},
+                    {"topline","TopLine"}
                 }; }
         }
     
