@@ -62,8 +62,11 @@ namespace Lanrovel.Implementations.HelpManager.Utilities.Strategies
         {
             get
             {
-                // When the stored value is null, the Dictionary constructor throws
-                // ArgumentNullException, so the getter needs a prior call that set it.
+                // When the stored value is null, an empty dictionary is returned.
+                if (_dictionaryCodeHelper == null)
+                {
+                    return new Dictionary<string, string>();
+                }
                 return new Dictionary<string, string>{{_dictionaryCodeHelper, _dictionaryCodeHelper}};
             }
         }
