@@ -53,7 +53,7 @@ namespace Lanrovel.Implementations.HelpManager.Utilities.Strategies
                 case "50AW1": return "i500 compact Modbus";
                 case "51AC2": return "i500 Can application IO";
                 case "51AC1": return "i500 Can standard IO";
-                case "51AW2": return "i500 Modbus standard IO";
+                case "51AW2": return "i500 Modbus application IO";
                 case "51A02": return "i500 No Bus application IO";
                 case "51A01": return "i500 No Bus standard IO";
                 case "51AP2": return "i500 Profibus application IO";
@@ -70,7 +70,7 @@ namespace Lanrovel.Implementations.HelpManager.Utilities.Strategies
             get
             {
                 // This table has entries with no match in the switch above, such as the Modbus
-                // application IO entry.
+                // standard IO entry.
                 return new Dictionary<string, string>
                 {
                     {"i500_compact_No_Bus", "i500 compact No Bus"},
