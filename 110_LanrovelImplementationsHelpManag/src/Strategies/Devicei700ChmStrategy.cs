@@ -63,9 +63,10 @@ namespace Lanrovel.Implementations.HelpManager.Utilities.Strategies
 		///<summary><inheritdoc/></summary>
 		public string GetEncodedTypeForDevice(IDevice device, uint errorCode)
 		{
-			// This path always reads the description again. It refreshes deviceEncodedType but
-			// leaves actualParameter unchanged.
+			// This path always reads the description again. It refreshes deviceEncodedType and
+			// clears actualParameter so the next parameter call looks the type up again.
 			FindEncodedTypes(device);
+			actualParameter = null;
 			return deviceEncodedType;
 		}
 
