@@ -124,6 +124,11 @@ namespace Lanrovel.PlcDesigner.CAN.PlugIn.EdsFile
                                 return false;
                         }
                     }
+                    else
+                    {
+                        // The helper that read this header consumed it without writing it.
+                        wr.WriteLine("[" + nextNewSection + "]");
+                    }
 
                     //Search for next section with key/value-pairs
                     List<EdsKeyValuePair> keyValues = null;
@@ -213,13 +218,12 @@ namespace Lanrovel.PlcDesigner.CAN.PlugIn.EdsFile
                                         return true;
                                     default:
                                         {
+                                            Dictionary<int, EdsParameter> objects = null;
                                             if (supportedObjects.Count == 0)
                                             {
-                                                continue;
+                                                objects = new Dictionary<int, EdsParameter>();
                                             }
-
-                                            Dictionary<int, EdsParameter> objects = null;
-                                            if (GetObjects(rd, ref objects, ref nextNewSection, ref errorMessage) == EdsGenerator.Result.Error)
+                                            else if (GetObjects(rd, ref objects, ref nextNewSection, ref errorMessage) == EdsGenerator.Result.Error)
                                             {
                                                 return false;
                                             }
@@ -237,7 +241,6 @@ namespace Lanrovel.PlcDesigner.CAN.PlugIn.EdsFile
                                                 }
                                             }
 
-                                            wr.WriteLine("[ManufacturerObjects]");
                                             WriteSupportedObjectsList(wr, supportedObjects);
                                             WriteObjects(wr, objects);
                                         }
