@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
         /// <summary>
         /// The Try prefix reflects the optional dependency behind it; check the result before use.
         /// </summary>
-        public static IELREVIAApplicationAdditionalBrowseInfoProvider TryCreateELREVIABasedAdditionalBrowseInfoProvider() { return s_bag.Value.ELREVIABasedAdditionalBrowseInfoProviderProvider.Create(); }
+        public static IELREVIAApplicationAdditionalBrowseInfoProvider TryCreateELREVIABasedAdditionalBrowseInfoProvider() { return s_bag.Value.ELREVIABasedAdditionalBrowseInfoProviderProvider?.Create(); }
         public static IOptionStorage OptionStorage { get { return s_bag.Value.OptionStorageProvider.Value; } }
 
         /// <summary>
