@@ -178,7 +178,7 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic.IecVarAccessBrowse
 				{
 					try
 					{
-						if(_connection != null)
+						if(_connection != null && _connection.ProcessId == obj.ProcessId)
 						{
 							WriteCommandId(cmd);
 							_connection.Writer.Write(obj.Handle);
