@@ -930,9 +930,12 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
 
             public void Dispose()
             {
-                // Deletes whatever SymbolConfigFile points to at this moment, which is the
-                // generated temp file only if the constructor reassigned it.
-                AuthFile.Delete(_settings.VariableItfInfo.SymbolConfigFile);
+                // Deletes the generated temp file, and only if the constructor reassigned
+                // SymbolConfigFile to it.
+                if (_oldSymbolConfigFile != null)
+                {
+                    AuthFile.Delete(_settings.VariableItfInfo.SymbolConfigFile);
+                }
 
                 // Directory.Delete without the recursive flag throws if any file is still left in
                 // the folder.
