@@ -691,8 +691,8 @@ namespace PELTELOR.ElreVia.SymbolConfigObject.Legacy
 								// register structs to be included
 								SymbolPathEntry toplevelVarsEntry;
 								// A non-signature entry stored under the same name is replaced by
-								// a fresh signature entry. toplevelVarsEntry is only switched to
-								// the new entry when no entry existed at all.
+								// a fresh signature entry. toplevelVarsEntry is then switched to
+								// the new entry.
 								if (!toplevelVars2Entry.TryGetValue(sig.OrgName, out toplevelVarsEntry) || !(toplevelVarsEntry is SignaturePathEntry))
 								{
 									var tmpSigEntry = new SignaturePathEntry(_libVersion, _bSupportOPCUA)
@@ -703,7 +703,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject.Legacy
 
 									toplevelVars2Entry[tmpSigEntry.Name] = tmpSigEntry;
 
-									if (toplevelVarsEntry == null)
+									if (toplevelVarsEntry == null || !(toplevelVarsEntry is SignaturePathEntry))
 									{
 										toplevelVarsEntry = tmpSigEntry;
 									}
