@@ -258,9 +258,9 @@ namespace PELTELOR.ElreVia.SymbolConfigObject.NewCodeGen
             //=> the convention is to set all member-offsets to 0 and adress each member via "union_array[0].union_member" (and "union_array[0]" for a union containing one member)
             foreach (var exportedVar in exportSignature.ExportedVars)
             {
-                // Union members get no client offset; by convention they are reached through the
-                // union element rather than by offset.
-                exportedVar.ClientOffset = INVALID_OFFSET;
+                // Union members all start at offset 0; by convention they are reached through the
+                // union element.
+                exportedVar.ClientOffset = 0;
             }
 
             foreach (ExportedCallPropertyTypeMember exportedProp in exportSignature.ExportedProps)
