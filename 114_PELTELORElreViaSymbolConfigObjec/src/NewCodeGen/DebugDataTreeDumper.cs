@@ -185,10 +185,13 @@ namespace PELTELOR.ElreVia.SymbolConfigObject.NewCodeGen {
         }
 
         /// <summary>
-        /// A property counts when any of its accessors, getter or setter, is public or internal, so
-        /// a property with only a visible setter is still read.
+        /// Indexers and properties without a getter are skipped. Otherwise a property counts when
+        /// any of its accessors, getter or setter, is public or internal, so a property with only
+        /// a visible setter is still read.
         /// </summary>
         private static bool IsReadableAndVisible(PropertyInfo p) {
+            if (p.GetGetMethod(true) == null || p.GetIndexParameters().Length > 0)
+                return false;
             foreach (var m in p.GetAccessors(true)) {
                 if (m.IsPublic || m.IsAssembly || m.IsFamilyOrAssembly)
                     return true;
