@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject.NewCodeGen
             }
             foreach (var exportedVariable in exportSignature.ExportedVars)
             {
-                if (!exportedVariable.Variable.HasFlag(VarFlag.IsDynamic))
+                if (exportedVariable.Variable != null && !exportedVariable.Variable.HasFlag(VarFlag.IsDynamic))
                 {
                     var currentOffset = exportedVariable.CompilerOffset;
                     // Compiler offsets that increase are taken over as they are. A smaller offset
@@ -99,8 +99,6 @@ namespace PELTELOR.ElreVia.SymbolConfigObject.NewCodeGen
             }
             foreach (var exportedVariable in exportSignature.ExportedVars)
             {
-                // The null check is here only. The static loop above dereferences Variable without
-                // one.
                 if (exportedVariable.Variable != null && exportedVariable.Variable.HasFlag(VarFlag.IsDynamic))
                 {
                     // dynamic var: always align regardless of pack values

@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject.NewCodeGen
 
             foreach (var exportedVar in exportSignature.ExportedVars)
             {
-                if (!exportedVar.Variable.HasFlag(VarFlag.Static))
+                if (exportedVar.Variable != null && !exportedVar.Variable.HasFlag(VarFlag.Static))
                 {
                     byte typeAlignment = exportedVar.ExportedTypesSignature.OutputAlignment;
                     if (typeAlignment > alignment)
@@ -59,8 +59,8 @@ namespace PELTELOR.ElreVia.SymbolConfigObject.NewCodeGen
 
             foreach (var exportedVar in exportSignature.ExportedVars)
             {
-                // Members without a variable are skipped here, while the first pass reads the
-                // static flag of every member.
+                // Members without a variable are skipped here, as in the first pass, which reads
+                // the static flag only of members that have a variable.
                 if (exportedVar.Variable == null)
                     continue;
                 if (exportedVar.Variable.HasFlag(VarFlag.Static))
