@@ -157,7 +157,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject.NewCodeGen
         internal override ExportedTypesSignature EnsureTypesPresent(IVariable exportedVariable, ISignature contextSignature, byte? bitOffset)
         {
             //the variable can carry an inferred type in case of generic types, so we need to use the compiled type here:
-            var type = _typeUnifier.Unify(exportedVariable.OriginalType ?? exportedVariable.Type, contextSignature);
+            var type = _typeUnifier.Unify(exportedVariable.CompiledType ?? exportedVariable.Type, contextSignature);
             if(SymbolConfigObject.IsValidCallProperty(exportedVariable))
             {
                 // A call property never sits at a bit position.
@@ -292,7 +292,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject.NewCodeGen
         {
             // The scope is made once and captured, so every member of the enum is evaluated in the
             // same scope.
-            var enumScope = _comCon.CreatePrecompileScope(signature.ObjectGuid);
+            var enumScope = APEnvironment.LanguageModelMgr.GetPrecompileContextOfSignature(signature).CreatePrecompileScope(signature.ObjectGuid);
             return member => ((IExpression2)member.Initial).Literal(enumScope);
         }
 
