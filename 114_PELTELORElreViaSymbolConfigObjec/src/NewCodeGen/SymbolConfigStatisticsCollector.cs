@@ -165,8 +165,12 @@ namespace PELTELOR.ElreVia.SymbolConfigObject.NewCodeGen
 
         public void Visit(ExportedAliasTypeSignature exportSignature)
         {
-            // An alias is not a type of its own here; only its base type is counted.
-            exportSignature.BaseSignature.Visit(this);
+            // An alias is not a type of its own here; only its base type is counted, and only here
+            // when the type list does not already count it.
+            if (!this._model.AllExportedTypesSorted.Any(type => object.Equals(type, exportSignature.BaseSignature)))
+            {
+                exportSignature.BaseSignature.Visit(this);
+            }
         }
 
         public void Visit(ExportedUserDefTypeSignature exportSignature)
