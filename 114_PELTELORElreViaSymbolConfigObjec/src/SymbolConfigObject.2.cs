@@ -1677,6 +1677,8 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
                 {
                     a.SymbolSetName = newSymbolSetName;
                 }
+
+                _configName = newSymbolSetName;
             }
                 
         }
@@ -1735,12 +1737,12 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
 
         public void RemoveSymbolSet(string symbolSetName)
         {
-            foreach (var a in SymbolSetSelectedSignatures.Where(x => x.SymbolSetName == SymbolSetName || x.SymbolSetName == null).ToList())
+            foreach (var a in SymbolSetSelectedSignatures.Where(x => x.SymbolSetName == symbolSetName || x.SymbolSetName == null).ToList())
             {
                 SymbolSetSelectedSignatures.Remove(a);
             }
 
-            foreach (var a in SymbolSetSelectedTypes.Where(x => x.SymbolSetName == SymbolSetName || x.SymbolSetName == null).ToList())
+            foreach (var a in SymbolSetSelectedTypes.Where(x => x.SymbolSetName == symbolSetName || x.SymbolSetName == null).ToList())
             {
                 SymbolSetSelectedTypes.Remove(a);
             }
