@@ -303,7 +303,7 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
 
         /// <summary>
         /// The info constants are always exported read-only; area arrays are exported only for
-        /// areas with a non-zero size.
+        /// areas of at least 8 bytes.
         /// </summary>
         private void AddExportSignatures(SymbolConfigDataModel model, ISignature6 signature)
         {
@@ -315,18 +315,18 @@ namespace PELTELOR.ElreVia.SymbolConfigObject
             modelSig.AddVariable((IVariable4)signature["InfoByteAddressing"], SymbolAccess.Read, false, false);
             modelSig.AddVariable((IVariable4)signature["InfoBitWordAddressing"], SymbolAccess.Read, false, false);
             modelSig.AddVariable((IVariable4)signature["InfoWriteableInputs"], SymbolAccess.Read, false, false);
-            if (this.AreaSizeInput > 0)
+            if (this.AreaSizeInput >= 8)
             {
                 // Inputs become writable only when the model's simulation mode allows it; outputs
                 // and memory are always read-write.
                 var inputAccess = model.SimulationModeInputsAreWriteable ? SymbolAccess.ReadWrite : SymbolAccess.Read;
                 this.AddExportSignatures('I', modelSig, signature, inputAccess);
             }
-            if (this.AreaSizeOutput > 0)
+            if (this.AreaSizeOutput >= 8)
             {
                 this.AddExportSignatures('Q', modelSig, signature, SymbolAccess.ReadWrite);
             }
-            if (this.AreaSizeMemory > 0)
+            if (this.AreaSizeMemory >= 8)
             {
                 this.AddExportSignatures('M', modelSig, signature, SymbolAccess.ReadWrite);
             }
