@@ -1633,9 +1633,9 @@ namespace PELTELOR.ElreVia.SymbolConfigObject.NewCodeGen
                     {
                         long lowerBorder = ((ILiteralExpression)arrayType.Dimensions[0].LowerBorder).LongValue;
                         long upperBorder = ((ILiteralExpression)arrayType.Dimensions[0].UpperBorder).LongValue;
-                        // Requiring lowerBorder < upperBorder means single-element arrays are not
-                        // exited.
-                        if (lowerBorder < upperBorder)
+                        // Requiring lowerBorder <= upperBorder means single-element arrays are
+                        // exited too.
+                        if (lowerBorder <= upperBorder)
                         {
                             ISignature[] subSignatures = GetSignatureForType(referenceContext, compiledType.BaseType).SubSignatures;
                             if (subSignatures != null)
