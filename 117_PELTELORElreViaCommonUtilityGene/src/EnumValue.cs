@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 		}
 		public string GetDisplayIdentifierAt(int idx)
 		{
-			return Template.GetDisplayIdentifier(idx);
+			return Template.GetDisplayIdentifierAt(idx);
 		}
 		public string GetDisplayIdentifier(string stIdentifier)
 		{
