@@ -238,6 +238,10 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs
             {
                 this.pictureBoxWarning.Invoke(new Action(this.UpdateWarningPictureBoxVisibility));
             }
+            else
+            {
+                this.UpdateWarningPictureBoxVisibility();
+            }
         }
 
         private void UpdateWarningPictureBoxVisibility()

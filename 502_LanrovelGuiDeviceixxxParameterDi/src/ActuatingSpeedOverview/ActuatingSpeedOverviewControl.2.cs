@@ -545,6 +545,10 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ActuatingSpeedOverview
       {
         pictureBoxWarning.Invoke(new Action(this.UpdateWarningPictureBoxVisibility));
       }
+      else
+      {
+        this.UpdateWarningPictureBoxVisibility();
+      }
     }
 
     private void UpdateWarningPictureBoxVisibility()

@@ -234,15 +234,27 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Basic
             {
                 pictureBoxWarning1.Invoke((new System.Action(() => this.UpdateWarningPictureBoxVisibility(this.pictureBoxWarning1))));
             }
+            else
+            {
+                this.UpdateWarningPictureBoxVisibility(this.pictureBoxWarning1);
+            }
 
             if (pictureBoxWarning2.InvokeRequired)
             {
                 pictureBoxWarning2.Invoke((new System.Action(() => this.UpdateWarningPictureBoxVisibility(this.pictureBoxWarning2))));
             }
+            else
+            {
+                this.UpdateWarningPictureBoxVisibility(this.pictureBoxWarning2);
+            }
 
             if (pictureBoxWarning.InvokeRequired)
             {
                 pictureBoxWarning.Invoke((new System.Action(() => this.UpdateWarningPictureBoxVisibility(this.pictureBoxWarning))));
+            }
+            else
+            {
+                this.UpdateWarningPictureBoxVisibility(this.pictureBoxWarning);
             }
         }
 

@@ -369,6 +369,10 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalInput
                 // page opens.
                 this.pictureBoxWarning.Invoke(new Action(this.UpdateWarningPictureBoxVisibility));
             }
+            else
+            {
+                this.UpdateWarningPictureBoxVisibility();
+            }
         }
 
         private void UpdateWarningPictureBoxVisibility()

@@ -68,6 +68,10 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.LossOfLoadDetection
             {
                 this.pictureBoxWarning.Invoke((Action)this.UpdateWarningPictureBoxVisibility);
             }
+            else
+            {
+                this.UpdateWarningPictureBoxVisibility();
+            }
         }
 
         private void UpdateWarningPictureBoxVisibility()
