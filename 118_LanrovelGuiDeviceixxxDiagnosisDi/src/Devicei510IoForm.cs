@@ -391,6 +391,7 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs
 
         private void parameterValueComponentI2630_2_ParameterResultNotified(object sender, ParameterResultEventArgs e)
         {
+            if (e.ParameterResult.HasError) return;
             // Only the values 0x1, 0x2 and 0x4 have their own layout. Every other value falls to
             // the default branch.
             int checkedEncoderTrace = Convert.ToInt32(e.ParameterResult.ParameterValue.Value);

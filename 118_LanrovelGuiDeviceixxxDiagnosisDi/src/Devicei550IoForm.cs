@@ -288,9 +288,13 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs
 
 			if (this.pictureBoxWarning.InvokeRequired)
 			{
-				// The control is updated only through Invoke, so the change runs on the thread
-				// that owns the picture box.
+				// Off the UI thread the control is updated through Invoke, so the change runs on
+				// the thread that owns the picture box.
 				this.pictureBoxWarning.Invoke(new Action(this.UpdateWarningPictureBoxVisibility));
+			}
+			else
+			{
+				this.UpdateWarningPictureBoxVisibility();
 			}
 		}
 
@@ -653,6 +657,11 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs
 			object sender,
 			ParameterResultEventArgs e)
 		{
+			if (e.ParameterResult.HasError)
+			{
+				return;
+			}
+
 			// The I2630:2 mode decides which encoder picture and panel appear, and whether DI3,
 			// DI4 and the DO3 and DO4 labels are shown. Modes 1 and 4 look the same.
 			switch (Convert.ToInt32(e.ParameterResult.ParameterValue.Value))
