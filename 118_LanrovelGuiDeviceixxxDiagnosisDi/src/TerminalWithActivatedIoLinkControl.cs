@@ -99,8 +99,8 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs
         public void Initialize(IDevice device, IoConnectionHelper connectionHelper, IEnumerable<IParameter> binarySignalConsumer, TerminalFunction terminalFunction, int initialHeightOfParentPanel, string idOfActivatedPdo)
         {
             _device = device;
-            // A null helper falls back to one built for this device. The input loop below still
-            // passes the caller's argument, not this field.
+            // A null helper falls back to one built for this device. The input loop below
+            // passes this field.
             _connectionHelper = connectionHelper ?? new IoConnectionHelper(device);
             _binarySignalConsumer = binarySignalConsumer;
             _terminalFunction = terminalFunction;
@@ -331,7 +331,7 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs
                                     // description. If it is not found, the name falls back to a
                                     // generic text holding the offset.
                                     GetInputSignalName(pdUsage.Id, inputSignalFlow.SourceBitOffset, out var name, out var description);
-                                    flowControl.Initialize(_device, signalBlock, name, description, GetCurrentSignalConsumers(signalBlock, connectionHelper), _parameterManager);
+                                    flowControl.Initialize(_device, signalBlock, name, description, GetCurrentSignalConsumers(signalBlock, _connectionHelper), _parameterManager);
                                     AddSignalFlowControl(flowControl);
                                     binaryInSignFlowControlList.Add(signalBlock, flowControl);
                                 }
@@ -343,7 +343,7 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs
                                 {
                                     var flowControl = new AnalogInSignalFlowControl();
                                     GetInputSignalName(pdUsage.Id, inputSignalFlow.SourceBitOffset, out var name, out var description);
-                                    flowControl.Initialize(_device, signalBlock, name, description, GetCurrentSignalConsumers(signalBlock, connectionHelper), _parameterManager);
+                                    flowControl.Initialize(_device, signalBlock, name, description, GetCurrentSignalConsumers(signalBlock, _connectionHelper), _parameterManager);
                                     AddSignalFlowControl(flowControl);
                                     analogInSignFlowControlList.Add(signalBlock, flowControl);
                                 }

@@ -290,7 +290,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.InputAndOutput
                                         this.GetInputSignalName(pdUsage.Id, signalFlow.SourceBitOffset, out string signalName, out string textualDescription);
                                         signalFlowControl.Initialize(_device, _connectionHelper, inputSignalBlock, signalName, textualDescription,
                                             GetSignalConsumer(inputSignalBlock),
-                                            GetCurrentSignalConsumers(inputSignalBlock, connectionHelper),
+                                            GetCurrentSignalConsumers(inputSignalBlock, _connectionHelper),
                                             _signalUsagesChangedCallback, this.viewOnlyMode);
                                         this.AddSignalFlowControl(signalFlowControl);
                                         this.binaryInSignFlowControlList.Add(inputSignalBlock, signalFlowControl);
@@ -308,7 +308,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.InputAndOutput
                                         this.GetInputSignalName(pdUsage.Id, signalFlow.SourceBitOffset, out string signalName, out string textualDescription);
                                         signalFlowControl.Initialize(_device, _connectionHelper, inputSignalBlock, signalName, textualDescription,
                                             GetSignalConsumer(inputSignalBlock),
-                                            GetCurrentSignalConsumers(inputSignalBlock, connectionHelper),
+                                            GetCurrentSignalConsumers(inputSignalBlock, _connectionHelper),
                                             _signalUsagesChangedCallback, this.viewOnlyMode, parameterManager);
                                         this.AddSignalFlowControl(signalFlowControl);
                                         this.analogInSignFlowControlList.Add(inputSignalBlock, signalFlowControl);
