@@ -138,10 +138,12 @@ namespace PELTELOR.ElreVia.ApplicationObject
 								if (!string.IsNullOrWhiteSpace(signature.LibraryPath) && APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 16, 0))
 								{
 									// The scope is replaced for this call and all nested calls; if
-									// the library context is not found the scope becomes null and
-									// the lookups below rely on it.
+									// the library context is not found the current scope is kept.
 									IPrecompileScope2 libraryScope = GetLibraryContext(signature.LibraryPath)?.CreatePrecompileScope(signature.ObjectGuid) as IPrecompileScope2;
-									scope = libraryScope;
+									if (libraryScope != null)
+									{
+										scope = libraryScope;
+									}
 								}
 
 								if (signature.POUType == Operator.function_block)
@@ -219,9 +221,8 @@ namespace PELTELOR.ElreVia.ApplicationObject
 										if (itemVar.Type != null && itemVar.Type.Class == TypeClass.T_STRUCT)
 										{
 											IUserdefType2 nestedUserType = itemVar.Type as IUserdefType2;
-											// The outer scope check does not guard this lookup, so
-											// a null scope from the library lookup above fails
-											// here.
+											// The scope is never null here, since the library
+											// lookup above keeps the current scope on failure.
 											ISignature6 signatureNested = scope.FindSignatureGlobal(nestedUserType.NameExpression) as ISignature6;
 											if (signatureNested != null)
 											{
@@ -262,9 +263,9 @@ namespace PELTELOR.ElreVia.ApplicationObject
 							}
 							else
 							{
-								// No -1 is returned here, so an unresolved type yields size 0 with
-								// this message set.
+								// An unresolved type yields -1 with this message set.
 								stError = Helper.I18N("NetVarTypeNotFound", userType.NameExpression.ToString());
+								return -1;
 							}
 						}
 					}
