@@ -176,7 +176,17 @@ namespace PELTELOR.ElreVia.ApplicationObject
                 }
                 else
                 {
-                    _cbxSignApplication.Checked = appobj.SignDownloadWithX509Certificate;
+                    // Showing the stored value must not raise a save through the checkbox handler.
+                    bool bReloadActive = this._bReloadActive;
+                    this._bReloadActive = true;
+                    try
+                    {
+                        _cbxSignApplication.Checked = appobj.SignDownloadWithX509Certificate;
+                    }
+                    finally
+                    {
+                        this._bReloadActive = bReloadActive;
+                    }
                 }
 
                 ICommand wizzardcommand = APEnvironment.Engine.CommandManager.GetCommand(GUID_CSA_APPLICATIONENCRYPTIONWIZARD);
