@@ -589,7 +589,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
 							sbInit.Append(", \r\n\t\t");
 						else
 							sbInit.Append("\r\n\t\t");
-						sbInit.Append(nwPDO.GetRxInit(nwPDOList.NetVarProperties, _netVarLib, _signTxFB, stVarDataItems, stVarDiag, nCount));
+						sbInit.Append(nwPDO.GetRxInit(nwPDOList.NetVarProperties, _netVarLib, _signRxFB, stVarDataItems, stVarDiag, nCount));
 						nCount++;
 					}
 				}
