@@ -214,8 +214,9 @@ namespace PELTELOR.ElreVia.ApplicationObject
 				{
 					try
 					{
-						appl.SizeForDynamicMemory = int.Parse(_tbSize.Text);
 						_tbSize.Enabled = true;
+						int value = int.Parse(_tbSize.Text);
+						appl.SizeForDynamicMemory = value >= 1000 ? value : -1;
 					}
 					catch
 					{
