@@ -1409,7 +1409,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
                     {
                         if (String.IsNullOrEmpty(
                                 APEnvironment.LibraryLoader.LoadSystemPlaceholderLibrary(
-                                    "NetVarUdp",
+                                    nwTargetSettings.GetLibrary(stProtocolName),
                                     stLocation,
                                     this._metaObject.ProjectHandle, this._metaObject.ObjectGuid,
                                     APEnvironment.PlaceholderResolutionTypeGuid,

@@ -216,7 +216,7 @@ namespace PELTELOR.ElreVia.ApplicationObject
                 // title replaces the display name used for lookup.
                 if (!string.IsNullOrEmpty(resolvedPlaceholderTitle))
                 {
-                    resolvedPlaceholderTitle = APEnvironment.LibraryLoader.LoadSystemPlaceholderLibrary("NetVarUdp", stLibraryId, _moApp.ProjectHandle, _moApp.ObjectGuid, APEnvironment.PlaceholderResolutionTypeGuid, false);
+                    resolvedPlaceholderTitle = APEnvironment.LibraryLoader.LoadSystemPlaceholderLibrary(_stLibName, stLibraryId, _moApp.ProjectHandle, _moApp.ObjectGuid, APEnvironment.PlaceholderResolutionTypeGuid, false);
                     if (!string.IsNullOrEmpty(resolvedPlaceholderTitle))
                         stLibraryId = resolvedPlaceholderTitle;
                 }
