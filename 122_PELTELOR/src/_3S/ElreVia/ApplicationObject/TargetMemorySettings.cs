@@ -75,7 +75,8 @@ namespace PELTELOR.ElreVia.ApplicationObject
 			// RestoreDefaults replaces all four sizes with the device defaults and redisplays
 			// them.
 			UpdateApplication();
-			RestoreDefaults();
+			if (_changesConfirmed)
+				RestoreDefaults();
 		}
 		private void HandleKeyDown(KeyPressEventArgs e)
 		{
