@@ -244,7 +244,7 @@ namespace Deployment.Storage.S3
 
 				// Without a queue nothing would ever reset the cache after a change outside this
 				// instance, so every call lists the whole bucket again.
-				if (_sqsQueue == null) return newCache; // Don't keep the cache if no queue is configured
+				if (string.IsNullOrEmpty(_sqsQueue)) return newCache; // Don't keep the cache if no queue is configured
 
 				// Update our cache. In the very rare case that the cache has in the meantime been rebuilt by
 				// another thread, this one will be discarded and we cycle to get the other thread's one.
@@ -412,28 +412,28 @@ namespace Deployment.Storage.S3
 			StorageUtils.ValidateKey(key);
 
 			StorageObjectMetadata metadata;
-			if (ifETagMismatch != null)
-			{
-				// Check with HEAD request first if we need to re-download the object
-				var metadataResponse = await _s3.GetObjectMetadataAsync(_bucket, key, cancellationToken);
-				// A matching ETag returns metadata without a stream, and the GET is skipped.
-				metadata = new StorageObjectMetadata(metadataResponse.ContentLength, metadataResponse.LastModified, CreateStableS3ETag(metadataResponse.ContentLength, metadataResponse.LastModified));
-				if (metadata.ETag == ifETagMismatch)
-				{
-					// The ETags match, so we don't have to download the object again
-					return new StorageObjectContent(metadata);
-				}
-				// Else, the object needs to be downloaded.
-			}
-
 			try
 			{
+				if (ifETagMismatch != null)
+				{
+					// Check with HEAD request first if we need to re-download the object
+					var metadataResponse = await _s3.GetObjectMetadataAsync(_bucket, key, cancellationToken);
+					// A matching ETag returns metadata without a stream, and the GET is skipped.
+					metadata = new StorageObjectMetadata(metadataResponse.ContentLength, metadataResponse.LastModified, CreateStableS3ETag(metadataResponse.ContentLength, metadataResponse.LastModified));
+					if (metadata.ETag == ifETagMismatch)
+					{
+						// The ETags match, so we don't have to download the object again
+						return new StorageObjectContent(metadata);
+					}
+					// Else, the object needs to be downloaded.
+				}
+
 				var response = await _s3.GetObjectAsync(_bucket, key, cancellationToken);
 				metadata = new StorageObjectMetadata(response.ContentLength, response.LastModified, CreateStableS3ETag(response.ContentLength, response.LastModified));
 				var result = new StorageObjectContent(metadata, response.ResponseStream);
 				return result;
 			}
-			catch (AmazonS3Exception e) when (e.ErrorCode == "NoSuchKey")
+			catch (AmazonS3Exception e) when (e.ErrorCode == "NoSuchKey" || e.ErrorCode == "NotFound")
 			{
 				// The object does not exist. But is the key a prefix for part of the objects?
 				var result = await ExistsAsync(key, cancellationToken);
@@ -611,14 +611,16 @@ namespace Deployment.Storage.S3
 
 		private async Task<ExistsResult> ExistsAsync(string key, CancellationToken cancellationToken)
 		{
-			// This is a prefix match on a single object. "ab" is reported as a directory when only
-			// "abc" exists, because the first key returned is longer than the one asked for.
+			// An exact key match is a file. Otherwise the key is a directory only when some
+			// object lies below "key/".
 			var request = new ListObjectsV2Request { BucketName = _bucket, MaxKeys = 1, Prefix = key };
 			var response = await _s3.ListObjectsV2Async(request, cancellationToken);
 			var firstS3Object = response.S3Objects.FirstOrDefault();
 			if (firstS3Object == null) return ExistsResult.No;
-			if (firstS3Object.Key.Length > key.Length) return ExistsResult.IsDirectory;
-			return ExistsResult.IsFile;
+			if (firstS3Object.Key == key) return ExistsResult.IsFile;
+			request = new ListObjectsV2Request { BucketName = _bucket, MaxKeys = 1, Prefix = key + "/" };
+			response = await _s3.ListObjectsV2Async(request, cancellationToken);
+			return response.S3Objects.Any() ? ExistsResult.IsDirectory : ExistsResult.No;
 		}
 
 		protected override async Task<Uri> DoGetDirectDownloadUriAsync(string key, string ifETagMismatch, CancellationToken cancellationToken)
