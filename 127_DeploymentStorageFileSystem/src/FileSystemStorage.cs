@@ -27,12 +27,12 @@ public sealed class FileSystemStorage : StorageBase
             throw new ArgumentException("RootDirectory must be specified.", nameof(configuration));
 
         _fileSystem = configuration.FileSystem ?? new System.IO.Abstractions.FileSystem();
+        // Expansion happens before trimming, so a variable whose value ends in a separator does
+        // not keep that separator in the root.
+        _rootDirectory = Environment.ExpandEnvironmentVariables(configuration.RootDirectory);
         // Trailing separators are trimmed so GetKeyFromPath can cut exactly root length plus one
         // separator; e.g. "C:\data\" becomes "C:\data".
-        _rootDirectory = configuration.RootDirectory.TrimEnd('/', '\\');
-        // Expansion happens after trimming, so a variable whose value ends in a separator keeps
-        // that separator in the root.
-        _rootDirectory = Environment.ExpandEnvironmentVariables(_rootDirectory);
+        _rootDirectory = _rootDirectory.TrimEnd('/', '\\');
         _createIfNotExisting = configuration.CreateIfNotExisting;
         _deleteOnDispose = configuration.DeleteOnDispose;
     }
