@@ -684,9 +684,9 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Implementations.ErrorMa
                         switch (parameter.DataType)
                         {
                             case ParameterDataType.Signed8:
-                                // Integer8 is read as the raw byte, so it prints in the range 0 to
-                                // 255, not as a signed value.
-                                return parameter.Value[0].ToString(regionalSettings);
+                                // Integer8 is read as a signed byte, so it prints in the range -128
+                                // to 127.
+                                return unchecked((SByte)parameter.Value[0]).ToString(regionalSettings);
 
                             case ParameterDataType.Signed16:
                                 return BitConverter.ToInt16(parameter.Value, 0).ToString(regionalSettings);
