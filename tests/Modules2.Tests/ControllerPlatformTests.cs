@@ -141,7 +141,7 @@ namespace Modules2.Tests
                 EngineeringSystem.Connected = false;
                 Assert.Null(errorManagement.UploadLogbook(device, CancellationToken.None, null).Result);
 
-                Assert.Equal(new[] { "Uploading logbook packages failed", "Invalid checksum!", "Exporting logbook packages failed", "Device is not online." }, messages);
+                Assert.Equal(new[] { "Uploading logbook packages failed", "Invalid logbook version", "Exporting logbook packages failed", "Device is not online." }, messages);
             }
             finally
             {

@@ -65,9 +65,10 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Implementations.ErrorMa
             var result = ReadLogFile(reader);
             // Closing the BinaryReader also closes the caller's stream.
             reader.Close();
-            // A successful parse returns here, so the checksum branch below is reached only when
-            // parsing reports failure.
-            if (result.Success)
+            // A failed parse returns here with its own message, so the checksum branch below is
+            // reached only when parsing succeeds. CheckChecksum knows the layouts of 0x1000 and
+            // 0x1001 only, so a parsed 0x1002 file is returned as it was read.
+            if (!result.Success || this.Logbook.LogbookFileVersion > 0x1001)
             {
                 return result;
             }
