@@ -766,9 +766,9 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Online
                 return null;
             }
 
-            // Matches by substring of the connection id. SingleOrDefault throws if more than one
-            // listed id contains the path.
-            if (connectionIds.SingleOrDefault(c => c.Contains(addressPathSecondDevice)) != null)
+            // Matches by substring of the connection id. Any listed id that contains the path
+            // counts as a match.
+            if (connectionIds.FirstOrDefault(c => c.Contains(addressPathSecondDevice)) != null)
             {
                 return null;
             }
@@ -1086,7 +1086,7 @@ namespace Lanrovel.Gui.DeviceInsertionControls.Online
                 this.Communication.ResumeDataChange(false);
                 // -1 tells the host that no search was done, as opposed to a search that found 0
                 // devices.
-                var foundCount = (e.Result == null) ? -1 : (int)e.Result;
+                var foundCount = (e.Error != null || e.Result == null) ? -1 : (int)e.Result;
                 this.Host.NotifyWorkFinished(foundCount, this.specificErrMsg);
             }
             this.tracing.LeaveMethod();
