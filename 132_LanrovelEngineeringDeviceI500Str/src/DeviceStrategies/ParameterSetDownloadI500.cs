@@ -135,7 +135,7 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.DeviceStrategies
         }
         i++;
       }
-      return true;
+      return i == transferList.Count;
     }
 
     /// <summary>
@@ -317,7 +317,7 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.DeviceStrategies
       IParameter monParam = ParameterManager.GetParameter(Device, new IndexId(0x2022, 0x21));
       IParseResult monParse = ParameterManager.Parse(monParam, "1");
       ParameterManager.Write(monParse.Value);
-      return true;
+      return i == transferList.Count;
     }
 
     /// <summary>

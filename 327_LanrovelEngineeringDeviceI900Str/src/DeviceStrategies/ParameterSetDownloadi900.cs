@@ -130,6 +130,7 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.DeviceStrategies
                     if (aborted)
                     {
                         // Ignore the rest of parameters
+                        result = false;
                         break;
                     }
 
