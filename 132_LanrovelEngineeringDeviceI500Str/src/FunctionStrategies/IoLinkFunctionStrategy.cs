@@ -353,7 +353,7 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.FunctionStrategies
         /// </summary>
         public void ResetSignalConsumersIfUsingNonIoLinkSignalFlows(IDevice device, DeviceConfigurationSet deviceConfigurationSet, CreateParameterValueDelegate createParameterValueDelegate, IList<int> affectedTerminals)
         {
-            foreach (IParameter signalConsumerParameter in GetBinaryIoLinkSignalConsumer(device))
+            foreach (IParameter signalConsumerParameter in GetBinaryIoLinkSignalConsumer(device) ?? Enumerable.Empty<IParameter>())
             {
                 if (signalConsumerParameter.Id is IndexId indexId && deviceConfigurationSet.ActualValues.TryGetValue(indexId, out IParameterValue parameterValue))
                 {
