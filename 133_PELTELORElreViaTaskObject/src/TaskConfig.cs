@@ -713,13 +713,13 @@ namespace PELTELOR.ElreVia.TaskObject
 
 		internal bool HasChange(System.Type type, PSChangeAction eAction)
 		{
-			// Only the first entry of the requested type is consulted. Further entries of the same
-			// type are not examined.
+			// Every entry of the requested type is consulted until one with the requested
+			// action is found.
 			foreach (ConsolidatedPSChange pscConsolidatedChange in this._htChanges.Keys)
 			{
-				if (pscConsolidatedChange.Type == type)
+				if (pscConsolidatedChange.Type == type && eAction == pscConsolidatedChange.ConsolidatedAction)
 				{
-					return eAction == pscConsolidatedChange.ConsolidatedAction;
+					return true;
 				}
 			}
 			return false;
