@@ -363,11 +363,11 @@ namespace PELTELOR.ElreVia.TaskObject
                             wStart = TextUtilities.FindWordStart(stLine, nInLineOffset, null);
                             wEnd = TextUtilities.FindWordEnd(stLine, nInLineOffset + 1, null);
 
-                            nPosition = PositionHelper.CombinePosition(nLineId, (short)wStart);
+                            nPosition = PositionHelper.CombinePosition(nLineId, (short)(wStart + 2));
                             nLength = wEnd - wStart;
                             return stLine.Substring(wStart, nLength);
                         }
-                        nPosition = PositionHelper.CombinePosition(nLineId, 0);
+                        nPosition = PositionHelper.CombinePosition(nLineId, 2);
                         nLength = stLine.Length;
                         return stLine;
                     }
