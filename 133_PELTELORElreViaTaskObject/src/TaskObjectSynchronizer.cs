@@ -399,17 +399,20 @@ namespace PELTELOR.ElreVia.TaskObject
 				if (!APEnvironment.ObjectMgr.ExistsObject(nProjectHandle, guidChild))
 				{
 					strongMismatch = true;
+					break;
 				}
 				IMetaObject moChild = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, guidChild);
-				TaskPOUCallObject call = moChild.Object as TaskPOUCallObject;
+				TaskPOUCallObject call = moChild?.Object as TaskPOUCallObject;
 				if (call == null)
 				{
 					strongMismatch = true;
+					break;
 				}
 				IPouObject pou = task.POUs[i];
 				if (pou == null)
 				{
 					strongMismatch = true;
+					break;
 				}
 
 				if (pou.Name != moChild.Name || pou.Comment != call.Comment)
