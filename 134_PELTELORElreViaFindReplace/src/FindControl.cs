@@ -165,6 +165,8 @@ namespace PELTELOR.ElreVia.FindReplace
 
 		protected override void Dispose( bool disposing )
 		{
+			if( disposing )
+				APEnvironment.Engine.Projects.PrimaryProjectSwitched -= new PrimaryProjectSwitchedEventHandler(OnPrimaryProjectSwitched);
 			if( disposing && components != null )
 				components.Dispose();
 			base.Dispose( disposing );
