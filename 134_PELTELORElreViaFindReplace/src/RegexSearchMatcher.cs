@@ -53,9 +53,9 @@ namespace PELTELOR.ElreVia.FindReplace
 
 			if (_bMatchWholeWord) {
 				// Wrapping the pattern in \b anchors gives whole-word matching. For example, "ab"
-				// becomes \bab\b, so "ab" in "xab" is skipped. An alternation such as a|b binds
-				// only its outer branches to the anchors.
-				stFindWhat = @"\b" + stFindWhat + @"\b";
+				// becomes \b(?:ab)\b, so "ab" in "xab" is skipped. The group makes every branch of
+				// an alternation such as a|b bind to the anchors.
+				stFindWhat = @"\b(?:" + stFindWhat + @")\b";
 			}
 			if (_bMatchCase) {
 				// Multiline makes ^ and $ match at each line start and end inside the block, not
@@ -114,10 +114,9 @@ namespace PELTELOR.ElreVia.FindReplace
 				nLength = match.Length;
 				// This allows the replace string to specify \t,\n and \r
 				string stUnescapedReplaceWith = Regex.Unescape(_stReplaceWith);
-				// The replacement is built by running the regex again on the matched text alone.
-				// Lookarounds or anchors that depended on the surrounding block may therefore not
-				// match again. In that case the text comes back unchanged.
-				stReplacement = _regex.Replace(stBlock.Substring(nOffset, nLength), stUnescapedReplaceWith);
+				// The replacement is built from this match, so it expands against the match as
+				// found in the surrounding block.
+				stReplacement = match.Result(stUnescapedReplaceWith);
 				// nOffset still points at the empty match. Reporting length 1 makes callers that
 				// advance by the length move forward and stop looping on the same spot.
 				if (nLength == 0) {
