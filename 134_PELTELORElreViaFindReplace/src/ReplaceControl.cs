@@ -145,6 +145,8 @@ namespace PELTELOR.ElreVia.FindReplace
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+				APEnvironment.Engine.Projects.PrimaryProjectSwitched -= OnPrimaryProjectSwitched;
 			// components owns the timer, so disposing it stops the timer as well.
 			if (disposing && components != null)
 				components.Dispose();
