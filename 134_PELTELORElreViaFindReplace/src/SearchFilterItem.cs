@@ -29,6 +29,6 @@ namespace PELTELOR.ElreVia.FindReplace
         }
 
         public override int GetHashCode()
-        { return Filter.GetHashCode(); }
+        { return (Filter.DisplayName ?? string.Empty).GetHashCode(); }
     }
 }
