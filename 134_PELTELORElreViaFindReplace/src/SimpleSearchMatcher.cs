@@ -83,6 +83,7 @@ namespace PELTELOR.ElreVia.FindReplace
 
 			// An offset outside the block, including any offset on an empty block, reports no
 			// match as -1 instead of letting IndexOf or LastIndexOf throw.
+			searchAgain:
 			if (nOffset < 0 || nOffset >= stBlock.Length) {
 				nOffset = -1;
 			}
@@ -126,15 +127,15 @@ namespace PELTELOR.ElreVia.FindReplace
 					// Make sure both sides are delimiters
 					if (!IsWordDelimiter(chBefore) || !IsWordDelimiter(chAfter)) {
 						// A match that is not a whole word is skipped by stepping one position in
-						// the search direction and searching again. Each step recurses, so a block
-						// with many partial hits uses one stack frame per skipped hit.
+						// the search direction and searching again. Each step jumps back to the
+						// search, so no stack frame is added per skipped hit.
 						if (_bSearchUp) {
 							nOffset = nOffset - 1;
 						}
 						else {
 							nOffset = nOffset + 1;
 						}
-						return NextMatch(stBlock, ref nOffset, out nLength, out stReplacement);
+						goto searchAgain;
 					}
 				}
 

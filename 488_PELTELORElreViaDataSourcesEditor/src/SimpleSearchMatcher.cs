@@ -62,6 +62,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			var comparisonType = _bMatchCase ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase;
 
 			// An offset outside the block means no match. An empty block always returns false.
+			searchAgain:
 			if (nOffset < 0 || nOffset >= stBlock.Length)
 			{
 				nOffset = -1;
@@ -123,9 +124,9 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 							nOffset = nOffset + 1;
 						}
 
-						// Moves one character and searches again. The recursion depth grows with
-						// the number of hits that are not whole words.
-						return NextMatch(stBlock, ref nOffset, out nLength, out stReplacement);
+						// Moves one character and searches again, without adding a stack frame
+						// per hit that is not a whole word.
+						goto searchAgain;
 					}
 				}
 				return true;
