@@ -107,7 +107,7 @@ namespace PELTELOR.ElreVia.FindReplace
 			if (bAccepted && _stNameFilter.Length > 0)
 			{
 				// eventuell Wildcards in regular Expressions uebersetzen
-				Regex regex = new Regex(_stNameFilter.Replace("?", ".").Replace("*", ".*"), 
+				Regex regex = new Regex(Regex.Escape(_stNameFilter).Replace(@"\?", ".").Replace(@"\*", ".*"), 
 					RegexOptions.IgnoreCase | RegexOptions.Singleline);
 				bAccepted = regex.IsMatch(mos.Name);
 			}
@@ -145,7 +145,7 @@ namespace PELTELOR.ElreVia.FindReplace
 			if (bAccepted && _stNameFilter.Length > 0)
 			{
 				// eventuell Wildcards in regular Expressions uebersetzen
-				Regex regex = new Regex(_stNameFilter.Replace("?", ".").Replace("*", ".*"), 
+				Regex regex = new Regex(Regex.Escape(_stNameFilter).Replace(@"\?", ".").Replace(@"\*", ".*"), 
 					RegexOptions.IgnoreCase | RegexOptions.Singleline);
 				bAccepted = regex.IsMatch(metaObject.Name);
 			}
