@@ -38,7 +38,7 @@ namespace Lanrovel.Implementations.SliceIO.Controls.Common
 
     public override Type FormattedValueType
     {
-      get { return typeof (IParameterValue); }
+      get { return typeof (string); }
     }
 
     public Engineering.Parameter.Contracts.Model.IParameterValue AttachedParameterValue { get; set; }
