@@ -23,11 +23,10 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
         private double maxValue;
         /// <summary>
         /// Accepts digits, at most one current-culture decimal separator and at most two fractional
-        /// digits. A leading '-' never matches, so negative values can't be typed even when the
-        /// scaled range goes below zero.
+        /// digits, with an optional leading '-' so values below zero can be typed.
         /// </summary>
         private static readonly Regex RegXForFloatValue =
-            new Regex("^[0-9]*[" + Regex.Escape(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator) + "]?[0-9]?[0-9]?$");
+            new Regex("^-?[0-9]*[" + Regex.Escape(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator) + "]?[0-9]?[0-9]?$");
         private readonly ReadOnlyCollection<IParameterValue> parameters;
         private string lastErrorText = "";
         private IParameterValue parameterRawValue;
@@ -50,10 +49,10 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
             double rangeRaw;
             double offsetRaw;
             int digits;
-            // The range and offset outputs become maxValue and minValue. For a physical range of
-            // 16 with offset 4 this gives min 4 and max 16, so max is taken to be the span and not
-            // the upper limit.
+            // The range and offset outputs become maxValue and minValue; the offset is then added
+            // to maxValue. For a physical range of 16 with offset 4 this gives min 4 and max 20.
             GetScaling(out rangeRaw, out offsetRaw, out this.maxValue, out this.minValue, out digits);
+            this.maxValue += this.minValue;
             var l = new System.Collections.Generic.List<IParameterValue>(2) { parameterRawValue, parameterSignalFunction };
             this.parameters = l.AsReadOnly();
 
@@ -167,6 +166,7 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
                     double offsetRaw;
                     int digits;
                     GetScaling(out rangeRaw, out offsetRaw,out this.maxValue,out this.minValue,out digits);
+                    this.maxValue += this.minValue;
                     this.UpdateCell();
                 }
             }
@@ -194,7 +194,7 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
                 this.editTextBox.ForeColor = System.Drawing.SystemColors.WindowText;
                 this.editTextBox.Font = this.originalFont;
             }
-            // Allows digits, the culture decimal separator, '.', Backspace and Enter. Other
+            // Allows digits, the culture decimal separator, '.', '-', Backspace and Enter. Other
             // characters are swallowed; final checking is left to ValidateField.
             var valide = e.KeyChar >= '0' && e.KeyChar <= '9';
             if (!valide)
@@ -202,7 +202,8 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
                 if (e.KeyChar != NumberFormatInfo.CurrentInfo.NumberDecimalSeparator[0]
                     && e.KeyChar != (char)Keys.Back
                     && e.KeyChar != (char)Keys.Enter
-                    && e.KeyChar != '.')
+                    && e.KeyChar != '.'
+                    && e.KeyChar != '-')
                 {
                     e.Handled = true;
                     return;
@@ -246,6 +247,10 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
         /// </summary>
         private void WriteValue(string newValue)
         {
+            if (string.IsNullOrEmpty(newValue))
+            {
+                return;
+            }
             var shortValue= Convert.ToDouble(newValue, Lanrovel.Engineering.CultureSettings.RegionalSettings);
             double rangeRaw;
             double offsetRaw;
