@@ -443,9 +443,9 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
 		{
 			if (counterTextBox.Text != string.Empty)
 			{
-				// Text is only digits from KeyPress, and MaxLength 10 keeps it inside Int64.
-				long checkValue = Convert.ToInt64(counterTextBox.Text);
-				if (checkValue < minValue || checkValue > maxValue)
+				// Text that is not a whole number is invalid; MaxLength 10 keeps digits inside Int64.
+				long checkValue;
+				if (!long.TryParse(counterTextBox.Text, out checkValue) || checkValue < minValue || checkValue > maxValue)
 				{
 					return false;
 				}
