@@ -460,6 +460,7 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.Common
             }
 
             lastParameterResult = parameterResult;
+            SetBackColor();
             InitialValue = parameterResult.ParameterValue;
             // A pending user edit is not overwritten by incoming values, although InitialValue is
             // updated to the latest device value.
