@@ -141,13 +141,14 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
         }
         public ReadOnlyCollection<IParameterValue> Parameters { get { return this.parameters; } }
         /// <summary>
-        /// A null value, a value without a parameter, or an earlier SetError marks the cell as
-        /// faulty and repaints it. A raw value update does not repaint, but a signal function
-        /// update reloads the limits and repaints.
+        /// A null value or a value without a parameter marks the cell as faulty and repaints it.
+        /// Values are routed by the parameters given at construction, so later values are
+        /// accepted even after SetError. A raw value update does not repaint, but a signal
+        /// function update reloads the limits and repaints.
         /// </summary>
         public void SetParameterValue(IParameterValue onlineValue)
         {
-            if (onlineValue == null || onlineValue.Parameter == null || this.parameterRawValue == null)
+            if (onlineValue == null || onlineValue.Parameter == null || this.parameters[0] == null)
             {
                 this.HasError = true;
                 this.UpdateCell();
@@ -155,11 +156,11 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
             else
             {
                 this.HasError = false;
-                if (onlineValue.Parameter == this.parameterRawValue.Parameter) 
+                if (onlineValue.Parameter == this.parameters[0].Parameter) 
                 {
                     this.parameterRawValue = onlineValue;
                 }
-                else if (this.parameterSignalFunction != null && onlineValue.Parameter == this.parameterSignalFunction.Parameter)
+                else if (this.parameters[1] != null && onlineValue.Parameter == this.parameters[1].Parameter)
                 {
                     this.parameterSignalFunction = onlineValue;
                     double rangeRaw;

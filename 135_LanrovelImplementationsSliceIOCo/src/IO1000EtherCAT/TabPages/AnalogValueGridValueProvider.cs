@@ -141,20 +141,20 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages
             // The error flag is cleared even when the value is ignored, so a null update still
             // ends the error display.
             HasError = false;
-            // Once SetError has nulled parameterRawValue, no later value is accepted here,
-            // including a new raw value.
-            if (parameterValue == null || parameterRawValue == null)
+            // Values are routed by the parameters given at construction, so later values are
+            // accepted even after SetError.
+            if (parameterValue == null || parameters[0] == null)
                 return;
 
             // A value whose Parameter matches neither stored one is ignored.
-            if (parameterValue.Parameter == parameterRawValue.Parameter)
+            if (parameterValue.Parameter == parameters[0].Parameter)
             {
                 parameterRawValue = parameterValue;
                 return;
             }
-            if (parameterSignalFunction == null)
+            if (parameters[1] == null)
                 return;
-            if (parameterValue.Parameter == parameterSignalFunction.Parameter)
+            if (parameterValue.Parameter == parameters[1].Parameter)
                 parameterSignalFunction = parameterValue;
            
         }
