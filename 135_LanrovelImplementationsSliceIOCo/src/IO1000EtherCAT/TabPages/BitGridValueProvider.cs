@@ -71,7 +71,7 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages
             control.Items.Add(value0Text);
             control.Items.Add(value1Text);
             // Preselects the entry matching the shown text; if none matches the index is -1 and
-            // the SelectedItem read below throws.
+            // nothing is selected.
             control.SelectedIndex = control.FindString(Cell.Value.ToString());
             control.KeyDown += control_KeyDown;
             control.PreviewKeyDown += control_PreviewKeyDown;
@@ -85,7 +85,7 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages
                 Cell.DataGridView.EditingPanel.Controls[0].Focus();
 
             // Remembers the starting text so Return writes only if the user changed it.
-            previousSelection = control.SelectedItem.ToString();
+            previousSelection = Convert.ToString(control.SelectedItem);
         }
 
         #endregion
