@@ -3029,6 +3029,11 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && this.ParameterManager != null)
+            {
+                this.ParameterManager.Unsubscribe(this, this.subscribedParameters.ToList());
+            }
+
             // The lists are cleared only when components is not null, together with disposing the
             // components.
             if (disposing && (this.components != null))

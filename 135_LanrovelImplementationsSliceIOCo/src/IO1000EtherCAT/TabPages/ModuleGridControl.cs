@@ -698,7 +698,7 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages {
 
         [SuppressMessage("Microsoft.Usage", "CA1502")]
         private void grid_CellClick(object sender, DataGridViewCellEventArgs e) {
-            if (e.RowIndex < 0) {
+            if (e.RowIndex < 0 || e.ColumnIndex < 0) {
                 return;
             }
 
@@ -1051,14 +1051,18 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages {
                 allChannels1[i-1] = new List<DataGridViewRow>();
 
                 var row = CreateBitValueCounterGridRow(Resources.ChannelState, 0x7000 + baseIndex - 1, signalFuncSubIndex, 6, false.ToString(), true.ToString());
-                allChannels1[i - 1].Add(row);
-                row.Cells[valueIndex].ReadOnly = true;
+                if (row != null) {
+                    allChannels1[i - 1].Add(row);
+                    row.Cells[valueIndex].ReadOnly = true;
+                }
 
                 // The tick value sits at subindex 3 * i, two above the state subindex of the same
                 // selection.
                 row = CreateDefaultGridViewRow(Resources.TickValueChannelStatus, 0x7000 + baseIndex - 1, 3 * i);
-                allChannels1[i - 1].Add(row);
-                row.Cells[valueIndex].ReadOnly = true;
+                if (row != null) {
+                    allChannels1[i - 1].Add(row);
+                    row.Cells[valueIndex].ReadOnly = true;
+                }
 
                 signalFuncSubIndex += 3;
             }
@@ -1070,15 +1074,19 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages {
 
             for (int i = 1; i <= selections.Count; i++) {
            
-                // CreateBitValueCounterGridRow returns null when the parameter is absent, so the
-                // ReadOnly assignment needs every listed subindex to exist.
+                // CreateBitValueCounterGridRow returns null when the parameter is absent, so such
+                // rows are skipped.
                 var row = CreateBitValueCounterGridRow(Resources.ChannelState, 0x7000 + baseIndex - 1, signalFuncSubIndex, 7, false.ToString(), true.ToString());
-                allChannels1[i - 1].Add(row);
-                row.Cells[valueIndex].ReadOnly = true;
+                if (row != null) {
+                    allChannels1[i - 1].Add(row);
+                    row.Cells[valueIndex].ReadOnly = true;
+                }
 
                 row = CreateDefaultGridViewRow(Resources.TickValueChannelStatus, 0x7000 + baseIndex - 1, 3 * i);
-                allChannels1[i - 1].Add(row);
-                row.Cells[valueIndex].ReadOnly = true;
+                if (row != null) {
+                    allChannels1[i - 1].Add(row);
+                    row.Cells[valueIndex].ReadOnly = true;
+                }
                 signalFuncSubIndex += 3;
             }
 
@@ -1491,6 +1499,11 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages {
                                                               new MaskedBitsComboBoxItem("8 " + Resources.Databits, 3)
                                                              };
 
+            if (value == null) {
+                grid.Rows.Remove(parameterRow);
+                return;
+            }
+
             // Field starts at bit 0 and is 2 bits wide.
             RegisterGridValueProvider(new MaskedBitsGridValueProvider(parameterRow.Cells[valueIndex], value.DefaultValue, 0, 2, maskedBitsArray));
 
@@ -1513,6 +1526,11 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages {
                                                               new MaskedBitsComboBoxItem(Resources.Even, 2),
                                                               new MaskedBitsComboBoxItem(Resources.Even + " ", 3)
                                                              };
+
+            if (value == null) {
+                grid.Rows.Remove(parameterRow);
+                return;
+            }
 
             // Parity field: bits 2 and 3 of the shared subindex 6 value.
             RegisterGridValueProvider(new MaskedBitsGridValueProvider(parameterRow.Cells[valueIndex], value.DefaultValue, 2, 2, maskedBitsArray));
@@ -1537,6 +1555,11 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages {
                                                               new MaskedBitsComboBoxItem("2", 3),
                                                              };
 
+            if (value == null) {
+                grid.Rows.Remove(parameterRow);
+                return;
+            }
+
             // Stop bits field: bits 4 and 5.
             RegisterGridValueProvider(new MaskedBitsGridValueProvider(parameterRow.Cells[valueIndex], value.DefaultValue, 4, 2, maskedBitsArray));
 
@@ -1558,6 +1581,11 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages {
                                                               new MaskedBitsComboBoxItem(Resources.Hardware, 1),
                                                               new MaskedBitsComboBoxItem(Resources.XonXoff, 2),
                                                              };
+
+            if (value == null) {
+                grid.Rows.Remove(parameterRow);
+                return;
+            }
 
             // Flow control field: bits 6 and 7. Field value 3 has no item.
             RegisterGridValueProvider(new MaskedBitsGridValueProvider(parameterRow.Cells[valueIndex], value.DefaultValue, 6, 2, maskedBitsArray));
@@ -2005,12 +2033,16 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages {
         /// </summary>
         /// <param name="disposing"><c>true</c> if managed resources should be disposed; otherwise, <c>false</c>.</param>
         protected override void Dispose(bool disposing) {
+            if (disposing && ParameterManager != null) {
+                ParameterManager.Unsubscribe(this, subscribedParameters.ToList());
+            }
+
             // The lookup tables and module reference are cleared only when designer components
             // exist.
             if (disposing && (components != null)) {
                 components.Dispose();
-                // Clearing the lists does not unsubscribe from the parameter manager. SetOffline
-                // or UpdateParameterSubscription does that.
+                // The parameter manager subscription is released above, before the lists are
+                // cleared.
                 subscribedParameters.Clear();
                 cellsByParameter.Clear();
                 gridValueProviders.Clear();
