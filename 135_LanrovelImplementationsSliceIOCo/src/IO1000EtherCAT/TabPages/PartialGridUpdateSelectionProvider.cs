@@ -128,9 +128,10 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000EtherCAT.TabPages
             if (e.KeyCode == Keys.Return)
             {
                 var selectedItem = Convert.ToString(cell.SelectedItem);
-                // Enter applies the choice but does not update previousSelection, so the next
-                // UpdateCell shows the earlier selection again.
+                // Enter applies the choice and stores it in previousSelection, so the next
+                // UpdateCell shows it again.
                 this.cell.Value = selectedItem;
+                this.previousSelection = selectedItem;
                 this.SetRowsVisibility(selectedItem);
                 Cell.DataGridView.EndEdit();
             }
