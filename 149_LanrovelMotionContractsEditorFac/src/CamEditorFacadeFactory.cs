@@ -11,7 +11,9 @@ namespace Lanrovel.Motion.Contracts.EditorFacade {
             // The delegate is assigned after construction, so the implementation must not need it
             // inside its constructor.
             var facade = LoadInstance<ICamEditorFacade>(Path.Combine(CamEditorDefinitions.ApplicationPath, "Lanrovel.Motion.Implementations.EditorFacade.dll"), "Lanrovel.Motion.Implementations.EditorFacade.View.CamEditorFacade");
-            facade.CreateCamWrapperControl = createCamWrapperControlDelegate;
+            if (facade != null) {
+                facade.CreateCamWrapperControl = createCamWrapperControlDelegate;
+            }
             return facade;
         }
 
