@@ -10,11 +10,11 @@ namespace Lanrovel.Motion.Contracts.EditorFacade.Logging {
             => base.Log(typeof(NLogger), LogEventInfo.Create(Convert(level), Name, formatProvider, value));
 
         /// <summary>
-        /// This overload alone uses the level-based Log, so call-site data for it may name this
+        /// Like the other overloads, this passes the wrapper type so call-site data skips this
         /// class.
         /// </summary>
         public void Log(LogLevel level, object value)
-            => base.Log(Convert(level), LogEventInfo.Create(Convert(level), Name, (IFormatProvider)null, value));
+            => base.Log(typeof(NLogger), LogEventInfo.Create(Convert(level), Name, (IFormatProvider)null, value));
 
         public void Log(LogLevel level, IFormatProvider formatProvider, string message)
             => base.Log(typeof(NLogger), LogEventInfo.Create(Convert(level), Name, formatProvider, (object)message));
