@@ -183,9 +183,9 @@ namespace Engineering.IoLink.Gui.Parametrization
                 }
 
                 ulong? numericValue = 0;
-                uint exp = 1;
+                ulong exp = 1;
                 // Bits are read from the rightmost character, so exp doubles per position; "101b"
-                // yields 1 + 4 = 5. exp is a uint, so more than 32 digits overflow it.
+                // yields 1 + 4 = 5. exp is a ulong, so more than 64 digits overflow it.
                 for (int i = numericString.Length - 1; i >= 0; i--)
                 {
                     switch (numericString[i])
@@ -200,7 +200,7 @@ namespace Engineering.IoLink.Gui.Parametrization
                     }
 
                     // Doubling exp after the last digit is harmless because the loop ends; only
-                    // bit positions below 32 fit into the uint.
+                    // bit positions below 64 fit into the ulong.
                     exp *= 2;
                 }
 
@@ -391,7 +391,7 @@ namespace Engineering.IoLink.Gui.Parametrization
                 }
 
                 long? numericValue = 0;
-                uint exp = 1;
+                long exp = 1;
                 // The most significant character is skipped here and handled below as the sign bit
                 // of a two's complement value; after the loop exp equals 2^(length-1).
                 for (int i = numericString.Length - 1; i > 0; i--)
