@@ -92,7 +92,7 @@ public class IolParameterListEntryValue
 
     /// <summary>
     /// The low 6 bits are a multiplier and the top 2 bits select a base. For example, 0x42 has base
-    /// code 1 and multiplier 2, which gives 6.4 + 0.2 = 6.6. Base code 3 is not decoded and returns
+    /// code 1 and multiplier 2, which gives 6.4 + 0.8 = 7.2. Base code 3 is not decoded and returns
     /// null, which falls back to the raw number.
     /// </summary>
     private string GetValueTextCycleTime()
@@ -107,9 +107,9 @@ public class IolParameterListEntryValue
         if (num3 == 0UL)
           num5 = (double) num4 * 0.1;
         else if (1UL == num3)
-          num5 = 6.4 + (double) num4 * 0.1;
+          num5 = 6.4 + (double) num4 * 0.4;
         else if (2UL == num3)
-          num5 = 32.0 + (double) num4 * 0.1;
+          num5 = 32.0 + (double) num4 * 1.6;
         else
           return (string) null;
         // The result is formatted with the regional culture, so the decimal separator follows the
