@@ -24,9 +24,9 @@ namespace Lanrovel.AddIn.EASYStarter.DeviceI700.FunctionExtensions
 
             if (typeof(TStrategyType) == typeof(IDeviceDescriptionStatusExtension))
             {
-                // The cast assumes a context accepted by IsI700 is an IDevice; otherwise it throws
-                // an InvalidCastException.
-                return new DeviceDescriptionStatusExtension() { Device = (Model.Device.IDevice)context } as TStrategyType;
+                // The as cast gives a null device if the context accepted by IsI700 is an
+                // application preview rather than an IDevice.
+                return new DeviceDescriptionStatusExtension() { Device = context as Model.Device.IDevice } as TStrategyType;
             }
 
             return null;

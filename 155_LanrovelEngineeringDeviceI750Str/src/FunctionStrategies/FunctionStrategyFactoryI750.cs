@@ -27,10 +27,10 @@ namespace Lanrovel.Engineering.DeviceI750.Strategies.FunctionStrategies
 
             if (typeof(TStrategyType) == typeof(IDeviceDescriptionStatusExtension))
             {
-                // This direct cast throws if the context is an i750 application preview rather
+                // The as cast gives a null device if the context is an i750 application preview rather
                 // than an IDevice. The other branches pass the context through unchanged or use
                 // as.
-                return new DeviceDescriptionStatusExtension { Device = (IDevice)context } as TStrategyType;
+                return new DeviceDescriptionStatusExtension { Device = context as IDevice } as TStrategyType;
             }
 
             if (typeof(TStrategyType) == typeof(IParameterMenuExtension))
