@@ -259,7 +259,7 @@ namespace Lanrovel.Engineering.ManualDeviceControl.StrategyLibrary.Device8400
             }
 
             // Written last, after mode, keep alive and speed are in place.
-            this.Write(this.ParameterManager.GetParameter(this.Device, Parameters.ControllerInhibit), (byte)Value_ControllerInhibit.Inhibit, false);
+            this.Write(this.ParameterManager.GetParameter(this.Device, Parameters.ControllerInhibit), (byte)Value_ControllerInhibit.NoInhibit, false);
         }
 
         /// <summary>
@@ -291,8 +291,8 @@ namespace Lanrovel.Engineering.ManualDeviceControl.StrategyLibrary.Device8400
 
             var parameter_speed = this.ParameterManager.GetParameter(this.Device, Parameters.Speed);
             // Percent is scaled by 100 before the cast, so 12.34 % becomes 1234. A negative speed
-            // has no ushort range, so the cast does not keep its sign.
-            ushort speed = (ushort)Math.Round(current * 100);
+            // is kept as its signed 16-bit two's complement pattern.
+            ushort speed = unchecked((ushort)(short)Math.Round(current * 100));
             // Unlike the other writes in this class, this one passes true.
             this.Write(parameter_speed, speed, true);
         }
