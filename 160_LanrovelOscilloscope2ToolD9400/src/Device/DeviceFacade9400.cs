@@ -2029,7 +2029,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
                     }
 
                     byte[] channelData = dataOffsetValues.ToArray();
-                    systemOffset = blockPadding;
+                    systemOffset = 0;
                     List<byte> qualityValues = new List<byte>();
 
                     foreach (IChannel channel in oscillogram.Channels)
@@ -2494,7 +2494,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
                             {
                                 for (int i = 0; i < dataLength; i++)
                                 {
-                                    channelData.Add(numberSet.CreateNumber(BitConverter.ToInt32(sourceByteArray, offset)));
+                                    channelData.Add(numberSet.IsFloat ? numberSet.CreateNumber((double)BitConverter.ToSingle(sourceByteArray, offset)) : numberSet.CreateNumber(BitConverter.ToInt32(sourceByteArray, offset)));
                                     offset += 4;
                                 }
 
@@ -2505,7 +2505,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
                             {
                                 for (int i = 0; i < dataLength; i++)
                                 {
-                                    channelData.Add(numberSet.CreateNumber(BitConverter.ToInt64(sourceByteArray, offset)));
+                                    channelData.Add(numberSet.IsFloat ? numberSet.CreateNumber(BitConverter.ToDouble(sourceByteArray, offset)) : numberSet.CreateNumber(BitConverter.ToInt64(sourceByteArray, offset)));
                                     offset += 8;
                                 }
 
@@ -2546,7 +2546,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
                             {
                                 for (int i = 0; i < dataLength; i++)
                                 {
-                                    channelData.Add(numberSet.CreateNumber(BitConverter.ToUInt32(sourceByteArray, offset)));
+                                    channelData.Add(numberSet.IsFloat ? numberSet.CreateNumber((double)BitConverter.ToSingle(sourceByteArray, offset)) : numberSet.CreateNumber(BitConverter.ToUInt32(sourceByteArray, offset)));
                                     offset += 4;
                                 }
 
@@ -2557,7 +2557,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
                             {
                                 for (int i = 0; i < dataLength; i++)
                                 {
-                                    channelData.Add(numberSet.CreateNumber(BitConverter.ToUInt64(sourceByteArray, offset)));
+                                    channelData.Add(numberSet.IsFloat ? numberSet.CreateNumber(BitConverter.ToDouble(sourceByteArray, offset)) : numberSet.CreateNumber(BitConverter.ToUInt64(sourceByteArray, offset)));
                                     offset += 8;
                                 }
 
