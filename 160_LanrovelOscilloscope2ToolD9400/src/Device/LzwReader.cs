@@ -59,7 +59,8 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
             int j = 0;
             dest = count ? null : new byte[maxsize];
 
-            // A header value of 1 is handled here; a short source returns after a single byte.
+            // A header value of 1 is handled here; the bytes between the header and the last byte
+            // are copied as they are.
             if (src[0] == FlagBytes)
             {
                 if (!count)
@@ -67,10 +68,19 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Device
 
                 if (i < src.Length - FlagBytes)
                 {
-                    if (count)
-                        return j;
+                    while (i < src.Length - FlagBytes)
+                    {
+                        if (count)
+                        {
+                            ++j;
+                            ++i;
+                        }
+                        else
+                        {
+                            dest[j++] = src[i++];
+                        }
+                    }
 
-                    dest[j++] = src[i];
                     return j;
                 }
             }
