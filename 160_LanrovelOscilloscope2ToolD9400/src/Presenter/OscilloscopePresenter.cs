@@ -61,14 +61,14 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
 
         public void Initialize(IView view)
         {
+            // Cleanup returns at once while OscilloscopeView is still null, so on first call it
+            // does nothing; on re-initialisation it unhooks the previous view's handlers.
+            Cleanup();
+
             _timer = view.ToolBase.ViewFactory.CreateTimer();
             _timer.Tick += timer_Elapsed;
             _timer.Interval = 250;
             _timer.Enabled = false;
-
-            // Cleanup returns at once while OscilloscopeView is still null, so on first call it
-            // does nothing; on re-initialisation it unhooks the previous view's handlers.
-            Cleanup();
 
             OscilloscopeView = view as IOscilloscopeView;
             if (OscilloscopeView == null)
@@ -452,10 +452,9 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
             if (args.ConnectionState == ConnectionState.Connected)
             {
                 StartActiveStatusRequest();
-                // Coming online unfreezes the views; the status read and the load prompt only run
-                // while the GUI is active.
-                OscilloscopeView.SettingsView.IsReadOnly = false;
-                OscilloscopeView.ChannelListView.IsReadOnly = false;
+                // Coming online unfreezes the views unless read-only or view-only mode applies; the
+                // status read and the load prompt only run while the GUI is active.
+                UpdateReadOnlyMode(_lastOscilloscopeStatus);
                 if (!OscilloscopeView.ToolBase.IsGuiActive)
                 {
                     return;
@@ -766,7 +765,9 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400.Presenter
             isReadOnly |= OscilloscopeView.ToolBase.FrameAdapterFactory.CreateFrameEnvironmentAdapter().IsViewOnlyModeActive;
 
             OscilloscopeView.SettingsView.OscilloscopeState = oscilloscopeState;
-            OscilloscopeView.SettingsView.IsReadOnly = isReadOnly;
+            // Offline also freezes the settings, except for a merged oscillogram.
+            bool isOffline = OscilloscopeView.ToolBase.DeviceFacade.DeviceAdapter.ConnectionState != ConnectionState.Connected;
+            OscilloscopeView.SettingsView.IsReadOnly = isReadOnly || (isOffline && !(OscilloscopeView.ToolBarView.Oscillograms.SelectedOscillogram is IMergedOscillogram));
             // A merged oscillogram keeps its channel list editable even when the settings are
             // frozen.
             OscilloscopeView.ChannelListView.IsReadOnly = isReadOnly && (!(OscilloscopeView.ToolBarView.Oscillograms.SelectedOscillogram is IMergedOscillogram));
