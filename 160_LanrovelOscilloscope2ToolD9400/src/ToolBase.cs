@@ -280,7 +280,7 @@ namespace Lanrovel.Oscilloscope2.Tool.D9400
 
             if (number is float)
             {
-                return _numbersets["SINGLE"];
+                return _numbersets.TryGetValue("SINGLE", out var singleSet) ? singleSet : null;
             }
 
             if (number is bool)
