@@ -223,8 +223,13 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyc4xx_c5xx.Plugin
             {
                 return;
             }
+            var devObjPLC = APEnvironment.LanrovelUtilities.DeviceObjects.GetPlcDeviceFromApplication(e.ApplicationGuid);
+            if (devObjPLC is null)
+            {
+                return;
+            }
             var devDesc = APEnvironment.LanrovelLesAdapter.GetLesDevice(
-                APEnvironment.LanrovelUtilities.DeviceObjects.GetPlcDeviceFromApplication(e.ApplicationGuid).MetaObject.ObjectGuid);
+                devObjPLC.MetaObject.ObjectGuid);
 
             if (devDesc?.DevDescCustomItems?.CompilerErrorTypes!= null &&
                 devDesc.DevDescCustomItems.CompilerErrorTypes.CreateFreeWheelingTaskError)
