@@ -106,10 +106,9 @@ namespace Lanrovel.Implementations.TCI.TPF.Elements
 
         public override int GetHashCode()
         {
-            // Uses Name, which Equals ignores. Two devices that compare equal but have different
-            // names can get different hash codes, which matters for use as keys in hash-based
-            // collections.
-            return this.Name.GetHashCode() + this.DeviceReference.GetHashCode();
+            // Uses only DeviceReference, which every pair of equal devices shares, so devices that
+            // compare equal get the same hash code in hash-based collections.
+            return this.DeviceReference.GetHashCode();
         }
 
         internal void AddParameters(IEnumerable<ITpfParameterItem> parameterItems)
