@@ -61,10 +61,8 @@ namespace Lanrovel.Implementations.TCI.TPF.Elements
 
         public override int GetHashCode()
         {
-            // Uses SubModuleReference although Equals ignores it, so two equal submodules with
-            // different references get different hash codes and hash lookups can miss. Throws if
-            // either field is null.
-            return this.Name.GetHashCode() + this.SubModuleReference.GetHashCode();
+            // Uses only Name, which Equals compares; a null name hashes to zero.
+            return this.Name == null ? 0 : this.Name.GetHashCode();
         }
 
 
