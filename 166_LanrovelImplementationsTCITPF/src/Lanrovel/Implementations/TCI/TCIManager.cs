@@ -124,8 +124,8 @@ namespace Lanrovel.Implementations.TCI
         public bool TCIActive { get; private set; }
 
         /// <summary>
-        /// Flattens devices across all subsystems in file order; unlike GetConnections this does
-        /// not check Tpf for null.
+        /// Flattens devices across all subsystems in file order; like GetConnections this returns
+        /// an empty result when Tpf is null.
         /// </summary>
         public ReadOnlyCollection<ITpfDeviceItem> Devices
         {
@@ -134,6 +134,12 @@ namespace Lanrovel.Implementations.TCI
                 this.tracing.EnterService();
 
                 var devicesList = new List<ITpfDeviceItem>();
+                if (this.Tpf == null)
+                {
+                    this.tracing.LeaveService(devicesList);
+                    return new ReadOnlyCollection<ITpfDeviceItem>(devicesList);
+                }
+
                 foreach (var subsystemItem in this.Tpf.Subsystems)
                 {
                     foreach (var deviceItem in subsystemItem.Devices)
