@@ -214,7 +214,7 @@ namespace Lanrovel.Implementations.TCI.TPF
                 }
 
                 // A missing IsSelected means not selected. Values other than "True" or "False"
-                // (any case) make Convert.ToBoolean throw a FormatException, which is not wrapped.
+                // (any case) make GetBoolAttribute throw a TCIException.
                 device.IsSelected = GetBoolAttribute(deviceNode, name_IsSelected, false);
 
                 subsystem.AddDeviceItem(device);
@@ -376,8 +376,15 @@ namespace Lanrovel.Implementations.TCI.TPF
             }
 
             // Accepts only "True" or "False" (case-insensitive, surrounding whitespace allowed);
-            // anything else throws a FormatException.
-            return Convert.ToBoolean(attrValue, CultureInfo.InvariantCulture);
+            // anything else throws a TCIException.
+            try
+            {
+                return Convert.ToBoolean(attrValue, CultureInfo.InvariantCulture);
+            }
+            catch (FormatException ex)
+            {
+                throw new TCIException(string.Format(CultureInfo.InvariantCulture, "Value of attribute \"{0}\" is invalid", attributeName), ex);
+            }
         }
 
 
