@@ -175,11 +175,18 @@ namespace ELREVIA.ProjectFormat
 
       // Just replace the last filename properly since Uri.OriginalString.Replace will also replace the filename in directories
       int nFileNameIndex = String.IsNullOrEmpty(oldFileName) ? -1 : url.OriginalString.LastIndexOf(oldFileName, StringComparison.Ordinal);
+      // An absolute url may hold the file name in escaped form, e.g. "a%20b.txt" for "a b.txt".
+      if (nFileNameIndex == -1 && url.IsAbsoluteUri && !String.IsNullOrEmpty(oldFileName))
+      {
+        oldFileName = Uri.EscapeDataString(oldFileName);
+        newFileName = Uri.EscapeDataString(newFileName);
+        nFileNameIndex = url.OriginalString.LastIndexOf(oldFileName, StringComparison.Ordinal);
+      }
       // Without a match the whole string is searched, so a name that appears elsewhere in the url
       // can be replaced there too.
       if (nFileNameIndex == -1)
-        return new Uri(url.OriginalString.Replace(oldFileName, newFileName));
-      return new Uri(url.OriginalString.Substring(0, nFileNameIndex) + newFileName + url.OriginalString.Substring(nFileNameIndex + oldFileName.Length));
+        return new Uri(url.OriginalString.Replace(oldFileName, newFileName), UriKind.RelativeOrAbsolute);
+      return new Uri(url.OriginalString.Substring(0, nFileNameIndex) + newFileName + url.OriginalString.Substring(nFileNameIndex + oldFileName.Length), UriKind.RelativeOrAbsolute);
     }
   }
 }
