@@ -412,6 +412,11 @@ namespace Lanrovel.ParameterDialogs.Devicec500.Communication
             // A BackgroundWorker throws InvalidOperationException when RunWorkerAsync is called
             // while it is still busy. A second clear command can only start after the first one
             // has completed.
+            if (this.backgroundWorkerClearCounters.IsBusy)
+            {
+                return;
+            }
+
             this.backgroundWorkerClearCounters.RunWorkerAsync(commandNumber);
         }
 
@@ -430,12 +435,15 @@ namespace Lanrovel.ParameterDialogs.Devicec500.Communication
                 return;
             }
 
-            this.buttonClearMasterCounters.Enabled = false;
-            this.buttonClearSlaveCounters.Enabled = false;
-            this.buttonClearAllCounters.Enabled = false;
-            this.ledControlCounterInProgress.LedState = true;
-            this.ledControlCounterCanceled.LedState = false;
-            this.ledControlCounterError.LedState = false;
+            this.Invoke((MethodInvoker)delegate
+            {
+                this.buttonClearMasterCounters.Enabled = false;
+                this.buttonClearSlaveCounters.Enabled = false;
+                this.buttonClearAllCounters.Enabled = false;
+                this.ledControlCounterInProgress.LedState = true;
+                this.ledControlCounterCanceled.LedState = false;
+                this.ledControlCounterError.LedState = false;
+            });
 
             // The argument is boxed as a ushort by StartClearCounterCommand, so this cast must
             // match that type exactly.
@@ -458,7 +466,7 @@ namespace Lanrovel.ParameterDialogs.Devicec500.Communication
             IParameterResult result = this.indexParameterManager.Write(value);
             if (result.HasError)
             {
-                this.ledControlCounterError.LedState = true;
+                this.Invoke((MethodInvoker)(() => this.ledControlCounterError.LedState = true));
             }
 
             // The poll runs at most 10 times with a 200 ms pause each time, about 2 seconds in
@@ -477,7 +485,7 @@ namespace Lanrovel.ParameterDialogs.Devicec500.Communication
 
                 if (result.HasError)
                 {
-                    this.ledControlCounterError.LedState = true;
+                    this.Invoke((MethodInvoker)(() => this.ledControlCounterError.LedState = true));
                     // A failed read ends the poll at once with the error LED on. The completion
                     // handler still re-enables the buttons.
                     return;
@@ -489,11 +497,11 @@ namespace Lanrovel.ParameterDialogs.Devicec500.Communication
 
                 if (commandNumber == 11)
                 {
-                    this.ledControlCounterCanceled.LedState = true;
+                    this.Invoke((MethodInvoker)(() => this.ledControlCounterCanceled.LedState = true));
                 }
                 else if (commandNumber == 12)
                 {
-                    this.ledControlCounterError.LedState = true;
+                    this.Invoke((MethodInvoker)(() => this.ledControlCounterError.LedState = true));
                 }
 
                 // Wait a little bit before retrying
