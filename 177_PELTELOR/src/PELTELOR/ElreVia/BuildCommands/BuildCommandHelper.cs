@@ -185,14 +185,14 @@ namespace PELTELOR.ElreVia.BuildCommands
 
 			// Code generation is a plain one, with no online change and no kept compile
 			// information.
-			if(!GenerateCode(ActiveApplicationGuid, false, false))
+			if(!GenerateCode(guidApplication, false, false))
 			{
 				stMessage = APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "HexFileNotGenerated");
 				AddMessage(GUID_BUILDMESSAGECATEGORY, new BuildMessage(stMessage, Severity.Error));
 				return;
 			}
 
-			IDownloadInfo dli = APEnvironment.LanguageModelMgr.GetDownloadInfo(ActiveApplicationGuid, false, false);
+			IDownloadInfo dli = APEnvironment.LanguageModelMgr.GetDownloadInfo(guidApplication, false, false);
 			ICompileContext comcon = APEnvironment.LanguageModelMgr.GetCompileContext(guidApplication);
 			// Both the download info and the compile context are needed by HexFile; without them
 			// no file is written.
@@ -210,7 +210,7 @@ namespace PELTELOR.ElreVia.BuildCommands
 				using(AuthFileStream authFileStream = AuthFile.OpenWrite(stHexFile))
 				{
 					StreamWriter stw = new StreamWriter(authFileStream);
-					HexFile hexFile = new HexFile(dli, comcon, ActiveApplicationGuid, stw);
+					HexFile hexFile = new HexFile(dli, comcon, guidApplication, stw);
 					// On failure the partial file stays on disk; only an error message is
 					// reported.
 					if(!hexFile.Dump())
