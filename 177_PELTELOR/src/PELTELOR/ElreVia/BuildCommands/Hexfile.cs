@@ -218,6 +218,8 @@ namespace PELTELOR.ElreVia.BuildCommands
 			bw.Write(usOffset);
 			bw.Write(usArea);
 			bw.Write(uiSteps);
+			if (bPritatroByteOrder)
+				BitHelper.Swap(ref uiSteps);
 			byte[] buffer1 = ms.ToArray();
 
 			// write area start address			
