@@ -179,7 +179,7 @@ namespace _3S.ElreVia.BuildCommands
 				//get all pre-compile context, i.e. the ones which store the language model AND the string suggestions for each library
 				IPreCompileContext context1, context2;
 				string stLibraryTitle1, stLibraryTitle2;
-				if (currentProjectIsSecond)
+				if (!currentProjectIsSecond)
 				{
 					// compare current library with the other one
 					context1 = APEnvironment.LanguageModelMgr.GetPrecompileContext(System.Guid.Empty);
