@@ -250,10 +250,16 @@ namespace _3S.ElreVia.BuildCommands
 			bool bExportLibTypes = false;
 			bool bUseOriginalTypeNames = false;
 			// With no arguments the project's own directory and file name are used. Once any
-			// argument is given, Path and Name must both be present, or they become null.
+			// argument is given, Path must be present or it becomes null, and a missing Name
+			// keeps the project's file name.
 			if (arguments.Length != 0)
 			{
+				string stFileProjectName = defaultProjectName;
 				ParseBatchArguments(arguments, out defaultDir, out defaultProjectName, out bGenerateM4, out bGenerateC, out bUseCAAGuidelines, out bExportLibTypes, out bUseOriginalTypeNames);
+				if (defaultProjectName == null)
+				{
+					defaultProjectName = stFileProjectName;
+				}
 			}
 
 			// A project name starting with "CAA" turns on the CAA guidelines even if the argument
