@@ -177,7 +177,7 @@ namespace PELTELOR.ElreVia.NVLEditor
 			{
 				_interfaceDiffViewer.PreviousDiff();
 			}
-			if (_metaDataDiffViewer.EmbeddedControl.Visible && _metaDataDiffViewer.CanPreviousDiff)
+			else if (_metaDataDiffViewer.EmbeddedControl.Visible && _metaDataDiffViewer.CanPreviousDiff)
 			{
 				_metaDataDiffViewer.PreviousDiff();
 			}
