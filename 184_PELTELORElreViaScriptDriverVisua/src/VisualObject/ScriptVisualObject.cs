@@ -52,8 +52,8 @@ namespace PELTELOR.ElreVia.ScriptDriverVisualization.VisualObject
     /// </summary>
     public void begin_modify()
     {
-      // Calling this again replaces the pending modifiable without committing it, so its earlier
-      // changes are lost.
+      // Calling this again commits the pending modifiable before a new one replaces it.
+      end_modify();
       _modifiable = new Modifyable<IVisualObject>(APEnvironment.ObjectMgr.GetObjectToModify(_baseObject.handle, _baseObject.guid));
       _modifiable.BeginModify = true;
     }
@@ -93,7 +93,7 @@ namespace PELTELOR.ElreVia.ScriptDriverVisualization.VisualObject
     /// </summary>
     internal virtual Modifyable<IVisualObject> GetModifyable()
     {
-      return _modifiable ?? new Modifyable<IVisualObject>(APEnvironment.ObjectMgr.GetObjectToModify(_baseObject.handle, _baseObject.guid));
+      return HasModifyable ? _modifiable : new Modifyable<IVisualObject>(APEnvironment.ObjectMgr.GetObjectToModify(_baseObject.handle, _baseObject.guid));
     }
     internal bool HasModifyable { get { return _modifiable != null && _modifiable.BeginModify; } }
   }
