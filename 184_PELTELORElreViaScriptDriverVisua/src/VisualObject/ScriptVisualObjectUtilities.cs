@@ -43,13 +43,17 @@ namespace PELTELOR.ElreVia.ScriptDriverVisualization.VisualObject
         {
             if (node.Item.Name.Length > 0)
             {
-                // The node name is searched anywhere in the path, not only as a prefix; a name
-                // occurring inside another segment also matches.
+                // The node name is searched anywhere in the path, not only as a prefix; it must
+                // form a whole segment followed by a separator.
                 int nPos = stPath.IndexOf(node.Item.Name);
+                while (nPos >= 0 && !IsSegmentAt(stPath, nPos, node.Item.Name.Length))
+                {
+                    nPos = stPath.IndexOf(node.Item.Name, nPos + 1);
+                }
                 if (nPos >= 0)
                 {
                     // Skips the name plus one separator character; for "Pos.X" at node "Pos" the
-                    // remaining path is "X". A path ending exactly at the name throws here.
+                    // remaining path is "X".
                     string stAlteredPath = stPath.Substring(nPos + node.Item.Name.Length + 1);
                     result =
                         FindChildNodeByPath(stAlteredPath,
@@ -62,6 +66,13 @@ namespace PELTELOR.ElreVia.ScriptDriverVisualization.VisualObject
                 result = FindChildNodeByPath(stPath, (IPropertyViewNode4)node.GetChild(i));
             }
             return result;
+        }
+
+        private static bool IsSegmentAt(string stPath, int nPos, int nLength)
+        {
+            int nEnd = nPos + nLength;
+            bool bStart = nPos == 0 || !(char.IsLetterOrDigit(stPath[nPos - 1]) || stPath[nPos - 1] == '_');
+            return bStart && nEnd < stPath.Length && !(char.IsLetterOrDigit(stPath[nEnd]) || stPath[nEnd] == '_');
         }
 
         /// <summary>
