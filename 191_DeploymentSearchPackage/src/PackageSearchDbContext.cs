@@ -74,6 +74,7 @@ public class PackageSearchDbContext : SearchDbContextBase<PackageKey, SemanticVe
             // row's children depend on the model configuration.
             Remove(found);
             SaveChanges();
+            found = null;
         }
 
         // Interfaces must exist in the database before the plug-ins are built, because
@@ -251,7 +252,7 @@ public class PackageSearchDbContext : SearchDbContextBase<PackageKey, SemanticVe
 
         // Tags are stored lowercased and shared between packages. "Foo" and "foo" resolve to the
         // same row.
-        foreach (string tag in tags.Select(t => t.ToLowerInvariant()))
+        foreach (string tag in tags.Select(t => t.ToLowerInvariant()).Distinct())
         {
             // SingleOrDefault throws if the table ever holds the same tag twice.
             PTag? matched = Tags.SingleOrDefault(t => t.String == tag);
