@@ -621,10 +621,9 @@ namespace Lanrovel.Engineering.StrategyLibrary.Common
                 }
                 else
                 {
-                    string[] strs = processstr.Split(new[] {' '});
+                    string[] strs = processstr.Split(new[] {' '}, 2);
 
-                    // Only the token after the size is kept, so names containing spaces are cut
-                    // short. Extra spaces between size and name make strs[1] empty.
+                    // Everything after the size is kept, so names containing spaces stay whole.
                     processstr = strs[1].Trim();
                     f.IsDirectory = false;
                 }
