@@ -71,9 +71,7 @@ namespace Lanrovel.Engineering.StrategyLibrary.Common
                         keyFileStream.Close();
 
                         var methods = new List<AuthenticationMethod>();
-                        // The passphrase is also offered as a login password, tried before the
-                        // key, so a server accepting either method can authenticate.
-                        methods.Add(new PasswordAuthenticationMethod(user, authentication.Passphrase));
+                        // The passphrase only unlocks the key; it is not sent to the server.
                         methods.Add(new PrivateKeyAuthenticationMethod(user, keyFiles));
 
                         var con = new ConnectionInfo(ipAddress, port, user, methods.ToArray());
@@ -320,9 +318,6 @@ namespace Lanrovel.Engineering.StrategyLibrary.Common
                 // The stream is closed only on success; when UploadFile throws, the catch returns
                 // without closing it.
                 uploadfileStream.Close();                
-
-                foreach (var fileinfo in this.Sftp.ListDirectory(storePath))
-                    Console.WriteLine(fileinfo.Name);
             }
             catch (Exception)
             {
