@@ -646,9 +646,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
 
             foreach (var encoderDescription in allInstalledEncoderDescriptions)
             {
-                // The first matching family decides. TopLineM and TopLineW match none of these
-                // checks, so they get no selectable encoders even though
-                // GetFeedbackConfigurationData offers them X8. EncoderInterface must be non-null,
+                // The first matching family decides; the TopLine check also covers the TopLineM
+                // and TopLineW variants. EncoderInterface must be non-null,
                 // or Equals throws.
                 if (IsStateLine(device))
                 {
@@ -664,7 +663,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
                         encodersHTL.Add(encoderDescription);
                     }
                 }
-                else if (IsTopLine(device))
+                else if (IsTopLine(device) || IsTopLineM(device) || IsTopLineW(device))
                 {
                     if (encoderDescription.EncoderInterface.Equals("TTL")
                         || encoderDescription.EncoderInterface.Equals("HTL")
