@@ -298,7 +298,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
                         // X8 is set back to its default input role and speed input for encoder
                         // use.
                         EncoderCommissioning.SetDefaultValue(device, 580, 0, result);  // configure X8 as input
-                        EncoderCommissioning.SetDefaultValue(device, 601, 0, result);   // configure X8 speed input
+                        EncoderCommissioning.SetDefaultValue(device, 586, 0, result);   // configure X8 speed input
 
                         if (motorFeedbackConfigurationDataLorlaTix.UseMotorFeedbackForPositionControl)
                         {
