@@ -46,19 +46,14 @@ namespace Lanrovel.Engineering.StrategyLibrary
         /// <inheritdoc />
         public bool IsCompatible(IDeviceDescription deviceDescription)
         {
-            // Without a tracing instance the check cannot be logged, so the device is reported as
-            // not compatible rather than checked silently.
+            // Without a tracing instance the check is not logged, but the device is still checked.
             ITracing tracing = SystemManager.GetTracing(this);
-            if (tracing == null)
-            {
-                return false;
-            }
-            tracing.EnterMethod(deviceDescription);
+            tracing?.EnterMethod(deviceDescription);
 
             // The device description must be valid.
             if (deviceDescription == null)
             {
-                tracing.LeaveMethod(false);
+                tracing?.LeaveMethod(false);
                 return false;
             }
 
@@ -67,11 +62,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
             IResult<ParameterId, string> result = OnlineIdentification.ReadString(Connection, new IndexId(0x2000, 5));
             if (result.HasError)
             {
-                tracing.Debug("Reading 0x2000/5 failed.");
-                tracing.LeaveMethod(false);
+                tracing?.Debug("Reading 0x2000/5 failed.");
+                tracing?.LeaveMethod(false);
                 return false;
             }
-            tracing.Debug("Object 0x2000/5 read with value: {0}", result.ResultObject);
+            tracing?.Debug("Object 0x2000/5 read with value: {0}", result.ResultObject);
             var fwTypeKey = result.ResultObject;
 
             // Sub-index 4 of object 0x2000 supplies the firmware version text, which is normalized
@@ -79,21 +74,21 @@ namespace Lanrovel.Engineering.StrategyLibrary
             IResult<ParameterId, string> resultVersion = OnlineIdentification.ReadString(Connection, new IndexId(0x2000, 4));
             if (resultVersion.HasError)
             {
-                tracing.Debug("Reading 0x2000/4 failed.");
-                tracing.LeaveMethod(false);
+                tracing?.Debug("Reading 0x2000/4 failed.");
+                tracing?.LeaveMethod(false);
                 return false;
             }
-            tracing.Debug("Object 0x2000/4 read with value: {0}", resultVersion.ResultObject);
+            tracing?.Debug("Object 0x2000/4 read with value: {0}", resultVersion.ResultObject);
             var onlineFwFirmwareVersion = PrepareOnlineVersionString(resultVersion.ResultObject);
-            tracing.Debug("Prepared online version string: {0}", onlineFwFirmwareVersion);
+            tracing?.Debug("Prepared online version string: {0}", onlineFwFirmwareVersion);
 
             // Type key and version are checked first; the object value patterns of the description
             // are only read from the device when both match.
             var deviceDescriptionLxd = this.LxdDescriptionManager.GetLxd(deviceDescription);
             if (!IdMethodLibrary.CheckFwTypeKeyAndVersion(fwTypeKey, onlineFwFirmwareVersion, deviceDescriptionLxd))
             {
-                tracing.Debug("Checking firmware type key and version result failed.");
-                tracing.LeaveMethod(false);
+                tracing?.Debug("Checking firmware type key and version result failed.");
+                tracing?.LeaveMethod(false);
                 return false;
             }
 
@@ -101,12 +96,12 @@ namespace Lanrovel.Engineering.StrategyLibrary
             // already agreed.
             if (!IdMethodLibrary.CheckObjectValuePatterns(Connection, OnlineIdentification, deviceDescriptionLxd.Device.Identity.LanrovelSoftwareIdentification))
             {
-                tracing.Debug("Object value patterns do not match.");
-                tracing.LeaveMethod(false);
+                tracing?.Debug("Object value patterns do not match.");
+                tracing?.LeaveMethod(false);
                 return false;
             }
 
-            tracing.LeaveMethod(true);
+            tracing?.LeaveMethod(true);
             return true;
         }
 

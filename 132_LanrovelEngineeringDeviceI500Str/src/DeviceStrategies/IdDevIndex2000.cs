@@ -54,18 +54,14 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.DeviceStrategies
     /// </returns>
     public bool IsCompatible(IDeviceDescription deviceDescription)
     {
-      // Without a tracing service the method reports no match instead of continuing untraced.
+      // Without a tracing service the check is not logged, but the device is still checked.
       ITracing ts = SystemManager.GetTracing(this);
-      if (null == ts)
-      {
-        return false;
-      }
-      ts.EnterMethod(deviceDescription);
+      ts?.EnterMethod(deviceDescription);
       // A null description never matches; LeaveMethod is called on every exit so enter and leave
       // stay paired.
       if (null == deviceDescription)
       {
-        ts.LeaveMethod(false);
+        ts?.LeaveMethod(false);
         return false;
       }
 
@@ -76,43 +72,43 @@ namespace Lanrovel.Engineering.DeviceI500.Strategies.DeviceStrategies
       // touched.
       if (nameResult.HasError)
       {
-        ts.Debug("Reading 0x2000/5 failed.");
-        ts.LeaveMethod(false);
+        ts?.Debug("Reading 0x2000/5 failed.");
+        ts?.LeaveMethod(false);
         return false;
       }
-      ts.Debug("Object 0x2000/5 read with value: {0}", nameResult.ResultObject);
+      ts?.Debug("Object 0x2000/5 read with value: {0}", nameResult.ResultObject);
       string deviceName = nameResult.ResultObject;
       IResult<ParameterId, string> firmwareResult =
         OnlineIdentification.ReadString(Connection, new IndexId(0x2000, 4));
       if (firmwareResult.HasError)
       {
-        ts.Debug("Reading 0x2000/4 failed.");
-        ts.LeaveMethod(false);
+        ts?.Debug("Reading 0x2000/4 failed.");
+        ts?.LeaveMethod(false);
         return false;
       }
-      ts.Debug("Object 0x2000/4 read with value: {0}", firmwareResult.ResultObject);
+      ts?.Debug("Object 0x2000/4 read with value: {0}", firmwareResult.ResultObject);
       // The raw firmware string is normalized the same way here and in ReadSoftwareVersion, so
       // both compare equal forms.
       string version = PrepareOnlineVersionString(firmwareResult.ResultObject);
-      ts.Debug("Prepared online version string: {0}", version);
+      ts?.Debug("Prepared online version string: {0}", version);
       // Get LXD description for device...
       LXD lxd = LxdDescriptionManager.GetLxd(deviceDescription);
       // ...and use it to check device name and version...
       if (false == IdMethodLibrary.CheckFwTypeKeyAndVersion(deviceName, version, lxd))
       {
-        ts.Debug("Checking firmware type key and version result failed.");
-        ts.LeaveMethod(false);
+        ts?.Debug("Checking firmware type key and version result failed.");
+        ts?.LeaveMethod(false);
         return false;
       }
       // ...and do the object value check
       if (false == IdMethodLibrary.CheckObjectValuePatterns(Connection, OnlineIdentification, lxd.Device.Identity.LanrovelSoftwareIdentification))
       {
-        ts.Debug("Object value patterns do not match.");
-        ts.LeaveMethod(false);
+        ts?.Debug("Object value patterns do not match.");
+        ts?.LeaveMethod(false);
         return false;
       }
 
-      ts.LeaveMethod(true);
+      ts?.LeaveMethod(true);
       return true;
     }
 
