@@ -81,8 +81,8 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies
             // Merge here the identified device module list
             int slot = 0;
 
-            // Slot numbers are consecutive over the usable module results only. Results without a
-            // selected description, identity or version do not use up a slot.
+            // The slot number counts every identified module, unusable results included, so a
+            // merged module keeps the slot position of its module.
             foreach (IDeviceModuleIdentificationResult deviceModuleResult in identificationResult.IdentifiedDeviceModules)
             {
                 // Check whether the identificatin result is usable
@@ -107,9 +107,9 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies
                             break;
                         }
                     }
-
-                    slot++;
                 }
+
+                slot++;
             }
 
             // Prepare the creation of menu entries for the device

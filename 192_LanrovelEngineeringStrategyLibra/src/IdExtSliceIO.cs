@@ -109,6 +109,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
             {
                 if (moduleResult.SelectedDescription == null || moduleResult.SelectedDescription.Identity == null || moduleResult.SelectedDescription.Identity.Version == null)
                 {
+                    slotIndex++;
                     continue;
                 }
 
