@@ -355,13 +355,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
             {
                 // first we need the online value
                 var readresult = onlineIdentification.ReadString(connection, new IndexId(objectValuePattern.Index, objectValuePattern.SubIndex));
-                // A failed read sets the result to false but keeps looping. A later pattern that
-                // reads and matches sets it back to true, so the outcome depends on the order of
-                // the patterns.
+                // A failed read sets the result to false and stops the loop.
                 if (readresult.HasError)
                 {
                     fwCompatible = false;
-                    continue;
+                    break;
                 }
 
                 string onlineValue = readresult.ResultObject;
