@@ -201,8 +201,7 @@ namespace Lanrovel.Engineering.StrategyLibrary.Logbook
 		private const int NumberOfSubcodes = 8;
 
 		/// <summary>
-		/// Once set, it stays set, so a later Read on the same instance stops before reading any
-		/// entry.
+		/// Set by Abort to stop the current read; cleared when a new Read starts.
 		/// </summary>
 		private bool abortPending;
 
@@ -214,6 +213,7 @@ namespace Lanrovel.Engineering.StrategyLibrary.Logbook
 		/// </summary>
 		public ILogbook Read(ILogbookReaderObserver subscriber)
 		{
+			abortPending = false;
 			LogbookParameters result = new LogbookParameters();
 
 			for (int subcode = 1; subcode <= NumberOfSubcodes; subcode++)

@@ -40,8 +40,8 @@ namespace Lanrovel.Engineering.Device9400.Strategies.DeviceStrategies.Logbook
         private LogbookReaderState currentState;
 
         /// <summary>
-        /// Set by Abort, possibly from another thread, and checked once per loop pass; it is never
-        /// cleared here, so after an abort every later Read on this instance stops at once.
+        /// Set by Abort, possibly from another thread, and checked once per loop pass; cleared
+        /// when a new Read starts.
         /// </summary>
         private bool abortPending;
         /// <summary>
@@ -104,6 +104,7 @@ namespace Lanrovel.Engineering.Device9400.Strategies.DeviceStrategies.Logbook
             bool updateOccured = false;
 
             LogbookDevice9400 result = new LogbookDevice9400();
+            this.abortPending = false;
 
             // The subscriber is told about pre-access before the connection is fetched in
             // Initialize.
