@@ -135,9 +135,9 @@ namespace Lanrovel.Engineering.StrategyLibrary
     {
       var bytes = Convert.ToUInt16(parameterValue.DeviceValue, CultureSettings.RegionalSettings);
 
-      // Bit 3 (mask 0x8) clear reports a fault and set reports no fault, e.g. 0x0027 gives fault
-      // active, 0x0008 gives no fault.
-      if ((bytes & 0x8) == 0)
+      // Bit 3 (mask 0x8) set reports a fault and clear reports no fault, e.g. 0x0008 gives fault
+      // active, 0x0027 gives no fault.
+      if ((bytes & 0x8) != 0)
       {
         return DriveFaultState.FaultActive;
       }
