@@ -276,8 +276,8 @@ namespace Lanrovel.Implementations.Packages.Attributes
         }
 
         /// <summary>
-        /// An invalid Id or Version throws out of this loop and stops reading the rest of this
-        /// file. An unknown Restriction value is traced and stored as None.
+        /// An entry with an invalid Id or Version is traced and skipped. An unknown Restriction
+        /// value is traced and stored as None.
         /// </summary>
         private void ReadRestrictionsFile(FileSystemInfo restrictionsFile)
         {
@@ -287,8 +287,18 @@ namespace Lanrovel.Implementations.Packages.Attributes
             {
                 foreach (XmlNode packageNode in packagesNodes)
                 {
-                    var packageId = new Guid(PackageHelper.Read(packageNode, IdNode));
-                    var version = new Version(PackageHelper.Read(packageNode, VersionNode));
+                    Guid packageId;
+                    Version version;
+                    try
+                    {
+                        packageId = new Guid(PackageHelper.Read(packageNode, IdNode));
+                        version = new Version(PackageHelper.Read(packageNode, VersionNode));
+                    }
+                    catch (Exception exception)
+                    {
+                        tracing.Exception("Can not read package id or version", exception);
+                        continue;
+                    }
                     string restriction = PackageHelper.Read(packageNode, RestrictionNode);
                     PackageRestriction restrictionType;
                     try
