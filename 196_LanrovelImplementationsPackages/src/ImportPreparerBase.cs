@@ -177,6 +177,7 @@ namespace Lanrovel.Implementations.Packages
         protected void ProcessConflicts(IList<FileSupplementBase> fileSupplements, PrepareImportResult result)
         {
             List<FileSupplementBase> processedFiles = new List<FileSupplementBase>();
+            List<FileSupplementBase> installableFiles = new List<FileSupplementBase>();
 
             foreach (FileSupplementBase fileSupplement in fileSupplements)
             {
@@ -192,7 +193,7 @@ namespace Lanrovel.Implementations.Packages
 
                     if (result1)
                     {
-                        result.IncrementInstallablePackages();
+                        installableFiles.Add(fileSupplement);
                     }
 
                     // Files that were rejected are still added, but later comparisons ignore them
@@ -204,6 +205,11 @@ namespace Lanrovel.Implementations.Packages
             // it must be done in a second round after all files are processed. Sometimes the "PackageSameNameFound" hint can be overwritten by "NewerFoundOrProcessed".
             foreach (FileSupplementBase fileSupplement in fileSupplements)
             {
+                if (fileSupplement.IsInstallable && installableFiles.Contains(fileSupplement))
+                {
+                    result.IncrementInstallablePackages();
+                }
+
                 // Only files that are still installable and have no text get the default found
                 // message, so more specific messages are kept.
                 if (fileSupplement.IsInstallable && string.IsNullOrEmpty(fileSupplement.Text))
