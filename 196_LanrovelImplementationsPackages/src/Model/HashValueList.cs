@@ -209,6 +209,7 @@ namespace Lanrovel.Implementations.Packages.Model
             // Cleared before anything else, so a failed read always leaves the list empty.
             this.hashValues.Clear();
 
+            this.hashListFile.Refresh();
             if (this.hashListFile.Exists == false)
             {
                 return false;
