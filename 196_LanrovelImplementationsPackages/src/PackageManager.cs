@@ -262,8 +262,8 @@ namespace Lanrovel.Implementations.Packages
                 if (args.Cancel)
                 {
                     this.tracing.Debug("Cancel save");
-                    this.tracing.LeaveService(result);
-                    return result;
+                    this.tracing.LeaveService(null);
+                    return null;
                 }
             }
 
