@@ -90,7 +90,7 @@ namespace Lanrovel.Implementations.Packages
 
         public void SetPackageDictionary(PackageDictionaryView view, IReadOnlyCollection<PackageManifest> packages)
         {
-            view.Update(packages);
+            view?.Update(packages);
             foreach (var p in packages)
             {
                 var strategy = PackageStrategyManager.GetStrategy(p);
