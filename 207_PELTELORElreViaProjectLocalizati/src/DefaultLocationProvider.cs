@@ -53,8 +53,8 @@ namespace PELTELOR.ElreVia.ProjectLocalization
         }
 
         /// <summary>
-        /// Picks by the Language header inside each file, not by file name; the first matching file
-        /// wins.
+        /// Picks among the project's own files by the Language header inside each file; the first
+        /// matching file wins.
         /// </summary>
         public string GetLocalizationToRead(string stProjectPath, CultureInfo culture)
         {
@@ -73,6 +73,9 @@ namespace PELTELOR.ElreVia.ProjectLocalization
                     if (AuthFile.Exists(stFile))
                     {
                         string stName = Path.GetFileName(stFile);
+                        if (!stName.Equals(stProject + ".po", StringComparison.InvariantCultureIgnoreCase)
+                            && !stName.StartsWith(stProject + "-", StringComparison.InvariantCultureIgnoreCase))
+                            continue;
                         CultureInfo culturePO = Common.GetCultureFromFile(stFile);
                         if (culturePO != null && culturePO.Equals(culture))
                             return stFile;
