@@ -1,5 +1,6 @@
 using PELTELOR.ElreVia.Utilities;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 namespace PELTELOR.ElreVia.ProjectLocalization
 {
@@ -42,9 +43,9 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 
         private string PrepareString(string stText)
         {
-            // Turns the escaped sequences \n and \t into real line feeds and tabs; other escapes
-            // are left as they are.
-            return stText.Replace(@"\n", "\n").Replace(@"\t", "\t");
+            // Turns the escaped sequences \n, \t and \\ into real line feeds, tabs and backslashes;
+            // other escapes are left as they are.
+            return Regex.Replace(stText, @"\\[nt\\]", m => m.Value == @"\n" ? "\n" : m.Value == @"\t" ? "\t" : @"\");
         }
 
         private string TrimComments(string key)

@@ -887,7 +887,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
                         string[] lines = text.Text.TrimEnd(null).GetLines();
                         for (int i = 0; i < lines.Length; i++)
                         {
-                            string line = lines[i];
+                            string line = lines[i].Replace("\\", "\\\\").Replace("\"", "\\\"");
                             if (lines.Length > 1 && i == 0)
                                 sbLocalizedString.AppendLine("msgid \"\"");
                             if (lines.Length == 1)
