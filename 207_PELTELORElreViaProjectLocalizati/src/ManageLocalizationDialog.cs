@@ -169,6 +169,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 
                     if (ofd.FileNames.Any())
                     {
+                        APEnvironment.LocalizationManager.UpdateFileCache();
                         RefreshContent();
                         SelectLocalization();
                     }
@@ -288,9 +289,9 @@ namespace PELTELOR.ElreVia.ProjectLocalization
                 // SelectedLocalization return the localization passed to Initialize.
                 OptionsHelper.DefaultLocalizationFile = _stDefaultLocalizationBak;
 
-                // Reverts only when a localization file is active now and it differs from the one
-                // at opening. The second argument is true when returning to the original version.
-                if (APEnvironment.LocalizationManager.CurrentLocalizationFile != null && !string.Equals(_stCurrentLocalization, APEnvironment.LocalizationManager.CurrentLocalizationFile, StringComparison.InvariantCultureIgnoreCase))
+                // Reverts only when the active localization differs from the one at opening, the
+                // original version included. The second argument is true when returning to the original version.
+                if (!string.Equals(_stCurrentLocalization ?? string.Empty, APEnvironment.LocalizationManager.CurrentLocalizationFile ?? string.Empty, StringComparison.InvariantCultureIgnoreCase))
                     APEnvironment.LocalizationManager.LocalizeProject(_stCurrentLocalization, string.IsNullOrEmpty(_stCurrentLocalization));
 
                 // no new selection has to be set
