@@ -205,7 +205,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 
         /// <summary>
         /// Appends the text between the first and last quote, turning escaped quotes into plain
-        /// ones; a line without quotes is ignored.
+        /// ones; a line without two quotes is ignored.
         /// </summary>
         private void Consume(string line, ref StringBuilder sb, out bool bContinue)
         {
@@ -217,7 +217,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
                 return;
             }
             int nLIndex = line.LastIndexOf('"');
-            if (nLIndex == -1)
+            if (nLIndex <= nFIndex)
             {
                 bContinue = true;
                 return;
