@@ -62,7 +62,16 @@ namespace PELTELOR.ElreVia.ProjectLocalization
                     nOffset = stBlock.LastIndexOf(_stFindWhat, nOffset, comp);
             }
             else
-                nOffset = stBlock.LastIndexOf(_stFindWhat, nOffset, comp);
+                nOffset = stBlock.IndexOf(_stFindWhat, nOffset, comp);
+
+            while (_bMatchWholeWord && nOffset >= 0 && !IsWholeWord(stBlock, nOffset))
+            {
+                int nNext = (_bSearchUp ? nOffset + _stFindWhat.Length - 2 : nOffset + 1);
+                if (nNext < 0 || nNext >= stBlock.Length)
+                    nOffset = -1;
+                else
+                    nOffset = (_bSearchUp ? stBlock.LastIndexOf(_stFindWhat, nNext, comp) : stBlock.IndexOf(_stFindWhat, nNext, comp));
+            }
 			
 			nLength = _stFindWhat.Length;
 			stReplacement = _stReplaceWith;
@@ -81,6 +90,13 @@ namespace PELTELOR.ElreVia.ProjectLocalization
         private bool IsWordDelimiter(char c)
         {
             return (!Char.IsLetterOrDigit(c) && (c != '_'));
+        }
+
+        private bool IsWholeWord(string stBlock, int nOffset)
+        {
+            int nEnd = nOffset + _stFindWhat.Length;
+            return (nOffset == 0 || IsWordDelimiter(stBlock[nOffset - 1]))
+                && (nEnd >= stBlock.Length || IsWordDelimiter(stBlock[nEnd]));
         }
 
         #endregion
