@@ -470,8 +470,9 @@ namespace Lanrovel.Safety.PrintSafetyParameterset
             }
             catch (Exception ex)
             {
-                // A failure here skips only this row; if it happens after the row is added but
-                // before rowCount advances, later rows would read the wrong index.
+                // A failure here skips only this row; rowCount is realigned with the rows actually
+                // added so later rows still read the right index.
+                rowCount = table.RowGroups[0].Rows.Count;
                 if (Logger != null)
                 {
                     Logger.Trace(CultureInfo.InvariantCulture,
