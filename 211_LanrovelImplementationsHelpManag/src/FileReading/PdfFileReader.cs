@@ -45,8 +45,8 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
                 instance = new PdfFileReader();
                 instance.SetCurrentPDFFileCulture();
                 instance.localHelpPath = GetLocalPdfHelpPath(instance.pdfFileCulture);
-                // Always true, so topic checks always use the local folder even when it is empty.
-                instance.isLocalHelpActive = true;
+                // Topic checks use the local folder only when one was found.
+                instance.isLocalHelpActive = !string.IsNullOrEmpty(instance.localHelpPath);
                 
                 return instance;
             }
@@ -336,8 +336,6 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
             {
                 try
                 {
-                    // With an empty local path, Path.Combine leaves the bare name, so it is
-                    // resolved against the current directory.
                     if (!File.Exists(Path.Combine(localHelpPath, helpFileName)))
                         return false;
 
