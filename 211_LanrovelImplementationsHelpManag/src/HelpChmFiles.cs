@@ -745,7 +745,7 @@ namespace Lanrovel.Implementations.HelpManager
                 return true;
             }
 
-            if (hasKeyword)
+            if (hasKeyword && !topicOk)
             {
                 if (!string.IsNullOrEmpty(moduleHelpFile) & isModuleTopic)
                 {
