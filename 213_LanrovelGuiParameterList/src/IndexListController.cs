@@ -315,7 +315,7 @@ namespace Lanrovel.Gui.ParameterList
             if (e.Column == IndexColumn)
             {
                 //we need to correctly sort the two index columns as a pair
-                if(e.CellValue1.GetType().Name != e.CellValue2.GetType().Name)
+                if(e.CellValue1?.GetType().Name != e.CellValue2?.GetType().Name)
                 {
                     //Def 3972 one has to be string cause of invalid values: don't change sorting, compare string representations
                     e.SortResult = Comparer.Default.Compare(Convert.ToString(e.CellValue1), Convert.ToString(e.CellValue2));
@@ -359,11 +359,11 @@ namespace Lanrovel.Gui.ParameterList
             // ("010") and 255.
             var row = grid.Rows[rowIndex];
 
-            // A null index or sub-index cell value throws here, so every row must have both filled
-            // before sorting. InitializeRow leaves them empty when the id type matches neither
+            // A null index or sub-index cell value is treated as an empty string here.
+            // InitializeRow leaves them empty when the id type matches neither
             // branch.
-            string indexString = row.Cells[IndexColumn.Index].Value.ToString();
-            string subindexString = row.Cells[SubIndexColumn.Index].Value.ToString().PadLeft(3, '0');
+            string indexString = Convert.ToString(row.Cells[IndexColumn.Index].Value);
+            string subindexString = Convert.ToString(row.Cells[SubIndexColumn.Index].Value).PadLeft(3, '0');
 
             return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}:{1}", subindexString, indexString);
         }
