@@ -584,7 +584,7 @@ namespace Lanrovel.Gui.ParameterList
                     {
                         this.BeginInvoke(new ThreadStart(this.UpdateParameterSubscription));
                     }
-                    else
+                    else if (this.IsHandleCreated && !this.InvokeRequired)
                     {
                         this.UpdateParameterSubscription();
                     }
