@@ -846,8 +846,7 @@ namespace Lanrovel.AddIn.DeviceI900
 
             if (fileData == null)
             {
-                // When nothing was uploaded, the method returns before the reset below, so the
-                // previous DataEventMonitor stays in place.
+                DataEventMonitor = null;
                 return;
             }
 

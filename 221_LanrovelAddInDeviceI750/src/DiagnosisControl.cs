@@ -648,6 +648,7 @@ namespace Lanrovel.AddIn.DeviceI750
             byte[] bytes = substituteEventTextPlaceholder.UploadDataEventMonitor(Device);
             if (bytes == null)
             {
+                DataEventMonitor = null;
                 return;
             }
 
