@@ -197,7 +197,7 @@ namespace PELTELOR.ElreVia.XmlArchive
         // length divided by the element size, so 12 bytes of int data give 3 elements. Any
         // trailing partial element is not copied into the array.
         byte[] data = Convert.FromBase64String(xmlReader.ReadString());
-        array = Array.CreateInstance(typeInfo.Type, data.Length / Marshal.SizeOf(typeInfo.Type));
+        array = Array.CreateInstance(typeInfo.Type, data.Length / Buffer.ByteLength(Array.CreateInstance(typeInfo.Type, 1)));
         // BlockCopy works on primitive arrays only, which the IsPrimitive check guarantees here.
         Buffer.BlockCopy(data, 0, array, 0, data.Length);
       }
@@ -540,8 +540,8 @@ namespace PELTELOR.ElreVia.XmlArchive
           }
 
           // Without a target-supplied dictionary, entries are read and discarded so the reader
-          // remains positioned correctly.
-          if (dictionary != null)
+          // remains positioned correctly. Entries whose key reads as null are skipped.
+          if (dictionary != null && key != null)
           {
             dictionary[key] = value;
           }
@@ -747,8 +747,7 @@ namespace PELTELOR.ElreVia.XmlArchive
     {
       Debug.Assert(type != null);
 
-      // The storage version is only looked up when the name is first computed, so later calls for
-      // a cached type return null for it.
+      // The storage version is looked up on every call, whether or not the name is cached.
       storageVersionAttribute = null;
       if (!s_typeToName.TryGetValue(type, out stName))
       {
@@ -778,14 +777,17 @@ namespace PELTELOR.ElreVia.XmlArchive
           {
             throw new ObjectNotSerializableException(type);
           }
-
-          tagAttributes = type.GetCustomAttributes(STORAGEVERSIONATTRIBUTE_TYPE, true);
-          if (tagAttributes != null && tagAttributes.Length > 0 && tagAttributes[0] is StorageVersionAttribute)
-          {
-            storageVersionAttribute = (StorageVersionAttribute)tagAttributes[0];
-          }
         }
         s_typeToName[type] = stName;
+      }
+
+      if (!BUILTIN_TYPES.ContainsKey(type) && type.Assembly != CORLIB_ASSEMBLY)
+      {
+        object[] versionAttributes = type.GetCustomAttributes(STORAGEVERSIONATTRIBUTE_TYPE, true);
+        if (versionAttributes != null && versionAttributes.Length > 0 && versionAttributes[0] is StorageVersionAttribute)
+        {
+          storageVersionAttribute = (StorageVersionAttribute)versionAttributes[0];
+        }
       }
 
       if (!s_typeToConverter.TryGetValue(type, out converter))
