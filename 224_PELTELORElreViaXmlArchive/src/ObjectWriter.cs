@@ -250,7 +250,7 @@ namespace PELTELOR.ElreVia.XmlArchive
                 // primitive element types take this path, so the byte count is length times the
                 // element size; for example, an int[] of 3 elements gives 3 * 4 = 12 bytes, which
                 // become 16 Base64 characters.
-                byte[] dstBuff = new byte[obj.Length * System.Runtime.InteropServices.Marshal.SizeOf(elementType)];
+                byte[] dstBuff = new byte[System.Buffer.ByteLength(obj)];
                 // Buffer.BlockCopy copies bytes, not elements, so the full byte length is passed.
                 // An empty array gives a zero-length buffer and writes no text.
                 System.Buffer.BlockCopy( obj, 0, dstBuff, 0, dstBuff.Length);
@@ -292,7 +292,7 @@ namespace PELTELOR.ElreVia.XmlArchive
             writer.WriteAttributeString(TYPE, elementTypeInfo.Name);
             if(_bCompact && elementType.IsPrimitive)
             {
-                int iItemSize = System.Runtime.InteropServices.Marshal.SizeOf(elementType);
+                int iItemSize = System.Buffer.ByteLength(Array.CreateInstance(elementType, 1));
                 byte[] dstBuff = new byte[obj.Count * iItemSize];
                 // Buffer.BlockCopy accepts only arrays of primitives, not an IList, so each item
                 // is boxed into this one-slot array of the element type. It is then copied into
