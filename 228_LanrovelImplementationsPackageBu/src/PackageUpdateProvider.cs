@@ -85,8 +85,8 @@ namespace Lanrovel.Implementations.PackageBuilder
             var changes = new List<string>();
 
             // create directories
-            var sourceTempDirectory = SystemManager.TemporaryDirectory.Combine(sourcePackage.PackageManifest.Id.ToString());
-            var destinationTempDirectory = SystemManager.TemporaryDirectory.Combine(destinationPackage.PackageManifest.Id.ToString());
+            var sourceTempDirectory = SystemManager.TemporaryDirectory.Combine(sourcePackage.PackageManifest.Id.ToString() + "_source");
+            var destinationTempDirectory = SystemManager.TemporaryDirectory.Combine(destinationPackage.PackageManifest.Id.ToString() + "_destination");
             sourceTempDirectory.Create();
             destinationTempDirectory.Create();
 
