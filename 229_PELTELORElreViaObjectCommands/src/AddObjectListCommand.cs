@@ -208,8 +208,9 @@ namespace PELTELOR.ElreVia.ObjectCommands
 			}
 
 			AddObjectNoListDialog dialog = new AddObjectNoListDialog();
-			// Uses the cache as it stands, without calling Update; when nothing selected is
-			// remembered, InsertionSVNode is null.
+			// Refreshes the cache for the current selection first; when nothing is selected,
+			// InsertionSVNode is null.
+			_cache.Update();
 			dialog.Initialize(_cache.InsertionSVNode, _cache.Items[nObjectFactoryIndex].Factory);
 			if(dialog.ShowDialog(APEnvironment.FrameForm) == DialogResult.OK)
 			{
