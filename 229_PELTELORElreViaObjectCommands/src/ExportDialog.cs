@@ -124,7 +124,7 @@ namespace PELTELOR.ElreVia.ObjectCommands
 					_tabControl.TabPages.Remove(_moduleTabPage);
 				}
 
-				_pousNavigator = (INavigatorControl)pousFactory.Create().Control;
+				_pousNavigator = (INavigatorControl)pousFactory.Create();
 				_deviceNavigator = (INavigatorControl)deviceFactory.Create();
 				_moduleNavigator = moduleFactory != null ? (INavigatorControl)moduleFactory.Create() : null;
 				Debug.Assert(_pousNavigator != null);
