@@ -114,8 +114,12 @@ namespace PELTELOR.ElreVia.ObjectCommands
 				// conflicts.
 				if (APEnvironment.MessageService.Prompt(APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PromptImportConflict"), conflictNames, PromptChoice.OKCancel, PromptResult.OK, out bool[] overwrite, "PromptImportConflict", conflictNames) == PromptResult.OK)
 				{
-					for (int i = 0; i < e.Conflicts.Length; ++i)
-						e.SetOverwriteFlag(i, overwrite[i]);
+					for (int i = 0, j = 0; i < e.Conflicts.Length; ++i)
+					{
+						Guid guid = e.Conflicts[i].NewObjectGuid;
+						if (!_objectsToReplace.Contains(guid) && !_objectsToRename.Contains(guid))
+							e.SetOverwriteFlag(i, overwrite[j++]);
+					}
 				}
 				else
 					e.Cancel = true;
