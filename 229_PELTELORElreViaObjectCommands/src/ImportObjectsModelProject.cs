@@ -219,7 +219,7 @@ namespace PELTELOR.ElreVia.ObjectCommands
 				string[] possibleInterfacesForPlug = ((ISlotDeviceObject)selectedObject).GetPossibleInterfacesForPlug();
 				// Reached only when no factory accepted the entry; the module's predefined plug
 				// interfaces decide here.
-				return MatchFilter((IDeviceObject)entry.Object, possibleInterfacesForPlug, out stMissingDeviceDescription);
+				return entry.Object is IDeviceObject && MatchFilter((IDeviceObject)entry.Object, possibleInterfacesForPlug, out stMissingDeviceDescription);
 			}
 
 			// Without a selected object the sub-objects are the project's top-level objects, so a
@@ -313,7 +313,7 @@ namespace PELTELOR.ElreVia.ObjectCommands
 				// the filter by exact string match on the main and additional interfaces.
 				foreach (IConnector7 connector in objectToInsert.Connectors)
 					if (connector.ConnectorRole != ConnectorRole.Master)
-						foreach (string s in filter)
+						foreach (string s in filter ?? new string[0])
 						{
 							if (connector.Interface.Equals(s))
 							{
