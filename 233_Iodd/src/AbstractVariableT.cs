@@ -93,7 +93,7 @@ namespace Iodd
                 }
                 return AbstractVariableT.Access.Undefined;
             }
-            set { AddAttribute(ConstAccessRights, value.ToString()); }
+            set { AddAttribute(ConstAccessRights, value == Access.ReadOnly ? ConstReadOnly : value == Access.ReadWrite ? ConstReadWrite : value == Access.WriteOnly ? ConstWriteOnly : value.ToString()); }
         }
 
         /// <summary>
