@@ -22,6 +22,17 @@ namespace Devices.Tests
         }
 
         [Fact]
+        public void BaseLineControlModeWithoutRoutingClearsTheEarlierModesRouting()
+        {
+            var set = new ParameterSetFacade(3007, 0, 0d);
+            set[3700, 5] = 30d;
+
+            Dep8400BaseLine.Dep8400BaseLine.Config7(set);
+
+            Assert.Equal(0d, set[3700, 5]);
+        }
+
+        [Fact]
         public void BaseLineV2StatusWordTopBitSetsItsFlag()
         {
             var set = new ParameterSetFacade(354, 2, 2147483653d);

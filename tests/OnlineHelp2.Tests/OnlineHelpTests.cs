@@ -42,6 +42,25 @@ namespace OnlineHelp2.Tests
       }
 
       [Fact]
+      public void AWildcardAnchorPassesOverTocItemsWithoutUrl()
+      {
+         string stRepository = Path.Combine(Path.GetTempPath(), "OnlineHelp2Tests" + Guid.NewGuid().ToString("N"));
+         string stJs = Path.Combine(stRepository, "en", "js");
+         Directory.CreateDirectory(stJs);
+         File.WriteAllText(Path.Combine(stJs, "toc.js"), "var toc =\n[{\"text\":\"Group\"},{\"url\":\"index.html\",\"text\":\"Home\"}]\n;");
+         File.WriteAllText(Path.Combine(stJs, "productsinfo.js"), "var productsinfo =\n{\"mainMenu\":[{\"title\":\"Products\"}]}\n// end of data\n;");
+         File.WriteAllText(Path.Combine(stJs, "fuzzydata.js"), "$data = [\n]\n$end");
+         File.WriteAllText(Path.Combine(stJs, "drive-toc.json"), "[{\"url\":\"drive/index.html\",\"text\":\"Drive\",\"append_below\":\"*index.html\"}]");
+         File.WriteAllText(Path.Combine(stJs, "drive-productinfo.json"), "[{\"title\":\"Drive\",\"url\":\"drive/index.html\"}]");
+
+         new OfflineHelpContentMerger(new PELTELOR.ElreVia.MessageStorage.MessageStorage(), stRepository).OnAllSystemInstancesAvailable();
+
+         string stToc = File.ReadAllText(Path.Combine(stJs, "toc.js"));
+         var toc = Newtonsoft.Json.JsonConvert.DeserializeObject<TocObject[]>(string.Join("\n", stToc.Split('\n').Skip(1).Where(l => !l.StartsWith(";"))));
+         Assert.Equal("drive/index.html", toc[1].children.Single().url);
+      }
+
+      [Fact]
       public void HelpServiceFindsTheTopicsOfACommand()
       {
          var provider = ComponentManager.Singleton.CreateInstance<IOnlineHelpServiceProvider>(new Guid("{0E4A4978-352E-4187-B7F7-027CA04B1F10}"));

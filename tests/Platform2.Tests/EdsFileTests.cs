@@ -42,6 +42,21 @@ namespace Platform2.Tests
       }
 
       [Fact]
+      public void OnlyTheDefaultSdoServerIsNoMultipleSdoChannelSupport()
+      {
+         string stPath = Path.Combine(Path.GetTempPath(), "Platform2Tests_" + Path.GetRandomFileName() + ".eds");
+         File.WriteAllText(stPath, Eds);
+         try
+         {
+            Assert.False(new CanEdsFile(stPath).SupportsMultipleSDOChannels());
+         }
+         finally
+         {
+            File.Delete(stPath);
+         }
+      }
+
+      [Fact]
       public void AFileWithoutDeviceInfoIsRefused()
       {
          string stPath = Path.Combine(Path.GetTempPath(), "Platform2Tests_" + Path.GetRandomFileName() + ".eds");
