@@ -33,5 +33,41 @@ namespace Devices.Tests
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void ElementsMadeInCodeAreFoundAndElementsWithoutChildrenOrAttributesAnswerPlainly()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + Dcd.DcdExtension);
+            File.WriteAllText(path,
+                "<DriveCommissioningData Format=\"1.0\"><DriveSolution><Supply Voltage=\"400\"/></DriveSolution></DriveCommissioningData>");
+            try
+            {
+                var solution = new DcdReader().Read(path, new ReaderOptions()).DriveSolution;
+
+                // A clone of the supply lands under the given parent with its attributes.
+                var clone = (Supply)solution.Supply.CloneTo(solution);
+                Assert.Equal(2, solution.GetChildren(Supply.ConstSupply).Count);
+                Assert.Equal(400u, clone.VoltageValue);
+
+                // A motor made in code carries its own element name.
+                var motor = solution.CreateChild<Motor>();
+                Assert.Same(motor, Assert.Single(solution.GetChildren<Motor>(Motor.ConstMotor)));
+
+                // The new motor has neither children nor attributes.
+                Assert.False(motor.HasChildren);
+                Assert.False(motor.HasAttributes);
+                Assert.False(motor.HasChild(OperatingPoint.ConstOperatingPoint));
+                Assert.Null(motor.GetChildren(OperatingPoint.ConstOperatingPoint));
+                Assert.Equal(-1, motor.IndexOfChild(clone));
+                Assert.Null(motor.SelectSingleElement(new[] { OperatingPoint.ConstOperatingPoint }));
+                motor.RemoveAttribute("Name");
+                motor.SetAttribute("Name", "M1");
+                Assert.Equal("M1", motor.GetAttributeValue("Name"));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }

@@ -44,5 +44,32 @@ namespace OpcUaInfoModelRepo.Tests
                Directory.Delete(root, true);
          }
       }
+
+      /// <summary>
+      /// A listed model whose file is gone gives no content (no endless search for a newer version).
+      /// </summary>
+      [Fact]
+      public void ListedModelWithoutItsFileGivesNoContent()
+      {
+         string root = Path.Combine(Path.GetTempPath(), "OpcUaInfoModelRepoTests_" + Guid.NewGuid().ToString("N"));
+         try
+         {
+            ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(RepositoryTests).Assembly.Location));
+            ComponentManager.SetRelativePlugInsFolder(".");
+            var repository = ComponentManager.Singleton.GetSystemInstance<IOpcUaInformationModelRepository>();
+            IRepositorySource source = repository.Sources.AddRepositorySource("MissingFile", root, false);
+            repository.InstallOpcUaInformationModel(source, Path.Combine(Path.GetDirectoryName(typeof(RepositoryTests).Assembly.Location), "Data", "Main.xml"));
+            var ident = Assert.Single(repository.GetAllInformationModels(source));
+
+            File.Delete(source.GetFilePath(ident));
+
+            Assert.Null(repository.GetInformationModelContent(source, ident));
+         }
+         finally
+         {
+            if (Directory.Exists(root))
+               Directory.Delete(root, true);
+         }
+      }
    }
 }
