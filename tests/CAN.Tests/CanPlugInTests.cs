@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text;
 using Lanrovel.PLCDesigner3.EtherCATPlugIn.CAN;
 using Lanrovel.PlcDesigner.CAN.PlugIn;
 using Lanrovel.PlcDesigner.CAN.PlugIn.EasyExportImport;
@@ -87,6 +91,51 @@ namespace CAN.Tests
          Assert.False(EdsGenerator.IsIndex(""));
          Assert.Equal(new[] { "ParameterName", "a=b" }, EdsGenerator.SplitKey("ParameterName=a=b"));
          Assert.Empty(EdsGenerator.SplitKey("[2000]"));
+      }
+
+      private static string[] GenerateEds(Dictionary<int, EdsParameter> controllerObjects, params string[] template)
+      {
+         string templateFile = Path.GetTempFileName();
+         string targetFile = Path.GetTempFileName();
+         try
+         {
+            File.WriteAllLines(templateFile, template);
+            object[] args = { templateFile, targetFile, "Plc", "0x1", "7", controllerObjects, null };
+            bool ok = (bool)typeof(EdsGenerator).GetMethod("CreateEdsFile", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+            Assert.True(ok, (string)args[6]);
+            return File.ReadAllLines(targetFile);
+         }
+         finally
+         {
+            File.Delete(templateFile);
+            File.Delete(targetFile);
+         }
+      }
+
+      // The controller's objects join the template's manufacturer objects, also where the template
+      // lists none; the list header is written once, and every section keeps its header, also one
+      // that a section with missing optional keys or the object list runs into.
+      [Fact]
+      public void TheEdsFileGetsTheControllerObjectsAndKeepsEverySectionHeader()
+      {
+         var controllerObject = new EdsParameter("2001");
+         string next = null, error = null;
+         using (var rd = new StreamReader(new MemoryStream(Encoding.ASCII.GetBytes("ParameterName=Speed\r\nObjectType=0x7\r\n[End]\r\n"))))
+            Assert.Equal(EdsGenerator.Result.Ok, controllerObject.ReadFromEdsContent(rd, ref next, ref error));
+         var controllerObjects = new Dictionary<int, EdsParameter> { { controllerObject.Index, controllerObject } };
+
+         string[] eds = GenerateEds(controllerObjects,
+            "[FileInfo]", "FileName=template.eds",
+            "[DeviceInfo]", "ProductName=Template", "ProductNumber=0x0", "RevisionNumber=0",
+            "[ManufacturerObjects]", "SupportedObjects=1", "1=0x2000",
+            "[2000]", "ParameterName=Mode", "ObjectType=0x7",
+            "[SupportedModules]", "NrOfEntries=0");
+         Assert.Equal(new[] { "[FileInfo]", "[DeviceInfo]", "[ManufacturerObjects]", "[2000]", "[2001]", "[SupportedModules]" }, eds.Where(l => l.StartsWith("[")));
+         Assert.Equal(new[] { "SupportedObjects=2", "1=0x2000", "2=0x2001" }, eds.SkipWhile(l => l != "[ManufacturerObjects]").Skip(1).Take(3));
+         Assert.Equal("NrOfEntries=0", eds.Last());
+
+         eds = GenerateEds(controllerObjects, "[DeviceInfo]", "ProductName=Template", "ProductNumber=0x0", "RevisionNumber=0", "[ManufacturerObjects]", "SupportedObjects=0");
+         Assert.Equal(new[] { "[ManufacturerObjects]", "SupportedObjects=1", "1=0x2001", "", "[2001]", "ParameterName=Speed", "ObjectType=0x7" }, eds.SkipWhile(l => l != "[ManufacturerObjects]").Take(7));
       }
    }
 }

@@ -68,6 +68,7 @@ namespace GenericValue.Tests
          Assert.Equal(-2, value.LongValue);
          value.Value = "1";
          Assert.Equal(1, value.LongValue);
+         Assert.Equal("Green", value.GetDisplayIdentifierAt(1));
 
          string stMessage;
          Assert.True(template.Validate("-2", out stMessage));

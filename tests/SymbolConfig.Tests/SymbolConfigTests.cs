@@ -171,6 +171,25 @@ namespace SymbolConfig.Tests
          return node;
       }
 
+      // Each symbol set keeps its own selection: removing a set takes its entries only, and the
+      // active set, renamed, stays active with its entries.
+      [Fact]
+      public void SymbolSetsAreRemovedAndRenamedByTheirOwnName()
+      {
+         var config = (SymbolConfigObject)ComponentManager.Singleton.CreateInstance(SymbolConfigTypeGuid);
+         config.SetSymbolSet("Service");
+         config.SetSymbolSet("Operator");
+         config.SymbolSetSelectedSignatures.Add(config.CreateSignature("GVL_Service", string.Empty, Guid.NewGuid(), "Service"));
+         config.SymbolSetSelectedSignatures.Add(config.CreateSignature("GVL_Operator", string.Empty, Guid.NewGuid(), "Operator"));
+
+         config.RemoveSymbolSet("Service");
+         Assert.Equal(new[] { "GVL_Operator" }, config.SymbolSetSelectedSignatures.Select(s => s.Name));
+
+         config.RenameSymbolSetName("Shift");
+         Assert.Equal("Shift", config.SymbolSetName);
+         Assert.Equal(new[] { "GVL_Operator" }, config.GetSelectedSignaturesForDrawing.Select(s => s.Name));
+      }
+
       // The component manager creates the symbol configuration below an application; exporting its
       // XML generates the application's code, and after the code generation the configuration
       // writes the XML beside the project (and copies it to the export folder): the configured GVL
