@@ -44,6 +44,21 @@ public class StorageTests
     }
 
     [Fact]
+    public async Task FileSystemStorage_RootFromVariableEndingInSeparator_KeepsWholeKeys()
+    {
+        var root = TestEnvironment.NewTempDirectory();
+        Environment.SetEnvironmentVariable("H16_DEPLOY_ROOT", root + Path.DirectorySeparatorChar);
+        var configuration = TestEnvironment.Configuration(("kind", "filesystem"), ("RootDirectory", "%H16_DEPLOY_ROOT%"), ("CreateIfNotExisting", "true"), ("DeleteOnDispose", "true"));
+        var storage = await new StorageBuilder(configuration, new FileSystem(), new Dictionary<string, IStorage>(), NullLogger.Instance)
+            .UseFileSystem().BuildAsync();
+
+        await storage.CreateObjectAsync("setups/a.txt", new MemoryStream(Encoding.UTF8.GetBytes("hello")));
+
+        Assert.Equal(new[] { "setups/a.txt" }, await storage.EnumerateObjectsAsync("setups/"));
+        await storage.DisposeAsync();
+    }
+
+    [Fact]
     public async Task InMemoryStorage_EnumeratesCopiesAndDeletes()
     {
         var configuration = TestEnvironment.Configuration(("kind", "InMemory"));

@@ -53,6 +53,21 @@ namespace Devices.Tests
         }
 
         [Fact]
+        public void StateLineProfileChangeClearsTheListCodesOfTheEarlierProfile()
+        {
+            var first = new ParameterSetFacade(5, 0, 1000d);
+            Dep8400StateLine.Dep8400StateLine.Config5(first);
+            var set = new ParameterSetFacade(5, 0, 10d);
+            foreach (var value in first.Values)
+                set.Values[value.Key] = value.Value;
+
+            Dep8400StateLine.Dep8400StateLine.Config5(set);
+
+            Assert.Equal(0d, set[705, 15]);
+            Assert.Equal(0d, set[706, 20]);
+        }
+
+        [Fact]
         public void ProtecStateLineMotorProfileIsLoadedInTheChangedSet()
         {
             var set = new ParameterSetFacade(3005, 0, 1000d);

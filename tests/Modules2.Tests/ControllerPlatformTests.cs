@@ -125,6 +125,23 @@ namespace Modules2.Tests
         }
 
         [Fact]
+        public void ALogbookIsCheckedAgainstItsChecksumAndASignedByteKeepsItsSign()
+        {
+            var file = LogbookFileWith(0x1001, Entry(textList: 5, eventId: 18, parameter: new byte[] { 0xFF }, dataType: ParameterDataType.Signed8));
+            EngineeringSystem.Files[LogbookFile] = file;
+            EngineeringSystem.Description = DescriptionWithEvent("Err_5.18", "Overcurrent %d A");
+            var errorManagement = SystemManager.GetService<IErrorManagement>();
+            Assert.Null(errorManagement.UploadLogbook(device, CancellationToken.None, null).Result);
+
+            BitConverter.GetBytes(LogbookChecksum.CalculateChecksum(file)).CopyTo(file, 4);
+            var logbook = errorManagement.UploadLogbook(device, CancellationToken.None, null).Result;
+
+            var resolver = SystemManager.GetService<ILogbookResolver>();
+            var item = resolver.ResolveLogbook(device, logbook, null).Items.Single();
+            Assert.Equal("Overcurrent -1 A", resolver.ResolveEventText(device, item, CultureInfo.InvariantCulture));
+        }
+
+        [Fact]
         public void ALogbookThatCannotBeLoadedGivesNoLogbookAndAFailedState()
         {
             var errorManagement = SystemManager.GetService<IErrorManagement>();
@@ -220,8 +237,8 @@ namespace Modules2.Tests
             return file.ToArray();
         }
 
-        /// <summary>An entry of version 2 (severity warning, event counter 3) with one Signed16 parameter.</summary>
-        private static byte[] Entry(ushort textList, ushort eventId, byte[] parameter)
+        /// <summary>An entry of version 2 (severity warning, event counter 3) with one parameter, Signed16 unless given.</summary>
+        private static byte[] Entry(ushort textList, ushort eventId, byte[] parameter, ParameterDataType dataType = ParameterDataType.Signed16)
         {
             var entry = new MemoryStream();
             var writer = new BinaryWriter(entry);
@@ -243,7 +260,7 @@ namespace Modules2.Tests
             writer.Write((byte)0);
             writer.Write((byte)0);
             writer.Write((byte)0);
-            writer.Write((ushort)ParameterDataType.Signed16);
+            writer.Write((ushort)dataType);
             writer.Write((byte)parameter.Length);
             writer.Write(parameter);
             writer.Write(0u);
