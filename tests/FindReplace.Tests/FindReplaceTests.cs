@@ -50,5 +50,33 @@ namespace FindReplace.Tests
          Assert.Equal(6, nLength);
          Assert.Equal("tmpValue", stReplacement);
       }
+
+      [Fact]
+      public void WholeWordAndRegexSearchesFindTheRightTextAndReplacement()
+      {
+         int nLength;
+         string stReplacement;
+
+         // Many partial-word hits before the whole word are skipped without using up the stack.
+         string stBlock = string.Concat(Enumerable.Repeat("xtmp ", 200000)) + "tmp";
+         int nOffset = 0;
+         Assert.True(new SimpleSearchMatcher("tmp", "x", true, true, false).NextMatch(stBlock, ref nOffset, out nLength, out stReplacement));
+         Assert.Equal(stBlock.Length - 3, nOffset);
+
+         // Every branch of an alternation must be a whole word.
+         nOffset = 0;
+         Assert.True(new RegexSearchMatcher("ab|cd", "x", true, true).NextMatch("xcd cd", ref nOffset, out nLength, out stReplacement));
+         Assert.Equal(4, nOffset);
+
+         // The replacement is built from the match in its block: lookarounds and patterns that
+         // can match empty.
+         nOffset = 0;
+         Assert.True(new RegexSearchMatcher("foo(?=bar)", "baz", true, false).NextMatch("foobar", ref nOffset, out nLength, out stReplacement));
+         Assert.Equal("baz", stReplacement);
+         nOffset = 0;
+         Assert.True(new RegexSearchMatcher("a*", "X", true, false).NextMatch("aaa", ref nOffset, out nLength, out stReplacement));
+         Assert.Equal(3, nLength);
+         Assert.Equal("X", stReplacement);
+      }
    }
 }
