@@ -51,5 +51,23 @@ namespace IoLink.Tests
 			Assert.Null(hexEntry.Parse("1F4h"));
 			Assert.Null(hexEntry.Parse("h"));
 		}
+
+		[Fact]
+		public void BinaryTextWithMoreDigitsThanA32BitItemHoldsIsRefused()
+		{
+			string path = IoddTests.WriteTestIodd(IoddTests.NewDirectory());
+			string iodd = File.ReadAllText(path).Replace("bitLength=\"8\"", "bitLength=\"32\"");
+			string tooLong = "1" + new string('0', 32) + "b";
+			foreach (string datatype in new[] { "\"UIntegerT\"", "\"IntegerT\"" })
+			{
+				File.WriteAllText(path, iodd.Replace("\"UIntegerT\"", datatype));
+				IoLinkDeviceDescription description = new IoddReader().Read(path, new IoddReaderOptions { LanguageIdForAbstractionModel = "en" });
+				IoLinkParameter parameter = new IoLinkParameter(new IoLinkParameterAddress(64, 0), description.VariableDescriptions["V_Threshold"].VariableItemDescriptionList[0]);
+				var binEntry = new IolParameterListEntry(parameter, new MenuEntry("V_Threshold", 0, parameter, DisplayFormat.Bin, null, null, null, null, null, null, VariableDescription.AccessRights.ReadWrite));
+
+				Assert.NotNull(binEntry.Parse("101b"));
+				Assert.Null(binEntry.Parse(tooLong));
+			}
+		}
 	}
 }
