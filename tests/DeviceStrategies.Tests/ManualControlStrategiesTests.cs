@@ -104,6 +104,30 @@ namespace DeviceStrategies.Tests
             control.SetSpeed(0, 12.34, CancellationToken.None);
             Assert.Equal(1234, Convert.ToInt32(StrategySystem.ParameterManager.Read(StrategySystem.ParameterManager.GetParameter(E84, new CodeId(729, 2))).ParameterValue.DeviceValue));
         }
+
+        // With the inhibit shown in C150, a run writes its speed and releases the controller
+        // inhibit (C2/16) last, so the drive moves.
+        [Fact]
+        public void The8400RunReleasesTheControllerInhibit()
+        {
+            var parameters = StrategySystem.ParameterManager;
+            Action<CodeId, object> write = (id, value) => parameters.Write(parameters.CreateParameterValue(parameters.GetParameter(E84, id), null, value));
+            var control = StrategySystem.DeviceStrategyManager.GetStrategy<IManualControl>(E84);
+            write(new CodeId(150, 0), (ushort)0x80);
+            write(new CodeId(2, 16), (byte)1);
+            try
+            {
+                control.Run(0, 5, CancellationToken.None);
+
+                Assert.Equal(500, Convert.ToInt32(parameters.Read(parameters.GetParameter(E84, new CodeId(729, 2))).ParameterValue.DeviceValue));
+                Assert.Equal(0, Convert.ToInt32(parameters.Read(parameters.GetParameter(E84, new CodeId(2, 16))).ParameterValue.DeviceValue));
+            }
+            finally
+            {
+                write(new CodeId(150, 0), (ushort)0);
+                write(new CodeId(462, 1), (ushort)0);
+            }
+        }
     
         // The i950 open loop (327, I900_MANUAL_CONTROL) is offered where the device has 0x2C67;
         // control is not taken while STO is active (status bit 15 clear), and the direction is

@@ -85,5 +85,20 @@ namespace Lfl.Tests
             var missing = Assert.Throws<TpfMissingElementException>(() => TPFReader.ReadTPF(string.Format(Tpf, "1.1", "C1", "x", "true").Replace("SubsystemList", "Other"), false));
             Assert.IsAssignableFrom<TCIException>(missing);
         }
+
+        // A selection flag other than true or false is a broken file; two devices that compare
+        // equal find each other in a hash set; without a hand-over file there are no devices.
+        [Fact]
+        public void ReaderRejectsANumericSelectionFlagAndManagerWithoutFileHasNoDevices()
+        {
+            Assert.Throws<TCIException>(() => TPFReader.ReadTPF(string.Format(Tpf, "1.1", "C1", "x", "1"), false));
+
+            var device = TPFReader.ReadTPF(string.Format(Tpf, "1.1", "C1", "x", "true"), false).Subsystems[0].Devices[0];
+            var renamed = TPFReader.ReadTPF(string.Format(Tpf, "1.1", "C1", "x", "true").Replace("Drive 1", "Drive A"), false).Subsystems[0].Devices[0];
+            Assert.Equal(device, renamed);
+            Assert.Contains(renamed, new System.Collections.Generic.HashSet<ITpfDeviceItem> { device });
+
+            Assert.Empty(new TCIManager().Devices);
+        }
     }
 }

@@ -47,5 +47,13 @@ namespace Oscilloscope2.Tests
             Assert.False(facade.CheckIfDeviceIsRecording(recorded));
             Assert.False(facade.CheckIfDeviceIsRecording(facade.TranslateDeviceValue(tool.CreateNumber(0))));
         }
+
+        // A recorder file with header 1 is stored uncompressed: its bytes up to the last one are
+        // the data, and the output ends with a zero as the unpacked files do.
+        [Fact]
+        public void AnUncompressedRecorderFileKeepsItsData()
+        {
+            Assert.Equal(new byte[] { 10, 20, 30, 0 }, Lanrovel.Oscilloscope2.Tool.D9400.Device.LzwReader.Unzip(new byte[] { 1, 10, 20, 30, 99 }));
+        }
     }
 }

@@ -23,5 +23,15 @@ namespace ProjectFormat.Tests
             Assert.Equal("x.st", storage.GetFileName(new Uri("dir\\sub/x.st", UriKind.Relative)));
             Assert.Throws<ArgumentException>(() => storage.GetFileNames(new[] { new Uri("file:///a/dir/") }).ToList());
         }
+
+        // An escaped file name of an absolute url and a relative url get the new extension too.
+        [Fact]
+        public void ChangeExtensionHandlesEscapedNamesAndRelativeUrls()
+        {
+            IStorage storage = Backend('/');
+
+            Assert.Equal("file:///a/Demo%20precompile.y", storage.ChangeExtension(new Uri("file:///a/Demo%20precompile.x"), "y").OriginalString);
+            Assert.Equal("dir/x.bak", storage.ChangeExtension(new Uri("dir/x.st", UriKind.Relative), "bak").OriginalString);
+        }
     }
 }
