@@ -75,6 +75,30 @@ public class SearchTests
         Directory.Delete(root, true);
     }
 
+    /// <summary>
+    /// A tag that packages give twice, in two casings, is stored once, so a later package that
+    /// gives it, too, is indexed.
+    /// </summary>
+    [Fact]
+    public async Task LocalPackageSearchCrawler_IndexesPackagesThatRepeatATag()
+    {
+        var (configuration, root) = PackageRepositoryTests.PackageFolder();
+        var toolFile = Path.Combine(root, "packages", "tool", "1.2.0", "Tool.package");
+        File.Delete(toolFile);
+        PackageRepositoryTests.WritePackage(toolFile, "Tool", "1.2.0", "Tool", tags: "Servo;servo");
+        PackageRepositoryTests.WritePackage(Path.Combine(root, "packages", "other", "2.0.0", "Other.package"), "Other", "2.0.0", "Other tool", tags: "Servo;servo");
+        var environment = new TestEnvironment();
+        await using var collection = new ConfigurationBasedPackageRepositoryCollection(configuration, builder => builder.UseFileSystem(), environment, null, null);
+        var crawler = new LocalPackageSearchCrawler(collection, Options.Create(new LocalSearchCrawlerOptions()),
+            new PackageSearchDbContextProvider(SearchDatabase(Path.Combine(root, "db"))), environment);
+        var search = new LocalPackageSearchService("public", crawler);
+
+        await crawler.CrawlAsync(CancellationToken.None);
+
+        Assert.Equal(new[] { "Other", "Tool" }, (await search.Search(new PackageSearchCriteria { Name = "*tool" }).ToList()).Select(p => p.Key.Id2).OrderBy(id => id));
+        Directory.Delete(root, true);
+    }
+
     [Fact]
     public async Task LocalSetupSearch_FindsTheSetupsOfItsRepository()
     {
