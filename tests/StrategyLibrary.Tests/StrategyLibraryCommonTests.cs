@@ -9,6 +9,8 @@ using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.Strategies;
 using Lanrovel.Engineering.ParameterSetTransfer.Contracts.SystemFacade;
+using Lanrovel.Engineering.ServiceDataUpload.Contracts.Model;
+using Lanrovel.Engineering.ServiceDataUpload.Contracts.Strategies;
 using Lanrovel.Engineering.StrategyLibrary;
 using Lanrovel.Model.Device;
 using Xunit;
@@ -73,6 +75,33 @@ namespace StrategyLibrary.Tests
             }
 
             Assert.Equal(new List<STOState> { STOState.Active, STOState.Inactive, STOState.Active, STOState.Unknown }, states);
+        }
+
+        /// <summary>
+        /// The parameter logbook holds one entry per subcode of codes 168 to 170; an abort stops
+        /// only the read it comes in, so the next read gives all eight entries again.
+        /// </summary>
+        [Fact]
+        public void ParameterLogbookIsReadInFullAgainAfterAnAbort()
+        {
+            var manager = CreateManager("ILogbookStrategy", "LogbookReaderParameters", (method, args) =>
+                method == "ReadUInt" ? new Result<ParameterId, uint>((ParameterId)args[1], 3u) : null);
+            SystemManager.RegisterInstance<IParameterModel>(Fake<IParameterModel>.Create((method, args) => "Overcurrent"));
+            var strategy = manager.GetStrategy<ILogbookStrategy>(Fake<IDevice>.Create());
+            var abort = true;
+            var observer = Fake<ILogbookReaderObserver>.Create((method, args) =>
+            {
+                if (method == "OnItemRead" && abort)
+                {
+                    strategy.Abort();
+                }
+
+                return null;
+            });
+
+            Assert.Single(strategy.Read(observer).Items);
+            abort = false;
+            Assert.Equal(8, strategy.Read(observer).Items.Count);
         }
 
         /// <summary>
