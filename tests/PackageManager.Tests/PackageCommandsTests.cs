@@ -53,6 +53,40 @@ namespace PackageManager.Tests
             return prepared;
         }
 
+        /// <summary>
+        /// Of two files of one package, the older one found first, only the newer one counts as
+        /// installable.
+        /// </summary>
+        [Fact]
+        public void PrepareImport_CountsOnlyTheNewerOfTwoVersionsOfAPackage()
+        {
+            var packageManager = SystemManager.GetService<IPackageManager>();
+            var id = Guid.NewGuid();
+            var folder = Directory.CreateDirectory(Path.Combine(PackageEnvironment.Root.FullName, "import-versions"));
+            var moduleFile = new FileInfo(Path.Combine(PackageEnvironment.Root.FullName, "versions.txt"));
+            File.WriteAllText(moduleFile.FullName, "versions");
+            foreach (var version in new[] { "1.0", "2.0" })
+            {
+                var package = packageManager.CreatePackage(id);
+                package.PackageManifest.Version = new Version(version);
+                package.PackageManifest.Content = "Documentation";
+                package.PackageManifest.InstallStrategyName = "StandardStrategy";
+                package.PackageManifest.SetPackageName("versions.txt", System.Globalization.CultureInfo.InvariantCulture);
+                package.AddModule(moduleFile, moduleFile.Name, new Version(1, 0));
+                packageManager.SavePackage(package, version == "1.0" ? folder : folder.CreateSubdirectory("newer"), "versions.lpk", false);
+            }
+
+            IPrepareImportResult prepared = null;
+            using (var done = new ManualResetEvent(false))
+            {
+                Repository.StartPrepareImport(folder, true, r => { prepared = r; done.Set(); });
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)));
+            }
+
+            Assert.Equal(new Version(2, 0), Assert.Single(prepared.InstallablePackages).Package.PackageManifest.Version);
+            Assert.Equal(1, prepared.NumberOfInstallablePackages);
+        }
+
         [Fact]
         public void DeletePackages_RemovesTheInstalledPackageAndItsModule()
         {
