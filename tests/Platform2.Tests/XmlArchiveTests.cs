@@ -27,6 +27,16 @@ namespace Platform2.Tests
       }
    }
 
+   [TypeGuid("{8E2B7C41-0D5A-4F63-B1C9-2A6E94D7F318}")]
+   public class ArchivedFlags : GenericObject2
+   {
+      [DefaultSerialization("Flags")]
+      public bool[] Flags;
+
+      [DefaultSerialization("Letters")]
+      public char[] Letters;
+   }
+
    /// <summary>
    /// The engine that the host would hand in; the archive asks for it on first use.
    /// </summary>
@@ -61,6 +71,24 @@ namespace Platform2.Tests
          Assert.Equal(-3, read.Child.Count);
          Assert.Null(read.Child.Child);
          Assert.True(read.Deserialized && read.Child.Deserialized);
+      }
+
+      [Fact]
+      public void ACompactArchiveReadsBoolAndCharArraysBackWhole()
+      {
+         var root = new ArchivedFlags { Flags = new[] { true, false, true }, Letters = "axis".ToCharArray() };
+         var stream = new MemoryStream();
+         IArchiveWriter writer = new CompactXmlArchiveWriter();
+         writer.Initialize(stream, Encoding.UTF8);
+         writer.Save(root);
+
+         stream.Position = 0;
+         IArchiveReader reader = new CompactXmlArchiveReader();
+         reader.Initialize(stream);
+         var read = Assert.IsType<ArchivedFlags>(reader.Load());
+
+         Assert.Equal(new[] { true, false, true }, read.Flags);
+         Assert.Equal("axis", new string(read.Letters));
       }
    }
 }

@@ -36,5 +36,29 @@ namespace ProjectLocalization.Tests
          Assert.True(manager.IsLocalizationActive);
          Directory.Delete(stDir, true);
       }
+
+      /// <summary>
+      /// A translation file in gettext form: escaped backslashes and quotes read back as one
+      /// character, and a last line cut short after its first quote is left out.
+      /// </summary>
+      [Fact]
+      public void LocalizeProjectCommandReadsEscapedTextsAndSkipsATruncatedLine()
+      {
+         ComponentManager.SetRootFolder(Path.GetDirectoryName(typeof(LocalizationManagerTests).Assembly.Location));
+         ComponentManager.SetRelativePlugInsFolder(".");
+         string stDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+         Directory.CreateDirectory(stDir);
+         TestProjectManager.ProjectPath = Path.Combine(stDir, "Test.project");
+         string stFile = Path.Combine(stDir, "Test-de-DE.po");
+         File.WriteAllText(stFile, "msgid \"\"\nmsgstr \"\"\n\"Language: de_DE\\n\"\n\nmsgid \"C:\\\\Data \\\"x\\\"\"\nmsgstr \"D:\\\\Daten \\\"x\\\"\"\n\nmsgid \"Stop\n");
+         var command = (IStandardCommand)ComponentManager.Singleton.CreateInstance(new Guid("{05446CCF-CA2D-4812-8901-12C42B85B7F9}"));
+
+         command.ExecuteBatch(new[] { stFile });
+
+         ILocalizationManager manager = ComponentManager.Singleton.GetSystemInstance<ILocalizationManager>();
+         Assert.Equal(@"D:\Daten ""x""", manager.GetLocalization(@"C:\Data ""x"""));
+         Assert.Equal("Stop", manager.GetLocalization("Stop"));
+         Directory.Delete(stDir, true);
+      }
    }
 }
