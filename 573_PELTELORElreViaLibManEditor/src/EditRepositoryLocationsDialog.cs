@@ -439,12 +439,13 @@ namespace PELTELOR.ElreVia.LibManEditor
                         string stNewRepositoryPathNormalized = Common.NormalizePath(dialog.ReposLocation).ToLowerInvariant();
                         // The move question is asked only for a new path that passes the
                         // consistency check; a new path that fails it leaves the repository unchanged.
-                        if ((stOldRepositoryPathNormalized != stNewRepositoryPathNormalized) && !this.AssertConsistency(stNewRepositoryPathNormalized))
-                        {
-                            return;
-                        }
                         if (stOldRepositoryPathNormalized != stNewRepositoryPathNormalized)
                         {
+                            if (!this.AssertConsistency(stNewRepositoryPathNormalized))
+                            {
+                                return;
+                            }
+
                             string stPrompt = APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "ModifyRepositoryPrompt");
                             switch (APEnvironment.MessageService.Prompt(stPrompt, PromptChoice.YesNoCancel, PromptResult.Yes, "ModifyRepositoryPrompt"))
                             {
