@@ -71,6 +71,21 @@ namespace IoLink.Tests
 			Assert.NotNull(description.PdCollectionDescription.GetPdDescription("P_Data").PdiInDescription.GetSignalDescription(0));
 		}
 
+		// Float32 array elements declare no bit length; the array is still as long as its elements.
+		[Fact]
+		public void FloatArrayVariableIsAsLongAsItsElements()
+		{
+			string path = Path.Combine(NewDirectory(), "Test-Sensor-20190218-IODD1.1.xml");
+			File.WriteAllText(path, Iodd.Replace("</VariableCollection>", @"<Variable id=""V_Gains"" index=""65"" accessRights=""rw"">
+          <Datatype xsi:type=""ArrayT"" count=""2""><SimpleDatatype xsi:type=""Float32T""/></Datatype><Name textId=""TI_Threshold""/>
+        </Variable>
+      </VariableCollection>"));
+
+			IoLinkDeviceDescription description = new IoddReader().Read(path, new IoddReaderOptions { LanguageIdForAbstractionModel = "en" });
+
+			Assert.Equal(64, description.VariableDescriptions["V_Gains"].BitLength);
+		}
+
 		[Fact]
 		public void ApplicationConfigurationIsWrittenReadAndValidatedAgainstIodd()
 		{

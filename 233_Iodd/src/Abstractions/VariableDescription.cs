@@ -341,7 +341,9 @@ namespace Iodd.Abstractions
 
                     // Total length is element length times count, e.g. 4 elements of 16 bits give
                     // 64 bits; no padding is assumed.
-                    variableDescription.BitLength = arrayElementDatatype.BitLength * datatype.Count;
+                    variableDescription.BitLength = (variableDescription.VariableItemDescriptionList.Count > 0
+                        ? variableDescription.VariableItemDescriptionList[0].BitLength
+                        : arrayElementDatatype.BitLength) * datatype.Count;
                     variableDescription.Count = datatype.Count;
 
                     variableDescription.StructureType = VariableStructureType.Array;
