@@ -171,6 +171,9 @@ namespace Iodd.ApplicationConfiguration
 								return string.Format("BitOffset {0}: Output signal with data type {1} is not accepted in combination with analog signal pool", item.BitOffset, item.DataType);
 						}
 					}
+					var errorText = this.SignalPool.Validate();
+					if (errorText != null)
+						return this.GetType().Name + ": " + errorText;
 					return null;
 				}
 				else if (this.SourceParameter != null)
@@ -188,7 +191,7 @@ namespace Iodd.ApplicationConfiguration
 				}
 			}
 
-			// SignalPool.Validate is reached only when the description list is null or empty.
+			// SignalPool.Validate is reached here when the description list is null or empty.
 			if (this.SignalPool != null)
 			{
 				var errorText = this.SignalPool.Validate();
