@@ -204,7 +204,7 @@ namespace Iodd
 			List<ElementT> result = null;
 			foreach (var child in _childList)
 			{
-				if (child._elementName.Equals(name))
+				if (child._elementName != null && child._elementName.Equals(name))
 				{
 					if (result == null)
 					{
@@ -227,7 +227,7 @@ namespace Iodd
 			{
 				foreach (var child in _childList)
 				{
-					if (child._elementName.Equals(name))
+					if (child._elementName != null && child._elementName.Equals(name))
 					{
 						result = child;
 						break;
@@ -255,10 +255,14 @@ namespace Iodd
 		public bool HasChild (string name)
 		{
 			var bReturnStatus = false;
+			if (_childList == null)
+			{
+				return bReturnStatus;
+			}
 
 			foreach (var child in _childList)
 			{
-				if (child._elementName.Equals(name))
+				if (child._elementName != null && child._elementName.Equals(name))
 				{
 					bReturnStatus = true;
 					break;
@@ -286,10 +290,14 @@ namespace Iodd
 
 		public void RemoveFirstChildWith (string name)
 		{
+			if (_childList == null)
+			{
+				return;
+			}
 			// Remove the element.
 			foreach (var child in _childList)
 			{
-				if (child._elementName.Equals(name))
+				if (child._elementName != null && child._elementName.Equals(name))
 				{
 					_childList.Remove(child);
 					break;
@@ -303,6 +311,10 @@ namespace Iodd
 		/// <param name="name"></param>
 		public void RemoveChildren (string name)
 		{
+			if (_childList == null)
+			{
+				return;
+			}
 			// Stepping i back after RemoveAt makes the next pass look at the element that moved
 			// into the freed slot; with children A, A, B both A entries are removed.
 			for (var i = 0; i < _childList.Count; ++i)
@@ -310,7 +322,7 @@ namespace Iodd
 				var element = _childList[i];
 
 				// Remove the element.
-				if (element._elementName.Equals(name))
+				if (element._elementName != null && element._elementName.Equals(name))
 				{
 					_childList.RemoveAt(i--); // removes element; set to an index below to prevent skipping child
 				}
@@ -330,13 +342,13 @@ namespace Iodd
 		public ElementT SelectSingleElement (string[] selectPathSplit)
 		{
 			ElementT result = null;
-			if (selectPathSplit.Length == 0)
+			if (selectPathSplit.Length == 0 || _childList == null)
 			{
 				return null;
 			}
 			foreach (var child in _childList)
 			{
-				if (child._elementName.Equals(selectPathSplit[0]))
+				if (child._elementName != null && child._elementName.Equals(selectPathSplit[0]))
 				{
 					if (selectPathSplit.Length == 1)
 					{
@@ -373,9 +385,9 @@ namespace Iodd
 			{
 				throw new ArgumentException("Element is not contained in child list.", "childElement");
 			}
-			// Count is allowed because the element is removed before inserting; index Count equals
-			// Count-1 after removal, i.e. moving to the end.
-			if (newIndex < 0 || newIndex > _childList.Count)
+			// The element is removed before inserting, so the list then holds Count-1 elements and
+			// index Count-1 means moving to the end.
+			if (newIndex < 0 || newIndex >= _childList.Count)
 			{
 				throw new ArgumentException("Index out of valid range.", "newIndex");
 			}
@@ -405,13 +417,13 @@ namespace Iodd
 			}
 
 			// Compare for same number of attributes.
-			if (_attributes.Count != otherElement._attributes.Count)
+			if (AttributesCount != otherElement.AttributesCount)
 			{
 				return false;
 			}
 
 			// Compare for equal attributes -- only done if attribute counts match.
-			foreach (var name in _attributes.Keys)
+			foreach (var name in AttributeNames ?? new List<string>())
 			{
 				if (!otherElement._attributes.ContainsKey(name))
 				{
@@ -460,13 +472,13 @@ namespace Iodd
 			}
 
 			// Compare for the number of child elements.
-			if (_childList.Count != otherElement._childList.Count)
+			if (ChildCount != otherElement.ChildCount)
 			{
 				return false;
 			}
 
 			// Compare for equal child elements -- only done if child element counts match.
-			for (var i = 0; i < _childList.Count; ++i)
+			for (var i = 0; i < ChildCount; ++i)
 			{
 				if (!_childList[i].IdenticalWith(otherElement._childList[i]))
 				{

@@ -505,9 +505,9 @@ namespace DorsaVo
                 throw new ArgumentException("Element is not contained in child list.", "lxdChildElement");
             }
 
-            // Count itself is allowed because it is checked before the removal; after Remove the
-            // list is one shorter, so newIndex == Count makes Insert throw.
-            if ((newIndex < 0) || (_childList.Count < newIndex))
+            // The index is used after the removal, when the list is one shorter, so Count itself is
+            // out of range.
+            if ((newIndex < 0) || (_childList.Count <= newIndex))
             {
                 throw new ArgumentException("Index out of valid range.", "newIndex");
             }

@@ -537,9 +537,8 @@ namespace ElviLia.Model
                 throw new ArgumentException("Element is not contained in child list.", "ldaChildElement");
             }
 
-            // newIndex may equal Count, but the index is used after the removal, so Count is one
-            // beyond the last valid slot and Insert throws ArgumentOutOfRangeException for it.
-            if (newIndex < 0 || childListVar.Count < newIndex)
+            // The index is used after the removal, so Count is one beyond the last valid slot.
+            if (newIndex < 0 || childListVar.Count <= newIndex)
             {
                 throw new ArgumentException("Index out of valid range.", "newIndex");
             }
