@@ -73,11 +73,12 @@ namespace Iodd
 			// outermost element written.
 			xmlWriter.WriteStartDocument();
 
-			// Uses the name read from the file, not ElementName; a document built in code without
-			// reading would write a null name.
-			xmlWriter.WriteStartElement(_elementName);
+			// Uses the name read from the file; a document built in code without reading falls
+			// back to ElementName.
+			xmlWriter.WriteStartElement(_elementName ?? ElementName);
 
 			// AttributeNames is null when no attribute was ever added.
+			if (AttributeNames != null)
 			foreach (var sAttribName in AttributeNames)
 			{
 				// The schema location attribute is written with the xsi prefix.
