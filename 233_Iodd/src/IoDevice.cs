@@ -235,8 +235,13 @@ namespace Iodd
 
             foreach (string name in AttributeNames)
             {
-                if (name.Equals("noNamespaceSchemaLocation"))
-                    xmlWriter.WriteAttributeString("xsi", name, "http://www.w3.org/2001/XMLSchema-instance", GetAttributeValue(name));
+                int colon = name.IndexOf(':');
+                string prefix = colon > 0 ? name.Substring(0, colon) : null;
+                string localName = colon > 0 ? name.Substring(colon + 1) : name;
+                if (name.Equals("noNamespaceSchemaLocation") || prefix == "xsi")
+                    xmlWriter.WriteAttributeString("xsi", localName, "http://www.w3.org/2001/XMLSchema-instance", GetAttributeValue(name));
+                else if (prefix == "xmlns")
+                    xmlWriter.WriteAttributeString("xmlns", localName, "http://www.w3.org/2000/xmlns/", GetAttributeValue(name));
                 else
                     xmlWriter.WriteAttributeString(name, GetAttributeValue(name));
             }
