@@ -98,8 +98,8 @@ namespace Iodd
 
         /// <summary>
         /// A missing attribute reads as false. Boolean.Parse accepts "true" or "false" in any case,
-        /// but throws FormatException on "1", "0" or other text. The setter writes "True" or
-        /// "False", which reads back correctly.
+        /// but throws FormatException on "1", "0" or other text. The setter writes "true" or
+        /// "false", which reads back correctly.
         /// </summary>
         public Boolean Dynamic
         {
@@ -108,7 +108,7 @@ namespace Iodd
                 string value = GetAttributeValue(ConstDynamic);
                 return ((value != null) && Boolean.Parse(value));
             }
-            set { AddAttribute(ConstDynamic, value.ToString()); }
+            set { AddAttribute(ConstDynamic, value ? "true" : "false"); }
         }
 
         public Boolean ModifiesOtherVariables
@@ -118,7 +118,7 @@ namespace Iodd
                 string value = GetAttributeValue(ConstModifiesOtherVariables);
                 return ((value != null) && Boolean.Parse(value));
             }
-            set { AddAttribute(ConstModifiesOtherVariables, value.ToString()); }
+            set { AddAttribute(ConstModifiesOtherVariables, value ? "true" : "false"); }
         }
 
         public Boolean ExcludedFromDataStorage
@@ -128,7 +128,7 @@ namespace Iodd
                 string value = GetAttributeValue(ConstExcludedFromDataStorage);
                 return ((value != null) && Boolean.Parse(value));
             }
-            set { AddAttribute(ConstExcludedFromDataStorage, value.ToString()); }
+            set { AddAttribute(ConstExcludedFromDataStorage, value ? "true" : "false"); }
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace Iodd
                 string value = GetAttributeValue(ConstSubIndexAccessSupported);
                 return ((value == null) || Boolean.Parse(value));
             }
-            set { AddAttribute(ConstSubIndexAccessSupported, value.ToString()); }
+            set { AddAttribute(ConstSubIndexAccessSupported, value ? "true" : "false"); }
         }
 
         /// <summary>

@@ -137,7 +137,7 @@ namespace Iodd
                 var value = GetAttributeValue(ConstSubindexAccessSupported);
                 return ((value != null) && Boolean.Parse(value));
             }
-            set { AddAttribute(ConstSubindexAccessSupported, value.ToString()); }
+            set { AddAttribute(ConstSubindexAccessSupported, value ? "true" : "false"); }
         }
 
         /// <summary>

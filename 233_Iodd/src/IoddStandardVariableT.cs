@@ -35,10 +35,10 @@ namespace Iodd
                 string mandatoryString = GetAttributeValue(ConstMandatory);
                 return mandatoryString != null && bool.Parse(mandatoryString);
             }
-            // Stores "True" or "False" as produced by bool.ToString, which bool.Parse reads back.
+            // Stores "true" or "false" as lower case schema booleans, which bool.Parse reads back.
             set
             {
-                AddAttribute(ConstMandatory, value.ToString());
+                AddAttribute(ConstMandatory, value ? "true" : "false");
             }
         }
     }

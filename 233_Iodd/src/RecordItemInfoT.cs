@@ -97,7 +97,7 @@ namespace Iodd
             }
             set
             {
-                AddAttribute(ConstModifiesOtherVariables, value.ToString(CultureInfo.InvariantCulture));
+                AddAttribute(ConstModifiesOtherVariables, value ? "true" : "false");
             }
         }
 
@@ -118,8 +118,8 @@ namespace Iodd
             }
             set
             {
-                // bool.ToString gives "True" or "False", which bool.Parse reads back.
-                AddAttribute(ConstExcludedFromDataStorage, value.ToString(CultureInfo.InvariantCulture));
+                // Stores "true" or "false" as lower case schema booleans, which bool.Parse reads back.
+                AddAttribute(ConstExcludedFromDataStorage, value ? "true" : "false");
             }
         }
     }

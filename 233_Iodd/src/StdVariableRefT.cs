@@ -74,7 +74,7 @@ namespace Iodd
                 var stringResult = GetAttributeValue(ConstExcludedFromDataStorage);
                 return stringResult != null ? bool.Parse(stringResult) : (bool?)null;
             }
-            set => AddAttribute(ConstExcludedFromDataStorage, value?.ToString(CultureInfo.InvariantCulture));
+            set => AddAttribute(ConstExcludedFromDataStorage, value.HasValue ? (value.Value ? "true" : "false") : null);
         }
 
         public IEnumerable<StdRecordItemRefT> StdRecordItemRefItems => GetChildren<StdRecordItemRefT>();

@@ -19,7 +19,7 @@ namespace Iodd
 
         /// <summary>
         /// A missing attribute reads as false. bool.Parse throws on "1" or "0". The setter writes
-        /// "True" or "False".
+        /// "true" or "false".
         /// </summary>
         public bool Parameter
         {
@@ -28,7 +28,7 @@ namespace Iodd
                 var stringResult = GetAttributeValue(ConstParameter);
                 return stringResult != null && bool.Parse(stringResult);
             }
-            set => AddAttribute(ConstParameter, value.ToString());
+            set => AddAttribute(ConstParameter, value ? "true" : "false");
         }
 
         public bool DataStorage
@@ -38,7 +38,7 @@ namespace Iodd
                 var stringResult = GetAttributeValue(ConstDataStorage);
                 return stringResult != null && bool.Parse(stringResult);
             }
-            set => AddAttribute(ConstDataStorage, value.ToString());
+            set => AddAttribute(ConstDataStorage, value ? "true" : "false");
         }
 
         public bool LocalParameterization
@@ -48,7 +48,7 @@ namespace Iodd
                 var stringResult = GetAttributeValue(ConstLocalParameterization);
                 return stringResult != null && bool.Parse(stringResult);
             }
-            set => AddAttribute(ConstLocalParameterization, value.ToString());
+            set => AddAttribute(ConstLocalParameterization, value ? "true" : "false");
         }
 
         public bool LocalUserInterface
@@ -58,7 +58,7 @@ namespace Iodd
                 var stringResult = GetAttributeValue(ConstLocalUserInterface);
                 return stringResult != null && bool.Parse(stringResult);
             }
-            set => AddAttribute(ConstLocalUserInterface, value.ToString());
+            set => AddAttribute(ConstLocalUserInterface, value ? "true" : "false");
         }
     }
 }
