@@ -131,7 +131,7 @@ namespace Iodd
                 // Only "true" or "false" (any case) parse; other text throws FormatException.
                 return bool.Parse(value);
             }
-            set { AddAttribute(ConstSioSupported, value.ToString()); }
+            set { AddAttribute(ConstSioSupported, value ? "true" : "false"); }
         }
 
 
