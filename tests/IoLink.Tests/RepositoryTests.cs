@@ -40,6 +40,22 @@ namespace IoLink.Tests
 			Assert.Empty(repositoryDirectory.GetDirectories());
 		}
 
+		// Deleting the only installation stops at the repository, also when it was opened with a
+		// trailing separator and has no index file yet.
+		[Fact]
+		public void DeleteKeepsARepositoryOpenedWithATrailingSeparator()
+		{
+			string parent = IoddTests.NewDirectory();
+			File.WriteAllText(Path.Combine(parent, "keep.txt"), string.Empty);
+			var repositoryDirectory = Directory.CreateDirectory(Path.Combine(parent, "repo"));
+			var repository = new IoddRepository(new DirectoryInfo(repositoryDirectory.FullName + Path.DirectorySeparatorChar));
+			repository.Install(IoddTests.WriteTestIodd(IoddTests.NewDirectory()));
+
+			repository.Delete(Assert.Single(repository.LeafletList));
+
+			Assert.True(Directory.Exists(repositoryDirectory.FullName));
+		}
+
 		[Fact]
 		public void InstallSkipsOlderOrSameReleaseUpdatesNewerAndRefusesNonIodd()
 		{

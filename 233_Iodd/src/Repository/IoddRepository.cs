@@ -475,8 +475,8 @@ namespace Iodd.Repository {
             DeleteMainDirectoryFiles(deleteDirectory);
             // Walks upward removing directories that became empty, and stops at the repository
             // root, at a parent holding files, or at one with other subdirectories. Equals here is
-            // case sensitive and does not trim trailing separators.
-            while(deleteDirectory != null && !deleteDirectory.FullName.Equals(repoDirectory.FullName)) {
+            // case sensitive and ignores trailing separators.
+            while(deleteDirectory != null && !deleteDirectory.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Equals(repoDirectory.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar))) {
                 // delete all (leaflet inclusive) installed artifacts of the directory
                 deleteDirectory.Delete(true);
 
