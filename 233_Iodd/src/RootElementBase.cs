@@ -97,7 +97,7 @@ namespace Iodd
             }
 
             // A text id missing from the chosen table gives null, not an exception.
-            if (!textDictionaries[languageId].TryGetValue(id, out string value))
+            if (!textDictionaries.TryGetValue(languageId, out var table) || !table.TryGetValue(id, out string value))
                 return null;
 
             return value;
