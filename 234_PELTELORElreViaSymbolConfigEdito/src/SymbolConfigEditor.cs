@@ -197,7 +197,8 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
                         if (!String.IsNullOrEmpty(item))
                             _symbolsComboBox.Items.Add(item);
                     }
-                    _symbolsComboBox.SelectedIndex = 0;
+                    if (_symbolsComboBox.Items.Count > 0)
+                        _symbolsComboBox.SelectedIndex = 0;
                 }
             }
 
@@ -2050,6 +2051,7 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
                     string stText = setDlg.InputString;
                     this.AddNewSymbolSet(symbolConfig, stText);
                     UpdateSymbolSets(null);
+                    Save(true);
                 }
                 else
                 {
@@ -2086,6 +2088,7 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
                     // and types of the current set are carried into the copy.
                     this.AddNewSymbolSet(symbolConfig, stText, true);
                     UpdateSymbolSets(null);
+                    Save(true);
                 }
                 else
                 {
@@ -2241,7 +2244,7 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
             if (symbolConfig == null)
                 return;
 
-            if (comboBox == null)
+            if (comboBox == null || comboBox.SelectedItem == null)
                 return;
             if (_updateSymbolSets)
             {
