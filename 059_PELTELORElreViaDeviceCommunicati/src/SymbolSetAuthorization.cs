@@ -719,6 +719,9 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
                     catch
                     {
                     }
+                    _bConnectionEstablished = false;
+                    _refreshButton.CheckState = CheckState.Unchecked;
+                    UpdateControlStates();
                     // Cancellation and login failures marked as silent produce no error message.
                     if (!(ex is OperationCanceledException || ex is CancelledByUserException))
                     {

@@ -552,7 +552,7 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
                 }
 
                 var xmlSerializer = new XmlSerializer(typeof(List<SymbolRightsObject>));
-                using (AuthFileStream fileStream = new AuthFileStream(filePath, FileMode.OpenOrCreate))
+                using (AuthFileStream fileStream = new AuthFileStream(filePath, FileMode.Create))
                 {
                     xmlSerializer.Serialize(fileStream, rights);
                 }
@@ -730,6 +730,10 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
                         }
                     }
                     catch { }
+
+                    _bConnectionEstablished = false;
+                    _refreshButton.CheckState = CheckState.Unchecked;
+                    UpdateControlStates();
 
                     if (exception is OperationCanceledException == false && exception is CancelledByUserException == false)
                     {
