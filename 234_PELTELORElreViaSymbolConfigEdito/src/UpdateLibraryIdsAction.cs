@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
 			_oldLibraryNamespaces = new List<string>(allNodes.Count);
 			foreach (SymbolConfigPouTreeTableNode node in allNodes)
 			{
-				_oldLibraryNamespaces.Add(node.SignatureFromObject.LibraryId);
+				_oldLibraryNamespaces.Add(node.SignatureFromObject != null ? node.SignatureFromObject.LibraryId : null);
 			}
 		}
 
