@@ -314,10 +314,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
                 // 151079040 and 419514496 are the DILM4EC IDs from IsSpecifiedModule.
                 case "151079040":
                 case "67900739":  // "EC-AI2U-C5"
-                // 251742145, 520177601 and 255940577 are IDs from the IO-Link types in
+                // 251742145, 520177601, 255940577 and 524376033 are IDs from the IO-Link types in
                 // IsSpecifiedModule.
                 case "251742145":
                 case "255940577":
+                case "524376033":
                 case "67310915":  // "EC-AICO2-C5"
                 case "67835203":  // "EC-AI2LU-C5"
                 case "520177601":
