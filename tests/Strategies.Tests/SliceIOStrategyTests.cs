@@ -46,5 +46,32 @@ namespace Strategies.Tests
             Assert.True(strategy.IsAnalog(analogInput));
             Assert.False(strategy.IsDigital(analogInput));
         }
+
+        /// <summary>
+        /// The CAN data access gives a resolver module the sub-index after the 8 sub-indexes of
+        /// each resolver module before it, at the index its callers pass (0x5450).
+        /// </summary>
+        [Fact]
+        public void CANCounterIndexOffsetCountsOnlyTheResolverModulesBeforeTheModule()
+        {
+            var modules = new List<KeyValuePair<IDeviceModule, IDeviceModuleDescription>>();
+            IDeviceModule Module(string encodedType)
+            {
+                var identity = Fake<IDescriptionIdentity>.Create((member, none) => encodedType);
+                var module = Fake<IDeviceModule>.Create();
+                modules.Add(new KeyValuePair<IDeviceModule, IDeviceModuleDescription>(module, Fake<IDeviceModuleDescription>.Create((member, none) => identity)));
+                return module;
+            }
+
+            SystemManager.RegisterInstance<IDescriptionManager>(Fake<IDescriptionManager>.Create((method, args) =>
+                modules.Find(pair => ReferenceEquals(pair.Key, args[0])).Value));
+            SystemManager.RegisterInstance<IDeviceModuleManager>(Fake<IDeviceModuleManager>.Create((method, args) =>
+                method == "GetDeviceModules" ? modules.ConvertAll(pair => pair.Key) : null));
+            Module("3649");
+            Module("106370");
+            var resolver = Module("3649");
+
+            Assert.Equal(9, new SliceIOModuleDataAccessCAN().GetCounterIndexOffset(resolver, 0x5450));
+        }
     }
 }

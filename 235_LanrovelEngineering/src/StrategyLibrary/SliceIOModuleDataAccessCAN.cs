@@ -478,7 +478,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
       {
         switch (index)
         {
-          case 5620:
+          case 0x5420:
+          case 0x5620:
             if (!this.IsSpecifiedModule(deviceModule, SliceIOModuleType.EPM_S620_INC_2DIGI01))
             {
               // A module that is not of the type belonging to this index is skipped entirely and
@@ -487,35 +488,35 @@ namespace Lanrovel.Engineering.StrategyLibrary
             }
             num2 = 2;
             break;
-          case 5440:
+          case 0x5440:
             if (!this.IsSpecifiedModule(deviceModule, SliceIOModuleType.STM310_1PT100_2DIGI_IN_OUT_STD))
             {
               continue;
             }
             break;
-          case 5640:
+          case 0x5640:
             if (!this.IsSpecifiedModule(deviceModule, SliceIOModuleType.STM310_1PT100_2DIGI_IN_OUT_STD))
             {
               continue;
             }
             num2 = 15;
             break;
-          case 5430:
+          case 0x5430:
             if (!this.IsSpecifiedModule(deviceModule, SliceIOModuleType.STR001_ECI))
             {
               continue;
             }
             num2 = 15;
             break;
-          case 5450:
-            if (!this.IsSpecifiedModule(deviceModule, SliceIOModuleType.RSM_ABBA) && !this.IsSpecifiedModule(module, SliceIOModuleType.RSM_AB))
+          case 0x5450:
+            if (!this.IsSpecifiedModule(deviceModule, SliceIOModuleType.RSM_ABBA) && !this.IsSpecifiedModule(deviceModule, SliceIOModuleType.RSM_AB))
             {
               continue;
             }
             num2 = 8;
             break;
-          case 5650:
-            if (!this.IsSpecifiedModule(deviceModule, SliceIOModuleType.RSM_ABBA) && !this.IsSpecifiedModule(module, SliceIOModuleType.RSM_AB))
+          case 0x5650:
+            if (!this.IsSpecifiedModule(deviceModule, SliceIOModuleType.RSM_ABBA) && !this.IsSpecifiedModule(deviceModule, SliceIOModuleType.RSM_AB))
             {
               continue;
             }
@@ -840,7 +841,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
       this.GetModuleData(module, values);
       int num = this.GetCounterIndexOffset(module, 21568) + 1;
       IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(21568, num));
-      if (parameter != null && (parameter.Attributes & ParameterAttributes.ReadAccess) != ParameterAttributes.ReadAccess)
+      if (parameter != null && (parameter.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess)
       {
         IParameterResult parameterResult = this.ParameterManager.Read(parameter);
         if (!parameterResult.HasError)
@@ -925,7 +926,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
       this.SetModuleData(module, values);
       int num = this.GetCounterIndexOffset(module, 21568) + 1;
       IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(21568, num));
-      if (parameter != null && (parameter.Attributes & ParameterAttributes.ReadAccess) != ParameterAttributes.ReadAccess && this.ParameterManager.Read(parameter).HasError == false)
+      if (parameter != null && (parameter.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess && this.ParameterManager.Read(parameter).HasError == false)
       {
         string key = "ChannelFunction." + 1.ToString() + "." + 21568.ToString();
         if (values.ContainsKey(key) && values[key] != null)

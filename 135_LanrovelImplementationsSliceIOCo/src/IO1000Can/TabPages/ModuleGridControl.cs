@@ -1826,7 +1826,7 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
             var rawText = Resources.DigitalInput;
             // The return value is not used here.
             this.moduleDataAccessStrategy.GetModuleOffset(this.module, false, false, false, false, true);
-            var subIndex5430 = this.moduleDataAccessStrategy.GetCounterIndexOffset(this.module, 5430);
+            var subIndex5430 = this.moduleDataAccessStrategy.GetCounterIndexOffset(this.module, 0x5430);
             var indexInput = 12546;
             // This module takes its user-area sub-index straight from the slot offset, not from
             // GetModuleOffset + 1 as the other layouts do.
@@ -1864,8 +1864,8 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
         {
             this.unitColumn.Visible = false;
 
-            var subIndex5440 = this.moduleDataAccessStrategy.GetCounterIndexOffset(this.module, 5440);
-            var subIndex5640 = this.moduleDataAccessStrategy.GetCounterIndexOffset(this.module, 5640);
+            var subIndex5440 = this.moduleDataAccessStrategy.GetCounterIndexOffset(this.module, 0x5440);
+            var subIndex5640 = this.moduleDataAccessStrategy.GetCounterIndexOffset(this.module, 0x5640);
 
             this.CreateGridHeadline(Resources.DigitalOutput);
 
@@ -2366,7 +2366,7 @@ namespace Lanrovel.Implementations.SliceIO.Controls.IO1000Can.TabPages
             this.unitColumn.Visible = true;
 
             var subIndexUserArea = this.moduleDataAccessStrategy.GetModuleOffset(this.module, false, false, false, false, true) + 1;
-            var subIndex5620 = this.moduleDataAccessStrategy.GetCounterIndexOffset(this.module, 5620);
+            var subIndex5620 = this.moduleDataAccessStrategy.GetCounterIndexOffset(this.module, 0x5620);
             var indexInput = 12547;
 
             this.CreateGridHeadline(Resources.PWM);
