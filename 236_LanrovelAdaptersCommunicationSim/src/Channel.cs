@@ -17,6 +17,8 @@ namespace Lanrovel.Adapters.Communication.Simulation
 
         private bool dataChangedSuspended;
 
+        private volatile Thread dataChangeCheckThread;
+
         public Channel(ICommunicationAdapter communicationAdapter, string id)
         {
             this.tracing = SystemManager.GetTracing(this);
@@ -121,8 +123,8 @@ namespace Lanrovel.Adapters.Communication.Simulation
 
             // Each Open that finds the channel closed starts a new background thread, which does
             // not keep the process alive.
-            var dataChangeCheckThread = new Thread(this.CheckDataChange) { IsBackground = true, Name = "CheckDataChange" };
-            dataChangeCheckThread.Start();
+            this.dataChangeCheckThread = new Thread(this.CheckDataChange) { IsBackground = true, Name = "CheckDataChange" };
+            this.dataChangeCheckThread.Start();
 
             this.tracing.LeaveMethod();
         }
@@ -318,9 +320,9 @@ namespace Lanrovel.Adapters.Communication.Simulation
             // opening are not read at once.
             var timeToWait = DateTime.Now + TimeSpan.FromMilliseconds(this.SimulationAdapter.DataChangeDelay);
 
-            // The loop ends only when IsOpen turns false, checked once per cycle, so after Close
-            // the thread may run one more cycle.
-            while (this.IsOpen)
+            // The loop ends when IsOpen turns false or a later Open has started another thread,
+            // checked once per cycle, so after Close the thread may run one more cycle.
+            while (this.IsOpen && Thread.CurrentThread == this.dataChangeCheckThread)
             {
                 var waitTime = timeToWait - DateTime.Now;
                 if (waitTime > TimeSpan.Zero)
