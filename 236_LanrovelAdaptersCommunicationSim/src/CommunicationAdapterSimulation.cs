@@ -292,9 +292,9 @@ namespace Lanrovel.Adapters.Communication.Simulation
                 }
             }
 
-            // The flag is both result and error object, so a full success carries true as its
-            // error object.
-            return new Result<IEnumerable<IResult<IChannel, IConnection>>, bool>(connectionResultList, success, success);
+            // On failure the flag is both result and error object; a full success carries null as
+            // its error object.
+            return new Result<IEnumerable<IResult<IChannel, IConnection>>, bool>(connectionResultList, success, success ? null : (object)success);
         }
 
         /// <summary>
