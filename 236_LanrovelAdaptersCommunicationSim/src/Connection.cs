@@ -26,7 +26,7 @@ namespace Lanrovel.Adapters.Communication.Simulation
 
 		public bool IsOpen { get; private set; }
 
-		public IDictionary<string, object> Properties { get; }
+		public IDictionary<string, object> Properties { get; } = new Dictionary<string, object>();
 
 		public UserIdentity UserIdentity { get; set; }
 		public Credentials Credentials { get; set; }
