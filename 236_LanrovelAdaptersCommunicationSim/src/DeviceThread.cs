@@ -11,6 +11,8 @@ namespace Lanrovel.Adapters.Communication.Simulation
 	{
 		private bool threadActive;
 
+		private volatile Thread workerThread;
+
 		protected DeviceThread(SimulatedDevice device)
 		{
 			Device = device;
@@ -53,6 +55,7 @@ namespace Lanrovel.Adapters.Communication.Simulation
 				IsBackground = true,
 				Name = GetType().Name
 			};
+			workerThread = thread;
 			thread.Start();
 		}
 
@@ -66,7 +69,7 @@ namespace Lanrovel.Adapters.Communication.Simulation
 
 		private void DoWork()
 		{
-			while (threadActive) {
+			while (threadActive && workerThread == Thread.CurrentThread) {
 				Execute();
 				Thread.Sleep(Interval);
 			}
