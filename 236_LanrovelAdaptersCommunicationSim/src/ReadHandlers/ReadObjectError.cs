@@ -38,6 +38,11 @@ namespace Lanrovel.Adapters.Communication.Simulation.ReadHandlers
 		{
 			var indexParameterId = parameterId as IndexId;
 
+			if (object.ReferenceEquals(indexParameterId, null))
+			{
+				return storedValue;
+			}
+
 			if (indexParameterId > this.maxIndexId)
 			{
 				return storedValue;
