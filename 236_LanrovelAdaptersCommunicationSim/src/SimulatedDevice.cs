@@ -235,10 +235,11 @@ namespace Lanrovel.Adapters.Communication.Simulation
                 this.tracing.LeaveMethod();
                 return;
             }
-            // Only a boxed double is compared as floating point. A float value goes down the Int64
-            // path, where Convert.ToInt64 rounds it before the compare.
-            if (value is double doubleValue)
+            // A boxed double or float is compared as floating point. All other values go down the
+            // Int64 path.
+            if (value is double || value is float)
             {
+                var doubleValue = Convert.ToDouble(value, CultureInfo.InvariantCulture);
                 var lowLimit = double.Parse(GetValueAsDeviceValue(lxdParameterElement, sub, lxdLimits.LowLimit), CultureInfo.InvariantCulture);
                 var highLimit = double.Parse(GetValueAsDeviceValue(lxdParameterElement, sub, lxdLimits.HighLimit), CultureInfo.InvariantCulture);
                 if (doubleValue < lowLimit) throw new InvalidOperationException("Value below LowLimit!");
@@ -315,16 +316,15 @@ namespace Lanrovel.Adapters.Communication.Simulation
                 return resultValue.ToString("R", LXD.NUMERICFORMATPROVIDER);
             }
 
-            return resultValue.ToString(LXD.NUMERICFORMATPROVIDER);
+            return Math.Round(resultValue, 0).ToString(LXD.NUMERICFORMATPROVIDER);
         }
 
         private static double EvaluateDisplayFactor(double sourceValue, double numerator, double denominator)
         {
-            // The device value is (denominator / numerator) * source, rounded to a whole number.
-            // For example, numerator 10, denominator 1 and source 25 give 2.5, which rounds to 2
-            // under banker's rounding. Floats are rounded here too.
+            // The device value is (denominator / numerator) * source. For example, numerator 10,
+            // denominator 1 and source 25 give 2.5. Non-float types round this to a whole number
+            // later, under banker's rounding; floats keep the fraction.
             var resultValue = (denominator / numerator) * sourceValue;
-            resultValue = Math.Round(resultValue, 0);
             // A zero numerator gives infinity, and then the unscaled source value is used instead.
             // A NaN result, as with 0/0, is returned as it is.
             if (double.IsNegativeInfinity(resultValue) || double.IsPositiveInfinity(resultValue))

@@ -47,5 +47,42 @@ namespace Adapters.Tests
         adapter.ShutDown();
       }
     }
+
+    private const string FloatLxd =
+      "<DorsaVo SchemaVersion=\"1.0\" Lang=\"en-US\"><Device><CodeList>" +
+      "<Code Number=\"4\"><DataType Value=\"FLOAT_32\"/><Default Value=\"1\"/><Limits LowLimit=\"0.5\" HighLimit=\"10.5\"/></Code>" +
+      "<Code Number=\"5\"><DataType Value=\"FLOAT_32\"/><Default Value=\"25\"/><DisplayFactor Numerator=\"10\" Denominator=\"1\"/></Code>" +
+      "</CodeList></Device></DorsaVo>";
+
+    // A float code keeps its fractions: a fractional value is written within fractional limits,
+    // and a display factor that gives 2.5 in device units does not round it to 2.
+    [Fact]
+    public void SimulatedDeviceKeepsTheFractionsOfFloatCodes()
+    {
+      LXD lxd;
+      using (var reader = XmlReader.Create(new StringReader(FloatLxd)))
+      {
+        lxd = new LXDReader().Read(reader);
+      }
+
+      var adapter = new CommunicationAdapterSimulation();
+      try
+      {
+        adapter.CreateDevice("1", lxd.Device);
+        var channel = adapter.SearchAvailableChannels().Single();
+        Assert.True(adapter.Open(channel).ResultObject);
+        var connection = adapter.SearchAvailableConnections(channel).Single();
+
+        var limited = adapter.CreateItemDefinitionByCode(connection, 4, 0, ItemDataType.Float, 4).ResultObject;
+        Assert.False(adapter.Write(channel, limited, 2.5f).HasError);
+        Assert.Equal(2.5f, adapter.Read(channel, limited).ResultObject);
+        var scaled = adapter.CreateItemDefinitionByCode(connection, 5, 0, ItemDataType.Float, 4).ResultObject;
+        Assert.Equal(2.5f, adapter.Read(channel, scaled).ResultObject);
+      }
+      finally
+      {
+        adapter.ShutDown();
+      }
+    }
   }
 }
