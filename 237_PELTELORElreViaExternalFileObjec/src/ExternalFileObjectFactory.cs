@@ -102,12 +102,13 @@ namespace PELTELOR.ElreVia.ExternalFileObject
 			AutoUpdateMode autoUpdateMode = (AutoUpdateMode)Enum.Parse(typeof(AutoUpdateMode), stBatchArguments[2]);
 			ExternalFileObject fileObject = new ExternalFileObject();
 			fileObject.Initialize(filePath, referenceMode, autoUpdateMode);
-			// When more than three arguments are given, both index 3 and index 4 are read, so
-			// exactly four arguments throws IndexOutOfRangeException.
+			// When more than three arguments are given, index 3 is read; index 4 is read only
+			// when it is present.
 			if (stBatchArguments.Length > 3)
 			{
 				fileObject.ExternalFileConfiguration.Download = bool.Parse(stBatchArguments[3]);
-				fileObject.ExternalFileConfiguration.DefinedTargetPath = stBatchArguments[4];
+				if (stBatchArguments.Length > 4)
+					fileObject.ExternalFileConfiguration.DefinedTargetPath = stBatchArguments[4];
 			}
 
 			return fileObject;

@@ -34,6 +34,8 @@ namespace ExternalFile.Tests
          // A linked file has no data in the project.
          Assert.Null(efo.GetPhysicalData());
          Assert.Throws<BatchTooFewArgumentsException>(() => factory.Create(new[] { "recipes/recipe.csv", "Local" }));
+         // The target path may be left out.
+         Assert.True(((IExternalFileObject5)factory.Create(new[] { "recipes/recipe.csv", "Local", "Prompt", "True" })).ExternalFileConfiguration.Download);
       }
    }
 }
