@@ -67,8 +67,8 @@ namespace PELTELOR.ElreVia.ExternalFileObject
 
         /// <summary>
         /// The reload mode is saved only for link-and-embed (Save forces Nothing for the other
-        /// modes), so its group is editable only then. This runs on load and after each user
-        /// change, but not inside Reload.
+        /// modes), so its group is editable only then. This runs on load, after each user
+        /// change and at the end of Reload.
         /// </summary>
         private void UpdateControlStates()
         {
@@ -188,6 +188,7 @@ namespace PELTELOR.ElreVia.ExternalFileObject
                     _embeddedFileGroupBox.Enabled = false;
                 }
                 Reload_HandleExternalFileObject4(mo, oExternalFileObject);
+                UpdateControlStates();
             } finally {
                 _bDuringReload = false;
             }
