@@ -221,7 +221,7 @@ namespace PELTELOR.ElreVia.ExternalFileObject
 			// No parent: transfer off and info label shown. Device parent: transfer on, no
 			// location. Application parent: transfer on, with the application's name as location.
 			// Any other parent: transfer off.
-			if (_parentGuid == Guid.Empty && _projectHandle != -1)
+			if (_parentGuid == Guid.Empty)
 			{
 				//no parent
 				_cb_activatetransfer.Checked = false;
