@@ -124,7 +124,7 @@ namespace PELTELOR.ElreVia.ExternalFileObject
 			if (fileObject.MetaObject.ParentObjectGuid == guidDeviceObject)
 				// we take the guid of the external file object (not of the device object) as the application guid:
 				// this way the task tree can decide that this sync file is stored inside the project, not inside the boot project
-				syncFile = new SyncOnlineFile(this, fileObject, guidDeviceObject, Guid.Empty, SyncOnlineFileTiming.RightAfterApplicationDownloaded);
+				syncFile = new SyncOnlineFile(this, fileObject, guidDeviceObject, fileObject.MetaObject.ObjectGuid, SyncOnlineFileTiming.RightAfterApplicationDownloaded);
 			// otherwise check all parents if one of them is the device --> this means that we found a local file
 			else if(fileObject.MetaObject.ParentObjectGuid != Guid.Empty)
 			{
@@ -396,13 +396,16 @@ namespace PELTELOR.ElreVia.ExternalFileObject
 				{
 					try
 					{
-						// The file is opened only to prove read access. Only
-						// UnauthorizedAccessException is caught here; any other exception from
-						// opening goes up to the caller.
+						// The file is opened only to prove read access. Access and I/O errors
+						// from opening are caught here, so the package copy is used instead.
 						using (AuthFileStream stream = AuthFile.OpenRead(stAbsolutePath))
 							bCanRead = stream.CanRead;
 					}
 					catch (UnauthorizedAccessException)
+					{
+						// do nothing
+					}
+					catch (IOException)
 					{
 						// do nothing
 					}							
