@@ -473,7 +473,7 @@ namespace PELTELOR.ElreVia.GVLEditor
 				}
 				if(propNetVar.ProtocolName != String.Empty)
 				{
-					INetVarLibrary par = app.InsertLibrary(propNetVar.ProtocolName);
+					INetVarLibrary par = app != null ? app.InsertLibrary(propNetVar.ProtocolName) : null;
 					if(par != null && par.Parameter != null && par.Parameter.Length > 0)
 					{
 						this._buttonNetworkSettings.Enabled = true;
@@ -487,8 +487,8 @@ namespace PELTELOR.ElreVia.GVLEditor
 				{
 					this._buttonNetworkSettings.Enabled = false;
 				}
-				this._nwTarget = app.NetVarTargetSettings;
-				Debug.Assert(this._nwTarget != null);
+				this._nwTarget = app != null ? app.NetVarTargetSettings : null;
+				Debug.Assert(app == null || this._nwTarget != null);
 				this._comboBoxTask.Items.Clear();
 				foreach(string sTaskName in this.GetTaskNames())
 				{
@@ -497,9 +497,12 @@ namespace PELTELOR.ElreVia.GVLEditor
 				this._comboBoxTask.Text = propNetVar.TaskName;
 
 				this._comboBoxNetworktype.Items.Clear();
-				foreach(string s in this._nwTarget.GetProtocolNames())
+				if(this._nwTarget != null)
 				{
-					this._comboBoxNetworktype.Items.Add(s);
+					foreach(string s in this._nwTarget.GetProtocolNames())
+					{
+						this._comboBoxNetworktype.Items.Add(s);
+					}
 				}
 				// The empty entry lets the user pick "no protocol" and still get SelectedIndex >=
 				// 0, which CheckInputs accepts; the settings button then stays disabled.
@@ -637,7 +640,7 @@ namespace PELTELOR.ElreVia.GVLEditor
 					Debug.Assert(mo != null);
 					IGVLObject2 iGvl = mo.Object as IGVLObject2;
 					IApplicationObject2 app = FindApplication(iGvl);
-					INetVarLibrary par = app.InsertLibrary(iGvl.NetVarProperties.ProtocolName);
+					INetVarLibrary par = app.InsertLibrary(propNetVar.ProtocolName);
 					// Lade die externen Bibliotheken neu, da diese unter Umständen die konfigurierbaren Parameter enthalten.
 					APEnvironment.LanguageModelMgr.ProcessQueuedLibraryPreCompileContexts(true);
 					if(par != null && par.Parameter != null && par.Parameter.Length > 0)
