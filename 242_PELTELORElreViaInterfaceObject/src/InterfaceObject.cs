@@ -141,9 +141,9 @@ namespace PELTELOR.ElreVia.InterfaceObject
                 {
                     return true;
                 }
-                return true;
+                return false;
             }
-            return true;
+            return false;
         }
 
         public static bool CheckIdentifierPathList(string stText)
@@ -154,8 +154,7 @@ namespace PELTELOR.ElreVia.InterfaceObject
             string[] idPathes = stText.Split(',');
             foreach (string idPath in idPathes)
             {
-                // CheckIdentifierPath returns true on every path, so this loop as written never
-                // returns false.
+                // A single path that fails CheckIdentifierPath makes the whole list invalid.
                 if (!CheckIdentifierPath(idPath))
                 {
                     return false;
@@ -663,11 +662,15 @@ namespace PELTELOR.ElreVia.InterfaceObject
 
                 if (implicitDeclStmts != null)
                 {
+                    // When the interface gives neither a structured nor a text declaration, the
+                    // first child's implicit statements become the declaration sequence.
+                    if (declStatements == null)
+                    {
+                        declStatements = implicitDeclStmts;
+                        continue;
+                    }
                     foreach (IStatement stmt in implicitDeclStmts.Statements)
                     {
-                        // Assumes declStatements is non-null whenever a child yields implicit
-                        // statements; it stays null when the interface gives neither a structured
-                        // nor a text declaration.
                         declStatements.AddStatement(stmt);
                     }
                 }
