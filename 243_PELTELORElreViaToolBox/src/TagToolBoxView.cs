@@ -514,7 +514,11 @@ namespace PELTELOR.ElreVia.ToolBox
 			// still uses it.
 			ZoomableImageListViewItem item = _zoomableImageListView.SelectedItem;
 			if (item != null)
+			{
 				_selectedItem = item.Tag as IToolBoxItem;
+				if (_ehSelectedItemChanged != null)
+					_ehSelectedItemChanged.Invoke(this, EventArgs.Empty);
+			}
 		}
 
 		void OnItemDrag(object sender, System.Windows.Forms.ItemDragEventArgs e)
