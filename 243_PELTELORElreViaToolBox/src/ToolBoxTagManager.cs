@@ -457,9 +457,9 @@ namespace PELTELOR.ElreVia.ToolBox
 
 		public void SetDefault()
 		{
-			// Managed and default maps then share one dictionary and its entries, so later edits
-			// also change the defaults until the next merge.
-			_dictManagedTags = _dictDefaultTags;
+			// Managed map becomes a copy of the default map but shares its entries, so later edits
+			// of an entry also change the defaults until the next merge.
+			_dictManagedTags = new Dictionary<string, TagConfigurationEntry>(_dictDefaultTags);
 		}
 
 		public List<IToolBoxTag> GetAllTags()

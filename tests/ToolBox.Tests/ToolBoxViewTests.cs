@@ -77,6 +77,18 @@ namespace ToolBox.Tests
          }
       }
 
+      /// <summary>After a reset to the defaults, the tags of the editor in front can be merged in again.</summary>
+      [Fact]
+      public void TagsMergeAgainAfterAResetToTheDefaults()
+      {
+         var manager = new ToolBoxTagManager();
+         var tags = new List<IToolBoxTag> { new TestTag { Text = "Basic" } };
+         manager.MergeTagsAndItems(tags, new System.Collections.Hashtable(), false);
+         manager.SetDefault();
+         manager.MergeTagsAndItems(tags, new System.Collections.Hashtable(), false);
+         Assert.Contains("Basic", manager.GetAllTags().Select(t => t.Text));
+      }
+
       private static void Pump(Func<bool> done)
       {
          var watch = Stopwatch.StartNew();
