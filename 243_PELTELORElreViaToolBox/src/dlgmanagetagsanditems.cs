@@ -221,7 +221,10 @@ namespace PELTELOR.ElreVia.ToolBox
 					{
 						// Read before the tree changes. The same index is used afterwards to
 						// reselect a row in the top-level Nodes collection.
-						int indexSelectedNode = nodeTarget.Index;
+						PELTELOR.ElreVia.Controls.Controls.TreeTableViewNode nodeTop = nodeTarget;
+						while (nodeTop.Parent != null)
+							nodeTop = nodeTop.Parent;
+						int indexSelectedNode = nodeTop.Index;
 						_ttvTags.DeselectAll();
 						_ttvTags.BeginUpdate();
 						
