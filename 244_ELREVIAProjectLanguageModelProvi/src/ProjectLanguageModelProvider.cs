@@ -47,7 +47,12 @@ namespace ELREVIA.ProjectLanguageModelProvider
 
         private void OnPrimaryProjectSwitched(IProject oldProject, IProject newProject)
         {
-            ExcludeFromBuildProjectStructure.OnPrimaryProjectSwitched(oldProject, newProject);
+            if (newProject == null)
+            {
+                ExcludeFromBuildProjectStructure.OnPrimaryProjectSwitched(oldProject, newProject);
+                return;
+            }
+            HandlePrimaryProjectSwitched(oldProject, newProject);
         }
 
         private void OnProjectClosing(object sender, ProjectClosingEventArgs e)
