@@ -22,6 +22,8 @@ namespace Depi5xx
         public static void Config2C01Sub4(IDependencyFacade dependencyFacade)
         {
             double index = Convert.ToDouble(dependencyFacade.NewValue);
+            if (index == 0)
+                return;
             double number_of_units = Convert.ToDouble(dependencyFacade.GetValue(GetCode(11265), 6));
             bool isVerified = Convert.ToBoolean(dependencyFacade.IsVerified(GetCode(11265), 6));
             // For example, 10 units with index 2 gives 600000 / 4π ≈ 47746.482.
@@ -48,6 +50,8 @@ namespace Depi5xx
         public static void Config2C01Sub6(IDependencyFacade dependencyFacade)
         {
             double index = Convert.ToDouble(dependencyFacade.GetValue(GetCode(11265), 4));
+            if (index == 0)
+                return;
             double number_of_units = Convert.ToDouble(dependencyFacade.NewValue);
             bool isVerified = Convert.ToBoolean(dependencyFacade.IsVerified(GetCode(11265), 4));
             double max_velocity = (number_of_units * 1000 * 60) / (2 * Math.PI * index);

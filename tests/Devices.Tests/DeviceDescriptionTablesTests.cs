@@ -125,6 +125,16 @@ namespace Devices.Tests
             Depi5xx.Depi5xx.Config2C01Sub4(set);
 
             Assert.Equal(47746.482, (double)set[-119, 0], 3);
+
+            // An index of zero, entered or not yet set, gives no velocity.
+            set = new ParameterSetFacade(13310, 4, 0d);
+            set[13310, 6] = 10d;
+            Depi5xx.Depi5xx.Config2C01Sub4(set);
+            Assert.Null(set[-119, 0]);
+            set = new ParameterSetFacade(13310, 6, 10d);
+            set[13310, 4] = null;
+            Depi5xx.Depi5xx.Config2C01Sub6(set);
+            Assert.Null(set[-119, 0]);
         }
     }
 }
