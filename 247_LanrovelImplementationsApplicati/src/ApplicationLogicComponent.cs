@@ -955,8 +955,8 @@ namespace Lanrovel.Implementations.ApplicationLogic
             {
                 var device = this.DeviceApplicationManager.CreateDevice(ldaPreview);
                 var offlineFolder = this.GetParentOfflineFolder();
-                // The device name parameter is not applied. The device keeps the name produced by
-                // CreateDevice.
+                // The device name parameter replaces the name produced by CreateDevice.
+                this.DeviceManager.SetDeviceName(device, deviceName);
                 this.projectManager.Insert(offlineFolder, device);
                 return device;
             }
