@@ -390,7 +390,7 @@ namespace Lanrovel.Implementations.ConnectionManager
 			{
 				var channelIdList = this.Configuration.GetList("ReconnectChannel");
 				var addressPathList = this.Configuration.GetList("ReconnectConnection");
-				for (int i = 0; i < channelIdList.Count; i++)
+				for (int i = 0; i < Math.Min(channelIdList.Count, addressPathList.Count); i++)
 				{
 					var userName = this.Configuration.GetValue(
 						string.Format(CultureInfo.InvariantCulture, "UserName{0}", i), "");

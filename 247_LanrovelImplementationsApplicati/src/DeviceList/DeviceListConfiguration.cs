@@ -183,9 +183,9 @@ namespace Lanrovel.Implementations.ApplicationLogic.DeviceList
                 return;
             }
 
-            // Connection strings are paired with host names by position, so the connection list
-            // must hold at least as many entries as the host name list.
-            for (var nIdx = 0; nIdx < hostNames.Count; nIdx++)
+            // Connection strings are paired with host names by position; host names without a
+            // matching connection string are not restored.
+            for (var nIdx = 0; nIdx < Math.Min(hostNames.Count, connectionStrings.Count); nIdx++)
             {
                 // Credentials are stored under numbered keys, e.g. "UserName0" and "Password0" for
                 // the first channel.
