@@ -349,8 +349,15 @@ namespace Lanrovel.Implementations.ApplicationLogic
                 }
             }
 
-            // Only the links are dropped here; axis types and names on the surviving partner are
-            // not rewritten.
+            // Surviving partners are reset to single axis and their pair links are dropped.
+            foreach (var survivingAxis in removedDoubleAxes)
+            {
+                var axes = doubleAxes.RemoveLink(survivingAxis);
+                WriteAxisType(survivingAxis, AxisType.SingleAxis);
+                WriteDeviceName(survivingAxis, AxisType.SingleAxis);
+                OnDoubleAxisLinkChanged(new DoubleAxisEventArgs(axes.AxisA, axes.AxisB));
+            }
+
             doubleAxes.RemoveLinks(removedDevices);
         }
 
