@@ -1645,11 +1645,16 @@ namespace Lanrovel.Implementations.ApplicationLogic
                 // kept so it can be put back afterwards.
                 deviceFileCopy = deviceFileObject.File;
 
-                deviceFileObject.UpdateDeviceFile(new FileInfo(Path.Combine(filename)));
-                deviceFileObject.Write(device, false, replace);
-
-                // reset to original filename and path for consistency and to indicate if the device is modified.
-                deviceFileObject.UpdateDeviceFile(deviceFileCopy);
+                try
+                {
+                    deviceFileObject.UpdateDeviceFile(new FileInfo(Path.Combine(filename)));
+                    deviceFileObject.Write(device, false, replace);
+                }
+                finally
+                {
+                    // reset to original filename and path for consistency and to indicate if the device is modified.
+                    deviceFileObject.UpdateDeviceFile(deviceFileCopy);
+                }
             }
             catch (Exception ex)
             {
@@ -1702,12 +1707,17 @@ namespace Lanrovel.Implementations.ApplicationLogic
 
                 var deviceFileCopy = deviceFileObject.File;
 
-                //Filename is unknown if only the target file is known
-                deviceFileObject.UpdateDeviceFile(new FileInfo(filename));
-                deviceFileObject.Write(device, false, replace);
-
-                // reset to original filename and path for consistency and to indicate if the device is modified.
-                deviceFileObject.UpdateDeviceFile(deviceFileCopy);
+                try
+                {
+                    //Filename is unknown if only the target file is known
+                    deviceFileObject.UpdateDeviceFile(new FileInfo(filename));
+                    deviceFileObject.Write(device, false, replace);
+                }
+                finally
+                {
+                    // reset to original filename and path for consistency and to indicate if the device is modified.
+                    deviceFileObject.UpdateDeviceFile(deviceFileCopy);
+                }
 
             }
             catch (Exception ex)
