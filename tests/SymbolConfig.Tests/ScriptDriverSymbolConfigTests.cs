@@ -46,6 +46,8 @@ namespace SymbolConfig.Tests
 
          IScriptSymbolConfigVariable speed = config.get_all_signatures(false)["GVL"].variables["rSpeed"];
          Assert.Equal(SymbolAccess.Unspecified, speed.configured_access);
+         // No access for a variable that is not stored yet leaves nothing to remove.
+         speed.configured_access = SymbolAccess.NoAccess;
          speed.configured_access = SymbolAccess.Read;
 
          var stored = (ISymbolConfigObject)ObjectMgr.GetObjectToRead(plant.Handle, plant.SymbolConfigGuid).Object;

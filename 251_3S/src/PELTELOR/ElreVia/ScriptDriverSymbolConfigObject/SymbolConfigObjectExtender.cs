@@ -277,6 +277,9 @@ namespace PELTELOR.ElreVia.ScriptDriverSymbolConfigObject {
                 }
 
                 if (scriptVariable.configured_access == SymbolAccess.NoAccess) {
+                    if (symbolConfigSign == null) {
+                        return;
+                    }
                     var list = symbolConfigSign.Variables;
                     ISymbolConfigVariable symbolConfigVar = null;
                     foreach (var v in list) {
