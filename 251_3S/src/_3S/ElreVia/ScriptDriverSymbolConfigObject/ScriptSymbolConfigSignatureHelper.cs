@@ -114,7 +114,7 @@ namespace PELTELOR.ElreVia.ScriptDriverSymbolConfigObject
 			if (!string.IsNullOrEmpty(signature.LibraryId) && lib2NS.TryGetValue(signature.LibraryId, out symbolInfo))
 			{
 				aNamespace = symbolInfo.Namespace;
-				return string.Join(".", new string[]{string.Join(".", aNamespace), signature.Name});
+				return aNamespace.Length == 0 ? signature.Name : string.Join(".", new string[]{string.Join(".", aNamespace), signature.Name});
 			}
 			aNamespace = new string[0];
             return signature.Name;
