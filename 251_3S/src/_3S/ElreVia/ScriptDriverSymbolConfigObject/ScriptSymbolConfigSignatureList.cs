@@ -165,7 +165,7 @@ namespace PELTELOR.ElreVia.ScriptDriverSymbolConfigObject
                 // unknown to the compiler are appended after them.
                 if (_fromCompiler)
                 {
-                    if (available.Count > 0)
+                    if (available.Count > 0 || selected.Count > 0)
                     {
 						IDictionary<string, LibrarySymbolInfo> lib2NS = ScriptSymbolConfigSignatureHelper.CreateNamespaceDict(readable, selected, available);
                         LDictionary<string, ScriptSymbolConfigSignature> knownSigns = 
