@@ -437,7 +437,7 @@ namespace Lanrovel.Safety.VerificationsModule.ViewModels
             }
             else
             {
-                this.Status = result.Message;
+                this.Status = result != null ? result.Message : Resources.Failure;
             }
         }
 
@@ -521,9 +521,9 @@ namespace Lanrovel.Safety.VerificationsModule.ViewModels
                 var passwordFailed = false;
 
                 // A stored, unexpired password is first verified against the device. The user is
-                // asked only if that fails or the password has expired.
-                if (!this.deviceFunctions.PasswordManager.PasswordExpired && this.deviceFunctions.PasswordManager.ActivePassword != null
-                    && !this.deviceFunctions.VerifyDownloadPassword(this.deviceFunctions.PasswordManager.ActivePassword.Data).Success)
+                // asked only if that fails, none is stored, or the password has expired.
+                if (!this.deviceFunctions.PasswordManager.PasswordExpired && (this.deviceFunctions.PasswordManager.ActivePassword == null
+                    || !this.deviceFunctions.VerifyDownloadPassword(this.deviceFunctions.PasswordManager.ActivePassword.Data).Success))
                 {
                     passwordFailed = true;
                 }

@@ -1432,10 +1432,9 @@ namespace Lanrovel.SafetyParameterEditor.ViewModels
                 bool dialogRequired = false;
 
                 // The dialog is needed when no valid stored password exists: either it has
-                // expired, or the active password is rejected by the device. If no active password
-                // exists and it has not expired, no dialog is shown and validation passes.
-                if (!this.PasswordManager.PasswordExpired && this.PasswordManager.ActivePassword != null 
-                        && !this.DeviceFunctions.VerifyDownloadPassword(this.PasswordManager.ActivePassword.Data).Success)
+                // expired, none is stored, or the active password is rejected by the device.
+                if (!this.PasswordManager.PasswordExpired && (this.PasswordManager.ActivePassword == null 
+                        || !this.DeviceFunctions.VerifyDownloadPassword(this.PasswordManager.ActivePassword.Data).Success))
                 {
                     dialogRequired = true;
                 }
