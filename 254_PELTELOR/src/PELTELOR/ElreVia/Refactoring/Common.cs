@@ -149,10 +149,10 @@ namespace PELTELOR.ElreVia.Refactoring
 
             IToken token = null;
 
-            // The name counts as valid when the scanner matches a non-empty identifier token at
-            // its start; the return value is the length matched.
+            // The name counts as valid when the scanner matches an identifier token covering the
+            // whole name; the return value is the length matched.
             return APEnvironment.LanguageModelMgr.CreateScanner(stName, true, true, true, true)
-                .Match(TokenType.Identifier, true, out token) > 0;
+                .Match(TokenType.Identifier, true, out token) == stName.Length;
         }
 
         /// <summary>
