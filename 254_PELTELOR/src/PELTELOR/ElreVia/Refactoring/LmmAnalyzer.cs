@@ -166,7 +166,7 @@ namespace PELTELOR.ElreVia.Refactoring
 			{
 				cutOffset = startOffset + token2.SourceOffset + token2.Length;
 				didCutTrailingNewlines = true;
-				needToSearchPrecedingComma = (token != null);
+				needToSearchPrecedingComma = (token == null);
 				return;
 			}
 			if (token != null)
@@ -402,7 +402,7 @@ namespace PELTELOR.ElreVia.Refactoring
 		{
 			private readonly ISignature4 _signature;
 			private readonly IPreCompileContext9 _pcc;
-			private readonly LmmAnalyzer.CheckVariableVisitor _visitor;
+			private readonly ISourcePosition _position;
 			public LmmMatcher(ISourcePosition position, ISignature4 signature, IPreCompileContext9 pcc)
 			{
 				if (position == null)
@@ -419,7 +419,7 @@ namespace PELTELOR.ElreVia.Refactoring
 				}
 				this._signature = signature;
 				this._pcc = pcc;
-				this._visitor = new LmmAnalyzer.CheckVariableVisitor(position);
+				this._position = position;
 			}
 			internal bool ExpressionMatchesVariablePosition(IExprement expression)
 			{
@@ -427,8 +427,9 @@ namespace PELTELOR.ElreVia.Refactoring
 				{
 					throw new ArgumentNullException("expression");
 				}
-				Common.PreCompileUtilities7.VisitAllVariables(this._visitor, this._signature, this._pcc, expression);
-				return this._visitor.ContainsVariable;
+				LmmAnalyzer.CheckVariableVisitor visitor = new LmmAnalyzer.CheckVariableVisitor(this._position);
+				Common.PreCompileUtilities7.VisitAllVariables(visitor, this._signature, this._pcc, expression);
+				return visitor.ContainsVariable;
 			}
 			internal IExpression FindMatchingSubExpressionForControlStatements(IExprement exprement)
 			{
