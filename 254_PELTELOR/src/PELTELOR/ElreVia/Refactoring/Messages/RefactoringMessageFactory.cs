@@ -112,7 +112,7 @@ namespace PELTELOR.ElreVia.Refactoring.Messages
                 // under it.
                 APEnvironment.MessageStorage.AddMessage(RefactoringMessageCategory.Instance, new Message(unresolved, message, Severity.Error));
 
-                foreach (var conflict in elem)
+                foreach (var conflict in elem.Where(c => c != null))
                 {
                     APEnvironment.MessageStorage.AddMessage(RefactoringMessageCategory.Instance, new Message(conflict.Position, conflict.FullName, Severity.Information));
                 }
