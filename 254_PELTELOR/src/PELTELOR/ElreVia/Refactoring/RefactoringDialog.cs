@@ -328,6 +328,10 @@ namespace PELTELOR.ElreVia.Refactoring
 
                 _progressBar.Visible = true;
             }
+            else
+            {
+                _progressBar.Visible = false;
+            }
         }
 
         /// <summary>
