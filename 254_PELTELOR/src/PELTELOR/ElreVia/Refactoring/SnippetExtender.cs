@@ -99,8 +99,9 @@ namespace PELTELOR.ElreVia.Refactoring
             var newEndOffsetIndex = IndexSearchBinary(originalEndOffset);
             Trace.Assert(_parsed[newEndOffsetIndex].MaxOffset > originalEndOffset);
             // Fallback end is the end of that whole token, so a range ending inside a token never
-            // cuts it in half.
-            var simpleEndOfs = _parsed[newEndOffsetIndex].MaxOffset;
+            // cuts it in half; a token that starts right at the end is left out.
+            var simpleEndOfs = _parsed[newEndOffsetIndex].MinOffset == originalEndOffset
+                ? originalEndOffset : _parsed[newEndOffsetIndex].MaxOffset;
             bool isSingleLineComment = false;
             for (var i = newEndOffsetIndex; ; ++i)
             {
@@ -414,8 +415,7 @@ namespace PELTELOR.ElreVia.Refactoring
         /// <summary>
         /// Binary search over ranges that are sorted and do not overlap. It returns the index of
         /// the range holding the offset, or the nearest index where the search halts. When the
-        /// offset lies before the range it examines, it returns that index at once rather than
-        /// narrowing further.
+        /// offset lies before the range it examines, it narrows the search toward lower indexes.
         /// </summary>
         private int IndexSearchBinary(int startOffset, int min, int max)
         {
@@ -437,11 +437,11 @@ namespace PELTELOR.ElreVia.Refactoring
                     // When (min+max)/2 equals min, min can no longer grow, so the loop would never
                     // end; return instead.
                     if (min == currentIndex)
-                        return currentIndex;
+                        return currentIndex + 1;
                     min = currentIndex;
                 }
                 else
-                    return currentIndex;
+                    max = currentIndex;
             }
             return min;
         }
