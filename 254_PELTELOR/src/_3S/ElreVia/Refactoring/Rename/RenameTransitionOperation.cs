@@ -35,9 +35,9 @@ namespace _3S.ElreVia.Refactoring.Rename
                 return other.Conflicts(this);
 
             var signatureRenameOther = other as IRefactoringRenameSignatureOperation;
-            // Conflicts only with a signature rename whose signature and old name both match this
-            // one, for example the rename of the transition's own signature object.
-            if (signatureRenameOther != null && signatureRenameOther.Signature == Signature
+            // Conflicts only with a signature rename of the transition's own signature object
+            // whose old name matches this one.
+            if (signatureRenameOther != null && signatureRenameOther.Signature == Transition
                 && signatureRenameOther.OldName == OldName)
             {
                 return true;
