@@ -30,6 +30,17 @@ namespace Devices2.Tests
             Assert.True(events[1].Results[0].IsOk);
         }
 
+        [Fact]
+        public void RunConditionsGettingOkLeaveAFunctionWithoutControlOff()
+        {
+            var strategy = new MovementStrategy();
+            var function = new MovementFunction(strategy);
+
+            strategy.Raise(new PreconditionChangedEventArgs(Guid.NewGuid(), PreconditionType.ForRunning, null, true, null));
+
+            Assert.Equal(DeviceOperationMode.Off, function.OperationMode);
+        }
+
         private sealed class MovementFunction : DeviceFunctionBase<IManualMovementBase>
         {
             public MovementFunction(IManualMovementBase strategy) : base(strategy, null, null)

@@ -563,7 +563,7 @@ namespace Lanrovel.Engineering.ManualDeviceControl.Main.Services.Movement
             {
                 this.SetOperationMode(DeviceOperationMode.ReadyToRun);
             }
-            else if (this.allRunningConditionsOk)
+            else if (this.allRunningConditionsOk && (this.OperationMode == DeviceOperationMode.Running || this.OperationMode == DeviceOperationMode.ReadyToRun))
             {
                 this.SetOperationMode(this.isRunningFlag ? DeviceOperationMode.Running : DeviceOperationMode.ReadyToRun);
             }
