@@ -246,6 +246,7 @@ namespace Lanrovel.Gui.DataTransfer
             // Start own thread for the clock (or use a background worker) instead of Application.DoEvents
             Thread clockThread = null;
             ProgressBarDialog dialog = null;
+            var dialogCreated = new ManualResetEvent(false);
 
             try
             {
@@ -260,7 +261,14 @@ namespace Lanrovel.Gui.DataTransfer
                     {
                         clockThread = new Thread(() =>
                         {
-                            dialog = new ProgressBarDialog();
+                            try
+                            {
+                                dialog = new ProgressBarDialog();
+                            }
+                            finally
+                            {
+                                dialogCreated.Set();
+                            }
                             dialog.SetOwnerFromMainForm();
                             dialog?.ShowDialog();
                         });
@@ -286,7 +294,12 @@ namespace Lanrovel.Gui.DataTransfer
                 finally
                 {
                     // The dialog is closed through its own thread's dispatcher, because a WPF
-                    // window can only be touched from the thread that created it.
+                    // window can only be touched from the thread that created it; it is awaited
+                    // first, so a fast identification cannot leave it open.
+                    if (clockThread != null)
+                    {
+                        dialogCreated.WaitOne();
+                    }
                     if (clockThread != null && clockThread.IsAlive && clockThread.ThreadState != System.Threading.ThreadState.Stopped)
                     {
                         Dispatcher.FromThread(clockThread)?.Invoke(() =>

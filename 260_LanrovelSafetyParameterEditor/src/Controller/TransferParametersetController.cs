@@ -148,6 +148,8 @@ namespace Lanrovel.SafetyParameterEditor.Controller
 			// close its dialog even when the transfer throws.
 			var thread = default(Thread);
 			IProgressBarDialog dialog = null;
+			var dialogReady = new ManualResetEvent(false);
+			bool importFailed = false;
 			try
 			{
 				// NOTE: ProgressBarDialog is managed in a separate thread. Otherwise the main window would not update.
@@ -156,7 +158,14 @@ namespace Lanrovel.SafetyParameterEditor.Controller
 					// The dialog is created on the progress thread so that its dispatcher, not the
 					// caller's, drives it; it stays null if the factory does not return an
 					// IProgressBarDialog.
-					dialog = this.DialogFactory.GetDialogControl(DialogType.ProgressBarDialog) as IProgressBarDialog;
+					try
+					{
+						dialog = this.DialogFactory.GetDialogControl(DialogType.ProgressBarDialog) as IProgressBarDialog;
+					}
+					finally
+					{
+						dialogReady.Set();
+					}
 					dialog?.ShowControl();
 				});
 				// WPF windows require a single-threaded apartment thread.
@@ -165,6 +174,7 @@ namespace Lanrovel.SafetyParameterEditor.Controller
 				// closed.
 				thread.IsBackground = true;
 				thread.Start();
+				dialogReady.WaitOne();
 
 				var deviceParameterValues = new List<IParameterValue>();
 				// The transfer fills deviceParameterValues and returns the dump used for
@@ -178,7 +188,7 @@ namespace Lanrovel.SafetyParameterEditor.Controller
 					var deviceResult = result as OperationResult<IParametersetDump>;
 					// The flag is true on failure, including when the result carries no dump
 					// object.
-					bool importFailed = this.VerifyImporting(deviceResult?.ResultObject, ImportWindowType.Upload);
+					importFailed = this.VerifyImporting(deviceResult?.ResultObject, ImportWindowType.Upload);
 
 					if (!importFailed)
 					{
@@ -233,8 +243,8 @@ namespace Lanrovel.SafetyParameterEditor.Controller
 				this.DeviceFunctions.RestartBackgroundCommunication();
 			}
 
-			// A verification or encoding failure does not change result.Success, so the upload
-			// still reports success and shows no error here.
+			// A verification or encoding failure does not change result.Success, so no error is
+			// shown here, but the upload reports failure.
 			if (!result.Success)
 			{
 				// Show error
@@ -248,7 +258,7 @@ namespace Lanrovel.SafetyParameterEditor.Controller
 				this.DialogService.ShowMessage(message, Safety.Common.Properties.Resources.Title, MessageBoxButton.OK, MessageBoxImage.Hand);
 			}
 
-			return result.Success;
+			return result.Success && !importFailed;
 		}
 
 		/// <summary>
