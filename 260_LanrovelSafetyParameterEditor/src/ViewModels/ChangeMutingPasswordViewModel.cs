@@ -60,9 +60,9 @@ namespace Lanrovel.SafetyParameterEditor.ViewModels
         public void Initialize()
         {
             var mutingPasswordHash = Muting.GetMutingPasswordHash(false);
-            // A password counts as set only when the read succeeds and the hash is nonzero; a
-            // failed read is treated the same as no password.
-            IsMutingPasswordAlreadySet = IsCurrentPasswordEnabled = mutingPasswordHash.Success && mutingPasswordHash.ResultObject != 0;
+            // A password counts as set when the hash is nonzero; a failed read is treated the
+            // same as a set password, so the current password is still required.
+            IsMutingPasswordAlreadySet = IsCurrentPasswordEnabled = !mutingPasswordHash.Success || mutingPasswordHash.ResultObject != 0;
         }
 
         public ImageSource MessageImageSource
@@ -256,8 +256,8 @@ namespace Lanrovel.SafetyParameterEditor.ViewModels
             {
                 if (isCurrentPasswordEnabled)
                 {
-                    // Only runs when a muting password already exists; otherwise operationresult
-                    // stays true and the new password is set directly.
+                    // Only runs when a muting password exists or could not be read; otherwise
+                    // operationresult stays true and the new password is set directly.
                     operationresult = Muting.VerifyMutingPassword(CurrentPassword, false).Success;
                 }
 
