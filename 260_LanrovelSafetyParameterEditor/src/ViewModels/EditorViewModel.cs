@@ -88,6 +88,7 @@ namespace Lanrovel.SafetyParameterEditor.ViewModels
         internal IPrintSafetyParameterset PrintSafetyParameterset;
 
         private bool deviceFunctionsEnabled;
+        private bool importsSatisfied;
         private enum ProjectChecksumType
         {
             Hexadecimal,
@@ -233,6 +234,11 @@ namespace Lanrovel.SafetyParameterEditor.ViewModels
 
         public void OnImportsSatisfied()
         {
+            if (this.importsSatisfied)
+            {
+                return;
+            }
+            this.importsSatisfied = true;
             // Muting commands are built from EditorFunctionsEnabled, so it is set first.
             OnDescriptionLoadEvent(SafetyEditor.DeviceDescriptionLoadResult);
             EventAggregator?.GetEvent<Events.ConnectionStateChangedEvent>()?.Subscribe(DeviceCommunication_ConnectionStateChanged);
@@ -758,7 +764,7 @@ namespace Lanrovel.SafetyParameterEditor.ViewModels
             {
                 try
                 {
-                    using (FileStream fileStream = File.Open(fileName, FileMode.Open))
+                    using (FileStream fileStream = File.Open(fileName, FileMode.Open, FileAccess.Read))
                     {
                         OperationResult<IParametersetDump> result = parametersetManager.Load(fileStream);
                         if (!result.Success)
@@ -1005,7 +1011,13 @@ namespace Lanrovel.SafetyParameterEditor.ViewModels
                     // it is deleted only if present.
                     if (File.Exists(fileName))
                     {
-                        File.Delete(fileName);
+                        try
+                        {
+                            File.Delete(fileName);
+                        }
+                        catch (IOException)
+                        {
+                        }
                     }
 
                     result = false;
@@ -1242,9 +1254,17 @@ namespace Lanrovel.SafetyParameterEditor.ViewModels
                 // The hourglass dialog runs on its own STA thread because the transfer below
                 // blocks this thread; a dialog created here could not repaint until the transfer
                 // returns.
+                var dialogCreated = new ManualResetEvent(false);
                 var dialogInteraction = new Thread(() =>
                 {
-                    dialog = this.DialogFactory.GetDialogControl(DialogType.HourGlass) as IProgressBarDialog;
+                    try
+                    {
+                        dialog = this.DialogFactory.GetDialogControl(DialogType.HourGlass) as IProgressBarDialog;
+                    }
+                    finally
+                    {
+                        dialogCreated.Set();
+                    }
                     dialog?.ShowControl();
                 });
 
@@ -1256,6 +1276,8 @@ namespace Lanrovel.SafetyParameterEditor.ViewModels
                 transferResult = this.DeviceFunctions.TransferParametersetToDevice(parameterValues);
 
                 // Close wait dialog
+                dialogCreated.WaitOne();
+                dialogCreated.Dispose();
                 if (dialogInteraction.IsAlive && dialogInteraction.ThreadState != ThreadState.Stopped)
                 {
                     Dispatcher.FromThread(dialogInteraction)?.Invoke(new Action(() =>
