@@ -60,7 +60,7 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyi9xx.Plugin
           return taSelection;
         }
 
-        // A reply from a different command group leaves error false but returns the default zero
+        // A reply from a different command group counts as an error and returns the default zero
         // values.
         if (serviceReader.Header.CommandGroup == APEnvironment.LanrovelEssential.LanrovelMonitoringService.CommandGroupLanrovelMonitorReplay)
         {
@@ -90,6 +90,10 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyi9xx.Plugin
           {
             error = true;
           }
+        }
+        else
+        {
+          error = true;
         }
       }
       else
