@@ -970,8 +970,8 @@ namespace Lanrovel.Oscilloscope2.Adapters
         }
 
         /// <summary>
-        /// Returns null for a missing menu or for a node with no recordable parameters, so callers
-        /// must accept a null menu.
+        /// Returns null for a missing menu or for a node with no recordable parameters in it or its
+        /// submenus, so callers must accept a null menu.
         /// </summary>
         private ISignalSourceMenu ConvertMenu(IMenuDescription menu, ISignalSourceCollection signalSources)
         {
@@ -1014,11 +1014,6 @@ namespace Lanrovel.Oscilloscope2.Adapters
                 }
             }
 
-            // A menu node without any recordable address of its own returns null before its
-            // submenus are visited. Submenus under such a node are dropped, even if they hold
-            // signals.
-            if (result.SignalSourceAddresses.Count == 0) return null;
-
             foreach (IMenuDescription subMenu in menu.SubMenus)
             {
                 ISignalSourceMenu subSigSrcMenu = this.ConvertMenu(subMenu, signalSources);
@@ -1027,6 +1022,10 @@ namespace Lanrovel.Oscilloscope2.Adapters
                     result.SubMenus.Add(subSigSrcMenu);
                 }
             }
+
+            // A menu node without any recordable address of its own and without any submenu
+            // holding signals returns null.
+            if (result.SignalSourceAddresses.Count == 0 && result.SubMenus.Count == 0) return null;
 
             return result;
         }
