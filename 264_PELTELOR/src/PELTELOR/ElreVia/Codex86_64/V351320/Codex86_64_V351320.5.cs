@@ -388,28 +388,28 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320 {
 			uint ulLit;
 			// check if low bound expression is a constant integer literal
 			if (caserange.Low.IsLiteral && GetLiteral(caserange.Low.Literal(m_scope),tcLow,out ulLit)) {
-				// Judging by the failing case, the literal form compares the switch register
-				// against ulLit and jumps out when Low is not below or equal to the switch value.
-				m_cpu.CodeJump(Operator.LessEqual,tcLow, RegSwitch, ulLit, sUpper);
+				// The literal form compares the switch register against ulLit and jumps out when
+				// the switch value is below Low.
+				m_cpu.CodeJump(Operator.LT,tcLow, RegSwitch, ulLit, sUpper);
 			} else {
 				PushAttributes();
 				Adapter.Generate(caserange.Low);
 				Register Reg;
 				Reg = TopOfStack.Register;
 				PopAttributes();
-				m_cpu.CodeJump(Operator.LessEqual,tcLow, RegSwitch, Reg, sUpper);
+				m_cpu.CodeJump(Operator.LT,tcLow, RegSwitch, Reg, sUpper);
 				m_cpu.FreeRegister(Reg);
 			}
 			// check if high bound expression is a constant integer literal
 			if (caserange.High.IsLiteral && GetLiteral(caserange.High.Literal(m_scope),tcHigh,out ulLit)) {
-				m_cpu.CodeJump(Operator.GreaterEqual,tcHigh, RegSwitch, ulLit, sUpper);
+				m_cpu.CodeJump(Operator.GT,tcHigh, RegSwitch, ulLit, sUpper);
 			} else {
 				PushAttributes();
 				Adapter.Generate(caserange.High);
 				Register Reg;
 				Reg = TopOfStack.Register;
 				PopAttributes();
-				m_cpu.CodeJump(Operator.GreaterEqual,tcHigh, RegSwitch, Reg, sUpper);
+				m_cpu.CodeJump(Operator.GT,tcHigh, RegSwitch, Reg, sUpper);
 				m_cpu.FreeRegister(Reg);
 			}
 			m_cpu.CodeJump(labelCase);

@@ -682,14 +682,14 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 			// register that is freed after the compare.
 			if (caserange.Low.IsLiteral
 				&& GetLiteral(caserange.Low.Literal(m_scope), type, out val))
-				m_cpu.CodeJump(Operator.GT, type, rSwitch, val, skiplbl);
+				m_cpu.CodeJump(Operator.LT, type, rSwitch, val, skiplbl);
 			else
 			{
 				PushAttributes();
 				Adapter.Generate(caserange.Low);
 				Register r1 = TopOfStack.Register;
 				PopAttributes();
-				m_cpu.CodeJump(Operator.GT, type, rSwitch, r1, skiplbl);
+				m_cpu.CodeJump(Operator.LT, type, rSwitch, r1, skiplbl);
 				m_cpu.DeallocateRegister(r1);
 			}
 
@@ -697,14 +697,14 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 			type = caserange.High.Type.Class;
 			if (caserange.High.IsLiteral
 				&& GetLiteral(caserange.High.Literal(m_scope), type, out val))
-				m_cpu.CodeJump(Operator.LT, type, rSwitch, val, skiplbl);
+				m_cpu.CodeJump(Operator.GT, type, rSwitch, val, skiplbl);
 			else
 			{
 				PushAttributes();
 				Adapter.Generate(caserange.High);
 				Register r1 = TopOfStack.Register;
 				PopAttributes();
-				m_cpu.CodeJump(Operator.LT, type, rSwitch, r1, skiplbl);
+				m_cpu.CodeJump(Operator.GT, type, rSwitch, r1, skiplbl);
 				m_cpu.DeallocateRegister(r1);
 			}
 
