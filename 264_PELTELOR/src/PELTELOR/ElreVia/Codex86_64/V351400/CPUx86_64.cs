@@ -1150,8 +1150,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         int64Union.m_double = 1.0;
         // For LREAL the two 32-bit halves of 1.0 are written separately, since CodeStoreConstant
         // handles at most 4 bytes.
-        this.CodeStoreConstant(int64Union.m_uint1, this.StackPointer, (Register) null, -64, -1, TypeClass.Real);
-        this.CodeStoreConstant(int64Union.m_uint0, this.StackPointer, (Register) null, -32, -1, TypeClass.Real);
+        this.CodeStoreConstant(int64Union.m_uint0, this.StackPointer, (Register) null, -64, -1, TypeClass.Real);
+        this.CodeStoreConstant(int64Union.m_uint1, this.StackPointer, (Register) null, -60, -1, TypeClass.Real);
         index = -64;
       }
       Register register = this.RegMan.Allocate(RegisterType.VECTOR_YMM);
@@ -1218,7 +1218,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 
     public void CodeAVXVecRRHAdd(TypeClass Basetc, Register RegDest, Register RegSrc1, Register RegSrc2)
     {
-      byte pp = (byte) (Basetc == TypeClass.Real ? 0 : 1);
+      byte pp = (byte) (Basetc == TypeClass.Real ? 3 : 1);
       this.m_ib.Init();
       this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, RegSrc1, (byte) 1, pp, (byte) 124, RegDest, RegSrc2);
       this.Code(this.m_ib);
@@ -1804,7 +1804,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.DeallocateRegister(reg3);
       this.m_ib.Init();
       if (reg2.NeedsREX)
-        this.m_ib.AddByte((byte) 68);
+        this.m_ib.AddByte(CPUx86_64.byREXB_rm);
       this.m_ib.AddByte((byte) 255);
       this.m_ib.AddByte((byte) (224U | (uint) reg2.Num));
       this.Code(this.m_ib);
@@ -4183,9 +4183,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       }
       if (num1 <= 0)
         return;
-      // Reload offsets start at the block size and count down, so they do not match the store
-      // offsets, which count up from 0.
-      int Displacement = num1;
+      // Reload offsets count up from 0, matching the store offsets.
+      int Displacement = 0;
       foreach (Register xmmRegister in this.RegMan.XMMRegisters)
       {
         if (xmmRegister.Used)
@@ -4193,17 +4192,17 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           if (xmmRegister.Type == RegisterType.SCALAR_XMM)
           {
             this.CodeLoad(TypeClass.LReal, this.StackPointer, (Register) null, Displacement, xmmRegister, -1);
-            Displacement -= 8;
+            Displacement += 8;
           }
           else if (xmmRegister.Type == RegisterType.VECTOR_XMM)
           {
             this.CodeSSE2VecLoad(TypeClass.LReal, this.StackPointer, (Register) null, Displacement, xmmRegister, -1, false);
-            Displacement -= 16;
+            Displacement += 16;
           }
           else if (xmmRegister.Type == RegisterType.VECTOR_YMM)
           {
             this.CodeAVXVecLoad(TypeClass.LReal, this.StackPointer, (Register) null, Displacement, xmmRegister, -1, false);
-            Displacement -= 32;
+            Displacement += 32;
           }
         }
       }
