@@ -360,7 +360,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351320 {
 		public bool Generate(IThisExpression thisexp, IExpression expInstead) {
 			PushAttributes();
 			Adapter.Generate(expInstead);
+			Register reg = TopOfStack.Register;
 			PopAttributes();
+			TopOfStack.Register = reg;
 			return true;
 		}
 

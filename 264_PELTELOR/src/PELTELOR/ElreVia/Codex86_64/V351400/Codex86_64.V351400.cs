@@ -265,9 +265,21 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 								// SSE2 operations are two-operand and overwrite the destination,
 								// so the source must be whichever operand is not the result
 								// register.
-								Register rTmp = (retIter == regIter) ? partnerIter : regIter; // Make sure rDst is different that rSrc
-																							  // to avoid needless copying
-								m_cpu.CodeSSE2VecRROp(op.Code, baseClass, retIter, rTmp);
+								if (retIter != regIter && (op.Code == Operator.ARITACCSUB || op.Code == Operator.ARITACCDIV))
+								{
+									// Result lies in the right operand; compute left op right in a copy.
+									Register rCopy = m_cpu.AllocateRegister(RegisterType.VECTOR_XMM);
+									m_cpu.CodeSSE2VecMov(rCopy, regIter);
+									m_cpu.CodeSSE2VecRROp(op.Code, baseClass, rCopy, retIter);
+									m_cpu.CodeSSE2VecMov(retIter, rCopy);
+									m_cpu.DeallocateRegister(rCopy);
+								}
+								else
+								{
+									Register rTmp = (retIter == regIter) ? partnerIter : regIter; // Make sure rDst is different that rSrc
+																								  // to avoid needless copying
+									m_cpu.CodeSSE2VecRROp(op.Code, baseClass, retIter, rTmp);
+								}
 							}
 							else
 							{
@@ -657,7 +669,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 		{
 			PushAttributes();
 			Adapter.Generate(expInstead);
+			Register rThis = TopOfStack.Register;
 			PopAttributes();
+			TopOfStack.Register = rThis;
 			return true;
 		}
 		#endregion
