@@ -524,6 +524,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 						}
 						else
 						{
+							if (i % 4 == 3 && regsHalfOperands[0] == regZero && regsWholeOperands[0] == regZero)
+							{
+								regsHalfOperands[0] = m_cpu.AllocateRegister(RegisterType.VECTOR_XMM);
+								m_cpu.CodeVecSetZero(TypeClass.S3TYPE_REAL, regsHalfOperands[0]);
+							}
 							//Combine words 0 and 1 to one dword
 							m_cpu.CodeSSE2VecUnpack(TypeClass.S3TYPE_REAL, true,
 								regsHalfOperands[0], regsHalfOperands[1]);
@@ -655,6 +660,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 					}
 				}
 			}
+			else
+			{
+				return false;
+			}
 			TopOfStack.Register = regRoot;
 			return true;
 		}
@@ -775,6 +784,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 								regsWholeOperands[0], regsWholeOperands[1]);
 							if (regsWholeOperands[1] != regZero)
 								m_cpu.DeallocateRegister(regsWholeOperands[1]);
+							if (regsWholeOperands[0] == regZero)
+								regZero = null;
 							Register reg = m_cpu.RegMan.ChangeType(regsWholeOperands[0], RegisterType.VECTOR_YMM);
 							if (regRoot == null)
 							{
