@@ -134,10 +134,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 			}
 			else if (bSSE2)
 			{
-				// The SSE2 branch scales by 4 and 2 rather than the element byte size and compares
-				// against 32.
-				int nVectorSize = dimension * (tc == TypeClass.T_LREAL ? 4 : 2);
-				if (nVectorSize % 32 != 0) return true; // "partial" register supplement needed
+				// With SSE2 a register holds 16 bytes, so any vector whose byte size is not a
+				// multiple of 16 leaves part of the last register unused.
+				int nVectorSize = dimension * (tc == TypeClass.T_LREAL ? 8 : 4);
+				if (nVectorSize % 16 != 0) return true; // "partial" register supplement needed
 			}
 			return false;
 		}
