@@ -362,7 +362,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             // register number.
             if (regVEXOperand2 != null)
             {
-                AddByte(regVEXOperand2.Num);
+                AddByte((byte)(regVEXOperand2.Num << 4));
             }
         }
 
