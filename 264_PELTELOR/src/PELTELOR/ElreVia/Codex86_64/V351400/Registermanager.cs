@@ -265,7 +265,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             {
                 foreach (Register reg in _regs)
                 {
-                    if (reg.Num == iParameterNumber && reg.Type == RegisterType.SCALAR_XMM)
+                    if (iParameterNumber < 4 && reg.Num == iParameterNumber && reg.Type == RegisterType.SCALAR_XMM)
                     {
                         return reg;
                     }

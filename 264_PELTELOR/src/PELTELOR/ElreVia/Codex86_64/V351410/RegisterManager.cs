@@ -235,7 +235,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
                 m_cpu.Assert(m_bSSE2, "Invalid register usage");
                 foreach (Register reg in m_alXMMRegisters)
                 {
-                    if (reg.Num == iParameterNumber)
+                    if (iParameterNumber < 4 && reg.Num == iParameterNumber)
                         return reg;
                 }
             }

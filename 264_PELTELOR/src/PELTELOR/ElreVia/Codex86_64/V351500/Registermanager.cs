@@ -262,9 +262,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
 			    m_cpu.Assert(m_bSSE2, "Invalid register usage");
 			    foreach (Register regit in m_alXMMRegisters)
 			    {
-				    // XMM parameter registers are matched by Num, so parameter n maps to the XMM
-				    // register whose Num equals n.
-				    if (regit.Num == iParameterNumber)
+				    // XMM parameter registers are matched by Num, so parameter n (0 to 3) maps to
+				    // the XMM register whose Num equals n.
+				    if (iParameterNumber < 4 && regit.Num == iParameterNumber)
 					    return regit;
 			    }
 		    }
