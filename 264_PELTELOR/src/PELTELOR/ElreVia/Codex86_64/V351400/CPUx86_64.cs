@@ -2445,7 +2445,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           this.Code(this.m_ib);
           byte num = 0;
           if (reg1.NeedsREX)
-            num = CPUx86_64.byREXR_reg;
+            num = CPUx86_64.byREXB_rm;
           this.m_ib.Init();
           if ((uint) num > 0U)
             this.m_ib.AddByte(num);
@@ -2779,12 +2779,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           else
             this.Assert(false, "");
           this.Code(this.m_ib);
+          if (flag4)
+          {
+            this.CodeMove(this.R_RDI, RegDest, tc);
+            this.R_RDI.Free();
+          }
           if (this.Adapter.IsSigned(tc))
             this.CodeExtend(RegDest, tc, true);
-          if (!flag4)
-            break;
-          this.CodeMove(this.R_RDI, RegDest, tc);
-          this.R_RDI.Free();
           break;
         default:
           this.Assert(false, "Operator not defined");

@@ -1345,7 +1345,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
             m_ib.Init();
             if (RegAdr.NeedsREX)
             {
-                m_ib.AddByte(byREXR_reg);
+                m_ib.AddByte(byREXB_rm);
             }
             m_ib.AddByte(0xFF);
             // FF /4 with mod=11 is jmp r64.
@@ -2142,7 +2142,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
                     byte opcode = 0x00;
                     if (regReturn.NeedsREX)
                     {
-                        opcode = byREXR_reg;
+                        opcode = byREXB_rm;
                     }
 
                     m_ib.Init();
@@ -2562,14 +2562,14 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
                     }
                     Code(m_ib);
 
-                    if (bSigned)
-                    {
-                        CodeExtend(RegDest, tc, true);
-                    }
                     if (bUsedRDI)
                     {
                         CodeMove(R_RDI, RegDest, tc);
                         R_RDI.Free();
+                    }
+                    if (bSigned)
+                    {
+                        CodeExtend(RegDest, tc, true);
                     }
                     return;
             }
@@ -4070,14 +4070,14 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
             if (nSize > 0)
             {
                 List<Register> registers = RegMan.XMMRegisters;
-                // The loads use offsets that differ from those in CodePushAllUsedRegisters.
-                int j = nSize;
+                // The loads use the same offsets as CodePushAllUsedRegisters.
+                int j = 0;
                 foreach (Register r in registers)
                 {
                     if (r.Used)
                     {
                         CodeLoad(TypeClass.T_LREAL, StackPointer, null, j, r, -1);
-                        j -= 8;
+                        j += 8;
                     }
                 }
                 CodeFreeStack(nSize);

@@ -2037,12 +2037,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500 {
 				}
 				Code(m_ib);
 
-				if (Adapter.IsSigned(tc))
-					CodeExtend(RegDest, tc, true);
 				if (bTempRDI) {
 					CodeMove(R_RDI, RegDest, tc);
 					R_RDI.Free();
 				}
+				if (Adapter.IsSigned(tc))
+					CodeExtend(RegDest, tc, true);
 				return;
 			}
 
