@@ -26,13 +26,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
 		NONE = 254,
 
         /// <summary>
-        /// The byte-register names sit at 128 and up, so their Num is the value modulo 8 (AL 0, BL
-        /// 1, CL 2, DL 3) and not the hardware encoding of BL, CL, DL.
+        /// The byte-register names sit at 128 and up, so their Num is the value modulo 8 (AL 0, CL
+        /// 1, DL 2, BL 3), which matches the hardware encoding of AL, CL, DL, BL.
         /// </summary>
         AL = 128,
-        BL = 129,
-        CL = 130,
-        DL = 131,
+        BL = 131,
+        CL = 129,
+        DL = 130,
 	}
 
     public class Register
