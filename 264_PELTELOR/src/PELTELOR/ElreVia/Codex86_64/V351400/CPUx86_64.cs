@@ -1736,7 +1736,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       if (this.Adapter.IsString(tc))
         this.CodeStringCompare(Reg0, Reg1, tc);
       else
-        this.CodeCompareRegs(Operator.NONE, Reg0, Reg1, tc);
+        this.CodeCompareRegs(Reg0.IsXMMReg ? op : Operator.NONE, Reg0, Reg1, tc);
       bool bSigned = this.Adapter.IsSigned(tc);
       // SSE/AVX compares set the flags like an unsigned compare (CF/ZF), so real types must use
       // the unsigned conditions.

@@ -1246,9 +1246,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
             }
             else
             {
-                // ASSIGN here means the plain cmp/compare form. The operator is applied afterwards
-                // through the condition code.
-                CodeCompareRegs(Operator.ASSIGN, Reg0, Reg1, tc);
+                // ASSIGN here means the plain integer cmp; a real compare takes the operator, which
+                // picks the NaN-safe form for equality. The jump follows the condition code.
+                CodeCompareRegs(Reg0.IsXMMReg ? op : Operator.ASSIGN, Reg0, Reg1, tc);
             }
 
             bool bSigned = Adapter.IsSigned(tc);

@@ -1005,7 +1005,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500 {
 			if (Adapter.IsString(tc)) {
 				CodeStringCompare(Reg0, Reg1, tc);
 			} else {
-				CodeCompareRegs(Operator.UNDEFINED, Reg0, Reg1, tc);
+				CodeCompareRegs(Reg0.IsXMMReg ? op : Operator.UNDEFINED, Reg0, Reg1, tc);
 			}
 			bool bSigned = Adapter.IsSigned(tc);
 			// Unsigned jump for SSE-compares
@@ -1077,7 +1077,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500 {
 			// jmp jreg
 			m_ib.Init();
 			if (jreg.NeedsREX)
-				m_ib.AddByte(byREXR_reg);
+				m_ib.AddByte(byREXB_rm);
 			m_ib.AddByte(0xFF);
 			m_ib.AddByte((byte)(0xE0 | jreg.Num));
 			Code(m_ib);
@@ -1723,7 +1723,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500 {
 				// adc RegTmp, 0 --> previous bit value
 				byte byREXTmp = 0;
 				if (RegTmp.NeedsREX)
-					byREXTmp = byREXR_reg;
+					byREXTmp = byREXB_rm;
 				m_ib.Init();
 				if (byREXTmp != 0)
 					m_ib.AddByte(byREXTmp);
