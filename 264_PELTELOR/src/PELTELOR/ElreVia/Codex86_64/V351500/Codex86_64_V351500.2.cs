@@ -488,8 +488,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
 			{
 				// load instance
 				Register regAdr = m_cpu.AllocateRegister(false, false);
-				// The move uses DInt width.
-				m_cpu.CodeMove((Register)callinstexp.IntermediateValueLocation.ValueLocation, regAdr, TypeClass.DInt);
+				m_cpu.CodeMove((Register)callinstexp.IntermediateValueLocation.ValueLocation, regAdr, TypeClass.POINTER);
 				m_cpu.Assert(TopOfStack.Register == null, "Register already allocated");
 				TopOfStack.Register = regAdr;
 			}
