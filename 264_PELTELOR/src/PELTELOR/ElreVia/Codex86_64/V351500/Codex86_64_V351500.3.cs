@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
 			{
 				//move to new reg
 				var result = m_cpu.AllocateRegister(false, true);
-				m_cpu.CodeMove(resultReg, result, TypeClass.DINT);
+				m_cpu.CodeMove(resultReg, result, TypeClass.LINT);
 				callINst.IntermediateValueLocation.ValueLocation = result;
 				m_cpu.FreeRegister(resultReg);
 
