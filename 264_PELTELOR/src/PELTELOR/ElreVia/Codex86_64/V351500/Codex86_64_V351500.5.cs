@@ -125,10 +125,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
 							if (i < nOps - 1)
 							{
 								aszNext2 = this.Adapter.MakeUniqueLabel(aszNext + i.ToString());
-								// The jump is taken when the selector equals i - 1. The names are
+								// The jump is taken when the selector differs from i - 1. The names are
 								// misleading: the fall-through path evaluates this candidate, and
 								// the jump skips to the next test.
-								m_cpu.CodeJump(Operator.Eq, TypeClass.T_UINT, rg, (uint)(i - 1), aszNext2);
+								m_cpu.CodeJump(Operator.NE, TypeClass.T_UINT, rg, (uint)(i - 1), aszNext2);
 							}
 							m_cpu.FPUEntries = nFPUEntries;
 
