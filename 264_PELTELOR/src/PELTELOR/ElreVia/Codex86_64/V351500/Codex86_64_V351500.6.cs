@@ -382,14 +382,16 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
         }
 
         /// <summary>
-        /// Generates the substitute expression in place of the this-expression; its result is left
-        /// to the attribute frame that was pushed.
+        /// Generates the substitute expression in place of the this-expression; its result register
+        /// is handed to the caller's attribute frame.
         /// </summary>
         public bool Generate(IThisExpression thisexp, IExpression expInstead)
         {
             PushAttributes();
             Adapter.Generate(expInstead);
+            Register reg = TopOfStack.Register;
             PopAttributes();
+            TopOfStack.Register = reg;
             return true;
         }
 
