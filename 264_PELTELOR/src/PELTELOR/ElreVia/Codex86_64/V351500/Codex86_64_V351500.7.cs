@@ -107,6 +107,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
                         }
                         else
                         {
+                            if ((i % 4) == 3 && loaded_reg[0] == zero_reg && partner_reg[0] == zero_reg)
+                            {
+                                loaded_reg[0] = m_cpu.AllocateVectorRegister();
+                                m_cpu.CodeSSE2VecXOR(loaded_reg[0], loaded_reg[0]);
+                            }
                             m_cpu.CodeSSE2VecUnpack(TypeClass.REAL, true, loaded_reg[0], loaded_reg[1]);
                             if (loaded_reg[0] == zero_reg)
                             {
@@ -483,7 +488,18 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
                             // to it. A broadcast scalar has no partners, so it stays the same
                             // register for every step.
                             Register op_reg = (resultReg == act_op1_reg) ? act_op2_reg : act_op1_reg;
-                            m_cpu.CodeSSE2VecRROp(op.Code, basetc, resultReg, op_reg);
+                            if (resultReg == act_op2_reg)
+                            {
+                                Register tmpreg = m_cpu.AllocateVectorRegister();
+                                m_cpu.CodeSSE2VecMov(tmpreg, act_op1_reg);
+                                m_cpu.CodeSSE2VecRROp(op.Code, basetc, tmpreg, act_op2_reg);
+                                m_cpu.CodeSSE2VecMov(act_op2_reg, tmpreg);
+                                m_cpu.FreeRegister(tmpreg);
+                            }
+                            else
+                            {
+                                m_cpu.CodeSSE2VecRROp(op.Code, basetc, resultReg, op_reg);
+                            }
                             rdim -= bpr;
                             resultReg = resultReg.PartnerReg;
                             // The pointers advance only while a partner exists, so a single scalar
@@ -634,13 +650,16 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
                 else if (dim == 3)
                 {
                     // The three-float tail is stored one element at a time so that no fourth lane
-                    // is written. The shuffle and MOVHLPS change nextreg, so the value register no
-                    // longer holds the original vector after this.
+                    // is written. The shuffle and MOVHLPS work on a copy, so the value register
+                    // still holds the original vector after this.
                     m_cpu.CodeStore(TypeClass.REAL, addrreg, null, offset, nextreg, -1);
-                    m_cpu.CodeSSE2VecShuffle(basetc, nextreg, nextreg, 225);
-                    m_cpu.CodeStore(TypeClass.REAL, addrreg, null, offset + 4, nextreg, -1);
-                    m_cpu.CodeSSE2VecMOVHLPS(nextreg, nextreg);
-                    m_cpu.CodeStore(TypeClass.REAL, addrreg, null, offset + 8, nextreg, -1);
+                    Register tmpreg = m_cpu.AllocateVectorRegister();
+                    m_cpu.CodeSSE2VecMov(tmpreg, nextreg);
+                    m_cpu.CodeSSE2VecShuffle(basetc, tmpreg, tmpreg, 225);
+                    m_cpu.CodeStore(TypeClass.REAL, addrreg, null, offset + 4, tmpreg, -1);
+                    m_cpu.CodeSSE2VecMOVHLPS(tmpreg, tmpreg);
+                    m_cpu.CodeStore(TypeClass.REAL, addrreg, null, offset + 8, tmpreg, -1);
+                    m_cpu.FreeRegister(tmpreg);
                 }
             }
             TopOfStack.Register = valreg;
