@@ -533,7 +533,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
             // because the scratch area sits below the callee area of the current frame (see
             // m_nScratchOffset in Generate).
             if (am.GetAccessMode(AccessModeFlags.Scratch))
+            {
                 memLocReg = m_cpu.StackPointer;
+                nOffset += m_nScratchOffset;
+            }
 
             if (am.GetAccessMode(AccessModeFlags.Read))
             {
