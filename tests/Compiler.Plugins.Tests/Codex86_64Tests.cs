@@ -55,6 +55,24 @@ namespace Compiler.Plugins.Tests
          Assert.Equal(1, copy.Area);
       }
 
+      /// <summary>Case values 1 and 3 share one label: both slots of the jump table get its offset.</summary>
+      [Fact]
+      public void AJumpTableSendsEveryCaseValueOfASharedLabelToIt()
+      {
+         var table = new JumpTable(TypeClass.T_DINT, 1, 3);
+         table.AddLabel("CASE_A", 1);
+         table.AddLabel("CASE_B", 2);
+         table.AddLabel("CASE_A", 3);
+
+         Assert.True(table.ResolveLabel(4, "CASE_A"));
+         Assert.True(table.ResolveLabel(8, "CASE_B"));
+
+         var code = new MemoryStream();
+         table.WriteCode(new BinaryWriter(code));
+         var reader = new BinaryReader(new MemoryStream(code.ToArray()));
+         Assert.Equal(new[] { 16, 20, 16 }, new[] { reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32() });
+      }
+
       /// <summary>The compiler's steps for one POU with an x86-64 generator: initialize with the adapter, generate.</summary>
       private static ICompiledPOU5 GenerateX64Pou(ICodegenerator generator, int nCalleeSize, int nScratchSize)
       {

@@ -104,18 +104,18 @@ namespace PELTELOR.ElreVia.Codex86_64
             // The distance is measured from the end of the table, so the table size is added to
             // make it relative to the table start; e.g. a 20-byte table and distance -8 store 12.
             UInt32 uiJmpTableStart = this.CodeSize;
+            bool bFound = false;
 
             for (int count = 0; count < m_arLabels.Length; count++)
             {
-                // Only the first slot holding this label is filled, and the others that share it
-                // keep zero.
+                // Every slot holding this label is filled, so slots that share it get the same offset.
                 if (m_arLabels[count] == stLabel)
                 {
                     m_arOffsets[count] = (Int32)(uiJmpTableStart + nDistance);
-                    return true;
+                    bFound = true;
                 }
             }
-            return false;
+            return bFound;
         }
 
         public UInt32 Start 
