@@ -691,18 +691,23 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 		{
 			//Restore Stack Pointer when call is done
 			int nFpOffset = 0;
+			int nXmmUsedSize = 0;
 
 			// Calculate the currently used Floating point registers
 			if (bSSE2 || bAVX)
 			{
 				foreach (Register xmmreg in m_cpu.RegMan.XMMRegisters)
 				{
+					int nSize = 0;
 					if (xmmreg.Type == RegisterType.SCALAR_XMM)
-						nFpOffset += 8;
+						nSize = 8;
 					else if (xmmreg.Type == RegisterType.VECTOR_XMM)
-						nFpOffset += 16;
+						nSize = 16;
 					else if (xmmreg.Type == RegisterType.VECTOR_YMM)
-						nFpOffset += 32;
+						nSize = 32;
+					nFpOffset += nSize;
+					if (xmmreg.Used)
+						nXmmUsedSize += nSize;
 				}
 			}
 
@@ -717,12 +722,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 			// Restore FPU
 			if (bFPU)
 			{
-				// The FPU is restored first, with offsets going down. Example: signToCallSize 32
-				// with 2 entries loads from 32 and then 24.
+				// The FPU is restored first, with offsets going down from the last slot that was
+				// written after the used XMM registers.
+				int nFpuShift = signToCallSize + nXmmUsedSize + (m_cpu.FPUEntries - 1) * 8;
 				for (int n = 0; n < m_cpu.FPUEntries; ++n)
 				{
-					this.m_cpu.CodeLoadFPU(TypeClass.LReal, m_cpu.StackPointer, null, nFpShift, -1);
-					nFpShift -= 8;
+					this.m_cpu.CodeLoadFPU(TypeClass.LReal, m_cpu.StackPointer, null, nFpuShift, -1);
+					nFpuShift -= 8;
 				}
 			}
 
