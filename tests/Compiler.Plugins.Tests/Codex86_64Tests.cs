@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using PELTELOR.ElreVia.Codex86_64;
 using Moq;
 using PELTELOR.ElreVia.Core.Components;
@@ -74,7 +75,7 @@ namespace Compiler.Plugins.Tests
       }
 
       /// <summary>The compiler's steps for one POU with an x86-64 generator: initialize with the adapter, generate.</summary>
-      private static ICompiledPOU5 GenerateX64Pou(ICodegenerator generator, int nCalleeSize, int nScratchSize)
+      private static ICompiledPOU5 GenerateX64Pou(ICodegenerator generator, int nCalleeSize, int nScratchSize, IStatement body = null)
       {
          var signature = Mock.Of<ISignature3>(s => s.CalleeSize == nCalleeSize && s.Name == "PLC_PRG");
          var pou = new Mock<ICompiledPOU5>();
@@ -83,7 +84,8 @@ namespace Compiler.Plugins.Tests
          pou.SetupGet(p => p.Name).Returns("PLC_PRG");
          pou.SetupGet(p => p.ParseTree).Returns(Mock.Of<ISequenceStatement>());
          pou.As<ICompiledPOU10>().Setup(p => p.GetFlag(It.IsAny<CompiledPOUFlags>())).Returns(false);
-         var adapter = new TestCodeAdapter(signature) { CurrentPOU = pou.Object };
+         TestCodeAdapter adapter = body == null ? new TestCodeAdapter(signature) : new BodyAdapter(signature, generator, body);
+         adapter.CurrentPOU = pou.Object;
          adapter.Areas = new[] { Mock.Of<IArea>(a => a.Index == 3 && a.Flags == (DataSegmentFlags.ReadWrite | DataSegmentFlags.INSTANCE)) };
 
          generator.Setup(null);
@@ -91,6 +93,91 @@ namespace Compiler.Plugins.Tests
          ((dynamic)generator).Generate(pou.Object, true);
          Assert.Empty(adapter.Errors);
          return pou.Object;
+      }
+
+      /// <summary>The compiler's adapter for a POU whose body is one statement: it hands the generator the nodes of a CASE.</summary>
+      private class BodyAdapter : TestCodeAdapter, ICodeAdapter, ICodeAdapter2
+      {
+         private readonly ICodegenerator m_generator;
+         private readonly IStatement m_body;
+
+         public BodyAdapter(ISignature signature, ICodegenerator generator, IStatement body) : base(signature)
+         {
+            m_generator = generator;
+            m_body = body;
+         }
+
+         void ICodeAdapter.Generate(IExprement expr)
+         {
+            if (expr == CurrentPOU.ParseTree)
+               ((ICodeAdapter)this).Generate(m_body);
+            else if (expr is ICaseStatement casest)
+               m_generator.Generate(casest);
+            else if (expr is ICaseLabelStatement caselabel)
+               m_generator.Generate(caselabel);
+            else if (expr is ICaseRangeExpression caserange)
+               m_generator.Generate(caserange);
+            else if (expr is ILiteralExpression literal)
+               m_generator.GenerateLiteral(literal);
+            else if (expr is IExpressionStatement statement)
+               m_generator.Generate(statement);
+            else if (expr is IOperatorExpression op)
+               m_generator.Generate(op, new int[op.Operands.Length], op.Type);
+         }
+
+         IBreakpoint ICodeAdapter2.SetBreakpoint(IExprement expr, int nOffset, DIFlags flags) => Mock.Of<IBreakpoint2>();
+      }
+
+      private static ILiteralExpression DintLiteral(long nValue)
+      {
+         var literal = new Mock<ILiteralExpression>();
+         var value = literal.As<ILiteralValue>();
+         value.SetupGet(v => v.KindOf).Returns(KindOfLiteral.SignedLong);
+         value.SetupGet(v => v.SignedLong).Returns(nValue);
+         literal.SetupGet(e => e.Type).Returns(Mock.Of<ICompiledType>(t => t.Class == TypeClass.T_DINT && t.DeRefType.Class == TypeClass.T_DINT));
+         literal.SetupGet(e => e.IsLiteral).Returns(true);
+         literal.Setup(e => e.Literal(It.IsAny<IScope>())).Returns(value.Object);
+         return literal.Object;
+      }
+
+      /// <summary>
+      /// CASE 5 OF 3..7: the range takes its bounds: the code leaves it only for a value below 3 (jl) or above 7 (jg).
+      /// </summary>
+      [Theory]
+      [InlineData(typeof(PELTELOR.ElreVia.Codex86_64.V351400.Codex86_64_V351400))]
+      [InlineData(typeof(PELTELOR.ElreVia.Codex86_64.V351320.Codex86_64_V351320))]
+      public void ACaseRangeTakesItsBounds(Type generatorType)
+      {
+         var generator = (ICodegenerator)Activator.CreateInstance(generatorType, new TestCompilerVersionManager(),
+            new TestTargetSettingsProvider(), new TestLMServiceProvider());
+         var range = Mock.Of<ICaseRangeExpression>(r => r.Low == DintLiteral(3) && r.High == DintLiteral(7) && r.Type.Class == TypeClass.T_DINT);
+         var label = Mock.Of<ICaseLabelStatement>(l => l.cases == new IExpression[] { range });
+         var casest = Mock.Of<ICaseStatement>(c => c.Switch == DintLiteral(5)
+            && c.Cases == new[] { Mock.Of<ICase>(k => k.Label == label && k.Controlled == Mock.Of<ISequenceStatement>()) });
+
+         string[] lines = Listing(GenerateX64Pou(generator, 16, 8, casest)).Split('\n').Select(line => line.Trim()).ToArray();
+
+         int nLow = Array.FindIndex(lines, line => Regex.IsMatch(line, "83F[8-F]03$"));
+         int nHigh = Array.FindIndex(lines, line => Regex.IsMatch(line, "83F[8-F]07$"));
+         Assert.Matches("(7C[0-9A-F]{2}|0F8C[0-9A-F]{8})$", lines[nLow + 1]);
+         Assert.Matches("(7F[0-9A-F]{2}|0F8F[0-9A-F]{8})$", lines[nHigh + 1]);
+      }
+
+      /// <summary>MUX(1, 10, 20, 30) gives 20: each candidate's test jumps to the next one when the selector differs (jne).</summary>
+      [Theory]
+      [InlineData(typeof(PELTELOR.ElreVia.Codex86_64.V351500.Codex86_64_V351500), Operator.Mux)]
+      [InlineData(typeof(PELTELOR.ElreVia.Codex86_64.V351400.Codex86_64_V351400), Operator.Sel)]
+      public void AMuxTakesTheCandidateOfItsSelector(Type generatorType, Operator mux)
+      {
+         var generator = (ICodegenerator)Activator.CreateInstance(generatorType, new TestCompilerVersionManager(),
+            new TestTargetSettingsProvider(), new TestLMServiceProvider());
+         var op = Mock.Of<IOperatorExpression>(o => o.Code == mux && o.Type.Class == TypeClass.T_DINT && o.Type.DeRefType.Class == TypeClass.T_DINT
+            && o.Operands == new IExpression[] { DintLiteral(1), DintLiteral(10), DintLiteral(20), DintLiteral(30) });
+
+         string[] lines = Listing(GenerateX64Pou(generator, 16, 8, Mock.Of<IExpressionStatement>(e => e.Expr == op))).Split('\n').Select(line => line.Trim()).ToArray();
+
+         int nFirst = Array.FindIndex(lines, line => Regex.IsMatch(line, "83F[8-F]00$"));
+         Assert.Matches("(75[0-9A-F]{2}|0F85[0-9A-F]{8})$", lines[nFirst + 1]);
       }
 
       /// <summary>Each compiler version's generator makes the frame of a POU.</summary>

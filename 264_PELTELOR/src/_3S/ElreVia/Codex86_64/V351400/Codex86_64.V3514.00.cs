@@ -120,7 +120,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
                             if (i < nOperands - 1)
                             {
                                 strNextLabel = this.Adapter.MakeUniqueLabel(strNext + i.ToString());
-                                m_cpu.CodeJump(Operator.Equal, TypeClass.DINT, regCond, (uint)(i - 1), strNextLabel);
+                                m_cpu.CodeJump(Operator.NE, TypeClass.DINT, regCond, (uint)(i - 1), strNextLabel);
                             }
 
                             m_cpu.FPUEntries = nFPUEntries;
