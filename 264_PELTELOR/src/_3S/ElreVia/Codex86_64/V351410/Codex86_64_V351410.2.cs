@@ -408,7 +408,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
         {
             this.PushAttributes();
             this.Adapter.Generate(expInstead);
+            Register insteadReg = this.TopOfStack.Register;
             this.PopAttributes();
+            this.TopOfStack.Register = insteadReg;
             return true;
         }
 
