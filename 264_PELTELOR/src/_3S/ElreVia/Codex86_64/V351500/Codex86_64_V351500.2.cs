@@ -735,7 +735,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
         {
             if (this.bSSE2)
             {
-                int nVectorSize = tc == TypeClass.LReal ? 4 : 2;
+                int nVectorSize = tc == TypeClass.LReal ? 8 : 4;
                 return (nVectorSize * dimension % 16) != 0;
             }
             return false;
