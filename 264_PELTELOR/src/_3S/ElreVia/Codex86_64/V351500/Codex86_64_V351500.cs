@@ -478,10 +478,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351500
                             Adapter.Generate(op.Operands[0]);
                             Register reg = TopOfStack.Register;
                             PopAttributes();
-                            // A rotate right brings high bits of the register down into the
-                            // result, so an intermediate result narrower than the register is
-                            // extended first; shifting and subtraction need no such step here.
-                            if (op.Code == Operator.Ror &&
+                            // A rotate right or logical shift right brings high bits of the
+                            // register down into the result, so an intermediate result narrower
+                            // than the register is extended first; left shifts and subtraction
+                            // need no such step here.
+                            if ((op.Code == Operator.Ror || op.Code == Operator.Lsr) &&
                                 IsIntermediateResult(op.Operands[0]))
                             {
                                 m_cpu.CodeExtendRegister(t, reg);
