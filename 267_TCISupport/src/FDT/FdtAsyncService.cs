@@ -162,7 +162,7 @@ namespace TCISupport.FDT
 
         /// <summary>
         /// Evaluates the response, sets ServiceResult and invokes the end callback only when the
-        /// commission has finished.
+        /// commission has finished or the service could not be ended.
         /// </summary>
         private void FdtCallback(IAsyncResult result)
         {
@@ -174,9 +174,13 @@ namespace TCISupport.FDT
             }
             catch
             {
-                // On failure the service stays null, so no end callback is raised for
+                // On failure the service stays null, so the end callback is raised here for
                 // BadCommunication.
                 fdtservice.ServiceResult = FdtServiceResults.BadCommunication;
+                if (fdtservice.ServiceEndCallback != null)
+                {
+                    fdtservice.ServiceEndCallback.Invoke(result);
+                }
             }
 
             bool bFinishedCommission = false;
