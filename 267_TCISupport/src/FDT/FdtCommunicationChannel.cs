@@ -21,7 +21,6 @@ namespace TCISupport.FDT
         private readonly FdtCommunicationServiceStorage _comServices = new FdtCommunicationServiceStorage();
         private readonly bool _isVerboseMode;
         private Dictionary<Guid, IFdtServiceFactory> _factories;
-        private readonly IFdtComService _fdtComService;
 
         public FdtCommunicationChannel(string channelID)
         {
@@ -34,9 +33,10 @@ namespace TCISupport.FDT
         {
             LogFdtTciCommunicationMessage(new FdtCommunicationMessage("Aborting", new[] { fieldbusFrame }));
 
-            if (_fdtComService != null)
+            var comService = _comServices.FindComService(string.Empty, fieldbusFrame);
+            if (comService != null)
             {
-                _fdtComService.Abort(fieldbusFrame);
+                comService.Abort(fieldbusFrame);
             }
         }
 
