@@ -389,8 +389,16 @@ namespace TCISupport
                                 }
                             }
                         }
+                        catch (EndOfStreamException)
+                        {
+                            manager.IsListening = false;
+                        }
                         catch (IOException)
                         {
+                        }
+                        catch (InvalidOperationException)
+                        {
+                            manager.IsListening = false;
                         }
 
                         // execute COM-Server stuff
@@ -455,9 +463,18 @@ namespace TCISupport
                 {
                     throw new IOException($"Invalid frame length {length} for IPC to COM");
                 }
-                // Read may return fewer than length bytes, in which case only the bytes received
-                // are decoded and the rest stay in the stream.
-                int bytesRead = reader.Read(_buffer, 0, length);
+                // Read may return fewer than length bytes, so it is repeated until the whole
+                // payload has been received.
+                int bytesRead = 0;
+                while (bytesRead < length)
+                {
+                    int count = reader.Read(_buffer, bytesRead, length - bytesRead);
+                    if (count == 0)
+                    {
+                        throw new EndOfStreamException();
+                    }
+                    bytesRead += count;
+                }
                 ipc.FieldbusFrame = UTF8Encoding.UTF8.GetString(_buffer, 0, bytesRead);
             }
             else
@@ -478,8 +495,8 @@ namespace TCISupport
                 // little-endian Windows.
                 writer.Write(BitConverter.GetBytes(bytes.Length), 0, 4);
                 // The invoke ID must parse as a GUID here; an abort response carries a null ID, so
-                // the Guid constructor throws for it.
-                writer.Write(new Guid(ipc.InvokeID).ToByteArray(), 0, GUID_LENGTH);
+                // an empty GUID is sent for it.
+                writer.Write((ipc.InvokeID == null ? Guid.Empty : new Guid(ipc.InvokeID)).ToByteArray(), 0, GUID_LENGTH);
                 writer.Write(bytes, 0, bytes.Length);
             }
             else

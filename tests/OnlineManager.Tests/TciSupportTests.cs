@@ -49,6 +49,9 @@ namespace OnlineManager.Tests
             {
                Assert.True(client.Connected);
             }
+
+            // A tool that closes its connection ends the session.
+            Assert.True(SpinWait.SpinUntil(() => !manager.IsListening, 5000));
          }
          finally
          {
