@@ -89,5 +89,20 @@ namespace Compiler.Plugins.Tests
          Assert.Contains(lines, line => line.EndsWith("test [ecx],eax"));
          Assert.Contains(lines, line => line.EndsWith("mov esp,ecx"));
       }
+
+      [Fact]
+      public void FramePointerAddressAndAddWithCarryOnEaxAreEncodedInFull()
+      {
+         var cpu = new PELTELOR.ElreVia.Code386.CPU386(null, null, false) { CompiledCode = new PELTELOR.ElreVia.Code386.CompiledCode() };
+
+         // [ebp] has no form without a displacement (mod=00, rm=101 is an absolute address), so a zero disp8 follows.
+         var ms = new MemoryStream();
+         cpu.CodeModRegRm(0, PELTELOR.ElreVia.Code386.Register.EBP, PELTELOR.ElreVia.Code386.Register.NONE, 0, 0, false, new BinaryWriter(ms));
+         Assert.Equal(new byte[] { 0x45, 0x00 }, ms.ToArray());
+
+         // adc eax,10000h, e.g. the high half of a 64-bit addition: opcode 15h with a 4-byte immediate.
+         int i = cpu.CodeConstOp(Operator.Plus, TypeClass.T_DWORD, PELTELOR.ElreVia.Code386.Register.EAX, 0x10000, PELTELOR.ElreVia.Code386.OperatorFlags.AddWithCarry);
+         Assert.Equal(new byte[] { 0x15, 0x00, 0x00, 0x01, 0x00 }, cpu.CompiledCode[i].Code);
+      }
    }
 }

@@ -1422,7 +1422,7 @@ namespace PELTELOR.ElreVia.Code386
 			bool bHasOffset = true;
 			// A relocated address always needs a full disp32, even when it is zero, so the linker
 			// has a slot to patch.
-			if (nOffset == 0 && !bRelocate)
+			if (nOffset == 0 && !bRelocate && byRegBase != Register.EBP)
 			{
 				bHasOffset = false;
 			}
@@ -2207,7 +2207,7 @@ namespace PELTELOR.ElreVia.Code386
 					}
 					else if (bEax)
 					{
-						result = this.Code(20, nImmediate);
+						result = this.Code(21, nImmediate);
 					}
 					else
 					{
