@@ -104,5 +104,17 @@ namespace Compiler.Plugins.Tests
          int i = cpu.CodeConstOp(Operator.Plus, TypeClass.T_DWORD, PELTELOR.ElreVia.Code386.Register.EAX, 0x10000, PELTELOR.ElreVia.Code386.OperatorFlags.AddWithCarry);
          Assert.Equal(new byte[] { 0x15, 0x00, 0x00, 0x01, 0x00 }, cpu.CompiledCode[i].Code);
       }
+
+      [Fact]
+      public void JumpTableFillsEverySlotOfALabelSharedByCaseValues()
+      {
+         // CASE 1, 3: ...; 2: ...  The table holds three 4-byte slots; the shared label lies 8 bytes past its end.
+         var table = new PELTELOR.ElreVia.Code386.CompiledCode.JumpTable(TypeClass.T_DINT, 1, 3);
+         table.AddLabel("A", 1);
+         table.AddLabel("B", 2);
+         table.AddLabel("A", 3);
+         table.ResolveLabel(8, "A");
+         Assert.Equal(new byte[] { 20, 0, 0, 0, 0, 0, 0, 0, 20, 0, 0, 0 }, table.Code);
+      }
    }
 }

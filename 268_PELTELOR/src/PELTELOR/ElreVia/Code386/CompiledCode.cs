@@ -618,16 +618,17 @@ namespace PELTELOR.ElreVia.Code386
             {
                 // The stored value is the table length plus the distance from the table end to the
                 // label. That makes it relative to the table start, which matches Disassemble
-                // printing nOffset plus slot. Only the first slot with this label is filled, so a
-                // label shared by several case values leaves the other slots at 0.
+                // printing nOffset plus slot. Every slot with this label is filled, so a label
+                // shared by several case values sets all of those slots.
                 int nPos = Length;
+                bool bFound = false;
                 for (int i = 0; i < m_arLabels.Length; i++)
                     if (m_arLabels[i] == stLabel)
                     {
                         m_arOffsets[i] = nPos + nDistance;
-                        return;
+                        bFound = true;
                     }
-                Debug.Assert(false, "Label in jumptable not found");
+                Debug.Assert(bFound, "Label in jumptable not found");
             }
         }
 
