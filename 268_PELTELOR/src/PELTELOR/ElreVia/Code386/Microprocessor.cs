@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.Code386
 	[System.Flags]
 	public enum OperatorFlags
 	{
-		None = 1,
+		None = 0,
 		AddWithCarry = 2,
 		SubtractWithBorrow = 4,
 		Reverse = 8
