@@ -163,6 +163,7 @@ namespace PELTELOR.ElreVia.Code386
 						m_cpu.CodeExchange(Register.EAX, Register.ESI);
 						if (Use2Reg(lType)) { m_cpu.CodeExchange(Register.ECX, Register.EDI); }
 						m_cpu.CodeCaseLabel(Operator.Equal, lType, stEND);
+						SetLabel(label._cases[i], null);
 						}
 					else
 						{ AdapterGenerate(label._cases[i]); }
