@@ -249,7 +249,8 @@ namespace PELTELOR.ElreVia.Code386
 									m_cpu.UseReg(Register.EDX);
 									m_cpu.CodeMove(Register.EDX, Register.EAX);
 									AdapterGenerate(operands[1]);
-									if (op.Code == Operator.Div || op.Code == Operator.Mod)
+									if (op.Code == Operator.Div || op.Code == Operator.Mod || op.Code == Operator.Minus
+										|| op.Code == Operator.Shl || op.Code == Operator.Shr || op.Code == Operator.RotL || op.Code == Operator.RotR)
 										m_cpu.CodeExchange(Register.EDX, Register.EAX);
 								}
 								else
