@@ -1160,11 +1160,11 @@ namespace Lanrovel.Gui.ExtendedParameterList
             {
                 // In the favorites menu, editing is blocked only by the state WriteProtected.
                 // Elsewhere any protection blocks editing.
-                this.parameterList.AllowEdit = this.WriteAccessProtectionManager.GetWriteAccessProtectionState(this.Device) != WriteProtectionState.WriteProtected;
+                this.parameterList.AllowEdit = !this.ApplicationLogic.IsViewOnlyModeActive && this.WriteAccessProtectionManager.GetWriteAccessProtectionState(this.Device) != WriteProtectionState.WriteProtected;
             }
             else
             {
-                this.parameterList.AllowEdit = !this.WriteAccessProtectionManager.IsWriteProtected(this.Device);
+                this.parameterList.AllowEdit = !this.ApplicationLogic.IsViewOnlyModeActive && !this.WriteAccessProtectionManager.IsWriteProtected(this.Device);
             }
         }
 
@@ -1235,6 +1235,12 @@ namespace Lanrovel.Gui.ExtendedParameterList
             // converted through the offline parameter, so range and verification checks follow the
             // offline device's definition.
             var onlineComparedParameterValue = this.ParameterManager.Read(this.currentParameter).ParameterValue;
+
+            if (onlineComparedParameterValue == null)
+            {
+                MessageBox.Show(ResourcesStrings.TheValueIsNotAllowedForTheLinkedOfflineDevice + Environment.NewLine + "? " + this.currentParameter.Unit, ResourcesStrings.WriteValueFromDeviceIntoLinkedOfflineDevice, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
 
             if (offlineParameter.Attributes.HasWriteAccess())
             {
