@@ -222,6 +222,7 @@ namespace PELTELOR.ElreVia.BasicOperatingMode
                         control.Click -= OnPickListItemClick;
                     }
                     _bigPanel1.Controls.Remove(panel);
+                    panel.Dispose();
                 }
                 _pickListPanels.Clear();
                 
