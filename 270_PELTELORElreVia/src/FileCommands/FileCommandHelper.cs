@@ -1037,7 +1037,7 @@ namespace PELTELOR.ElreVia.FileCommands
             if (dialog.FilterIndex is 1 or 2)
                 filterPattern = searchPattern.ToList()[0];      // because the first occurance is the default version with magnitude -1
             else
-                filterPattern = searchPattern.ToList()[dialog.FilterIndex / 2 - ((dialog.FilterIndex / 2 > 1) ? 1 : 0)];
+                filterPattern = searchPattern.ToList()[(dialog.FilterIndex - 1) / 2];
 
             // Strips the display prefix so only the text inside the parentheses remains, which is
             // written to the auxiliary entry and later matched against the profile name list.
