@@ -115,6 +115,8 @@ namespace PELTELOR.ElreVia.FileCommands
 			// osecProfile to a temporary security file that must be deleted at the end of this
 			// method.
 			string stProfile = GetProfileForSave(arguments, out Profile dialogProfile, ref osecProfile);
+			try
+			{
 
 			IProject primaryProject = APEnvironment.Engine.Projects.PrimaryProject;
 			// Checked before saving so that a released project is never written under a new name
@@ -135,6 +137,9 @@ namespace PELTELOR.ElreVia.FileCommands
                 }
             }
 
+			}
+			finally
+			{
             //Delete temporary os-security-file
             if (!string.IsNullOrEmpty(osecProfile))
             {
@@ -146,6 +151,7 @@ namespace PELTELOR.ElreVia.FileCommands
                 }
                 catch { }
             }
+			}
 		}
 
         /// <summary>
