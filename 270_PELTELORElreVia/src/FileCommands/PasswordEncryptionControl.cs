@@ -79,7 +79,7 @@ namespace PELTELOR.ElreVia.FileCommands
 
         private void _newPasswordTextBox_TextChanged(object sender, EventArgs e)
         {
-            ELREVIA.SecurityWin.IPasswordPolicyUIControl passwordPolicy = _panelPasswordScoreDisplay.Controls[0] as ELREVIA.SecurityWin.IPasswordPolicyUIControl;
+            ELREVIA.SecurityWin.IPasswordPolicyUIControl passwordPolicy = _panelPasswordScoreDisplay.Controls.Count > 0 ? _panelPasswordScoreDisplay.Controls[0] as ELREVIA.SecurityWin.IPasswordPolicyUIControl : null;
             if (passwordPolicy != null)
                 passwordPolicy.IsValidPasswordAndUpdateControl(_newPasswordTextBox.Text);
         }
