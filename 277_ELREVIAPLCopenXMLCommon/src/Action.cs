@@ -112,6 +112,7 @@ namespace ELREVIA.PLCopenXMLCommon
       // Height and width are kept in this class as well as being passed to the base constructor.
       _nHeight = nHeight;
       _nWidth = nWidth;
+      _relPosition = relPosition;
       _qualifier = qualifier;
       _stDuration = stDuration;
       _stIndicator = stIndicator;
