@@ -138,8 +138,8 @@ namespace ELREVIA.PLCopenXMLCommon
         }
 
         /// <summary>
-        /// The getter always reads the ldbranchid entry from addData; when addData or that entry is
-        /// missing it throws a NullReferenceException, and a non-numeric value throws a
+        /// The getter reads the ldbranchid entry from addData; when addData or that entry is
+        /// missing it returns the stored value, and a non-numeric value throws a
         /// FormatException.
         /// </summary>
         public ulong BranchId
@@ -147,9 +147,10 @@ namespace ELREVIA.PLCopenXMLCommon
             get
             {
                 XmlDocument branchIdData = _addData != null ? _addData[Connection.DataNameBranchId] : null;
-                // The stored value is replaced on each read, so a value set through the setter is
-                // only kept until the next get.
-                branchId = XmlConvert.ToUInt64(branchIdData.DocumentElement.InnerText);
+                // The stored value is replaced when the entry exists, so a value set through the
+                // setter is only kept while addData holds no branch id.
+                if (branchIdData != null && branchIdData.DocumentElement != null)
+                    branchId = XmlConvert.ToUInt64(branchIdData.DocumentElement.InnerText);
                 return branchId;
             }
             set
