@@ -93,11 +93,13 @@ namespace ELREVIA.PLCopenXMLCommon
         }
 
         /// <summary>
-        /// Returns no input connections
+        /// Returns the input connections of the input connection point, if any
         /// </summary>
         /// <returns>Input connections</returns>
         public override IEnumerable<Connection> GetInputConnections()
         {
+            if (_connectionPointIn != null)
+                return _connectionPointIn.GetInputConnections();
             return null;
         }
 
