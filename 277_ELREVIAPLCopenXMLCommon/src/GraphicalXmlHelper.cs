@@ -35,9 +35,9 @@ namespace ELREVIA.PLCopenXMLCommon
                 throw new ArgumentNullException("writer");
 
             writer.WriteStartElement(stElementName);
-            writer.WriteStartElement("xhtml");
-            // The namespace is written as an xmlns attribute on an unprefixed element, which puts
-            // xhtml and its text into the XHTML namespace.
+            writer.WriteStartElement("xhtml", "http://www.w3.org/1999/xhtml");
+            // The unprefixed xhtml element and its text are in the XHTML namespace, which is also
+            // written as a matching xmlns attribute.
             writer.WriteAttributeString("xmlns", "http://www.w3.org/1999/xhtml");
             writer.WriteString(stText);
             writer.WriteEndElement();

@@ -37,4 +37,23 @@ public class PLCopenXmlTests
         Assert.Equal(EdgeModifier.Rising, again.Edge);
         Assert.Equal(20m, again.Position.Y);
     }
+
+    [Fact]
+    public void ActionIsDumpedWithItsPositionAndDocumentation()
+    {
+        var action = new ELREVIA.PLCopenXMLCommon.Action(new Position(30m, 40m), null, "Starts the pump", 7, 0m, 0m, null,
+            Qualifier.N, null, null, "StartPump", null);
+
+        var text = new StringWriter();
+        using (var writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
+        {
+            action.DumpAction(writer);
+        }
+        var doc = new XmlDocument();
+        doc.LoadXml(text.ToString());
+        Assert.Equal("30", doc.DocumentElement["relPosition"].GetAttribute("x"));
+        XmlElement xhtml = (XmlElement)doc.DocumentElement["documentation"].FirstChild;
+        Assert.Equal("http://www.w3.org/1999/xhtml", xhtml.NamespaceURI);
+        Assert.Equal("Starts the pump", xhtml.InnerText);
+    }
 }
