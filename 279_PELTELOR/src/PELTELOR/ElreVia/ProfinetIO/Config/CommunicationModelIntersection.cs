@@ -179,15 +179,15 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             this.RTClass = rtClass;
             foreach (CommunicationModel comModel in this._comModels)
             {
-                // The substitution persists for the rest of the loop. Once a legacy model is met,
-                // later models also receive the legacy class.
+                // The substitution applies to this model only. Other models keep the requested class.
+                RT_Class modelClass = rtClass;
                 if (rtClass == RT_Class.RT_CLASS_1 && comModel.LegacyRTClass)
                 {
-                    rtClass = RT_Class.RT_CLASS_1_Legacy; // because 1 represents now ClassOfOperation2
+                    modelClass = RT_Class.RT_CLASS_1_Legacy; // because 1 represents now ClassOfOperation2
                 }
                 // Its result is ignored. A model that does not support the class keeps its old
                 // class.
-                comModel.UpdateRTClass(rtClass);
+                comModel.UpdateRTClass(modelClass);
             }
             bool first = false;
             this.SendClockValues = new ushort[] { };
@@ -223,12 +223,14 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
         public bool UpdateSendClock(ushort sendClock)
         {
             this.SendClock = sendClock;
+            bool firstModel = true;
             foreach (CommunicationModel comModel in this._comModels)
             {
                 // Narrowing runs after each model has recalculated its own reductions for this
                 // clock.
                 comModel.UpdateSendClock(sendClock);
-                this.ReductionValues = new List<ushort>(this.ReductionValues.Intersect(comModel.ReductionValues)).ToArray();
+                this.ReductionValues = firstModel ? comModel.ReductionValues : new List<ushort>(this.ReductionValues.Intersect(comModel.ReductionValues)).ToArray();
+                firstModel = false;
             }
             ushort reduction = this.Reduction;
             if (!this.ReductionValues.Contains(reduction) && this.ReductionValues.Length != 0)
