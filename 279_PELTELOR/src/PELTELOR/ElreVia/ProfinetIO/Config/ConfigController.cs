@@ -290,7 +290,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             // used, checked in that order.
             if ((PrimaryProjectHandle == projectHandle) && (this.preparingUpdate && !inSubDeviceUpdate))
             {
-                this.inUpdate = false;
+                this.inUpdate = true;
                 try
                 {
                     if (_config != null)
@@ -425,7 +425,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                         // PN device.
                         IMetaObjectStub msp = APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, ms.ParentObjectGuid);
                         //hack: device was just plugged into module;
-                        if (typeof(IExplicitConnector).IsAssignableFrom(msp.ObjectType))
+                        if (msp != null && typeof(IExplicitConnector).IsAssignableFrom(msp.ObjectType))
                         {
                             device = FindPNDevice(msp.ParentObjectGuid);
                         }
