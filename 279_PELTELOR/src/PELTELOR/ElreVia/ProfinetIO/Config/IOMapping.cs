@@ -172,10 +172,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                     (merge.ParameterId == mapping.ParameterId) &&
                     ((merge.ParameterBitOffset + merge.BitSize) == (mapping.ParameterBitOffset)))
                 {
-                    // lastByteLength is never updated in this loop and stays 0, and BitSize is not
-                    // increased here, so only the DataType of the first entry is rewritten.
-                    if ((options.GreaterByte) || (lastByteLength == byteLength))
+                    // The first entry of the run grows by this mapping and its DataType is rewritten.
+                    if ((options.GreaterByte) || ((lastByteLength == byteLength) && (byteLength != 0)))
                     {
+                        merge.BitSize += mapping.BitSize;
                         if (options.GreaterByte)
                         {
                             int length = merge.BitSize / 8;
@@ -183,10 +183,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                         }
                         else
                         {
-                            int length = merge.BitSize / byteLength;
+                            int length = merge.BitSize / (byteLength * 8);
                             string basetype = string.Empty;
                             switch (lastByteLength)
                             {
+                                case 1:
+                                    basetype = "BYTE";
+                                    break;
                                 case 2:
                                     basetype = "UINT";
                                     break;
@@ -204,6 +207,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                 }
                 // A mapping that cannot be merged starts a new run and is kept.
                 merge = mapping;
+                lastByteLength = byteLength;
                 existMap.Add(merge);
             }
             result.AddRange(existMap);
@@ -249,7 +253,6 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                         {
                             // Example: three UINT mappings give 48 bits / 16 = 3, so the type
                             // becomes ARRAY[0..2] OF UINT.
-                            int length = merge.BitSize / (lastByteLength * 8);
                             string basetype = string.Empty;
                             switch (lastByteLength)
                             {
@@ -270,6 +273,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                                 default:
                                     throw new Exception("Error when compressing IO-Mappings: Unkown datatype");
                             }
+                            int length = merge.BitSize / (lastByteLength * 8);
                             merge.DataType = string.Format("ARRAY[0..{0}] OF {1}", length - 1, basetype);
                         }
                         continue;
