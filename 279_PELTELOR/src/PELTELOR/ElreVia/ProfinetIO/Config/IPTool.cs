@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             byte[] addressbytes = new byte[4];
             if (byFirstIPAddress != null && byLastIPAddress != null)
             {
-                // A last octet of 255 never ends its byte loop because the counter wraps to 0.
+                // Each byte loop stops on its last value, so a last octet of 255 does not wrap the counter to 0.
                 for (addressbytes[0] = byFirstIPAddress[0]; addressbytes[0] <= byLastIPAddress[0]; addressbytes[0]++)
                 {
                     for (addressbytes[1] = byFirstIPAddress[1]; addressbytes[1] <= byLastIPAddress[1]; addressbytes[1]++)
@@ -63,9 +63,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                                     byNewIPAddress = addressbytes;
                                     return true;
                                 }
+                                if (addressbytes[3] == byLastIPAddress[3]) break;
                             }
+                            if (addressbytes[2] == byLastIPAddress[2]) break;
                         }
+                        if (addressbytes[1] == byLastIPAddress[1]) break;
                     }
+                    if (addressbytes[0] == byLastIPAddress[0]) break;
                 }
             }
             // On failure the last scanned bytes are returned with false.
