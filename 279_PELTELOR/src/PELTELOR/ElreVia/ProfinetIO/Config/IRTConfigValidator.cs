@@ -236,6 +236,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 				foreach(PortData pdevPort in pdev.ports)
 				{
 					PortNode portNode = new PortNode(slaveConfig, pdev, pdevPort);
+					portNode.StationNode = rootNode;
 					rootNode.ports.Add(portNode);
 					PeerPortConfig peerPort = pdevPort.peerPort;
 					if(peerPort!=null)
@@ -250,7 +251,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 							// addedSlaves a second time.
 							PortData foundPort = FindPort(peerDevice, 0, peerPort.portNr, peerPort.peerSlot);
 							if(foundPort!=null)
+							{
 								addedSlaves.Add(peerDevice);
+								portNode.PeerPortNode = stationNode.ports.Find(x => x.portData == foundPort);
+							}
 						}
 					}
 				}
