@@ -32,6 +32,25 @@ namespace ProfinetIO.Tests
             Assert.Contains(results, r => r.objectGuid == device.guid && r.position == ValidationPos.ReductionRatio);
         }
 
+        [Fact]
+        public void RingIsFoundWhenEachOfItsStationsFirstLeadsToALeafDevice()
+        {
+            // plc, a and b are linked in a ring through their ports 2 and 3; port 1 of each leads to a device with one port.
+            PNIOConfig controller = Controller(Port(1, "x", 1), Port(2, "b", 3), Port(3, "a", 2));
+            controller.slaveDevices = new List<SlaveConfig>
+            {
+                Slave("a", Port(1, "y", 1), Port(2, "plc", 3), Port(3, "b", 2)),
+                Slave("b", Port(1, "z", 1), Port(2, "a", 3), Port(3, "plc", 2)),
+                Slave("x", Port(1, "plc", 1)), Slave("y", Port(1, "a", 1)), Slave("z", Port(1, "b", 1))
+            };
+
+            var topology = new TopologyBuilder();
+            topology.Init(controller);
+
+            TopoRing ring = Assert.Single(topology.rings);
+            Assert.Equal(3, ring.linkNodes.Count);
+        }
+
         private static PNIOConfig Controller(params PortData[] ports)
         {
             var controller = new PNIOConfig { guid = Guid.NewGuid(), masterConfig = new MasterConfig { StationName = "plc" } };

@@ -138,14 +138,14 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 						stationNode.ringLinks.Add(ringLink);
 
 						// The instance number counts the links on the same interface, so a station
-						// in several rings on one interface gets 0, 1, ... in ring order; each
-						// pass overwrites the current link with the last count.
+						// in several rings on one interface gets 0, 1, ... in ring order; only the
+						// pass for the link's own interface assigns the count.
 						foreach (var pdev in stationNode.slaveConfig.pdevs)
 						{
 							ushort instnr = 0;
 							foreach (var link in stationNode.ringLinks)
 							{
-								if (link.interfaceNr == pdev.interfaceNr)
+								if (link.interfaceNr == pdev.interfaceNr && pdev.interfaceNr == ringLink.interfaceNr)
 								{
 									ringLink.instanceNr = instnr++;
 								}
@@ -260,8 +260,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 				{
 					if (!path.Contains(port))
 					{
-						// Only the first unvisited neighbour port is tried; if it fails, this
-						// branch gives up at once without trying the other ports.
+						// Each unvisited neighbour port is tried in turn until one closes the
+						// loop.
 						if (FindPort(startNode, port, path, nodes))
 						{
 							nodes.Add(port);
@@ -271,8 +271,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 						}
 						else
 						{
-							path.Remove(currentPort);
-							return false;
+							continue;
 						}
 
 					}
