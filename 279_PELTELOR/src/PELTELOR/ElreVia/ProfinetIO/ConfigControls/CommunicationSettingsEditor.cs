@@ -57,7 +57,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
                             f.Init(model);
                             System.Drawing.Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
                             bounds.Size = f.Size;
-                            System.Drawing.Rectangle cellBounds = new System.Drawing.Rectangle(bounds.X / 2, bounds.Y / 2, bounds.Width, bounds.Height);
+                            System.Drawing.Rectangle cellBounds = new System.Drawing.Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
                             f.Bounds = cellBounds;
 
                             // If the form would extend below the view, it is moved up so its
