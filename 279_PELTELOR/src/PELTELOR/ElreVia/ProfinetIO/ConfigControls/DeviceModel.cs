@@ -45,8 +45,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
             ParameterSetAdapter paraSet = new ParameterSetAdapter(con.HostParameterSet as IParameterSet2);
             // Only bit 0 of the driver options is read here. SaveData writes parameter 5 as 0 or
             // 1, so any other bits in it are cleared on save.
-            if ((config.driverOptions & 1u) == 1u)
-              this.UseProjectParameters = true;
+            this.UseProjectParameters = (config.driverOptions & 1u) == 1u;
 
             var filenameParam = paraSet.ReadString(3L);
 		    // Parameter 4 is read only when parameter 3 is missing and the controller IP editor is
