@@ -220,8 +220,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception E)
             {
+                APEnvironment.MessageService.Error("Error Saving MRP Data: " + E.Message, "ErrorSaveMRPData");
             }
             finally
             {
@@ -901,10 +902,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
                     if (pdev.interfaceInfo != null && pdev.interfaceInfo.mrpInfo != null)
                     {
                         int maxMRPInstances = pdev.interfaceInfo.mrpInfo.MaxMRP_Instances;
-                        // A maximum of 0 is read as one instance allowed; a maximum of exactly 1
-                        // is never reported here.
+                        // A maximum of 0 is read as one instance allowed.
                         if ((maxMRPInstances == 0 && enabledInstances > 1) ||
-                                (maxMRPInstances > 1 && enabledInstances > maxMRPInstances))
+                                (maxMRPInstances >= 1 && enabledInstances > maxMRPInstances))
                         {
                             string reason = string.Format("Device '{0}': Maximum number of MRP Instances exceeded!", stationNode.Name);
                             ValidationResult validationResult = new ValidationResult(this.pnConfig.guid, reason, ValidationPos.MRPDomain);
