@@ -395,9 +395,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls {
             ISO15745Profile gsd = GsdmlBuffer.GetGsdml(_editor, device);
 
             IConnector connector = _editor.ConnectorEditorFrame.GetConnector(_editor.ConnectorId, false);
-            if (connector != null) {
+            PNIOConfig pnioConfig = _editor.GetPNConfig();
+            if (connector != null && pnioConfig != null) {
 
-                PNIOConfig pnioConfig = _editor.GetPNConfig();
                 CommunicationModel master = CommunicationModel.Create(pnioConfig);
 
                 SlaveConfig slave = pnioConfig.slaveDevices.Find(
