@@ -395,7 +395,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
 							// Any online peer except port 0 with an empty name triggers an update.
 							// An online peer of port 0 with an empty name means free, which leads
 							// to the delete branch.
-							if (!(onlinePortData.peerPort != null && onlinePortData.peerPort.portNr == 0 && string.IsNullOrEmpty(onlinePortData.peerPort.StationName)))
+							if (onlinePortData.peerPort != null && !(onlinePortData.peerPort.portNr == 0 && string.IsNullOrEmpty(onlinePortData.peerPort.StationName)))
 							{
 						        bool update = portData.peerPort == null ||
 					                          onlinePortData.peerPort.portNr != portData.peerPort.portNr ||
@@ -413,7 +413,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
 						                if (item != null)
 						                {
 					                        PNStructures.PDPortDataReal scanPortData = FindPDPortData(item.pdData, devConfig.interfaceNr, portData.PortNr, portData.Slot);
-					                        if (scanPortData.peers != null && scanPortData.peers.Length > 0)
+					                        if (scanPortData != null && scanPortData.peers != null && scanPortData.peers.Length > 0)
 					                        {
 					                            PNStructures.Peer peer = scanPortData.peers[0];
 					                            PeerPortConfig peerPortConfig = configUtil.ConvertPeerData(peer);
