@@ -476,9 +476,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
                 {
                     // Only subslots whose top nibble is 0x8 or 0x9 are treated as port subslots.
                     var type = (ushort)(pdPortData.subslot & 0xF000);
-                    // Masking with 0xF00 and then shifting right by 16 always gives 0, so only
-                    // interface 0 can match.
-                    var ifaceNr = (ushort)((pdPortData.subslot & 0xF00) >> 16);
+                    // The second nibble is the interface number, for example 0x8102 gives
+                    // interface 1.
+                    var ifaceNr = (ushort)((pdPortData.subslot & 0xF00) >> 8);
                     // The low byte of the subslot is the port number, for example 0x8002 gives
                     // port 2.
                     var partNr = (ushort)(pdPortData.subslot & 0xFF);

@@ -130,7 +130,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
             foreach (Submodule submodul in slaveDevice.internalSubmodules)
             {
                 ushort wSubmoduleType = (ushort) (submodul.subslotNumber & 0xf000);
-                ushort wModulNr =  (ushort) ((submodul.subslotNumber & 0x0F00) >> 16);
+                ushort wModulNr =  (ushort) ((submodul.subslotNumber & 0x0F00) >> 8);
                 // The low byte tells the two apart. A value of 0 marks the interface, as in
                 // 0x8000, and a value above 0 marks a port, as in 0x8002 for the second port.
                 ushort wSubmodulNr = (ushort) (submodul.subslotNumber & 0x00ff);
@@ -174,7 +174,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
             {
                 Submodule submodul = submod.submodule;
                 ushort wSubmoduleType = (ushort)(submodul.subslotNumber & 0xf000);
-                ushort wModulNr = (ushort)((submodul.subslotNumber & 0x0F00) >> 16);
+                ushort wModulNr = (ushort)((submodul.subslotNumber & 0x0F00) >> 8);
                 ushort wSubmodulNr = (ushort)(submodul.subslotNumber & 0x00ff);
                 if ((wSubmoduleType == 0x8000) || (wSubmoduleType == 0x9000))
                 {
@@ -218,7 +218,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
                 foreach (Submodule submodul in slaveDevice.internalSubmodules)
                 {
                     ushort wSubmoduleType = (ushort)(submodul.subslotNumber & 0xf000);
-                    ushort wModulNr = (ushort)((submodul.subslotNumber & 0x0F00) >> 16);
+                    ushort wModulNr = (ushort)((submodul.subslotNumber & 0x0F00) >> 8);
                     ushort wSubmodulNr = (ushort)(submodul.subslotNumber & 0x00ff);
                     if ((wSubmoduleType == 0x8000) || (wSubmoduleType == 0x9000))
                     {
@@ -237,7 +237,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
                 {
                     Submodule submodul = submod.submodule;
                     ushort wSubmoduleType = (ushort)(submodul.subslotNumber & 0xf000);
-                    ushort wModulNr = (ushort)((submodul.subslotNumber & 0x0F00) >> 16);
+                    ushort wModulNr = (ushort)((submodul.subslotNumber & 0x0F00) >> 8);
                     ushort wSubmodulNr = (ushort)(submodul.subslotNumber & 0x00ff);
                     if ((wSubmoduleType == 0x8000) || (wSubmoduleType == 0x9000))
                     {
@@ -264,7 +264,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
                         foreach (Submodule submodul in module.internalSubmodules)
                         {
                             ushort wSubmoduleType = (ushort)(submodul.subslotNumber & 0xf000);
-                            ushort wModulNr = (ushort)((submodul.subslotNumber & 0x0F00) >> 16);
+                            ushort wModulNr = (ushort)((submodul.subslotNumber & 0x0F00) >> 8);
                             ushort wSubmodulNr = (ushort)(submodul.subslotNumber & 0x00ff);
                             if ((wSubmoduleType == 0x8000) || (wSubmoduleType == 0x9000))
                             {
