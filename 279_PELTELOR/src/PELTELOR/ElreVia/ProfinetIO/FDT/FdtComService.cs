@@ -165,13 +165,15 @@ namespace PELTELOR.ElreVia.ProfinetIO.FDT
         public bool DisConnectRequest(string invokeId, string fieldbusFrame)
         {
             Console.WriteLine("FDT: Received disconnect request from Siemens Tool:" + Environment.NewLine + fieldbusFrame);
+            bool sent = false;
             try
             {
                 // Read and parse the XML
                 FDTDisconnectRequest disconnectReq = XmlUtil.ReadDisconnectReq(fieldbusFrame);
                 if (disconnectReq != null && _onlineService != null)
                 {
-                    return (_onlineService.Disconnect(invokeId, disconnectReq));
+                    sent = _onlineService.Disconnect(invokeId, disconnectReq);
+                    return sent;
                 }
                 return false;
             }
@@ -181,7 +183,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.FDT
             }
             finally
             {
-                if (_onlineService != null)
+                if (!sent && _onlineService != null)
                 {
                     _onlineService.CloseService();
                     _onlineService = null;
@@ -450,6 +452,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.FDT
             if (result == null)
             {
                 AbortConnection();
+                CloseService();
                 return;
             }
             IFdtService service = result.AsyncState as IFdtService;
@@ -466,6 +469,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.FDT
                 else
                 {
                     _comService.ServiceResponseError(service.ReferenceNumber, service.ServiceResult);
+                    CloseService();
                 }
 
             }
