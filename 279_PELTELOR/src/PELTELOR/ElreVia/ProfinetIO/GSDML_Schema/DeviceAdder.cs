@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.GSDML_Schema
 
         public Guid Namespace
         {
-            get { return _factory.Namespace; }
+            get { return _factory != null ? _factory.Namespace : Guid.Empty; }
         }
 
 
