@@ -266,7 +266,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.GsdmlDB
 						virtualSubmodule.submoduleID = reader.GetString(1);
 						// The ident number is read as Int64 and cast, so any value up to
 						// uint.MaxValue fits without a sign overflow.
-						virtualSubmodule.submoduleIdentNr = (uint)reader.GetInt64(2);
+						if (!reader.IsDBNull(2))
+						{
+							virtualSubmodule.submoduleIdentNr = (uint)reader.GetInt64(2);
+						}
 						virtualSubmodule.subslot = (ushort)reader.GetInt32(3);
 						candidate.virtualSubmodules.Add(virtualSubmodule);
 					}
@@ -318,7 +321,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.GsdmlDB
 					{
 						VirtualSubmoduleEntry virtualSubmodule = new VirtualSubmoduleEntry();
 						virtualSubmodule.submoduleID = reader.GetString(1);
-						virtualSubmodule.submoduleIdentNr = (uint)reader.GetInt64(2);
+						if (!reader.IsDBNull(2))
+						{
+							virtualSubmodule.submoduleIdentNr = (uint)reader.GetInt64(2);
+						}
 						virtualSubmodule.subslot = (ushort)reader.GetInt32(3);
 						candidate.virtualSubmodules.Add(virtualSubmodule);
 					}
@@ -373,14 +379,16 @@ namespace PELTELOR.ElreVia.ProfinetIO.GsdmlDB
 			while (reader.Read())
 			{
 				// Rows without a subslot are skipped. A submodule whose submodule row is missing
-				// from the join still comes through, and reading its ident number then meets a
-				// null.
+				// from the join still comes through, with its ident number left unset.
 				if (!reader.IsDBNull(1))
 				{
 					VirtualSubmoduleEntry virtualSubmodule = new VirtualSubmoduleEntry();
 					virtualSubmodule.submoduleID = reader.GetString(0);
 					virtualSubmodule.subslot = (ushort)reader.GetInt32(1);
-					virtualSubmodule.submoduleIdentNr = (uint)reader.GetInt64(2);
+					if (!reader.IsDBNull(2))
+					{
+						virtualSubmodule.submoduleIdentNr = (uint)reader.GetInt64(2);
+					}
 					result.Add(virtualSubmodule);
 				}
 			}
