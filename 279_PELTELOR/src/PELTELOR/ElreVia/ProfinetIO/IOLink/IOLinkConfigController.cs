@@ -271,14 +271,14 @@ namespace PELTELOR.ElreVia.ProfinetIO.IOLink
                 if (param != null)
                 {
                     bool mappingEnabled = !param.DisableMapping;
-                    if (mappingEnabled != noIODeviceAssigned)
+                    if (mappingEnabled == noIODeviceAssigned)
                     {
                         if (!compoundActionActive)
                         {
                             compoundActionActive = true;
                             undoManager.BeginCompoundAction("IOLink Update");
                         }
-                        UpdateSubmoduleOutputData(submoduleConfig.projectHandle, submoduleConfig.guid, noIODeviceAssigned);
+                        UpdateSubmoduleOutputData(submoduleConfig.projectHandle, submoduleConfig.guid, !noIODeviceAssigned);
                     }
                 }
             }
