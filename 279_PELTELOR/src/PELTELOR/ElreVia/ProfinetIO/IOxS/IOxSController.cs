@@ -69,9 +69,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.IOxS
 				 typeof( IExplicitConnector ).IsAssignableFrom( match.AffectedNode.ObjectType ) ) );
 			} );
 
-			// The flag is assigned, not combined. An unrelated change while hidden clears a reload
+			// The flag is combined, not assigned. An unrelated change while hidden keeps a reload
 			// still pending from an earlier change.
-			this.changed = matches.Length != 0;
+			this.changed = this.changed || matches.Length != 0;
 
 			if( this.visible && this.changed )
 			{
