@@ -53,9 +53,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
                             portDelays += delay.YellowTime.ToString();
                             portDelays += ",";
                         }
-                        // Drops the trailing comma. With no port delays the string is just "[" and
-                        // removing one character leaves "", so the stored text becomes "]".
-                        portDelays = portDelays.Remove(portDelays.Length - 1);
+                        // Drops the trailing comma. With no port delays the text becomes "[]".
+                        portDelays = portDelays.TrimEnd(',');
                         portDelays += "]";
                         retVal |= !globalDataParameter.SubElements["PortDelays"].Value.Equals(portDelays);
                     }
@@ -330,10 +329,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
                         portDelays += delay.YellowTime.ToString();
                         portDelays += ",";
                     }
-                    // Drops the trailing comma; with an empty PortDelays list this removes the
-                    // opening bracket and the value written is "]". The text must match the one
-                    // built in GlobalDataChanged.
-                    portDelays = portDelays.Remove(portDelays.Length - 1);
+                    // Drops the trailing comma; with an empty PortDelays list the value written is
+                    // "[]". The text must match the one built in GlobalDataChanged.
+                    portDelays = portDelays.TrimEnd(',');
                     portDelays += "]";
                     parameter.SubElements["PortDelays"].Value = portDelays;
                 }
@@ -578,9 +576,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.IRTPlanning
                 irGlobalDataType.AddComponent("FrameDataProperties", "std:UDINT", device.StringTable3.CreateStringRef("local", "FrameDataProperties", "FrameDataProperties"), "0");
                 irGlobalDataType.AddComponent("NumberOfPorts", "std:UDINT", device.StringTable3.CreateStringRef("local", "NumberOfPorts", "NumberOfPorts"), "0");
                 // Four unsigned values per port (Tx, Rx, line Rx delay, yellow time) are stored
-                // flat, so two ports give ARRAY[0..7]. With zero ports the unsigned arithmetic
-                // wraps and the upper bound becomes a very large number.
-                irGlobalDataType.AddComponent("PortDelays", string.Format("{0}:ARRAY[0..{1}] OF {2}", "std", numberOfPorts * 4 - 1, "UDINT"), device.StringTable3.CreateStringRef("local", "PortDelays", "PortDelays"), "");
+                // flat, so two ports give ARRAY[0..7]. With zero ports the upper bound is -1,
+                // as for an empty frame array.
+                irGlobalDataType.AddComponent("PortDelays", string.Format("{0}:ARRAY[0..{1}] OF {2}", "std", (long)numberOfPorts * 4 - 1, "UDINT"), device.StringTable3.CreateStringRef("local", "PortDelays", "PortDelays"), "");
             }
         }
 
