@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
             IBuilderAddComponent builder = (IBuilderAddComponent)bitType;
 
             // Every bit is added as a std:BOOL component.
-            builder.AddComponent(name, "std:BOOL", (IBuilderValueType)null, description);
+            builder.AddComponent(name, "std:BOOL", defaultValue, description);
         }
     }
 
