@@ -1534,7 +1534,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 			uint slotRange = 0;
 			// Walks the sorted subslots from the highest one downward. Trailing subslots that
 			// accept the same set of submodule refs are treated as one open range, and slotRange
-			// ends up as the index where that set first changes.
+			// ends up as the subslot number where that set first changes.
 			for (int i = subslots.Count-1 ; i >= 0 ; i--)
 			{
 				ushort subslotNr = subslots[i];
@@ -1563,16 +1563,15 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 						{
 							continue;
 						}
-						// slotRange takes a list index here, not a subslot number, while below it
-						// is compared with subslot numbers. Keep this in mind before changing
-						// either side.
-						slotRange = (uint)i;
+						// slotRange takes the subslot number here, since below it is compared
+						// with subslot numbers. Keep this in mind before changing either side.
+						slotRange = subslots[i];
 						break;
 
 					}
 					else 
 					{
-						slotRange = (uint)i;
+						slotRange = subslots[i];
 						break;
 					}
 				}
@@ -1880,7 +1879,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 					}
 					else if (!range && previousRange)
 					{
-						result += slots[index];
+						result += slots[index-1] + " " + slots[index];
 					}
 					else if (range && previousRange)
 					{
