@@ -225,9 +225,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 				}
 				else if (hasVar && (slotNr <= realmaxslot))
 				{
-					// An equal match extends currentItem, whatever its AdapterType is. A change of
-					// set always opens a new group.
-					if (currentItem != null && isEqualMatch)
+					// An equal match extends a Slot group only. A change of set, or a group of
+					// another type, opens a new group.
+					if (currentItem != null && currentItem.AdapterType == SlotType.Slot && isEqualMatch)
 					{
 						currentItem.Slots.Add(slotNr);
 					}
@@ -242,7 +242,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 				}
 				else
 				{
-					if (currentItem != null && isEqualMatch)
+					if (currentItem != null && currentItem.AdapterType == SlotType.Var && isEqualMatch)
 					{
 						currentItem.Slots.Add(slotNr);
 					}
