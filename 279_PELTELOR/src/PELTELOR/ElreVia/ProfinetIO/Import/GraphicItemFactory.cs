@@ -281,7 +281,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 					Bitmap image = new Bitmap(imageFileName);
 					// The generated icon is 16x16 and also becomes the cached device icon for
 					// later default-icon requests.
-					this.deviceIconFileName = GraphicItemFactory.ScaleBitmapKeepAspect(image, 16, item.GraphicFile + ".ico");
+					this.deviceIconFileName = GraphicItemFactory.ScaleBitmapKeepAspect(image, 16, Path.GetFileName(item.GraphicFile) + ".ico");
 					var iconFileRef = this._builder.AddFileRef(string.Empty, "local", "deviceIcon", this.deviceIconFileName);
 					return iconFileRef;
 				}
