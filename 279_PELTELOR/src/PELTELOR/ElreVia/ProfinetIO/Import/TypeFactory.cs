@@ -1035,9 +1035,12 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
                     }
                 }
                 // A bit with no description keeps the generic BitN name and text.
-                if (bitName == null)
+                if (stName == null)
                 {
                     stName = String.Format("Bit{0}", i);
+                }
+                if (bitName == null)
+                {
                     bitName = this.textFactory.GetStringRef(stName, stName);
                 }
                 IBuilderComponent comp = bitfield.AddComponent(stName, StdTypes.Bool, null, bitName);
