@@ -223,12 +223,12 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineServices
                         source.Direction = reader.ReadUShort();
                         entry.source = source;
                         reader.ReadUShort(); //format
-                        // The payload size is read but not used; each known type reads a fixed
-                        // number of bytes.
+                        // The payload size is used only to skip entries of unknown type; each known
+                        // type reads a fixed number of bytes.
                         uint size = reader.ReadUInt();
 
-                        // Entries of any type other than 1 or 2 are neither added nor skipped past
-                        // their payload, so later entries are read from the wrong offset.
+                        // Entries of any type other than 1 or 2 are not added; their payload is
+                        // skipped so later entries are read from the right offset.
                         if (type == 1)
                         {
                             DChannelDiagnosisData diag = new DChannelDiagnosisData();
@@ -252,6 +252,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineServices
                             reader.ReadUShort(); //pad
                             entry.diagUSI = diag;
                             entries.Add(entry);
+                        }
+                        else
+                        {
+                            reader.ReadBytes((int)size);
                         }
                     }
 
