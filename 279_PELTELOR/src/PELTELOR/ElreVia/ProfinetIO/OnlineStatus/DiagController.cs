@@ -401,12 +401,16 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
                             if (!this.service.SendGetDiagService(cmd, GetAlarmsServiceFinished))
                             {
                                 this.service.CloseService();
+                                if (allModuleAlarms) { this.processedAlarms.RemoveAll(alarmModels.Contains); }
+                                else { this.processedAlarms.Remove(alarmModel); }
                             }
                         }
                     }
                     catch (Exception ex)
                     {
                         this.service.CloseService();
+                        if (allModuleAlarms) { this.processedAlarms.RemoveAll(alarmModels.Contains); }
+                        else { this.processedAlarms.Remove(alarmModel); }
                         // Rethrown for DiagIndicatorUpdated, which shows the message; "throw ex"
                         // resets the stack trace.
                         throw ex;
@@ -956,8 +960,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
                 // Configured only when all three bits are set; otherwise the state stays Off and
                 // all other flags are cleared.
                 conFlags.configured = (flags & configMask) == configMask;
-                // The flags are cleared before the comparison below, so conFlags.active is always
-                // false there and every update with an active device counts as becoming active.
+                // The flags are cleared here; the previous active flag is kept for the comparison
+                // below.
+                bool wasActive = conFlags.active;
                 conFlags.active = false;
                 conFlags.found = false;
                 conFlags.diag = false;
@@ -971,7 +976,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
                     var error = flags.HasFlag(ModuleStatus.PlugError) || flags.HasFlag(ModuleStatus.Error);
                     bool becameActive = false;
 
-                    if (conFlags.active != active)
+                    if (wasActive != active)
                     {
                         becameActive = active;
                         if (becameActive)
