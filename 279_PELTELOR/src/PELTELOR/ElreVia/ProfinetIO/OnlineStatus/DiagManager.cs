@@ -164,7 +164,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
 
               PNDevice dev = pnConfig.slaveDevices[i];
               dev.onlineFlags = onlineFlags[i];
-              if (diagRelevant && !_updatedDevices.Contains(dev))
+              if (diagRelevant && dev is SlaveConfig && !_updatedDevices.Contains(dev))
               {
                 _updatedDevices.Add(dev);
               }
@@ -221,7 +221,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
                     slave = pnDevice as SlaveConfig;
                     command = new GetDeviceStatusCommand(slave);
                 }
-                // For a device that is not a SlaveConfig, the command passed here is null.
+                // Only SlaveConfig devices are queued, so the command passed here is not null.
                 _service.SendGetDeviceStatusService(command, GetDeviceStatusFinished);
             }
         }
@@ -237,8 +237,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
                 if (service != null)
                 {
                     command = service.service as GetDeviceStatusCommand;
-                    // This line dereferences the command even when the cast above gave null.
-                    command.error = service.Error;
+                    if (command != null)
+                    {
+                        command.error = service.Error;
+                    }
                 }
             }
 
