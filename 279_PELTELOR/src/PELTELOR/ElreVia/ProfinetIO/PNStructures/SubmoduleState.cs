@@ -109,8 +109,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.PNStructures
             }
             byte[] data = bytes.ReadBytes(length);
             // The header and API follow the incoming reader's byte order, while the payload is
-            // always read little-endian.
-            ByteData byteData = new ByteData(data, Core.Online.TargetByteOrder.LittleEndian);
+            // read big-endian (network order), like the other blocks.
+            ByteData byteData = new ByteData(data, Core.Online.TargetByteOrder.BigEndian);
             diagnosisData.slot = byteData.ReadUInt16();
             diagnosisData.sublsot = byteData.ReadUInt16();
             diagnosisData.channelNumber = byteData.ReadUInt16();
