@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
 			}
 			else
 			{
-				dayOfWeek++;
+				dayOfWeek = (byte)date.DayOfWeek;
 			}
 			dayOfMonth = (byte)date.Day;
 			month = (byte)date.Month;
