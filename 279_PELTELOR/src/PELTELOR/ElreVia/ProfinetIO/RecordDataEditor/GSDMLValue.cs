@@ -33,9 +33,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
 
             string sOctet = Regex.Replace(octetString, @"\s+", " ");           //remove all double spaces, new lines and tabs.
 
-            // Entries stay untrimmed after this split, so " 0x33" fails the 0x test and yields 0
-            // unless the GSDML value has no blank after the comma.
+            // Entries are trimmed after this split, so " 0x33" passes the 0x test whether or not
+            // the GSDML value has a blank after the comma.
             string[] sOctets = sOctet.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            sOctets = Array.ConvertAll(sOctets, s => s.Trim());
             byte[] bytes = Array.ConvertAll(sOctets, delegate(string part)
                 {
                     if (part.StartsWith("0x", StringComparison.OrdinalIgnoreCase))          // only the 0x notation is supported for octets
@@ -110,7 +111,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                                     // If the fraction rounds up to 128, it carries into the
                                     // integer bits.
                                     uint binFraction = (uFraction + 39062) / 78125;
-                                    bool neg = num < 0;
+                                    bool neg = parts[0].TrimStart().StartsWith("-", StringComparison.Ordinal);
                                     if (num < 0)
                                         num = -num;
                                     byte byIntPart = (byte)num;
@@ -154,9 +155,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                                     // added with the sign of the integer part, so -2.5 becomes
                                     // -25000.
                                     long usNum = num * 10000;
-                                    // An input such as "-0.5" parses to num = 0, so the minus sign
-                                    // is lost and the result is +5000.
-                                    if (usNum >= 0)
+                                    // An input such as "-0.5" parses to num = 0, so the sign is
+                                    // taken from the text and the result is -5000.
+                                    if (!parts[0].TrimStart().StartsWith("-", StringComparison.Ordinal))
                                         usNum += (int)uFraction;
                                     else
                                         usNum -= (int)uFraction;
@@ -359,6 +360,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
         {
             try
             {
+                octetPart = octetPart.Trim();
                 if (octetPart.StartsWith("0x", StringComparison.OrdinalIgnoreCase))          // only the 0x notation is supported for octets
                 {
                     octet = Convert.ToByte(octetPart.Substring(2), 16);   // octets are treated as unsigned numbers
@@ -734,7 +736,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                         timestamp = new TimeStamp();
                         // The sign goes into Status (1 = negative) and the magnitude is stored, so
                         // the seconds fields never hold a negative value.
-                        timestamp.Status = (ushort)(fSeconds >= 0 ? 0 : 1);
+                        timestamp.Status = (ushort)(fSeconds >= 0 && !parts[0].TrimStart().StartsWith("-", StringComparison.Ordinal) ? 0 : 1);
                         if (fSeconds < 0)
                         {
                             fSeconds = -fSeconds;
@@ -772,7 +774,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                     if (bFraction) uNanoSeconds = ParseFraction(parts[1], 9);
 
                     timeDiff = fSeconds * 1000000000;
-                    if (fSeconds >= 0)
+                    if (!parts[0].TrimStart().StartsWith("-", StringComparison.Ordinal))
                         timeDiff = timeDiff + uNanoSeconds;
                     else
                         timeDiff = timeDiff - uNanoSeconds;
