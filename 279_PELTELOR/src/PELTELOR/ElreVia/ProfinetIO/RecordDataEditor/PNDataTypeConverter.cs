@@ -674,16 +674,15 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
             // timestamp format as an empty string.
             if (GetTimeSource(this.Status, out tempChar))
             {
-                // SecondsHigh is added to SecondsLow rather than shifted into the upper bits, so
-                // the result is a plain sum. For example, SecondsHigh 1 and SecondsLow 5 give 6
-                // seconds, not 2^32 + 5.
-                long secondsTemp = (long)this.SecondsHigh + (long)this.SecondsLow;
+                // SecondsHigh is placed above the 32-bit SecondsLow, so SecondsHigh 1 and
+                // SecondsLow 5 give 2^32 + 5 seconds.
+                long secondsTemp = ((long)this.SecondsHigh << 32) + (long)this.SecondsLow;
 
                 // Trailing zeros are stripped from the decimal text of Nanoseconds, so 500000000
-                // prints as "5", giving for example "G6.5". The digits keep no leading zeros, so
-                // 5000 nanoseconds also prints as ".5". When Nanoseconds is 0 the fraction is
-                // empty and the text ends in a dot.
-                return String.Format("{0}{1}.{2:d}", tempChar, secondsTemp, this.Nanoseconds.ToString().TrimEnd(new char[] { '0' }));
+                // prints as "5", giving for example "G6.5". The digits are first padded to nine
+                // places, so 5000 nanoseconds prints as ".000005". When Nanoseconds is 0 the
+                // fraction prints as "0".
+                return String.Format("{0}{1}.{2:d}", tempChar, secondsTemp, this.Nanoseconds.ToString("D9").TrimEnd(new char[] { '0' }).PadRight(1, '0'));
             }
             return string.Empty;
         }
@@ -694,13 +693,12 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
             // sign.
             string operation = this.Status == 0 ? "" : "-";
 
-            // The seconds are combined the same way as in FormatTimestamp, by a plain sum of the
-            // high and low parts.
-            long secondsTemp = (long)this.SecondsHigh + (long)this.SecondsLow;
+            // The seconds are combined by placing the high part above the 32-bit low part.
+            long secondsTemp = ((long)this.SecondsHigh << 32) + (long)this.SecondsLow;
 
-            // The fraction uses the same trailing-zero trimming as FormatTimestamp, so the same
-            // edge cases apply to a zero or small Nanoseconds.
-            return String.Format("{0}{1}.{2:d}", operation, secondsTemp, this.Nanoseconds.ToString().TrimEnd(new char[] { '0' }));
+            // The fraction uses the same nine-digit padding and trailing-zero trimming as
+            // FormatTimestamp.
+            return String.Format("{0}{1}.{2:d}", operation, secondsTemp, this.Nanoseconds.ToString("D9").TrimEnd(new char[] { '0' }).PadRight(1, '0'));
         }
 
         internal DateTime DateTime
