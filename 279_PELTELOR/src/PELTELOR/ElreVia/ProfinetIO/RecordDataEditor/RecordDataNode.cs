@@ -398,7 +398,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
 
                 }
                 Model.NotifyPropertyChanged("RecordData");
-                Model.RaiseChanged(new TreeTableModelEventArgs(Parent, nColumnIndex, this));
+                Model.RaiseChanged(new TreeTableModelEventArgs(Parent, Parent.GetIndex(this), this));
             }
         }//SetValue()
 
