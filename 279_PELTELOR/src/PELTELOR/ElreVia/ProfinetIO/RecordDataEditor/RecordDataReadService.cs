@@ -81,7 +81,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
             {
                 RecordDataReadResult rslt = new RecordDataReadResult(cmd, order);
                 // For these status codes the read is repeated once with the other instance ID (0
-                // and 1 swapped). If the retry fails again, no callback is raised at all.
+                // and 1 swapped). If the retry fails again, the callback gets the last result.
                 if ((rslt.header != null) &&
                     (rslt.header.Status == 0xC00C0061 || rslt.header.Status == 0x1C010003 || rslt.header.Pnio == 0x1C010003))
                 {
@@ -93,10 +93,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                             cmd.InstanceID = 1;
                         else
                             cmd.InstanceID = 0;
-                        _service?.SendRecordDataReadService(cmd, RecordDataReadServiceFinished);
-                        return;
+                        if (_service != null && _service.SendRecordDataReadService(cmd, RecordDataReadServiceFinished))
+                            return;
                     }
-                    return;
                 }
                 callback(rslt);
             }
