@@ -13,6 +13,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
     {
         private UserParameterController controller;
         private PNIOUsrPrmTreeModel _model;
+        private bool onlineCommandsHidden;
 
         internal UserParameterController Controller
         {
@@ -40,6 +41,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                     btnWrite.Visible = false;
                     readMenuItem.Visible = false;
                     writeMenuItem.Visible = false;
+                    onlineCommandsHidden = true;
                 }
             }
         }
@@ -236,13 +238,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
         private void treeTableView_MouseDown(object sender, MouseEventArgs e)
         {
             // A right-click in the tree body shows only the node commands, and the column toggles
-            // are hidden. Here read and write appear by the customization flags alone.
+            // are hidden. Here read and write appear by the customization flags, unless register hid them.
             if (e.Button == MouseButtons.Right)
             {
                 foreach (ToolStripMenuItem item in contextMenu.Items)
                 {
-                    item.Visible = (item == readMenuItem && ProfinetCustomization.IsReadCmdEnabled)
-                        || (item == writeMenuItem && ProfinetCustomization.IsWriteCmdEnabled)
+                    item.Visible = (item == readMenuItem && ProfinetCustomization.IsReadCmdEnabled && !onlineCommandsHidden)
+                        || (item == writeMenuItem && ProfinetCustomization.IsWriteCmdEnabled && !onlineCommandsHidden)
                         || item == setDefaultMenuItem;
                 }
             }
