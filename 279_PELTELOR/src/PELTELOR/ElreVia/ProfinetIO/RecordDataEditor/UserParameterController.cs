@@ -567,7 +567,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
 		private void LockControl(bool lockControl)
 		{
 			userParameterControl.UseWaitCursor = lockControl;
-			userParameterControl.EnableControl(!lockControl);
+			userParameterControl.EnableControl(!lockControl && _enabled && !_isOnline);
 		}
 
 		private void ContinueProcessingRead()
