@@ -35,7 +35,15 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
 			{
 				if (dataRef.IsBitfield)
 				{
-					UInt16 uint16 = (UInt16)conv;
+					UInt16 uint16;
+					try
+					{
+						uint16 = Convert.ToUInt16(conv);
+					}
+					catch (Exception)
+					{
+						return;
+					}
 					WriteBitArea(dataRef.ByteOffset, dataRef.BitOffset, dataRef.BitLength, uint16);
 				}
 				else
@@ -614,7 +622,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
 		{
 			const uint shift = 10000000;
 			var seconds = timeSpan.Ticks / (Int64)shift;
-			uint tickFromFraction = (uint)(timeSpan.Ticks % (Int64)shift);
+			var remainder = timeSpan.Ticks % (Int64)shift;
+			if (remainder < 0)
+			{
+				remainder += shift;
+				seconds--;
+			}
+			uint tickFromFraction = (uint)remainder;
 			double fraction = ((4294967295.0) * tickFromFraction) / shift;
 			uint longFraction = Convert.ToUInt32(fraction);
 
@@ -768,6 +782,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
 		{
 			int maxCount = byteLength - 2;
 			var stringBytes = EncodeVisibleString(stValue);
+			if (stringBytes.Length > maxCount)
+			{
+				Array.Resize<byte>(ref stringBytes, maxCount);
+			}
 
 			var dataWithHeader = new ByteData(new byte[byteLength], TargetByteOrder.BigEndian);
 			dataWithHeader.WriteByte((byte)maxCount);
@@ -796,6 +814,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
 		{
 			UInt16 maxCount = (UInt16)((byteLength - 4) / 2);
 			var stringBytes = EncodeWString(stValue);
+			if (stringBytes.Length > maxCount * 2)
+			{
+				Array.Resize<byte>(ref stringBytes, maxCount * 2);
+			}
 
 			var dataWithHeader = new ByteData(new byte[byteLength], TargetByteOrder.BigEndian);
 			dataWithHeader.WriteUInt16(maxCount);
