@@ -267,9 +267,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
             if (numericValue < 0)
                 numericValue = -numericValue;
             long fraction = numericValue % 1000000000L;
-            // The fraction is printed without leading zero padding, so 1000000050 gives "1.5"
-            // rather than "1.000000050".
-            string frac = fraction.ToString().TrimEnd('0');
+            // The fraction is padded to nine digits before trailing zeros are dropped, so
+            // 1000000050 gives "1.00000005".
+            string frac = fraction.ToString("D9").TrimEnd('0');
             if (frac.Length == 0) frac = "0";
             return string.Format("{0}{1}.{2}", sign, sec, frac);
         }
