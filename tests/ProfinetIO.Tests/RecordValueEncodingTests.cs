@@ -25,5 +25,12 @@ namespace ProfinetIO.Tests
             // -1.5 s: seconds -2 and half a second of fraction.
             Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF, 0xFE, 0x80, 0x00, 0x00, 0x00 }, ValueEncoder.EncodeNetworkTimeDifference(TimeSpan.FromSeconds(-1.5)));
         }
+
+        [Fact]
+        public void ABigEndianUInt64IsReadInNetworkOrder()
+        {
+            var data = new ByteData(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, TargetByteOrder.BigEndian);
+            Assert.Equal(0x0102030405060708UL, data.ReadUInt64());
+        }
     }
 }

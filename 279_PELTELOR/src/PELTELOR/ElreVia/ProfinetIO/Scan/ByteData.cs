@@ -82,10 +82,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
 
         public UInt64 ReadUInt64()
         {
-            // The two halves are each swapped once already and then the whole value is swapped
-            // again. Keep this order in mind when changing byte order handling.
-            UInt64 ret = ReadUInt32();
-            ret |= (UInt64)ReadUInt32() << 32;
+            // The two halves are swapped back to raw little-endian order, so only the whole value
+            // is swapped. Keep this order in mind when changing byte order handling.
+            UInt64 ret = _swapper.Swap(ReadUInt32());
+            ret |= (UInt64)_swapper.Swap(ReadUInt32()) << 32;
             return _swapper.Swap(ret);
         }
 
