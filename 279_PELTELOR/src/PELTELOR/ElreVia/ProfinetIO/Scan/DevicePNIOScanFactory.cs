@@ -729,7 +729,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
 
         public void Dispose()
         {
-			menuController.Clear();
+			if (menuController != null)
+			{
+				menuController.Clear();
+			}
 		}
 
 		#endregion
@@ -842,7 +845,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
 						List<Guid> matchingDevices = new List<Guid>(MatchingDeviceGuids);
 						foreach (SlaveConfig slave in ScanData.PNConfig.slaveDevices)
 						{
-							foreach (SubmoduleConfig submodule in matchingSlave.submoduleDevices)
+							foreach (SubmoduleConfig submodule in slave.submoduleDevices)
 							{
 								if (matchingDevices.Contains(submodule.Guid))
 								{
@@ -1184,7 +1187,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
 									InitScanSubmodule(submoduleScanDevice, slave, moduleScannedItem, submoduleScannedItem);
 								}
 								submoduleScanDevice.Index = subModuleIndex++;
-								moduleScanDevice.AddSubDevice(submoduleScanDevice);
+								if (moduleScanDevice != null)
+								{
+									moduleScanDevice.AddSubDevice(submoduleScanDevice);
+								}
 
 								if (submoduleScannedItem.scanIOL != null)
 								{
