@@ -360,9 +360,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
 						try
 						{
 							WriteIMData(scanDevice,imWrapper);
-							// Returns without unlocking because the write sequence unlocks once
-							// its last command completes.
-							return;
+							// Returns without unlocking when commands were queued, because the
+							// write sequence unlocks once its last command completes.
+							if (commandQueue.Count > 0)
+								return;
 						}
 						catch (System.Exception e)
 						{
