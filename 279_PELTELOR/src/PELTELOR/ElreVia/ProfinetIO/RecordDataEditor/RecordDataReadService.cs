@@ -56,19 +56,21 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                 ProfinetOnlineService service = result.AsyncState as ProfinetOnlineService;
                 if (service != null)
                 {
-                    // The callback gets the exception result, and processing goes on. If a command
-                    // is present, a second callback with the parsed result follows.
+                    // The callback gets the exception result, and no second callback follows.
                     if (service.ServiceException != null)
                     {
                         RecordDataReadResult rslt = new RecordDataReadResult();
                         rslt.ServiceException = service.ServiceException;
                         callback(rslt);
                     }
-                    cmd = service.service as RecordDataReadCommand;
-                    // The cast result is used without a null check, so an AsyncState whose service
-                    // is not a RecordDataReadCommand throws here.
-                    cmd.error = service.Error;
-                    order = service.ResponseByteOrder;
+                    else
+                    {
+                        cmd = service.service as RecordDataReadCommand;
+                        // The cast result is used without a null check, so an AsyncState whose service
+                        // is not a RecordDataReadCommand throws here.
+                        cmd.error = service.Error;
+                        order = service.ResponseByteOrder;
+                    }
                 }
             }
 

@@ -68,17 +68,19 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                 var o = result.AsyncState as ProfinetOnlineService;
                 if (o != null)
                 {
-                    // The exception result is sent first. The decoded result from the command
-                    // follows as a second callback.
+                    // The exception result is sent alone; no decoded result follows.
                     if (o.ServiceException != null)
                     {
                         var res = new RecordDataCommandResult();
                         res.ServiceException = o.ServiceException;
                         this.callback.Invoke(res);
                     }
-                    cmd = o.service as RecordDataCmdExt;
-                    cmd.error = o.Error;
-                    responseByteOrder = o.ResponseByteOrder;
+                    else
+                    {
+                        cmd = o.service as RecordDataCmdExt;
+                        cmd.error = o.Error;
+                        responseByteOrder = o.ResponseByteOrder;
+                    }
 
                 }
             }

@@ -81,19 +81,21 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                 var o = result.AsyncState as ProfinetOnlineService;
                 if (o != null)
                 {
-                    // A service exception is reported at once. The code does not return, so a
-                    // second callback with the decoded result can follow.
+                    // A service exception is reported at once, and no second callback follows.
                     if (o.ServiceException != null)
                     {
                         var res = new RecordDataWriteResult();
                         res.ServiceException = o.ServiceException;
                         this.callback.Invoke(res);
                     }
-                    cmd = o.service as RecordDataWriteCommand;
-                    // The service error code is copied onto the command so the result can pick the
-                    // device-stack or online-service message.
-                    cmd.error = o.Error;
-                    responseByteOrder = o.ResponseByteOrder;
+                    else
+                    {
+                        cmd = o.service as RecordDataWriteCommand;
+                        // The service error code is copied onto the command so the result can pick the
+                        // device-stack or online-service message.
+                        cmd.error = o.Error;
+                        responseByteOrder = o.ResponseByteOrder;
+                    }
                 }
             }
 

@@ -160,16 +160,18 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
 				ProfinetOnlineService pservice = result.AsyncState as ProfinetOnlineService;
 				if(pservice != null)
 				{
-					// An error result is passed on here, and a second result may still follow
-					// below when the service object is present.
+					// An error result is passed on here, and no second result follows below.
 					if(pservice.ServiceException != null)
 					{
 						IoLinkCommandResult errorResult=new IoLinkCommandResult();
 						callback(errorResult);
 					}									
-					cmdResult = pservice.service as IoLinkCommand;
-					cmdResult.error = pservice.Error;
-					byteOrder = pservice.ResponseByteOrder;	
+					else
+					{
+						cmdResult = pservice.service as IoLinkCommand;
+						cmdResult.error = pservice.Error;
+						byteOrder = pservice.ResponseByteOrder;	
+					}
 				}			
 			}
 			
