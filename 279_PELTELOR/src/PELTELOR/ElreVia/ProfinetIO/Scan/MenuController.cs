@@ -1143,11 +1143,14 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
         {
             // Stopping is sent only through IScanDialogService2. In DCP mode the flag is cleared
             // here and the repeating timer then stops itself on its next tick.
-            if (isDCPSignalRunning && (dialogService is IScanDialogService2))
+            if (isDCPSignalRunning)
             {
-                IScanDialogService2 legacyService = dialogService as IScanDialogService2;
-                ScannerDeviceItem nominateItem = ScanFactory.ScanResult.CreateSlaveScannerItem(signalSlave, 0);
-                legacyService.IdentifyDevice(false, nominateItem);
+                if (dialogService is IScanDialogService2)
+                {
+                    IScanDialogService2 legacyService = dialogService as IScanDialogService2;
+                    ScannerDeviceItem nominateItem = ScanFactory.ScanResult.CreateSlaveScannerItem(signalSlave, 0);
+                    legacyService.IdentifyDevice(false, nominateItem);
+                }
                 signalSlave = null;
                 isDCPSignalRunning = false;
                 ToolBar.StopSignal();
@@ -1258,13 +1261,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
                         dcpCmd.DefaultGateway = ipConfig.DefaultGateway;
                     }
 
-                    // ipConfig.StationName was read before a default name was filled in, so a
-                    // default chosen above reaches the device only through the legacy path.
-                    if (ipConfig.StationName != scanSlave.StationName)
+                    // The station name, including a default chosen above, is sent when it
+                    // differs from the scanned name.
+                    if (stationname != scanSlave.StationName)
                     {
                         dcpCmd.SetStationName = true;
                         dcpCmd.StationName_SavePermanent = true;
-                        dcpCmd.StationName = ipConfig.StationName;
+                        dcpCmd.StationName = stationname;
                     }
 
                     if (dcpCmd.SetIPSettings || dcpCmd.SetStationName)
@@ -1319,9 +1322,12 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
                         System.Threading.Thread.Sleep(1);
                     }
                 }
+                else
+                    _dcpServiceError = ushort.MaxValue;
             }
             catch (Exception ex)
             {
+                _dcpServiceError = ushort.MaxValue;
                 APEnvironment.MessageService.Error(ex.Message, "ScanDialog.ErrorDCPCommand");
             }
             finally
