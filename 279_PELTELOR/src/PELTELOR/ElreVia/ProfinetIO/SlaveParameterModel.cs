@@ -288,10 +288,11 @@ namespace PELTELOR.ElreVia.ProfinetIO
                     UInt32 ver = (UInt32)paramOptions.ReadNumber<UInt32>("structVersion");
                     // A stored struct older than version 2 lacks the FastStartup bit, so the
                     // parameter is dropped and re-added with the version 2 type before both flags
-                    // are written; the struct read above still refers to the old parameter.
+                    // are written; the struct is then read again from the new parameter.
                     if( ver < 2 ){       // type has to be updated => remove and append with new dataYpe
                         con.HostParameterSet.RemoveParameter(paramID);
                         IParameter param = con.HostParameterSet.AddParameter( paramID, "SlaveOptions", AccessRight.Read, AccessRight.Read, ChannelType.None, "local:TSlaveOptions_V2" );
+                        paramOptions = paramSetAdapter.ReadStruct( paramID );
                     }
                     // Bits are written as the text "TRUE" or "FALSE", so the .NET bool text is
                     // upper-cased to match the type defaults.
