@@ -235,6 +235,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.TCI
       if (config == null)
         return;
 
+      stTempTPFPath = "\"" + stTempTPFPath + "\"";
+
       // A non-empty invocation prefix from the description file goes in front of the file path,
       // separated by a space, and the two make up the whole argument string.
       if (pid != null && pid.General != null && !string.IsNullOrEmpty(pid.General.InvocationPrefix.Name))
