@@ -923,8 +923,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
                 try
                 {
                     PELTELOR.ElreVia.Core.IProject project = APEnvironment.Engine.Projects.PrimaryProject;
-                    // Without a primary project nothing is sent and the controls stay locked. The
-                    // same happens when no slave is selected.
+                    // Without a primary project nothing is sent and the controls are unlocked.
+                    // Without a selected slave the controls stay locked.
                     if (project != null)
                     {
                         _service.SlaveAddress = address;
@@ -939,6 +939,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.Scan
                             UnlockControls();
                         }
                     }
+                    else
+                        UnlockControls();
                 }
                 catch
                 {

@@ -319,9 +319,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.Topology
             }
             finally
             {
-                // Only the dialog is unlocked here; the locked field set by LockControl(true) in
-                // Process is left unchanged.
-                this.dialog.LockControl(false);
+                // The dialog and the locked field set by LockControl(true) in Process are both
+                // unlocked here.
+                LockControl(false);
                 this._processDone = true;
             }
         }
@@ -496,8 +496,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Topology
                     {
                         ipToSet = null;
                         APEnvironment.MessageService.Error(string.Format(Strings.ScanNoFreeIPAddresse, slave.scanInfo.StationName), "Topo.SetIP.ErrorNoFreeIPAddress");
+                        LockControl(false);
                         return;
                     }
+                    reserved.Add(ipToSet);
                 }
                 if (ipToSet != null)
                 {
@@ -827,12 +829,17 @@ namespace PELTELOR.ElreVia.ProfinetIO.Topology
                     _service.SlaveAddress = slaveAddr;
                     ResetFactorySettingsCommand command = new ResetFactorySettingsCommand();
                     command.Mac = slave.scanInfo.Mac;
-                    // If the send is not accepted, the callback never runs and the controls stay
-                    // locked.
+                    // If the send is not accepted, the callback never runs, so the controls are
+                    // unlocked here.
                     if (!_service.SendResetFactorySettingsService(command, ResetFactorySettingsServiceFinished))
                     {
                         _service.CloseService();
+                        LockControl(false);
                     }
+                }
+                else
+                {
+                    LockControl(false);
                 }
             }
             catch (Exception ex)
