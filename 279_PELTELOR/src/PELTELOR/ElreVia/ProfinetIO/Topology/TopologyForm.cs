@@ -440,10 +440,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Topology
                         // which keeps it out of the root list further down.
                         if (this.TreeView)
                         {
-                            if (peerStation != null)
+                            if (peerStation != null && !addedItems.Contains(peerStation))
                             {
                                 StationViewNode node;
-                                node = CreateStationNode(st, peerStation, items, addedItems);
+                                node = CreateStationNode(port1, peerStation, items, addedItems);
                                 port1.AddChild(node);
                             }
                         }
