@@ -32,5 +32,26 @@ namespace ProfinetIO.Tests
             var data = new ByteData(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, TargetByteOrder.BigEndian);
             Assert.Equal(0x0102030405060708UL, data.ReadUInt64());
         }
+
+        [Fact]
+        public void AnIECArrayOfFloatingValuesUsesADecimalPointInAnyCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal("[1.5,2]", FormatUtil.CreateIECArray(new[] { 1.5, 2.0 }));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void AnInternationalStationNameEndingInHexDigitsDecodesToItself()
+        {
+            Assert.Equal("gerät-beef", FormatUtil.EncodeStationname("gerät-beef").DecodeStationname());
+        }
     }
 }

@@ -850,7 +850,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.Parameters
 			sb.Append("[");
 			for (int i = 0; i < data.Length; i++)
 			{
-				sb.AppendFormat("{0}", data[i]);
+				sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0}", data[i]);
 				if (i < data.Length - 1)
 					sb.Append(",");
 			}

@@ -183,9 +183,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.Util
             result.Append("[");
             for (int i = 0; i < data.Length; i++)
             {
-                // Elements use the current culture's formatting, so a decimal separator may come
-                // out as a comma and clash with the element separator.
-                result.AppendFormat("{0}", data[i]);
+                // Elements use invariant formatting, so a decimal separator is always a point
+                // and cannot clash with the element separator.
+                result.AppendFormat(CultureInfo.InvariantCulture, "{0}", data[i]);
                 if (i < data.Length - 1)
                 {
                     result.Append(",");
@@ -575,8 +575,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.Util
                         //cut out crc from name and recalculate
                         string nameWithoutCrc = stationNameDecoded.Substring(0, stationNameDecoded.Length - 4);
                         ulong calcCrc = CalculateCrc(System.Text.Encoding.ASCII.GetBytes(nameWithoutCrc));
-                        // When the CRC does not match, control falls out of the branch and the
-                        // input string is returned unchanged.
+                        // When the CRC does not match, the name is returned as decoded by the
+                        // IDN step.
                         if (nCrcValue == (ushort)calcCrc)
                         {
                             //crc ok
@@ -609,6 +609,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Util
                             string sOrigName = origName.ToString();
                             return sOrigName;
                         }
+                        return stationNameDecoded;
                     }
                     else
                     {
