@@ -126,14 +126,15 @@ namespace PELTELOR.ElreVia.ProfinetIO
         {
             if (SlaveModel != null)
             {
-                // The cast drops the fractional milliseconds before the conversion.
-                uint factor = (uint)this.Value;
+                // The value is kept as a double so fractional milliseconds survive the conversion.
+                double factor = (double)this.Value;
 
                 factor = factor * 1000;
 
                 // Inverse of GetValue: 3 ms with send clock 32 and ratio 1 gives 3000 / 1000 =
-                // factor 3. Convert.ToUInt16 rounds to the nearest integer and throws on overflow.
+                // factor 3. Convert.ToUInt16 rounds to the nearest integer; larger values are capped first.
                 double value = factor / (SlaveModel.SendClock * SlaveModel.ReductionRatio * 31.25);
+                value = Math.Min(value, ushort.MaxValue);
 
                 ushort ret = Convert.ToUInt16(value);
 
@@ -154,7 +155,7 @@ namespace PELTELOR.ElreVia.ProfinetIO
             }
             else
             {
-                SlaveModel.WatchdogInterval = (ushort)(SlaveModel.WatchdogInterval + 1);
+                SlaveModel.WatchdogInterval = (ushort)Math.Min(SlaveModel.MaxDataholdFactor, SlaveModel.WatchdogInterval + 1);
             }
             UpdateValues();
         }
@@ -168,7 +169,7 @@ namespace PELTELOR.ElreVia.ProfinetIO
             }
             else
             {
-                SlaveModel.WatchdogInterval = (ushort)(SlaveModel.WatchdogInterval - 1);
+                SlaveModel.WatchdogInterval = (ushort)Math.Max(3, SlaveModel.WatchdogInterval - 1);
             }
             UpdateValues();
         }
