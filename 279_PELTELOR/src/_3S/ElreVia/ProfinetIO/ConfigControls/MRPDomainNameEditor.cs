@@ -128,9 +128,9 @@ namespace _3S.ElreVia.ProfinetIO.ConfigControls
         {
             ITreeTableNode model = node.View.GetModelNode(node);
             MRPConfigRingViewNode ringModel = model as MRPConfigRingViewNode;
-            // Column 2 of a ring node with an empty domain name is drawn in light grey; this
-            // assumes DomainItem is not null.
-            if (ringModel != null && nColumnIndex == 2 && String.IsNullOrEmpty(ringModel.DomainItem.name))
+            // Column 2 of a ring node with an empty domain name is drawn in light grey; a ring
+            // node without a DomainItem keeps the base colour.
+            if (ringModel != null && nColumnIndex == 2 && ringModel.DomainItem != null && String.IsNullOrEmpty(ringModel.DomainItem.name))
             {
                 return new SolidBrush(Color.LightGray);
             }
@@ -143,7 +143,7 @@ namespace _3S.ElreVia.ProfinetIO.ConfigControls
             MRPConfigRingViewNode ringModel = model as MRPConfigRingViewNode;
             // Pairs with the grey colour: an empty domain name in column 2 is also drawn italic,
             // added to the base style.
-            if (ringModel != null && nColumnIndex == 2 && String.IsNullOrEmpty(ringModel.DomainItem.name))
+            if (ringModel != null && nColumnIndex == 2 && ringModel.DomainItem != null && String.IsNullOrEmpty(ringModel.DomainItem.name))
             {
                 FontStyle fontStyle = base.GetFontStyle(node, nColumnIndex);
                 fontStyle |= FontStyle.Italic;
