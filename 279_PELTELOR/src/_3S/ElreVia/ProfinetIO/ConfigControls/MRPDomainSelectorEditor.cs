@@ -80,11 +80,10 @@ namespace _3S.ElreVia.ProfinetIO.ConfigControls
             if ((model != null) && (control is ComboBox))
             {
                 ComboBox comboBox = control as ComboBox;
-                // The cast assumes a selection exists; a null SelectedValue makes the name check
-                // below throw.
+                // A null SelectedValue means no entry is selected and rejects the new value.
                 MRPDomainItem domain = (MRPDomainItem)comboBox.SelectedValue;
                 // Name==Empty is invalid and will reject the new value
-                if (!string.IsNullOrEmpty(domain.name))
+                if (domain != null && !string.IsNullOrEmpty(domain.name))
                 {
                     // Returning null for the blank entry makes the node's SetValue ignore the
                     // edit, so the domain is kept.
