@@ -16,7 +16,7 @@ using Microsoft.Practices.Unity;
 namespace Lanrovel.Implementations.ApplicationLogic
 {
     [Component]
-    internal class DoubleAxes : IDoubleAxes
+    internal class DoubleAxes : IDoubleAxes, IComponent
     {
         /// <summary>
         /// The numeric values of AxisType are what gets written to the device, so they must not be

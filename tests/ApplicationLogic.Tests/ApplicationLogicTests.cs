@@ -142,5 +142,25 @@ namespace ApplicationLogic.Tests
             ProjectManager.Remove(folder);
             Assert.False(links.HasLink(online));
         }
+
+        [Fact]
+        public void ADoubleAxisWhoseAxisLeavesTheProjectLeavesItsPartnerASingleAxis()
+        {
+            var doubleAxes = SystemManager.GetService<IDoubleAxes>();
+            var axisA = DeviceOfType("E1");
+            var axisB = DeviceOfType("E1");
+            var folder = SystemManager.GetService<IObjectFactory>().CreateOnlineFolder("Axes");
+            ProjectManager.Insert(ProjectManager.CurrentProject, folder);
+            ProjectManager.Insert(folder, axisA);
+            ProjectManager.Insert(ProjectManager.CurrentProject, axisB);
+            doubleAxes.AddDoubleAxis(axisA, axisB);
+            var changes = new List<DoubleAxisEventArgs>();
+            doubleAxes.DoubleAxisLinkChanged += (sender, e) => changes.Add(e);
+
+            ProjectManager.Remove(folder);
+
+            Assert.False(doubleAxes.IsPartOfDoubleAxis(axisB));
+            Assert.Single(changes);
+        }
     }
 }
