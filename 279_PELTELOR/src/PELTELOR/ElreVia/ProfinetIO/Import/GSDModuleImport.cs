@@ -41,9 +41,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 			this.gsd = gsd;
 			ValueList<ushort> pslots =
 				ValueList<ushort>.Create(dapItem.PhysicalSlots, TypeCode.UInt16);
-			// The lambda yields each value plus one, because a C# `+=` expression evaluates to the
-			// new value. The physical slot numbers therefore come out one higher than the raw
-			// values handed to GetValues.
+			// The lambda is only the step through a "min..max" range, so the physical slot
+			// numbers come out as PhysicalSlots lists them.
 			physicalSlots = new List<ushort>(pslots.GetValues(input => input += 1));
 			physicalSlots.Sort();
 

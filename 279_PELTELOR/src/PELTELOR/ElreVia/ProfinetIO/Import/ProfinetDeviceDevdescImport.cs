@@ -117,9 +117,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 			var moduleInterfaceName = "PN-Device.Submodule." + hostInterfaceName;
 
 			var valueList = RecordDataEditor.ValueList<ushort>.Create(dap.PhysicalSlots, TypeCode.UInt16);
-			// The delegate adds one to every slot value read from PhysicalSlots, then one entry
-			// equal to 0 is dropped. The count of what remains sets how many module slots the
-			// device connector accepts.
+			// The delegate is only the step through a "min..max" range, so the slot values come
+			// out as PhysicalSlots lists them; then one entry equal to 0 is dropped. The count of
+			// what remains sets how many module slots the device connector accepts.
 			var physicalSlots = new List<ushort>(valueList.GetValues(delegate(ushort input) { return ++input; }));
 			physicalSlots.Remove(0);
 
