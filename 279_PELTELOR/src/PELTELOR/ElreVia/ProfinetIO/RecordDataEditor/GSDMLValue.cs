@@ -111,7 +111,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                                     // If the fraction rounds up to 128, it carries into the
                                     // integer bits.
                                     uint binFraction = (uFraction + 39062) / 78125;
-                                    bool neg = parts[0].TrimStart().StartsWith("-", StringComparison.Ordinal);
+                                    bool neg = IsNegative(parts[0]);
                                     if (num < 0)
                                         num = -num;
                                     byte byIntPart = (byte)num;
@@ -157,7 +157,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                                     long usNum = num * 10000;
                                     // An input such as "-0.5" parses to num = 0, so the sign is
                                     // taken from the text and the result is -5000.
-                                    if (!parts[0].TrimStart().StartsWith("-", StringComparison.Ordinal))
+                                    if (!IsNegative(parts[0]))
                                         usNum += (int)uFraction;
                                     else
                                         usNum -= (int)uFraction;
@@ -192,6 +192,15 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
 
             conv = null;
             return false;
+        }
+
+        /// <summary>
+        /// Tells from the text of the whole part whether a value is negative, since "-0.5" parses
+        /// to a whole part of 0.
+        /// </summary>
+        private static bool IsNegative(string wholePart)
+        {
+            return wholePart.TrimStart().StartsWith("-", StringComparison.Ordinal);
         }
 
         /// <summary>
@@ -736,7 +745,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                         timestamp = new TimeStamp();
                         // The sign goes into Status (1 = negative) and the magnitude is stored, so
                         // the seconds fields never hold a negative value.
-                        timestamp.Status = (ushort)(fSeconds >= 0 && !parts[0].TrimStart().StartsWith("-", StringComparison.Ordinal) ? 0 : 1);
+                        timestamp.Status = (ushort)(IsNegative(parts[0]) ? 1 : 0);
                         if (fSeconds < 0)
                         {
                             fSeconds = -fSeconds;
@@ -774,7 +783,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                     if (bFraction) uNanoSeconds = ParseFraction(parts[1], 9);
 
                     timeDiff = fSeconds * 1000000000;
-                    if (!parts[0].TrimStart().StartsWith("-", StringComparison.Ordinal))
+                    if (!IsNegative(parts[0]))
                         timeDiff = timeDiff + uNanoSeconds;
                     else
                         timeDiff = timeDiff - uNanoSeconds;
