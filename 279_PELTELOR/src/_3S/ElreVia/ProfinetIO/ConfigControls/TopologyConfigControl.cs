@@ -232,7 +232,7 @@ namespace _3S.ElreVia.ProfinetIO.ConfigControls
         /// <summary>
         /// Must be called before DisplayData, because CreateStationNode uses icons,
         /// configController and _editor. A scan controller is only created when a configuration
-        /// exists, yet the scan handlers and unregister use it.
+        /// exists, yet the scan handlers use it.
         /// </summary>
         internal void register(PNIOMasterConnectorEditor editor)
         {
@@ -249,7 +249,10 @@ namespace _3S.ElreVia.ProfinetIO.ConfigControls
         internal void unregister(PNIOMasterConnectorEditor editor)
         {
             configController.Dispose();
-            ScanController.Dispose();
+            if (ScanController != null)
+            {
+                ScanController.Dispose();
+            }
         }
 
         /// <summary>
