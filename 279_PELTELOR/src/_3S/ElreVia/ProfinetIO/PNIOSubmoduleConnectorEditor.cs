@@ -107,8 +107,11 @@ namespace _3S.ElreVia.ProfinetIO
                 //Device Visibility
                 GetHiddenParams();
 
-                // The port page is registered here but never reloaded.
                 _configPage.Reload();
+                if (_portPage != null)
+                {
+                    _portPage.Reload();
+                }
                 if(_iolinkPage != null)
                 {
                     _iolinkPage.Reload();
