@@ -394,6 +394,8 @@ namespace PELTELOR.ElreVia.Bookmarks
 
 		private IBookmark GetNeighborBookmarkGlobal(bool forward, bool turnAround)
 		{
+			if (_bookmarks.Count == 0)
+				return null;
 			int index = _activeBookmark;
 			if (forward)
 			{
@@ -409,7 +411,7 @@ namespace PELTELOR.ElreVia.Bookmarks
 				else if (turnAround)
 					index = _bookmarks.Count - 1;
 			}
-			// Throws when the list is empty, because the index is then 0 or -1.
+			// The list is not empty here; an empty list has already returned null.
 			return _bookmarks[index];
 		}
 	}
