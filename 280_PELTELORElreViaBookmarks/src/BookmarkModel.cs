@@ -88,6 +88,7 @@ namespace PELTELOR.ElreVia.Bookmarks
 				// reset model
 				this.UnderlyingModel.ClearRootNodes();
 				_bm2Node.Clear();
+				s_objectNames.Clear();
 
 				// add new bookmarks
 				foreach (IBookmark bm in APEnvironment.BookmarkMgr.GetBookmarksFast(nProjectHandle))
@@ -216,6 +217,7 @@ namespace PELTELOR.ElreVia.Bookmarks
 				BookmarkNode node = this.GetBookmarkNode(e.Bookmark);
 				if (node != null)
 				{
+					s_objectNames.Remove(e.Bookmark.ObjectGuid);
 					node.Update();
 					this.UpdateNode(node);
 				}
@@ -295,7 +297,8 @@ namespace PELTELOR.ElreVia.Bookmarks
 				objectName = string.Empty;
 			}
 			
-			s_objectNames[guidObject] = objectName;
+			if (objectName.Length > 0)
+				s_objectNames[guidObject] = objectName;
 
 			return objectName;
 		}
