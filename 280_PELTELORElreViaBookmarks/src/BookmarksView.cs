@@ -398,6 +398,8 @@ namespace PELTELOR.ElreVia.Bookmarks
 		/// <param name="e"></param>
 		private void OnTreeTableViewDoubleClick(object sender, System.EventArgs e)
 		{
+			if (_treeTableView.FocusedNode == null)
+				return;
 			this.SetActive(_treeTableView.FocusedNode);
 			this.GotoSourcePosition();
 		}
