@@ -132,8 +132,10 @@ namespace Lanrovel.Safety.InstallationVerification
                 if (result.Success)
                 {
                     var installedFiles = file.InstallationFiles;
-                    // Exclude entries are not given to Compare.
-                    result = Compare(matches, installedFiles);
+                    // Files named in the Exclude entries are left out of the comparison.
+                    var excludedFiles = file.ExcludedFiles;
+                    result = Compare(matches.Where(match => !excludedFiles.Contains(match.FileName)),
+                        installedFiles.Where(listed => !excludedFiles.Contains(listed.FileName)));
                 }
             }
             return result;
@@ -154,13 +156,14 @@ namespace Lanrovel.Safety.InstallationVerification
                 }
 
                 string name = match.Name;
+                var directoryName = installationDirectory.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
                 // Files directly in the folder keep their bare name; deeper files get the path
                 // below the folder, e.g. "C:\App\bin\a.dll" under "C:\App" becomes "bin\a.dll".
-                if (!match.DirectoryName.Equals(installationDirectory.FullName))
+                if (!match.DirectoryName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Equals(directoryName))
                 {
                     // The extra 1 drops the separator after the folder path, so the stored name
                     // never starts with one.
-                    name = match.FullName.Substring(installationDirectory.FullName.Length + 1);
+                    name = match.FullName.Substring(directoryName.Length + 1);
                 }
                 var checksum = CalculateFileChecksum(match);
                 result.Add(new InstallationFile(name, checksum));

@@ -44,6 +44,29 @@ namespace Safety.Tests
                 dir.Delete(true);
             }
         }
+
+        [Fact]
+        public void InstallationVerificationLeavesOutExcludedFilesAndTakesAFolderEndingInASeparator()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
+            try
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InstallationVerification.xsd"), Path.Combine(dir.FullName, "InstallationVerification.xsd"));
+                File.WriteAllText(Path.Combine(dir.FullName, "a.dll"), "123456789");
+                File.WriteAllText(Path.Combine(dir.FullName, "log.txt"), "1");
+                var verification = new VerificationComponent(new ChecksumCalculation());
+                var list = verification.CreateValidationFile(dir);
+                File.WriteAllText(list.FullName, File.ReadAllText(list.FullName).Replace("</InstallationVerification>", "<Exclude Name=\"log.txt\" /></InstallationVerification>"));
+
+                File.WriteAllText(Path.Combine(dir.FullName, "log.txt"), "2");
+
+                Assert.True(verification.IsInstallationValid(new DirectoryInfo(dir.FullName + Path.DirectorySeparatorChar)).Success);
+            }
+            finally
+            {
+                dir.Delete(true);
+            }
+        }
     
         private class ChecksumOfValues : IParametersetManager
         {
