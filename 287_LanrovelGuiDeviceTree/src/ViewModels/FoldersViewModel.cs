@@ -206,9 +206,11 @@ namespace Lanrovel.Gui.DeviceTree.ViewModels
                 {
                     UpdateTreeElements(folder.Elements);
                     folder.Sort();
-                    // Each folder overwrites the facade's view, so after the loop it holds the
-                    // children of the last folder visited.
-                    OfflineFrameFacade.OfflineDevicesCollectionView = folder.Children;
+                    // Only the offline folder's children are handed to the facade's view.
+                    if (folder == offlineFolder)
+                    {
+                        OfflineFrameFacade.OfflineDevicesCollectionView = folder.Children;
+                    }
                 }
             }
 
@@ -455,7 +457,7 @@ namespace Lanrovel.Gui.DeviceTree.ViewModels
                 var deviceElement = FindElement(Elements, device);
                 if (deviceElement != null)
                 {
-                    deviceElement.IsModified = ProjectManager.IsModified(e.ProjectElement, true);
+                    deviceElement.IsModified = ProjectManager.IsModified(device, true);
                 }
             }
         }
