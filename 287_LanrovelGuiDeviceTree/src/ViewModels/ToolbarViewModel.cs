@@ -289,10 +289,10 @@ namespace Lanrovel.Gui.DeviceTree.ViewModels
             IList<UnidentifiedDevice> unidentifiedDevices )
         {
             var dictionaryWithOldCredentials = new Dictionary<IConnection, UnidentifiedDevice>();
-            // Dictionary.Add throws if two selected devices share a connection. This happens, for
-            // example, when a device is selected both directly and through its folder.
+            // Two selected devices may share a connection, for example when a device is selected
+            // both directly and through its folder. Such a connection is kept only once.
             foreach (var unidentifiedDevice in unidentifiedDevices)
-                dictionaryWithOldCredentials.Add( unidentifiedDevice.Connection, unidentifiedDevice );
+                dictionaryWithOldCredentials[unidentifiedDevice.Connection] = unidentifiedDevice;
 
             if (!unidentifiedDevices.Any( HasConnectionWhereCredentialsMightBeRelevant ))
                 return dictionaryWithOldCredentials;
@@ -319,7 +319,7 @@ namespace Lanrovel.Gui.DeviceTree.ViewModels
             foreach (var unidentifiedDevice in unidentifiedDevices)
             {
                 unidentifiedDevice.Connection.Credentials = new Credentials( vm.Username, vm.Password );
-                dictionaryWithOldCredentials.Add( unidentifiedDevice.Connection, unidentifiedDevice );
+                dictionaryWithOldCredentials[unidentifiedDevice.Connection] = unidentifiedDevice;
             }
 
             return dictionaryWithOldCredentials;
