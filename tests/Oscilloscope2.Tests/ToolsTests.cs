@@ -100,6 +100,29 @@ namespace Oscilloscope2.Tests
         }
 
         [Fact]
+        public void I500BitTriggerIsReadBackOnTheSameBit()
+        {
+            var device = new ScopeDevice();
+            var tool = device.Tool<Lanrovel.Oscilloscope2.Tool.i500.ToolBase>(new Lanrovel.Oscilloscope2.Tool.i500.Model.ModelFactory(), ScopeDevice.ISeriesNumberSets());
+            device.Parameters.Add(tool.ModelFactory.CreateSignalSource<ISignalSource>("Status", new UInt16NumberSet(), tool.ModelFactory.CreateAddress<IIndexAddress>(0x2000, 1)));
+            var bit = tool.ModelFactory.CreateSignalSource<ISignalSource>("Status bit 3", new BoolNumberSet(), tool.ModelFactory.CreateAddress<IIndexBitAddress>(0x2000, 1, 3));
+            device.Parameters.Add(bit);
+            var settings = Oscillogram(tool, tool.ModelFactory.CreateChannel<IChannel>(1u));
+            var trigger = tool.ModelFactory.CreateTrigger<ISignalSourceTrigger>();
+            trigger.SignalSource = bit.Clone();
+            trigger.TriggerEdge = TriggerEdge.Risen;
+            trigger.TriggerValue = new Int32NumberSet().CreateNumber(1);
+            settings.Trigger = trigger;
+
+            tool.DeviceFacade.WriteOscillogramSettings(settings);
+            var read = Oscillogram(tool, tool.ModelFactory.CreateChannel<IChannel>(1u));
+            tool.DeviceFacade.UploadConfiguration(read);
+
+            Assert.Equal(8L, device.Values["9752/2"].ToInt64());
+            Assert.Equal("Status bit 3", Assert.IsAssignableFrom<ISignalSourceTrigger>(read.Trigger).SignalSource.Name);
+        }
+
+        [Fact]
         public void I750WritesChannelsAndTriggerThatItsUploadReadsBack()
         {
             var device = new ScopeDevice();

@@ -423,10 +423,9 @@ namespace Lanrovel.Oscilloscope2.Tool.i500.Device
                     // A trigger address of -1 means the whole parameter; any other value is a bit
                     // mask whose highest set bit gives the bit position.
                     bool hasBit = triggerAddress.ToInt32() != -1;
-                    // Here the bit position is the 1-based count from BitPos, whereas
-                    // UploadOscillogramData subtracts one; the two uploads can therefore resolve
-                    // different bit addresses for the same mask.
-                    int pos = this.BitPos((uint)triggerAddress.ToInt32());
+                    // Converts the 1-based BitPos result to a 0-based bit index, as in
+                    // UploadOscillogramData.
+                    int pos = this.BitPos((uint)triggerAddress.ToInt32()) - 1;
 
                     IIndexAddress indexAddress = hasBit ? toolBase.ModelFactory.CreateAddress<IIndexBitAddress>(index, subIndex, pos) : toolBase.ModelFactory.CreateAddress<IIndexAddress>(index, subIndex);                            // convert index, bit position to address
                     // get clone of signal source at trigger address
