@@ -634,8 +634,8 @@ namespace Lanrovel.Oscilloscope2.Tool.i500.Presenter
                     OscilloscopeView.StatusView.ShowRecordingTimePrediction();
                 }
 
+                OnOscilloscopeStatusChanged(OscilloscopeStates.Recording);
                 lastOscilloscopeStatus = OscilloscopeStates.Recording;
-                OnOscilloscopeStatusChanged(lastOscilloscopeStatus);
                 UpdateReadOnlyMode(lastOscilloscopeStatus);
 
                 OscilloscopeView.ToolBarView.SetCommandEnabled("StartRecording", false);
