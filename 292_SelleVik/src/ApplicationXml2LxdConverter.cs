@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -109,6 +110,7 @@ namespace SelleVik
             }
 
             var lxdCodeList = lxdApplication.CreateChild<LXDCodeList>();
+            var parametersCreatedEarly = new HashSet<XmlElement>();
 
             foreach (var xmlChild in xmlPlcProjCodeList.ChildNodes)
             {
@@ -119,8 +121,14 @@ namespace SelleVik
 
                 if (xmlElement.Name == "Parameter")
                 {
+                    if (parametersCreatedEarly.Contains(xmlElement))
+                    {
+                        continue;
+                    }
+
                     var lxdCode = lxdCodeList.CreateChild<LXDCode>();
-                    // A "Parameter" element always creates a new code, so a repeated CodeNumber
+                    // A "Parameter" element creates a new code unless an earlier subcode already
+                    // built its code from it, so a repeated CodeNumber
                     // yields two codes with the same number; the subcode branch below looks codes
                     // up instead.
                     lxdCode.Number = int.Parse(xmlElement.GetAttribute("CodeNumber"), SourceCulture);
@@ -130,17 +138,28 @@ namespace SelleVik
                 {
                     var codeNumber = int.Parse(xmlElement.GetAttribute("CodeNumber"), SourceCulture);
                     // A "ParameterPLCExt" may come before or after its "Parameter", or have none
-                    // at all; when no code exists yet, a placeholder code named "C<number>" is
-                    // created so the subcode has a parent.
+                    // at all; when no code exists yet, the code is built from its later "Parameter",
+                    // or else a placeholder code named "C<number>" is created so the subcode has a
+                    // parent.
                     var existingLxdCode = lxdCodeList.GetCode(codeNumber);
                     if (existingLxdCode == null)
                     {
                         existingLxdCode = lxdCodeList.CreateChild<LXDCode>();
                         existingLxdCode.Number = int.Parse(xmlElement.GetAttribute("CodeNumber"), SourceCulture);
 
-                        var codeName = existingLxdCode.CreateChild<LXDLocalizedElement>("Name");
-                        codeName.CDATA = string.Format(TargetCulture, "C{0}", codeNumber);
-                        codeName.RID = string.Format(TargetCulture, "C{0}_N", codeNumber);
+                        var xmlLaterParameter = xmlPlcProjCodeList.ChildNodes.OfType<XmlElement>()
+                            .FirstOrDefault(e => e.Name == "Parameter" && int.Parse(e.GetAttribute("CodeNumber"), SourceCulture) == codeNumber);
+                        if (xmlLaterParameter != null)
+                        {
+                            CreateParameter(xmlLaterParameter, existingLxdCode, existingLxdCode.Number);
+                            parametersCreatedEarly.Add(xmlLaterParameter);
+                        }
+                        else
+                        {
+                            var codeName = existingLxdCode.CreateChild<LXDLocalizedElement>("Name");
+                            codeName.CDATA = string.Format(TargetCulture, "C{0}", codeNumber);
+                            codeName.RID = string.Format(TargetCulture, "C{0}_N", codeNumber);
+                        }
                     }
 
                     // All subcodes of one code share a single subcode record, which is created on

@@ -76,6 +76,23 @@ namespace SelleVik.Tests
             }
         }
 
+        [Fact]
+        public void SubcodeBeforeItsParameterGoesIntoTheParametersOneCode()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml("<Application ApplicationCodeType='PlcProject'><ApplicationTypeName><Text>A</Text></ApplicationTypeName><PlcProjectCodeList>" +
+                        "<ParameterPLCExt CodeNumber='3000' Subcode='1' ParameterType='LinearValue'><ParameterName><Text>Limit</Text></ParameterName>" +
+                        "<DataType Type='INTEGER_16'/><Template Name='ReadParameter'/></ParameterPLCExt>" +
+                        "<Parameter CodeNumber='3000' ParameterType='LinearValue'><ParameterName><Text>Speed</Text></ParameterName>" +
+                        "<DataType Type='INTEGER_16'/><Template Name='ReadParameter'/></Parameter></PlcProjectCodeList></Application>");
+
+            var codes = new ApplicationXml2LxdConverter().CreateApplicationDescription(doc, new FileInfo("APPINFO.zip")).Application.CodeList;
+
+            var code = Assert.Single(codes.Codes);
+            Assert.Equal("Speed", code.NameElement.CDATA);
+            Assert.Equal("C3000_S1_N", ((LXDLocalizedElement)code.SubCodeRecord.GetSingleRecordSubCode(1).NameElement).RID);
+        }
+
         [Theory]
         [InlineData("<Application ApplicationCodeType='Other'/>")]
         [InlineData("<Application ApplicationCodeType='PlcProject'><ApplicationTypeName><Text>A</Text></ApplicationTypeName>" +
