@@ -80,9 +80,8 @@ namespace SelleVik.Mdxf
             // The handler throws on every event, including warnings, so any schema deviation stops
             // loading at the first problem it finds.
             xmlReaderSettings.ValidationEventHandler += XmlReaderSettingsOnValidationEventHandler;
-            // The reader is never disposed, so the file handle stays open until it is
-            // garbage-collected.
-            var xmlReader = XmlReader.Create(mdxfFile.FullName, xmlReaderSettings);
+            // The reader is disposed when this method exits, which closes the file handle.
+            using var xmlReader = XmlReader.Create(mdxfFile.FullName, xmlReaderSettings);
 
             // start XML parsing
             var xmlDocument = new XmlDocument();
