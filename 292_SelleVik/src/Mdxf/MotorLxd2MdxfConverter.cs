@@ -487,7 +487,7 @@ namespace SelleVik.Mdxf
 
             //Sensorart
             string temperatureSensorType = "Other sensor / without sensor";
-            string lxdSensorValue = temperatureSensorMdsItem.Value;
+            string lxdSensorValue = temperatureSensorMdsItem.Value ?? string.Empty;
             // Only these four sensor names are passed through verbatim. Every other value becomes
             // the generic "Other sensor / without sensor".
             if (lxdSensorValue.Equals("KTY83-110") || lxdSensorValue.Equals("KTY83+2xPTC") ||
