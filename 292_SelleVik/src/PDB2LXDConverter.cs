@@ -707,8 +707,8 @@ namespace SelleVik
         }
 
         /// <summary>
-        /// Brings a default into the written limits, then into the select list. Note that the
-        /// limits are still 0 when the database gives none, so such a default is pulled to 0.
+        /// Brings a default into the written limits, then into the select list. A limit that the
+        /// database does not give is not applied.
         /// Example: lo 0, hi 100, default 150 becomes 100. With keys {2,5}, a default of 3 becomes
         /// 2, the smallest key.
         /// </summary>
@@ -719,8 +719,8 @@ namespace SelleVik
             // meaning for them.
             if (dataType.ToUpper().Contains("STRING")) {return defaultValue;}
 
-            if (defaultValue < loLimitValue) {defaultValue = loLimitValue;}
-            if (defaultValue > hiLimitValue) {defaultValue = hiLimitValue;}
+            if (pdbParameter.GetOwnOrReferencedEntry("LoLimit") != null && defaultValue < loLimitValue) {defaultValue = loLimitValue;}
+            if (pdbParameter.GetOwnOrReferencedEntry("HiLimit") != null && defaultValue > hiLimitValue) {defaultValue = hiLimitValue;}
             if (allowedSelectValues.Count > 0)
             {
                 // Convert.ToInt32 rounds to even, so a default of 2.5 is looked up as key 2.
@@ -1565,22 +1565,22 @@ namespace SelleVik
                 codeMonitor.SubCode = Int32.Parse(monitorPos.SubCode.AsString);
                 if (monitorPos.Min != null)
                 {
-                    // The values are parsed with the current culture, unlike the limits in code
+                    // The values are parsed with the same numeric format as the limits in code
                     // conversion.
-                    codeMonitor.LowerLimit = Double.Parse(monitorPos.Min.AsString);
+                    codeMonitor.LowerLimit = Double.Parse(monitorPos.Min.AsString.Replace(",", "."), LXD.NUMERICFORMATPROVIDER);
                 }
                 else
                 {
-                    codeMonitor.LowerLimit = Double.Parse(referencedcode.GetOwnOrReferencedEntry("LoLimit").AsString);
+                    codeMonitor.LowerLimit = Double.Parse(referencedcode.GetOwnOrReferencedEntry("LoLimit").AsString.Replace(",", "."), LXD.NUMERICFORMATPROVIDER);
                 }
 
                 if (monitorPos.Max != null)
                 {
-                    codeMonitor.UpperLimit = Double.Parse(monitorPos.Max.AsString);
+                    codeMonitor.UpperLimit = Double.Parse(monitorPos.Max.AsString.Replace(",", "."), LXD.NUMERICFORMATPROVIDER);
                 }
                 else
                 {
-                    codeMonitor.UpperLimit = Double.Parse(referencedcode.GetOwnOrReferencedEntry("HiLimit").AsString);
+                    codeMonitor.UpperLimit = Double.Parse(referencedcode.GetOwnOrReferencedEntry("HiLimit").AsString.Replace(",", "."), LXD.NUMERICFORMATPROVIDER);
                 }
 
                 // Every monitor gets the same time base of 20.
