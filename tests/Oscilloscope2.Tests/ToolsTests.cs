@@ -166,9 +166,9 @@ namespace Oscilloscope2.Tests
         }
 
         [Theory]
-        [InlineData(0x02u, OscilloscopeStates.Recording, true)]
-        [InlineData(0x04u, OscilloscopeStates.RecordingFinished, true)]
-        [InlineData(0x03u, OscilloscopeStates.Recording | OscilloscopeStates.Enabled, false)]
+        [InlineData(0x02u, OscilloscopeStates.Recording, false)]
+        [InlineData(0x04u, OscilloscopeStates.RecordingFinished, false)]
+        [InlineData(0x03u, OscilloscopeStates.Recording | OscilloscopeStates.Enabled, true)]
         [InlineData(0x48u, OscilloscopeStates.Error | OscilloscopeStates.CommandRequestsNotAllowed, false)]
         public void I700StatusBitsAreReadUnderTheJoinedNames(uint status, OscilloscopeStates expected, bool recording)
         {

@@ -727,11 +727,11 @@ namespace Lanrovel.Oscilloscope2.Tool.i700.Device
             if (state == OscilloscopeStates.DeviceNotAvailable)
                 return false;
 
-            // All three flags must be absent: CommandRequestsNotAllowed, ErrorIndicator and
-            // Enabled. RecordRunning and DataAvailable do not affect the result.
+            // CommandRequestsNotAllowed and ErrorIndicator must be absent and Enabled must be
+            // set. RecordRunning and DataAvailable do not affect the result.
             var isRecording = !state.HasFlag(OscilloscopeStates.CommandRequestsNotAllowed);
             isRecording = isRecording && !state.HasFlag(OscilloscopeStates.ErrorIndicator);
-            isRecording = isRecording && !state.HasFlag(OscilloscopeStates.Enabled);
+            isRecording = isRecording && state.HasFlag(OscilloscopeStates.Enabled);
 
             return isRecording;
         }
