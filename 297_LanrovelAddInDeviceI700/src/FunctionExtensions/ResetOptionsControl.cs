@@ -63,6 +63,7 @@ namespace Lanrovel.AddIn.DeviceI700.FunctionExtensions
                 }
 
             }
+            checkBoxResetParameterSet_CheckedChanged(checkBoxResetParameterSet, EventArgs.Empty);
             pictureBoxDeleteLogbookInfo.Left = this.checkBoxDeleteLogbook.Right;
             // The info icon and its hint show only while the logbook box is disabled.
             pictureBoxDeleteLogbookInfo.Visible = !checkBoxDeleteLogbook.Enabled;
