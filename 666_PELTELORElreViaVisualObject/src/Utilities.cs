@@ -148,6 +148,7 @@ namespace PELTELOR.ElreVia.VisualObject
                 // A FileID of the form "folder|file" is expected here. The second part is the file
                 // name that is kept.
                 string[] s = item.FileID.Split('|');
+                if (s.Length < 2) return null;
                 // This is the retry for an image whose system folder carries another project's
                 // guid. The part before '|' is replaced with the fixed image system folder guid
                 // and the part after it is kept. The new id is written back into the item, so

@@ -325,8 +325,11 @@ namespace PELTELOR.ElreVia.DataSourcesObject.AdditionalBrowseInfo
                 {
                     //check if existing file is serialized with old tightly coupled tools
                     string[] separators = item.FileID.Split(new char[] { '|' });
-                    item.FileID = ImageSystemFolderGuid.ToString() + "|" + separators[1];
-                    file = GetFileReferenceById(item.FileID, nProjectHandle, objectGuid);
+                    if (separators.Length > 1)
+                    {
+                        item.FileID = ImageSystemFolderGuid.ToString() + "|" + separators[1];
+                        file = GetFileReferenceById(item.FileID, nProjectHandle, objectGuid);
+                    }
                 }
             }
             return file;

@@ -95,6 +95,8 @@ namespace PELTELOR.ElreVia.ScriptDriverVisuRelated.ImagePool
       {
         // Compatibility: retry with the image system folder guid plus the stored file name
         var idFields = item.FileID.Split('|');
+        if (idFields.Length < 2)
+          return null;
         // The item's FileID is rewritten even if the retry also fails.
         item.FileID = ImageSystemFolderGuid.ToString() + "|" + idFields[1];
         result      = GetFileReferenceById(item.FileID, nProjectHandle, objectGuid);
