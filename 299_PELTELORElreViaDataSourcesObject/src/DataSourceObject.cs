@@ -290,9 +290,18 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                 if (sourcePosInfo.DataSourceEditorPageType == DataSourceEditorPageType.TopLevelInstances)
                 {
                     mapInstance = _mapping.ToplevelMappings.GetMappingById(sourcePosInfo.MappingId);
-                    // The cast relies on ToplevelMappings being a MappingInstances. If no mapping
-                    // has this id, mapInstance is null and reading Id throws.
-                    int index = ((MappingInstances)_mapping.ToplevelMappings).GetIndex(mapInstance);
+                    // The cast relies on ToplevelMappings being a MappingInstances. If neither a
+                    // mapping nor a type member has this id, reading Id throws.
+                    int index;
+                    if (mapInstance == null)
+                    {
+                        // the position may belong to a member of a mapping type instead of a toplevel mapping
+                        mapInstance = Utilities.FindMappingTypeMember(_mapping, sourcePosInfo.MappingId, out index);
+                    }
+                    else
+                    {
+                        index = ((MappingInstances)_mapping.ToplevelMappings).GetIndex(mapInstance);
+                    }
                     text = string.Format("{0}, {1}, Index: {2}, Id: {3}", Strings.DataSourceObject_Instance,
                                          GetMappingDetailAsString(sourcePosInfo.MappingDetails,
                                                                   DataSourceEditorPageType.TopLevelInstances), index,
