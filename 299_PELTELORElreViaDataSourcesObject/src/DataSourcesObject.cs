@@ -552,7 +552,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 					size = size * arrayDimension.Range( out bError, null );
 				}
 			}
-			return bError;
+			return !bError;
 		}
 
 		private static bool IsHugeArray(IMappingTypeStructured structuredType)
