@@ -82,7 +82,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             }
 
             _program.AddVariableDeclaration(null, VarFlag.Local, "symbolsRootArr",
-                string.Format("ARRAY[0..{0}] OF {1}", _rootCount - 1, RootItfOrPtrArray));
+                string.Format("ARRAY[0..{0}] OF {1}", Math.Max(_rootCount - 1, 0), RootItfOrPtrArray));
             if (CompilerVersions.GE_V35_12)
                 _program.AddVariableDeclaration(null, VarFlag.Local, "_iMemberCounter",
                     "INT");
