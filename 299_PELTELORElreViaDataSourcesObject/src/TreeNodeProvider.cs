@@ -926,10 +926,9 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                                                 _lmbh.LMB.CreateLiteralExpression(_currentPosition, stTypeName, TypeClass.Refstring))));
 
             IMappingTypeBase mappingType = GetMappingTypeByName(mappingInstance.MappingTypeName);
-            // The descriptor name here is "m_" plus the raw local type, without the '#' and '.'
-            // replacement done by GetStandardTypeDescName. A local type containing those
-            // characters gives a name that differs from the declared descriptor.
-            var polyref_vartype = _lmbh.Var(String.Format("m_{0}", mappingType.LocalType));
+            // The descriptor name is derived from the local type by GetStandardTypeDescName, the
+            // same way the simple type descriptors are declared.
+            var polyref_vartype = _lmbh.Var(GetStandardTypeDescName(mappingType.LocalType));
             if (_assignTypedescAsRef)
             {
                 _program.AddStatement(_currentPosition, RefAssignToCompo(pseudoNodeVar, "_ITypeDesc", polyref_vartype));
@@ -1622,8 +1621,8 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                 {
                     arrayType = _lmbh.LMB.ParseType(structuredType.LocalType);
                 }
-                // Bounds must be literal. Non-literal dimensions are reported but not added to
-                // arrayDimensions, and the later bound checks index that list by dimension number.
+                // Bounds must be literal. A non-literal dimension is reported and no array
+                // description is built, so the caller falls back to a struct description.
                 if (!(arrayType as Core.LanguageModel.IArrayType != null))
                 {
                     this.AddArrayTypeError(null, structuredType, false);
@@ -1648,6 +1647,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                     else
                     {
                         AddArrayTypeError(null, structuredType, false);
+                        return null;
                     }
                 }
 
@@ -2426,7 +2426,7 @@ namespace PELTELOR.ElreVia.DataSourcesObject
         private IAddressInfo GetArrayTypeAddress(IDataType dataType, String stFirstPart, String stSecondPart, ref IDataType lastDataType, ref int iOffset, ref int iSize)
         {
             bool bError = false;
-            Provider.IArrayType arrayType = lastDataType as Provider.IArrayType;
+            Provider.IArrayType arrayType = dataType as Provider.IArrayType;
             iOffset = CalculateAddressInfoOffsetOfArray(arrayType, stSecondPart, out bError, ref iSize);
             lastDataType = arrayType.Base;
             if (bError)
