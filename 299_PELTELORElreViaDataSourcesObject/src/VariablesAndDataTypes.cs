@@ -64,7 +64,11 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 			{
 				// Types are converted first so the variables below reuse the same instances from
 				// the table.
-				_dataTypes.Add(GetOrCreateDataType(dataType));
+				IDataType createdDataType = GetOrCreateDataType(dataType);
+				if (createdDataType != null && !_dataTypes.Contains(createdDataType))
+				{
+					_dataTypes.Add(createdDataType);
+				}
 			}
 
 			// add variables
@@ -74,7 +78,11 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                 // members.
                 if ((iVariable.MaximalAccess == BrowseAccess.Read) || (iVariable.MaximalAccess == BrowseAccess.ReadWrite))
                 {
-                    _variables.Add(new Variable(iVariable.Name, GetOrCreateDataType(iVariable.Type), iVariable.ImplicitlyAdded));
+                    IDataType variableType = GetOrCreateDataType(iVariable.Type);
+                    if (variableType != null)
+                    {
+                        _variables.Add(new Variable(iVariable.Name, variableType, iVariable.ImplicitlyAdded));
+                    }
 				}
 			}
 		}
@@ -190,7 +198,11 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 					{
 						// Member types are created recursively before the structure is complete;
 						// the structure is cached only after all members are added.
-						structure.Add(new Variable(member.Name, GetOrCreateDataType(member.Type), member.ImplicitlyAdded));
+						IDataType memberType = GetOrCreateDataType(member.Type);
+						if (memberType != null)
+						{
+							structure.Add(new Variable(member.Name, memberType, member.ImplicitlyAdded));
+						}
 					}
 				}
 				createdDataType = structure;
@@ -207,9 +219,20 @@ namespace PELTELOR.ElreVia.DataSourcesObject
 			}
 			if (createdDataType != null)
 			{
-				// Cached under the incoming name, which may differ from the normalized name the
-				// new type stores.
-				_htDataTypes.Add(dataType.Name, createdDataType);
+				// Cached under the incoming name and the normalized name the new type stores, so
+				// different spellings share one instance.
+				if (_htDataTypes.ContainsKey(createdDataType.Name))
+				{
+					createdDataType = _htDataTypes[createdDataType.Name] as IDataType;
+				}
+				else
+				{
+					_htDataTypes.Add(createdDataType.Name, createdDataType);
+				}
+				if (!_htDataTypes.ContainsKey(dataType.Name))
+				{
+					_htDataTypes.Add(dataType.Name, createdDataType);
+				}
 			}
 			return createdDataType;
 		}

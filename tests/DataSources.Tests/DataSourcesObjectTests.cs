@@ -92,6 +92,21 @@ namespace DataSources.Tests
       }
 
       [Fact]
+      public void TwoSpellingsOfOneTimeOfDayTypeShareOneTypeThatIsSavedOnce()
+      {
+         var source = SourceWithMapping("Start", "GVL.todStart");
+         source.LastBrowseResult = new BrowseResult(
+            Var("GVL.todStart", Scalar("TIMEOFDAY"), BrowseAccess.ReadWrite),
+            Var("GVL.todStop", Scalar("TIME_OF_DAY"), BrowseAccess.ReadWrite));
+
+         var read = SavedAndReadBack(source);
+
+         IDataType tod = Assert.Single(read.LastBrowseResult.DataTypes);
+         Assert.Equal("TIME_OF_DAY", tod.Name);
+         Assert.All(read.LastBrowseResult.ToplevelVariables, v => Assert.Same(tod, v.Type));
+      }
+
+      [Fact]
       public void EachMappingTheFactoryCreatesGetsItsOwnId()
       {
          var source = (DataSourceObject)((IObjectFactory)ComponentManager.Singleton.CreateInstance(DataSourceFactoryTypeGuid)).Create();
