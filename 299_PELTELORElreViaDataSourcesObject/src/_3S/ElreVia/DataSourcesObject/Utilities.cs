@@ -393,17 +393,18 @@ namespace PELTELOR.ElreVia.DataSourcesObject
             // path is still resolved.
             if (bIgnoreLastToken && iEnd > 1)
                 iEnd--;
+            string[] searchTokens = tokens.Take(iEnd).ToArray();
 
             for (int i = 0; i < iEnd; i++)
             {
                 string stCurrentToken = tokens[i];
                 if (i == 0)
                 {
-                  mappingTypeCurrentToken = FindMappingTypeTopLevel(mappingInfo, stCurrentToken, tokens, ref i);
+                  mappingTypeCurrentToken = FindMappingTypeTopLevel(mappingInfo, stCurrentToken, searchTokens, ref i);
                 }
                 else
                 {
-                  mappingTypeCurrentToken = FindMappingType(mappingInfo, mappingTypeCurrentToken, stCurrentToken, tokens, ref i);
+                  mappingTypeCurrentToken = FindMappingType(mappingInfo, mappingTypeCurrentToken, stCurrentToken, searchTokens, ref i);
                 }
                 // Resolution stops at the first unknown token and returns null, never a partial
                 // parent type.
@@ -747,15 +748,14 @@ namespace PELTELOR.ElreVia.DataSourcesObject
                     stDataSourcesLibraryWithVersion = oem.GetStringValue("DataSources", "LibraryNameWithVersion");
                 }
 
-                // The library is always inserted with DefaultDataSourcesLibrary as the default
-                // resolution, so a "LibraryNameWithVersion" value read from the OEM customization
-                // above does not reach the call.
+                // The library is inserted with the "LibraryNameWithVersion" value from the OEM
+                // customization as the default resolution, or DefaultDataSourcesLibrary if none is set.
                 TryToInsertLibrary(nProjectHandle,
                                    objectGuid,
                                    DataSourcesLibName,
                                    string.Empty,
                                    DataSourcesPlaceholder,
-                                   DefaultDataSourcesLibrary,
+                                   stDataSourcesLibraryWithVersion,
                                    Guid.Empty, /* with placeholder this guid MUST be set to Guid.Empty */
                                    true);
                 return true;
