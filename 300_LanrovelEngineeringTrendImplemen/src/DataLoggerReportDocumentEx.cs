@@ -6,13 +6,18 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters
 
   internal class DataLoggerReportDocumentEx:Lanrovel.Gui.CustomPrintDialog.ReportDocument
   {
-    /// <summary>
-    /// The base prints the page first; the orientation change is applied afterwards and only when
-    /// currentPage is one below TotalPages, so only the last page is switched to landscape.
-    /// </summary>
     protected override void OnPrintPage(PrintPageEventArgs e)
     {
       base.OnPrintPage(e);
+    }
+
+    /// <summary>
+    /// The orientation change is applied to the settings of the page about to be printed and only when
+    /// currentPage is one below TotalPages, so only the last page is switched to landscape.
+    /// </summary>
+    protected override void OnQueryPageSettings(QueryPageSettingsEventArgs e)
+    {
+      base.OnQueryPageSettings(e);
       if(currentPage+1==TotalPages)
       {
         e.PageSettings.Landscape=true;
