@@ -394,8 +394,10 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters
                 }
               }
             }
-            // Queued parameters still unmarked get 14; this check runs only when at least one
-            // value was produced.
+          }
+          // Queued parameters still unmarked get 14 once a reply list has been received.
+          if(null != communicationResult)
+          {
             foreach(IParameter p in readResult.Keys)
             {
               if(readResult[p] == false)
