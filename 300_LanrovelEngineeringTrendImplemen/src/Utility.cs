@@ -291,9 +291,12 @@ namespace Lanrovel.Engineering.Trend.Implementations.Adapters {
 
                             // Hack to check the PDDB to see what the device is
                             if (!string.IsNullOrEmpty(deviceIdentity.PdbId) && string.IsNullOrEmpty(deviceIdentity.DeviceSystemName)) {
-                                // This may set deviceIdentity to null when no description matches,
-                                // and the HardwareType or Equals calls below then throw.
+                                // When no description matches, no selected device can match and
+                                // null is returned.
                                 deviceIdentity = GetDeviceFromPdb(deviceIdentity.PdbId);
+                                if (deviceIdentity == null) {
+                                    return null;
+                                }
                             }
 
                             // The local identity is rebuilt for every candidate device, so its
