@@ -140,6 +140,15 @@ namespace MotorEditor.Tests
         }
 
         [Fact]
+        public void ANegativeValueWithDecimalsIsCheckedAgainstANegativeMinimum()
+        {
+            var range = new RangeValidator(-10, 10, 2);
+            Assert.True(range.Validate("-2.5", out string message));
+            Assert.False(range.Validate("-10.5", out message));
+            Assert.NotNull(message);
+        }
+
+        [Fact]
         public void TextRulesCompareTheTrimmedText()
         {
             string message;

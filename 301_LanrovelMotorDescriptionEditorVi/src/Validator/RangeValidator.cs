@@ -37,7 +37,7 @@ namespace Lanrovel.MotorDescriptionEditor.ViewModel.Validator
 			NumberStyles numberStyles = NumberStyles.Number;
 			if (this.allowedDigits != 0)
 			{
-				numberStyles = NumberStyles.AllowDecimalPoint;
+				numberStyles = NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingSign;
 			}
 
 			if (decimal.TryParse(value, numberStyles, CultureSettings.RegionalSettings, out decimal decimalValue))
