@@ -301,7 +301,15 @@ namespace ELREVIA.WebBrowserIntegration
 			{
 				ScriptRunning = true;
 				// The value is the JSON-encoded result of the script as returned by WebView2.
-				object o = await _webview2.ExecuteScriptAsync(script);
+				object o = null;
+				try
+				{
+					o = await _webview2.ExecuteScriptAsync(script);
+				}
+				catch (Exception ex)
+				{
+					Console.WriteLine($"ExecuteScript: Exception '{ex.Message}' occurred: {ex.StackTrace}");
+				}
 
 				if (o != null)
 				{
