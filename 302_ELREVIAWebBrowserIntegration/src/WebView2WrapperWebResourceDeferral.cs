@@ -7,6 +7,7 @@ namespace ELREVIA.WebBrowserIntegration
     public class WebView2WrapperWebResourceDeferral : IWebView2WrapperWebResourceDeferral, IDisposable
     {
         private readonly CoreWebView2Deferral _coreWebView2Deferral;
+        private bool _completed;
 
         public WebView2WrapperWebResourceDeferral(CoreWebView2Deferral coreWebView2Deferral)
         {
@@ -18,6 +19,7 @@ namespace ELREVIA.WebBrowserIntegration
         /// </summary>
         public void Complete()
         {
+            _completed = true;
             _coreWebView2Deferral?.Complete();
         }
 
@@ -33,8 +35,9 @@ namespace ELREVIA.WebBrowserIntegration
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
-            if (disposing)
+            if (disposing && !_completed)
             {
+                _completed = true;
                 _coreWebView2Deferral?.Complete();
             }
         }
