@@ -315,6 +315,7 @@ namespace PELTELOR.ElreVia.IPMCLI
 							// Accepted and ignored, so a caller may pass its process id without it
 							// being counted as an action or rejected as unknown.
 							case "callingprocessid":
+								hadSwitchToResetActionFound = false; // is only valid, if action was set to action_found before
 								break;
 							case "dumpplugincachefilepath":
 								stOptionValue = cm.GetOptionValue(option);
@@ -358,7 +359,7 @@ namespace PELTELOR.ElreVia.IPMCLI
 					// installcompatibilityinterface and setstartupculture, which then skip
 					// InitializePlugInCache but still create ComponentManager3 and apply the
 					// additional folder.
-					int ret = InitializeComponentManager(need_cm_init, value);					
+					int ret = InitializeComponentManager(need_cm_init && bNeedPlugInCacheInitialization, value);					
 					if (ret != 0)
 						return ret;				
 
