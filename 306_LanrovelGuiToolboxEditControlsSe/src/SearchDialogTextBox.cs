@@ -97,12 +97,13 @@ namespace Lanrovel.GuiToolbox.EditControls.Search
 
             set
             {
-                if (!string.IsNullOrEmpty(value))
+                if (string.IsNullOrEmpty(value))
                 {
+                    this.DeactivateSearch();
                     return;
                 }
 
-                this.DeactivateSearch();
+                this.ActivateSearch();
                 this.textBox.Text = value;
             }
         }

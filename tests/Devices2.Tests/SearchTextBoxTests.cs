@@ -33,5 +33,21 @@ namespace Devices2.Tests
                 Assert.Equal("Search", textBox.Text);
             }
         }
+
+        [Fact]
+        public void DialogBoxTakesASearchTextAndAnEmptyOneBringsBackTheHint()
+        {
+            using (var box = new SearchDialogTextBox { DefaultText = "Search" })
+            {
+                var textBox = box.Controls.OfType<TextBox>().Single();
+
+                box.SearchText = "C00";
+                Assert.Equal("C00", box.SearchText);
+
+                box.SearchText = string.Empty;
+                Assert.Equal(string.Empty, box.SearchText);
+                Assert.Equal("Search", textBox.Text);
+            }
+        }
     }
 }
