@@ -13,7 +13,7 @@ namespace Lanrovel.GuiToolbox.EditControls.Search
     /// </summary>
     public partial class SearchDialogTextBox : UserControl
     {
-        private string defaultText;
+        private string defaultText = "Search";
         private bool searchActive;
         private readonly Font defaultFont;
         private readonly Font italicFont;

@@ -12,7 +12,7 @@ namespace Lanrovel.GuiToolbox.EditControls.Search
     {
         #region Variablen und Eigenschaften
 
-        private string                   defaultText;
+        private string                   defaultText = "Search";
         private bool                     searchActive;
         private readonly Font            defaultFont;
         private readonly Font            italicFont;
@@ -95,6 +95,7 @@ namespace Lanrovel.GuiToolbox.EditControls.Search
         
         public void Clear()
         {
+            if (searchActive) textBox.Text = string.Empty;
             DeactivateSearch();
         }
 
