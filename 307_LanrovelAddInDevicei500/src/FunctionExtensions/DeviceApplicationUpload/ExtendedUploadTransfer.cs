@@ -204,10 +204,14 @@ namespace Lanrovel.AddIn.Devicei500.FunctionExtensions.DeviceApplicationUpload
                 }
 
                 // Failures while reading the safety files are reported and set HasUploadErrors,
-                // but nothing checks that flag here, so the run can still end as WasSuccessful.
+                // which is checked here so the run ends with an error.
                 if (hasParameterisedSafetyOption)
                 {
                     UploadSafetyFiles(deviceFileServices, connection);
+                    if (HasUploadErrors)
+                    {
+                        throw new Exception(Strings.UploadFailed);
+                    }
                 }
 
                 MessageHandler.NotifyProgress(this, 100, 100, "");
