@@ -78,6 +78,25 @@ namespace DeviceI500.Tests
             }
         }
 
+        // A device without 8228/1 and 8226/49 neither selects the hidden reset without communication nor keeps the
+        // locked PLC delete box checked, whatever an earlier device stored.
+        [Fact]
+        public void OptionsTheDeviceLacksAreNotSelectedFromStoredChoices()
+        {
+            var device = Mock.Of<IDevice>();
+            WriteAccessProtection.Setup(w => w.HasWriteAccessProtectionState(device)).Returns(false);
+            var stored = new Dictionary<string, bool> { ["ResetDeviceLoadFactorySettingWithoutCommunitionI500"] = true, ["ResetDeviceDeletePLCApplicationI500"] = true };
+            Configuration.Setup(c => c.GetValue(It.IsAny<string>(), It.IsAny<bool>())).Returns((string key, bool value) => stored.TryGetValue(key, out bool s) ? s : value);
+
+            using (var control = new ResetOptionsControli500(device))
+            {
+                var selection = control.ResetOptionSelection;
+
+                Assert.False(selection.LoadFactorySettingWithoutCommunication || selection.DeletePLCApplication);
+                Assert.True(selection.LoadFactorySetting);
+            }
+        }
+
         // A write protected device forces pin removal, factory setting and saving over the stored choices.
         [Fact]
         public void WriteProtectedDeviceForcesFactorySettingAndPinRemoval()

@@ -48,10 +48,11 @@ namespace Lanrovel.AddIn.Devicei400.FunctionExtensions.FactorySettings
             }
 
             // The option to delete the control application is offered only when the device has
-            // parameter 0x2022/0x31; its restored check state is left as it is.
-            if (Lanrovel.Engineering.SystemManager.GetService<IParameterManager>().GetParameter(Device, new IndexId(0x2022, 0x31)) == null)
+            // parameter 0x2022/0x31; otherwise the box is cleared as well.
+            if (Lanrovel.Engineering.SystemManager.GetService<IParameterManager>()?.GetParameter(Device, new IndexId(0x2022, 0x31)) == null)
             {
                 checkBoxDeletePLCApplication.Enabled = false;
+                checkBoxDeletePLCApplication.Checked = false;
             }
         }
 

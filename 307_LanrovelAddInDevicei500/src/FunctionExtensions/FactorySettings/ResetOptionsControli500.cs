@@ -48,6 +48,7 @@ namespace Lanrovel.AddIn.Devicei500.FunctionExtensions.FactorySettings
 			}
 
 			var signedParameters = false;
+			var withoutCommunicationAvailable = true;
 
 			var parameterManager = SystemManager.GetService<IParameterManager>();
 			if (parameterManager != null)
@@ -59,6 +60,7 @@ namespace Lanrovel.AddIn.Devicei500.FunctionExtensions.FactorySettings
 				if (p == null)
 				{
 					//device no longer contains this parameter
+					withoutCommunicationAvailable = false;
 					this.radioButtonLoadFactorySettingWithoutCommunition.Checked = false;
 					this.radioButtonLoadFactorySettingWithoutCommunition.Visible = false;
 					this.checkBoxSaveParameterSet.Location = this.radioButtonLoadFactorySettingWithoutCommunition.Location;
@@ -79,7 +81,7 @@ namespace Lanrovel.AddIn.Devicei500.FunctionExtensions.FactorySettings
 			}
 
 
-			var parameter = parameterManager.GetParameter(this.Device,new IndexId(8226
+			var parameter = parameterManager?.GetParameter(this.Device,new IndexId(8226
 				, 49));
 
 			// Without this parameter the user cannot change the PLC delete box.
@@ -207,7 +209,7 @@ namespace Lanrovel.AddIn.Devicei500.FunctionExtensions.FactorySettings
 					this.radioButtonLoadSavedParameterSet.Checked = this.Configuration.GetValue("ResetDeviceLoadSavedParameterSetI500", false);
 					this.radioButtonLoadOemParameterSet.Checked = this.Configuration.GetValue("ResetDeviceLoadOemParameterSetI500", false);
 					this.radioButtonLoadFactorySetting.Checked = this.Configuration.GetValue("ResetDeviceLoadDefaultSettingsI500", true);
-					this.radioButtonLoadFactorySettingWithoutCommunition.Checked = this.Configuration.GetValue("ResetDeviceLoadFactorySettingWithoutCommunitionI500", false);
+					this.radioButtonLoadFactorySettingWithoutCommunition.Checked = withoutCommunicationAvailable && this.Configuration.GetValue("ResetDeviceLoadFactorySettingWithoutCommunitionI500", false);
 					this.checkBoxSaveParameterSet.Checked = this.Configuration.GetValue("ResetDeviceSaveParameterSetI500", true);
 
 					// Signed parameters override the stored load choice.
@@ -220,7 +222,7 @@ namespace Lanrovel.AddIn.Devicei500.FunctionExtensions.FactorySettings
 				// write-protected.
 				this.checkBoxDeleteLogbook.Checked = this.Configuration.GetValue("ResetDeviceDeleteLogbookI500",
 					false);
-				this.checkBoxDeletePLCApplication.Checked = this.Configuration.GetValue("ResetDeviceDeletePLCApplicationI500",
+				this.checkBoxDeletePLCApplication.Checked = parameter != null && this.Configuration.GetValue("ResetDeviceDeletePLCApplicationI500",
 					false);
 				this.checkBoxEnable.Checked = this.Configuration.GetValue("ResetDeviceEnableI500",
 					true);
