@@ -278,6 +278,8 @@ namespace Lanrovel.AddIn.Devicei500.SafetyDiagnosis
         {
             parameterMonitorComponent.Start();
             connectionManager.ConnectionStateChanged += ConnectionManagerOnConnectionStateChanged;
+            isDeviceOnline = connectionManager.GetConnectionState(device) == Engineering.ConnectionManager.Contracts.Model.ConnectionState.Online;
+            SetSBusStatus();
         }
 
         /// <summary>
@@ -297,9 +299,9 @@ namespace Lanrovel.AddIn.Devicei500.SafetyDiagnosis
             // The connection manager comes from the service locator; the show and hide methods
             // depend on this assignment.
             this.connectionManager = Engineering.SystemManager.GetService<IConnectionManager>();
-            // The online state is read once here. Afterwards it only changes through
-            // ConnectionManagerOnConnectionStateChanged, which is attached only while the page is
-            // shown.
+            // The online state is read here. Afterwards it is read again whenever the page is
+            // shown, and changes through ConnectionManagerOnConnectionStateChanged, which is
+            // attached only while the page is shown.
             this.isDeviceOnline = connectionManager.GetConnectionState(device) == Engineering.ConnectionManager.Contracts.Model.ConnectionState.Online;
             this.isi650MotecES = I500EncodedTypeEquator.Isi650MotecES(device);
             this.isi650MotecES_CIP = I500EncodedTypeEquator.Isi650MotecES_CIP(device);
