@@ -511,7 +511,7 @@ namespace Lanrovel.Adapters.Communication.GDD
         var channelGdd = (ChannelGdd)channel;
         var item = (ItemDefinitionGdd)itemDefinition;
         var writeResult = channelGdd.Write(item.ParameterId, value);
-        result = new Result<IItemDefinition, bool>(itemDefinition, true, writeResult.ErrorObject);
+        result = new Result<IItemDefinition, bool>(itemDefinition, !writeResult.HasError, writeResult.ErrorObject);
       }
       catch (Exception ex)
       {
@@ -532,7 +532,7 @@ namespace Lanrovel.Adapters.Communication.GDD
         var channelGdd = (ChannelGdd)channel;
         var itemGdd = (ItemGdd)item;
         var writeResult = channelGdd.Write(itemGdd.ParameterId, value);
-        result = new Result<IItem, bool>(item, true, writeResult.ErrorObject);
+        result = new Result<IItem, bool>(item, !writeResult.HasError, writeResult.ErrorObject);
       }
       catch (Exception ex)
       {
@@ -769,7 +769,7 @@ namespace Lanrovel.Adapters.Communication.GDD
           {
             // The interface is matched by simple name only, so any interface called IDriver
             // qualifies. The cast below filters out types that do not implement this IDriver.
-            if (type.GetInterface(typeof(IDriver).Name) != null)
+            if (!type.IsAbstract && type.GetInterface(typeof(IDriver).Name) != null)
             {
               // This needs a public parameterless constructor. Otherwise it throws, and the
               // remaining types in the file are skipped. Loaded drivers are only returned, not

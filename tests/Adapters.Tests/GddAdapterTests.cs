@@ -13,10 +13,11 @@ namespace Adapters.Tests
     private class MemoryDriver : IDriver
     {
       public readonly Dictionary<ParameterId, object> Values = new Dictionary<ParameterId, object>();
+      public object WriteError;
       public string Name => "Memory";
       public ReadParameterResult ReadParameter(ParameterId parameter) =>
         Values.TryGetValue(parameter, out var v) ? new ReadParameterResult(parameter, v, null) : new ReadParameterResult(parameter, null, "unknown");
-      public WriteParameterResult WriteParameter(ParameterId parameter, object data) { Values[parameter] = data; return new WriteParameterResult(parameter, null); }
+      public WriteParameterResult WriteParameter(ParameterId parameter, object data) { Values[parameter] = data; return new WriteParameterResult(parameter, WriteError); }
       public IEnumerable<ReadParameterResult> ReadParameters(IEnumerable<ParameterId> parameters) => parameters.Select(ReadParameter).ToList();
       public IEnumerable<WriteParameterResult> WriteParameters(IDictionary<ParameterId, object> parameterValues) => parameterValues.Select(p => WriteParameter(p.Key, p.Value)).ToList();
       public IEnumerable<string> Scan() => new[] { "dev1" };
@@ -43,6 +44,25 @@ namespace Adapters.Tests
 
       Assert.Equal(42, read.ResultObject);
       Assert.False(read.HasError);
+      adapter.ShutDown();
+    }
+
+    [Fact]
+    public void ASingleWriteTheDriverRefusesIsNotReportedAsSuccess()
+    {
+      var driver = new MemoryDriver { WriteError = "read only" };
+      var adapter = new CommunicationAdapterGdd();
+      adapter.Register(driver);
+      var channel = adapter.SearchAvailableChannels().Single();
+      adapter.Open(channel);
+      var connection = adapter.SearchAvailableConnections(channel).Single();
+      adapter.Open(connection);
+
+      var definition = adapter.CreateItemDefinitionByIndex(connection, 0x2000, 1, ItemDataType.Int32, 4).ResultObject;
+      var written = adapter.Write(channel, definition, 42);
+
+      Assert.False(written.ResultObject);
+      Assert.Equal("read only", written.ErrorObject);
       adapter.ShutDown();
     }
   }
