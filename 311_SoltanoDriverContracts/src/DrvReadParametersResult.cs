@@ -22,9 +22,8 @@ namespace Soltano.Driver.Contracts
     public DrvReadParametersResult(IEnumerable<DrvReadParameterResult> readResults)
       : base()
     {
-      // The cast throws InvalidCastException unless the argument is a List, and the list is shared
-      // rather than copied.
-      ReadResults = (List<DrvReadParameterResult>)readResults;
+      // The argument is copied into a new list.
+      ReadResults = readResults != null ? new List<DrvReadParameterResult>(readResults) : null;
     }
 
 
