@@ -10,7 +10,7 @@ namespace Soltano.Driver.Contracts
   public class DrvWriteParametersResult : DriverResult
   {
 
-    public IList<DrvWriteParameterResult>  WriteResults { get; }
+    public IList<DrvWriteParameterResult>  WriteResults { get; } = new List<DrvWriteParameterResult>();
     public uint NoErrCnt { get; set; }
     public DrvWriteParametersResult() 
     { 
@@ -29,8 +29,8 @@ namespace Soltano.Driver.Contracts
 
 
     /// <summary>
-    /// These error constructors leave WriteResults null and ignore the request collection, so code
-    /// reaching WriteResults on them gets a null.
+    /// Gives every requested parameter its own failed entry, so callers still get one result per
+    /// parameter; without a request collection WriteResults starts empty.
     /// </summary>
     public DrvWriteParametersResult(DriverError res) : base(res)
     {
@@ -42,14 +42,20 @@ namespace Soltano.Driver.Contracts
 
     public DrvWriteParametersResult(ICollection<DrvWriteParameterRequest> valuesPerParameters, uint errCode) : base(errCode)
     {
+      foreach (DrvWriteParameterRequest request in valuesPerParameters)
+        WriteResults.Add(new DrvWriteParameterResult(request.Parameter, errCode));
     }
 
     public DrvWriteParametersResult(ICollection<DrvWriteParameterRequest> valuesPerParameters, uint errCode, LanrovelExtErrorClass errClass) : base(errCode, errClass)
     {
+      foreach (DrvWriteParameterRequest request in valuesPerParameters)
+        WriteResults.Add(new DrvWriteParameterResult(request.Parameter, errCode, errClass));
     }
 
     public DrvWriteParametersResult(ICollection<DrvWriteParameterRequest> valuesPerParameters, DriverError res) : base(res)
     {
+      foreach (DrvWriteParameterRequest request in valuesPerParameters)
+        WriteResults.Add(new DrvWriteParameterResult(request.Parameter, res));
     }
 
     /// <summary>Do not use the method name Configure - strong dependency in PI-LLD!.</summary>
