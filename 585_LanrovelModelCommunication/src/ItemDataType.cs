@@ -30,13 +30,18 @@ namespace Lanrovel.Model.Communication
     public static class ItemDataTypeExtensions
     {
         /// <summary>
-        /// Bool, Date and Empty have no case here and throw ArgumentException, as does any
-        /// undefined value.
+        /// Empty has no case here and throws ArgumentException, as does any undefined value.
         /// </summary>
         public static Type GetDataType(this ItemDataType itemDataType)
         {
             if (itemDataType == ItemDataType.Array)
                 return typeof(byte[]);
+
+            if (itemDataType == ItemDataType.Bool)
+                return typeof(bool);
+
+            if (itemDataType == ItemDataType.Date)
+                return typeof(DateTime);
 
             if (itemDataType == ItemDataType.Byte)
                 return typeof(byte);

@@ -11,7 +11,7 @@ namespace Engineering3.Tests
         {
             Assert.Equal(typeof(byte[]), ItemDataType.Array.GetDataType());
             Assert.Equal(typeof(ushort), ItemDataType.UInt16.GetDataType());
-            Assert.Throws<ArgumentException>(() => ItemDataType.Bool.GetDataType());
+            Assert.Equal(typeof(bool), ItemDataType.Bool.GetDataType());
             Assert.Equal(1, ItemDataType.Bool.GetItemDataTypeLength());
             Assert.Equal(32, ItemDataType.Float.GetItemDataTypeLength());
             Assert.Null(ItemDataType.String.GetItemDataTypeLength());

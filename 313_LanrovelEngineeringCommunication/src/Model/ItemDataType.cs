@@ -242,11 +242,21 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
     /// <returns>The native data type of the given item data type.</returns>
     public static Type GetDataType(this ItemDataType itemDataType)
     {
-      // Each supported enum value maps to its CLR type. Bool and Date have no branch and fall
-      // through to the exception, as do Empty and any undefined value.
+      // Each supported enum value maps to its CLR type. Empty and any undefined value fall
+      // through to the exception.
       if (itemDataType == ItemDataType.Array)
       {
         return typeof(byte[]);
+      }
+
+      if (itemDataType == ItemDataType.Bool)
+      {
+        return typeof(bool);
+      }
+
+      if (itemDataType == ItemDataType.Date)
+      {
+        return typeof(DateTime);
       }
 
       if (itemDataType == ItemDataType.Byte)
@@ -304,7 +314,7 @@ namespace Lanrovel.Engineering.Communication.Contracts.Model
         return typeof(ulong);
       }
 
-      // Reached for Empty, Bool, Date and any value outside the enum, so callers must not pass
+      // Reached for Empty and any value outside the enum, so callers must not pass
       // those.
       throw new ArgumentException("Unknown item data type!");
     }
