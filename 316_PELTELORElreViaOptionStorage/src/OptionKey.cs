@@ -150,7 +150,7 @@ namespace PELTELOR.ElreVia.OptionStorage
         {
             get
             {
-                if (_isLiveOptionKey)
+                if (IsLiveOptionKey && _storage != null)
                 {
                     return _storage.GetLiveSubkeyNamesForParent(Name);
                 }
@@ -213,13 +213,15 @@ namespace PELTELOR.ElreVia.OptionStorage
 
         public IOptionKey CreateSubKey(string stSubKey, bool bShared)
         {
-            // This sets the live flag on this key before any checks, so a plain CreateSubKey call
-            // makes later access through this key local again.
-            IsLiveOptionKey = bShared;
-
             if (bShared && Name == "<ProjectRoot>")
             {
                 throw new NotSupportedException("LiveOptions are not allowed for the project root!");
+            }
+
+            // A shared subkey makes this key live; a plain call leaves its live flag as it is.
+            if (bShared)
+            {
+                IsLiveOptionKey = true;
             }
 
             // An existing name returns the existing key, and bShared is ignored for it.

@@ -125,5 +125,15 @@ namespace Options.Tests
 
          Assert.Throws<NotSupportedException>(() => ((IOptionKey2)Storage.GetRootKey(OptionRoot.Project)).CreateSubKey("Shared", true));
       }
+
+      [Fact]
+      public void APlainSubKeyBesideALiveKeyLeavesTheLiveKeyReachable()
+      {
+         var parent = (IOptionKey2)NewKey("LivePlain");
+         IOptionKey live = parent.CreateSubKey("Shared", true);
+         parent.CreateSubKey("Plain");
+         Assert.Same(live, parent.OpenSubKey("Shared"));
+         Assert.Same(live, parent.CreateSubKey("Shared"));
+      }
    }
 }
