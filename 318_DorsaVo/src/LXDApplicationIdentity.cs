@@ -47,13 +47,13 @@ namespace DorsaVo
 			switch(childElementName)
 			{
 				case(LXD_NAME):
-					child = new LXDLocalizedElement(this);
+					child = new LXDLocalizedElement(this, LXD_NAME);
 					break;
 				case(LXD_TYPE):
-					child = new LXDLocalizedElement(this);
+					child = new LXDLocalizedElement(this, LXD_TYPE);
 					break;
 				case(LXD_COMMENT):
-					child = new LXDLocalizedElement(this);
+					child = new LXDLocalizedElement(this, LXD_COMMENT);
 					break;
 				case(LXDDeviceConstraints.LXD_DEVICECONSTRAINTS):
 					child = new LXDDeviceConstraints(this);
