@@ -169,8 +169,8 @@ namespace DorsaVo
 			// 99999 or negative numbers would break that order.
 			SortedDictionary<string,LXDCode> codes = new SortedDictionary<string,LXDCode> ();
 			// Add throws on a duplicate template name or code number, so a list with duplicates
-			// cannot be written. Children that are neither templates nor codes, such as the
-			// parameter set definition, are not written by this method.
+			// cannot be written. The parameter set definition is written after the codes; other
+			// children that are neither templates nor codes are not written by this method.
 			foreach (LXDElement lxdElement in _childList)
 			{
 				LXDCodeTemplate lxdCodeTemplate = lxdElement as LXDCodeTemplate;
@@ -186,6 +186,9 @@ namespace DorsaVo
 				lxdCodeTemplate.Write (xmlWriter, culture);
 			foreach (LXDCode lxdCode in codes.Values)
 				lxdCode.Write (xmlWriter, culture);
+			LXDParameterSetDefinition parameterSetDefinition = ParameterSetDefinition;
+			if (parameterSetDefinition != null)
+				parameterSetDefinition.Write (xmlWriter, culture);
 
 			xmlWriter.WriteEndElement();
 		}

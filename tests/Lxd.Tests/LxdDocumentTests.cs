@@ -48,5 +48,29 @@ namespace Lxd.Tests
             Assert.Equal("5", written.Application.CodeList.GetCode(12).GetArraySubCode(1).DefaultValue);
             Assert.Equal("x", ((LXDIEC1131Variable)written.Application.VariableList.GetChild(0)).Name);
         }
+
+        private static LXD WriteAndRead(LXD lxd)
+        {
+            var text = new StringWriter();
+            using (var writer = XmlWriter.Create(text))
+            {
+                new LXDWriter().Write(lxd, writer);
+            }
+            return Read(text.ToString());
+        }
+
+        [Fact]
+        public void ParameterSetDefinitionOfACodeListIsWrittenBack()
+        {
+            LXD lxd = Read("<DorsaVo SchemaVersion=\"1.0\" Lang=\"en-US\"><Application><CodeList>" +
+                "<Code Number=\"3\"><Default Value=\"42\"/></Code>" +
+                "<ParameterSetDefinition><ParameterSet ParSetId=\"1\" MinCodeNumber=\"0\" MaxCodeNumber=\"100\"/></ParameterSetDefinition>" +
+                "</CodeList></Application></DorsaVo>");
+
+            LXDParameterSetDefinition written = WriteAndRead(lxd).Application.CodeList.ParameterSetDefinition;
+
+            Assert.NotNull(written);
+            Assert.Single(written.ParameterSets);
+        }
     }
 }
