@@ -52,11 +52,13 @@ namespace DorsaVo
 				case LXD_UNSIGNED_16:
                     return 2;
 
+                case LXD_FLOAT_32:
                 case LXD_INTEGER_32:
                 case LXD_BITFIELD_32:
 				case LXD_UNSIGNED_32:
                     return 4;
 
+                case LXD_FLOAT_64:
                 case LXD_INTEGER_64:
                 case LXD_BITFIELD_64:
                 case LXD_UNSIGNED_64:
