@@ -223,12 +223,12 @@ namespace DorsaVo
                 switch (value)
                 {
                     case KindOfMovement.Linear:
-                        // The attribute is always written with Add. The read side accepts only the
+                        // The attribute is always written through the indexer. The read side accepts only the
                         // lower-case constants.
-                        _attributes.Add(LXD_MOVEMENT, LXD_LINEAR);
+                        _attributes[LXD_MOVEMENT] = LXD_LINEAR;
                         break;
                     case KindOfMovement.Rotative:
-                        _attributes.Add(LXD_MOVEMENT, LXD_ROTATIVE);
+                        _attributes[LXD_MOVEMENT] = LXD_ROTATIVE;
                         break;
                     default:
                         // This branch is reached only for enum values other than Linear and

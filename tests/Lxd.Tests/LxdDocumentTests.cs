@@ -72,5 +72,16 @@ namespace Lxd.Tests
             Assert.NotNull(written);
             Assert.Single(written.ParameterSets);
         }
+
+        [Fact]
+        public void EncoderMovementCanBeChanged()
+        {
+            var encoder = new LXDEncoder(null);
+
+            encoder.Movement = LXDEncoder.KindOfMovement.Rotative;
+            encoder.Movement = LXDEncoder.KindOfMovement.Linear;
+
+            Assert.Equal(LXDEncoder.KindOfMovement.Linear, encoder.Movement);
+        }
     }
 }
