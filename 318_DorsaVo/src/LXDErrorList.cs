@@ -177,10 +177,9 @@ namespace DorsaVo
                     }
                     else
                     {
-                        // Returning 0 between an error and an element of another type, while
-                        // errors still rank against origins, can break transitivity, and the sort
-                        // order is then undefined.
-                        return (0);
+                        // Elements of another type sort after errors and origins, which keeps
+                        // the order transitive.
+                        return (-1);
                     }
                 }
                 else if (x is LXDOrigin)    // element x is an LXDOrigin
@@ -199,12 +198,12 @@ namespace DorsaVo
                     }
                     else
                     {
-                        return (0);
+                        return (-1);
                     }
                 }
                 else
-                {   // none of both elements is allowed type
-                    return (0);
+                {   // element x is another type: it sorts after errors and origins
+                    return (((y is LXDError) || (y is LXDOrigin)) ? 1 : 0);
                 }
             }
         }
