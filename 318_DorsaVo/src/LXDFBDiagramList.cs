@@ -66,9 +66,8 @@ namespace DorsaVo
       foreach (LXDElement element in _childList)
       {
         LXDFBDiagram iface = element as LXDFBDiagram;
-        // A diagram without an Identifier attribute makes Equals throw, because Identifier is then
-        // null.
-        if (iface != null && iface.Identifier.Equals(name))
+        // A diagram without an Identifier attribute has a null Identifier and is skipped.
+        if (iface != null && iface.Identifier != null && iface.Identifier.Equals(name))
         {
           result = iface;
           break;
