@@ -218,8 +218,8 @@ namespace DorsaVo
         // ab Version 1.22(?) bzw. LXDv3 wird das printf-Format der Norm verwendet: "%02d.%02d.%02d.%02d", also das .Revision-Element mit "%02d" ausgegeben bzw. eingelesen
         string libraryVersionText = value.Major.ToString(LXD.NUMERICFORMATPROVIDER).PadLeft(2, '0') + "." +
                                     value.Minor.ToString(LXD.NUMERICFORMATPROVIDER).PadLeft(2, '0') + "." +
-                                    value.Build.ToString(LXD.NUMERICFORMATPROVIDER).PadLeft(2, '0') + "." +
-                                    value.Revision.ToString(LXD.NUMERICFORMATPROVIDER).PadLeft(2, '0');
+                                    Math.Max(value.Build, 0).ToString(LXD.NUMERICFORMATPROVIDER).PadLeft(2, '0') + "." +
+                                    Math.Max(value.Revision, 0).ToString(LXD.NUMERICFORMATPROVIDER).PadLeft(2, '0');
 
         if (_attributes[LXD_LIBRARYVERSION] == null)
         {
