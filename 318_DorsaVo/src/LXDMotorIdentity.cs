@@ -63,7 +63,8 @@ namespace DorsaVo {
         {
             if (typeOfChild == typeof(LXDElement) 
                 || typeOfChild == typeof(LXDLocalizedElement)
-                || typeOfChild == typeof(LXDMotorDataItem))
+                || typeOfChild == typeof(LXDMotorDataItem)
+                || typeOfChild == typeof(LXDLanrovelSoftwareIdentification))
                         { return true; }
             return false;
 
@@ -91,6 +92,8 @@ namespace DorsaVo {
 					return new LXDLocalizedElement(this);
 				case LXD_PRODUCTNAME:
 					return new LXDLocalizedElement(this);
+				case "LanrovelSoftwareIdentification":
+					return new LXDLanrovelSoftwareIdentification(this);
 				case LXD_SELECTIONITEM:
 					LXDMotorDataItem item = new LXDMotorDataItem(this);
 					// Without this rename the item would be written as Item, and the
