@@ -57,7 +57,7 @@ namespace DorsaVo
 
 		/// <summary>
 		/// Returns the text of the first entry with this RID, or null; an entry without an RID
-		/// throws here.
+		/// is skipped.
 		/// </summary>
 		public string GetString(string rid)
 		{
@@ -67,7 +67,7 @@ namespace DorsaVo
 				LXDLocalizedElement child = GetChild(i) as LXDLocalizedElement;
 				if(child != null)
 				{
-					if(child.RID.Equals(rid))
+					if((child.RID != null) && child.RID.Equals(rid))
 					{
 						stringTableEntry = child.CDATA;
 						break;

@@ -85,7 +85,7 @@ namespace DorsaVo
 
 		/// <summary>
 		/// A PreviewStrings child is searched first when the loop reaches it; an ordinary entry
-		/// without an RID makes RID.Equals throw.
+		/// without an RID is skipped.
 		/// </summary>
 		public string GetString(string rid)
 		{
@@ -105,7 +105,7 @@ namespace DorsaVo
 				LXDLocalizedElement entry = child as LXDLocalizedElement;
 				if(entry != null)
 				{
-					if(entry.RID.Equals(rid))
+					if((entry.RID != null) && entry.RID.Equals(rid))
 					{
 						stringTableEntry = child.CDATA;
 						break;
@@ -116,8 +116,7 @@ namespace DorsaVo
 		}
 
 		/// <summary>
-		/// Like GetString, but returns the element, and skips entries without an RID instead of
-		/// throwing.
+		/// Like GetString, but returns the element.
 		/// </summary>
 		public LXDLocalizedElement GetEntry(string rid)
 		{
