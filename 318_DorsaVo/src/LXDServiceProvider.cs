@@ -566,10 +566,10 @@ namespace DorsaVo
 				{
 					var subObjectArray = lxdObject.SubObjectArray;
 					int subIndex = GetNextFreeArraySubIndex(lxdObject);
-					// Every existing sub object is counted as one full byte, so the bits already
-					// covered are (first free sub index - 1) * 8. With sub indices 1 and 2 present
-					// and a tag of 20 bits, 16 bits are covered and 4 remain.
-					int bitsAlreadyExpanded = (subIndex - 1) * 8;
+					// Every existing sub object is counted as one value of the data type, so the bits
+					// already covered are (first free sub index - 1) * value size in bits. With a 1-byte
+					// type, sub indices 1 and 2 present and a tag of 20 bits, 16 bits are covered and 4 remain.
+					int bitsAlreadyExpanded = (subIndex - 1) * lxdObject.DataType.GetByteLength() * 8;
 					int bits = arrayExtensionTag.Bits - bitsAlreadyExpanded;
 					// Each new sub object takes one value of the object's data type. With a 1-byte
 					// type, 4 remaining bits need one sub object. With a 2-byte type, 20 remaining
@@ -892,7 +892,7 @@ namespace DorsaVo
 			// since children may reuse the RID.
 			if (actualRID != null && actualRID.Equals(ridToBeSearched))
 			{ // if code with yet unknown RID attribute value matches the actual one
-				if (!lxdElement.CDATA.Equals(newText))
+				if (!string.Equals(lxdElement.CDATA, newText))
 				{
 					lxdElement.CDATA = newText;
 				}
@@ -1325,9 +1325,10 @@ namespace DorsaVo
 			CultureInfo cultureInfo = LXD.NUMERICFORMATPROVIDER;
 
 			NumberStyles numberStyle = NumberStyles.Number;
-			if (value.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+			if (destinationType != typeof(string) && value.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
 			{
 				numberStyle = NumberStyles.HexNumber;
+				value = value.Substring(2);
 			}
 
 			switch (Type.GetTypeCode(destinationType))
@@ -1363,10 +1364,10 @@ namespace DorsaVo
 
 				// Floating types also accept exponents, so "1.5E3" parses as 1500.
 				case TypeCode.Double:
-					return Double.Parse(value, numberStyle | NumberStyles.AllowExponent, cultureInfo);
+					return numberStyle == NumberStyles.HexNumber ? (double)Int64.Parse(value, numberStyle, cultureInfo) : Double.Parse(value, numberStyle | NumberStyles.AllowExponent, cultureInfo);
 
 				case TypeCode.Single:
-					return Single.Parse(value, numberStyle | NumberStyles.AllowExponent, cultureInfo);
+					return numberStyle == NumberStyles.HexNumber ? (float)Int64.Parse(value, numberStyle, cultureInfo) : Single.Parse(value, numberStyle | NumberStyles.AllowExponent, cultureInfo);
 
 				case TypeCode.String:
 					return value;
@@ -1598,7 +1599,7 @@ namespace DorsaVo
 			{
 				// old document version is available - calculate next version number
 				var originalVersion = new Version(original.DescriptionInformation.DocumentVersion);
-				var successorVersion = new Version(originalVersion.Major, originalVersion.Minor, originalVersion.Build, originalVersion.Revision + 1);
+				var successorVersion = new Version(originalVersion.Major, originalVersion.Minor, Math.Max(originalVersion.Build, 0), originalVersion.Revision + 1);
 				successor.DescriptionInformation.DocumentVersion = successorVersion.ToString();
 			}
 

@@ -83,5 +83,13 @@ namespace Lxd.Tests
 
             Assert.Equal(LXDEncoder.KindOfMovement.Linear, encoder.Movement);
         }
+
+        [Fact]
+        public void HexadecimalValuesAreParsedForNumericTypesOnly()
+        {
+            Assert.Equal(31, LXDServiceProvider.ParseValueString(typeof(int), "0x1F"));
+            Assert.Equal(31.0, LXDServiceProvider.ParseValueString(typeof(double), "0x1F"));
+            Assert.Equal("0x1F", LXDServiceProvider.ParseValueString(typeof(string), "0x1F"));
+        }
     }
 }

@@ -1615,7 +1615,7 @@ namespace DescriptionDataFunctions.i900.LxdMerge
             if (!string.IsNullOrEmpty(predecessor.DescriptionInformation.DocumentVersion))
             {
                 Version predecessorVersion = predecessor.DescriptionInformation.TypedDocumentVersion;
-                Version documentVersion = new Version(predecessorVersion.Major, predecessorVersion.Minor, predecessorVersion.Build, predecessorVersion.Revision + 1);
+                Version documentVersion = new Version(predecessorVersion.Major, predecessorVersion.Minor, Math.Max(predecessorVersion.Build, 0), predecessorVersion.Revision + 1);
                 data.BaseLxd.DescriptionInformation.DocumentVersion = documentVersion.ToString();
             }
             foreach (LXDModification modification in predecessor.DescriptionInformation.Modifications)
