@@ -160,9 +160,13 @@ namespace DorsaVo
 		{
 			// first find preview element
 			LXDPreviewStrings currentPreviewStrings = GetFirstChildWith(LXDPreviewStrings.LXD_PREVIEWSTRINGS) as LXDPreviewStrings;
-			// if it already exists delete
+			// if it already exists, return its entries to the table and delete
 			if(currentPreviewStrings != null)
 			{
+				foreach(LXDLocalizedElement previewEntry in currentPreviewStrings.PreviewStrings)
+				{
+					AddStringTableEntry(previewEntry.RID, previewEntry.CDATA);
+				}
 				RemoveChild(currentPreviewStrings);
 			}
 			// create new LXDPreviewStrings element and insert
