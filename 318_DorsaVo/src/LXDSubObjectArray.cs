@@ -142,8 +142,8 @@ namespace DorsaVo
         }
 
         /// <summary>
-        /// Any pair involving a non-SubObject child compares equal, so the zero-name element gets
-        /// no fixed position against the sub-objects.
+        /// Non-SubObject children, such as the zero-name element, sort before all sub-objects and
+        /// compare equal to each other.
         /// </summary>
         internal class LXDSubObjectArrayChildElementComparer : IComparer<LXDElement>
         {
@@ -151,8 +151,12 @@ namespace DorsaVo
             {
                 LXDSingleArraySubObject s1 = x as LXDSingleArraySubObject;
                 LXDSingleArraySubObject s2 = y as LXDSingleArraySubObject;
-                if (null == s1 || null == s2)
+                if (null == s1 && null == s2)
                     return 0;
+                if (null == s1)
+                    return -1;
+                if (null == s2)
+                    return 1;
                 return s1.SubIndex.CompareTo(s2.SubIndex);
             }
         }
