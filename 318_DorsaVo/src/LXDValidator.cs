@@ -1158,6 +1158,11 @@ namespace DorsaVo
             }
             // get low and high limit from data type first from enclosing element!
             GetValueRange(dataType, out lowLimit, out highLimit);
+            // The data type range is given in raw units, so it is scaled into display units.
+            double scaledLowLimit = lowLimit * numerator / denominator;
+            double scaledHighLimit = highLimit * numerator / denominator;
+            lowLimit = Math.Min(scaledLowLimit, scaledHighLimit);
+            highLimit = Math.Max(scaledLowLimit, scaledHighLimit);
             // now apply limits from element (ignore if not present!)
             XmlElement xmlOwnOrFromTempLimits = GetOwnOrTemplateElement(xmlDocument, xmlParent, "Limits");
             if (xmlOwnOrFromTempLimits != null)
@@ -1393,6 +1398,11 @@ namespace DorsaVo
             }
             // get low and high limit from data type first from enclosing element!
             GetValueRange(dataType, out lowLimit, out highLimit);
+            // The data type range is given in raw units, so it is scaled into display units.
+            double scaledLowLimit = lowLimit * numerator / denominator;
+            double scaledHighLimit = highLimit * numerator / denominator;
+            lowLimit = Math.Min(scaledLowLimit, scaledHighLimit);
+            highLimit = Math.Max(scaledLowLimit, scaledHighLimit);
             // now apply limits from element (ignore if not present!)
             XmlElement xmlOwnOrFromTempLimits = GetOwnOrTemplateElement(xmlDocument, xmlParent, "Limits");
             if (xmlOwnOrFromTempLimits != null)
