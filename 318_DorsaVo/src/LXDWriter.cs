@@ -123,8 +123,11 @@ namespace DorsaVo {
                     continue;
 
 				string path = Path.GetDirectoryName(mainDocumentPath);
-				// A path with no directory part, such as a bare file name, writes no string tables
-				// at all, and the result comes back empty.
+				// A path with no directory part, such as a bare file name, writes the string tables
+				// relative to the current directory.
+				if (string.IsNullOrEmpty(path)) {
+					path = ".";
+				}
 				if (!string.IsNullOrEmpty(path)) {
 					if (writeStringTablesIntoSubDirectories) {
 						// With sub directories, the main document at "out/motor.lxd" puts the
