@@ -611,9 +611,14 @@ namespace Lanrovel.Gui.MotorAndEncoder
             // write the report
             this.wizardReport.FinishStep(this.wizardReport.RecentStepErrorsCount == 0 ? WizardReportResult.Finished : WizardReportResult.FinishedWithErrors);
 
+            if (e.Error != null)
+            {
+                this.tracing.Exception(e.Error);
+            }
+
             // show the final completed page
             this.panelCompleted.Visible = true;
-            if (0 == this.wizardReport.OverallErrorsCount)
+            if ((0 == this.wizardReport.OverallErrorsCount) && (e.Error == null))
             {
                 this.pbxCompleted.Image = CommonResources.ImageInfo;
                 this.lblCompleted.Text = Resource.OperationCompletedSuccessfully;

@@ -961,8 +961,13 @@ namespace Lanrovel.AddIn.I700MotorCommissioning.Feedback
             // change to final wizard step
             ActiveStep = StepIndexFinish;
 
+            if (e.Error != null)
+            {
+                tracing.Exception(e.Error);
+            }
+
             // display summary page
-            if ((0 == wizardReport.OverallErrorsCount) && !wizardReport.AbortedByUserRequest)
+            if ((0 == wizardReport.OverallErrorsCount) && !wizardReport.AbortedByUserRequest && (e.Error == null))
             {
                 pbxInteraction4.Image = CommonResources.ImageInfo;
                 lblInteraction4.Text = Resources.OperationCompletedSuccessfully;
