@@ -86,9 +86,8 @@ namespace Lanrovel.AddIn.I700MotorCommissioning
                 //// skip "null" parameters -> e.g. in single- and dual-encoder systems
                 if (parameterValue.Value == null || parameterValue.Value.ContextObject == null)
                 {
-                    // A missing value or context object counts as an error, but it is neither
+                    // A missing value or context object is skipped without an error; it is neither
                     // added to the result nor reported, and no progress is sent for it.
-                    automaticErrors = true;
                     continue;
                 }
 
@@ -139,7 +138,7 @@ namespace Lanrovel.AddIn.I700MotorCommissioning
                     continue;
                 }
 
-                ILinearValue parameterValueRange = parameterValue.Value.ResultObject.Parameter.Option as ILinearValue;
+                ILinearValue parameterValueRange = parameterValue.Value.ResultObject.Parameter != null ? parameterValue.Value.ResultObject.Parameter.Option as ILinearValue : null;
                 IParameterValue origParameterValue = parameterValue.Value.ContextObject as IParameterValue;
 
                 // The access line is written before the device write so that a following write

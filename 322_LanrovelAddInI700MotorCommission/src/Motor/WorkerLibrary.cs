@@ -882,7 +882,7 @@ internal class WorkerLibrary
 
                 // A proposed IParameterValue in ContextObject together with a linear range marks a
                 // value that was corrected into the range before writing.
-                var linearValueOption = parameterValue.Value.ResultObject.Parameter.Option as ILinearValue;
+                var linearValueOption = parameterValue.Value.ResultObject.Parameter?.Option as ILinearValue;
                 var proposedParameterValue = parameterValue.Value.ContextObject as IParameterValue;
 
                 // Only valid, error-free values get this far, so only they are written to the
