@@ -295,7 +295,7 @@ namespace Lanrovel.AddIn.I700MotorCommissioning.Motor
     /// <param name="e">Event Arguments.</param>
     private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
-      // If DoWork threw, the form stays in its progress state and Close and Copy are not enabled.
+      // If DoWork threw, the completion panel shows the error message and only Close is enabled.
       if (e.Error == null)
       {
         // The result is null when DoWork returned null or something other than a WorkerReport; in
@@ -311,6 +311,14 @@ namespace Lanrovel.AddIn.I700MotorCommissioning.Motor
 
         btnClose.Enabled = true;
         btnCopyToClipboard.Enabled = true;
+      }
+      else
+      {
+        panelProgress.Visible = false;
+        pictureBox.Image = CommonResources.ImageError;
+        labelCompleted.Text = e.Error.Message;
+        panelCompleted.Visible = true;
+        btnClose.Enabled = true;
       }
     }
     #endregion

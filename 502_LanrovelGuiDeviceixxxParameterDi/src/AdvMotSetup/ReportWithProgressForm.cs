@@ -409,6 +409,14 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup
         this.btnClose.Enabled = true;
         this.btnCopyToClipboard.Enabled = true;
       }
+      else
+      {
+        this.panelProgress.Visible = false;
+        this.pictureBox.Image = CommonResources.ImageError;
+        this.labelCompleted.Text = e.Error.Message;
+        this.panelCompleted.Visible = true;
+        this.btnClose.Enabled = true;
+      }
     }
 
     private void ReportWithProgressForm_Load(object sender, EventArgs e)
