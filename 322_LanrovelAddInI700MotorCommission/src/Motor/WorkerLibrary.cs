@@ -188,15 +188,15 @@ internal class WorkerLibrary
         }
         else
         {
-            // Placing 0 for index 0x2910 subindex 0x02 among the known values makes the
+            // Placing 0 for index 0x2910 plus Offset, subindex 0x02, among the known values makes the
             // calculation use 0 instead of the device value. Dictionary.Add throws if that key was
             // already written in the common step.
             if (workerInput.IgnoreLoadMomentOfInertiaForSpeedController)
             {
-                var motorInertiaRatioParameter = workerInput.IndexParameterManager.GetIndexParameter(workerInput.Device, 0x2910, 0x02);
+                var motorInertiaRatioParameter = workerInput.IndexParameterManager.GetIndexParameter(workerInput.Device, 0x2910 + workerInput.Offset, 0x02);
                 if (null != motorInertiaRatioParameter)
                 {
-                    alreadyKnownParameterValues.Add(new IndexId(0x2910, 0x02), workerInput.IndexParameterManager.CreateParameterValue(motorInertiaRatioParameter, 0, 0));
+                    alreadyKnownParameterValues.Add(motorInertiaRatioParameter.Id, workerInput.IndexParameterManager.CreateParameterValue(motorInertiaRatioParameter, 0, 0));
                 }
             }
 

@@ -167,15 +167,15 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup
 			}
 			else
 			{
-				// The load moment of inertia (index 10512, subindex 2) is pre-seeded as known, so
+				// The load moment of inertia (index 10512 plus Offset, subindex 2) is pre-seeded as known, so
 				// it is never read from the device. Add throws if a write in the previous step
 				// already stored this key.
 				if (workerInput.IgnoreLoadMomentOfInertiaForSpeedController)
 				{
-					IIndexParameter loadMomentOfInertiaParameter = workerInput.IndexParameterManager.GetIndexParameter(workerInput.Device, 10512, 2);
+					IIndexParameter loadMomentOfInertiaParameter = workerInput.IndexParameterManager.GetIndexParameter(workerInput.Device, 10512 + workerInput.Offset, 2);
 					if (loadMomentOfInertiaParameter != null)
 					{
-						alreadyKnownParameterValues.Add(new IndexId(10512, 2), workerInput.IndexParameterManager.CreateParameterValue(loadMomentOfInertiaParameter, 0, 0));
+						alreadyKnownParameterValues.Add(loadMomentOfInertiaParameter.Id, workerInput.IndexParameterManager.CreateParameterValue(loadMomentOfInertiaParameter, 0, 0));
 					}
 				}
 

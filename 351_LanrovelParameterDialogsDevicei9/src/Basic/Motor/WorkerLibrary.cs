@@ -212,13 +212,13 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
                 if (workerInput.IgnoreLoadMomentOfInertiaForSpeedController)
                 {
                     // When the load moment of inertia is to be ignored, a zero value for index
-                    // 10512, subindex 2 is put into the known values. It is passed to the
+                    // 10512 plus Offset, subindex 2 is put into the known values. It is passed to the
                     // calculation and not read from the device. It is skipped if the device lacks
                     // that parameter.
-                    var indexParameter = workerInput.IndexParameterManager.GetIndexParameter(workerInput.Device, 10512, 2);
+                    var indexParameter = workerInput.IndexParameterManager.GetIndexParameter(workerInput.Device, 10512 + workerInput.Offset, 2);
                     if (indexParameter != null)
                     {
-                        alreadyKnownParameterValues.Add(new IndexId(10512, 2), workerInput.IndexParameterManager.CreateParameterValue(indexParameter, 0, 0));
+                        alreadyKnownParameterValues.Add(indexParameter.Id, workerInput.IndexParameterManager.CreateParameterValue(indexParameter, 0, 0));
                     }
                 }
 
