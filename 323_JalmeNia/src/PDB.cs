@@ -243,8 +243,7 @@ namespace JalmeNia
             }
         }
         /// <summary>
-        /// Several Menue segments can be registered under one name, so which one this returns is up
-        /// to GetChildSegment.
+        /// The first Menue segment read; further Menue segments are kept under their own keys.
         /// </summary>
         public PDBSegment_Menue Menue
         {
@@ -719,7 +718,7 @@ namespace JalmeNia
                     {
                         menue = new PDBSegment_Menue(this);
                         menue.ReadFrom(pdbLineScanner);
-                        AddChildSegment(PDB.MenueStr, menue);
+                        AddChildSegment(HasChildSegment(PDB.MenueStr) ? PDB.MenueStr + ChildSegmentCount : PDB.MenueStr, menue);
                         break;                       
                     }
                 }
@@ -944,9 +943,12 @@ namespace JalmeNia
 
             #region Menue
 
-            if (Menue != null)
+            for (int childIndex = 0; childIndex < ChildSegmentCount; childIndex++)
             {
-                Menue.WriteTo(strWriter, indentationValue, currentIndentation);
+                if (GetChildSegmentByIndex(childIndex) is PDBSegment_Menue menueSegment)
+                {
+                    menueSegment.WriteTo(strWriter, indentationValue, currentIndentation);
+                }
             }
 
             #endregion
@@ -982,6 +984,11 @@ namespace JalmeNia
                 for (int index = hexValue.Length - 1; index >= 0; index--)
                 {
                     digitValue = 0;
+
+                    if (index == hexValue.Length - 1 && (hexValue[index].Equals('h') | hexValue[index].Equals('H')))
+                    {
+                        continue;
+                    }
 
                     if (Char.IsDigit(hexValue[index]))
                     {

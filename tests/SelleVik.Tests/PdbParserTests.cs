@@ -32,4 +32,27 @@ public class PdbParserTests
         Assert.Equal(19, ((PDBSegment_Code)condition.ElseSegment.GetChildSegmentByIndex(0)).Code);
         Assert.Equal("C00017_002", PDBSegment_Code.IdentifierStringFrom(17, 2));
     }
+
+    // A file may hold several Menue segments: all are written back, and a hex string with its
+    // trailing H converts as without it.
+    [Fact]
+    public void EveryMenueSegmentIsWrittenBackAndAHexSuffixConverts()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "PdbMenues" + System.Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        string file = Path.Combine(folder, "Menues.pdb");
+        File.WriteAllText(file, File.ReadAllText(Path.Combine(TryFolder, "Try.pdb"))
+            + "Menue\n{\nItem\n{\nName=Main\nText=Main menu\nALL\n}\n}\nMenue\n{\nItem\n{\nName=Service\nText=Service menu\nALL\n}\n}\n");
+
+        PDB pdb = new PDBParser().Read(new FileInfo(file), folder);
+        var output = new MemoryStream();
+        var writer = new StreamWriter(output);
+        pdb.WriteTo(writer, "  ", "");
+        writer.Flush();
+        string written = System.Text.Encoding.UTF8.GetString(output.ToArray());
+
+        Assert.Contains("Name=Main", written);
+        Assert.Contains("Name=Service", written);
+        Assert.Equal(26, PDB.ConvertHexadecimalStringToInteger("1AH"));
+    }
 }
