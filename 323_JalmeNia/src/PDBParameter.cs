@@ -1727,9 +1727,8 @@ namespace JalmeNia
 					{
 						int	value;
 						
-						// The TryParse result is not checked. An unparsable whole part leaves
-						// value at 0, which passes the range test.
-						int.TryParse(valueToCheck.Replace(",", "."), out value);
+						// An unparsable whole part throws and is reported as a check error.
+						value = int.Parse(valueToCheck.Replace(",", "."));
 
 						// The accepted whole-number range is -214748 to 214748 inclusive.
 						if ((value < -214748) || (value > 214748))
@@ -1800,8 +1799,15 @@ namespace JalmeNia
 					valueIsValid	=	true;
 				}
 			}
+			else if (dataType.ToUpper().Equals("BOOLEAN"))
+			{
+				if ((value == 0) || (value == 1))
+				{
+					valueIsValid	=	true;
+				}
+			}
 			
-			// A data type not in the list, such as Boolean or a string type, leaves valueIsValid
+			// A data type not in the list, such as a string type, leaves valueIsValid
 			// false and is always reported as out of range.
 			if (!valueIsValid)
 			{
