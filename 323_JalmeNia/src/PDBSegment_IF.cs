@@ -142,6 +142,7 @@ namespace JalmeNia
 						// nested conditions are decoded like those at top level.
 						childSegment = new PDBSegment_IF(enclosingPDBVar, this);
 						childSegment.AssignBaseSegment(this.baseSegment);
+						childSegment.ParseCondition(currentPDBLine);
 
 						// convert the information in deep children
 						childSegment.ReadFrom(pdbLineScannerVar);
