@@ -40,13 +40,12 @@ namespace JalmeNia
 
 		public override void AddChildSegment(object key, PDBSegment segment)
 		{
-			// Segments of other types (such as IF) are not stored in the child list here, and the
+			// Segments of other types (such as IF) are stored in the child list as well, but the
 			// index lists are not updated for them.
+			base.AddChildSegment(key, segment);
 			PDBSegment_Index addedIndexSegment = segment as PDBSegment_Index;
 			if (addedIndexSegment != null)
 			{
-				base.AddChildSegment(key, segment);
-
 				// Only the first segment of an index is added to the lists; further sub indices of
 				// the same index are not added again.
 				if (! this.decimalMainIndexList.Contains(addedIndexSegment.IndexAsDecimal))
@@ -686,11 +685,12 @@ namespace JalmeNia
 			// check, which index and sub index values are actually represented here
 			PDBSegment_Index currentIndexSegment;
 
-			// Casts each child directly, so an IF child at this level throws InvalidCastException
-			// here.
+			// Children that are not index segments (such as IF) are skipped here.
 			foreach (object currentIndexKey in OrderedChildSegmentKeyList)
 			{
-				currentIndexSegment = (PDBSegment_Index) this.GetChildSegment(currentIndexKey);
+				currentIndexSegment = this.GetChildSegment(currentIndexKey) as PDBSegment_Index;
+				if (currentIndexSegment == null)
+					continue;
 				// Keys are the raw hex strings, so sorting is by text; for example "A00" sorts
 				// after "2000".
 				if (!indexObjectInfoList.ContainsKey(currentIndexSegment.Index))
