@@ -445,7 +445,7 @@ namespace JalmeNia
 				StrWriter.WriteLine(CurrentIndentation + IndentationString + NAME + "=" + Name);
 				// An empty Text is written as the Name, so each written item carries a non-empty
 				// Text line.
-				if (Text.Equals(""))
+				if (string.IsNullOrEmpty(Text))
 				{
 					StrWriter.WriteLine(CurrentIndentation + IndentationString + TEXT + "=" + Name);
 				}
@@ -473,7 +473,7 @@ namespace JalmeNia
 			StrWriter.WriteLine(CurrentIndentation + ITEM);
 			StrWriter.WriteLine(CurrentIndentation + "{");
 			StrWriter.WriteLine(CurrentIndentation + IndentationString + NAME + "=" + Name);
-			if (Text.Equals(""))
+			if (string.IsNullOrEmpty(Text))
 			{
 				StrWriter.WriteLine(CurrentIndentation + IndentationString + TEXT + "=" + Name);
 			}
