@@ -400,7 +400,7 @@ namespace JalmeNia
 						{
 							PDBPairOfNumbers refereningEntry = aMenueItemEntry as PDBPairOfNumbers;
 							string referenceName = PDBSegment_Code.IdentifierStringFrom(refereningEntry.FirstNumber, refereningEntry.SecondNumber);
-							if(!enclosingPDBVar.Params.CoversCodeParameterWithIdString(referenceName))
+							if(enclosingPDBVar.Params == null || !enclosingPDBVar.Params.CoversCodeParameterWithIdString(referenceName))
 								ValidationErrorDetected("Unresolved reference in " + LabelPath + " - PDB does not define Code " + refereningEntry.FirstNumber.ToString() + ", SubCode " + refereningEntry.SecondNumber.ToString());
 						}
 						else if (aMenueItemEntry is PDBHexStringNumberPair)
@@ -409,7 +409,7 @@ namespace JalmeNia
 							bool referenceDefined = false;
 							// A hex reference counts as defined only when its index exists and
 							// that index covers the given subindex.
-							if(enclosingPDBVar.IndexParameters.IndexObjectInfoList.Contains(refereningEntry.HexString))
+							if(enclosingPDBVar.IndexParameters != null && enclosingPDBVar.IndexParameters.IndexObjectInfoList.Contains(refereningEntry.HexString))
 							{
 								referenceDefined = (enclosingPDBVar.IndexParameters.IndexObjectInfoList[refereningEntry.HexString] as IndexObjectInfo).CoversSubIndex((int)refereningEntry.Number);
 							}

@@ -124,7 +124,7 @@ namespace JalmeNia
 					{
 						PDBPairOfNumbers referenceToCheckForExistence = ReferenceAsPDBEntry as PDBPairOfNumbers;
 						string referenceName = PDBSegment_Code.IdentifierStringFrom(referenceToCheckForExistence.FirstNumber, referenceToCheckForExistence.SecondNumber);
-						if(!enclosingPDBVar.Params.CoversCodeParameterWithIdString(referenceName))
+						if(enclosingPDBVar.Params == null || !enclosingPDBVar.Params.CoversCodeParameterWithIdString(referenceName))
 							ValidationErrorDetected("Unresolved reference in " + labelVar + " - PDB does not define Code " + referenceToCheckForExistence.FirstNumber.ToString() + ", SubCode " + referenceToCheckForExistence.SecondNumber.ToString());
 					}
 					else if(ReferenceAsPDBEntry is PDBHexStringNumberPair)
@@ -135,7 +135,7 @@ namespace JalmeNia
 						// as "2000". This changes the stored reference itself.
 						if(referenceToCheckForExistence.HexString.ToUpper().EndsWith("H"))
 							referenceToCheckForExistence.HexString = referenceToCheckForExistence.HexString.Substring(0, referenceToCheckForExistence.HexString.Length - 1);
-						if(enclosingPDBVar.IndexParameters.IndexObjectInfoList.Contains(referenceToCheckForExistence.HexString))
+						if(enclosingPDBVar.IndexParameters != null && enclosingPDBVar.IndexParameters.IndexObjectInfoList.Contains(referenceToCheckForExistence.HexString))
 						{
 							referenceIsMap = (enclosingPDBVar.IndexParameters.IndexObjectInfoList[referenceToCheckForExistence.HexString] as IndexObjectInfo).CoversSubIndex((int)referenceToCheckForExistence.Number);
 						}
