@@ -54,13 +54,13 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.Common
 
             var parameters = new CommandParameters();
 
-            // Stops one before the end so the next entry can always be read as a value; a trailing
-            // switch is therefore not seen.
-            for (var index = 0; index < p.Length - 1; index++)
+            // The next entry is read as a value when one exists; a trailing switch is still
+            // seen.
+            for (var index = 0; index < p.Length; index++)
             {
                 // Option names are compared case-sensitively in lower case.
                 var option = p[index].Trim('-', '/', '=').Trim();
-                var value = (p.Length > (index - 1) ? p[index + 1] : "").Trim('\'', '"').Trim();
+                var value = (p.Length > (index + 1) ? p[index + 1] : "").Trim('\'', '"').Trim();
 
                 switch (option)
                 {
