@@ -47,8 +47,8 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.Common {
 			if(asm==null) {
 				return;
 			}
-			// Abstract classes also pass this filter, so Activator.CreateInstance throws for them.
-			var query = asm.GetTypes().Where( a => a.IsClass&&this.interfaceType.IsAssignableFrom( a ) );
+			// Abstract classes are skipped, since Activator.CreateInstance cannot create them.
+			var query = asm.GetTypes().Where( a => a.IsClass&&!a.IsAbstract&&this.interfaceType.IsAssignableFrom( a ) );
 			foreach(var d in query) {
 				if(Activator.CreateInstance(d) is IPlugin p) {
 					instances.Add( p );
