@@ -188,7 +188,7 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.WiX
             this.Log(string.Format(WiXTextData.LogMessagePhase1MsiFeatureDetected, e.FeatureId, e.PackageId, e.State),
                 LogLevelType.Info);
             var package = this.Content.Packages.FirstOrDefault(pkg => pkg.Id == e.PackageId);
-            package?.Features.FirstOrDefault(feat => feat.FeatureId == e.FeatureId).SetCurrentState(e.State);
+            package?.Features.FirstOrDefault(feat => feat.FeatureId == e.FeatureId)?.SetCurrentState(e.State);
         }
 
         protected void OnPhase1_PackageDetected(object sender, DetectPackageCompleteEventArgs e)

@@ -342,11 +342,10 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.WiX
                 return;
             }
 
-            // The feature lookup can return null when the engine reports a feature that the
-            // package model does not list.
+            // A feature that the package model does not list is skipped.
             IFeature feature = package.Features.FirstOrDefault(feat => feat.FeatureId == e.FeatureId);
 
-            feature.SetCurrentState(e.State);
+            feature?.SetCurrentState(e.State);
         }
 
         protected void OnPhase1_PackageDetected(object sender, DetectPackageCompleteEventArgs e)
