@@ -166,6 +166,23 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.DeviceStrategies
 
                     numberParametersToBeSent++;
                 }
+
+                // Values still buffered when the list ends on a skipped safety parameter are
+                // written here.
+                if (!aborted && valuesToSend.Count > 0)
+                {
+                    foreach (IParameterResult errorValue in this.ParameterManager.Write(valuesToSend))
+                    {
+                        if (errorValue.HasError)
+                        {
+                            notification.NotifyError(errorValue);
+                        }
+                    }
+
+                    valuesToSend.Clear();
+
+                    notification.NotifyProgress(orderedValuesToTransfer.Count, orderedValuesToTransfer.Count, String.Empty);
+                }
             }
             catch (Exception exception)
             {
@@ -179,7 +196,7 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.DeviceStrategies
                 try
                 {
                     // Reactivate PDOs if they have been switched off to write the parameters
-                    this.SwitchOnPdos(pdoSwitchedOff || aborted);
+                    this.SwitchOnPdos(pdoSwitchedOff);
                 }
                 catch (Exception)
                 {
@@ -308,10 +325,10 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.DeviceStrategies
         /// <summary>
         /// Switch PDO's on.
         /// </summary>
-        /// <param name="pdoSwitchedOffOrAborted">Flag indicating whether PDO has been switched off or transfer has been aborted.</param>
-        private void SwitchOnPdos(bool pdoSwitchedOffOrAborted)
+        /// <param name="pdoSwitchedOff">Flag indicating whether PDO has been switched off.</param>
+        private void SwitchOnPdos(bool pdoSwitchedOff)
         {
-            if (pdoSwitchedOffOrAborted)
+            if (pdoSwitchedOff)
             {
                 // Always writes 1 and ignores the write result.
                 this.ParameterCommunication.WriteByte(this.Device, new IndexId(0x2824, 0x0), 1);
