@@ -33,14 +33,14 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.FunctionStrategies
         /// <returns>True if the devices are compatible, false otherwise.</returns>
         public bool AreDevicesCompatible(string encodedType1, string encodedType2)
         {
-            // The prefix compared is everything before the second '#', so "A#B#C" and "A#B#D"
+            // The prefix compared is everything up to and including the second '#', so "A#B#C" and "A#B#D"
             // match while "A#B" matches nothing. With one or no '#', IndexOf returns -1 and the
             // result is false.
             int nextHashIndex = encodedType1.IndexOf("#", encodedType1.IndexOf("#", StringComparison.Ordinal) + 1, StringComparison.Ordinal);
-            // CompareOrdinal compares at most nextHashIndex chars; a shorter encodedType2 that
+            // CompareOrdinal compares at most nextHashIndex + 1 chars; a shorter encodedType2 that
             // equals the prefix up to its end still differs by length, so it must carry the same
             // prefix.
-            return nextHashIndex > 0 && string.CompareOrdinal(encodedType1, 0, encodedType2, 0, nextHashIndex) == 0;
+            return nextHashIndex > 0 && string.CompareOrdinal(encodedType1, 0, encodedType2, 0, nextHashIndex + 1) == 0;
         }
 
         /// <summary>
