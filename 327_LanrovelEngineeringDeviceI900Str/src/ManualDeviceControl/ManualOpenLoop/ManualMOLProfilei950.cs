@@ -41,7 +41,12 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl.ManualO
         public MoveDirection GetDirection()
         {
             // Bit 5 of the control word holds the direction: set means Left and clear means Right.
-            // The value read is also stored in savedValues so the next Run uses it.
+            // After takeover the enable sequence has cleared the bit, so the saved direction is
+            // returned. Otherwise the value read is also stored in savedValues so the next Run uses it.
+            if (savedValues.ControlWordP6040QuickStop.HasValue)
+            {
+                return savedValues.Direction;
+            }
             var value = ReadWithCache<ushort>(Parameters.P6040ControlWord);
             var matrixBit = (value & Parameters.MaskBit5) > 0;
             savedValues.Direction = matrixBit ? MoveDirection.Left : MoveDirection.Right;
@@ -65,7 +70,12 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.ManualDeviceControl.ManualO
         public OpenLoopProfile GetProfile()
         {
             // Bit 6 of the control word holds the profile: set means Triangular and clear means
-            // Trapezoidal.
+            // Trapezoidal. After takeover the enable sequence has cleared the bit, so the saved
+            // profile is returned.
+            if (savedValues.ControlWordP6040QuickStop.HasValue)
+            {
+                return savedValues.Profile;
+            }
             var value = ReadWithCache<ushort>(Parameters.P6040ControlWord);
             var profileBit = (value & Parameters.MaskBit6) > 0;
             savedValues.Profile = profileBit ? OpenLoopProfile.TriangularProfile : OpenLoopProfile.TrapezoidalProfile;
