@@ -359,6 +359,8 @@ namespace ELREVIA.AuthZipArchive
 		private static void ReadNextChunkHeader(Stream stream, out int chunkSize, out uint chunkType)
 		{
 			byte[] chunkInfo = new byte[sizeof(int)];
+			if( stream.Length - stream.Position < sizeof(int) + sizeof(uint) )
+				throw new ArchiveSignatureVerificationException();
 			stream.Read(chunkInfo, 0, sizeof(int));
 			chunkSize = BitConverter.ToInt32(chunkInfo, 0);
 			stream.Read(chunkInfo, 0, sizeof(uint));

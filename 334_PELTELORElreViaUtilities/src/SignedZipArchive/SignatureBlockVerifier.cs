@@ -139,8 +139,8 @@ namespace PELTELOR.ElreVia.Utilities.SignedZipArchive
                 }
                 else
                 {
-                    // The chain is built again only to find out why Verify failed. Any reason
-                    // other than unknown revocation is reported as Expired.
+                    // The chain is built again only to find out why Verify failed. Only time
+                    // validity failures are reported as Expired; other reasons leave it Undefined.
                     var arrChainStatus = GetChainStatus(Certificate);
 
                     // as we did not explicitly request the chain to verify revocation, this special case should never happen
@@ -159,7 +159,8 @@ namespace PELTELOR.ElreVia.Utilities.SignedZipArchive
                     {
                         ret |= EAuthZipArchiveVerificationState.RevocationStatusUnknown;
                     }
-                    else
+                    else if (arrChainStatus.All(cs => (cs.Status & ~(X509ChainStatusFlags.NotTimeValid |
+                                 X509ChainStatusFlags.NotTimeNested)) == 0))
                     {
                         ret = EAuthZipArchiveVerificationState.Expired;
                     }
@@ -644,6 +645,7 @@ namespace PELTELOR.ElreVia.Utilities.SignedZipArchive
         {
             var buffer = new byte[4];
 
+            EnsureAvailable(stream, 8);
             stream.Read(buffer, 0, 4);
             chunkSize = BitConverter.ToInt32(buffer, 0);
 
