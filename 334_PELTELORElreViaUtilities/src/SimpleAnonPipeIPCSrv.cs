@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Microsoft.Win32.SafeHandles;
 
 namespace PELTELOR.ElreVia.Utilities
 {
@@ -100,9 +102,13 @@ namespace PELTELOR.ElreVia.Utilities
             }
 
             _tracing.Error("Unknown command received, tag: " + command.ToString());
-            _reader.ReadBytes(_input.InBufferSize); // flush content
+            uint available;
+            if (PeekNamedPipe(_input.SafePipeHandle, IntPtr.Zero, 0, IntPtr.Zero, out available, IntPtr.Zero) && available > 0) _reader.ReadBytes((int)available); // flush content
             return new SimpleAnonPipeIPCUnknownCommand(_unknownCmdResult);
         }
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        private static extern bool PeekNamedPipe(SafePipeHandle hNamedPipe, IntPtr lpBuffer, uint nBufferSize, IntPtr lpBytesRead, out uint lpTotalBytesAvail, IntPtr lpBytesLeftThisMessage);
 
         private void Initialize(string parentSenderId, string parentReceiverId)
         {
