@@ -2314,14 +2314,13 @@ namespace ELREVIA.AssemblyAnalyzer
                 }
                 else
                 {
-                    // A null argument, such as a null string, throws here on ToString.
-                    values.Add(item.Value.ToString());
+                    values.Add(item.Value?.ToString());
                 }
             }
             namedValues = new Dictionary<string, string>();
             foreach (var item in decoded.NamedArguments)
             {
-                namedValues.Add(item.Name, item.Value.ToString());
+                namedValues.Add(item.Name, item.Value?.ToString());
             }
             return values.ToArray();
         }

@@ -115,14 +115,14 @@ internal class AttributeAnalyzer
             }
             else
             {
-                attribValueList.Add(typedArg.Value.ToString());    
+                attribValueList.Add(typedArg.Value?.ToString());    
             }
         }
 
         namedValues = new Dictionary<string, string>();
         foreach (CustomAttributeNamedArgument<string> na in attribValue.NamedArguments)
         {
-            namedValues.Add(na.Name, na.Value.ToString());
+            namedValues.Add(na.Name, na.Value?.ToString());
         }
 
         return attribValueList.ToArray();
