@@ -48,9 +48,9 @@ static class MetadataReaderExtensions
             {
                 ModuleReference moduleReference = metaReader.GetModuleReference((ModuleReferenceHandle)typeRef.ResolutionScope);
                 string targetModule = metaReader.GetString(moduleReference.Name);
-                // The two spaces after ".module" make this prefix as long as "[.assembly", so
+                // The three spaces after ".module" make this prefix as long as "[.assembly ", so
                 // GetAssemblyFrom can cut at a fixed offset of 11.
-                return $"[.module  {targetModule}] {theNamespace}.{name}";
+                return $"[.module   {targetModule}] {theNamespace}.{name}";
             }
             default:
                 // Other scopes, such as a nested TypeReference, are not handled here and throw.

@@ -231,7 +231,7 @@ static class NameHelper
         {
             int endBracketIndex = fullName.IndexOf(']');
 
-            // The offset 11 is the length of "[.assembly " and of "[.module  ". For "[.assembly
+            // The offset 11 is the length of "[.assembly " and of "[.module   ". For "[.assembly
             // Foo] T" this yields "Foo".
             if (endBracketIndex > 0)
                 return fullName.Substring(11, endBracketIndex - 11);
