@@ -131,7 +131,7 @@ static class NameHelper
         // Metadata path: the markers come from the parameter flags and the constant table, so the
         // assembly does not need to be loaded.
         DumpParameters(
-            methDef.GetParameters().Select(p => metaReader.GetParameter(p)),
+            methDef.GetParameters().Select(p => metaReader.GetParameter(p)).Where(p => p.SequenceNumber != 0),
             sb,
             p => metaReader.GetString(p.Name),
             p => p.Attributes.HasFlag(ParameterAttributes.Optional),
