@@ -1043,8 +1043,8 @@ namespace ELREVIA.AssemblyAnalyzer
 
         /// <summary>
         /// Each part except the last is matched against directory names and the last against file
-        /// names. A "**" part is also tried again one level deeper, so it matches one or more
-        /// directory levels.
+        /// names. A "**" part also matches zero folders, and is tried again one level deeper, so it
+        /// matches any number of directory levels.
         /// </summary>
         private static void GetFilesRecursively(string stBaseDir, string[] patternParts, int level, List<string> result)
         {
@@ -1058,18 +1058,25 @@ namespace ELREVIA.AssemblyAnalyzer
                 result.AddRange(files);
                 return;
             }
+            if (searchPattern == "**")
+            {
+                GetFilesRecursively(stBaseDir, patternParts, newLevel, result);
+            }
             var subDirectories = Directory.GetDirectories(stBaseDir, searchPattern, SearchOption.TopDirectoryOnly);
             foreach (var dir in subDirectories)
             {
                 // GetDirectories already returns full paths; combining with an absolute second
                 // part keeps that path unchanged.
                 var subDirectory = Path.Combine(stBaseDir, dir);
-                GetFilesRecursively(subDirectory, patternParts, newLevel, result);
-                // After descending with the next part, the same "**" part is applied again below
-                // this directory, so "a\**\x.txt" also finds "a\b\c\x.txt".
+                // The same "**" part is applied again below this directory, which also tries the
+                // next part there, so "a\**\x.txt" finds "a\x.txt" and "a\b\c\x.txt".
                 if (searchPattern == "**")
                 {
                     GetFilesRecursively(subDirectory, patternParts, level, result);
+                }
+                else
+                {
+                    GetFilesRecursively(subDirectory, patternParts, newLevel, result);
                 }
             }
         }

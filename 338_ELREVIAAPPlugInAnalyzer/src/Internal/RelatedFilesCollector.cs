@@ -189,15 +189,19 @@ class RelatedFilesCollector
         }
         else
         {
+            // "**" also matches zero folders: the next part is tried in the current folder.
+            if (searchPattern == "**")
+                GetFilesRecursively(baseDir, patternParts, nextLevel, result);
             string[] subDirs = _fileSystem.Directory.GetDirectories(baseDir, searchPattern, SearchOption.TopDirectoryOnly);
             foreach (string subDir in subDirs)
             {
                 string absoluteInnerPath = _fileSystem.Path.Combine(baseDir, subDir);
-                GetFilesRecursively(absoluteInnerPath, patternParts, nextLevel, result);
-                // "**" also matches zero folders: the next part is tried inside the subfolder, and
-                // "**" is applied again there.
+                // For "**", the pattern is applied again inside the subfolder, which also tries the
+                // next part there.
                 if (searchPattern == "**")
                     GetFilesRecursively(absoluteInnerPath, patternParts, level, result); // subfolder matches directly
+                else
+                    GetFilesRecursively(absoluteInnerPath, patternParts, nextLevel, result);
             }
         }
     }
