@@ -47,8 +47,8 @@ namespace ELREVIA.APPlugInAnalyzer
             // Keyed by full assembly name, so an assembly reached from several input files is kept
             // once, first one wins.
             var assemblies = new Dictionary<string, _AssemblyInfo>();
-            // Failures are only collected per input file; they do not stop the bundle or appear in
-            // the result.
+            // Failures are collected and logged per input file; they do not stop the bundle or
+            // appear in the result.
             var failedAssemblies = new Dictionary<string, Exception>();
 
             // The base directory is taken from the first file only; with no files it is null and
@@ -73,6 +73,7 @@ namespace ELREVIA.APPlugInAnalyzer
                 catch (Exception ex)
                 {
                     failedAssemblies[itf] = ex;
+                    _logger.LogError(ex, "Failed to analyze interface file {File}", itf);
                 }
             }
 
@@ -147,6 +148,7 @@ namespace ELREVIA.APPlugInAnalyzer
                 catch (Exception ex)
                 {
                     failedAssemblies[plugIn] = ex;
+                    _logger.LogError(ex, "Failed to analyze plug-in file {File}", plugIn);
                 }
             }
 
