@@ -93,13 +93,13 @@ namespace PELTELOR.ElreVia.TransitionEditor
 		    if (_implementationEditorView == null || _implementationEditorView.Editor == null)
 		        throw new ApplicationException("The sub-editor of this transition editor instance has not been set yet.");
 
-		    // Saves only when the cached instance is a modifiable one. A cache filled by
-		    // GetObjectToRead, or an empty cache, saves nothing.
+		    if (_implementationEditorView.Editor != this)
+		        _implementationEditorView.Editor.Save(bCommit);
+
+		    // The wrapper's own cache is written only when it holds a modifiable instance. A cache
+		    // filled by GetObjectToRead, or an empty cache, is not written.
 		    if (_metaObject != null && APEnvironment.ObjectMgr.IsObjectToModify(_metaObject))
 		    {
-                if (_implementationEditorView.Editor != this)
-                    _implementationEditorView.Editor.Save(bCommit);
-
                 // The cache is cleared after writing, so later calls fetch a fresh instance from
                 // the object manager.
                 APEnvironment.ObjectMgr.SetObject(_metaObject, bCommit, Editor);
@@ -171,9 +171,9 @@ namespace PELTELOR.ElreVia.TransitionEditor
 		/// <param name="bLocalizationActive">true if localization is active</param>
 		public void SetLocalizedObject(IMetaObject obj, bool bLocalizationActive)
 		{
-            // The flag is always set to true, whatever bLocalizationActive holds. It enables
+            // The flag follows bLocalizationActive. It enables or disables
             // localized captions and header text from then on.
-            _bLocalizationActive = true;
+            _bLocalizationActive = bLocalizationActive;
 
             if (_implementationEditorView is ILocalizableEditor)
                 ((ILocalizableEditor)_implementationEditorView).SetLocalizedObject(obj, bLocalizationActive);
