@@ -96,6 +96,20 @@ namespace SafetyConverters.Tests
         }
 
         [Fact]
+        public void DescriptionWrittenAgainShorterKeepsNoBytesOfTheOldOne()
+        {
+            ISafeSubmoduleConverter converter = CreateSafeSubmodule();
+            Dictionary<string, string> fileRefs;
+            converter.GenerateDevice("device.xml", "Safe IO with a longer name", "SM1", out fileRefs);
+
+            converter.GenerateDevice("device.xml", "Safe IO", "SM1", out fileRefs);
+
+            byte[] xml = File.ReadAllBytes(fileRefs["SafetyDescription"]);
+            Assert.Equal(new SafetyCrcCalculator().CalculateEther32Crc(0, xml), BitConverter.ToUInt32(File.ReadAllBytes(fileRefs["SafetyDescriptionCRC"]), 0));
+            converter.CleanUp();
+        }
+
+        [Fact]
         public void WrongChecksumsAreRefused()
         {
             ISafeSubmoduleConverter converter = CreateSafeSubmodule();

@@ -321,7 +321,7 @@ namespace _3S.ElreVia.SafetyGSDMLConverter.SK1
         {
             try
             {
-                using (var sddStream = new AuthFileStream(sddFileName, FileMode.OpenOrCreate, FileAccess.Write))
+                using (var sddStream = new AuthFileStream(sddFileName, FileMode.Create, FileAccess.Write))
                 {
                     sddStream.Write(xmlData, 0, xmlData.Length);
                     sddStream.Flush();
