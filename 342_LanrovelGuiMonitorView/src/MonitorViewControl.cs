@@ -707,6 +707,14 @@ namespace Lanrovel.Gui.MonitorView
 				connectionManager.ConnectionStateChanged -= ConnectionManager_ConnectionStateChanged;
 				connectionManager = null;
 			}
+			if (monitorWindowManager != null)
+			{
+				monitorWindowManager.UpdateMonitorWindow -= MonitorWindowManager_UpdateMonitorWindow;
+			}
+			if (navigator != null)
+			{
+				navigator.SelectionChanged -= Navigator_SelectionChanged;
+			}
 			base.Dispose(disposing);
 		}
 
