@@ -86,7 +86,7 @@ namespace Lanrovel.SystemManagement.Utilities.Checksum
 
 			int bitShift = 0;
 
-			foreach (PropertyInfo prop in type.GetProperties().Where(prop => prop.CanRead))
+			foreach (PropertyInfo prop in type.GetProperties().Where(prop => prop.CanRead && prop.GetIndexParameters().Length == 0))
 			{
 				if (prop.PropertyType == typeof(string))
 				{
@@ -106,11 +106,13 @@ namespace Lanrovel.SystemManagement.Utilities.Checksum
 				else
 				{
 					object newObject = prop.GetValue(obj, null);
-					// Recursion shares the caller's type set, so a type seen in one branch is
-					// skipped in later sibling branches too.
+					// Recursion shares the caller's type set; a type is removed again when its
+					// branch is done, so only the current path is tracked.
 					CaluculateRecursive(ref checksum, newObject, typePath);
 				}
 			}
+
+			typePath.Remove(type);
 		}
 	}
 }
