@@ -131,9 +131,8 @@ namespace Lanrovel.SystemManagement.Utilities.Communication
 				}
 				/*Free memory*/
 				ptrLoopIpConfigs = ptrIpConfigArray;
-				// Only the first foundDevices entries are freed, so when fewer devices answer, the
-				// remaining entries' MAC and name buffers are not released.
-				for (int i = 0; i < foundDevices; i++)
+				// All NumMaxDevices entries are freed, including those no device filled in.
+				for (int i = 0; i < NumMaxDevices; i++)
 				{
 					IPConfig ipConfig2 = (IPConfig)Marshal.PtrToStructure(ptrLoopIpConfigs, typeof(IPConfig));
 					Marshal.FreeCoTaskMem(ipConfig2.MAC);
