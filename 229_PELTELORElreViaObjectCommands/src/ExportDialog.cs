@@ -430,6 +430,7 @@ namespace PELTELOR.ElreVia.ObjectCommands
 						// profile.
 						profile = ObjectCommandHelper.CustomInformationalProfileService.GetProfile(stProfileName);
 					}
+					if (profile == null) profile = ObjectCommandHelper.CustomInformationalProfileService.GetProfile(stProfileName);
 				}
 				else
 					profile = ComponentManager.Singleton.ProfileList.GetProfile(stProfileName);

@@ -1275,6 +1275,7 @@ namespace PELTELOR.ElreVia.FileCommands
                 {
                     profile = CustomInformationalProfileService.GetProfile(stProfileName);
                 }
+                if (profile == null) profile = CustomInformationalProfileService.GetProfile(stProfileName);
             }
             else
             {

@@ -87,12 +87,13 @@ namespace PELTELOR.ElreVia.ProjectInfoEditor
             Profile curProfile = null;
             if (bInformationalProfile)
             {
-                // If the built-in informational list throws, the custom service is tried instead.
+                // If the built-in informational list throws or has no such profile, the custom service is tried instead.
                 try { curProfile = ComponentManager.Singleton.InformationalProfileList.GetProfile(stProfileName); }
                 catch
                 {
                     curProfile = CustomInformationalProfileService.GetProfile(stProfileName);
                 }
+                if (curProfile == null) curProfile = CustomInformationalProfileService.GetProfile(stProfileName);
             }
             else
                 curProfile = ComponentManager.Singleton.ProfileList.GetProfile(stProfileName);
