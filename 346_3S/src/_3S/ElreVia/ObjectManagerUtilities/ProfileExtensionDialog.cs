@@ -71,9 +71,10 @@ namespace _3S.ElreVia.ObjectManagerUtilities
 			{
 				try
 				{
-					_stStoredProfile = dlg.ProfileName;
-					ExtendProfileBySelection(_informationalProfile, _stStoredProfile);
-					Common.SaveCustomInformationalProfile(_informationalProfile, _stStoredProfile);
+					string stProfileName = dlg.ProfileName;
+					ExtendProfileBySelection(_informationalProfile, stProfileName);
+					Common.SaveCustomInformationalProfile(_informationalProfile, stProfileName);
+					_stStoredProfile = stProfileName;
 					// The stored profile can be chosen only after extending and saving. Any later
 					// model change unchecks it again.
 					_cbUseStoredProfile.Enabled = true;
