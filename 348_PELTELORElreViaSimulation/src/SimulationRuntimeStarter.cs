@@ -208,6 +208,8 @@ namespace PELTELOR.ElreVia.Simulation
 					// The native error code is kept for ErrorCode; it stays 0 if startup failed by
 					// an exception instead.
 					_iStartupErrorResult = iErrorCode;
+					_startupException = new SimulationRuntimeException(
+						Strings.Error_SimulationRuntimeStartupFailed, false);
 				}
 
 				_starterThread = null;
