@@ -239,8 +239,8 @@ namespace Lanrovel.DriveCommissioningData.Implementations.DeviceStrategies
         /// <param name="report">The report to create</param>
         internal override void Import(IDevice device, Dcd dcd, IMotorDescriptionIndexEntry motorDescriptionIndexEntry, ImportOptions importOptions, IRtfReport report)
         {
-            // Exceptions are swallowed, so whatever state the report already holds is the only
-            // outcome the caller sees.
+            // An exception marks the report as failed, so a partly finished import never looks
+            // complete.
             try
             {
                 // parameterize the power stage
@@ -270,6 +270,7 @@ namespace Lanrovel.DriveCommissioningData.Implementations.DeviceStrategies
             }
             catch
             {
+                report?.SetUseCaseResult(UseCaseResult.Error);
             }
         }
 
