@@ -101,6 +101,7 @@ namespace Lanrovel.DriveCommissioningData.Implementations.DeviceStrategies
             }
             catch
             {
+                report?.SetUseCaseResult(UseCaseResult.Error);
             }
         }
 
