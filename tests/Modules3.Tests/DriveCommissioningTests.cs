@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using Lanrovel.DriveCommissioningData.Contracts.Model;
 using Lanrovel.DriveCommissioningData.Contracts.Services;
 using Lanrovel.Engineering.ConnectionManager.Contracts.Model;
+using Lanrovel.Engineering.Motor.Contracts.Model;
 using Moq;
 using Xunit;
 
@@ -73,6 +75,21 @@ namespace Modules3.Tests
             var unknown = Service.DeviceStatusAllowsImport(Modules3System.Device("XYZ"));
             Assert.False(unknown.ResultObject);
             Assert.NotNull(unknown.ErrorObject);
+        }
+
+        [Fact]
+        public void AnImportThatFailsPartwayEndsWithErrors()
+        {
+            var i950 = Modules3System.Device("1900A1");
+            var dcd = Service.Read(Modules3System.WriteDcd("1.0", "<Inverter><Type EncodedTypePattern=\"1900\"/></Inverter><Supply Voltage=\"400\"/>"));
+            var result = UseCaseResult.Unknown;
+            var report = new Mock<IRtfReport>();
+            report.Setup(r => r.UseCaseResult).Returns(() => result);
+            report.Setup(r => r.SetUseCaseResult(It.IsAny<UseCaseResult>())).Callback<UseCaseResult>(r => result = r);
+
+            Service.Import(i950, dcd, Modules3System.ManufacturerIndex.Entries.First(), new ImportOptions(false), report.Object);
+
+            Assert.Equal(UseCaseResult.Error, result);
         }
     }
 }

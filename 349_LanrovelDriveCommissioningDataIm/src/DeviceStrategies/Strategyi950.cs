@@ -91,6 +91,7 @@ namespace Lanrovel.DriveCommissioningData.Implementations.DeviceStrategies
             }
             catch
             {
+                report?.SetUseCaseResult(UseCaseResult.Error);
             }
         }
 
