@@ -354,8 +354,8 @@ namespace Lanrovel.DriveCommissioningData.Implementations
                 return;
             }
 
-            // Any exception from the strategy or the report is swallowed. In that case no closing
-            // line is written, and the report keeps whatever result was set before the failure.
+            // Any exception from the strategy or the report is not propagated. In that case the
+            // report result is set to Error and a closing error line is written where possible.
             try
             {
                 strategy.Import(device, dcd, motorDescriptionIndexEntry, importOptions, report);
@@ -389,7 +389,16 @@ namespace Lanrovel.DriveCommissioningData.Implementations
             }
             catch
             {
-                // ignore all errors
+                // mark the import as failed, so a partial import is not taken as success
+                try
+                {
+                    report.SetUseCaseResult(UseCaseResult.Error);
+                    report.ReportRtfLine("\\par\\par {0}", Resources.ParameterizationFinishedWithErrors);
+                }
+                catch
+                {
+                    // the report itself cannot be written
+                }
             }
 
             tracing?.LeaveService();
