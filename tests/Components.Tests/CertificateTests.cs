@@ -60,7 +60,7 @@ public class CertificateTests
         ((INotifyPropertyChanged)viewModel).PropertyChanged += (s, e) => changed.Add(e.PropertyName);
 
         var rows = viewModel.CertificateProperties.ToList();
-        Assert.Equal(new[] { "Issuer", "Issued by", "Valid from", "Valid until", "Thumbprint" }, rows.Select(r => r.Name));
+        Assert.Equal(new[] { "Issued for", "Issued by", "Valid from", "Valid until", "Thumbprint" }, rows.Select(r => r.Name));
         Assert.Equal(info.Thumbprint, rows[4].Value);
         Assert.Empty(new CertificateTrustWindowViewModel(null).CertificateProperties);
 

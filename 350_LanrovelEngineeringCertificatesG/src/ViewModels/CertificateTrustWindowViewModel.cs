@@ -32,7 +32,7 @@ namespace Lanrovel.Engineering.Certificates.Gui.ViewModels
                     {
                         new CertificateProperty
                         {
-                            Name = "Issuer",
+                            Name = "Issued for",
                             Value = certificateInfo.IssuedFor
                         },
                         new CertificateProperty
