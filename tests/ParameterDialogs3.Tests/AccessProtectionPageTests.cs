@@ -87,6 +87,20 @@ namespace ParameterDialogs3.Tests
             }
         }
 
+        [Fact]
+        public void AProtectionChangeOfAnotherDeviceLeavesTheOptionsEditable()
+        {
+            this.connectionManager.Setup(c => c.GetConnection(this.device)).Returns(new Mock<IConnection>().Object);
+            var otherDevice = new Mock<IDevice>().Object;
+            this.writeAccess.Setup(w => w.GetWriteAccessProtectionState(otherDevice)).Returns(WriteProtectionState.WriteProtected);
+            using (var container = this.ShowPage())
+            {
+                var page = AllControls(container).OfType<WriteAccessProtectionControl>().Single();
+                this.writeAccess.Raise(w => w.WriteAccessProtectionStateChanged += null, new DeviceEventArgs(otherDevice));
+                Assert.True(Radio(page, "radioButtonFavoritesOnly").Enabled);
+            }
+        }
+
         private ParameterDialogContainer ShowPage()
         {
             var container = new ParameterDialogContainer();

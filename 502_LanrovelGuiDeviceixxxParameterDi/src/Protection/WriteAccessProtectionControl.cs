@@ -273,9 +273,11 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
 
                                 // A write counts as successful only when both indices are written.
                                 // On a failure, a button is re-checked according to lastSelection.
-                                // That re-check is not flagged, so it passes through this handler
-                                // again.
+                                // That re-check is flagged, so it does not pass through this
+                                // handler again; the flag is cleared after it in case the button
+                                // was already checked.
                                 if (result1.HasError || result2.HasError) {
+                                    ignoreEvent = true;
                                     switch (lastSelection) {
                                         case 0:
                                             radioButtonNo.Checked = true;
@@ -290,6 +292,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
                                             radioButtonFullWriteAccess.Checked = true;
                                             break;
                                     }
+                                    ignoreEvent = false;
                                 } else {
                                     // lastSelection is advanced only after both online writes
                                     // succeed. The offline branch leaves it unchanged.
@@ -330,6 +333,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
                                     var result2 = Communication.Write(connection.Channel, itemDefinition2.ResultObject, (object)0);
 
                                     if (result1.HasError || result2.HasError) {
+                                        ignoreEvent = true;
                                         switch (lastSelection) {
                                             case 0:
                                                 radioButtonNo.Checked = true;
@@ -344,6 +348,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
                                                 radioButtonFullWriteAccess.Checked = true;
                                                 break;
                                         }
+                                        ignoreEvent = false;
                                     } else {
                                         lastSelection = 1;
                                     }
@@ -387,6 +392,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
                                     var result2 = Communication.Write(connection.Channel, itemDefinition2.ResultObject, PinDefinitionForm2.Pin);
 
                                     if (result1.HasError || result2.HasError) {
+                                        ignoreEvent = true;
                                         switch (lastSelection) {
                                             case 0:
                                                 radioButtonNo.Checked = true;
@@ -401,6 +407,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
                                                 radioButtonFullWriteAccess.Checked = true;
                                                 break;
                                         }
+                                        ignoreEvent = false;
                                     } else {
                                         lastSelection = 2;
                                     }
@@ -440,6 +447,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
                                     var result2 = Communication.Write(connection.Channel, itemDefinition2.ResultObject, fullWriteAccessForm.Pin2);
 
                                     if (result1.HasError || result2.HasError) {
+                                        ignoreEvent = true;
                                         switch (lastSelection) {
                                             case 0:
                                                 radioButtonNo.Checked = true;
@@ -454,6 +462,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
                                                 radioButtonFullWriteAccess.Checked = true;
                                                 break;
                                         }
+                                        ignoreEvent = false;
                                     } else {
                                         lastSelection = 3;
                                     }
@@ -501,8 +510,11 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
         /// <param name="sender">Object that triggered the event</param>
         /// <param name="e">device event arguments</param>
         private void WriteAccessProtectionManager_WriteAccessProtectionStateChanged(object sender, DeviceEventArgs e) {
-            // The state is read for the device named in the event, which may be any device the
-            // manager reports on.
+            // The event can carry any device; only a change of this dialog's device is applied.
+            if (e?.Device != Device) {
+                return;
+            }
+
             var state = WriteAccessProtectionManager.GetWriteAccessProtectionState(e.Device);
             SetWriteAccessProtectionState(state);
         }

@@ -136,7 +136,12 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.AccessProtection
 
     private void WriteAccessProtectionManager_WriteAccessProtectionStateChanged(object sender, global::Lanrovel.Model.Device.DeviceEventArgs e)
     {
-      // The event can carry any device; its state is applied to this dialog's buttons as is.
+      // The event can carry any device; only a change of this dialog's device is applied.
+      if (e?.Device != base.Device)
+      {
+        return;
+      }
+
       this.EnableDisableRadioButtons(this.WriteAccessProtectionManager.GetWriteAccessProtectionState(e.Device));
     }
     #endregion
@@ -422,7 +427,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.AccessProtection
     {
       // Prevents the resulting CheckedChanged from treating this as a user choice and opening a
       // PIN dialog.
-      this.ignoreEvent = true;
+      this.ignoreEvent = !radioButton.Checked;
       radioButton.Checked = true;
     }
 
@@ -431,24 +436,24 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.AccessProtection
     /// </summary>
     private void CheckLastSelectedRadioButton()
     {
-      // Assigning Checked here fires CheckedChanged without ignoreEvent set, so the restored
-      // button goes through the normal selection path again.
+      // Checking goes through CheckRadioButton, so the restored button does not go through the
+      // normal selection path again.
       switch (this.lastSelection)
       {
         case 0 :
-          this.radioButtonFullWriteAccess.Checked = true;
+          this.CheckRadioButton(this.radioButtonFullWriteAccess);
           break;
 
         case 1 :
-          this.radioButtonFavoritesOnly.Checked = true;
+          this.CheckRadioButton(this.radioButtonFavoritesOnly);
           break;
 
         case 2 :
-          this.radioButtonNo.Checked = true;
+          this.CheckRadioButton(this.radioButtonNo);
           break;
 
         case 3 :
-          this.radioButtonNoFavoritesOnly.Checked = true;
+          this.CheckRadioButton(this.radioButtonNoFavoritesOnly);
           break;
       }
     }
