@@ -81,7 +81,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
             //convert first character to lower case letter
             string strTypeGearbox = nTypeGearbox.ToLowerInvariant();
             //build series sap search string, e.g. 'g' + "14" + 'a' + "0-1"
-            string seriesSap = string.Format("{0}{1}{2}0-{3}", strTypeGearbox[0], nTypeGearbox[1], nTypeGearbox[2], nTypeGearbox[4]);
+            string seriesSap = string.Format("{0}{1}{2}{3}0-{4}", strTypeGearbox[0], nTypeGearbox[1], nTypeGearbox[2], nTypeGearbox[3], nTypeGearbox[4]);
             //build gear size expansion search string, e.g. "358"
             string gearSizeExp = string.Format("{0}{1}{2}", nTypeGearbox[5], nTypeGearbox[6], nTypeGearbox[7]);
 
