@@ -317,9 +317,17 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
 
         this.panelCompleted.Visible = true;
         // The form has no control box, so this button is the only way to close the dialog. It
-        // becomes usable only after a completion without error.
+        // becomes usable on every completion, with or without error.
         this.btnClose.Enabled = true;
         this.btnCopyToClipboard.Enabled = true;
+      }
+      else
+      {
+        this.panelProgress.Visible = false;
+        this.pictureBox.Image = CommonResources.ImageError;
+        this.labelCompleted.Text = e.Error.Message;
+        this.panelCompleted.Visible = true;
+        this.btnClose.Enabled = true;
       }
     }
 
