@@ -296,8 +296,13 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.MotorBrake
                 }
 
                 // In unit mode, PHIv is the speed parameter times the scale over 60. For example,
-                // speed 3000 and scale 10 give 500. _speedScaleVal.Value throws if the scale
-                // parameter could not be read.
+                // speed 3000 and scale 10 give 500. It returns early, leaving the old text, if the
+                // scale parameter could not be read.
+                if (!_speedScaleVal.HasValue)
+                {
+                    return;
+                }
+
                 PHIv = _motorSpeedParam * (_speedScaleVal.Value / 60.0);
             }
             else
@@ -307,9 +312,9 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.MotorBrake
                     return;
                 }
 
-                // The ratios are unsigned integer divisions, so each quotient is truncated before
-                // multiplying. A zero denominator throws DivideByZeroException.
-                double gearRatio = ((_peMax1PNrControlRatio6058Val / _perNoFeedRatio6058Val) * (_pvMax5PSgControlRatio6059Val / _pvsgNoFeedRatio6059Val)).Value;
+                // The ratios are floating-point divisions, so each quotient keeps its fraction
+                // before multiplying.
+                double gearRatio = ((double)_peMax1PNrControlRatio6058Val.Value / _perNoFeedRatio6058Val.Value) * ((double)_pvMax5PSgControlRatio6059Val.Value / _pvsgNoFeedRatio6059Val.Value);
 
                 var _motorSpeedParamMaximum = ReadParameterValue(parameterIndex, 32);
 
@@ -321,8 +326,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.MotorBrake
                     }
                 }
 
-                // This divides by gearRatio. If truncation makes the ratio 0, the result is
-                // infinite or NaN rather than an exception. The .Value here also throws when
+                // This divides by gearRatio. The .Value here also throws when
                 // parameter 32 could not be read.
                 PHIv = (_motorSpeedParam / gearRatio) * (_speedScaleVal.Value / 60.0);
             }
@@ -367,8 +371,12 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.MotorBrake
             // T_H scales PHIv by the MN factor and the cycle count _cact taken from subindex 147.
             double T_H = PHIv * M_N_scaleFactor * this._cact;
             // This is a nullable sum. If either speed-threshold parameter is missing, T_Z and T_R
-            // become null, and .Value on the next lines throws.
+            // become null, and the method returns early, leaving the old text.
             double? T_Z = this._ton + this._toff + _motorSpeedThreshList201Val + _motorSpeedThreshList200Val;
+            if (T_Z is null)
+            {
+                return;
+            }
             double? T_R = T_H * (T_Z) * 0.001;
             // T_G adds the travel during _tr, in milliseconds as the 0.001 factor implies, at
             // speed PHIv.
@@ -503,14 +511,14 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.MotorBrake
             }
 
             // Either subindex may be null here. Lifted comparisons make control2b0Val == 0 false
-            // for null, but control2b2Val != 2 is true for null, so _control2b2.Parameter would be
-            // dereferenced on a null result.
+            // for null, but control2b2Val != 2 is true for null, so that test also checks for
+            // null.
             if (control2b0Val == 0)
             {
                 text = text + "\n" + _control2b0.Parameter.FullName + " = " + control2b0Val;
             }
 
-            if (control2b2Val != 2)
+            if (control2b2Val is not null && control2b2Val != 2)
             {
                 text = text + "\n" + _control2b2.Parameter.FullName + " = " + control2b2Val;
             }
