@@ -464,6 +464,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.MotorBrake
             // bitCheckboxControlParameterSub142Bit3
             // 
             this.bitCheckboxControlParameterSub142Bit3.BitExpression = null;
+            this.bitCheckboxControlParameterSub142Bit3.BitIndex = 3;
             resources.ApplyResources(this.bitCheckboxControlParameterSub142Bit3, "bitCheckboxControlParameterSub142Bit3");
             this.bitCheckboxControlParameterSub142Bit3.Name = "bitCheckboxControlParameterSub142Bit3";
             this.bitCheckboxControlParameterSub142Bit3.ParameterId = "I500A:142";
@@ -904,7 +905,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.MotorBrake
             this.parameterControl0x500xSub141.LanrovelLayout = 1;
             resources.ApplyResources(this.parameterControl0x500xSub141, "parameterControl0x500xSub141");
             this.parameterControl0x500xSub141.Name = "parameterControl0x500xSub141";
-            this.parameterControl0x500xSub141.ParameterId = "I500D:141";
+            this.parameterControl0x500xSub141.ParameterId = "I500A:141";
             this.parameterControl0x500xSub141.ParameterMonitor = this.parameterMonitorComponent;
             // 
             // label12
