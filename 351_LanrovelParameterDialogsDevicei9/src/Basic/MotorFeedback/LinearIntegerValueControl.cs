@@ -228,7 +228,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.MotorFeedback
         {
             // This compares the text, not the value. With initial text "7", typing "007" counts as
             // changed although it parses to 7.
-            this.textIsChanged = !this.initialText.Equals(this.textBox.Text);
+            this.textIsChanged = !string.Equals(this.initialText, this.textBox.Text);
             var currentValue = 0;
             // NumberStyles.Integer accepts surrounding white space and a leading sign, so " -5 "
             // gives -5. "1,000", decimals and values outside the int range fail.
