@@ -652,12 +652,15 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.MotorFeedback
                     panelCommonParameters.Visible = true;
                     panel0x2C40Sub0Eq1.Visible = false;
                     panel0x2C40Sub0Eq2.Visible = false;
+                    panel0x2C40Sub0Eq3.Visible = false;
                     panel0x2C40Sub0Eq4.Visible = false;
                     panel0x2C40Sub0Eq5.Visible = false;
+                    panel0x2C40Sub0Eq6.Visible = false;
                     panel0x2C40Sub0Eq7.Visible = false;
                     panelParameter2C42Sub1AndCalculateButton.Visible = false;
+                    panelParameter2C42Sub1AndCalculateButtonP5.Visible = false;
                     // The default branch shows the 0x2C46 panel for a resolver, the reverse of the
-                    // numbered strategies, and leaves the Eq3 and Eq6 panels unchanged.
+                    // numbered strategies.
                     panelParameter2C46Sub0.Visible = motorEncoderValue == (int)MotorFeedbackSystem.Resolver;
                     panel0x2C40Sub0EqElse.Visible = true;
                     break;

@@ -516,8 +516,8 @@ namespace Lanrovel.ParameterDialogs.Devicei750.Basic.MotorFeedback
       }
 
       // Each case sets the visibility of every Eq panel, so a panel added later must be set in
-      // every case. The default case and a few others leave the P5 panel and some calculate
-      // buttons unchanged, so those keep their earlier state.
+      // every case. The default case and a few others leave some calculate buttons unchanged,
+      // so those keep their earlier state.
       switch (parametervalue)
       {
         case (int)MotorFeedbackProcessingType.SinCosAbsolute:
@@ -646,6 +646,7 @@ namespace Lanrovel.ParameterDialogs.Devicei750.Basic.MotorFeedback
           this.panel0x2C40Sub0Eq7.Visible = false;
           this.panel0x2C40Sub0EqElse.Visible = true;
           this.panelParameter2C42Sub1AndCalculateButton.Visible = false;
+          this.panelParameter2C42Sub1AndCalculateButtonP5.Visible = false;
           this.panelParameter2C46Sub0.Visible = this.motorEncoderValue == 1;
           break;
         }
