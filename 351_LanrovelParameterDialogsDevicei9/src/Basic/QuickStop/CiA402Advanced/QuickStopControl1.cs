@@ -110,6 +110,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.QuickStop.CiA402Advanced
             // not only this one.
             connectionState = connectionManager.GetConnectionState(device);
             RefreshGui();
+            Calculate();
         }
 
         private void RefreshGui()

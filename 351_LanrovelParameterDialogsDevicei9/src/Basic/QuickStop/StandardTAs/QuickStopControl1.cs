@@ -153,6 +153,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.QuickStop.StandardTAs
             this.connectionState = connectionManager.GetConnectionState(this.device);
 
             this.RefreshGui();
+            this.Calculate();
         }
 
         /// <summary>
