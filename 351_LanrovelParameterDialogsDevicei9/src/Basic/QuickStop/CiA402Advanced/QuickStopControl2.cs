@@ -165,6 +165,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.QuickStop.CiA402Advanced
         {
             connectionState = connectionManager.GetConnectionState(device);
             RefreshGui();
+            Calculate();
         }
 
         private void RefreshGui()

@@ -193,6 +193,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.QuickStop.StandardTAs
             // event, so events for other devices only cause a harmless refresh.
             connectionState = ConnectionManager.GetConnectionState(device);
             RefreshGui();
+            Calculate();
         }
 
         /// <summary>
