@@ -61,16 +61,16 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.QuickStop
             // e.g. v 10, a 5, j 10 gives t0 2, t1 0.5 and a time of 2.5.
             if (t0 > t1)
             {
-                var tb2 = a / j;
+                var tb2 = t1;
                 var ty2 = t0 - tb2;
 
                 result.QuickStopTime = ty2 + 2 * tb2;
-                result.QuickStopDistance = 0.5 * j * tb2 * (tb2 + ty2) * (ty2 + 2 * tb2);
+                result.QuickStopDistance = 0.5 * a * (tb2 + ty2) * (ty2 + 2 * tb2);
             }
             else
             {
                 // Without a constant phase, the stop is two jerk phases meeting at a peak below a.
-                var tb2a = Math.Sqrt(v / j);
+                var tb2a = j != 0 ? Math.Sqrt(v / j) : 0.0;
 
                 result.QuickStopTime = 2 * tb2a;
                 result.QuickStopDistance = j * Math.Pow(tb2a, 3);
