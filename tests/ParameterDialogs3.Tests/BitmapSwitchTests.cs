@@ -56,5 +56,23 @@ namespace ParameterDialogs3.Tests
                 Assert.False(bitmapSwitch.SetPanel("NoSuchForm/panelSpeed"));
             }
         }
+
+        [Fact]
+        public void APictureShownAfterAPanelReplacesIt()
+        {
+            SystemManager.Initialize();
+            SystemManager.RegisterInstance(new Mock<IParameterManager>().Object);
+            SystemManager.RegisterInstance(Mock.Of<IWriteAccessProtectionManager>());
+            var monitor = new ParameterMonitorComponent();
+            monitor.Initialize(new Mock<IDevice>().Object);
+            using (var bitmapSwitch = new BitmapSwitch { ParameterMonitor = monitor })
+            {
+                Assert.True(bitmapSwitch.SetPanel(typeof(PanelsForm).AssemblyQualifiedName + "/panelSpeed"));
+                bitmapSwitch.CurrentPictureBox = new System.Drawing.Bitmap(1, 1);
+
+                Assert.Null(bitmapSwitch.CurrentPanel);
+                Assert.IsType<PictureBox>(bitmapSwitch.Controls.Cast<Control>().Single());
+            }
+        }
     }
 }

@@ -180,8 +180,8 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Common
                     this.Controls.Clear();
                     return;
                 }
-                // An existing picture box is reused. If the first child is a panel, a new picture
-                // box is added next to it.
+                // An existing picture box is reused. If the first child is a panel, it is replaced
+                // by a new picture box.
                 if (this.Controls.Count > 0)
                 {
                     PictureBox pbox = this.Controls[0] as PictureBox;
@@ -191,6 +191,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Common
                         return;
                     }
                 }
+                this.Controls.Clear();
                 PictureBox newPictureBox = new PictureBox();
                 newPictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
                 newPictureBox.Image = _pic;
