@@ -546,10 +546,9 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Communication.Systembus
 
              IApplicationController applicationController = Engineering.SystemManager.GetService<IApplicationController>();
 
-            // When there is no application controller, or the frame is modeless, and the call
-            // arrives on the worker thread, the rebuild is marshalled to the UI thread. In every
-            // other case it runs on the worker thread itself.
-            if ((applicationController == null || applicationController.ApplicationFrame == ApplicationFrames.Modeless) && this.InvokeRequired is true)
+            // When the call arrives on the worker thread, the rebuild is marshalled to the UI
+            // thread, whatever the application frame. Otherwise it runs on the calling thread.
+            if (this.InvokeRequired is true)
             {
                 this.Invoke(new MethodInvoker(() =>
                 {
