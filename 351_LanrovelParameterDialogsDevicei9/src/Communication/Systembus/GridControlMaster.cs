@@ -551,9 +551,9 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Communication.Systembus
             // resource texts in the user's language.
             Thread.CurrentThread.CurrentUICulture = this.CurrentCulture;
             IApplicationController appController = SystemManager.GetService<IApplicationController>();
-            // Grid rows must be rebuilt on the UI thread; in the engineering frame (or without a
-            // controller) the work is marshalled back and the worker only waits for it.
-            if ((appController == null || appController.ApplicationFrame == ApplicationFrames.Engineering) && this.InvokeRequired)
+            // Grid rows must be rebuilt on the UI thread; the work is marshalled back and the
+            // worker only waits for it.
+            if (this.InvokeRequired)
             {
                 this.Invoke((MethodInvoker)(() => this.InsertRows()));
                 return;
