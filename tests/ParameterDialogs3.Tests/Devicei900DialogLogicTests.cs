@@ -47,6 +47,20 @@ namespace ParameterDialogs3.Tests
         }
 
         [Fact]
+        public void StopWithoutJerkLimitIsTheLinearRamp()
+        {
+            // j 0 (jerk limit off): v 10 at a 5 stops in 2 s over 10 units; at standstill nothing is left.
+            var halt = Calculations.StopTime2(5, false, true, 10, 0, 0, 0, ConnectionState.Online);
+            Assert.Equal(2.0, halt.StopTime, 6);
+            Assert.Equal(10.0, halt.StopDistance, 6);
+            Assert.Equal(0.0, Calculations.StopTime2(5, false, true, 0, 0, 0, 0, ConnectionState.Online).StopDistance);
+
+            var quickStop = Lanrovel.ParameterDialogs.Devicei900.Basic.QuickStop.QuickStopCalculations.GetQuickStopTime2AndQuickStopDistance(5, 10, 0);
+            Assert.Equal(2.0, quickStop.QuickStopTime, 6);
+            Assert.Equal(10.0, quickStop.QuickStopDistance, 6);
+        }
+
+        [Fact]
         public void SignalflowPageIsActiveWhenEitherTheOperatingOrTheControlModeFits()
         {
             Assert.True(ActiveSignalflow.IsActive("PdIdSpeedLimitation", 6, 8, 10));

@@ -95,14 +95,14 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.Basic
             // distance of 12.5.
             if (t1 > t2)
             {
-                double tstop_louter = a / j;
+                double tstop_louter = t2;
                 double tstop_linner = t1 - t2;
                 calcRes.StopTime = tstop_linner + 2.0 * tstop_louter;
-                calcRes.StopDistance = 0.5 * j * tstop_louter * (tstop_louter + tstop_linner) * (tstop_linner + 2.0 * tstop_louter);
+                calcRes.StopDistance = 0.5 * a * (tstop_louter + tstop_linner) * (tstop_linner + 2.0 * tstop_louter);
             }
             else
             {
-                double tstop_linner = Math.Sqrt(v / j);
+                double tstop_linner = j != 0.0 ? Math.Sqrt(v / j) : 0.0;
                 calcRes.StopTime = 2.0 * tstop_linner;
                 calcRes.StopDistance = j * Math.Pow(tstop_linner, 3);
             }

@@ -156,19 +156,19 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Positioning.Basic
             // ramp is two jerk phases only.
             if (t0 > t1)
             {
-                double t2 = a / j;
+                double t2 = t1;
                 double t3 = t0 - t1;
 
                 // Example: v=2, a=4, j=40 gives t2=0.1 and t3=0.4, so the time is 0.6.
                 result.StopTime = t3 + 2 * t2;
-                // With the same numbers the distance is 0.5*40*0.1*0.5*0.6 = 0.6.
-                result.StopDistance = (0.5 * j * t2 * (t2 + t3) * (t3 + 2 * t2));
+                // With the same numbers the distance is 0.5*4*0.5*0.6 = 0.6.
+                result.StopDistance = (0.5 * a * (t2 + t3) * (t3 + 2 * t2));
             }
             else
             {
                 // Each of the two jerk phases removes half of v, which gives j*t2^2 = v. Example:
                 // v=0.1, j=40 gives t2=0.05.
-                double t2 = Math.Sqrt(v / j);
+                double t2 = j != 0 ? Math.Sqrt(v / j) : 0.0;
 
                 result.StopTime = 2 * t2;
                 // Example: 40*0.05^3 = 0.005, which equals v*StopTime/2 for this symmetric ramp.
