@@ -600,6 +600,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.Basic
 			 // reliably route through OfflineParameterControl0X500ASub15OnValueChanged; without it
 			 // the next Calculation would use the old offline set velocity.
 			 this.offlineParameterControl0x500ASub15.ParameterValue = setVelocityOffline = args.SetVelocityOffline;
+			 this.OfflineParameterControl0X500ASub15OnValueChanged(null, null);
 			 fireEvent = true;
 		 }
 
@@ -609,11 +610,17 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.Basic
 			 {
 				 this.components.Dispose();
 				 // The manager is fetched again rather than relying on the field, which is null
-				 // when no service was found at Initialize. Both unsubscribes assume Initialize
-				 // ran with both services available.
+				 // when no service was found at Initialize. Each unsubscribe is skipped when its
+				 // service is not available.
 				 this.connectionManager = global::Lanrovel.Engineering.SystemManager.GetService<IConnectionManager>();
-				 this.connectionManager.ConnectionStateChanged -= this.ConnectionManager_ConnectionStateChanged;
-				 this.writeAccessProtectionManager.WriteAccessProtectionStateChanged -= WriteAccessProtectionManagerOnWriteAccessProtectionStateChanged;
+				 if (this.connectionManager != null)
+				 {
+					 this.connectionManager.ConnectionStateChanged -= this.ConnectionManager_ConnectionStateChanged;
+				 }
+				 if (this.writeAccessProtectionManager != null)
+				 {
+					 this.writeAccessProtectionManager.WriteAccessProtectionStateChanged -= WriteAccessProtectionManagerOnWriteAccessProtectionStateChanged;
+				 }
 				 // Stops the monitor started in Initialize, so that the value components stop
 				 // notifying after dispose.
 				 this.parameterMonitorComponent.Stop();

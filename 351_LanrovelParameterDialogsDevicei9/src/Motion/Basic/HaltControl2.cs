@@ -462,6 +462,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.Basic
          // Writing ParameterValue can trigger OfflineParameterControl0X500ASub15OnValueChanged,
          // which recalculates and updates the shared entry while events are still suppressed.
          offlineParameterControl0x500ASub15.ParameterValue = setVelocityOffline = args.SetVelocityOffline;
+         Calculation();
          fireEvent = true;
       }
 

@@ -542,6 +542,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.BasicVM
             // The field and the editor are set together so the next calculation uses the incoming
             // offline velocity even without a ValueChanged event.
             offlineParameterControl0x500ASub15.ParameterValue = setVelocityOffline = args.SetVelocityOffline;
+            Calculation();
             fireEvent = true;
         }
 

@@ -468,6 +468,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.BasicVM
             // The field and the offline control receive the same value, so a later calculation
             // uses it before any ValueChanged is processed.
             offlineParameterControl0x500CSub15.ParameterValue = setVelocityOffline = args.SetVelocityOffline;
+            Calculation();
 
             fireEvent = true;
         }

@@ -617,6 +617,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Positioning.Basic
             // Sets the control value without raising ValueChanged through this path, so the
             // per-device cache is not updated here.
             this.offlineParameterControl0x500ASub15.ParameterValue = this.setVelocityOffline = args.SetVelocityOffline;
+            this.Calculation();
             this.fireEvent = true;
         }
 

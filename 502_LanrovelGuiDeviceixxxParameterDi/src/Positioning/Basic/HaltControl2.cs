@@ -501,6 +501,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Positioning.Basic
             // The field is assigned here as well as the control. A Calculation triggered before
             // this line would otherwise still use the old set velocity.
             offlineParameterControl0x500ASub15.ParameterValue = setVelocityOffline = args.SetVelocityOffline;
+            Calculation();
 
             // This stays false until all three buttons and the value are applied, so a
             // half-applied state is never published.

@@ -358,6 +358,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.QuickStop.CiA402Advanced
             // Setting the control may fire ValueChanged, which recalculates and stores the value
             // for this device while events are still blocked.
             offlineParameterControl0x2DD3Sub1.ParameterValue = nsetOffline;
+            Calculate();
 
             canFireEvent = true;
         }

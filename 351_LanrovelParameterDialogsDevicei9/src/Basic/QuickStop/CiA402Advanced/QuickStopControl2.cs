@@ -426,6 +426,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.QuickStop.CiA402Advanced
                 radioButtonSpeedSetpoint.Checked = true;
 
             offlineParameterControl0x2DD3Sub1.ParameterValue = nsetOffline = e.SpeedSetPointOffline;
+            Calculate();
 
             canFireEvent = true;
         }

@@ -511,9 +511,9 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.QuickStop.StandardTAs
             }
 
             // vsetOffline is assigned directly because setting ParameterValue alone does not
-            // update the field used by Calculate. No recalculation happens here, so the displayed
-            // results keep the previous velocity until the next parameter update or user change.
+            // update the field used by Calculate, which then shows the results for it.
             this.offlineParameterControl0x500ASub15.ParameterValue = this.vsetOffline = e.SetVelocityOffline;
+            this.Calculate();
             this.canFireEvent = true;
         }
     }

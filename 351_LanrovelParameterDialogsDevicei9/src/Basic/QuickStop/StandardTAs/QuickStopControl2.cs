@@ -512,8 +512,9 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.QuickStop.StandardTAs
             }
 
             // This assignment writes vsetOffline directly and does not go through the offline
-            // handler, so setVelocityData is not updated here and no recalculation follows.
+            // handler, so setVelocityData is not updated here; Calculate then shows the results.
             offlineParameterControl0x500ASub15.ParameterValue = vsetOffline = e.SetVelocityOffline;
+            Calculate();
             canFireEvent = true;
         }
 
