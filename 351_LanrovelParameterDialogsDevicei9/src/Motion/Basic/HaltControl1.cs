@@ -186,11 +186,12 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.Basic
 			 // choice, then recalculates. The first control for a device seeds the entry instead.
 			 if (BasicControl.setVelocityData.ContainsKey(id))
 			 {
-				 this.offlineParameterControl0x500ASub15.ParameterValue = BasicControl.setVelocityData[id].Item1;
+				 var storedVelocityData = BasicControl.setVelocityData[id];
+				 this.offlineParameterControl0x500ASub15.ParameterValue = storedVelocityData.Item1;
 				 // Checking this button unchecks the rated one, and
 				 // radioButtonSetVelocity_CheckedChanged writes the dictionary entry again before
 				 // the explicit handler call below.
-				 this.radioButtonSetVelocity.Checked = BasicControl.setVelocityData[id].Item2;
+				 this.radioButtonSetVelocity.Checked = storedVelocityData.Item2;
 				 // Called directly with null arguments because assigning ParameterValue above is
 				 // not relied on to raise ValueChanged; this also rewrites the dictionary entry
 				 // and runs Calculation.

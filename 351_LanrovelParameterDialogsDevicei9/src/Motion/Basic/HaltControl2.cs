@@ -118,11 +118,12 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.Basic
          string id = device.Id;
          if (BasicControl.setVelocityData.ContainsKey(id))
          {
-            offlineParameterControl0x500ASub15.ParameterValue = BasicControl.setVelocityData[id].Item1;
+            var storedVelocityData = BasicControl.setVelocityData[id];
+            offlineParameterControl0x500ASub15.ParameterValue = storedVelocityData.Item1;
             // Reading radioButtonSetVelocity.Checked before the call lets this write raise the
             // radio CheckedChanged handlers, so Calculation runs before the stored offline value
             // is applied on the next line.
-            radioButtonSetVelocity.Checked = BasicControl.setVelocityData[id].Item2;
+            radioButtonSetVelocity.Checked = storedVelocityData.Item2;
             // Called directly with null arguments so the stored set velocity reaches
             // setVelocityOffline and a recalculation happens even when restoring the value raised
             // no ValueChanged.
@@ -486,7 +487,10 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.Basic
             // field from Initialize does not stop the unsubscription here.
             connectionManager = Engineering.SystemManager.GetService<IConnectionManager>();
             connectionManager.ConnectionStateChanged -= ConnectionManager_ConnectionStateChanged;
-            writeAccessProtectionManager.WriteAccessProtectionStateChanged -= WriteAccessProtectionManagerOnWriteAccessProtectionStateChanged;
+            if (writeAccessProtectionManager is not null)
+            {
+               writeAccessProtectionManager.WriteAccessProtectionStateChanged -= WriteAccessProtectionManagerOnWriteAccessProtectionStateChanged;
+            }
             // Stopping the monitor ends the parameter updates that would otherwise call the result
             // handlers on a disposed control.
             parameterMonitorComponent.Stop();

@@ -105,8 +105,9 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.BasicVM
             // the value just read from the device.
             if (BasicControlVM.haltSetVelocityData.ContainsKey(deviceId))
             {
-                offlineParameterControl0x500ASub15.ParameterValue = BasicControlVM.haltSetVelocityData[deviceId].Item1;
-                radioButtonSetVelocity.Checked = BasicControlVM.haltSetVelocityData[deviceId].Item2;
+                var storedVelocityData = BasicControlVM.haltSetVelocityData[deviceId];
+                offlineParameterControl0x500ASub15.ParameterValue = storedVelocityData.Item1;
+                radioButtonSetVelocity.Checked = storedVelocityData.Item2;
                 // Called with null arguments so the calculation and ChangedEvent run with the
                 // restored values, just as after a user edit.
                 OfflineParameterControl0X500ASub15OnValueChanged(null, null);

@@ -122,8 +122,9 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.BasicVM
             // user's choice outlives the control.
             if (BasicControlVM.quickStopSetVelocityData.ContainsKey(deviceName))
             {
-                offlineParameterControl0x500CSub15.ParameterValue = BasicControlVM.quickStopSetVelocityData[deviceName].Item1;
-                radioButtonSetVelocity.Checked= BasicControlVM.quickStopSetVelocityData[deviceName].Item2;
+                var storedVelocityData = BasicControlVM.quickStopSetVelocityData[deviceName];
+                offlineParameterControl0x500CSub15.ParameterValue = storedVelocityData.Item1;
+                radioButtonSetVelocity.Checked= storedVelocityData.Item2;
                 // The handler ignores its arguments, so nulls are fine here. It recomputes the
                 // outputs and rewrites the cache entry with the values just restored.
                 OfflineParameterControl0X500ASub15OnValueChanged(null, null);

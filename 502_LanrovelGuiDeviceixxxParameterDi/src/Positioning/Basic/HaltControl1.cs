@@ -183,8 +183,9 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Positioning.Basic
             if (BasicControl.setVelocityData.ContainsKey(deviceId))
             {
                 // The cached value overrides what was just read from the parameter.
-                this.offlineParameterControl0x500ASub15.ParameterValue = BasicControl.setVelocityData[deviceId].Item1;
-                this.radioButtonSetVelocity.Checked = BasicControl.setVelocityData[deviceId].Item2;
+                var storedVelocityData = BasicControl.setVelocityData[deviceId];
+                this.offlineParameterControl0x500ASub15.ParameterValue = storedVelocityData.Item1;
+                this.radioButtonSetVelocity.Checked = storedVelocityData.Item2;
                 // Called directly so setVelocityOffline is filled in and the display is
                 // recalculated from the restored values.
                 this.OfflineParameterControl0X500ASub15OnValueChanged(null, null);

@@ -128,10 +128,11 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Positioning.Basic
             if (BasicControl.setVelocityData.ContainsKey(id))
             {
                 // Restoring the value overrides the value just read from the device at line 112.
-                offlineParameterControl0x500ASub15.ParameterValue = BasicControl.setVelocityData[id].Item1;
+                var storedVelocityData = BasicControl.setVelocityData[id];
+                offlineParameterControl0x500ASub15.ParameterValue = storedVelocityData.Item1;
                 // Setting Checked raises CheckedChanged. That can run Calculation before line 122
                 // does.
-                radioButtonSetVelocity.Checked = BasicControl.setVelocityData[id].Item2;
+                radioButtonSetVelocity.Checked = storedVelocityData.Item2;
                 // Called directly to copy the restored value into setVelocityOffline, write it
                 // back to the shared entry and recalculate.
                 OfflineParameterControl0X500ASub15OnValueChanged(null, null);
@@ -521,7 +522,10 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Positioning.Basic
                 connectionManager = SystemManager.GetService<IConnectionManager>();
                 connectionManager.ConnectionStateChanged -= ConnectionManager_ConnectionStateChanged;
 
-                writeAccessProtectionManager.WriteAccessProtectionStateChanged -= WriteAccessProtectionManagerOnWriteAccessProtectionStateChanged;
+                if (writeAccessProtectionManager != null)
+                {
+                    writeAccessProtectionManager.WriteAccessProtectionStateChanged -= WriteAccessProtectionManagerOnWriteAccessProtectionStateChanged;
+                }
 
                 // Stopping the monitor ends the parameter notifications that feed the handlers
                 // above.
