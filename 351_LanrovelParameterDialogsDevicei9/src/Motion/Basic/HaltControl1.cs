@@ -263,6 +263,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.Basic
 			 // another device, so a foreign event only causes a redundant refresh.
 			 this.connectionState = this.connectionManager.GetConnectionState(this.Device);
 			 this.RefreshGui();
+			 this.Calculation();
 		 }
 
 		 private void RefreshGui()

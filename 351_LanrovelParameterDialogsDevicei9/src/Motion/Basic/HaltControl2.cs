@@ -202,6 +202,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.Basic
       {
          connectionState = connectionManager.GetConnectionState(Device);
          RefreshGui();
+         Calculation();
       }
 
       /// <summary>

@@ -197,6 +197,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.BasicVM
         {
             connectionState = connectionManager.GetConnectionState(Device);
             RefreshGui();
+            Calculation();
         }
 
         private void RefreshGui()

@@ -268,6 +268,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Positioning.Basic
             // device on every change.
             this.connectionState = this.connectionManager.GetConnectionState(this.Device);
             this.RefreshGui();
+            this.Calculation();
         }
 
         /// <summary>

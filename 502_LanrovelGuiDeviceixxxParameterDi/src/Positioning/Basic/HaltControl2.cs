@@ -196,6 +196,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Positioning.Basic
             connectionState = connectionManager.GetConnectionState(Device);
             
             RefreshGui();
+            Calculation();
         }
 
         void RefreshGui()
