@@ -100,7 +100,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.BasicVM
             if (indexParameterManager != null)
             {
 
-                IIndexParameter parameter = indexParameterManager.GetIndexParameter(device, 0x500A, 15);
+                IIndexParameter parameter = indexParameterManager.GetIndexParameter(device, 0x500C, 15);
                
                 // These limits equal the Int32 range scaled by 0.0001, for example 2147483647 ×
                 // 0.0001 = 214748.3647.
