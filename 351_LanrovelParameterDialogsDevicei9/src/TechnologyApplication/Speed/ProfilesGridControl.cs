@@ -519,8 +519,8 @@ namespace Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Speed
             var applicationController = SystemManager.GetService<IApplicationController>();
 
             // In the main frame, or when no application controller is available, the rebuild is
-            // marshalled to the UI thread when needed. In other frames InsertRows runs on the
-            // worker thread itself.
+            // marshalled to the UI thread when needed. In other frames it is marshalled to the
+            // UI thread the same way.
             if (applicationController == null || applicationController.ApplicationFrame == ApplicationFrames.MainFrame)
             {
                 if (this.InvokeRequired)
@@ -541,7 +541,14 @@ namespace Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Speed
             }
             else
             {
-                this.InsertRows();
+                if (this.InvokeRequired)
+                {
+                    this.Invoke((MethodInvoker)delegate { this.InsertRows(); });
+                }
+                else
+                {
+                    this.InsertRows();
+                }
             }
         }
 
