@@ -535,10 +535,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.TablePositi
         {
             Thread.CurrentThread.CurrentUICulture = this.CurrentCulture;
             var applicationController = SystemManager.GetService<IApplicationController>();
-            if ((applicationController == null
-                 || applicationController.ApplicationFrame
-                 == ApplicationFrames.SynchronizationAndApplicationControl)
-                && this.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 this.Invoke(new MethodInvoker(() => this.InsertRows()));
             }
