@@ -472,10 +472,9 @@ namespace Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.WinderTensi
             Thread.CurrentThread.CurrentUICulture = CurrentCulture;
             var applicationController = SystemManager.GetService<IApplicationController>();
 
-            // InsertRows touches the grid and its rows, so it is marshalled to the UI thread when
-            // the frame is the main window or no application controller exists. In other frames it
-            // runs directly on the worker thread.
-            if ((applicationController == null || applicationController.ApplicationFrame == ApplicationFrames.MainWindow) && this.InvokeRequired)
+            // InsertRows touches the grid and its rows, so it is marshalled to the UI thread
+            // whenever it is called from another thread, in every application frame.
+            if (this.InvokeRequired)
             {
                 this.Invoke(new MethodInvoker(() => this.InsertRows()));
             }
