@@ -1815,6 +1815,12 @@ namespace Lanrovel.Engineering.Ldp
 		/// <returns>An LXD instance.</returns>
 		private LXD GetLXDPrivate(IArchivePart part, bool previewOnly, IEnumerable<CultureInfo> cultures, StringTableType stringTableType)
 		{
+			if (part == null)
+			{
+				// main document does not exist
+				return null;
+			}
+
 			// first read the main document
 			Stream stream = part.DescriptionFile.OpenRead();
 			XmlReader reader = XmlReader.Create(stream);

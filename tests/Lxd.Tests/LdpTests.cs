@@ -68,5 +68,14 @@ namespace Lxd.Tests
             Assert.Contains("App.lxd", reopened.GetMainDocumentNames());
             reopened.Close();
         }
+
+        [Fact]
+        public void AMainDocumentThatIsNotInThePackageGivesNoLxd()
+        {
+            var ldp = new LDP();
+            ldp.Open(CreateLdp(folder, "app", "A", LxdDocumentTests.ApplicationLxd), FileAccess.Read);
+            Assert.Null(ldp.GetLXD("Missing"));
+            ldp.Close();
+        }
     }
 }
