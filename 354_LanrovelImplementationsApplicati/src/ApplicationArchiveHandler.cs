@@ -950,7 +950,11 @@ namespace Lanrovel.Implementations.ApplicationData
             {
                 if (string.Compare(node.Name, "LoaderPwd", StringComparison.OrdinalIgnoreCase) == 0 && node.Attributes != null)
                 {
-                    isUsed = ParseIntegerAttribute(node.Attributes["IsUsed"], "LoaderPwd", node.Name, "IsUsed") != 0;
+                    XmlAttribute attribute = node.Attributes["IsUsed"];
+                    if (attribute != null)
+                    {
+                        isUsed = ParseIntegerAttribute(attribute, "LoaderPwd", node.Name, "IsUsed") != 0;
+                    }
                 }
             }
 
