@@ -196,6 +196,12 @@ namespace Lanrovel.Implementations.ApplicationData
                         // An application file decides the result on its own. Any files after it in
                         // the set are never examined.
                         IList<IResult<int>> ldaResults = CheckDeviceDescriptionAgainstApplication(device, dataFile);
+                        if (ldaResults == null)
+                        {
+                            errors.Add(new Result<int>((int)GdcErrorCodes.NoDescription,
+                                                       new[] {device.DisplayName, string.Empty}));
+                            return new ReadOnlyCollection<IResult<int>>(errors);
+                        }
                         IResult<int> safetyCheck = VerifySafetyVersion(device, dataFile);
                         if (safetyCheck.HasError) ldaResults.Add(safetyCheck);
                         return new ReadOnlyCollection<IResult<int>>(ldaResults);
@@ -231,6 +237,12 @@ namespace Lanrovel.Implementations.ApplicationData
                         break;
                     case ApplicationIndexes.LflApplication:
                         IList<IResult<int>> gdcResults = CheckDeviceDescriptionAgainstApplication(device, dataFile);
+                        if (gdcResults == null)
+                        {
+                            errors.Add(new Result<int>((int)GdcErrorCodes.NoDescription,
+                                                       new[] {device.DisplayName, string.Empty}));
+                            return new ReadOnlyCollection<IResult<int>>(errors);
+                        }
                         return new ReadOnlyCollection<IResult<int>>(gdcResults);
                 }
             }
@@ -333,7 +345,7 @@ namespace Lanrovel.Implementations.ApplicationData
             // into ["14300", "14400"], and only the first id is compared below.
             string[] parIds = parameterFileIds.Split(new[] {"PDB"}, StringSplitOptions.RemoveEmptyEntries);
             // direct match PDB14300 ok
-            if (string.CompareOrdinal("PDB" + parIds[0], descriptionIds[0]) == 0)
+            if (descriptionIds != null && string.CompareOrdinal("PDB" + parIds[0], descriptionIds[0]) == 0)
             {
                 return new Result<int>(0);
             }
@@ -368,7 +380,7 @@ namespace Lanrovel.Implementations.ApplicationData
             }
 
             return new Result<int>((int)GdcErrorCodes.DescriptionMismatch
-                                   , new[] {descriptionIds[0], "PDB" + parIds[0]});
+                                   , new[] {descriptionIds != null ? descriptionIds[0] : string.Empty, "PDB" + parIds[0]});
         }
 
         private static ReadOnlyCollection<string> GetPdbIdEntries(IDevice device)
@@ -1071,7 +1083,7 @@ namespace Lanrovel.Implementations.ApplicationData
 
             foreach (IDeviceDescription deviceDescription in descriptionManager.DeviceDescriptions)
             {
-                LXDDevice lxdDevice = lxdDescriptionManager.GetLxd(deviceDescription).Device;
+                LXDDevice lxdDevice = lxdDescriptionManager.GetLxd(deviceDescription)?.Device;
                 LXDIdentity deviceIdent = lxdDevice?.Identity;
                 if (deviceIdent != null)
                 {
