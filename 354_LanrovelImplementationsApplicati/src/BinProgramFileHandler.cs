@@ -600,6 +600,11 @@ namespace Lanrovel.Implementations.ApplicationData
         {
           AppDataStartPos = this.PosFooter;
         }
+        if (0x00 == AppDataStartPos)
+        {
+          inAppFile.Close();
+          return 3;
+        }
 
         // Jetzt den alten Buffer in die Temp-Datei kopieren - bis zur Adresse, ab der AddData kommen müsste
         outFile.Write(MemBuffer, 0, (int)AppDataStartPos);
