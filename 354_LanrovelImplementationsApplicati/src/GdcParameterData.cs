@@ -539,7 +539,7 @@ namespace Lanrovel.Implementations.ApplicationData
 		/// </summary>
 		private static String FormatPdbId(String pdbid)
 		{
-			var pidb = pdbid;
+			var pidb = pdbid ?? String.Empty;
 			if (pidb.StartsWith("PDB", StringComparison.OrdinalIgnoreCase))
 			{
 				pidb = pidb.Remove(0, 3);
