@@ -690,6 +690,7 @@ namespace Lanrovel.Implementations.ApplicationData
             // Throws if versionString is null or not a parseable version. The null check above
             // covers only the firmware ident.
             Version version = new Version(versionString);
+            version = new Version(version.Major, version.Minor, Math.Max(version.Build, 0), Math.Max(version.Revision, 0));
             return GetVersionForInfoPanel(identIdentFirmware, version);
         }
 
