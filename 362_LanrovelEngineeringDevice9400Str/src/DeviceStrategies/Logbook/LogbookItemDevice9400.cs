@@ -453,9 +453,9 @@ namespace Lanrovel.Engineering.Device9400.Strategies.DeviceStrategies.Logbook
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // Hashes on the per-instance id while Equals compares content, so two equal items
-            // usually have different hash codes.
-            return this.id.GetHashCode();
+            // Hashes on the read-only error code, which Equals also compares, so two equal items
+            // always have the same hash code.
+            return this.errorCode.GetHashCode();
         }
 
         /// <summary>
