@@ -58,8 +58,8 @@ namespace Lanrovel.Engineering.Device9400.Strategies.FunctionStrategies
         {
             get
             {
-                // Only the module manager is null-checked; a null description service or a null
-                // module description would throw inside the loop.
+                // Only the module manager is null-checked; a null description service would throw
+                // inside the loop.
                 var lxdDescriptionManager = SystemManager.GetService<ILxdDescriptionManager>();
                 var moduleManager = SystemManager.GetService<IDeviceModuleManager>();
 
@@ -77,7 +77,7 @@ namespace Lanrovel.Engineering.Device9400.Strategies.FunctionStrategies
                 foreach (var module in modules)
                 {
                     var moduleDesciption = lxdDescriptionManager.GetLxd(module);
-                    var encodedType = moduleDesciption.Identity.LanrovelSoftwareIdentification.EncodedType;
+                    var encodedType = moduleDesciption?.Identity?.LanrovelSoftwareIdentification?.EncodedType;
 
                     // One matching module is enough; for example "E94AYXXR" passes because it
                     // starts with "E94" and its eighth character is "R", while a code shorter than
