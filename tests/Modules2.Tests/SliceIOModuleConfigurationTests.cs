@@ -51,6 +51,17 @@ namespace Modules2.Tests
         }
 
         [Fact]
+        public void AModuleAddedBehindAnEmptySlotLeavesEveryModuleItsData()
+        {
+            var head = this.StationWith("DI", "Gap", "DO");
+            this.modules.RemoveAll(module => module.Description.Identity.EncodedType == "Gap");
+
+            var added = Configurator.AddModule(head, this.Description("AI", "SliceIO"));
+            Assert.Equal(new[] { "DI", "DO", "AI" }, this.ModuleTypes(added));
+            Assert.Equal(new object[] { "DI data", "DO data", null }, this.ModuleData(added));
+        }
+
+        [Fact]
         public void OnlySliceIOModulesAreAddedToFreeSlotsAndOnlyOccupiedSlotsAreRemoved()
         {
             var head = this.StationWith("DI", "DO");

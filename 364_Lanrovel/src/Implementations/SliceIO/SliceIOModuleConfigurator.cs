@@ -147,8 +147,20 @@ namespace Lanrovel.Implementations.SliceIO
                 }
             }
 
-            // Module data is restored by the new slot offsets, but in this method the data was not
-            // shifted to match the packing.
+            // Module data is restored by the new slot offsets, so it is packed the same way as the
+            // modules above.
+            if (deviceData.ModuleData != null)
+            {
+                var packedModuleData = new object[deviceData.ModuleData.Length];
+                var packedPosition = 0;
+                foreach (var deviceModule in deviceModules)
+                {
+                    packedModuleData[packedPosition++] = deviceData.ModuleData[this.DeviceModuleManager.GetSlot(deviceModule).Offset - 1];
+                }
+
+                deviceData.ModuleData = packedModuleData;
+            }
+
             this.SetDeviceData(newDevice, deviceData);
 
             return newDevice;

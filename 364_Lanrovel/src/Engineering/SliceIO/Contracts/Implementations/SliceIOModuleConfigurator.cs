@@ -134,7 +134,17 @@ namespace Lanrovel.Engineering.SliceIO.Contracts.Implementations
                 }
             }
             // Data is restored only after the modules are inserted, because module data is set per
-            // inserted module.
+            // inserted module. It is packed the same way as the modules above.
+            if (deviceData.ModuleData != null)
+            {
+                var packedModuleData = new object[deviceData.ModuleData.Length];
+                var packedSlotNumber = 0;
+                foreach (var deviceModule in deviceModules)
+                {
+                    packedModuleData[packedSlotNumber++] = deviceData.ModuleData[DeviceModuleManager.GetSlot(deviceModule).Offset - 1];
+                }
+                deviceData.ModuleData = packedModuleData;
+            }
             this.SetDeviceData(newDevice, deviceData);
             return newDevice;
         }
