@@ -26,6 +26,11 @@ namespace Lanrovel.Gui.FunctionExtensions
     {
         protected readonly ITracing tracing;
 
+        // Control types currently being searched on this thread; each screen type is handled on
+        // a single thread.
+        [ThreadStatic]
+        private static HashSet<Type> controlTypesInProgress;
+
         public object Context
         {
             get;
@@ -237,26 +242,42 @@ namespace Lanrovel.Gui.FunctionExtensions
         {
             List<string> parameterIds = new List<string>();
             
-            // Nested control types without a parameterless constructor contribute nothing.
-            if (controlType.GetConstructor(Type.EmptyTypes) != null)
+            if (controlTypesInProgress == null)
             {
-                object controlInstance = Activator.CreateInstance(controlType);
-                if (controlInstance != null)
+                controlTypesInProgress = new HashSet<Type>();
+            }
+            // A type already being searched further up on this thread contributes nothing again.
+            if (!controlTypesInProgress.Add(controlType))
+            {
+                return parameterIds;
+            }
+            try
+            {
+                // Nested control types without a parameterless constructor contribute nothing.
+                if (controlType.GetConstructor(Type.EmptyTypes) != null)
                 {
-                    // Get direct parameters from the control
-                    parameterIds.AddRange(ExtractParameterIdsFromObject(controlInstance, allTypes));
-                    
-                    // Look for nested UserControls
-                    var nestedControls = FindNestedUserControls(controlType, allTypes);
-                    foreach (var nestedControl in nestedControls)
+                    object controlInstance = Activator.CreateInstance(controlType);
+                    if (controlInstance != null)
                     {
-                        // FindNestedUserControls already returns every depth, and each one
-                        // recurses again. Deep trees are therefore instantiated many times.
-                        // Duplicates are filtered, but the cost grows quickly.
-                        var nestedParams = GetParameterIdsFromControlType(nestedControl, allTypes);
-                        parameterIds.AddRange(nestedParams.Where(id => !parameterIds.Contains(id)));
+                        // Get direct parameters from the control
+                        parameterIds.AddRange(ExtractParameterIdsFromObject(controlInstance, allTypes));
+
+                        // Look for nested UserControls
+                        var nestedControls = FindNestedUserControls(controlType, allTypes);
+                        foreach (var nestedControl in nestedControls)
+                        {
+                            // FindNestedUserControls already returns every depth, and each one
+                            // recurses again. Deep trees are therefore instantiated many times.
+                            // Duplicates are filtered, but the cost grows quickly.
+                            var nestedParams = GetParameterIdsFromControlType(nestedControl, allTypes);
+                            parameterIds.AddRange(nestedParams.Where(id => !parameterIds.Contains(id)));
+                        }
                     }
                 }
+            }
+            finally
+            {
+                controlTypesInProgress.Remove(controlType);
             }
             
             return parameterIds;
@@ -268,17 +289,26 @@ namespace Lanrovel.Gui.FunctionExtensions
             List<Type> nestedControls = new List<Type>();
             BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
             
-            var fields = controlType.GetFields(flags);
-            
-            foreach (var field in fields)
+            var visited = new HashSet<Type> { controlType };
+            var pending = new Stack<Type>();
+            pending.Push(controlType);
+
+            while (pending.Count > 0)
             {
-                if (field.FieldType.IsSubclassOf(typeof(UserControl)))
+                var fields = pending.Pop().GetFields(flags);
+
+                foreach (var field in fields)
                 {
-                    nestedControls.Add(field.FieldType);
-                    
-                    // Recursively check for deeper nested controls
-                    var deeperNested = FindNestedUserControls(field.FieldType, allTypes);
-                    nestedControls.AddRange(deeperNested);
+                    if (field.FieldType.IsSubclassOf(typeof(UserControl)))
+                    {
+                        nestedControls.Add(field.FieldType);
+
+                        // Check each type once for deeper nested controls
+                        if (visited.Add(field.FieldType))
+                        {
+                            pending.Push(field.FieldType);
+                        }
+                    }
                 }
             }
             
