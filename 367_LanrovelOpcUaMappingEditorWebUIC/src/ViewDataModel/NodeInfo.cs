@@ -17,16 +17,16 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.Contracts.ViewDataModel
         /// <summary>
         /// decides whether the class is editable.
         /// </summary>
-        public bool IsEditable { get; }
+        public bool IsEditable { get; set; }
 
         /// <summary>
         /// decides whether the class is deletable.
         /// </summary>
-        public bool IsDeletable { get; }
+        public bool IsDeletable { get; set; }
 
         /// <summary>
         /// decides whether the class is eligible for adding new children nodes.
         /// </summary>
-        public bool IsAddingChildrenAllowed { get; }
+        public bool IsAddingChildrenAllowed { get; set; }
     }
 }
