@@ -355,10 +355,10 @@ namespace PELTELOR.ElreVia.PLCopenXML
                         myAddData = addDataProvider.GetAddDataPOU((IPOUObject)obj, reporter);
                         break;
                     case PLCopenXMLObjectType.Property:
-                        if (obj is IPOUMethodObject)
-                            myAddData = addDataProvider.GetAddDataProperty((IPropertyObject)obj, reporter);
-                        else if (obj is IInterfaceMethodObject)
+                        if (obj is IInterfacePropertyObject)
                             myAddData = addDataProvider.GetAddDataInterfaceProperty((IInterfacePropertyObject)obj, reporter);
+                        else if (obj is IPropertyObject)
+                            myAddData = addDataProvider.GetAddDataProperty((IPropertyObject)obj, reporter);
                         break;
                     case PLCopenXMLObjectType.Resource:
                         myAddData = addDataProvider.GetAddDataResource((IApplicationObject)obj, reporter);
@@ -439,6 +439,8 @@ namespace PELTELOR.ElreVia.PLCopenXML
                 if (signature.All == null || signature.All.Length == 0)
                 {
                     reporter.ReportWarning(nProjectHandle, objectGuid, Resources.ExportError_EmptyEnum);
+                    if (stElementName != null)
+                        writer.WriteEndElement();
                     return;
                 }
                 // The comment list is created even if no value has a comment, so for a non-empty
