@@ -373,6 +373,7 @@ namespace PELTELOR.ElreVia.PLCopenXML
 				ToolStripItem item = sender as ToolStripItem;
 				string typeName = item != null ? item.Tag as string : null;
 				_model.SetCheck(typeName, true);
+				UpdateControlStates();
 			}
 			finally
 			{
@@ -390,6 +391,7 @@ namespace PELTELOR.ElreVia.PLCopenXML
 				ToolStripItem item = sender as ToolStripItem;
 				string typeName = item != null ? item.Tag as string : null;
 				_model.SetCheck(typeName, false);
+				UpdateControlStates();
 			}
 			finally
 			{
