@@ -232,7 +232,7 @@ namespace PELTELOR.ElreVia.PLCopenXML
         readMetaObject = GetLibManObjectsModifiableMetaObject(nProjectHandle, lmoGuid, out lmo3);
         ILibManItem lmi = lmo3.CreateManagedLibManItem(stName, -1);
         lmi.Namespace = stNamespace;
-        ValidateLibraryProperties(libProperties, parameters, existingLmo, lmi);
+        ValidateLibraryProperties(libProperties, parameters, readMetaObject.Object as ILibManObject, lmi);
         lmo3.Add(lmi);
       }
       finally
@@ -262,7 +262,7 @@ namespace PELTELOR.ElreVia.PLCopenXML
         if (placeholderLibManItem != null)
         {
           placeholderLibManItem.Namespace = stNamespace;
-          ValidateLibraryProperties(libProperties, parameters, existingLmo, placeholderLibManItem);
+          ValidateLibraryProperties(libProperties, parameters, readMetaObject.Object as ILibManObject, placeholderLibManItem);
           IPlaceholderLibManItem2 lmi2 = placeholderLibManItem as IPlaceholderLibManItem2;
           if (lmi2 != null)
           {
