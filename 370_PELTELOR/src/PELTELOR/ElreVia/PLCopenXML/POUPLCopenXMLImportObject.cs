@@ -193,12 +193,11 @@ namespace PELTELOR.ElreVia.PLCopenXML
                     if (nodePreviousScope != null && nodeVariablesScope.NextSibling != null && nodeVariablesScope.NextSibling.HasChildNodes)
                         foreach (XmlNode nodeVar in new List<XmlNode>(nodeVariablesScope.NextSibling.ChildNodes.Cast<XmlNode>()))
                             nodePreviousScope.AppendChild(nodeVar);
-                }
 
-                // The next sibling is always scheduled for removal here, even when it was not
-                // merged.
-                if (nodeVariablesScope.NextSibling != null)
-                    lstRemoveNodesLater.Add(nodeVariablesScope.NextSibling);
+                    // The next sibling is scheduled for removal only when it was merged.
+                    if (nodePreviousScope != null && nodeVariablesScope.NextSibling != null)
+                        lstRemoveNodesLater.Add(nodeVariablesScope.NextSibling);
+                }
             }
             return nodePreviousScope;
         }
@@ -291,12 +290,12 @@ namespace PELTELOR.ElreVia.PLCopenXML
         }
 
         /// <summary>
-        /// AppendChild moves each node out of the pointer element, which changes the collection
-        /// being enumerated.
+        /// AppendChild moves each node out of the pointer element, so the children are copied
+        /// to a list before they are moved.
         /// </summary>
         private static void ReorganizeDynamicArrayInputVarsVariableInTreeHelper(XmlElement elemPtr, XmlElement elemArray)
         {
-            foreach (XmlNode child in elemPtr.ChildNodes)
+            foreach (XmlNode child in new List<XmlNode>(elemPtr.ChildNodes.Cast<XmlNode>()))
                 elemArray.AppendChild(child);
         }
 
