@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Text;
 using System.Xml;
 using System.Xml.Xsl;
 
@@ -88,14 +90,27 @@ namespace _3S.ElreVia.PLCopenXML
 				writer.WriteAttributeString("ObjectId", this._customObject.MetaObject.ObjectGuid.ToString());
 			}
 
-            writer.WriteStartElement("Data");
             Guid typeGuid;
             Guid factoryTypeGuid;
             string dataName;
             // The custom object writes its own content into Data and returns the name and type
-            // ids, so the Name attribute is added after that content has already been written.
-            this._customObject.Export(writer, reporter, out dataName, out typeGuid, out factoryTypeGuid);
+            // ids, so that content is buffered first and copied in after the Name attribute.
+            StringBuilder dataContent = new StringBuilder();
+            using (XmlWriter dataWriter = new XmlTextWriter(new StringWriter(dataContent)))
+            {
+                dataWriter.WriteStartElement("Data");
+                this._customObject.Export(dataWriter, reporter, out dataName, out typeGuid, out factoryTypeGuid);
+                dataWriter.WriteEndElement();
+            }
+            writer.WriteStartElement("Data");
             writer.WriteAttributeString("Name", dataName);
+            using (XmlReader dataReader = XmlReader.Create(new StringReader(dataContent.ToString())))
+            {
+                dataReader.MoveToContent();
+                writer.WriteAttributes(dataReader, true);
+                dataReader.MoveToElement();
+                writer.WriteRaw(dataReader.ReadInnerXml());
+            }
             writer.WriteEndElement();
 
             writer.WriteStartElement("TypeGuid");
