@@ -39,8 +39,8 @@ namespace ELREVIA.IecXchange
                 //    - the relative character position
                 //    - the offset part of the postion
 
-                // The Following has to be done, to work with the 'language engine' TextDocument.
-                int nDocLine = textDocument.FindLineById(pos);
+                // The TextDocument looks lines up by the line id, not by the packed position.
+                int nDocLine = textDocument.FindLineById(lineId);
                 // Only a line number above zero is accepted; zero or a negative result falls
                 // through to -1.
                 if (nDocLine > 0)

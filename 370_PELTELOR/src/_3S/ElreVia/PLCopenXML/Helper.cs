@@ -25,11 +25,11 @@ namespace _3S.ElreVia.PLCopenXML
 
 				long lId;
 				short sOffset;
-				// Only the short offset is used; the full packed value is what the line lookup
+				// The short offset is the in-line offset; the split line id is what the line lookup
 				// expects.
 				PositionHelper.SplitPosition(lIdAndOffset, out lId, out sOffset);
 
-				int nLine = textDocument.FindLineById(lIdAndOffset);
+				int nLine = textDocument.FindLineById(lId);
 				// Line numbers of 0 or below are treated as not found.
 				if (nLine > 0)
 				{
