@@ -752,7 +752,7 @@ namespace Dep8400ProtecHighLine
                     }
 
                     // Runs for code 7 = 14 with selection 1000 and writes 1014 to code 8. Marker
-                    // 150 sits at 458/9. 701 uses subindices 18, 19 and 31 in addition to the set
+                    // 150 sits at 458/10. 701 uses subindices 18, 19 and 31 in addition to the set
                     // shared with other 1000 blocks.
                     if (customerId == 14 && newValue == 1000.0)
                     {
@@ -767,9 +767,9 @@ namespace Dep8400ProtecHighLine
                         dependencyFacade.SetValue(codeOffset + 458, 5, 105.0);
                         dependencyFacade.SetValue(codeOffset + 458, 6, 104.0);
                         dependencyFacade.SetValue(codeOffset + 458, 7, 106.0);
-                        dependencyFacade.SetValue(codeOffset + 458, 7, 17.0);
-                        dependencyFacade.SetValue(codeOffset + 458, 8, 15.0);
-                        dependencyFacade.SetValue(codeOffset + 458, 9, 150.0);
+                        dependencyFacade.SetValue(codeOffset + 458, 8, 17.0);
+                        dependencyFacade.SetValue(codeOffset + 458, 9, 15.0);
+                        dependencyFacade.SetValue(codeOffset + 458, 10, 150.0);
 
                         dependencyFacade.SetValue(codeOffset + 621, 2, 1000.0);
                         dependencyFacade.SetValue(codeOffset + 621, 110, 1015.0);
@@ -2713,7 +2713,7 @@ namespace Dep8400ProtecHighLine
                                 // The first item that passes this test decides the outcome. Later
                                 // items with the same code and subCode are never looked at,
                                 // because the method returns at once.
-                                if (code == codeOffset + cfgDat.Code && subCode == cfgDat.SubCode)
+                                if (dependencyFacade.Code == codeOffset + cfgDat.Code && subCode == cfgDat.SubCode)
                                 {
                                     if (newValue != System.Convert.ToDouble(cfgDat.Value))
                                     {
@@ -2763,7 +2763,7 @@ namespace Dep8400ProtecHighLine
                             for (int j = 0; j < cfgTab.Cfg.Length; j++)
                             {
                                 CfgDat cfgDat = cfgTab.Cfg[j];
-                                if (code == codeOffset + cfgDat.Code && subCode == cfgDat.SubCode)
+                                if (dependencyFacade.Code == codeOffset + cfgDat.Code && subCode == cfgDat.SubCode)
                                 {
                                     if (newValue == System.Convert.ToDouble(cfgDat.Value))
                                     {
