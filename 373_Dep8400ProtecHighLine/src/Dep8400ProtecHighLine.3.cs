@@ -514,9 +514,9 @@ namespace Dep8400ProtecHighLine
                             dependencyFacade.SetValue(cOffset + 458, 5, 105d);
                             dependencyFacade.SetValue(cOffset + 458, 6, 104d);
                             dependencyFacade.SetValue(cOffset + 458, 7, 106d);
-                            dependencyFacade.SetValue(cOffset + 458, 7, 17d);
-                            dependencyFacade.SetValue(cOffset + 458, 8, 15d);
-                            dependencyFacade.SetValue(cOffset + 458, 9, 150d);
+                            dependencyFacade.SetValue(cOffset + 458, 8, 17d);
+                            dependencyFacade.SetValue(cOffset + 458, 9, 15d);
+                            dependencyFacade.SetValue(cOffset + 458, 10, 150d);
                             dependencyFacade.SetValue(cOffset + 621, 2, 1000d);
                             dependencyFacade.SetValue(cOffset + 621, 110, 1015d);
                             dependencyFacade.SetValue(cOffset + 700, 1, 20005d);

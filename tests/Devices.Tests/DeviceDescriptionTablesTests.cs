@@ -104,6 +104,19 @@ namespace Devices.Tests
         }
 
         [Fact]
+        public void ProtecHighLinePreset14ForDevice1000KeepsEveryEntryOfTheList()
+        {
+            var set = new ParameterSetFacade(7, 0, 14d);
+            set[5, 0] = 1000d;
+
+            Dep8400ProtecHighLine.Dep8400ProtecHighLine.Config7(set);
+
+            Assert.Equal(106d, set[458, 7]);
+            Assert.Equal(17d, set[458, 8]);
+            Assert.Equal(150d, set[458, 10]);
+        }
+
+        [Fact]
         public void HighLinePresetFollowsTheSelectedDevice()
         {
             var set = new ParameterSetFacade(7, 0, 10d);
