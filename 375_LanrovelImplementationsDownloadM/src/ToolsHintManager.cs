@@ -239,7 +239,7 @@ namespace Lanrovel.Implementations.DownloadManagement
 					return null;
 				}
 				//server hint file might be empty or might have values
-				bool found = true;
+				bool found = false;
 				bool color = false;
 				foreach (LanrovelToolHintsTool serverTool in serverTools)
 				{
@@ -327,7 +327,7 @@ namespace Lanrovel.Implementations.DownloadManagement
 					}
 
 					// With no local tools at all the inner loop never runs and found keeps its
-					// previous value, true at the start, so the server tool is not added.
+					// initial value, false, so the server tool is added.
 					if (!found || color)
 					{
 						//new tool available on server
@@ -358,8 +358,8 @@ namespace Lanrovel.Implementations.DownloadManagement
 			DownloadManager.ToolHintsFileWatcher.EnableRaisingEvents = false;
 			try
 			{
-				// Exceptions other than IOException are not caught, so the watcher stays disabled
-				// if one is thrown here.
+				// Exceptions other than IOException are not caught here; the watcher is enabled
+				// again in the finally block.
 				File.Copy(serverFilePath.FullName, localFilePath.FullName, true);
 			}
 			catch (IOException)
@@ -376,8 +376,11 @@ namespace Lanrovel.Implementations.DownloadManagement
 					tracing.Exception(ex);
 				}
 			}
-			// Runs only when no exception escaped the copy attempts.
-			DownloadManager.ToolHintsFileWatcher.EnableRaisingEvents = true;
+			finally
+			{
+				// Runs whether or not an exception escaped the copy attempts.
+				DownloadManager.ToolHintsFileWatcher.EnableRaisingEvents = true;
+			}
 		}
 
 		#endregion
@@ -489,7 +492,7 @@ namespace Lanrovel.Implementations.DownloadManagement
 			(rootNode).SetAttribute("Checksum", string.Empty);
 
 			// As in SaveServerChecksum, the watcher is paused while the local file is written and
-			// enabled again only if no unhandled exception escapes.
+			// enabled again afterwards, even if an unhandled exception escapes.
 			DownloadManager.ToolHintsFileWatcher.EnableRaisingEvents = false;
 			try
 			{
@@ -507,7 +510,10 @@ namespace Lanrovel.Implementations.DownloadManagement
 					tracing.Exception(ex);
 				}
 			}
-			DownloadManager.ToolHintsFileWatcher.EnableRaisingEvents = true;
+			finally
+			{
+				DownloadManager.ToolHintsFileWatcher.EnableRaisingEvents = true;
+			}
 		}
 
 		#region IToolsHintManager Members
