@@ -604,9 +604,9 @@ namespace DorsaVo
         /// <param name="xmlReader">The XmlReader to read from</param>
         internal virtual void Read(XmlReader xmlReader)
         {
-            // Name includes any prefix, but the attributes and children below use LocalName, so a
-            // prefixed element keeps its prefix in its own name.
-            _elementName = xmlReader.Name;
+            // LocalName drops any prefix, as do the attributes and children below, so a
+            // prefixed element is stored under its local name.
+            _elementName = xmlReader.LocalName;
             // IsEmptyElement has to be read before MoveToNextAttribute moves the reader off the
             // element node.
             bool isEmpty = xmlReader.IsEmptyElement;
@@ -667,7 +667,7 @@ namespace DorsaVo
         /// <param name="xmlReader">The XmlReader to read from</param>
         protected void ReadWithPreview(XmlReader xmlReader)
         {
-            _elementName = xmlReader.Name;
+            _elementName = xmlReader.LocalName;
             bool isEmpty = xmlReader.IsEmptyElement;
 
             // read attributes

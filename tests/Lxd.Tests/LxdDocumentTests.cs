@@ -91,5 +91,15 @@ namespace Lxd.Tests
             Assert.Equal(31.0, LXDServiceProvider.ParseValueString(typeof(double), "0x1F"));
             Assert.Equal("0x1F", LXDServiceProvider.ParseValueString(typeof(string), "0x1F"));
         }
+
+        [Fact]
+        public void PrefixedElementsAreReadUnderTheirLocalName()
+        {
+            LXD lxd = Read("<DorsaVo SchemaVersion=\"1.0\" Lang=\"en-US\" xmlns:d=\"urn:d\"><Application>" +
+                "<d:CodeList><Code Number=\"3\"><Default Value=\"42\"/></Code></d:CodeList></Application></DorsaVo>");
+
+            Assert.Equal("CodeList", lxd.Application.CodeList.ElementName);
+            Assert.Equal(3, WriteAndRead(lxd).Application.CodeList.GetCode(3).Number);
+        }
     }
 }
