@@ -128,9 +128,9 @@ namespace PELTELOR.ElreVia.SafetyGSDMLConverter.SK1
 			bitSection.name = "F-Parameter";
 			bitSection.type = "protocol_config";
 			protocolInfo.stack_params_info = new safety_device_facetProtocol_infoBlob_section[] { bitSection };
-			// This value matches F_DEST_ADD_OFFSET minus F_SOURCE_ADD_OFFSET plus
-			// F_SOURCE_ADD_OFFSET, which is byte 4 of the blob. Keep it in step if the address
-			// layout changes.
+			// This is not a byte offset but the id of the F_Dest_Add parameter, as CreateParameters
+			// numbers the parameters without the optional F_CRC_Seed and F_Passivation. Keep it in
+			// step if the parameter order changes.
 			protocolInfo.module_adr_param = 6;
 			protocolInfo.module_adr_paramSpecified = true;
 			sdd.protocol_info = protocolInfo;
