@@ -544,8 +544,6 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Communication.Systembus
             // keep resource texts and value formatting consistent with the UI.
             Thread.CurrentThread.CurrentUICulture = this.CurrentCulture;
 
-             IApplicationController applicationController = Engineering.SystemManager.GetService<IApplicationController>();
-
             // When the call arrives on the worker thread, the rebuild is marshalled to the UI
             // thread, whatever the application frame. Otherwise it runs on the calling thread.
             if (this.InvokeRequired is true)

@@ -550,7 +550,6 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Communication.Systembus
             // The worker thread does not inherit the UI culture, so it is copied over to keep
             // resource texts in the user's language.
             Thread.CurrentThread.CurrentUICulture = this.CurrentCulture;
-            IApplicationController appController = SystemManager.GetService<IApplicationController>();
             // Grid rows must be rebuilt on the UI thread; the work is marshalled back and the
             // worker only waits for it.
             if (this.InvokeRequired)

@@ -516,39 +516,22 @@ namespace Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.Speed
             // and units built in CreateColumns use the same language as the rest of the control.
             Thread.CurrentThread.CurrentUICulture = CurrentCulture;
 
-            var applicationController = SystemManager.GetService<IApplicationController>();
-
-            // In the main frame, or when no application controller is available, the rebuild is
-            // marshalled to the UI thread when needed. In other frames it is marshalled to the
-            // UI thread the same way.
-            if (applicationController == null || applicationController.ApplicationFrame == ApplicationFrames.MainFrame)
+            // The rebuild is marshalled to the UI thread when needed, whatever the application
+            // frame.
+            if (this.InvokeRequired)
             {
-                if (this.InvokeRequired)
-                {
-                    //This code is only needed if this backgroundworker is done within the main windows form of the application.
-                    //Fix for #7235 VisuObjectDialogs: crash in devicdialog item selection, if not fixed #13487 is active
+                //This code is only needed if this backgroundworker is done within the main windows form of the application.
+                //Fix for #7235 VisuObjectDialogs: crash in devicdialog item selection, if not fixed #13487 is active
 
-                    this.Invoke(
-                                (MethodInvoker)delegate
-                                    {
-                                        this.InsertRows();
-                                    });
-                }
-                else
-                {
-                    this.InsertRows();
-                }
+                this.Invoke(
+                            (MethodInvoker)delegate
+                                {
+                                    this.InsertRows();
+                                });
             }
             else
             {
-                if (this.InvokeRequired)
-                {
-                    this.Invoke((MethodInvoker)delegate { this.InsertRows(); });
-                }
-                else
-                {
-                    this.InsertRows();
-                }
+                this.InsertRows();
             }
         }
 

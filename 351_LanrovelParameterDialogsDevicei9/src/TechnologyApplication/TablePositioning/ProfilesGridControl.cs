@@ -534,7 +534,6 @@ namespace Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.TablePositi
         private void backgroundWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             Thread.CurrentThread.CurrentUICulture = this.CurrentCulture;
-            var applicationController = SystemManager.GetService<IApplicationController>();
             if (this.InvokeRequired)
             {
                 this.Invoke(new MethodInvoker(() => this.InsertRows()));

@@ -470,7 +470,6 @@ namespace Lanrovel.ParameterDialogs.Devicei900.TechnologyApplication.WinderTensi
             // The worker thread does not inherit the UI culture. Copying it here keeps
             // resource-based column names and value formatting the same as on the UI thread.
             Thread.CurrentThread.CurrentUICulture = CurrentCulture;
-            var applicationController = SystemManager.GetService<IApplicationController>();
 
             // InsertRows touches the grid and its rows, so it is marshalled to the UI thread
             // whenever it is called from another thread, in every application frame.
