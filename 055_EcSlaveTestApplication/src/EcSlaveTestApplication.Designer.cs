@@ -180,10 +180,33 @@ namespace EcSlaveTestApplication
             this.btn_coe_sdoupload = new System.Windows.Forms.Button();
             this.btn_ReadObjectDictionary = new System.Windows.Forms.Button();
             this.tv_coe_dictionary = new System.Windows.Forms.TreeView();
+            this.tp_foe = new System.Windows.Forms.TabPage();
+            this.l_foe_faddr = new System.Windows.Forms.Label();
+            this.tb_foe_slavefaddr = new System.Windows.Forms.TextBox();
+            this.gb_foe_operations = new System.Windows.Forms.GroupBox();
+            this.label48 = new System.Windows.Forms.Label();
+            this.tb_FoeMasterFile = new System.Windows.Forms.TextBox();
+            this.btn_SelectFoeFile = new System.Windows.Forms.Button();
+            this.label49 = new System.Windows.Forms.Label();
+            this.tb_FoeSlaveFile = new System.Windows.Forms.TextBox();
+            this.label50 = new System.Windows.Forms.Label();
+            this.tb_FoePassword = new System.Windows.Forms.TextBox();
+            this.label51 = new System.Windows.Forms.Label();
+            this.nud_FoE_Size = new System.Windows.Forms.NumericUpDown();
+            this.label52 = new System.Windows.Forms.Label();
+            this.nud_foe_mailboxtimeout = new System.Windows.Forms.NumericUpDown();
+            this.btn_foe_filedownload = new System.Windows.Forms.Button();
+            this.btn_foe_fileupload = new System.Windows.Forms.Button();
+            this.tb_FoeResult = new System.Windows.Forms.TextBox();
+            this.panel2 = new System.Windows.Forms.Panel();
+            this.rb_String = new System.Windows.Forms.RadioButton();
+            this.rb_Binary = new System.Windows.Forms.RadioButton();
+            this.tb_FoeFile = new System.Windows.Forms.TextBox();
             this.ilStateImages = new System.Windows.Forms.ImageList(this.components);
             this.tim_procData = new System.Windows.Forms.Timer(this.components);
             this.notCntrItemBindingSource = new System.Windows.Forms.BindingSource(this.components);
             this.dlgSaveFileDialog = new System.Windows.Forms.SaveFileDialog();
+            this.dlgOpenFoeFile = new System.Windows.Forms.OpenFileDialog();
             this.ms_mainMenu.SuspendLayout();
             this.ss_status.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.sc_mainview)).BeginInit();
@@ -215,6 +238,9 @@ namespace EcSlaveTestApplication
             this.gb_CoE_DeviceName.SuspendLayout();
             this.gb_CoE_DeviceInformation.SuspendLayout();
             this.gb_coe_operations.SuspendLayout();
+            this.tp_foe.SuspendLayout();
+            this.gb_foe_operations.SuspendLayout();
+            this.panel2.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.nup_RemotePort)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.nud_ScanBusTimeout)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.nud_StateChangeTimeout)).BeginInit();
@@ -227,6 +253,8 @@ namespace EcSlaveTestApplication
             ((System.ComponentModel.ISupportInitialize)(this.nud_CoE_SubIndex)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.nud_CoE_Size)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.nud_coe_mailboxtimeout)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.nud_FoE_Size)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.nud_foe_mailboxtimeout)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.notCntrItemBindingSource)).BeginInit();
             this.SuspendLayout();
             // 
@@ -364,6 +392,7 @@ namespace EcSlaveTestApplication
             this.sc_VertTop.Panel1.Controls.Add(this.tv_Topology);
             this.sc_VertTop.Panel2.Controls.Add(this.tc_navigation);
             this.sc_VertTop.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.sc_VertTop.Size = new System.Drawing.Size(1000, 500);
             this.sc_VertTop.SplitterDistance = 250;
             this.sc_VertTop.Name = "sc_VertTop";
             // 
@@ -389,6 +418,7 @@ namespace EcSlaveTestApplication
             this.tc_navigation.Controls.Add(this.tp_Slave);
             this.tc_navigation.Controls.Add(this.tp_ProcData);
             this.tc_navigation.Controls.Add(this.tp_coe);
+            this.tc_navigation.Controls.Add(this.tp_foe);
             this.tc_navigation.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tc_navigation.Name = "tc_navigation";
             this.tc_navigation.SelectedIndexChanged += new System.EventHandler(this.tc_navigation_SelectedIndexChanged);
@@ -1295,6 +1325,7 @@ namespace EcSlaveTestApplication
             this.tb_pd_display_input.Multiline = true;
             this.tb_pd_display_input.ReadOnly = true;
             this.tb_pd_display_input.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+            this.tb_pd_display_input.Size = new System.Drawing.Size(339, 361);
             this.tb_pd_display_input.Name = "tb_pd_display_input";
             // 
             // gb_pd_Output
@@ -1311,6 +1342,7 @@ namespace EcSlaveTestApplication
             this.tb_pd_display_output.Multiline = true;
             this.tb_pd_display_output.ReadOnly = true;
             this.tb_pd_display_output.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+            this.tb_pd_display_output.Size = new System.Drawing.Size(339, 361);
             this.tb_pd_display_output.Name = "tb_pd_display_output";
             // 
             // tp_coe
@@ -1584,6 +1616,184 @@ namespace EcSlaveTestApplication
             this.tv_coe_dictionary.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.tv_coe_dictionary_AfterSelect);
             this.tv_coe_dictionary.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.tv_coe_dictionary_BeforeExpand);
             // 
+            // tp_foe
+            // 
+            this.tp_foe.Controls.Add(this.l_foe_faddr);
+            this.tp_foe.Controls.Add(this.tb_foe_slavefaddr);
+            this.tp_foe.Controls.Add(this.gb_foe_operations);
+            this.tp_foe.Controls.Add(this.panel2);
+            this.tp_foe.Controls.Add(this.tb_FoeFile);
+            this.tp_foe.Text = "FoE";
+            this.tp_foe.Name = "tp_foe";
+            // 
+            // l_foe_faddr
+            // 
+            this.l_foe_faddr.AutoSize = true;
+            this.l_foe_faddr.Location = new System.Drawing.Point(6, 9);
+            this.l_foe_faddr.Text = "Station address";
+            this.l_foe_faddr.Name = "l_foe_faddr";
+            // 
+            // tb_foe_slavefaddr
+            // 
+            this.tb_foe_slavefaddr.Location = new System.Drawing.Point(100, 6);
+            this.tb_foe_slavefaddr.Size = new System.Drawing.Size(80, 20);
+            this.tb_foe_slavefaddr.Name = "tb_foe_slavefaddr";
+            // 
+            // gb_foe_operations
+            // 
+            this.gb_foe_operations.Controls.Add(this.label48);
+            this.gb_foe_operations.Controls.Add(this.tb_FoeMasterFile);
+            this.gb_foe_operations.Controls.Add(this.btn_SelectFoeFile);
+            this.gb_foe_operations.Controls.Add(this.label49);
+            this.gb_foe_operations.Controls.Add(this.tb_FoeSlaveFile);
+            this.gb_foe_operations.Controls.Add(this.label50);
+            this.gb_foe_operations.Controls.Add(this.tb_FoePassword);
+            this.gb_foe_operations.Controls.Add(this.label51);
+            this.gb_foe_operations.Controls.Add(this.nud_FoE_Size);
+            this.gb_foe_operations.Controls.Add(this.label52);
+            this.gb_foe_operations.Controls.Add(this.nud_foe_mailboxtimeout);
+            this.gb_foe_operations.Controls.Add(this.btn_foe_filedownload);
+            this.gb_foe_operations.Controls.Add(this.btn_foe_fileupload);
+            this.gb_foe_operations.Controls.Add(this.tb_FoeResult);
+            this.gb_foe_operations.Location = new System.Drawing.Point(6, 32);
+            this.gb_foe_operations.Size = new System.Drawing.Size(700, 130);
+            this.gb_foe_operations.Text = "File access";
+            this.gb_foe_operations.Name = "gb_foe_operations";
+            // 
+            // label48
+            // 
+            this.label48.AutoSize = true;
+            this.label48.Location = new System.Drawing.Point(10, 23);
+            this.label48.Text = "Master file";
+            this.label48.Name = "label48";
+            // 
+            // tb_FoeMasterFile
+            // 
+            this.tb_FoeMasterFile.Location = new System.Drawing.Point(100, 20);
+            this.tb_FoeMasterFile.Size = new System.Drawing.Size(450, 20);
+            this.tb_FoeMasterFile.Name = "tb_FoeMasterFile";
+            // 
+            // btn_SelectFoeFile
+            // 
+            this.btn_SelectFoeFile.Location = new System.Drawing.Point(556, 18);
+            this.btn_SelectFoeFile.Size = new System.Drawing.Size(30, 23);
+            this.btn_SelectFoeFile.Text = "...";
+            this.btn_SelectFoeFile.Name = "btn_SelectFoeFile";
+            this.btn_SelectFoeFile.Click += new System.EventHandler(this.btn_SelectFoeFile_Click);
+            // 
+            // label49
+            // 
+            this.label49.AutoSize = true;
+            this.label49.Location = new System.Drawing.Point(10, 49);
+            this.label49.Text = "Slave file";
+            this.label49.Name = "label49";
+            // 
+            // tb_FoeSlaveFile
+            // 
+            this.tb_FoeSlaveFile.Location = new System.Drawing.Point(100, 46);
+            this.tb_FoeSlaveFile.Size = new System.Drawing.Size(200, 20);
+            this.tb_FoeSlaveFile.Name = "tb_FoeSlaveFile";
+            // 
+            // label50
+            // 
+            this.label50.AutoSize = true;
+            this.label50.Location = new System.Drawing.Point(320, 49);
+            this.label50.Text = "Password";
+            this.label50.Name = "label50";
+            // 
+            // tb_FoePassword
+            // 
+            this.tb_FoePassword.Location = new System.Drawing.Point(390, 46);
+            this.tb_FoePassword.Size = new System.Drawing.Size(100, 20);
+            this.tb_FoePassword.Text = "0";
+            this.tb_FoePassword.Name = "tb_FoePassword";
+            // 
+            // label51
+            // 
+            this.label51.AutoSize = true;
+            this.label51.Location = new System.Drawing.Point(10, 75);
+            this.label51.Text = "Size";
+            this.label51.Name = "label51";
+            // 
+            // nud_FoE_Size
+            // 
+            this.nud_FoE_Size.Location = new System.Drawing.Point(100, 72);
+            this.nud_FoE_Size.Size = new System.Drawing.Size(80, 20);
+            this.nud_FoE_Size.Maximum = new decimal(new int[] { 65536, 0, 0, 0 });
+            this.nud_FoE_Size.Value = new decimal(new int[] { 1024, 0, 0, 0 });
+            this.nud_FoE_Size.Name = "nud_FoE_Size";
+            // 
+            // label52
+            // 
+            this.label52.AutoSize = true;
+            this.label52.Location = new System.Drawing.Point(200, 75);
+            this.label52.Text = "Timeout [ms]";
+            this.label52.Name = "label52";
+            // 
+            // nud_foe_mailboxtimeout
+            // 
+            this.nud_foe_mailboxtimeout.Location = new System.Drawing.Point(280, 72);
+            this.nud_foe_mailboxtimeout.Size = new System.Drawing.Size(70, 20);
+            this.nud_foe_mailboxtimeout.Maximum = new decimal(new int[] { 60000, 0, 0, 0 });
+            this.nud_foe_mailboxtimeout.Value = new decimal(new int[] { 5000, 0, 0, 0 });
+            this.nud_foe_mailboxtimeout.Name = "nud_foe_mailboxtimeout";
+            // 
+            // btn_foe_filedownload
+            // 
+            this.btn_foe_filedownload.Location = new System.Drawing.Point(10, 98);
+            this.btn_foe_filedownload.Size = new System.Drawing.Size(80, 23);
+            this.btn_foe_filedownload.Text = "Download";
+            this.btn_foe_filedownload.Name = "btn_foe_filedownload";
+            this.btn_foe_filedownload.Click += new System.EventHandler(this.btn_foe_filedownload_Click);
+            // 
+            // btn_foe_fileupload
+            // 
+            this.btn_foe_fileupload.Location = new System.Drawing.Point(96, 98);
+            this.btn_foe_fileupload.Size = new System.Drawing.Size(80, 23);
+            this.btn_foe_fileupload.Text = "Upload";
+            this.btn_foe_fileupload.Name = "btn_foe_fileupload";
+            this.btn_foe_fileupload.Click += new System.EventHandler(this.btn_foe_fileupload_Click);
+            // 
+            // tb_FoeResult
+            // 
+            this.tb_FoeResult.Location = new System.Drawing.Point(190, 100);
+            this.tb_FoeResult.Size = new System.Drawing.Size(500, 20);
+            this.tb_FoeResult.ReadOnly = true;
+            this.tb_FoeResult.Name = "tb_FoeResult";
+            // 
+            // panel2
+            // 
+            this.panel2.Controls.Add(this.rb_String);
+            this.panel2.Controls.Add(this.rb_Binary);
+            this.panel2.Location = new System.Drawing.Point(6, 168);
+            this.panel2.Size = new System.Drawing.Size(700, 24);
+            this.panel2.Name = "panel2";
+            // 
+            // rb_String
+            // 
+            this.rb_String.AutoSize = true;
+            this.rb_String.Location = new System.Drawing.Point(4, 3);
+            this.rb_String.Checked = true;
+            this.rb_String.Text = "String";
+            this.rb_String.Name = "rb_String";
+            // 
+            // rb_Binary
+            // 
+            this.rb_Binary.AutoSize = true;
+            this.rb_Binary.Location = new System.Drawing.Point(120, 3);
+            this.rb_Binary.Text = "Binary";
+            this.rb_Binary.Name = "rb_Binary";
+            this.rb_Binary.CheckedChanged += new System.EventHandler(this.rb_Binary_CheckedChanged);
+            // 
+            // tb_FoeFile
+            // 
+            this.tb_FoeFile.Location = new System.Drawing.Point(6, 198);
+            this.tb_FoeFile.Size = new System.Drawing.Size(700, 260);
+            this.tb_FoeFile.Multiline = true;
+            this.tb_FoeFile.ReadOnly = true;
+            this.tb_FoeFile.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+            this.tb_FoeFile.Name = "tb_FoeFile";
+            // 
             // ilStateImages
             // 
             this.ilStateImages.ColorDepth = System.Windows.Forms.ColorDepth.Depth8Bit;
@@ -1599,9 +1809,9 @@ namespace EcSlaveTestApplication
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(1000, 720);
-            this.Controls.Add(this.ms_mainMenu);
-            this.Controls.Add(this.ss_status);
             this.Controls.Add(this.sc_mainview);
+            this.Controls.Add(this.ss_status);
+            this.Controls.Add(this.ms_mainMenu);
             this.MainMenuStrip = this.ms_mainMenu;
             this.Name = "EcSlaveTestApplication";
             this.Text = "EtherCAT Slave Test Application";
@@ -1619,7 +1829,15 @@ namespace EcSlaveTestApplication
             ((System.ComponentModel.ISupportInitialize)(this.nud_CoE_SubIndex)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.nud_CoE_Size)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.nud_coe_mailboxtimeout)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.nud_FoE_Size)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.nud_foe_mailboxtimeout)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.notCntrItemBindingSource)).EndInit();
+            this.panel2.ResumeLayout(false);
+            this.panel2.PerformLayout();
+            this.gb_foe_operations.ResumeLayout(false);
+            this.gb_foe_operations.PerformLayout();
+            this.tp_foe.ResumeLayout(false);
+            this.tp_foe.PerformLayout();
             this.gb_coe_operations.ResumeLayout(false);
             this.gb_coe_operations.PerformLayout();
             this.gb_CoE_DeviceInformation.ResumeLayout(false);

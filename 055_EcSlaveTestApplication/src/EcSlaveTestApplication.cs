@@ -2024,6 +2024,41 @@ namespace EcSlaveTestApplication
 
             return ECError.eEcatError_SUCCESS;
         }
+
+        private void btn_SelectFoeFile_Click(object sender, System.EventArgs e)
+        {
+            if (DialogResult.OK == dlgOpenFoeFile.ShowDialog())
+                tb_FoeMasterFile.Text = dlgOpenFoeFile.FileName;
+        }
+
+        private void btn_foe_fileupload_Click(object sender, System.EventArgs e)
+        {
+            if ("" == tb_foe_slavefaddr.Text)
+                return;	// empty textbox in unloaded dialog
+
+            ushort wStationAddress = UInt16.Parse(tb_foe_slavefaddr.Text);
+            uint dwSize = (uint) nud_FoE_Size.Value;
+            uint dwPassWd = UInt32.Parse(tb_FoePassword.Text);
+            uint dwTimeout = (uint) nud_foe_mailboxtimeout.Value;
+
+            tb_FoeResult.Text = String.Empty;
+            BeginInvoke(new FOEUploadDelegate (FOEUpload), wStationAddress, tb_FoeMasterFile.Text,
+                        tb_FoeSlaveFile.Text, (uint) tb_FoeSlaveFile.Text.Length, dwSize, dwPassWd, dwTimeout);
+        }
+
+        private void btn_foe_filedownload_Click(object sender, System.EventArgs e)
+        {
+            if ("" == tb_foe_slavefaddr.Text)
+                return;	// empty textbox in unloaded dialog
+
+            ushort wStationAddress = UInt16.Parse(tb_foe_slavefaddr.Text);
+            uint dwPassWd = UInt32.Parse(tb_FoePassword.Text);
+            uint dwTimeout = (uint) nud_foe_mailboxtimeout.Value;
+
+            tb_FoeResult.Text = String.Empty;
+            BeginInvoke(new FOEDownloadDelegate (FOEDownload), wStationAddress, tb_FoeMasterFile.Text,
+                        tb_FoeSlaveFile.Text, (uint) tb_FoeSlaveFile.Text.Length, dwPassWd, dwTimeout);
+        }
         
         private void btn_pd_Refresh_Click(object sender, System.EventArgs e)
         {
@@ -2770,6 +2805,7 @@ namespace EcSlaveTestApplication
 
             string szAddress = ((SlaveItem)tv_Topology.SelectedNode.Tag).StationAddress.ToString();
             tb_coe_slavefaddr.Text = szAddress;
+            tb_foe_slavefaddr.Text = szAddress;
             // Setting the same text raises no TextChanged, so the slave page is refreshed directly.
             if (tb_slave_slavefaddr.Text == szAddress)
                 tb_slave_slavefaddr_TextChanged(tb_slave_slavefaddr, EventArgs.Empty);

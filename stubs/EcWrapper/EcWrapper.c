@@ -1,12 +1,16 @@
 /*
  * Stand-in for the native EtherCAT master library "EcWrapper" that 041_EcWrapperDotNet calls
  * through DllImport. It is not the real master: it holds a small simulated bus (three slaves with
- * their register space) behind one remote master, and exports only the entry points that the
- * slave test application (055) reaches: connect, register a client, scan the bus, change master
- * and slave states, read and write slave registers, and the notification helpers.
+ * their register space, a CoE object dictionary and the files they got by FoE) behind one remote
+ * master, and exports only the entry points that the slave test application (055) reaches:
+ * connect, register a client, scan the bus, change master and slave states, read and write slave
+ * registers, mailbox transfer objects, the CoE object dictionary (object list, object and entry
+ * descriptions) and SDO upload and download, FoE file upload and download, and the notification
+ * helpers.
  */
 #include <stdint.h>
 #include <stdio.h>
+#include <stdlib.h>
 #include <string.h>
 #include <pthread.h>
 
@@ -17,9 +21,17 @@
 #define EC_ERROR        0x98110000u
 #define EC_INVALIDSIZE  (EC_ERROR + 0x05)
 #define EC_NOTREADY     (EC_ERROR + 0x07)
+#define EC_NOMEMORY     (EC_ERROR + 0x0a)
 #define EC_INVALIDPARM  (EC_ERROR + 0x0b)
 #define EC_NOTFOUND     (EC_ERROR + 0x0c)
 #define EC_TIMEOUT      (EC_ERROR + 0x10)
+#define EC_SDO_READONLY (EC_ERROR + 0x49)
+#define EC_SDO_INDEX    (EC_ERROR + 0x4a)
+#define EC_SDO_LENGTH   (EC_ERROR + 0x50)
+#define EC_SDO_SUBINDEX (EC_ERROR + 0x53)
+#define EC_FOE_NOTFOUND (EC_ERROR + 0x61)
+#define EC_FOE_DISKFULL (EC_ERROR + 0x63)
+#define EC_SLAVE_NOT_PRESENT (EC_ERROR + 0x10e)
 
 #define API_VERSION     0x69244CD7u     /* ECWRAPPER_API_VERSION of the managed wrapper */
 #define INVALID_SLAVE_ID 0xFFFFFFFFu
@@ -43,6 +55,21 @@
 #define ST_BOOT 3
 #define ST_SAFEOP 4
 #define ST_OP 8
+
+/* CoE: object codes, data types, entry access bits, the complete access flag and OD list types */
+#define OBJ_VAR    7
+#define OBJ_RECORD 9
+#define DT_UNSIGNED8     0x0005
+#define DT_UNSIGNED32    0x0007
+#define DT_VISIBLESTRING 0x0009
+#define DT_IDENTITY      0x0023
+#define ACC_RO 0x07             /* readable in PREOP, SAFEOP and OP */
+#define ACC_RW 0x3F             /* readable and writable in PREOP, SAFEOP and OP */
+#define ACC_W  0x38
+#define MBX_COMPLETE_ACCESS 1u
+#define ODLIST_LENGTHS 0
+#define ODLIST_ALL     1
+#define ODLIST_LAST    5        /* startup parameters */
 
 typedef uint32_t (*notify_fn)(uint32_t dwCode, void *pParms);
 
@@ -79,20 +106,67 @@ typedef struct {
     uint32_t dwSystemTimeDifference;
 } GET_SLAVE_INFO;
 
+/* object and entry descriptions as 041 marshals them (its EC_T_BOOL fields are 4 bytes) */
+typedef struct {
+    uint16_t wObIndex, wDataType;
+    uint8_t  byObjCode, byObjCategory, byMaxNumSubIndex;
+    char     achObName[255];
+} COE_OBDESC;
+
+typedef struct {
+    uint16_t wObIndex;
+    uint8_t  byObSubIndex, byValueInfo;
+    uint16_t wDataType, wBitLen;
+    uint8_t  byObAccess;
+    int32_t  bRxPdoMapping, bTxPdoMapping, bObCanBeUsedForBackup, bObCanBeUsedForSettings;
+    uint16_t wUnitType;
+    char     achObName[255];
+} COE_ENTRYDESC;
+
+/* a mailbox transfer object, laid out as 041's SDN_EC_T_MBXTFER followed by SDN_EC_T_MBXTFER_DESC (its data buffer) */
+typedef struct {
+    uint32_t eMbxTferType, dwDataLen, eTferStatus, dwErrorCode, dwTferId;
+    uint32_t dwMaxDataLen;
+    uint8_t *pbyMbxTferDescData;
+} MBXTFER;
+
+/* one entry of a slave's object dictionary; its value is held in little-endian bytes */
+typedef struct {
+    const char *szName;
+    uint16_t wDataType, wBitLen;
+    uint8_t  byAccess;
+    uint8_t  abyValue[80];
+} COE_ENTRY;
+
+#define NUM_OBJECTS  4
+#define MAX_SUBINDEX 4
+typedef struct {
+    uint16_t wIndex, wDataType;
+    uint8_t  byObjCode, byCategory, byMaxSubIndex;
+    const char *szName;
+    COE_ENTRY aEntry[MAX_SUBINDEX + 1];
+} COE_OBJECT;
+
+/* a file that a slave got by FoE */
+#define MAX_FILES 8
+typedef struct { char szName[64]; uint8_t *pbyData; uint32_t dwLen; } FOE_FILE;
+
 /* one device on the simulated bus; the configured station address is the one the master assigns */
 typedef struct {
     const char *szName;
     uint32_t dwVendorId, dwProductCode, dwRevision, dwSerial;
     uint16_t wCfgAddress;
-    uint32_t dwPdInBits, dwPdOutBits, dwMbxSize;
+    uint32_t dwPdInBits, dwPdOutBits, dwMbxSize, dwDeviceType;
     uint8_t  abyReg[REG_SPACE];
+    COE_OBJECT aObjects[NUM_OBJECTS];
+    FOE_FILE aFiles[MAX_FILES];
 } SLAVE;
 
 #define NUM_SLAVES 3
 static SLAVE s_aSlaves[NUM_SLAVES] = {
-    { "Coupler",          0x0000ABCD, 0x00001000, 0x00010000, 0x00000101, 1001,  0,  0,   0 },
-    { "Digital IO 8/8",   0x0000ABCD, 0x00002008, 0x00010001, 0x00000202, 1002,  8,  8,   0 },
-    { "Servo drive",      0x0000ABCD, 0x00003001, 0x00020000, 0x00000303, 1003, 48, 48, 128 },
+    { "Coupler",          0x0000ABCD, 0x00001000, 0x00010000, 0x00000101, 1001,  0,  0,   0, 0x00000000 },
+    { "Digital IO 8/8",   0x0000ABCD, 0x00002008, 0x00010001, 0x00000202, 1002,  8,  8,   0, 0x00030191 },
+    { "Servo drive",      0x0000ABCD, 0x00003001, 0x00020000, 0x00000303, 1003, 48, 48, 128, 0x00020192 },
 };
 
 #define MAX_CLIENTS 8
@@ -200,6 +274,14 @@ EXPORT uint32_t ecwGetText2(uint32_t dwTextId, STRING_HLP *pData)
     case EC_INVALIDPARM: sz = "Invalid parameter"; break;
     case EC_NOTFOUND:    sz = "Not found"; break;
     case EC_TIMEOUT:     sz = "Timeout"; break;
+    case EC_NOMEMORY:    sz = "Out of memory"; break;
+    case EC_SDO_READONLY: sz = "SDO abort: attempt to write a read only object"; break;
+    case EC_SDO_INDEX:   sz = "SDO abort: object does not exist in the object dictionary"; break;
+    case EC_SDO_LENGTH:  sz = "SDO abort: length of service parameter does not match"; break;
+    case EC_SDO_SUBINDEX: sz = "SDO abort: subindex does not exist"; break;
+    case EC_FOE_NOTFOUND: sz = "FoE: file not found"; break;
+    case EC_FOE_DISKFULL: sz = "FoE: disk full"; break;
+    case EC_SLAVE_NOT_PRESENT: sz = "Slave not present"; break;
     default: return EC_NOTFOUND;
     }
     snprintf(pData->Data, sizeof(pData->Data), "%s", sz);
@@ -412,4 +494,247 @@ EXPORT uint32_t ecwWriteSlaveRegister(uint32_t id, int32_t bFixed, uint16_t wAdd
 {
     (void)id; (void)dwTimeout;
     return reg_access(1, bFixed, wAddr, wOffset, pbyData, wLen);
+}
+
+/* mailbox: the object dictionary of a slave, filled from its identity the first time a mailbox call reaches it */
+static void set_entry(COE_ENTRY *pEntry, const char *szName, uint16_t wDataType, uint16_t wBitLen, uint8_t byAccess, uint32_t dwValue)
+{
+    int i;
+    pEntry->szName = szName;
+    pEntry->wDataType = wDataType;
+    pEntry->wBitLen = wBitLen;
+    pEntry->byAccess = byAccess;
+    for (i = 0; i < 4; i++) pEntry->abyValue[i] = (uint8_t)(dwValue >> (8 * i));
+}
+
+static void build_od(SLAVE *p)
+{
+    COE_OBJECT *pObj = p->aObjects;
+    uint16_t wNameLen = (uint16_t)strlen(p->szName);
+    if (pObj[0].wIndex != 0) return;
+    pObj[0] = (COE_OBJECT){ 0x1000, DT_UNSIGNED32, OBJ_VAR, 0, 0, "Device type" };
+    set_entry(&pObj[0].aEntry[0], "Device type", DT_UNSIGNED32, 32, ACC_RO, p->dwDeviceType);
+    pObj[1] = (COE_OBJECT){ 0x1008, DT_VISIBLESTRING, OBJ_VAR, 1, 0, "Device name" };
+    set_entry(&pObj[1].aEntry[0], "Device name", DT_VISIBLESTRING, (uint16_t)(8 * wNameLen), ACC_RO, 0);
+    memcpy(pObj[1].aEntry[0].abyValue, p->szName, wNameLen);
+    pObj[2] = (COE_OBJECT){ 0x1018, DT_IDENTITY, OBJ_RECORD, 0, 4, "Identity" };
+    set_entry(&pObj[2].aEntry[0], "Number of entries", DT_UNSIGNED8, 8, ACC_RO, 4);
+    set_entry(&pObj[2].aEntry[1], "Vendor ID", DT_UNSIGNED32, 32, ACC_RO, p->dwVendorId);
+    set_entry(&pObj[2].aEntry[2], "Product code", DT_UNSIGNED32, 32, ACC_RO, p->dwProductCode);
+    set_entry(&pObj[2].aEntry[3], "Revision number", DT_UNSIGNED32, 32, ACC_RO, p->dwRevision);
+    set_entry(&pObj[2].aEntry[4], "Serial number", DT_UNSIGNED32, 32, ACC_RO, p->dwSerial);
+    pObj[3] = (COE_OBJECT){ 0x2000, DT_UNSIGNED32, OBJ_VAR, 1, 0, "User value" };
+    set_entry(&pObj[3].aEntry[0], "User value", DT_UNSIGNED32, 32, ACC_RW, 0);
+}
+
+/* the slave a mailbox call goes to: refused while no master is connected or when it is not on the bus */
+static uint32_t mbx_slave(uint32_t dwSlaveId, SLAVE **pp)
+{
+    if (!s_bConnected) return EC_NOTREADY;
+    *pp = slave_by_id(dwSlaveId);
+    if (!*pp) return EC_SLAVE_NOT_PRESENT;
+    build_od(*pp);
+    return EC_NOERROR;
+}
+
+static uint32_t find_object(uint32_t dwSlaveId, uint16_t wIndex, uint8_t bySubIndex, COE_OBJECT **ppObj)
+{
+    SLAVE *p;
+    uint32_t dwRes = mbx_slave(dwSlaveId, &p);
+    int i;
+    if (dwRes != EC_NOERROR) return dwRes;
+    for (i = 0; i < NUM_OBJECTS && p->aObjects[i].wIndex != wIndex; i++) ;
+    if (i == NUM_OBJECTS) return EC_SDO_INDEX;
+    *ppObj = &p->aObjects[i];
+    return bySubIndex > (*ppObj)->byMaxSubIndex ? EC_SDO_SUBINDEX : EC_NOERROR;
+}
+
+/* bytes an entry takes in an SDO; under complete access subindex 0 of a record is padded to 16 bits */
+static uint32_t entry_size(const COE_OBJECT *pObj, int nSubIndex, int nLast)
+{
+    return (nSubIndex == 0 && nLast > 0) ? 2 : (pObj->aEntry[nSubIndex].wBitLen + 7u) / 8u;
+}
+
+EXPORT uint32_t ecwMbxTferCreate2(uint32_t id, uint32_t dwClntId, uint32_t dwTferId, uint32_t dwBufferSize, MBXTFER **ppMbxTfer)
+{
+    MBXTFER *pTfer;
+    (void)id; (void)dwClntId;
+    if (!s_bConnected) return EC_NOTREADY;
+    pTfer = calloc(1, sizeof(MBXTFER) + dwBufferSize);
+    if (!pTfer) return EC_NOMEMORY;
+    pTfer->dwTferId = dwTferId;
+    pTfer->dwMaxDataLen = dwBufferSize;
+    pTfer->pbyMbxTferDescData = (uint8_t *)(pTfer + 1);
+    *ppMbxTfer = pTfer;
+    return EC_NOERROR;
+}
+
+EXPORT uint32_t ecwMbxTferDelete2(uint32_t id, MBXTFER *pMbxTfer) { (void)id; free(pMbxTfer); return EC_NOERROR; }
+
+/* the "all" list holds every index; no object is PDO mappable, stored for replacement or a startup parameter */
+EXPORT uint32_t ecwCoeGetODList(uint32_t id, uint32_t dwClntId, uint32_t dwSlaveId, uint32_t eListType, uint16_t *pwList, uint32_t dwLen, uint32_t *pdwOutLen, uint32_t dwTimeout)
+{
+    SLAVE *p;
+    uint16_t awList[NUM_OBJECTS + ODLIST_LAST];
+    uint32_t dwRes, dwCount = 0;
+    (void)id; (void)dwClntId; (void)dwTimeout;
+    pthread_mutex_lock(&s_oLock);
+    dwRes = mbx_slave(dwSlaveId, &p);
+    if (dwRes == EC_NOERROR && eListType > ODLIST_LAST) dwRes = EC_INVALIDPARM;
+    if (dwRes == EC_NOERROR) {
+        if (eListType == ODLIST_ALL)
+            for (; dwCount < NUM_OBJECTS; dwCount++) awList[dwCount] = p->aObjects[dwCount].wIndex;
+        /* the lengths list gives the number of indices in each list from "all" to the last */
+        if (eListType == ODLIST_LENGTHS)
+            for (; dwCount < ODLIST_LAST; dwCount++) awList[dwCount] = dwCount == 0 ? NUM_OBJECTS : 0;
+        *pdwOutLen = dwCount;
+        if (dwCount > dwLen) dwRes = EC_INVALIDSIZE;
+        else memcpy(pwList, awList, dwCount * sizeof(uint16_t));
+    }
+    pthread_mutex_unlock(&s_oLock);
+    return dwRes;
+}
+
+EXPORT uint32_t ecwCoeGetObjectDesc(uint32_t id, uint32_t dwClntId, uint32_t dwSlaveId, uint16_t wIndex, COE_OBDESC *pDesc, uint32_t dwTimeout)
+{
+    COE_OBJECT *pObj = NULL;
+    uint32_t dwRes;
+    (void)id; (void)dwClntId; (void)dwTimeout;
+    pthread_mutex_lock(&s_oLock);
+    dwRes = find_object(dwSlaveId, wIndex, 0, &pObj);
+    if (dwRes == EC_NOERROR) {
+        memset(pDesc, 0, sizeof(*pDesc));
+        pDesc->wObIndex = wIndex;
+        pDesc->wDataType = pObj->wDataType;
+        pDesc->byObjCode = pObj->byObjCode;
+        pDesc->byObjCategory = pObj->byCategory;
+        pDesc->byMaxNumSubIndex = pObj->byMaxSubIndex;
+        snprintf(pDesc->achObName, sizeof(pDesc->achObName), "%s", pObj->szName);
+    }
+    pthread_mutex_unlock(&s_oLock);
+    return dwRes;
+}
+
+/* the description holds data type, bit length, access and name; unit, default, minimum and maximum are not given */
+EXPORT uint32_t ecwCoeGetEntryDesc(uint32_t id, uint32_t dwClntId, uint32_t dwSlaveId, uint16_t wIndex, uint8_t bySubIndex, uint8_t byValueInfoType, COE_ENTRYDESC *pDesc, uint32_t dwTimeout)
+{
+    COE_OBJECT *pObj = NULL;
+    uint32_t dwRes;
+    (void)id; (void)dwClntId; (void)dwTimeout;
+    pthread_mutex_lock(&s_oLock);
+    dwRes = find_object(dwSlaveId, wIndex, bySubIndex, &pObj);
+    if (dwRes == EC_NOERROR) {
+        memset(pDesc, 0, sizeof(*pDesc));
+        pDesc->wObIndex = wIndex;
+        pDesc->byObSubIndex = bySubIndex;
+        pDesc->byValueInfo = byValueInfoType & 0x07;
+        pDesc->wDataType = pObj->aEntry[bySubIndex].wDataType;
+        pDesc->wBitLen = pObj->aEntry[bySubIndex].wBitLen;
+        pDesc->byObAccess = pObj->aEntry[bySubIndex].byAccess;
+        snprintf(pDesc->achObName, sizeof(pDesc->achObName), "%s", pObj->aEntry[bySubIndex].szName);
+    }
+    pthread_mutex_unlock(&s_oLock);
+    return dwRes;
+}
+
+/* SDO: one entry, or with complete access the entries from bySubIndex to the object's last */
+static uint32_t sdo_access(int bWrite, uint32_t dwSlaveId, uint16_t wIndex, uint8_t bySubIndex, uint8_t *pbyData, uint32_t dwDataLen, uint32_t *pdwOutLen, uint32_t dwFlags)
+{
+    COE_OBJECT *pObj = NULL;
+    uint32_t dwRes, dwLen = 0;
+    int i, nLast = -1;
+    pthread_mutex_lock(&s_oLock);
+    dwRes = find_object(dwSlaveId, wIndex, bySubIndex, &pObj);
+    if (dwRes == EC_NOERROR) {
+        nLast = (dwFlags & MBX_COMPLETE_ACCESS) ? pObj->byMaxSubIndex : bySubIndex;
+        for (i = bySubIndex; i <= nLast; i++) {
+            dwLen += entry_size(pObj, i, nLast);
+            if (bWrite && !(pObj->aEntry[i].byAccess & ACC_W)) dwRes = EC_SDO_READONLY;
+        }
+        if (dwRes == EC_NOERROR && bWrite && dwDataLen != dwLen) dwRes = EC_SDO_LENGTH;
+        if (!bWrite && dwDataLen < dwLen) dwRes = EC_INVALIDSIZE;
+    }
+    for (i = bySubIndex; dwRes == EC_NOERROR && i <= nLast; i++) {
+        if (bWrite) memcpy(pObj->aEntry[i].abyValue, pbyData, entry_size(pObj, i, nLast));
+        else memcpy(pbyData, pObj->aEntry[i].abyValue, entry_size(pObj, i, nLast));
+        pbyData += entry_size(pObj, i, nLast);
+    }
+    if (pdwOutLen) *pdwOutLen = dwRes == EC_NOERROR ? dwLen : 0;
+    pthread_mutex_unlock(&s_oLock);
+    return dwRes;
+}
+
+EXPORT uint32_t ecwCoeSdoDownload(uint32_t id, uint32_t dwSlaveId, uint16_t wObIndex, uint8_t byObSubIndex, uint8_t *pbyData, uint32_t dwDataLen, uint32_t dwTimeout, uint32_t dwFlags)
+{
+    (void)id; (void)dwTimeout;
+    return sdo_access(1, dwSlaveId, wObIndex, byObSubIndex, pbyData, dwDataLen, NULL, dwFlags);
+}
+
+EXPORT uint32_t ecwCoeSdoUpload(uint32_t id, uint32_t dwSlaveId, uint16_t wObIndex, uint8_t byObSubIndex, uint8_t *pbyData, uint32_t dwDataLen, uint32_t *pdwOutDataLen, uint32_t dwTimeout, uint32_t dwFlags)
+{
+    (void)id; (void)dwTimeout;
+    return sdo_access(0, dwSlaveId, wObIndex, byObSubIndex, pbyData, dwDataLen, pdwOutDataLen, dwFlags);
+}
+
+/* FoE: a slave keeps each file it gets under its name; the password is taken as given */
+static FOE_FILE *find_file(SLAVE *p, const char *achName, size_t nNameLen)
+{
+    int i;
+    for (i = 0; i < MAX_FILES; i++)
+        if (p->aFiles[i].pbyData && strlen(p->aFiles[i].szName) == nNameLen && memcmp(p->aFiles[i].szName, achName, nNameLen) == 0)
+            return &p->aFiles[i];
+    return NULL;
+}
+
+EXPORT uint32_t ecwFoeFileDownload(uint32_t id, uint32_t dwSlaveId, const char *achFileName, uint32_t dwFileNameLen, const uint8_t *pbyData, uint32_t dwDataLen, uint32_t dwPassword, uint32_t dwTimeout)
+{
+    SLAVE *p;
+    FOE_FILE *pFile;
+    uint8_t *pbyCopy;
+    size_t nNameLen = strnlen(achFileName, dwFileNameLen);
+    uint32_t dwRes;
+    int i;
+    (void)id; (void)dwPassword; (void)dwTimeout;
+    if (nNameLen >= sizeof(pFile->szName)) return EC_INVALIDSIZE;
+    pthread_mutex_lock(&s_oLock);
+    dwRes = mbx_slave(dwSlaveId, &p);
+    if (dwRes == EC_NOERROR) {
+        pFile = find_file(p, achFileName, nNameLen);
+        for (i = 0; !pFile && i < MAX_FILES; i++)
+            if (!p->aFiles[i].pbyData) pFile = &p->aFiles[i];
+        if (!pFile) dwRes = EC_FOE_DISKFULL;
+        else if (!(pbyCopy = malloc(dwDataLen + 1))) dwRes = EC_NOMEMORY;
+        else {
+            free(pFile->pbyData);
+            memcpy(pbyCopy, pbyData, dwDataLen);
+            pFile->pbyData = pbyCopy;
+            pFile->dwLen = dwDataLen;
+            memcpy(pFile->szName, achFileName, nNameLen);
+            pFile->szName[nNameLen] = '\0';
+        }
+    }
+    pthread_mutex_unlock(&s_oLock);
+    return dwRes;
+}
+
+EXPORT uint32_t ecwFoeFileUpload(uint32_t id, uint32_t dwSlaveId, const char *achFileName, uint32_t dwFileNameLen, uint8_t *pbyData, uint32_t dwDataLen, uint32_t *pdwOutDataLen, uint32_t dwPassword, uint32_t dwTimeout)
+{
+    SLAVE *p;
+    FOE_FILE *pFile;
+    uint32_t dwRes;
+    (void)id; (void)dwPassword; (void)dwTimeout;
+    *pdwOutDataLen = 0;
+    pthread_mutex_lock(&s_oLock);
+    dwRes = mbx_slave(dwSlaveId, &p);
+    if (dwRes == EC_NOERROR) {
+        pFile = find_file(p, achFileName, strnlen(achFileName, dwFileNameLen));
+        if (!pFile) dwRes = EC_FOE_NOTFOUND;
+        else if (pFile->dwLen > dwDataLen) dwRes = EC_INVALIDSIZE;
+        else {
+            memcpy(pbyData, pFile->pbyData, pFile->dwLen);
+            *pdwOutDataLen = pFile->dwLen;
+        }
+    }
+    pthread_mutex_unlock(&s_oLock);
+    return dwRes;
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -123,6 +124,109 @@ namespace EtherCAT.Tests
                 Assert.StartsWith("ERROR: Invalid data format", tbReadData.Text);
             }
             finally { oForm.Close(); }
+        }
+
+        /// <summary>Selects the servo drive (station address 1003) in the tree and shows the page.</summary>
+        private static void ShowServoDrive(TestForm oForm, string szPage)
+        {
+            ShowPage(oForm, szPage);
+            TreeView tvTopology = Get<TreeView>(oForm, "tv_Topology");
+            tvTopology.SelectedNode = tvTopology.Nodes[0].Nodes[2];
+        }
+
+        [Fact]
+        public void CoEUploadsDeviceNameAndIdentity()
+        {
+            TestForm oForm = Connect();
+            try
+            {
+                ShowServoDrive(oForm, "tp_coe");
+                TextBox tbName = Get<TextBox>(oForm, "tb_dn_DeviceName");
+                Get<Button>(oForm, "btn_UploadDeviceName").PerformClick();
+                WaitFor(() => tbName.Text != "");
+                Assert.Equal("Servo drive", tbName.Text);
+
+                // The identity object gives what the slave information on the slave page shows.
+                TextBox tbSerial = Get<TextBox>(oForm, "tb_di_Serial");
+                Get<Button>(oForm, "btn_UploadDeviceIdent").PerformClick();
+                WaitFor(() => tbSerial.Text != "");
+                Assert.Equal(
+                    new[] { Get<TextBox>(oForm, "tb_si_vendorid").Text, Get<TextBox>(oForm, "tb_si_productcode").Text,
+                            Get<TextBox>(oForm, "tb_si_revision").Text, Get<TextBox>(oForm, "tb_si_serial").Text },
+                    new[] { Get<TextBox>(oForm, "tb_di_VendorId").Text, Get<TextBox>(oForm, "tb_di_ProductCode").Text,
+                            Get<TextBox>(oForm, "tb_di_Revision").Text, tbSerial.Text });
+                Assert.Equal("0x303", tbSerial.Text);
+            }
+            finally { oForm.Close(); }
+        }
+
+        [Fact]
+        public void SdoDownloadIsReadBack()
+        {
+            TestForm oForm = Connect();
+            try
+            {
+                ShowServoDrive(oForm, "tp_coe");
+                TextBox tbReadData = Get<TextBox>(oForm, "tb_CoE_ReadData");
+                Get<NumericUpDown>(oForm, "nud_CoE_Index").Value = 0x2000;
+                Get<TextBox>(oForm, "tb_CoE_WriteData").Text = "78 56 34 12";
+                Get<Button>(oForm, "btn_coe_sdodownload").PerformClick();
+                WaitFor(() => tbReadData.Text != "");
+
+                Get<Button>(oForm, "btn_coe_sdoupload").PerformClick();
+                WaitFor(() => tbReadData.Text != "");
+                Assert.Equal("78 56 34 12 ", tbReadData.Text);
+            }
+            finally { oForm.Close(); }
+        }
+
+        [Fact]
+        public void SdoUploadOfAMissingIndexShowsItsErrorText()
+        {
+            TestForm oForm = Connect();
+            try
+            {
+                ShowServoDrive(oForm, "tp_coe");
+                TextBox tbReadData = Get<TextBox>(oForm, "tb_CoE_ReadData");
+                Get<NumericUpDown>(oForm, "nud_CoE_Index").Value = 0x3000;
+                Get<Button>(oForm, "btn_coe_sdoupload").PerformClick();
+                WaitFor(() => tbReadData.Text != "");
+                string szExpected = Get<CEcMasterDotNet>(oForm, "m_oEcMasterDotNet").GetErrorText(ECError.EC_SDO_ABORTCODE_INDEX);
+                Assert.NotEqual("", szExpected);
+                Assert.Equal(szExpected, tbReadData.Text);
+            }
+            finally { oForm.Close(); }
+        }
+
+        [Fact]
+        public void FoEDownloadedFileIsUploadedBack()
+        {
+            string szDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(szDir);
+            byte[] arrbyFile = { 0x46, 0x6F, 0x45, 0x00, 0xFF, 0x0A, 0x31 };
+            File.WriteAllBytes(Path.Combine(szDir, "sent.bin"), arrbyFile);
+            TestForm oForm = Connect();
+            try
+            {
+                ShowServoDrive(oForm, "tp_foe");
+                TextBox tbResult = Get<TextBox>(oForm, "tb_FoeResult");
+                Get<TextBox>(oForm, "tb_FoeSlaveFile").Text = "firmware.bin";
+                Get<TextBox>(oForm, "tb_FoeMasterFile").Text = Path.Combine(szDir, "sent.bin");
+                Get<Button>(oForm, "btn_foe_filedownload").PerformClick();
+                WaitFor(() => tbResult.Text != "");
+                Assert.Equal("File download success ", tbResult.Text);
+
+                Get<TextBox>(oForm, "tb_FoeMasterFile").Text = Path.Combine(szDir, "received.bin");
+                Get<Button>(oForm, "btn_foe_fileupload").PerformClick();
+                WaitFor(() => tbResult.Text != "");
+                Assert.Equal("File upload success ", tbResult.Text);
+                Assert.Equal(arrbyFile, File.ReadAllBytes(Path.Combine(szDir, "received.bin")));
+            }
+            finally
+            {
+                oForm.Close();
+                Directory.Delete(szDir, true);
+            }
         }
 
         [Fact]
