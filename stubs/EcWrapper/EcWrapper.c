@@ -56,7 +56,7 @@
 #define ST_SAFEOP 4
 #define ST_OP 8
 
-/* CoE: object codes, data types, entry access bits, the complete access flag and OD list types */
+/* CoE: object codes, data types, entry access bits, the complete access flag and the OD list of all objects */
 #define OBJ_VAR    7
 #define OBJ_RECORD 9
 #define DT_UNSIGNED8     0x0005
@@ -67,9 +67,7 @@
 #define ACC_RW 0x3F             /* readable and writable in PREOP, SAFEOP and OP */
 #define ACC_W  0x38
 #define MBX_COMPLETE_ACCESS 1u
-#define ODLIST_LENGTHS 0
 #define ODLIST_ALL     1
-#define ODLIST_LAST    5        /* startup parameters */
 
 typedef uint32_t (*notify_fn)(uint32_t dwCode, void *pParms);
 
@@ -571,25 +569,20 @@ EXPORT uint32_t ecwMbxTferCreate2(uint32_t id, uint32_t dwClntId, uint32_t dwTfe
 
 EXPORT uint32_t ecwMbxTferDelete2(uint32_t id, MBXTFER *pMbxTfer) { (void)id; free(pMbxTfer); return EC_NOERROR; }
 
-/* the "all" list holds every index; no object is PDO mappable, stored for replacement or a startup parameter */
+/* the list of all objects, the one list 055 asks for; other list types are refused */
 EXPORT uint32_t ecwCoeGetODList(uint32_t id, uint32_t dwClntId, uint32_t dwSlaveId, uint32_t eListType, uint16_t *pwList, uint32_t dwLen, uint32_t *pdwOutLen, uint32_t dwTimeout)
 {
     SLAVE *p;
-    uint16_t awList[NUM_OBJECTS + ODLIST_LAST];
-    uint32_t dwRes, dwCount = 0;
+    uint32_t dwRes;
+    int i;
     (void)id; (void)dwClntId; (void)dwTimeout;
     pthread_mutex_lock(&s_oLock);
     dwRes = mbx_slave(dwSlaveId, &p);
-    if (dwRes == EC_NOERROR && eListType > ODLIST_LAST) dwRes = EC_INVALIDPARM;
+    if (dwRes == EC_NOERROR && eListType != ODLIST_ALL) dwRes = EC_INVALIDPARM;
     if (dwRes == EC_NOERROR) {
-        if (eListType == ODLIST_ALL)
-            for (; dwCount < NUM_OBJECTS; dwCount++) awList[dwCount] = p->aObjects[dwCount].wIndex;
-        /* the lengths list gives the number of indices in each list from "all" to the last */
-        if (eListType == ODLIST_LENGTHS)
-            for (; dwCount < ODLIST_LAST; dwCount++) awList[dwCount] = dwCount == 0 ? NUM_OBJECTS : 0;
-        *pdwOutLen = dwCount;
-        if (dwCount > dwLen) dwRes = EC_INVALIDSIZE;
-        else memcpy(pwList, awList, dwCount * sizeof(uint16_t));
+        *pdwOutLen = NUM_OBJECTS;
+        if (dwLen < NUM_OBJECTS) dwRes = EC_INVALIDSIZE;
+        else for (i = 0; i < NUM_OBJECTS; i++) pwList[i] = p->aObjects[i].wIndex;
     }
     pthread_mutex_unlock(&s_oLock);
     return dwRes;
@@ -655,9 +648,10 @@ static uint32_t sdo_access(int bWrite, uint32_t dwSlaveId, uint16_t wIndex, uint
         if (!bWrite && dwDataLen < dwLen) dwRes = EC_INVALIDSIZE;
     }
     for (i = bySubIndex; dwRes == EC_NOERROR && i <= nLast; i++) {
-        if (bWrite) memcpy(pObj->aEntry[i].abyValue, pbyData, entry_size(pObj, i, nLast));
-        else memcpy(pbyData, pObj->aEntry[i].abyValue, entry_size(pObj, i, nLast));
-        pbyData += entry_size(pObj, i, nLast);
+        uint32_t dwSize = entry_size(pObj, i, nLast);
+        if (bWrite) memcpy(pObj->aEntry[i].abyValue, pbyData, dwSize);
+        else memcpy(pbyData, pObj->aEntry[i].abyValue, dwSize);
+        pbyData += dwSize;
     }
     if (pdwOutLen) *pdwOutLen = dwRes == EC_NOERROR ? dwLen : 0;
     pthread_mutex_unlock(&s_oLock);
