@@ -186,10 +186,18 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
             {
                 throw new ArgumentException("Invalid IAsyncResult");
             }
-            // Results that completed synchronously were either never stored or were stored without
-            // a native close pending, so there is nothing to wait for or reset.
+            // Results that completed synchronously have nothing to wait for. One that was stored
+            // without a native close pending still resets the close state and the handle.
             if (ar.CompletedSynchronously)
             {
+                lock (this)
+                {
+                    if (object.Equals((object)result, (object)this._closeChannelAsyncResult))
+                    {
+                        this._closeChannelAsyncResult = null;
+                        this._hChannel = Utils.INVALID_HANDLE;
+                    }
+                }
                 return;
             }
             lock (this)
@@ -502,11 +510,12 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
                     }
                     catch (Exception ex)
                     {
-                        // After a failed handshake the fields still point to the closed streams,
-                        // so _sslStream stays non-null and later requests skip the setup and use
-                        // the closed stream.
+                        // After a failed handshake the streams are closed and the fields cleared,
+                        // so a later request sets up the session again.
                         this._sslStream.Close();
                         this._internalSecureStream.Close();
+                        this._sslStream = null;
+                        this._internalSecureStream = null;
                         // Exceptions are mapped to TLS errors: a terminated connection or an
                         // authentication failure means setup failed, an IOException means the
                         // device does not support TLS, and an existing TlsCommunicationException
@@ -658,8 +667,16 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
             {
                 if (secureAsyncResult.Result != ERROR.GWERR_SUCCESS)
                 {
-                    // If the request failed, this throws while it is still in the table and the
-                    // queue is not advanced, so queued encrypted requests stay waiting.
+                    // If the request failed, it is removed from the table and the next queued
+                    // encrypted request is started before the error is thrown.
+                    this._htSecureSendRequestAsyncResults.Remove(secureAsyncResult.SecureRequestID);
+                    if (!this._bBusy && this._pendingRequestIDs.Count > 0 && this._htSecureSendRequestAsyncResults.ContainsKey(this._pendingRequestIDs[0]))
+                    {
+                        nextSecureRequestAsyncResult = (SecureRequestAsyncResult)this._htSecureSendRequestAsyncResults[this._pendingRequestIDs[0]];
+                        this._pendingRequestIDs.RemoveAt(0);
+                        this._bBusy = true;
+                        this.BeginWriteSslStream(nextSecureRequestAsyncResult);
+                    }
                     this.ThrowResultException(secureAsyncResult.Result);
                 }
                 // convert buffer to stream
@@ -871,6 +888,8 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
                     {
                         this._sslStream.Close();
                         this._internalSecureStream.Close();
+                        this._sslStream = null;
+                        this._internalSecureStream = null;
                         if (ex is DeviceConnectionTerminatedException || ex is AuthenticationException)
                         {
                             throw new TlsCommunicationException(Strings.ErrTls_FailedToInit);
@@ -971,16 +990,16 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
             }
             catch (Exception ex)
             {
-                EncryptedSendRequestCallback_HandleException(readbytes, readbuffer, secureRequestAsyncResult, ex);
-                // Only the failure path clears the busy flag. On success the End method does that
-                // and starts the next queued request.
+                // Only the failure path clears the busy flag, before the result completes. On
+                // success the End method does that and starts the next queued request.
                 this._bBusy = false;
+                EncryptedSendRequestCallback_HandleException(readbytes, readbuffer, secureRequestAsyncResult, ex);
             }
             finally
             {
-                // The user callback runs only when a state object was given, so a null state means
-                // no callback, even if a callback is set.
-                if (secureRequestAsyncResult.AsyncState != null && secureRequestAsyncResult.Callback != null)
+                // The user callback runs whenever one is set, whether or not a state object was
+                // given.
+                if (secureRequestAsyncResult.Callback != null)
                 {
                     if (APEnvironment.EnvironmentForExecutionContext != null && !secureRequestAsyncResult.ThreadedCallback)
                     {
@@ -1063,6 +1082,14 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
             {
                 if (sendRequestAsyncResult.Result != ERROR.GWERR_SUCCESS)
                 {
+                    this._htSecureSendRequestAsyncResults.Remove(sendRequestAsyncResult.SecureRequestID);
+                    if (!this._bBusy && this._pendingRequestIDs.Count > 0 && this._htSecureSendRequestAsyncResults.ContainsKey(this._pendingRequestIDs[0]))
+                    {
+                        nextSecureRequestAsyncResult = (SecureRequestAsyncResult)this._htSecureSendRequestAsyncResults[this._pendingRequestIDs[0]];
+                        this._pendingRequestIDs.RemoveAt(0);
+                        this._bBusy = true;
+                        this.BeginWriteSslStream(nextSecureRequestAsyncResult);
+                    }
                     this.ThrowResultException(sendRequestAsyncResult.Result);
                 }
                 // convert buffer to stream
