@@ -114,7 +114,7 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
     {
         /// <summary>
         /// Holds a reference to the delegate so it stays alive while native code may call it. The
-        /// key is its hash code, so a second delegate with the same hash is not stored.
+        /// key is its hash code, and each distinct delegate instance with that hash is stored.
         /// </summary>
         internal static void RegisterCallback(PFASYNCCALLBACK callback)
         {
@@ -123,9 +123,15 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
                 int callbackid = callback.GetHashCode();
                 lock (_lock)
                 {
-                    if (!_dictCallbacks.ContainsKey(callbackid))
+                    object entry;
+                    if (!_dictCallbacks.TryGetValue(callbackid, out entry))
                     {
-                        _dictCallbacks.Add(callbackid, callback);
+                        entry = new ArrayList();
+                        _dictCallbacks.Add(callbackid, entry);
+                    }
+                    if (IndexOfInstance((ArrayList)entry, callback) < 0)
+                    {
+                        ((ArrayList)entry).Add(callback);
                     }
                 }
             }
@@ -148,11 +154,21 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
                     int callbackid = ((PFASYNCCALLBACK)callback).GetHashCode();
                     lock (_lock)
                     {
-                        if (_dictCallbacks.ContainsKey(callbackid))
+                        object entry;
+                        if (_dictCallbacks.TryGetValue(callbackid, out entry))
                         {
-                            //To guarantee that the reference on this callback is existing over all time. 
-                            GC.KeepAlive(callback);
-                            _dictCallbacks.Remove(callbackid);
+                            ArrayList callbacks = (ArrayList)entry;
+                            int index = IndexOfInstance(callbacks, callback);
+                            if (index >= 0)
+                            {
+                                //To guarantee that the reference on this callback is existing over all time. 
+                                GC.KeepAlive(callback);
+                                callbacks.RemoveAt(index);
+                                if (callbacks.Count == 0)
+                                {
+                                    _dictCallbacks.Remove(callbackid);
+                                }
+                            }
                         }
                     }
                 }
@@ -188,6 +204,18 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
                 }
                 _dictTimedCallbacks.Add(new TimedCallbackState(callback, nRequestID), timeNow);
             }
+        }
+
+        private static int IndexOfInstance(ArrayList list, object callback)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (object.ReferenceEquals(list[i], callback))
+                {
+                    return i;
+                }
+            }
+            return -1;
         }
 
         private static System.Collections.Generic.Dictionary<int, object> _dictCallbacks = new System.Collections.Generic.Dictionary<int, object>();
