@@ -205,7 +205,6 @@ namespace _3S.ElreVia.DefaultGatewayClient
                 if (_enumDevicesAsyncResult == null)
                     return;
                 result = _enumDevicesAsyncResult;
-                _enumDevicesAsyncResult = null;
             }
             // wait
             if (!result.IsCompleted)
@@ -215,6 +214,8 @@ namespace _3S.ElreVia.DefaultGatewayClient
             }
             lock (this)
             {
+                if (_enumDevicesAsyncResult == result)
+                    _enumDevicesAsyncResult = null;
                 if (result.HasWaitHandle)
                     result.AsyncWaitHandle.Close();
             }
@@ -335,9 +336,9 @@ namespace _3S.ElreVia.DefaultGatewayClient
 			{
                 CallbackAdministrator.DeRegisterGcHandle(pAsyncRes.pfCallback);
                 ulong hGateway = Utils.INVALID_HANDLE;
-                // A callback whose pUser does not match the pending request, or is zero because it
-                // was already freed, is not processed.
-                if (!_connectAsyncResult._nativeAsyncRes.pUser.Equals(pAsyncRes.pUser) || (pAsyncRes.pUser == System.IntPtr.Zero))
+                // A callback with no pending request, whose pUser does not match the pending
+                // request, or is zero because it was already freed, is not processed.
+                if (_connectAsyncResult == null || !_connectAsyncResult._nativeAsyncRes.pUser.Equals(pAsyncRes.pUser) || (pAsyncRes.pUser == System.IntPtr.Zero))
                 {
                     Debug.Fail("Unexpected connect callback");
                 }
@@ -457,8 +458,8 @@ namespace _3S.ElreVia.DefaultGatewayClient
         {
 			try
 			{
-                // The field is read without the lock; it may be null when the End method has
-                // already taken and cleared it, and then the completion is not processed.
+                // The field is read without the lock; the End method clears it only after the
+                // completion, so a pending request is still found here.
                 EnumDevicesAsyncResult result = _enumDevicesAsyncResult;
                 if (result != null)
                 {
@@ -502,7 +503,6 @@ namespace _3S.ElreVia.DefaultGatewayClient
                 if (_enumDevicesAsyncResult == null)
                     return;
                 result = _enumDevicesAsyncResult;
-                _enumDevicesAsyncResult = null;
             }
             // wait
             if (!result.IsCompleted)
@@ -512,6 +512,8 @@ namespace _3S.ElreVia.DefaultGatewayClient
             }
             lock (this)
             {
+                if (_enumDevicesAsyncResult == result)
+                    _enumDevicesAsyncResult = null;
                 if (result.HasWaitHandle)
                     result.AsyncWaitHandle.Close();
             }
@@ -533,7 +535,6 @@ namespace _3S.ElreVia.DefaultGatewayClient
                 if (_enumDevicesAsyncResult == null)
                     return;
                 result = _enumDevicesAsyncResult;
-                _enumDevicesAsyncResult = null;
             }
             // wait
             if (!result.IsCompleted)
@@ -543,6 +544,8 @@ namespace _3S.ElreVia.DefaultGatewayClient
             }
             lock (this)
             {
+                if (_enumDevicesAsyncResult == result)
+                    _enumDevicesAsyncResult = null;
                 if (result.HasWaitHandle)
                     result.AsyncWaitHandle.Close();
             }
@@ -1032,7 +1035,6 @@ namespace _3S.ElreVia.DefaultGatewayClient
                 if (_enumDevicesAsyncResult == null)
                     return;
                 result = _enumDevicesAsyncResult;
-                _enumDevicesAsyncResult = null;
             }
             // wait
             if (!result.IsCompleted)
@@ -1042,6 +1044,8 @@ namespace _3S.ElreVia.DefaultGatewayClient
             }
             lock (this)
             {
+                if (_enumDevicesAsyncResult == result)
+                    _enumDevicesAsyncResult = null;
                 if (result.HasWaitHandle)
                     result.AsyncWaitHandle.Close();
             }
