@@ -41,12 +41,10 @@ namespace PELTELOR.ElreVia.POUObject
 				IEnumerable<IAbstractMethodDescription> methods = mis.GetAbstractMethodsToImplement(sign, comcon);
 				bMethodPropertyAdded = MethodHelper.ImplementMethods(methods, sign, comcon as IPreCompileContext3, implfactory, mosPOUToComplete);
 
-				// Properties are only added when methods were added, and the result then reflects
-				// the property step alone. False is also returned when the service is missing.
-				if (bMethodPropertyAdded)
-				{
-					bMethodPropertyAdded = PropertyHelper.ImplementProperties(methods, sign, comcon as IPreCompileContext3, implfactory, mosPOUToComplete);
-				}
+				// Properties are added whenever a factory is given, and the result reflects
+				// whether any method or property was added. False is also returned when the
+				// service is missing.
+				bMethodPropertyAdded = (implfactory != null && PropertyHelper.ImplementProperties(methods, sign, comcon as IPreCompileContext3, implfactory, mosPOUToComplete)) || bMethodPropertyAdded;
 			}
 			return bMethodPropertyAdded;
 		}
