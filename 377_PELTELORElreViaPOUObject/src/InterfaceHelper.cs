@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.POUObject
 	{
 		/// <summary>
 		/// Returns false when preparation fails, the service is missing or the list is null.
-		/// Properties are only attempted when the method list has at least one entry, and the
+		/// Properties are only attempted when the method list has at least one entry and a factory is given, and the
 		/// result then stays true whatever ImplementProperties returns.
 		/// </summary>
 		internal static bool CompleteInterfaceMethods(ISignature2 signNew, IImplementationObjectFactory implfactory, IMetaObjectStub mosPOUToComplete)
@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.POUObject
 			{
 				IEnumerable<PELTELOR.ElreVia.LanguageModelUtilities.IAbstractMethodDescription> allMethodsToImplement = methodImplementationService.GetInterfaceMethodsToImplement(signNew, precomMy);
 				bContainsCreatedMethodObjects = MethodHelper.ImplementMethods(allMethodsToImplement, signNew, precomMy as IPreCompileContext3, implfactory, mosPOUToComplete);
-				if (bContainsCreatedMethodObjects)
+				if (bContainsCreatedMethodObjects && implfactory != null)
 					bContainsCreatedMethodObjects |= PropertyHelper.ImplementProperties(allMethodsToImplement, signNew, precomMy as IPreCompileContext3, implfactory, mosPOUToComplete);
 			}
 			return bContainsCreatedMethodObjects;
