@@ -135,6 +135,7 @@ namespace PELTELOR.ElreVia.POUObject
                     }
                     // Restored child guids are ordered by ChildObjectComparer and not by name.
                     subObjectGuids.Sort(ChildObjectComparer.Singleton);
+                    _childObjectGuids = new ArrayList();
                     foreach (IMetaObjectStub moStub in subObjectGuids)
                         _childObjectGuids.Add(moStub.ObjectGuid);
                 }
@@ -189,7 +190,7 @@ namespace PELTELOR.ElreVia.POUObject
         [DefaultSerialization("ChildObjectGuids")]
         [StorageVersion("3.3.0.0")]
         [DefaultDuplication(DuplicationMethod.Deep)]
-        private readonly ArrayList _childObjectGuids = new ArrayList();
+        private ArrayList _childObjectGuids = new ArrayList();
 
         /// <summary>
         /// Provides type-safe access to '<see cref="_childObjectGuids"/>' field. 
