@@ -383,6 +383,7 @@ namespace PELTELOR.ElreVia.POUObject
 		/// </summary>
 		public IObject Create()
 		{
+            _checkFunctionSelectionArgs = null;
             System.Collections.Generic.List<CheckFunctionSelection> list = _wizardPage.SelectedItems;
             if (list.Count == 0)
             {
@@ -454,7 +455,7 @@ namespace PELTELOR.ElreVia.POUObject
         public void ObjectCreated(int nProjectHandle, Guid guidObject)
         {
             IList<CheckFunctionSelection> l;
-            if (_wizardPage == null)
+            if (_checkFunctionSelectionArgs != null)
             {
                 l = _checkFunctionSelectionArgs;
             }
