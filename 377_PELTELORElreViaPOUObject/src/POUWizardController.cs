@@ -189,14 +189,15 @@ namespace PELTELOR.ElreVia.POUObject
 
 		public void PouTypeChanged(ObjectType eNewPouType)
 		{
+			bool bWasFunction = ObjectType.Function == _model.POUType;
 			_model.POUType = eNewPouType;
 
-			// Switching to Function reloads the list without stateful languages and tries to keep
-			// the previous selection by its guid.
-			if (ObjectType.Function == eNewPouType)
+			// Switching to or from Function reloads the list (without stateful languages for a
+			// function) and tries to keep the previous selection by its guid.
+			if (ObjectType.Function == eNewPouType || bWasFunction)
 			{
 				string stLanguage = _model.LanguagePOU == null ? null : _model.LanguagePOU.TypeGuidString;
-				ImplObjectFactoryEntry[] aSPU = DetermineLanguages(true);
+				ImplObjectFactoryEntry[] aSPU = DetermineLanguages(ObjectType.Function == eNewPouType);
 				_pouWizardModelListener.ShowLanguages(EEditorPosition.LanguagePOU, aSPU);
 				this._model.LanguagePOU = _pouWizardModelListener.SelectLanguage(EEditorPosition.LanguagePOU, stLanguage);
 			}
