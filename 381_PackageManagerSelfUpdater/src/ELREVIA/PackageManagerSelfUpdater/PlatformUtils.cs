@@ -11,9 +11,9 @@ namespace ELREVIA.PackageManagerSelfUpdater
             Justification = "The PackageManagerSelfUpdater should only depend on  the ComponentModel")]
         public static bool Is64BitExecutable(string executablePath)
         {
-            // FileMode.Open with default access asks for read-write, so a read-only or locked
-            // executable makes this throw instead of returning false.
-            using (Stream stream = new FileStream(executablePath, FileMode.Open))
+            // Opened for reading only and shared with other readers and writers, so a running
+            // or read-only executable can still be inspected.
+            using (Stream stream = new FileStream(executablePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 using (BinaryReader reader = new BinaryReader(stream))
                 {
