@@ -160,10 +160,12 @@ namespace ELREVIA.PackageManagerSelfUpdater
 
         private static void AdjustAppDomain(string[] args)
         {
-            // Inside the relaunched domain both conditions hold, so this only relaunches once. The
-            // string comparison is exact, so a trailing separator difference in BaseDirectory
-            // would keep it relaunching.
-            if (_commonFolder != AppDomain.CurrentDomain.BaseDirectory
+            // Inside the relaunched domain both conditions hold, so this only relaunches once. Both
+            // paths are compared as full paths without trailing separators and ignoring case.
+            if (!string.Equals(
+                    Path.GetFullPath(_commonFolder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar),
+                    Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar),
+                    StringComparison.OrdinalIgnoreCase)
                 || !AppDomain.CurrentDomain.ShadowCopyFiles)
             {
                 Console.WriteLine(string.Format(Strings.MovingAppDomainTo, _commonFolder));
