@@ -246,6 +246,7 @@ namespace PackageManagerSelfUpdater
                 Console.WriteLine(string.Format(Strings.PackageInstallFailed, ex.Message));
                 //the update repo is already unzipped at this point. This can lead to a inconsistent update state because one part of the update is no longer valid
                 //Graceful rollback is currently not supported.
+                throw;
             }
         }
 

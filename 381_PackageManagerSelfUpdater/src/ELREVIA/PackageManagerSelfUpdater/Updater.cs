@@ -189,7 +189,7 @@ namespace ELREVIA.PackageManagerSelfUpdater
             Justification = "The PackageManagerSelfUpdater should only depend on  the ComponentModel")]
         public void Install()
         {
-            // Failures are reported and swallowed, so steps that already finished stay applied
+            // Failures are reported and rethrown; steps that already finished stay applied
             // with no rollback.
             try
             {
@@ -243,6 +243,7 @@ namespace ELREVIA.PackageManagerSelfUpdater
             catch (Exception e)
             {
                 Console.WriteLine(string.Format(Strings.PackageInstallFailed, e.Message));
+                throw;
             }
         }
 
