@@ -34,12 +34,18 @@ namespace Programs.Tests
                 using (StreamWriter writer = new StreamWriter(zip.CreateEntry("update.manifest").Open()))
                     writer.Write("<Package/>");
 
-            ProgramRunner.Run(Path.Combine(common, "PackageManagerSelfUpdater.exe"),
+            int exitCode = ProgramRunner.Run(Path.Combine(common, "PackageManagerSelfUpdater.exe"),
                 "\"" + package + "\" \"" + root + "\" --plugincache \"" + cache + "\"", folder, out string output);
 
             Assert.Contains("No certificates found", output);
+            Assert.Equal(1, exitCode);
             string cacheFile = Directory.GetFiles(cache).Single();
             Assert.Contains("PELTELOR.ElreVia.PInvoke", XDocument.Load(cacheFile).Root.Elements("PlugIn").Select(p => (string)p.Attribute("AssemblyName")));
+
+            // the root given relative to the working folder: the updater moves into Common once
+            Assert.Equal(1, ProgramRunner.Run(Path.Combine(common, "PackageManagerSelfUpdater.exe"),
+                "\"" + package + "\" Root --plugincache \"" + cache + "\"", folder, out output));
+            Assert.Contains("No certificates found", output);
         }
     }
 }

@@ -56,9 +56,10 @@ namespace PackageManagerSelfUpdater
             // from it.
             try
             {
-                // Blocks until the relaunched Main returns; its exit code becomes this call's
-                // result.
-                return newAppDomain.ExecuteAssembly(Assembly.GetExecutingAssembly().Location, args);
+                // Blocks until the relaunched Main returns. Main returns no value, so the exit
+                // code it set becomes this call's result.
+                newAppDomain.ExecuteAssembly(Assembly.GetExecutingAssembly().Location, args);
+                return Environment.ExitCode;
             }
             finally
             {

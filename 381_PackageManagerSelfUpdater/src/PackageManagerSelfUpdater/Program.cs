@@ -59,9 +59,10 @@ namespace PackageManagerSelfUpdater
             }
             catch (Exception ex)
             {
-                // Every failure ends here, so the process does not report failure through its exit
-                // code from Main.
+                // Every failure ends here, so failure is reported through the process exit code
+                // set here.
                 Console.Error.WriteLine(string.Format(Strings.SomethingWentWrong, ex.Message));
+                Environment.ExitCode = 1;
             }
             finally
             {
@@ -157,7 +158,7 @@ namespace PackageManagerSelfUpdater
         {
             // Relaunches unless already running from the common folder with shadow copying on; the
             // relaunched domain meets both, so it does not loop.
-            if (_commonFolder != AppDomain.CurrentDomain.BaseDirectory
+            if (NormalizeFolder(_commonFolder) != NormalizeFolder(AppDomain.CurrentDomain.BaseDirectory)
                 || !AppDomain.CurrentDomain.ShadowCopyFiles)
             {
                 Console.WriteLine(string.Format(Strings.MovingAppDomainTo, _commonFolder));
@@ -165,6 +166,11 @@ namespace PackageManagerSelfUpdater
                 // domain.
                 Environment.Exit(PlatformUtils.MoveAppDomainAndRelaunch(args, _commonFolder));
             }
+        }
+
+        private static string NormalizeFolder(string folder)
+        {
+            return Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
         }
 
         private static void WaitForRunningProcessesToFinish()

@@ -48,9 +48,9 @@ namespace ELREVIA.PackageManagerSelfUpdater
             // switched on, so assemblies loaded from there are copied aside and the originals can
             // be overwritten.
             var domain = AppDomain.CreateDomain("ComponentManagerProxy", null, appBasePath, null, true);
-            // Runs this same executable again with the same arguments; its exit code becomes the
-            // result, and the domain is unloaded even when it throws.
-            try { return domain.ExecuteAssembly(Assembly.GetExecutingAssembly().Location, args); }
+            // Runs this same executable again with the same arguments; Main returns no value, so
+            // the exit code it set becomes the result. The domain is unloaded even when it throws.
+            try { domain.ExecuteAssembly(Assembly.GetExecutingAssembly().Location, args); return Environment.ExitCode; }
             finally { AppDomain.Unload(domain); }
         }
     }

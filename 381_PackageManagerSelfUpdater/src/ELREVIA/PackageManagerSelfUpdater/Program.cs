@@ -63,8 +63,9 @@ namespace ELREVIA.PackageManagerSelfUpdater
             }
             catch (Exception e)
             {
-                // Every failure ends here as a message only; the process exit code stays 0.
+                // Every failure ends here and is reported through the process exit code set here.
                 Console.Error.WriteLine(string.Format(Strings.SomethingWentWrong, e.Message));
+                Environment.ExitCode = 1;
             }
             finally
             {
