@@ -34,8 +34,7 @@ namespace PackageManagerSelfUpdater
                     throw new Exception();
                 }
                 FileNode n = new FileNode() { SourcePath = navigator.SelectSingleNode("./Path").Value, TargetFolder = navigator.SelectSingleNode("./TargetFolder").Value, ShouldOverride = overwrite, IgnoreArchiveFolder = ignoreFolder };
-                string strippedFileName = Path.GetFileNameWithoutExtension(n.SourcePath);
-                n.SourcePathX64 = n.SourcePath.Replace(strippedFileName, @"x64\" + strippedFileName);
+                n.SourcePathX64 = n.SourcePath.Insert(n.SourcePath.Length - Path.GetFileName(n.SourcePath).Length, @"x64\");
                 return n;
             }
             catch (Exception)

@@ -41,12 +41,9 @@ namespace ELREVIA.PackageManagerSelfUpdater
                     IgnoreArchiveFolder = ignoreArchiveFolder,
                 };
 
-                string filename = Path.GetFileNameWithoutExtension(fileNode.SourcePath);
                 string sourcePath = fileNode.SourcePath;
-                // Puts "x64\" before the first occurrence of the file name, e.g. "bin\a.dll"
-                // becomes "bin\x64\a.dll". If that name also shows up earlier in the path, the
-                // first occurrence is the one changed.
-                fileNode.SourcePathX64 = sourcePath.Replace(filename, "x64\\" + filename);
+                // Puts "x64\" before the file name, e.g. "bin\a.dll" becomes "bin\x64\a.dll".
+                fileNode.SourcePathX64 = sourcePath.Insert(sourcePath.Length - Path.GetFileName(sourcePath).Length, "x64\\");
                 return fileNode;
             }
             catch (Exception)
