@@ -51,6 +51,7 @@ namespace _3S.ElreVia.TaskConfigUtilities
             }
             catch
             {
+                throw;
             }
         }
 
