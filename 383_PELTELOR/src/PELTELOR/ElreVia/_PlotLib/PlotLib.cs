@@ -213,6 +213,7 @@ namespace PELTELOR.ElreVia._PlotLib
 		public PlotLib()
 		{
 			Init();
+			m_brushBack = new SolidBrush(BackColor);
 			m_pOrigin = new Point(0, 0);
 			m_pSize = new Point(0, 0);
 			Height = 0;
@@ -1118,7 +1119,7 @@ namespace PELTELOR.ElreVia._PlotLib
 					cx = nPX1;
 				else if (m_pPosition.Y == 1)
 					cx = nPX0;
-				else if (m_tcYYConverter.ConvertToNumber(m_oFrontiersX[1]) * (m_tcYYConverter.ConvertToNumber(m_oFrontiersX[0])) < 1)
+				else if (m_tcXXConverter.ConvertToNumber(m_oFrontiersX[1]) * (m_tcXXConverter.ConvertToNumber(m_oFrontiersX[0])) < 1)
 				{
 					cx = Math.Abs((nPX1 - nPX0) * m_tcXXConverter.ConvertToNumber(m_oFrontiersX[0]) / (m_tcXXConverter.ConvertToNumber(m_oFrontiersX[1]) - m_tcXXConverter.ConvertToNumber(m_oFrontiersX[0])));
 					if (m_pDirection.X == -1)
@@ -1978,9 +1979,7 @@ namespace PELTELOR.ElreVia._PlotLib
 					}
 					int area = -1;
 					float xvalue, yvalue;
-					int nFLength = Math.Max(
-							((j < m_pXData.GetLength(0)) ? m_pXData[j].GetLength(0) : m_pYData[j].GetLength(0)),
-							((j < m_pYData.GetLength(0)) ? (m_pYData[j].GetLength(0)) : ((m_pXData[j]).GetLength(0))));
+					int nFLength = nMinLength;
 					for (int i = 0; i < nFLength; i++)
 					{
 						// Samples are read starting at nRing and wrapping with the modulo, so the
