@@ -68,6 +68,7 @@ namespace PELTELOR.ElreVia._PlotLib
                             // If the new type cannot convert to float, the cache goes back to the
                             // configured type and the value is plotted as 0.
                             m_lastType = m_type;
+                            m_tc = TypeDescriptor.GetConverter(m_type);
                             return 0.0f;
                         }
                     }
