@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 namespace Soltano.Service.Contracts {
 
 	/// <summary>
-	/// AddResults has a getter only. It can be set only inside the constructors.
+	/// AddResults has a public getter only. It is set only inside the constructors and by the serializer.
 	/// </summary>
 	[Serializable, DataContract]
 	public class AddMonitoringParametersResult : ServerResult {
@@ -14,7 +14,7 @@ namespace Soltano.Service.Contracts {
 		///   <para>Get AddResults</para>
 		/// </summary>
 		[DataMember]
-		public IEnumerable<AddMonitoringParameterResult> AddResults { get; }
+		public IEnumerable<AddMonitoringParameterResult> AddResults { get; private set; }
 
 		/// <summary>
 		/// No error is passed to the base here, so the base default applies.
