@@ -15,19 +15,19 @@ namespace Soltano.Service.Contracts {
 
 		/// <summary>
 		/// Summarises the batch. The last failure wins. A success that follows a failure sets the
-		/// mixed code. Because Errors are compared by reference, a success after no failure can
-		/// also trigger the mixed code. An empty list leaves a new Error().
+		/// mixed code. A success after no failure leaves the success code. An empty list leaves
+		/// a new Error().
 		/// </summary>
 		public OpenConnectionsResult(IEnumerable<OpenSingleConnectionResult> singleConnectionResults) {
 			SingleConnectionResults = singleConnectionResults;
 			Error = new Error();
-			Error lastError = new Error();
+			Error lastError = null;
 			// A null list throws here.
 			foreach (OpenSingleConnectionResult connResult in SingleConnectionResults) {
 				if (connResult.Failed) {
 					lastError = connResult.Error;
 					Error = connResult.Error;
-				} else if (lastError != connResult.Error) {
+				} else if (lastError != null && lastError != connResult.Error) {
 					Error = new Error(0xDDE0000Bu, 0x1000u);
 				}
 			}
