@@ -14,7 +14,7 @@ namespace Soltano.Service.Contracts
         /// Gets the collection of remove results.
         /// </summary>
         [DataMember]
-        public IEnumerable<RemoveMonitoringParameterResult> RemoveResults { get; }
+        public IEnumerable<RemoveMonitoringParameterResult> RemoveResults { get; private set; }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="RemoveMonitoringParametersResult"/> class.
