@@ -108,10 +108,15 @@ namespace Soltano.Service.Contracts
         /// <param name="success">True if the server operation was successful; otherwise, false.</param>
         public void SetSuccess(bool success)
         {
-            // Failed is not serialized, so after deserialization it keeps its default and may
-            // disagree with Success.
+            // Failed is not serialized, so after deserialization it is recomputed from Success.
             Success = success;
             Failed = !success;
+        }
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            Failed = !Success;
         }
     }
 }
