@@ -1020,7 +1020,7 @@ namespace Lanrovel.Gui.PrintParameterList
                         {
                             string id = string.Empty;
                             int subIndex = 0;
-                            if (ShowAddressAndDisplayCode)
+                            if (ShowAddressAndDisplayCode && keypadSupport)
                             {
                                 IIndexParameter indexParameter = parameterValue.Parameter as IIndexParameter;
                                 if (indexParameter != null)
@@ -1228,11 +1228,20 @@ namespace Lanrovel.Gui.PrintParameterList
 
                             if (ShowAddressAndDisplayCode)
                             {
-                                // This direct cast throws for a code parameter. The catch below
-                                // then ends the loop, and the devices still to come in this call
-                                // are not printed.
-                                IIndexParameter indexParameter = (IIndexParameter)parameterValue.Parameter;
-                                dataTable.Rows.Add(indexParameter.Id.IdString, indexParameter.DisplayCode, parameterValue.Parameter.DisplayName, parameterValue.ValueText, parameterValue.Parameter.Unit);
+                                // Index parameters are printed with their address and display
+                                // code; code parameters with their code and subcode.
+                                IIndexParameter indexParameter = parameterValue.Parameter as IIndexParameter;
+                                if (indexParameter != null)
+                                {
+                                    dataTable.Rows.Add(indexParameter.Id.IdString, indexParameter.DisplayCode, parameterValue.Parameter.DisplayName, parameterValue.ValueText, parameterValue.Parameter.Unit);
+                                }
+                                else if (parameterValue.Parameter.Id is CodeId)
+                                {
+                                    id = (parameterValue.Parameter.Id as CodeId).IdString;
+                                    subIndex = (parameterValue.Parameter.Id as CodeId).SubCode;
+                                    dataTable.Rows.Add(id.Substring(0, id.LastIndexOf(":", StringComparison.CurrentCulture)), subIndex,
+                                        parameterValue.Parameter.DisplayName, parameterValue.ValueText, parameterValue.Parameter.Unit);
+                                }
                             }
                             else
                             {

@@ -38,14 +38,14 @@ namespace Modules6.Tests
             SystemManager.RegisterInstance(Mock.Of<IParameterSetUpload>());
         }
 
-        private static int PrintedPages(int parameterCount)
+        private static int PrintedPages(int parameterCount, bool showAddressAndDisplayCode = false)
         {
             var parameters = Enumerable.Range(1, parameterCount).Select(code => Mock.Of<ICodeParameter>(p => p.Id == new CodeId(code, 0) && p.DisplayName == "Parameter " + code && p.Unit == "rpm")).ToList<IParameter>();
             var results = parameters.Select(p => Mock.Of<IParameterResult>(r => r.Parameter == p && r.ParameterValue == Mock.Of<IParameterValue>(v => v.Parameter == p && v.ValueText == "1500"))).ToList();
             Modules6System.ParameterManager.Setup(m => m.GetParameters(Device)).Returns(new ReadOnlyCollection<IParameter>(parameters));
             Modules6System.ParameterManager.Setup(m => m.Read(It.IsAny<IEnumerable<IParameter>>(), ParameterValueDataSource.Online)).Returns(new ReadOnlyCollection<IParameterResult>(results));
 
-            using (var dialog = new PrintParameterListDialog(parameters, false) { Device = Device })
+            using (var dialog = new PrintParameterListDialog(parameters, false) { Device = Device, ShowAddressAndDisplayCode = showAddressAndDisplayCode })
             {
                 Assert.True((bool)typeof(PrintParameterListDialog).GetMethod("CollectParameters", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, null));
                 var printer = (PrinterSelectionControl)typeof(PrintParameterListDialog).GetField("printerSelectionControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
@@ -93,6 +93,13 @@ namespace Modules6.Tests
             int pages = PrintedPages(150);
             Assert.InRange(pages, 3, 10);
             Assert.True(PrintedPages(300) > pages);
+        }
+
+        [Fact]
+        public void CodeParametersArePrintedWhenAddressAndDisplayCodeAreShown()
+        {
+            Assert.True(PrinterSettings.InstalledPrinters.Count > 0, "No print queue installed (CUPS).");
+            Assert.InRange(PrintedPages(150, true), 3, 10);
         }
     }
 }
