@@ -156,12 +156,32 @@ namespace ElviLia.Model
 
         internal class LDAParameterValuesChildElementComparer : IComparer<LDAElement>
         {
+            private static int GetRank(LDAElement element)
+            {
+                if (element is LDACodeValue)
+                {
+                    return 0;
+                }
+                if (element is LDAObjectValue)
+                {
+                    return 1;
+                }
+                return 2;
+            }
+
             /// <summary>
             /// Code values sort before object values. Each group sorts by code or index, then by
-            /// subcode or subindex. Every other pair compares as 0.
+            /// subcode or subindex. Other elements sort after both groups and compare as 0 among themselves.
             /// </summary>
             public int Compare(LDAElement x, LDAElement y)
             {
+                int rankX = GetRank(x);
+                int rankY = GetRank(y);
+                if (rankX != rankY)
+                {
+                    return rankX.CompareTo(rankY);
+                }
+
                 LDAParameterValueBase valueX = x as LDAParameterValueBase;
                 LDAParameterValueBase valueY = y as LDAParameterValueBase;
 
