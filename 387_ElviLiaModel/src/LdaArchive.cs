@@ -115,11 +115,11 @@ namespace ElviLia.Model
         /// </summary>
         public Guid? UniqueIdentifierGuid
         {
-            // A missing "Id" attribute reads as null, but a present value that is not a
+            // A missing or empty "Id" attribute reads as null, but a present value that is not a
             // well-formed GUID makes the Guid constructor throw.
             get
             {
-                if (!HasAttribute(GuidAttributeName))
+                if (!HasAttribute(GuidAttributeName) || string.IsNullOrEmpty(GetAttributeValue(GuidAttributeName)))
                 {
                     return null;
                 }
@@ -127,7 +127,7 @@ namespace ElviLia.Model
             }
 
             // Assigning null writes the empty string from Nullable.ToString, so HasAttribute then
-            // reports true and the next read throws on the empty value.
+            // reports true and the getter reads the empty value as null.
             set { SetAttribute(GuidAttributeName, value.ToString()); }
         }
 
