@@ -90,9 +90,8 @@ namespace ElviLia.Model
                 return new Version(GetAttributeValue(SchemaVersionAttributeName));
             }
 
-            // ToString(4) throws unless all four version parts are defined, and it throws for null
-            // as well.
-            set { SetAttribute(SchemaVersionAttributeName, value.ToString(4)); }
+            // Stored in four-part form, missing parts as 0; it throws for null.
+            set { SetAttribute(SchemaVersionAttributeName, new Version(value.Major, value.Minor, Math.Max(value.Build, 0), Math.Max(value.Revision, 0)).ToString(4)); }
         }
 
         /// <summary>
