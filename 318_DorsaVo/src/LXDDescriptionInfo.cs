@@ -137,9 +137,9 @@ namespace DorsaVo
             set 
             { 
                 if(null == _attributes[LXD_DOCUMENTVERSION]) 
-                    _attributes.Add(LXD_DOCUMENTVERSION, value.ToString(4));
+                    _attributes.Add(LXD_DOCUMENTVERSION, new System.Version(value.Major, value.Minor, Math.Max(value.Build, 0), Math.Max(value.Revision, 0)).ToString(4));
                 else
-                    _attributes[LXD_DOCUMENTVERSION] = value.ToString(4); 
+                    _attributes[LXD_DOCUMENTVERSION] = new System.Version(value.Major, value.Minor, Math.Max(value.Build, 0), Math.Max(value.Revision, 0)).ToString(4); 
             }
         }
         public String Creation

@@ -127,7 +127,7 @@ namespace ElviLia.Model
                 return new Version(GetAttributeValue(ArchiveFormatAttributeName));
             }
 
-            set { SetAttribute(ArchiveFormatAttributeName, value.ToString(4)); }
+            set { SetAttribute(ArchiveFormatAttributeName, new Version(value.Major, value.Minor, Math.Max(value.Build, 0), Math.Max(value.Revision, 0)).ToString(4)); }
         }
 
         /// <summary>
@@ -145,9 +145,8 @@ namespace ElviLia.Model
                 return new Version(GetAttributeValue(ArchiveVersionAttributeName));
             }
 
-            // Same four-part rule as ArchiveFormat: the version must define build and revision, or
-            // ToString(4) throws.
-            set { SetAttribute(ArchiveVersionAttributeName, value.ToString(4)); }
+            // Stored in four-part form, as ArchiveFormat.
+            set { SetAttribute(ArchiveVersionAttributeName, new Version(value.Major, value.Minor, Math.Max(value.Build, 0), Math.Max(value.Revision, 0)).ToString(4)); }
         }
 
         #endregion

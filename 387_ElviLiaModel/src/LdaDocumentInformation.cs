@@ -126,7 +126,7 @@ namespace ElviLia.Model
                 return new Version(GetAttributeValue(DocumentFormatAttributeName));
             }
 
-            set { SetAttribute(DocumentFormatAttributeName, value.ToString(4)); }
+            set { SetAttribute(DocumentFormatAttributeName, new Version(value.Major, value.Minor, Math.Max(value.Build, 0), Math.Max(value.Revision, 0)).ToString(4)); }
         }
 
         /// <summary>
@@ -144,8 +144,8 @@ namespace ElviLia.Model
                 return new Version(GetAttributeValue(DocumentVersionAttributeName));
             }
 
-            // Same four-part requirement as DocumentFormat.
-            set { SetAttribute(DocumentVersionAttributeName, value.ToString(4)); }
+            // Stored in four-part form, as DocumentFormat.
+            set { SetAttribute(DocumentVersionAttributeName, new Version(value.Major, value.Minor, Math.Max(value.Build, 0), Math.Max(value.Revision, 0)).ToString(4)); }
         }
 
         #endregion
