@@ -651,9 +651,8 @@ namespace Lanrovel.Implementations.ParameterFileManager
 		}
 
         /// <summary>
-        /// Safety objects are always kept, even at their default value. Other downloadable
-        /// parameters are kept only if they differ from an unverified or unequal default. Settings
-        /// get no special treatment here.
+        /// Safety objects are always kept, even at their default value. Settings are kept only
+        /// if they differ from an unverified or unequal default. Other parameters are dropped.
         /// </summary>
         private static IEnumerable<IParameterValue> FilterSettingsDifferentFromFactoryValPlusSafetyParamList(IEnumerable<IParameterValue> parameterValues, LXDParameterGroup safetyGroup)
         {
@@ -666,7 +665,7 @@ namespace Lanrovel.Implementations.ParameterFileManager
 				{
 					retVal.Add(parameterValue);
 				}
-                else if (parameter.Attributes.IsDownloadable())
+                else if (parameter.Attributes.IsSetting())
                 {
                     if ((parameter.DefaultValue.IsVerified == false) ||
                         (parameterValue.Compare(parameter.DefaultValue) != 0))
