@@ -180,8 +180,22 @@ namespace PELTELOR.ElreVia.PackageManagement
 		/// </exception>
 		public override void OverwriteTarget(IPackageInstallationContext context, out bool bNeedRestart)
 		{
-			// Overwriting inserts again without removing an existing entry, so the command can
-			// appear twice on the toolbar.
+			// An existing entry, and the separator placed in front of it, is removed before the
+			// command is inserted again.
+			if (context == null) throw new ArgumentNullException("context");
+			Debug.Assert(s_cache != null);
+			IToolbarConfiguration toolbarConfiguration = s_cache.LoadToolbarConfiguration(context.CurrentTargetProfile, context.CurrentCallDataValue);
+			IToolbar toolbar = FindToolbar(toolbarConfiguration);
+			if (toolbar != null)
+			{
+				int index = FindCommandToolbarItem(toolbar, CommandGuid);
+				if (index >= 0)
+				{
+					toolbar.Items.RemoveAt(index);
+					if (BeginGroup && index > 0 && !(toolbar.Items[index - 1] is ICommandToolbarItem))
+						toolbar.Items.RemoveAt(index - 1);
+				}
+			}
 			CreateTarget(context, out bNeedRestart);
 		}
 
