@@ -416,7 +416,7 @@ namespace PELTELOR.ElreVia.PackageManagement
 			// The icon is built from the bytes on first read and cached. With no bytes it stays
 			// null and is rebuilt on every read.
 			get { return _icon ?? (_icon = (_iconBytes == null ? null : _iconBytes.ToIcon())); }
-			set { _iconBytes = value != null ? value.ToBytes() : null; }
+			set { _iconBytes = value != null ? value.ToBytes() : null; _icon = null; }
 		}
 
 		public bool Selectable
