@@ -210,7 +210,7 @@ namespace PELTELOR.ElreVia.PackageManagement
       if (!LongPathFile.Exists(FileName))
         contexts = new DelayedInstallationContexts();
       else
-        contexts = ReadContexts();
+        contexts = ReadContexts() ?? new DelayedInstallationContexts();
       // A context already queued for the same package id and version is kept, and the new request
       // is dropped, whichever action it asks for.
       if (contexts.Contexts.Any(dc => dc.Id == context.Package.Id && dc.Version == context.Package.Version))
@@ -266,7 +266,7 @@ namespace PELTELOR.ElreVia.PackageManagement
     /// </summary>
     private static void WriteContexts(DelayedInstallationContexts contexts)
     {
-      using (AuthFileStream file = new AuthFileStream(FileName, FileMode.OpenOrCreate))
+      using (AuthFileStream file = new AuthFileStream(FileName, FileMode.Create))
       {
         using (var tempFile = new ChunkedMemoryStream())
         {
@@ -274,7 +274,7 @@ namespace PELTELOR.ElreVia.PackageManagement
           x.Serialize(tempFile, contexts);
           tempFile.Position = 0;
           
-          // The file is opened with OpenOrCreate and is not truncated in this method.
+          // The file is opened with Create, so any existing content is truncated.
           ChecksumStreamHelper.SaveChecksumStream(tempFile, file);
         }
       }
