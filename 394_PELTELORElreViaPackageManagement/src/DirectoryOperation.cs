@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.PackageManagement
 		/// </summary>
 		public static void DeleteDirectorySync(string folder, bool recursive)
 		{
-			if (!IsDirectory(folder))
+			if (!IsDirectory(folder) && LongPathFile.Exists(folder))
 			{
 				folder = LongPath.GetDirectoryName(folder);
 			}
