@@ -213,8 +213,7 @@ namespace PELTELOR.ElreVia.PackageManagement
 		{
 			if (!_localizedPaths.TryGetValue(stId, out var localizations))
 			{
-				throw new XmlSchemaException(
-					string.Format(Resources.UnresolvedStringTableReference, stId));
+				return GetNeutralString(stId);
 			}
 
 			// The walk stops at the invariant culture, so a null or invariant culture goes
