@@ -20,8 +20,9 @@ namespace PELTELOR.ElreVia.PackageManagement
 		public override int GetHashCode()
 		{
 			int iHashCode = GUID.GetHashCode();
-			// A null VERSION still throws here, although Equals accepts it.
-			iHashCode ^= VERSION.GetHashCode();
+			// A null VERSION adds nothing to the hash, matching Equals.
+			if (VERSION != null)
+				iHashCode ^= VERSION.GetHashCode();
 			return iHashCode;
 		}
 		
