@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.PackageManagement
                 IComponent[] OrderedComponents = EvaluateExecutionOrder();
 
                 // Ensure that there is a primary project
-                if (OrderedComponents.Any(comp => comp.Items.Any(item => item is ILibraryItem)))
+                if (OrderedComponents.Any(comp => comp.Items != null && comp.Items.Any(item => item is ILibraryItem)))
                     tempPrimaryProject = EnsurePrimaryProjectExists();
 
                 // Process all components

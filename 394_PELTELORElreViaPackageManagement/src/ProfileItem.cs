@@ -221,7 +221,7 @@ namespace PELTELOR.ElreVia.PackageManagement
             foreach (int componentId in context.GetSelectedComponents())
             {
                 IComponent component = context.Package.FindComponent(componentId);
-                if (component == null)
+                if (component == null || component.Items == null)
                 {
                     continue;
                 }
