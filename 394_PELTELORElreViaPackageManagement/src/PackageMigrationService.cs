@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.PackageManagement.Properties;
 
 namespace PELTELOR.ElreVia.PackageManagement
 {
@@ -227,7 +226,7 @@ namespace PELTELOR.ElreVia.PackageManagement
 							input.CopyTo(output);
 					}
 					else
-						throw new InvalidOperationException(Resources.SavePackageFileNotEmpty);
+						throw new InvalidOperationException(Properties.Resources.SavePackageFileNotEmpty);
 				}
 				else
 					LongPathFile.Copy(packagePath, savePackageFile, false);
