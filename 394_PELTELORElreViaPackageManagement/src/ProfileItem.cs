@@ -142,7 +142,7 @@ namespace PELTELOR.ElreVia.PackageManagement
                 IEnumerable<Version> installedVersions = ComponentManager.Singleton.PlugInCache.GetPlugInVersionsFast(plugInGuid);
                 // When several versions are installed, the title of the last one that resolves
                 // wins. A failed lookup only keeps the previous name.
-                foreach (Version plugInVersion in installedVersions)
+                foreach (Version plugInVersion in installedVersions ?? new Version[0])
                 {
                     try
                     {
