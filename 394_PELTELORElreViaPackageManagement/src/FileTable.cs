@@ -21,8 +21,8 @@ namespace PELTELOR.ElreVia.PackageManagement
 		private readonly Dictionary<string, string> _neutralPaths = new Dictionary<string, string>();
 
 		/// <summary>
-		/// Works like StringTable.DeleteLanguage: IDs whose last localized path is removed are
-		/// dropped after enumeration ends.
+		/// IDs whose last localized path is removed are dropped after enumeration ends, even with a
+		/// neutral path; GetLocalizedPath then falls back to that.
 		/// </summary>
 		public void DeleteLanguage(CultureInfo culture)
 		{

@@ -410,9 +410,9 @@ namespace PELTELOR.ElreVia.PackageManagement
 				{
 					inner.Remove(culture);
 
-					// An ID left with no localized text at all is dropped from the localized
-					// dictionary; its neutral text stays.
-					if (inner.Count == 0)
+					// An ID left with no localized text and no neutral text is dropped from the
+					// localized dictionary; an ID with a neutral text keeps an empty entry.
+					if (inner.Count == 0 && !_neutralStrings.ContainsKey(pair.Key))
 					{
 						if (toRemove == null)
 						{
