@@ -329,10 +329,7 @@ namespace PELTELOR.ElreVia.PackageManagement
         {
             using (var database = new EffectivePackageDatabase(rootFolder))
             {
-                var packageContext = (PackageInstallationContext)context;
-                // The uninstaller looks the steps up under the key of the installation.
-                packageContext.InstallationKey = database.GetInstallationKey(context.Package.Id, context.Package.Version);
-                new Uninstaller(packageContext, new ItemExecutor(), database).Execute("Uninstall");
+                new Uninstaller((PackageInstallationContext)context, new ItemExecutor(), database).Execute("Uninstall");
             }
             _stLogFileName = context.Log;
         }

@@ -24,6 +24,7 @@ namespace PELTELOR.ElreVia.PackageManagement
             string stInstallationKey = _database.GetInstallationKey(_context.Package.Id, _context.Package.Version);
             if (stInstallationKey == null)
                 return false;
+            _context.InstallationKey = stInstallationKey;
 
             Logger logger = new Logger(_context);
             DateTime timeStamp = DateTime.Now;
@@ -57,7 +58,7 @@ namespace PELTELOR.ElreVia.PackageManagement
                 // partly removed package is no longer listed.
                 _database.DeleteInstallation(stInstallationKey);
                 _context.Log = logger.GetLogInformation();
-                // The log is written with _context.InstallationKey, not with the key looked up
+                // The log is written with _context.InstallationKey, which holds the key looked up
                 // above.
                 _database.AddLog(_context.InstallationKey, stAction, timeStamp, _context.Log);
                 logger.Dispose();

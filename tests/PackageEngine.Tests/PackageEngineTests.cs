@@ -101,6 +101,20 @@ namespace PackageEngine.Tests
       }
 
       [Fact]
+      public void UninstallingWithAContextOfThePackageFileRemovesItsFiles()
+      {
+         string stTarget = Path.Combine(_stRoot, "Target");
+         string stPackage = MakePackage(stTarget);
+         Install(stPackage);
+
+         using (Stream stream = File.OpenRead(stPackage))
+            Engine.Uninstall(Engine.CreateContext(Engine.LoadCompressedPackage(stream), stPackage), true);
+
+         Assert.False(File.Exists(Path.Combine(stTarget, "readme.txt")));
+         Assert.False(Engine.IsPackageInstalled(PackageGuid, new Version(1, 0, 0, 0)));
+      }
+
+      [Fact]
       public void FileChangedAfterInstallationIsNotRemoved()
       {
          string stTarget = Path.Combine(_stRoot, "Target");
@@ -112,6 +126,42 @@ namespace PackageEngine.Tests
 
          Assert.Equal("changed by the user", File.ReadAllText(stFile));
          Assert.False(Engine.IsPackageInstalled(PackageGuid, new Version(1, 0, 0, 0)));
+      }
+
+      [Fact]
+      public void DeletingAFolderThatIsGoneLeavesItsParentFolder()
+      {
+         string stFile = Path.Combine(_stRoot, "Target", "readme.txt");
+         Directory.CreateDirectory(Path.GetDirectoryName(stFile));
+         File.WriteAllText(stFile, "kept");
+
+         DirectoryOperation.DeleteDirectorySync(Path.Combine(_stRoot, "Target", "Removed"), true);
+
+         Assert.True(File.Exists(stFile));
+      }
+
+      [Fact]
+      public void DelayedQueueKeepsThePackageLeftWhenAnotherIsRemoved()
+      {
+         var manager = new DelayedInstallationManager();
+         Guid second = Guid.NewGuid();
+         // The host names the queue file after its active profile.
+         string stProfile = ComponentManager.Singleton.ActiveProfileName;
+         ComponentManager.Singleton.SetActiveProfile("Std", null);
+         try
+         {
+            foreach (string stPackage in new[] { MakePackage(Path.Combine(_stRoot, "Target")), MakePackage(Path.Combine(_stRoot, "Target"), second, "x", "<TargetFolder>$1</TargetFolder>") })
+               using (Stream stream = File.OpenRead(stPackage))
+                  manager.SaveContextForDelayedInstallation(stPackage, Engine.CreateContext(Engine.LoadCompressedPackage(stream), stPackage), true);
+            manager.RemoveContextFromDelayedInstallation(second, new Version(1, 0, 0, 0), true);
+
+            Assert.True(manager.IsPendingDelayedInstallation(PackageGuid, new Version(1, 0, 0, 0), true));
+         }
+         finally
+         {
+            manager.CleanUp();
+            ComponentManager.Singleton.SetActiveProfile(stProfile, null);
+         }
       }
 
       [Fact]
