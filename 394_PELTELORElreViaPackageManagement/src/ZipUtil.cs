@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.PackageManagement
         /// </summary>
         public static bool ZipDirectory(string SourcePath, string targetFile, bool overwriteexisting)
         {
-            basePath = SourcePath;
+            basePath = SourcePath.EndsWith(@"\") ? SourcePath : SourcePath + @"\";
             bool result = true;
             ZipArchive archive = null;
             try
@@ -57,13 +57,15 @@ namespace PELTELOR.ElreVia.PackageManagement
                     foreach (string dir in dirs)
                     {
                         // Entry names are made relative by stripping the source prefix, for
-                        // example "C:\src\a\b" with base "C:\src" gives "\a\b".
+                        // example "C:\src\a\b" with base "C:\src\" gives "a\b".
                         string entryName = dir.Replace(basePath, "");
-                        // Each subfolder overwrites the result, so only the last folder's outcome
-                        // is reported.
-                        result = ZipDirectory(archive, dir, entryName);
+                        // Any failing subfolder marks the whole result as failed.
+                        if (!ZipDirectory(archive, dir, entryName))
+                            result = false;
                     }
                 }
+                else
+                    result = false;
             }
             catch
             {
@@ -97,7 +99,8 @@ namespace PELTELOR.ElreVia.PackageManagement
                     {
                         count++;
                         string subentryName = dir.Replace(basePath, "");
-                        result = ZipDirectory(archive, dir, subentryName);
+                        if (!ZipDirectory(archive, dir, subentryName))
+                            result = false;
                     }
 
                     // Empty folders are kept as explicit entries ending in "/", since otherwise no
