@@ -185,12 +185,12 @@ namespace Lanrovel.Safety.ParametersetManager.ExportFormatter
                         // whatever their order in the input.
                         if (safetyParameterSortedList.Any())
                         {
-                            this.WriteParameterData(safetyParameterSortedList, csvFormatString, isIndex);
+                            this.WriteParameterData(safetyParameterSortedList, csvFormatString, false);
                         }
 
                         if (safetyParameterCiPSortedList.Any())
                         {
-                            this.WriteParameterData(safetyParameterCiPSortedList, csvFormatString, isIndex);
+                            this.WriteParameterData(safetyParameterCiPSortedList, csvFormatString, true);
                         }
                     }
                     else
@@ -349,9 +349,9 @@ namespace Lanrovel.Safety.ParametersetManager.ExportFormatter
 
                 if (!(FormatUtility.GetIndexSubIndexOrCodeSubCode(parameterValues, out index, out subIndex)).Success)
                 {
-                    // The first parameter whose index cannot be resolved ends this group silently;
-                    // rows already appended are kept and the export still reports success.
-                    return;
+                    // A parameter whose index cannot be resolved is skipped; the remaining
+                    // parameters of this group are still written.
+                    continue;
                 }
 
                 string parameterIndex = index.ToString(CultureInfo.InvariantCulture);
