@@ -231,15 +231,15 @@ namespace Lanrovel.Safety.ParametersetManager.ExportFormatter
                         }
 
                         // Code/sub-code parameters are written before index/sub-index parameters,
-                        // both using the column kind picked from the first parameter.
+                        // each group in its own number format.
                         if (sortedList.Any())
                         {
-                            WriteParameterData(sortedList, csvFormatString, isIndex);
+                            WriteParameterData(sortedList, csvFormatString, false);
                         }
 
                         if (sortedListIndexSubIndex.Any())
                         {
-                            WriteParameterData(sortedListIndexSubIndex, csvFormatString, isIndex);
+                            WriteParameterData(sortedListIndexSubIndex, csvFormatString, true);
                         }
                     }
                     else
@@ -393,12 +393,11 @@ namespace Lanrovel.Safety.ParametersetManager.ExportFormatter
         {
             foreach (IParameterValue parameterValue in sortedList.Values)
             {
-                // One parameter whose index or code cannot be resolved stops the whole group, so
-                // later rows in this group are silently left out while the export still reports
-                // success.
+                // A parameter whose index or code cannot be resolved is skipped; later rows in
+                // this group are still written.
                 if (!FormatUtility.GetIndexSubIndexOrCodeSubCode(parameterValue, out ushort index, out byte subIndex).Success)
                 {
-                    return;
+                    continue;
                 }
 
                 string indexValue = index.ToString(CultureInfo.InvariantCulture);
