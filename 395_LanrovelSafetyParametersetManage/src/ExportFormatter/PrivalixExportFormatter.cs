@@ -59,7 +59,7 @@ namespace Lanrovel.Safety.ParametersetManager.ExportFormatter
                     EtherCATMailboxCoEInitCmd initCmd = new EtherCATMailboxCoEInitCmd
                     {
                         Transition = string.Format(CultureInfo, "PS"),
-                        Comment = string.Format(CultureInfo, value.Parameter.DisplayName),
+                        Comment = string.Format(CultureInfo, "{0}", value.Parameter.DisplayName),
                         Timeout = 0,
                         Ccs = 1
                     };
