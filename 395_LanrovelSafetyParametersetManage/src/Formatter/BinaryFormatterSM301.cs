@@ -383,7 +383,7 @@ namespace Lanrovel.Safety.ParametersetManager.Formatter
                 string id = string.Format(CultureInfo.InvariantCulture, "C{0}.{1}", code, subCode);
 
                 // some parameters do not have SubCodes => id should be without the subCode, but only if subCode is 0 (zero)
-                IEnumerable<ISafetyParameter> paramEnumerable = safetyOption.Parameters.Where(p => p.Id.StartsWith(id, StringComparison.OrdinalIgnoreCase));
+                IEnumerable<ISafetyParameter> paramEnumerable = safetyOption.Parameters.Where(p => p.Id.StartsWith(id, StringComparison.OrdinalIgnoreCase) && (p.Id.Length == id.Length || !char.IsDigit(p.Id[id.Length])));
                 ISafetyParameter[] parameters = paramEnumerable as ISafetyParameter[] ?? paramEnumerable.ToArray();
 
                 // try without subCode
@@ -391,7 +391,7 @@ namespace Lanrovel.Safety.ParametersetManager.Formatter
                     && subCode == 0)
                 {
                     id = string.Format(CultureInfo.InvariantCulture, "C{0}", code);
-                    paramEnumerable = safetyOption.Parameters.Where(p => p.Id.StartsWith(id, StringComparison.OrdinalIgnoreCase));
+                    paramEnumerable = safetyOption.Parameters.Where(p => p.Id.StartsWith(id, StringComparison.OrdinalIgnoreCase) && (p.Id.Length == id.Length || !char.IsDigit(p.Id[id.Length])));
                     parameters = paramEnumerable as ISafetyParameter[] ?? paramEnumerable.ToArray();
                 }
 
@@ -413,9 +413,9 @@ namespace Lanrovel.Safety.ParametersetManager.Formatter
                 int paramLength = reader.ReadByte();
                 if (isBoolParameterGroup)
                 {
-                    // Matched by code prefix only, so "C1" would also match "C12"; the first
-                    // mapping in description order wins.
-                    IParameterMapping codemapping = this.descreptionManager.SafetyOptionDescription.ParameterMappings.FirstOrDefault(p => id.StartsWith(("C" + p.CodeParameter.Code.ToString(CultureInfo.InvariantCulture)), StringComparison.OrdinalIgnoreCase));
+                    // Matched by code and subcode, the same way the mapping is chosen when
+                    // writing.
+                    IParameterMapping codemapping = this.descreptionManager.SafetyOptionDescription.ParameterMappings.FirstOrDefault(p => p.CodeParameter.Code == code && p.CodeParameter.SubCode == subCode);
                     // BitArray numbers bits from the least significant bit of the first byte, so
                     // bit position 9 is bit 1 of the second byte.
                     BitArray ba = new BitArray(reader.ReadBytes(paramLength));
@@ -760,7 +760,7 @@ namespace Lanrovel.Safety.ParametersetManager.Formatter
                                 param += "." + splittedIds[1];
                             }
 
-                            IEnumerable<ISafetyParameter> genericParams = this.descreptionManager.SafetyOptionDescription.Parameters.Where(p => p.Id.StartsWith(param, StringComparison.OrdinalIgnoreCase));
+                            IEnumerable<ISafetyParameter> genericParams = this.descreptionManager.SafetyOptionDescription.Parameters.Where(p => p.Id.StartsWith(param, StringComparison.OrdinalIgnoreCase) && (p.Id.Length == param.Length || !char.IsDigit(p.Id[param.Length])));
                             ISafetyParameter[] parameters = genericParams as ISafetyParameter[] ?? genericParams.ToArray();
 
                             if (!parameters.Any())
@@ -828,10 +828,10 @@ namespace Lanrovel.Safety.ParametersetManager.Formatter
                                     Logger.Debug("BinaryFormatterSM301: WriteParamterset writing parameter:\t" + parameter.Parameter.Id + "\tValue:\t" + parameter.Value + "\tOffset:\t" + writer.BaseStream.Position);
                                 }
 
-                                // Only bytelength bytes go to the stream, but the full value array
-                                // goes into the checksum list.
+                                // Only bytelength bytes go to the stream and into the checksum
+                                // list.
                                 writer.Write(val, 0, bytelength);
-                                binaryDataByteList.AddRange(val);
+                                binaryDataByteList.AddRange(val.Take(bytelength));
                             }
                         }
                         else
