@@ -73,12 +73,22 @@ namespace Lanrovel.Safety.ParametersetManager
                     }
 
                     // Read the contents of the file into the buffer
-                    if (ReadFile(handle, intPtr, DefaultBufferSize, ref value, null) == 1)
+                    using (MemoryStream stream = new MemoryStream())
                     {
-                        // Only one read of at most DefaultBufferSize bytes is made, so the result
-                        // holds up to 4096 bytes. An empty file yields an empty array.
-                        bytes = new byte[value];
-                        Marshal.Copy(intPtr, bytes, 0, value);
+                        byte[] chunk = new byte[DefaultBufferSize];
+                        while (ReadFile(handle, intPtr, DefaultBufferSize, ref value, null) == 1)
+                        {
+                            // Reads of at most DefaultBufferSize bytes repeat until the end of the
+                            // file is reached. An empty file yields an empty array.
+                            if (value == 0)
+                            {
+                                bytes = stream.ToArray();
+                                break;
+                            }
+
+                            Marshal.Copy(intPtr, chunk, 0, value);
+                            stream.Write(chunk, 0, value);
+                        }
                     }
 
                     // The unmanaged buffer is not reclaimed by the garbage collector, so it is
