@@ -56,4 +56,20 @@ public class ServicesTests
 
         Assert.Equal(new[] { "update", "crawl" }, calls);
     }
+
+    [Fact]
+    public async Task UpdateScheduler_AfterAFailingRun_WaitsTheIntervalBeforeTheNext()
+    {
+        var scheduler = new Scheduler(new TestEnvironment());
+        int runs = 0;
+        var ran = new TaskCompletionSource<bool>();
+        scheduler.RegisterUpdater("setup", TimeSpan.FromHours(1), _ => { Interlocked.Increment(ref runs); ran.TrySetResult(true); throw new InvalidOperationException("source unreachable"); });
+
+        await scheduler.StartAsync(CancellationToken.None);
+        Assert.Same(ran.Task, await Task.WhenAny(ran.Task, Task.Delay(10000)));
+        await Task.Delay(500);
+        await scheduler.StopAsync(CancellationToken.None);
+
+        Assert.Equal(1, runs);
+    }
 }

@@ -77,12 +77,13 @@ public sealed class UpdateScheduler : IUpdateScheduler, IHostedService
                 catch (TaskCanceledException)
                 {
                     // Cancellation ends the loop by faulting the task; any other exception is
-                    // logged and the loop retries after no sleep.
+                    // logged and the loop retries after sleeping for the interval.
                     throw;
                 }
                 catch (Exception exc)
                 {
                     _environment.Logger.LogError(exc, "Error while performing update schedule");
+                    await _environment.Scheduler.Sleep(interval, _cts.Token);
                 }
             }
         });
