@@ -156,8 +156,10 @@ namespace PELTELOR.ElreVia.CrossReferenceView
             {
                string tmpPath = sig.LibraryPath;
                // Keeps only the part of the library path before the first comma; if there is no
-               // comma, IndexOf returns -1 and Substring throws.
-               tmpPath = tmpPath.Substring(0, tmpPath.IndexOf(','));
+               // comma, the whole path is kept.
+               int commaIndex = tmpPath.IndexOf(',');
+               if (commaIndex >= 0)
+                  tmpPath = tmpPath.Substring(0, commaIndex);
                caption = string.Format("{0}.{1}", tmpPath.ToUpperInvariant(), caption);
                _caption = string.Format(Strings.PrintCaptionInteractivePOU, caption);
                AddPOUToLRU(caption);
@@ -440,11 +442,10 @@ namespace PELTELOR.ElreVia.CrossReferenceView
          }
          else
          {
-            // Selected rows plus selected descendants; a node that is both a row and a selected
-            // descendant can be yielded twice.
+            // Selected root rows plus their selected descendants, depth-first.
             for (int i = 0; i < _treeTableView.GetNodeCount(false); i++)
             {
-               TreeTableViewNode vNode = _treeTableView.GetNodeAtRow(i);
+               TreeTableViewNode vNode = _treeTableView.Nodes[i];
                if (vNode.Selected)
                   yield return _treeTableView.GetModelNode(vNode) as CallTreeNode;
                foreach (CallTreeNode sub in GetSelectedSubNodes(_treeTableView.GetModelNode(vNode) as CallTreeNode))

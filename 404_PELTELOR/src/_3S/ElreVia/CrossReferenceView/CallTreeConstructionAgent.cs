@@ -357,7 +357,7 @@ namespace _3S.ElreVia.CrossReferenceView
                             if(node.Signature.LibraryPath != string.Empty)
                             {
                                 string libName = node.Signature.LibraryPath;
-                                libName = libName.Substring(0, libName.IndexOf(','));
+                                libName = libName.Split(',')[0];
                                 nodeTmp.SetValue((int)Common.CALLTREE_COLUMN_INDICES.NAME, string.Format("{0} ({1}.{2})", node.MetaObject.Name, libName.ToUpperInvariant(), node.MetaObject.Name));
                             }
                             else
@@ -488,7 +488,7 @@ namespace _3S.ElreVia.CrossReferenceView
                                     if(node.Signature.LibraryPath != string.Empty)
                                     {
                                         string libName = node.Signature.LibraryPath;
-                                        libName = libName.Substring(0, libName.IndexOf(','));
+                                        libName = libName.Split(',')[0];
                                         nodeTmp.SetValue((int)Common.CALLTREE_COLUMN_INDICES.NAME, string.Format("{0} ({1}.{2})", node.MetaObject.Name, libName.ToUpperInvariant(), node.MetaObject.Name));
                                     }
                                     else
@@ -570,7 +570,7 @@ namespace _3S.ElreVia.CrossReferenceView
                                     if(node.Signature.LibraryPath != string.Empty)
                                     {
                                         string libName = node.Signature.LibraryPath;
-                                        libName = libName.Substring(0, libName.IndexOf(','));
+                                        libName = libName.Split(',')[0];
                                         nodeTmp.SetValue((int)Common.CALLTREE_COLUMN_INDICES.NAME, string.Format("{0} ({1}.{2})", node.MetaObject.Name, libName.ToUpperInvariant(), node.MetaObject.Name));
                                     }
                                     else
