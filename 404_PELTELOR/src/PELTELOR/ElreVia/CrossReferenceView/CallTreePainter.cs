@@ -111,6 +111,7 @@ namespace PELTELOR.ElreVia.CrossReferenceView
          nConsumedHeight += PrintHeader(g, pageRect);
          y += nConsumedHeight;
 
+         int nFirstOnPage = _current;
          while (_current < _nodes.Count)
          {
             CallTreeNode node = _nodes[_current];
@@ -122,9 +123,9 @@ namespace PELTELOR.ElreVia.CrossReferenceView
             // A negative result means the node does not fit on this page.
             if (nNextPageHeight < 0)
             {
-               // If the very first node does not fit, no further page is requested, which prevents
+               // If the first node on this page does not fit, no further page is requested, which prevents
                // an endless page loop.
-               bMorePages = _current > 0;
+               bMorePages = _current > nFirstOnPage;
                break;
             }
 
