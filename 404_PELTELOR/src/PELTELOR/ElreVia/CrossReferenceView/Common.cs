@@ -144,9 +144,10 @@ namespace PELTELOR.ElreVia.CrossReferenceView
             // Call GetKeyboardState to retrieve the current state of all keys.
             try
             {
-                // The native call sits inside Debug.Assert, which the compiler removes from
-                // release builds. There the buffer stays all zero and the method returns false.
-                Debug.Assert(NativeGetKeyboardState(keyStates));
+                // The native call runs in every build; only its result is checked by
+                // Debug.Assert, which the compiler removes from release builds.
+                bool gotState = NativeGetKeyboardState(keyStates);
+                Debug.Assert(gotState);
             }
             catch
             {
