@@ -180,7 +180,7 @@ namespace PELTELOR.ElreVia.CrossReferenceView
                         }
                         rgPath.Add(stub.Name);
                     }
-                    gdUid = stub.ParentObjectGuid;
+                    gdUid = (stub != null) ? stub.ParentObjectGuid : System.Guid.Empty;
                 }
 
                 rgPath.Reverse();
