@@ -613,7 +613,7 @@ namespace PELTELOR.ElreVia.CrossReferenceView
 				// Walks up the precompile parents until the id is negative, collecting names
 				// child-first. Reversing them gives outermost first, e.g. parents P1 then P2
 				// produce "P2.P1.".
-				while (signature6.PrecompileParentId >= 0)
+				while (signature6 != null && signature6.PrecompileParentId >= 0)
 				{
 					signature6 = (ISignature6)APEnvironment.LanguageModelMgr.I<ILanguageModelManager22>().GetSignatureForPrecompileID(signature6.PrecompileParentId);
 					signatures.Add(signature6.OrgName);
@@ -812,7 +812,7 @@ namespace PELTELOR.ElreVia.CrossReferenceView
 				// selected descendants, depth-first.
 				for (int i = 0; i < _treeTableView.GetNodeCount(false); i++)
 				{
-					TreeTableViewNode node = _treeTableView.GetNodeAtRow(i);
+					TreeTableViewNode node = _treeTableView.Nodes[i];
 					if (node.Selected)
 					{
 						yield return _treeTableView.GetModelNode(node) as CrossRefNode;
@@ -934,6 +934,7 @@ namespace PELTELOR.ElreVia.CrossReferenceView
 		public bool PrintPage(Graphics g, Rectangle pageRect, out int nConsumedHeight)
 		{
 			bool bNextPage = false;
+			int nRowsOnPage = 0;
 
 			// Widths are measured once, over all rows, on the first page. Later pages reuse them,
 			// so columns line up across pages.
@@ -962,16 +963,17 @@ namespace PELTELOR.ElreVia.CrossReferenceView
 				// _current is not advanced, so the same row is tried again on the next page.
 				if (nSingleConsumedSpace < 0) // doesn't fit to the rest of the page
 				{
-					// When no row has been printed yet (_current is 0), false is returned instead
+					// When no row has been printed on this page yet, false is returned instead
 					// of asking for another page. A row too tall for an empty page would otherwise
 					// request new pages forever.
-					bNextPage  = (_current > 0); // there is at least one row on the page -> next page
+					bNextPage  = (nRowsOnPage > 0); // there is at least one row on the page -> next page
 					return bNextPage;
 				}
 				else
 				{
 					// successfully printed on this page
 					_current++;
+					nRowsOnPage++;
 					nConsumedHeight += nSingleConsumedSpace;
 
 					// go down for next node row
