@@ -55,11 +55,11 @@ namespace PELTELOR.ElreVia.CrossReferenceView
                     {
                         if (rootNodes != null)
                         {
-                            searchDone.Invoke(new object[] { rootNodes });
+                            searchDone?.Invoke(new object[] { rootNodes });
                         }
                         else
                         {
-                            searchCancelled.Invoke(new object[0]);
+                            searchCancelled?.Invoke(new object[0]);
                         }
 
                         Progress.Stop();
