@@ -454,13 +454,13 @@ namespace PELTELOR.ElreVia.CrossReferenceView
         }
 
         /// <summary>
-        /// Flattens pairs into text, for example [(1,2),(3,4)] becomes "1, 2, 3, 4". An empty or
+        /// Flattens pairs into text, for example [(1,2),(3,4)] becomes "(1, 2), (3, 4)". An empty or
         /// null array gives "".
         /// </summary>
         private static string BuildInstancePathString(Tuple<int, int>[] instances)
         {
             if (instances == null || instances.Length < 1) return string.Empty;
-            return string.Join(", ", instances.Select(t => string.Format("{0}, {1}", t.Item1, t.Item2)));
+            return string.Join(", ", instances.Select(t => string.Format("({0}, {1})", t.Item1, t.Item2)));
         }
 
         /// <summary>
@@ -501,8 +501,8 @@ namespace PELTELOR.ElreVia.CrossReferenceView
 
             string entryInstancePathString = BuildInstancePathString(entry.InstancePath);
             string nodeInstancePath = BuildInstancePathString(instancePath);
-            // This is a substring test on the joined text, so a path like "1, 2" also matches
-            // inside "11, 2".
+            // This is a substring test on the joined text. Each pair is enclosed in parentheses,
+            // so a path like "(1, 2)" does not match inside "(11, 2)".
             return nodeInstancePath.Contains(entryInstancePathString);
         }
 
@@ -679,8 +679,9 @@ namespace PELTELOR.ElreVia.CrossReferenceView
             {
                 return null;
             }
-            // remainingParts still includes the signature name here. The sub-signature lookup
-            // therefore compares that same name against the sub-signatures.
+            remainingParts = remainingParts.Skip(1);
+            // The signature name is skipped here. The sub-signature lookup therefore compares
+            // the next part against the sub-signatures.
             if (remainingParts.Any())
             {
                 // check on FB instance
