@@ -237,6 +237,14 @@ namespace PELTELOR.ElreVia.LegacyCrossReferenceView
         {
             if( disposing )
             {
+                APEnvironment.Engine.Projects.PrimaryProjectSwitched -= new PrimaryProjectSwitchedEventHandler(OnPrimaryProjectSwitched);
+                APEnvironment.OptionStorage.OptionChanged -= new OptionEventHandler(OnOptionsChanged);
+                if (m_timer != null)
+                {
+                    m_timer.Stop();
+                    m_timer.Tick -= new EventHandler(AutoUpdateTimerElapsed);
+                    m_timer.Dispose();
+                }
                 if(components != null)
                 {
                     components.Dispose();
@@ -458,7 +466,16 @@ namespace PELTELOR.ElreVia.LegacyCrossReferenceView
                     // This uses the same star-to-dot rule as FillCrossRefTable. "a*c" becomes the
                     // unanchored, case-insensitive pattern "a.c". Wildcard input skips the
                     // CheckInput test above.
-                    Regex regex = new Regex(stIdentifier.Replace('*', '.'), RegexOptions.IgnoreCase);
+                    Regex regex;
+                    try
+                    {
+                        regex = new Regex(stIdentifier.Replace('*', '.'), RegexOptions.IgnoreCase);
+                    }
+                    catch (ArgumentException)
+                    {
+                        APEnvironment.MessageStorage.AddMessage(_MessageCategory, new CountMessage(0, stIdentifier));
+                        return;
+                    }
 
                     alNodes =
                         CreateCrossReferenceNodes(regex,
