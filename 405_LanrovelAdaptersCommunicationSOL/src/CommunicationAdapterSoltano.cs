@@ -100,7 +100,8 @@ namespace Lanrovel.Adapters.Communication.SOLTANO
 
 			Thread myNewThread = new Thread(this.RefreshClientLifetimeThread)
 			{
-				Priority = ThreadPriority.BelowNormal
+				Priority = ThreadPriority.BelowNormal,
+				IsBackground = true
 			};
 			// The refresh thread starts only after a successful registration, since it pings with
 			// ClientHandle.
@@ -181,7 +182,8 @@ namespace Lanrovel.Adapters.Communication.SOLTANO
 
 			Thread myNewThread = new Thread(this.RefreshClientLifetimeThread)
 			{
-				Priority = ThreadPriority.BelowNormal
+				Priority = ThreadPriority.BelowNormal,
+				IsBackground = true
 			};
 			myNewThread.Start(ClientLifetimeRefreshLimit);
 			Thread.Sleep(0);
@@ -1322,7 +1324,7 @@ namespace Lanrovel.Adapters.Communication.SOLTANO
 			}
 
 			_tracing.Info($"leave, {channel.Name}, {StandardItemId(itemDefinition.Id)}, {value}");
-			return new Result<IItemDefinition, bool>(itemDefinition, HasError(res), GetErrorObject(res));
+			return new Result<IItemDefinition, bool>(itemDefinition, !HasError(res), GetErrorObject(res));
 		}
 
 		public IResult<IItem, bool> Write(IChannel channel, IItem item, Object value)
@@ -1355,7 +1357,7 @@ namespace Lanrovel.Adapters.Communication.SOLTANO
 			}
 
 			_tracing.Info($"leave, {channel.Name}, {StandardItemId(item.Id)}, {value}");
-			return new Result<IItem, bool>(item, HasError(res), GetErrorObject(res));
+			return new Result<IItem, bool>(item, !HasError(res), GetErrorObject(res));
 		}
 
 		public ReadOnlyCollection<IResult<IItemDefinition, bool>> Write(IChannel channel,
@@ -1403,7 +1405,7 @@ namespace Lanrovel.Adapters.Communication.SOLTANO
 			// The size is measured with DataContractSerializer and compared against
 			// MaxReceivedMessageSize. Messages at or above the buffer size are split so that no
 			// single message exceeds the binding limit.
-			if (size < this.bindingBufferSize)
+			if (size < this.bindingBufferSize || writeReq.ParameterValues.Count <= 1)
 			{
 				_tracing.Info($"write, {channel.Name}, {itemValues.Count}, {size}, {this.bindingBufferSize}");
 				res = PerformMultiWrite(channel, writeReq);
@@ -1468,7 +1470,7 @@ namespace Lanrovel.Adapters.Communication.SOLTANO
 
 			WriteParametersResultHandler res;
 			long size = GetMessageSize(writeReq);
-			if (size < this.bindingBufferSize)
+			if (size < this.bindingBufferSize || writeReq.ParameterValues.Count <= 1)
 			{
 				_tracing.Debug("SOLTANO",
 					$"write, {channel.Name}, {itemValues.Count}, {size}, {this.bindingBufferSize}");
@@ -1617,14 +1619,14 @@ namespace Lanrovel.Adapters.Communication.SOLTANO
 			{
 				reqWrite.ParameterValues.Add(parameterValue.Key, parameterValue.Value);
 				index++;
-				// With Count of 1, writeCount is 0, so index never equals it. All entries are
-				// copied into the first half, and the second half stays empty.
+				// A single entry is never split (it is written whole), so Count is at least 2
+				// here and both halves hold entries.
 				if (index == writeCount) break;
 			}
 
 			long size = GetMessageSize(reqWrite);
 			int indexOffset;
-			if (size < this.bindingBufferSize)
+			if (size < this.bindingBufferSize || reqWrite.ParameterValues.Count <= 1)
 			{
 				_tracing.Info($"write, {channel.Name}, {reqWrite.ParameterValues.Count}, {size}, {this.bindingBufferSize}");
 				indexOffset = resWrite.Append(PerformMultiWrite(channel, reqWrite));
@@ -1653,7 +1655,7 @@ namespace Lanrovel.Adapters.Communication.SOLTANO
 			}
 
 			size = GetMessageSize(reqWrite);
-			if (size < this.bindingBufferSize)
+			if (size < this.bindingBufferSize || reqWrite.ParameterValues.Count <= 1)
 			{
 				_tracing.Info($"write, {channel.Name}, {reqWrite.ParameterValues.Count}, {size}, {this.bindingBufferSize}");
 				indexOffset = resWrite.Append(PerformMultiWrite(channel, reqWrite));
