@@ -177,12 +177,14 @@ namespace Lanrovel.Adapters.Communication.SOLTANO {
 
             try {
 
-                // Only the TCP/IP channel is pinged and registered; for it, Id must be a literal
-                // IP address, because IPAddress.Parse throws on a DNS name and that is rethrown as
-                // the generic open error.
+                // Only the TCP/IP channel is pinged and registered; for it, Id is either a literal
+                // IP address or a DNS name, which is resolved to its first address.
                 if (this.ChannelSoltano.Name == ConnectionSoltano.TcpIpChannelName) {
 
-                    var ip = IPAddress.Parse(this.Id);
+                    IPAddress ip;
+                    if (!IPAddress.TryParse(this.Id, out ip)) {
+                        ip = Dns.GetHostAddresses(this.Id)[0];
+                    }
                     this.PingTimeout = this.Configuration.GetValue("PingTimeout", this.PingTimeout);
                     var pingTask = CallPingAsync(ip, this.PingTimeout);
                     // Waits at most PingTimeout; if the ping has not finished by then, the check
