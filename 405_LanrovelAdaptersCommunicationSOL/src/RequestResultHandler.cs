@@ -27,6 +27,7 @@ namespace Lanrovel.Adapters.Communication.SOLTANO {
             // more results than itemCnt.
             this.WriteResults = new WriteParameterResult[itemCnt];
             this.indexToWrite = 0;
+            this.Success = true;
         }
 
         internal WriteParametersResultHandler(WriteParametersResult results) {
@@ -38,9 +39,8 @@ namespace Lanrovel.Adapters.Communication.SOLTANO {
 
         internal int Append(WriteParametersResult segmentResult) {
             var szTemp = 0;
-            // wrnErr is a local; the codes set on it below are never stored in this result, only
-            // this.Success changes.
-            var wrnErr = new Error();
+            // wrnErr holds the aggregate error; it is stored in this result once a write has failed.
+            var wrnErr = this.Error ?? new Error();
 
             foreach (var writeResult in segmentResult.WriteResults) {
                 this.WriteResults[this.indexToWrite] = writeResult;
@@ -52,14 +52,16 @@ namespace Lanrovel.Adapters.Communication.SOLTANO {
                     wrnErr = writeResult.Error;
                     this.Success = false;
                 } else if (!wrnErr.Equals(writeResult.Error)) {
-                    wrnErr.ErrorCode = 0xDDE10FFF;
-                    wrnErr.ErrorClass = ErrClassSoltano;
+                    wrnErr = new Error { ErrorCode = 0xDDE10FFF, ErrorClass = ErrClassSoltano };
                 }
             }
 
             if ((this.Success == false) && (szTemp > 0)) {
-                wrnErr.ErrorCode = 0xDDE0000F;
-                wrnErr.ErrorClass = ErrClassSoltano;
+                wrnErr = new Error { ErrorCode = 0xDDE0000F, ErrorClass = ErrClassSoltano };
+            }
+
+            if (this.Success == false) {
+                this.Error = wrnErr;
             }
 
             // The returned count is the next free slot, i.e. the total results appended so far.
