@@ -147,6 +147,8 @@ namespace Lanrovel.Adapters.Communication.SOLTANO {
     internal class SegmentableReadParametersResult : ReadParametersResult {
         public List<ReadParameterResult> SegmentableReadResults;
 
+        private bool hasSegment;
+
         public SegmentableReadParametersResult() {
             this.SegmentableReadResults = new List<ReadParameterResult>();
         }
@@ -158,7 +160,8 @@ namespace Lanrovel.Adapters.Communication.SOLTANO {
 
             // The first appended segment sets Error and Success; a null segment is ignored and
             // does not count as first.
-            if (this.SegmentableReadResults.Count == 0) {
+            if (!this.hasSegment) {
+                this.hasSegment = true;
                 this.Error = segmentResult.Error;
                 this.Success = segmentResult.Success;
             } else if (this.Success && (segmentResult.Success == false)) {
