@@ -171,12 +171,16 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
         /// <summary>
         /// These methods run both when an action is first executed and when it is undone or redone.
         /// Each writes the value, refreshes the view and returns the position to focus. Unlike the
-        /// others, this one does not check for a null task.
+        /// others, this one skips the write when the task is not modifiable.
         /// </summary>
         public EEditorPosition PriorityChangedUndoRedo(string stPriority)
         {
-            _taskConfigController.GetTaskToModify().Priority = stPriority;
-            _taskConfigModelListener.ShowPriority(stPriority);
+            ITaskObject task = _taskConfigController.GetTaskToModify();
+            if (task != null)
+            {
+                task.Priority = stPriority;
+                _taskConfigModelListener.ShowPriority(stPriority);
+            }
             // The priority is re-validated after every change, including undo and redo.
             _taskConfigController.CheckPriority(true);
 
