@@ -1575,6 +1575,8 @@ namespace PELTELOR.ElreVia.TaskEditor.Configuration
                 // reparents only the panels that eKindOfTask needs.
                 this._typePropPanel.Controls.Clear();
                 this._parentTaskInfo.SetError(this._cbParentApplicationTask, null);
+                this._panelWatchdog.Enabled = true;
+                this._panelPriority.Enabled = true;
 
                 this._typePropPanel.KindOf = eKindOfTask;
                 switch (eKindOfTask)
