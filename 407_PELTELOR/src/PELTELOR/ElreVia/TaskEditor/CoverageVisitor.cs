@@ -148,6 +148,8 @@ namespace PELTELOR.ElreVia.TaskEditor
                 else
                     _stBreak.Push(break2);
             }
+            else
+                _stBreak.Push(BreakType.None);
         }
 
 		/// <summary>
@@ -166,6 +168,8 @@ namespace PELTELOR.ElreVia.TaskEditor
 				else
 					_stBreak.Push(break2);
 			}
+            else
+                _stBreak.Push(BreakType.None);
         }
 
 		/// <summary>
@@ -183,6 +187,8 @@ namespace PELTELOR.ElreVia.TaskEditor
 				else
 					_stBreak.Push(break2);
 			}
+            else
+                _stBreak.Push(BreakType.None);
         }
 
 		/// <summary>
@@ -536,6 +542,7 @@ namespace PELTELOR.ElreVia.TaskEditor
 		/// <param name="bpstate">statement</param>
 		public	void visit(IBreakPointStatement bpstate)
         {
+			_stBreak.Push(BreakType.None);
 		}
 
 		/// <summary>
@@ -591,6 +598,7 @@ namespace PELTELOR.ElreVia.TaskEditor
 		/// <param name="pifst">statement</param>
 		public	void visit(IPragmaIfStatement pifst)
         {
+			_stBreak.Push(BreakType.None);
 		}
 
 		/// <summary>
@@ -599,6 +607,7 @@ namespace PELTELOR.ElreVia.TaskEditor
 		/// <param name="defstate">statement</param>
 		public	void visit(IDefineStatement defstate)
         {
+			_stBreak.Push(BreakType.None);
 		}
 
 		/// <summary>
@@ -631,6 +640,7 @@ namespace PELTELOR.ElreVia.TaskEditor
 		/// <param name="assertion">pragma statement</param>
 		public	void visit(IPragmaAssertion assertion)
         {
+			_stBreak.Push(BreakType.None);
         }
 
         /// <summary>
