@@ -476,7 +476,7 @@ namespace PELTELOR.ElreVia.TaskEditor
 						if (eChange.Cancel)
 						{
 							_stTime = stOldTime;
-							_tbTime.Text = stOldTime;
+							Time = stOldTime;
 						}
 					}
 					CheckCurrentTime();
