@@ -185,9 +185,9 @@ namespace PELTELOR.ElreVia.TaskEditor
 			{
 				var objNode = new DiffListObjectNode(param.Name, param);
 				// Parameter values are shown but marked not modifyable, so they can only be taken
-				// over by copying a whole list entry. The display callback shows the parameter
-				// name.
-				objNode.AddChild(CreateSetting(param.Name, param.Value, false, (o, v) => ((IParamInstance)o).Value = (string)v, o => ((IParamInstance)o).Name));
+				// over by copying a whole list entry. The value is shown with the default
+				// display.
+				objNode.AddChild(CreateSetting(param.Name, param.Value, false, (o, v) => ((IParamInstance)o).Value = (string)v, null));
 				listEntry.AddChild(objNode);
 			}
 
