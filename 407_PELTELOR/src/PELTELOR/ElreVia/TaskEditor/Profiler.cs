@@ -158,7 +158,7 @@ namespace PELTELOR.ElreVia.TaskEditor
 					}
 				}
 				// delete all unused nodes
-				foreach (ProfilingInfoNode n in _nodes)
+				foreach (ProfilingInfoNode n in _nodes.Values)
 				{
 					if (!n.Used)
 					{
@@ -196,9 +196,11 @@ namespace PELTELOR.ElreVia.TaskEditor
 						if (s.Name != "__PROFILER" && s.LibraryPath.Length == 0) // remove the call to profilierTick
 						{
 							ProfilingInfoNode newNode = null;
+							bool scanned = false;
 							if (_nodes.ContainsKey(s.ObjectGuid))
 							{
 								newNode = _nodes[s.ObjectGuid];
+								scanned = newNode.Used;
 								newNode.Used = true;
 							}
 							else
@@ -226,10 +228,13 @@ namespace PELTELOR.ElreVia.TaskEditor
 								// A child that is already listed under this parent is not added or
 								// scanned again. This stops repeat calls from the same caller from
 								// duplicating subtrees.
-								if (!node.Children.Contains(newNode))
+								// A node already scanned in this build is not scanned again, and a
+								// call back into the current path is not added.
+								if (!node.Children.Contains(newNode) && !(scanned && Reaches(newNode, node)))
 								{
 									node.AddChild(newNode);
-									BuildCallTreeRecursive(context, s, newNode);
+									if (!scanned)
+										BuildCallTreeRecursive(context, s, newNode);
 								}
 							}
 						}
@@ -237,6 +242,16 @@ namespace PELTELOR.ElreVia.TaskEditor
 			}
 		}
 
+
+		private bool Reaches(ProfilingInfoNode from, ProfilingInfoNode to)
+		{
+			if (from == to)
+				return true;
+			foreach (ProfilingInfoNode child in from.Children)
+				if (Reaches(child, to))
+					return true;
+			return false;
+		}
 
 		/// <summary>
 		/// Returns the root node of the call tree for the specified task.
@@ -802,7 +817,7 @@ namespace PELTELOR.ElreVia.TaskEditor
 		{
 			int retVal = 0;
 
-			foreach (ProfilerVarRef pvarRef in _ovr)
+			foreach (ProfilerVarRef pvarRef in _ovr.Values)
 				if (pvarRef.Node == node)
 					retVal += this.GetNotReachedStatements(pvarRef);
 
