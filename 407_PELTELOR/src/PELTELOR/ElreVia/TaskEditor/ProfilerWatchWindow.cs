@@ -817,7 +817,7 @@ namespace PELTELOR.ElreVia.TaskEditor
 
 				if( _model.MaxAvgTime > 0 )
 				{
-					vec = ((double)((uint)_value[3])*((double)(uint)_value[5]))/(_model.MaxAvgTime);
+					vec = ((double)((uint)_value[3])*((double)_value[5]))/(_model.MaxAvgTime);
 					vectorList.Add(vec);
 				}
 				return vectorList;
