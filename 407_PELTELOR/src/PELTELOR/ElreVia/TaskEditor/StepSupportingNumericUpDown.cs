@@ -124,10 +124,11 @@ namespace PELTELOR.ElreVia.TaskEditor
 		}
 
 		/// <summary>
-		/// nothing to vaidate
+		/// parses the typed text into Value
 		/// </summary>
 		protected override void ValidateEditText()
 		{
+			base.ValidateEditText();
 		}
 	}
 }
