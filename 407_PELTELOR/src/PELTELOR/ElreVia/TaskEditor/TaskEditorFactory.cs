@@ -77,9 +77,8 @@ namespace PELTELOR.ElreVia.TaskEditor
 		{
 			get
 			{
-				// Reads the TypeGuid of TaskEditor, not of this factory; it throws if TaskEditor
-				// has no TypeGuid attribute.
-				return ((TypeGuidAttribute)typeof(TaskEditor).GetCustomAttributes(typeof(TypeGuidAttribute), false)[0]).Guid;
+				// Reads the TypeGuid attribute declared on this factory class.
+				return ((TypeGuidAttribute)typeof(TaskEditorFactory).GetCustomAttributes(typeof(TypeGuidAttribute), false)[0]).Guid;
 			}
 		}
 	}
