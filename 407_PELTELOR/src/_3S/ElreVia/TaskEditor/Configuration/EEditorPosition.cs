@@ -32,14 +32,14 @@ namespace _3S.ElreVia.TaskEditor.Configuration
 		POUs = 1 << 19,
 
 		/// <summary>
-		/// This overlaps the control flags and the row field, so test control bits one by one.
+		/// This covers the control flags, so test control bits one by one.
 		/// </summary>
 		PositionMask = 0x00ffffff,
 		/// <summary>
-		/// Sixteen bit offset; a row shifted into this field leaves the control flags in bits zero
+		/// Twenty-four bit offset; a row shifted into this field leaves the control flags in bits zero
 		/// to nineteen.
 		/// </summary>
-		RowIndexMask = 0x000000ffffff0000,
+		RowIndexMask = 0x0000ffffff000000,
 		ColIndexMask = 0x00ff000000000000,
 	}
 }

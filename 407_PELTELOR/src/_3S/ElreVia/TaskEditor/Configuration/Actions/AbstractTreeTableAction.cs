@@ -16,12 +16,12 @@ namespace _3S.ElreVia.TaskEditor.Configuration.Actions
 
 		/// <summary>
 		/// Combines the control flag with row and column shifted by the offset constants. The shift
-		/// is done on int before widening, so bits shifted past 32 are lost.
+		/// is done on Int64, so the column reaches bit 48.
 		/// </summary>
 		protected EEditorPosition GetEditorPosition(int iRowIndex, int iColIndex, EEditorPosition eAffectedControl)
 		{
-			EEditorPosition eRowIndexEditorPosition = (EEditorPosition)(Int64)(iRowIndex << EditorPositionBitshiftConstants.iRowIndexMaskOffset);
-			EEditorPosition eColIndexEditorPosition = (EEditorPosition)(Int64)(iColIndex << EditorPositionBitshiftConstants.iColIndexMaskOffset);
+			EEditorPosition eRowIndexEditorPosition = (EEditorPosition)((Int64)iRowIndex << EditorPositionBitshiftConstants.iRowIndexMaskOffset);
+			EEditorPosition eColIndexEditorPosition = (EEditorPosition)((Int64)iColIndex << EditorPositionBitshiftConstants.iColIndexMaskOffset);
 
 			return eAffectedControl | eRowIndexEditorPosition | eColIndexEditorPosition;
 		}
