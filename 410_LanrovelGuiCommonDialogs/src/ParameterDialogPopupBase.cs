@@ -62,6 +62,15 @@ namespace Lanrovel.Gui.CommonDialogs
             ParameterMonitorComponent.Stop();
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && WriteAccessProtectionManager != null)
+            {
+                WriteAccessProtectionManager.WriteAccessProtectionStateChanged -= WriteAccessProtectionManager_WriteAccessProtectionStateChanged;
+            }
+            base.Dispose(disposing);
+        }
+
         /// <summary>
         /// Any state change re-reads the state of this dialog's own Device, whichever device the
         /// event arguments name.
@@ -94,7 +103,7 @@ namespace Lanrovel.Gui.CommonDialogs
             InvertBitControl invertBitControl = control as InvertBitControl;
             if (invertBitControl != null)
             {
-                if (writeProtectionState == WriteProtectionState.Changeable)
+                if (writeProtectionState == WriteProtectionState.Changeable && _allowEdit == true)
                 {
                     invertBitControl.SetWriteProtection(false);
                 }

@@ -68,5 +68,19 @@ namespace ParameterDialogs2.Tests
                 Assert.True(ReadOnly(Open(popup)));
             }
         }
+
+        [Fact]
+        public void ViewOnlyModeLocksTheInvertBitsOfAChangeableDevice()
+        {
+            this.protection.Setup(p => p.GetWriteAccessProtectionState(this.device)).Returns(WriteProtectionState.Changeable);
+            this.applicationLogic.Setup(a => a.IsViewOnlyModeActive).Returns(true);
+            using (var popup = new ParameterDialogPopupBase())
+            {
+                var invertBit = new InvertBitControl();
+                popup.Controls.Add(invertBit);
+                popup.Initialize(this.device);
+                Assert.False(invertBit.Controls.OfType<CheckBox>().Single().AutoCheck);
+            }
+        }
     }
 }
