@@ -1616,9 +1616,9 @@ namespace Lanrovel.Implementations.Motor
                 return erroneousResult;
             }
 
-            // Null counts as false here: only an explicit true puts the strategy's load inertia
-            // value in the cache, so the device's current value is not read for it.
-            if ((null != ignoreLoadMomentOfInertiaForSpeedController) && (bool)ignoreLoadMomentOfInertiaForSpeedController)
+            // Null counts as true here: unless it is an explicit false, the strategy's load inertia
+            // value is put in the cache, so the device's current value is not read for it.
+            if ((null == ignoreLoadMomentOfInertiaForSpeedController) || (bool)ignoreLoadMomentOfInertiaForSpeedController)
             {
                 IParameterValue loadMomentOfInertia =
                     serviceData.FunctionStrategy.GetLoadMomentOfInertiaValue(serviceData.Device, serviceData.ParameterOffset);
