@@ -408,8 +408,15 @@ namespace Lanrovel.Implementations.Motor
         {
             tracing.EnterMethod();
             motorDescriptionIndex = new MotorDescriptionIndex(MotorDescriptionType.ManufacturerMotorDescription);
-            LoadAndUpdateIndex(motorDescriptionIndex);
-            motorDescriptionsAlreadyLoaded = true;
+            try
+            {
+                LoadAndUpdateIndex(motorDescriptionIndex);
+                motorDescriptionsAlreadyLoaded = true;
+            }
+            catch (Exception ex)
+            {
+                tracing.Exception("Loading motor description index failed.", ex);
+            }
             tracing.LeaveMethod();
         }
 
@@ -417,8 +424,15 @@ namespace Lanrovel.Implementations.Motor
         {
             tracing.EnterMethod();
             userMotorDescriptionIndex = new MotorDescriptionIndex(MotorDescriptionType.CustomerMotorDescription);
-            LoadAndUpdateIndex(userMotorDescriptionIndex);
-            userMotorDescriptionsAlreadyLoaded = true;
+            try
+            {
+                LoadAndUpdateIndex(userMotorDescriptionIndex);
+                userMotorDescriptionsAlreadyLoaded = true;
+            }
+            catch (Exception ex)
+            {
+                tracing.Exception("Loading user motor description index failed.", ex);
+            }
             tracing.LeaveMethod();
         }
 
