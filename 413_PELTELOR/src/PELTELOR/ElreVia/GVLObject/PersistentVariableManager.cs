@@ -848,9 +848,10 @@ namespace PELTELOR.ElreVia.GVLObject
 				                          s.GetAttributeValue("authentification") == VarPersistentObject.GUID_AUTHENTIFICATION.ToString();
 				if (isPersistentObject)
 				{
-					var proj = ObjectManagerUtilities.GetProjectById(s.LibraryPath);
-					var mo = APEnvironment.ObjectMgr.GetObjectToRead(proj.Handle, s.ObjectGuid);
-					beforeCompEventArgs?.AddMessage(new MMessage(mo, Strings.Error_LibrariesMayNotContainPersistentVarsObject, (ISourcePosition)null, Severity.Warning));
+					// Without the defining project the warning names handle -1, as the unsupported type
+					// messages do.
+					int handle = ObjectManagerUtilities.GetProjectById(s.LibraryPath)?.Handle ?? -1;
+					beforeCompEventArgs?.AddMessage(new MMessage(handle, s.ObjectGuid, Strings.Error_LibrariesMayNotContainPersistentVarsObject, (ISourcePosition)null, Severity.Warning));
 				}
 			}
 
