@@ -337,6 +337,9 @@ namespace Lanrovel.PlcDesigner.DeviceFamilyi7xx.Plugin.DoubleAxis
             if(dev1 == null)
                 return;
 
+            if(GetLesFieldDeviceFromDeviceObject(dev0) == null || GetLesFieldDeviceFromDeviceObject(dev1) == null)
+                return;
+
             // Toggles: unpaired devices are written as a pair, paired ones are split.
             WriteGroupingParameter(dev0, dev1, DevicesNotPaired(dev0, dev1));
         }
