@@ -786,7 +786,8 @@ namespace PELTELOR.ElreVia.VisualToolsUtilities.Localization
         {
             int columnIndex;
             LocalizationControlNode dummy;
-            Debug.Assert(this.GetFocusedNode(out dummy, out columnIndex) && dummy != null && columnIndex > 0, "bValidFocus && dummy != null && columnIndex > 0");
+            bool bValidFocus = this.GetFocusedNode(out dummy, out columnIndex);
+            Debug.Assert(bValidFocus && dummy != null && columnIndex > 0, "bValidFocus && dummy != null && columnIndex > 0");
 
             this.CompoundModification(
                 () =>
