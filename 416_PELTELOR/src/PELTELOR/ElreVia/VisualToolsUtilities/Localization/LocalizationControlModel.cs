@@ -44,6 +44,16 @@ namespace PELTELOR.ElreVia.VisualToolsUtilities.Localization
             // any node is shown.
             this._readonly = model.ReadOnly;
 
+            // remove nodes of a previous load
+            for (int i = this.Sentinel.ChildCount - 1; i >= 0; i--)
+            {
+                var oldNode = this.Sentinel.GetChild(i) as LocalizationControlNode;
+                if (oldNode != null)
+                {
+                    this.UnderlyingModel.RemoveRootNode(oldNode);
+                }
+            }
+
             // remove columns
             for (int i = this.UnderlyingModel.ColumnCount - 1; i >= 1; i--)
             {
