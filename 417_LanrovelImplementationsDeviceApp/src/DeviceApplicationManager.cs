@@ -488,14 +488,19 @@ namespace Lanrovel.Implementations.DeviceApplication
             {
                 // deactivate CheckFunctionListener Observation to prevent running into error status when inserting device
                 DependencyManager.IsActive = false;
+                try
+                {
+                    // set device application data
+                    deviceApplicationData = GetDeviceApplication(device);
 
-                // set device application data
-                deviceApplicationData = GetDeviceApplication(device);
-
-                // store device parameters
-                IEnumerable<IParameterValue> parameterValues = GetFilteredParameterValues(deviceApplicationData, ParameterManager.GetParameters(device));
-                ParameterManager.Write(parameterValues);
-                DependencyManager.IsActive = true;
+                    // store device parameters
+                    IEnumerable<IParameterValue> parameterValues = GetFilteredParameterValues(deviceApplicationData, ParameterManager.GetParameters(device));
+                    ParameterManager.Write(parameterValues);
+                }
+                finally
+                {
+                    DependencyManager.IsActive = true;
+                }
             }
 
             // Insertion happens after the parameters are written, so the project receives the
