@@ -121,12 +121,17 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies.ISeries
                 {
                     foreach (ParameterValueDump safetyParameter in safetyParameters)
                     {
-                        // Safety records are copied as they are. Their Size field is not checked
-                        // against Data.Length.
+                        // Safety records are copied as they are, except that an empty size-0 record
+                        // gets one zero byte. Their Size field is not checked against Data.Length.
                         absoluteWriter.Write(safetyParameter.Size);
                         absoluteWriter.Write(safetyParameter.Index);
                         absoluteWriter.Write(safetyParameter.SubIndex);
                         absoluteWriter.Write(safetyParameter.Data);
+                        if (safetyParameter.Size == 0 && safetyParameter.Data.Length == 0)
+                        {
+                            absoluteWriter.Write((Byte)0);
+                            fileSize1 = fileSize1 + 1u;
+                        }
 
                         fileSize1 = fileSize1 + Convert.ToUInt32(6 + safetyParameter.Data.Length);
                     }
@@ -246,7 +251,7 @@ namespace Lanrovel.Implementations.DeviceApplication.DeviceStrategies.ISeries
 
             // The pattern is not anchored, so extra text around a match still passes. Also, [0,1]
             // accepts a comma, which then makes the base-2 conversion below throw.
-            Regex regEx = new Regex(@"\d{4}#[0,1]{6}#(\d{1,3}|Neutral)");
+            Regex regEx = new Regex(@"[0-9A-Fa-f]{4}#[0,1]{6}#(\d{1,3}|Neutral)");
             if (regEx.IsMatch(encodedType))
             {
                 string[] splitType = encodedType.Split('#');
