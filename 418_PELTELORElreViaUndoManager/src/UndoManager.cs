@@ -18,7 +18,8 @@ namespace PELTELOR.ElreVia.UndoManager
 			_undoActionStack.Clear();
 			_redoActionStack.Clear();
 			_savePoint = null;
-			_compoundAction = null;
+			// An open group starts again empty, so its EndCompoundAction still closes it.
+			_compoundAction = _nOpenCompoundActions > 0 ? new CompoundUndoableAction(_compoundAction.Description) : null;
 		}
 		public bool CanUndo { get { return _undoActionStack.Count > 0; } }
 		public bool CanRedo { get { return _redoActionStack.Count > 0; } }

@@ -63,5 +63,28 @@ namespace Platform2.Tests
          undo.Undo();
          Assert.Single(_events);
       }
+
+      [Fact]
+      public void AHistoryClearedWhileAGroupIsOpenTakesTheGroupsLaterActionsAsOneStep()
+      {
+         typeof(PELTELOR.ElreVia.UndoManager.UndoManager).ToString();
+         var om = new ObjectManager();
+         int nHandle = om.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile=\"p\"/>")), "p.project", Path.GetTempPath());
+         IUndoManager undo = om.GetUndoManager(nHandle);
+         var values = new List<int> { 1 };
+
+         undo.BeginCompoundAction("Group");
+         values[0] = 2;
+         undo.AddAction(new SetValueAction(values, 1, 2));
+         undo.Clear();
+         values[0] = 3;
+         undo.AddAction(new SetValueAction(values, 2, 3));
+         undo.EndCompoundAction();
+
+         Assert.Equal("Group", undo.NextUndoAction);
+         undo.Undo();
+         Assert.Equal(2, values[0]);
+         Assert.False(undo.CanUndo);
+      }
    }
 }

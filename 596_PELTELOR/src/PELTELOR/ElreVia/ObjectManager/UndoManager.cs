@@ -41,7 +41,8 @@ namespace PELTELOR.ElreVia.ObjectManager
         public void Clear()
         {
             // Both stacks and the open compound action are reset inside one save-critical scope,
-            // so a save cannot see the history half cleared.
+            // so a save cannot see the history half cleared. An open compound action starts again
+            // empty, so its EndCompoundAction still closes it.
             using (SaveCritical.Xaction())
             {
                 this._undoActionStack.Clear();
@@ -49,7 +50,7 @@ namespace PELTELOR.ElreVia.ObjectManager
                 // The save point is dropped because it could only match an entry that has just
                 // been removed.
                 this._savePoint = null;
-                this._compoundAction = null;
+                this._compoundAction = this._nOpenCompoundActions > 0 ? new CompoundUndoableAction(this._compoundAction.Description) : null;
             }
         }
 
