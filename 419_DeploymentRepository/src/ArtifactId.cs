@@ -69,7 +69,8 @@ public class KeyEqualityComparer<TKey, TVersion> : IEqualityComparer<TKey>
     public bool Equals(TKey x, TKey y) => _handler.KeyComparer.Compare(x, y) == 0;
 
     /// <summary>
-    /// Uses the default hash of the key, not one taken from KeyComparer.
+    /// Takes the hash from KeyComparer when it is also an equality comparer; otherwise returns a
+    /// constant, which always agrees with Equals.
     /// </summary>
-    public int GetHashCode(TKey obj) => obj?.GetHashCode() ?? 0;
+    public int GetHashCode(TKey obj) => obj is null ? 0 : ((object)_handler.KeyComparer is IEqualityComparer<TKey> eq ? eq.GetHashCode(obj) : 0);
 }
