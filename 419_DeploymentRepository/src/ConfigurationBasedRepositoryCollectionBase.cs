@@ -27,19 +27,28 @@ public abstract class ConfigurationBasedRepositoryCollectionBase<TRepository, TK
 
     public async Task<IEnumerable<string>> GetRepositoryNamesAsync(CancellationToken cancellationToken = default)
     {
-        // Cancelling any caller's token cancels the shared build, which then fails for all
-        // callers, and the registration is never removed.
-        cancellationToken.Register(() => _repositoriesCts.Cancel());
-        ICollection<TRepository> repositories = await _repositoriesTask;
+        // Cancelling a caller's token stops only that caller's wait; the shared build keeps
+        // running for all other callers.
+        ICollection<TRepository> repositories = await WaitForRepositoriesAsync(cancellationToken);
         return repositories.Select(r => r.Name);
     }
 
     public async Task<TRepository> GetRepositoryAsync(string name, CancellationToken cancellationToken = default)
     {
-        cancellationToken.Register(() => _repositoriesCts.Cancel());
-        ICollection<TRepository> repositories = await _repositoriesTask;
+        ICollection<TRepository> repositories = await WaitForRepositoriesAsync(cancellationToken);
         // Returns null when no name matches; the caller has to check IsInitialized itself.
         return repositories.FirstOrDefault(r => System.String.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase));
+    }
+
+    private async Task<ICollection<TRepository>> WaitForRepositoriesAsync(CancellationToken cancellationToken)
+    {
+        var cancelled = new TaskCompletionSource<bool>();
+        using (cancellationToken.Register(() => cancelled.TrySetResult(true)))
+        {
+            if (await Task.WhenAny(_repositoriesTask, cancelled.Task) != _repositoriesTask)
+                cancellationToken.ThrowIfCancellationRequested();
+        }
+        return await _repositoriesTask;
     }
 
     public async ValueTask DisposeAsync()
