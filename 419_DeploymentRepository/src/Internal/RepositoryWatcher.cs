@@ -21,6 +21,7 @@ internal sealed class RepositoryWatcher<TKey, TVersion> : IDisposable
     private readonly ConcurrentHashSet<Listener> _listeners = new();
     private readonly Subject<TKey> _trigger = new();
     private readonly IDisposable _interval;
+    private readonly object _dispatchGate = new();
 
     public RepositoryWatcher(
         IRepository<TKey, TVersion> repository,
@@ -170,7 +171,10 @@ internal sealed class RepositoryWatcher<TKey, TVersion> : IDisposable
             if (!IsNewer(listener.Baseline, artifact))
                 continue;
 
-            listener.Subject.OnNext(artifact);
+            lock (_dispatchGate)
+            {
+                listener.Subject.OnNext(artifact);
+            }
         }
     }
 
