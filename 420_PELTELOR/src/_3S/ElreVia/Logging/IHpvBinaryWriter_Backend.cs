@@ -416,7 +416,7 @@ namespace _3S.ElreVia.Logging
 					ReadGlobalLogEntryData(reader, out sev, out timestamp, out stText);
 					ReadObjectLogEntryData(reader, out gdObject, out stObjName);
 					ReadObjectPositionLogEntryData(reader, out lPosition, out sOffset, out sLength);
-					return new ObjectPositionLogEntry(timestamp, stText, sev, gdObject, lPosition, sOffset, sLength);
+					return new ObjectPositionLogEntry(timestamp, stText, sev, stObjName, gdObject, lPosition, sOffset, sLength);
 				case 4:
 					ReadGlobalLogEntryData(reader, out sev, out timestamp, out stText);
 					ReadObjectLogEntryData(reader, out gdObject, out stObjName);
