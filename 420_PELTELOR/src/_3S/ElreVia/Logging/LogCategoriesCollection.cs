@@ -137,6 +137,7 @@ namespace _3S.ElreVia.Logging
 			int iNewId = _idMan.NextId;
 			_dictCategory2Id.Add(strKey, iNewId);
 			_dictId2Category.Add(iNewId, category);
+			RaiseCategoryAdded(category);
 			return iNewId;
 		}
 
