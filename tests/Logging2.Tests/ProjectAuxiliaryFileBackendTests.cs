@@ -112,6 +112,13 @@ namespace Logging2.Tests
          backend.Read(10, 1, out entries);
          Assert.Equal(new[] { "Download done", "Login" }, entries.Select(e => e.Text).ToArray());
 
+         // A batch that would overfill the first file goes into a second one; a read goes on into it, and an entry with
+         // a position keeps its object name.
+         backend.Save(Enumerable.Range(0, 998).Select(i => (ILogEntry)new ObjectPositionLogEntry(new DateTime(2026, 12, 14, 10, 3, 0), "Step " + i, LogSeverity.Unknown, "Axis", Guid.NewGuid(), 12, 2, 4)).ToArray());
+         backend.Read(4, 1, out entries);
+         Assert.Equal(new[] { "Download done", "Login", "Step 0", "Step 1" }, entries.Select(e => e.Text).ToArray());
+         Assert.Equal("Axis", ((ObjectPositionLogEntry)entries[2]).ObjectName);
+
          backend.Clear();
          Assert.Equal(0, backend.EntriesCount);
          Assert.Empty(objectMgr.GetAuxiliaryFileEntries(TestProjectManager.PrimaryHandle));

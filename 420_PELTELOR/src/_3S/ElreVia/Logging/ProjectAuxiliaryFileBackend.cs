@@ -138,7 +138,8 @@ namespace _3S.ElreVia.Logging
 						readContent.Add(readContentFromOldFile[i]);
 					}
 
-					iMaxNumOfEntries -= loopIndexTo;	// may become negative, which is no problem, then, the next loop simply skipps immediately.
+					iMaxNumOfEntries -= loopIndexTo - iOffset;	// may become zero, then, the next loop simply skipps immediately.
+					iOffset = loopIndexTo;
 				}
 			}
 			if(iMaxNumOfEntries > 0)
@@ -165,7 +166,8 @@ namespace _3S.ElreVia.Logging
 			                    readContent.Add(cont[j]);
 			                }
 
-			                iMaxNumOfEntries -= loopIndexTo; // may become negative, which is no problem, then, the next loop simply skipps immediately.
+			                iMaxNumOfEntries -= loopIndexTo - (iOffset - iCountPreviously); // may become zero, then, the next loop simply skipps immediately.
+			                iOffset = iCountPreviously + loopIndexTo;
 			            }
 
 			            iCountPreviously += _index[i].EntriesCount;
