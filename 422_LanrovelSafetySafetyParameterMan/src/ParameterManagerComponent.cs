@@ -171,12 +171,19 @@ namespace Lanrovel.Safety.SafetyParameterManager
             }
 
             var oldValue = this.parameterset.GetValue(value.Parameter);
+            var oldPlainValue = oldValue.Value;
 
             var changedDisplayStates = new List<ParameterDisplayState>();
-            // The parameters disabled by the old value are first announced as enabled again; the
-            // new value then disables its own set, and subscribers see both in that order.
-            changedDisplayStates.AddRange(this.GetDisplayStates(value.Parameter, oldValue, true));
-            changedDisplayStates.AddRange(this.SetParameterValue(value, true));
+            // When the value was taken, the parameters disabled by the old value are first announced
+            // as enabled again; the new value then disables its own set, and subscribers see both in that order.
+            var enabledStates = this.GetDisplayStates(value.Parameter, oldValue, true);
+            var newStates = this.SetParameterValue(value, true);
+            if (!Equals(oldPlainValue, this.parameterset.GetValue(value.Parameter).Value))
+            {
+                changedDisplayStates.AddRange(enabledStates);
+            }
+
+            changedDisplayStates.AddRange(newStates);
 
             if (changedDisplayStates.Count > 0)
             {
