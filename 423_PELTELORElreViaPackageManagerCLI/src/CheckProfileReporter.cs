@@ -47,6 +47,6 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
             return true;
         }
 
-        public bool Successful;
+        public bool Successful = true;
     }
 }
