@@ -59,13 +59,16 @@ namespace Lanrovel.PackageStrategy.StrategyLibrary
             if (packageModule == null) throw new ArgumentNullException("packageModule");
             if (moduleRepositoryRootFolder == null) throw new System.ArgumentNullException("moduleRepositoryRootFolder");
             // Looks first in Content/Id and falls back to the bare Content folder when that does
-            // not exist. The fallback deletes the whole Content folder recursively, which also
-            // removes any other package's files stored directly under it.
+            // not exist. The fallback deletes only this module's file from the Content folder,
+            // leaving any other package's files stored directly under it.
             var packageFilesFolder = moduleRepositoryRootFolder.Combine(packageManifest.Content).Combine(packageManifest.Id.ToString());
             if (!packageFilesFolder.Exists)
             {
                 /* Old package implementations have no Id in folder structure. */
                 packageFilesFolder = moduleRepositoryRootFolder.Combine(packageManifest.Content);
+                var legacyModuleFile = new FileInfo(Path.Combine(packageFilesFolder.FullName, packageModule.Name));
+                if (legacyModuleFile.Exists) legacyModuleFile.Delete();
+                return;
             }
             if (packageFilesFolder.Exists) packageFilesFolder.Delete(true);
         }
