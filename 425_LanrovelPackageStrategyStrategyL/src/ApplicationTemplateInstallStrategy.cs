@@ -80,7 +80,7 @@ namespace Lanrovel.PackageStrategy.StrategyLibrary
             if (packageModule == null) throw new ArgumentNullException("packageModule");
             if (moduleRepositoryRootFolder == null) throw new System.ArgumentNullException("moduleRepositoryRootFolder");
 
-            // This folder is only checked for null and not used afterwards; the file location
+            // This folder is checked for null and kept from deletion below; the file location
             // comes from GetModuleFile.
             var packageFilesFolder = moduleRepositoryRootFolder.Combine(packageManifest.Content);
             if (packageFilesFolder == null) return;
@@ -94,7 +94,10 @@ namespace Lanrovel.PackageStrategy.StrategyLibrary
 
             // The module folder is deleted only when it holds no files. Subfolders do not stop the
             // deletion, and the recursive delete removes them as well.
-            if ((packageFolder != null) && packageFolder.Exists && (packageFolder.GetFiles().Length == 0))
+            if ((packageFolder != null) && packageFolder.Exists && (packageFolder.GetFiles().Length == 0)
+                && !string.Equals(packageFolder.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar),
+                                  packageFilesFolder.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar),
+                                  StringComparison.OrdinalIgnoreCase))
             {
                 try
                 {
