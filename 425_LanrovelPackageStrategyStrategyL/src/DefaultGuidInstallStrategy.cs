@@ -38,6 +38,7 @@ namespace Lanrovel.PackageStrategy.StrategyLibrary
 
             if (file.Exists)
             {
+                file.Attributes = FileAttributes.Normal;
                 file.Delete();
             }
 
