@@ -50,7 +50,7 @@ namespace Lanrovel.PackageStrategy.StrategyLibrary
 
                 if (userPackageId == null)
                 {
-                    return false;
+                    return ReferenceEquals(this, other);
                 }
 
                 if (other.userPackageId == null)
@@ -74,7 +74,7 @@ namespace Lanrovel.PackageStrategy.StrategyLibrary
                     return userPackageId.GetHashCode();
                 }
 
-                throw new NotSupportedException("Invalid object state");
+                return 0;
             }
 
             /// <summary>
