@@ -151,9 +151,9 @@ namespace Lanrovel.PackageStrategy.StrategyLibrary
       if (helpFolder != null && helpFolder.Exists)
       {
 
-        // Only files are counted, so a folder holding just subfolders is still deleted
-        // recursively.
-        if (helpFolder.GetFiles().Length <= 0)
+        // Files and subfolders are both counted, so a folder holding other help packages'
+        // language subfolders is kept.
+        if (helpFolder.GetFileSystemInfos().Length <= 0)
         {
 
           // A failure to delete the emptied folder is traced and swallowed, so removal of the
