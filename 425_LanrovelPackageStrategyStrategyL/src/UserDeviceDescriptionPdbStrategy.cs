@@ -135,11 +135,19 @@ namespace Lanrovel.PackageStrategy.StrategyLibrary
 
       DirectoryInfo packageIdDirectory = moduleRepositoryRootFolder.Combine(packageManifest.Content).Combine(packageManifest.Id.ToString());
 
-      // Falls back to the Content folder when the Id folder is absent.
+      // Falls back to the module file in the Content folder when the Id folder is absent.
       if (!packageIdDirectory.Exists)
       {
 
         packageIdDirectory = moduleRepositoryRootFolder.Combine(packageManifest.Content);
+        FileInfo contentModuleFile = new FileInfo(Path.Combine(packageIdDirectory.FullName, packageModule.Name));
+        EnsureInsideRepository(contentModuleFile, moduleRepositoryRootFolder);
+        if (contentModuleFile.Exists)
+        {
+          contentModuleFile.Delete();
+        }
+
+        return;
 
       }
 
@@ -222,9 +230,9 @@ namespace Lanrovel.PackageStrategy.StrategyLibrary
       try
       {
 
-        // The candidate's identity comes from the LPK manifest; installed ones are built from
+        // The candidate's identity comes from the LPK; installed ones are built from
         // manifests already in the repository.
-        PdbOnlineIdentificationAttributes pkgIdentification = GetIdentification(package.PackageManifest);
+        PdbOnlineIdentificationAttributes pkgIdentification = (PdbOnlineIdentificationAttributes)GetOnlineIdentificationAttributes(package);
         IModuleRepository moduleRepository = SystemManager.GetService<IModuleRepository>();
         foreach (PackageManifest installedPackageManifest in moduleRepository.InstalledPackagesDictionary.PackageManifests)
         {
