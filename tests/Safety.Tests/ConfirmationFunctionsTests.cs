@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Globalization;
+using System.IO;
 using Lanrovel.Safety.ChecksumCalculator;
 using Lanrovel.Safety.CommonSettings;
 using Lanrovel.Safety.DeviceCommunication;
 using Lanrovel.Safety.DeviceFunctions;
 using Lanrovel.Safety.DeviceFunctions.ConfirmationStrategies;
 using Lanrovel.Safety.Integration.Adapters;
+using Lanrovel.Safety.Model;
+using Lanrovel.Safety.Services;
 using Prism.Events;
 using Xunit;
 
@@ -58,6 +63,66 @@ namespace Safety.Tests
             adapter.Values[command] = (byte)2;
             Assert.False(functions.ConfirmSafetyAddress(device, values).Success);
             Assert.False(adapter.Values.ContainsKey(code));
+        }
+
+        [Fact]
+        public void ParametersetReleaseFailsWithoutWritingWhileTheDeviceIsNotReady()
+        {
+            var settings = new CommonSettingsComponent { DeviceInformation = new TestDevice() };
+            var controller = new AdapterController();
+            var adapter = new TestCommunicationAdapter();
+            controller.Register(adapter);
+            var release = new ParametersetReleaseISeries(new DeviceCommunication(controller, settings, new EventAggregator()));
+
+            // The release slot reports 0 (idle), not 2 (ready): no code is written, so the release has not happened.
+            adapter.Values[Tuple.Create(0x2110, 13)] = (byte)0;
+            Assert.False(release.ReleaseParameterset(settings.DeviceInformation.EngineeringDevice, "AB12", new Checksum(5), 0).Success);
+            Assert.False(adapter.Values.ContainsKey(Tuple.Create(0x2111, 2)));
+        }
+
+        [Fact]
+        public void ParametersetIsNotEnabledAfterAFailedDownload()
+        {
+            var transfer = new TestTransfer();
+            var functions = new DeviceFunctionsComponent(new EventAggregator(), transfer, transfer, null, new TestDescriptionManager(), new CommonSettingsComponent { DeviceInformation = new TestDevice() }, null, null, null, null, null, null);
+
+            var values = new ReadOnlyCollection<IParameterValue>(new IParameterValue[] { new TestValue("speed", 7) });
+            Assert.False(functions.TransferParametersetToDevice(values).Success);
+            Assert.Equal(0, transfer.Enabled);
+        }
+
+        // The device's transfer strategy, whose download fails, and the parameter set file writer.
+        private class TestTransfer : ITransferManager, IDeviceTransfer, IParametersetManager
+        {
+            public int Enabled;
+            public string StrategyName => Name;
+            public IDeviceTransfer GetTransferStrategy(ISafetyOptionDescription safetyOptionDescription) => this;
+            public string Name => "test";
+            public bool IsParametersetPersistent => true;
+            public bool HasSafetyAddressValidation => false;
+            public bool IsSavingParameterSetEnabled => true;
+            public OperationResult<Checksum> DownloadParameterset(Stream stream) => new OperationResult<Checksum>(false, null, "download failed");
+            public OperationResult UploadParameterset(Stream stream) => throw new NotSupportedException();
+            public OperationResult EnableParameterset() { Enabled++; return new OperationResult(true); }
+            public OperationResult VerifyDownloadPassword(string password, bool verifyDefaultPassword) => throw new NotSupportedException();
+            public OperationResult VerifyDownloadPassword(byte[] passwordHash) => throw new NotSupportedException();
+            public OperationResult SetDownloadPassword(string password) => throw new NotSupportedException();
+            public OperationResult<ushort> ValidateSafetyOptionModuleId(ushort parametersetModuleId) => throw new NotSupportedException();
+            public OperationResult<SafetyAddressPair> ValidateSafetyAddress() => throw new NotSupportedException();
+            public OperationResult<IEnumerable<SafetyError>> ReadErrorFile(Stream stream) => throw new NotSupportedException();
+            public OperationResult<bool> VerifyParameterSetVersion(ReadOnlyCollection<IParameterValue> parameterSet) => throw new NotSupportedException();
+            public OperationResult FinalizeDownload(bool confirmDownload, bool retryRequestRejected) => throw new NotSupportedException();
+            public bool VerifyDeviceServiceState(bool isDoubleAxis) => throw new NotSupportedException();
+            public OperationResult SetDeviceIntoServiceState() => throw new NotSupportedException();
+            public OperationResult SetDeviceState(bool isStoState) => throw new NotSupportedException();
+            public OperationResult ResetParameterset() => throw new NotSupportedException();
+            public Checksum DecodeChecksum(Checksum checksum) => throw new NotSupportedException();
+            public OperationResult Save(Stream stream, ReadOnlyCollection<IParameterValue> parameterset) => new OperationResult(true);
+            public OperationResult<IParametersetDump> Load(Stream stream) => throw new NotSupportedException();
+            public OperationResult Export(FileInfo fileInfo, ReadOnlyCollection<IParameterValue> parameterset, ExportFormat format) => throw new NotSupportedException();
+            public OperationResult VerifyParametersetFile(string filePath) => throw new NotSupportedException();
+            public Checksum CalculateChecksum(ReadOnlyCollection<IParameterValue> parameterValues) => throw new NotSupportedException();
+            public OperationResult<Checksum> ValidateStreamData(Stream stream) => throw new NotSupportedException();
         }
     }
 }

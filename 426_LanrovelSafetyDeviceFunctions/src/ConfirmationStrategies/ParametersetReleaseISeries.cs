@@ -64,8 +64,8 @@ namespace Lanrovel.Safety.DeviceFunctions.ConfirmationStrategies
         }
 
         /// <summary>
-        /// Writes the release code only when slot 13 reports 2. There is no default branch, so any
-        /// other status except 3 or 4 returns success without writing anything.
+        /// Writes the release code only when slot 13 reports 2. Any other status returns failure
+        /// without writing anything.
         /// </summary>
         public OperationResult ReleaseParameterset(object engineeringDevice, string serialNumber, Checksum parametersetChecksum, ushort axisType)
         {
@@ -152,6 +152,12 @@ namespace Lanrovel.Safety.DeviceFunctions.ConfirmationStrategies
                                 }
                             }
                         }
+
+                        break;
+
+                    default:
+
+                        operationResult = new OperationResult(false, Resource.ReleaseParametersetNotStarted);
 
                         break;
                 }
