@@ -204,8 +204,7 @@ namespace Lanrovel.Safety.DeviceFunctions
                     {
                         result = DeviceTransfer.DownloadParameterset(stream);
                         // This starts as success so that devices without parameter set
-                        // confirmation go straight on to enabling the set. Only a confirmation
-                        // that runs and fails keeps the set from being enabled.
+                        // confirmation go straight on to enabling a downloaded set.
                         OperationResult confirmResult = new OperationResult(true);
 
                         if (result.Success)
@@ -226,7 +225,7 @@ namespace Lanrovel.Safety.DeviceFunctions
                             }
                         }
 
-                        if (confirmResult.Success)
+                        if (result.Success && confirmResult.Success)
                         {
                             DeviceTransfer.EnableParameterset();
                         }
@@ -562,7 +561,7 @@ namespace Lanrovel.Safety.DeviceFunctions
         /// <returns></returns>
         public Checksum DecodeChecksum(Checksum checksum)
         {
-            return deviceTransfer.DecodeChecksum(checksum);
+            return DeviceTransfer.DecodeChecksum(checksum);
         }
 
         /// <summary>

@@ -269,7 +269,7 @@ namespace Lanrovel.Safety.DeviceFunctions
                     // init transferstart result
                     result = this.DeviceTransfer.DownloadParameterset(stream);
                     // This starts as success so that devices without a release strategy still
-                    // reach EnableParameterset. Only a failed release can stop the enable step.
+                    // reach EnableParameterset after a successful download.
                     var verificationResult = new OperationResult(true);
                     if (result.Success)
                     {
@@ -290,7 +290,7 @@ namespace Lanrovel.Safety.DeviceFunctions
                     }
 
                     // finalize parameterset download against slave
-                    if (verificationResult.Success)
+                    if (result.Success && verificationResult.Success)
                     {
                         // The enable call's return value is not inspected. The method result stays
                         // the one from DownloadParameterset.
