@@ -993,15 +993,22 @@ namespace Lanrovel.Gui.StatusViewControl
                     paramSavedStateLabel.BackColor = Colors.StateEnabled;
 
                     // The saved notice hides itself after 3000 ms unless a later "Changed" update
-                    // has replaced the Tag in the meantime. This lambda runs on a thread-pool
-                    // thread, not the UI thread, and reads Tag as it is at that moment.
+                    // has replaced the Tag in the meantime. The wait runs on a thread-pool
+                    // thread; the Tag is read and the label changed on the UI thread.
                     ThreadPool.QueueUserWorkItem(state =>
                     {
                         Thread.Sleep(3000);
-                        if (!paramSavedStateLabel.Tag.Equals("Changed"))
+                        if (this.IsDisposed || !this.IsHandleCreated)
                         {
-                            paramSavedStateLabel.Visible = false;
+                            return;
                         }
+                        this.BeginInvoke(new Action(() =>
+                        {
+                            if (!paramSavedStateLabel.Tag.Equals("Changed"))
+                            {
+                                paramSavedStateLabel.Visible = false;
+                            }
+                        }));
                     });
                     return;
                 }
@@ -1130,6 +1137,31 @@ namespace Lanrovel.Gui.StatusViewControl
             {
                 this.PasswordManager.ProtectionStateChanged -= PasswordManager_ProtectionStateChanged;
                 this.PasswordManager = null;
+            }
+            if (this.DriveFaultState != null)
+            {
+                this.DriveFaultState.DriveFaultStateChanged -= DriveFault_DriveFaultStateChanged;
+                this.DriveFaultState = null;
+            }
+            if (this.STOState != null)
+            {
+                this.STOState.STOStateChanged -= STOState_STOStateChanged;
+                this.STOState = null;
+            }
+            if (this.WriteAccessProtectionManager != null)
+            {
+                this.WriteAccessProtectionManager.WriteAccessProtectionStateChanged -= WriteAccessProtectionManager_WriteAccessProtectionStateChanged;
+                this.WriteAccessProtectionManager = null;
+            }
+            if (this.ProductCode != null)
+            {
+                this.ProductCode.ProductCodeChanged -= ProductCode_ProductCodeChanged;
+                this.ProductCode = null;
+            }
+            if (this.ProjectManager != null)
+            {
+                this.ProjectManager.IsModifiedChanged -= ProjectManager_IsModifiedChanged;
+                this.ProjectManager = null;
             }
 
             if (disposing && (components != null))
