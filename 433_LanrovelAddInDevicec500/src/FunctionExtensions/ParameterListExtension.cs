@@ -168,8 +168,9 @@ namespace Lanrovel.AddIn.Devicec500.FunctionExtensions
                 manager.Write(configValues);
 
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
