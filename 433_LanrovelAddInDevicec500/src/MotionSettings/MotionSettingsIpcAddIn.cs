@@ -106,10 +106,12 @@ namespace Lanrovel.AddIn.Devicec500.MotionSettings
                                 2000,
                                 null);
                 }
-                        // A temporary control is used only to probe for parameters, and it is not
-                        // disposed here. If Initialize fails, the tab is still offered.
+                        // A temporary control is used only to probe for parameters, and it is
+                        // disposed afterwards. If Initialize fails, the tab is still offered.
                         var motionSettingsControl = new MotionSettingsAddInControl();
-                if (motionSettingsControl.Initialize(this.motionParameterListControlDescription, device) && !motionSettingsControl.HasApplicationParameters())
+                bool hideTab = motionSettingsControl.Initialize(this.motionParameterListControlDescription, device) && !motionSettingsControl.HasApplicationParameters();
+                motionSettingsControl.Dispose();
+                if (hideTab)
                 {
                             // Returning null hides the tab when the application has no motion
                             // parameters.

@@ -107,11 +107,13 @@ namespace Lanrovel.AddIn.DeviceIPC.MotionSettings
 					break;
 				}
 				
-	            // A throwaway control is built only to test for parameters, and it is not disposed
-	            // here.
+	            // A throwaway control is built only to test for parameters, and it is disposed
+	            // afterwards.
 	            var addInControl = new MotionSettingsAddInControl();
 	            // When Initialize fails, the description is still returned.
-	            if(addInControl.Initialize(addInControlDescription, device) && !addInControl.HasApplicationParameters())
+	            bool hideTab = addInControl.Initialize(addInControlDescription, device) && !addInControl.HasApplicationParameters();
+	            addInControl.Dispose();
+	            if(hideTab)
 				{
 					return null;
 				}
