@@ -56,7 +56,14 @@ namespace PELTELOR.ElreVia.BrowserCommands
 
             // Also insist that the instance is a POINTER or REFERENCE variable.
             int i = _lstExpressionPath.Count - 1;
-            // Throws if the visit produced no components, because Count - 1 is then -1.
+            // A visit that produced no components cannot be resolved, so the selection is invalid.
+            if (0 > i)
+            {
+                selectionDescription.Valid = false;
+                selectionDescription.DeRefPointerCall = false;
+                selectionDescription.ReferenceCall = false;
+                return;
+            }
             ExpressionPathComponent.IExpressionPathComponent c = _lstExpressionPath[i];
             bool bPointerOrReferenceVariable = ExpressionPathComponent.EExpressionPathComponent.Variable == c.KindOf;
 
