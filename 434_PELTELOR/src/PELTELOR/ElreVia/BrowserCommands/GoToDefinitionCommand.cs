@@ -353,7 +353,7 @@ namespace PELTELOR.ElreVia.BrowserCommands
 							// The view's online path is reused only when it belongs to the current
 							// application; the one skipped character is the dot after the
 							// application name.
-							if (stInstancePath?.StartsWith(tempInstancePath) == true)
+							if (stInstancePath?.StartsWith(tempInstancePath + ".") == true)
 							{
 								// For "App.PLC_PRG.fb1" with application "App" this yields
 								// "PLC_PRG.fb1".
