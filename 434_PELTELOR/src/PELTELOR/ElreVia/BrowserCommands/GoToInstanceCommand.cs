@@ -177,7 +177,7 @@ namespace PELTELOR.ElreVia.BrowserCommands
             exp = TypifySelection(signatureOfSelection1, exp);
             // Only user-defined types lead to an instance. Pointers and elementary types return
             // false.
-            if (exp.Type == null || exp.Type.Class != TypeClass.Userdef)
+            if (exp.Type == null || !(exp.Type is IUserdefType2))
                 return false;
 
             int signatureIdOfInstance = ((IUserdefType)exp.Type).SignatureId;
