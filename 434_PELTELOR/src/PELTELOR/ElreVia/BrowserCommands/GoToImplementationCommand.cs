@@ -152,6 +152,8 @@ namespace PELTELOR.ElreVia.BrowserCommands
 				return CurDesc;
 
 			ICompileContext referenceContext = APEnvironment.LanguageModelMgr.GetReferenceContextIfAvailable(ActiveApplication);
+			if (referenceContext == null)
+				return CurDesc;
 			ISignature signOfOwningPou = referenceContext.GetSignature(GuidOfOwningPou);
 			CurDesc.ReferenceContext = referenceContext;
 			CurDesc.SignatureOfOwningPou = signOfOwningPou;

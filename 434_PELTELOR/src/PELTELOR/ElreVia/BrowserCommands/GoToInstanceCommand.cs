@@ -170,6 +170,8 @@ namespace PELTELOR.ElreVia.BrowserCommands
                 return false;
 
             ICompileContext iec = APEnvironment.LanguageModelMgr.GetReferenceContextIfAvailable(ActiveApplication);
+            if (iec == null)
+                return false;
 
             ISignature signatureOfSelection1 = iec.GetSignature(signatureId);
 

@@ -130,6 +130,8 @@ namespace PELTELOR.ElreVia.BrowserCommands
                 return args;
 
             ICompileContext iec = APEnvironment.LanguageModelMgr.GetReferenceContextIfAvailable(Helper.ActiveApplication);
+            if (iec == null)
+                return args;
 
             ISignature signatureOfSelection = iec.GetSignature(signatureId);
             exp = Helper.TypifySelection(iec, signatureOfSelection, exp);
