@@ -248,6 +248,10 @@ namespace PELTELOR.ElreVia.BrowserCommands
 			// The last path segment is the sub FB's own element, so cutting at the last dot gives
 			// the enclosing instance, e.g. "App.PLC_PRG.fbSub.x" becomes "App.PLC_PRG.fbSub". A
 			// path without a dot gives up.
+			if (null == frame.OnlineState.InstancePath)
+			{
+				return itfVarRef;
+			}
 			int iIndexOfDot = frame.OnlineState.InstancePath.LastIndexOf(".");
 			if (0 > iIndexOfDot)
 			{
