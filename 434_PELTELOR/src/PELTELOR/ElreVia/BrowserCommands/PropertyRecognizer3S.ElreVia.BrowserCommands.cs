@@ -260,10 +260,13 @@ namespace PELTELOR.ElreVia.BrowserCommands
                 else
                 {
                     bProperty = var.HasAttribute(CompileAttributes.ATTRIBUTE_PROPERTY);
-                    _bProperty = bProperty;
-                    // The position of the last variable visited is kept even when it is not a
-                    // property, so later variables overwrite earlier ones.
-                    _sPositionOffset = variable.Position.PositionOffset;
+                    // The position of the last property visited is kept; variables that are no
+                    // property do not overwrite it.
+                    if (bProperty)
+                    {
+                        _bProperty = true;
+                        _sPositionOffset = variable.Position.PositionOffset;
+                    }
                 }
 
                 if (bProperty)
