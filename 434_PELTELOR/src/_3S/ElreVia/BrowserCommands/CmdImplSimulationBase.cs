@@ -208,7 +208,9 @@ namespace PELTELOR.ElreVia.BrowserCommands
 					// online application using the compile context's pointer size.
 					if (((AreaFlags)area.Flags & AreaFlags.IEC_VAR) != 0 && area.Size < int.MaxValue)
 					{
-						IOnlineApplication22 onlineApplication = APEnvironment.OnlineMgr.GetApplication(ActiveApplication) as IOnlineApplication22;
+						IOnlineApplication22 onlineApplication = APEnvironment.OnlineMgr.GetApplication(guidApplication) as IOnlineApplication22;
+						if (onlineApplication == null)
+							return addressesArray;
 						ulong ulAddress = onlineApplication.GetAreaStartAddress(compContext.PointerSize, area.Index);
 						addressesList.Add(new Tuple<IArea, ulong>(area, ulAddress));
 					}
