@@ -69,7 +69,7 @@ namespace Lanrovel.Commands.PackageManagement {
             
             var searchOption = SearchRecursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly; 
 
-            foreach ( FileInfo file in packagesDirectory.GetFiles( "*.lpk", searchOption ) ) {
+            foreach ( FileInfo file in ( packagesDirectory != null && packagesDirectory.Exists ) ? packagesDirectory.GetFiles( "*.lpk", searchOption ) : new FileInfo[ 0 ] ) {
                 LPK package = PackageManager.OpenPackage( file );
                 bool containsModuleFile = PackageManager.ContainsModule( package.PackageManifest, ModuleFile );
                 if ( containsModuleFile ) {
