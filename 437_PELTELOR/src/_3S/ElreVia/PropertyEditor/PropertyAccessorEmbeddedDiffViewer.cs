@@ -61,6 +61,7 @@ namespace _3S.ElreVia.PropertyEditor
                 // implementation part is attached.
                 this.Controls.Clear(); //the splitcontainer is also contained, so we remove it here
                 this.Controls.Add(InterfaceDiffViewer.EmbeddedControl);
+                _bInterfaceActive = true;
             }
         }
 
@@ -126,8 +127,8 @@ namespace _3S.ElreVia.PropertyEditor
         {
             get
             {
-                // _bInterfaceActive starts false. Until the declaration viewer receives focus,
-                // this reports the implementation viewer, or false if there is none.
+                // _bInterfaceActive starts false when an implementation viewer exists. Until the
+                // declaration viewer receives focus, this then reports the implementation viewer.
                 if (_bInterfaceActive)
                     return InterfaceDiffViewer.CanNextDiff;
                 return ImplementationDiffViewer != null && ImplementationDiffViewer.CanNextDiff;
@@ -429,7 +430,8 @@ namespace _3S.ElreVia.PropertyEditor
         private static readonly ITextDocumentProvider TEXT_DOCUMENT_PROVIDER = new AccessorTextDocumentProvider();
         private string _stLeftLabel, _stRightLabel;
         /// <summary>
-        /// False until the declaration viewer is entered.
+        /// False until the declaration viewer is entered, or true from the start when there is no
+        /// implementation viewer.
         /// </summary>
         private bool _bInterfaceActive;
     }
