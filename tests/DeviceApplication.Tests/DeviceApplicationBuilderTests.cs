@@ -104,6 +104,25 @@ namespace DeviceApplication.Tests
         }
 
         [Fact]
+        public void ASupplementIsReadForItsOwnFileOnly()
+        {
+            IDeviceApplication application = Builder.CreateDeviceApplication();
+            Builder.SetSupplement(Builder.AddFile(application, new byte[] { 1 }, FileType.SafetyFile, "SafetyParameters.bin"), "Crc", "1A2B");
+            Builder.SetSupplement(Builder.AddFile(application, new byte[] { 2 }, FileType.General, "Parameters.bin"), "Crc", "3C4D");
+
+            Assert.Equal("3C4D", Builder.GetSupplement(application, "Parameters.bin", "Crc"));
+            Assert.Equal("1A2B", Builder.GetSupplement(application, "SafetyParameters.bin", "Crc"));
+        }
+
+        [Fact]
+        public void ANewParametersetHasNoParameterValues()
+        {
+            IParameterset parameterset = Builder.ParametersetBuilder.CreateParameterset(Builder.CreateDeviceApplication(), AddressType.Code);
+
+            Assert.Empty(Builder.ParametersetBuilder.GetParameterValues(parameterset));
+        }
+
+        [Fact]
         public void DeletingFilesByPatternRemovesOnlyTheMatchingFiles()
         {
             IDeviceApplication application = Builder.CreateDeviceApplication();

@@ -511,10 +511,11 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
             string value = string.Empty;
             foreach (LDASupplement supplement in archive.Supplements)
             {
-                // This lookup is a substring match on the path, not the exact area path
-                // SetSupplement uses, so it can match another file whose path contains this name.
+                // This lookup matches the whole path or its last segment, since no area is given
+                // here as SetSupplement has.
                 // The first match wins, and an empty string is returned when nothing matches.
-                if (supplement.Path.Contains(fileName))
+                if (supplement.Path.Equals(fileName, StringComparison.Ordinal) ||
+                    supplement.Path.EndsWith("\\" + fileName, StringComparison.Ordinal))
                 {
                     value = supplement.GetPropertyValue(propertyName);
                     break;
