@@ -243,11 +243,14 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
             List<ParameterValue> parameterValueList = new List<ParameterValue>();
             // The file's default value type is passed to each read, so entries without their own
             // type are decoded the same way.
-            LDAParameterValueBase.ParameterValueType defaultValueType = ldaXml.ParameterValues.GetDefaultValueType();
-            foreach (LDACodeValue codeValue in ldaXml.ParameterValues.CodeValues)
-                parameterValueList.Add(BinaryLdaParameterValue.Read((LDAParameterValueBase)codeValue, defaultValueType));
-            foreach (LDAObjectValue objectValue in ldaXml.ParameterValues.ObjectValues)
-                parameterValueList.Add(BinaryLdaParameterValue.Read((LDAParameterValueBase)objectValue, defaultValueType));
+            if (ldaXml.ParameterValues != null)
+            {
+                LDAParameterValueBase.ParameterValueType defaultValueType = ldaXml.ParameterValues.GetDefaultValueType();
+                foreach (LDACodeValue codeValue in ldaXml.ParameterValues.CodeValues)
+                    parameterValueList.Add(BinaryLdaParameterValue.Read((LDAParameterValueBase)codeValue, defaultValueType));
+                foreach (LDAObjectValue objectValue in ldaXml.ParameterValues.ObjectValues)
+                    parameterValueList.Add(BinaryLdaParameterValue.Read((LDAParameterValueBase)objectValue, defaultValueType));
+            }
             this.tracing.LeaveService(new object[1]
             {
                 (object) parameterValueList
