@@ -3,6 +3,7 @@ using System.Linq;
 using Lanrovel.Adapters.Communication.Simulation;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Device.Contracts.FunctionStrategies;
+using Lanrovel.Engineering.Device.Contracts.Strategies;
 using Lanrovel.Engineering.DeviceI700.Strategies.DeviceStrategies;
 using Lanrovel.Engineering.DeviceI700.Strategies.FunctionStrategies;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
@@ -28,7 +29,8 @@ namespace DeviceStrategies.Tests
             StrategySystem.Object("2824", "UNSIGNED_8", 0) + StrategySystem.Object("3024", "UNSIGNED_8", 1) +
             StrategySystem.Object("3000", "UNSIGNED_16", 0, "AccessRead=\"true\" AccessWrite=\"true\" CinhDependend=\"true\"") +
             StrategySystem.Object("2841", "UNSIGNED_8", 0) + StrategySystem.Object("3041", "UNSIGNED_8", 0),
-            "ISTOState", "STOStateI6041I6841", "IParameterSetDownload", "ParameterSetDownloadi700"));
+            "ISTOState", "STOStateI6041I6841", "IParameterSetDownload", "ParameterSetDownloadi700",
+            "IParameterObservation", "ObjectObservationI6041I6841"));
 
         private static T Registered<T>(System.Func<T> create)
         {
@@ -48,6 +50,25 @@ namespace DeviceStrategies.Tests
 
             var states = strategy.ReadSTOState().Result;
 
+            Assert.Equal(STOState.Active, states[AxisSpecifier.AxisA]);
+            Assert.Equal(STOState.Inactive, states[AxisSpecifier.AxisB]);
+        }
+
+        // The observed status words are handed on as each axis's STO state: bit 15 set is active STO.
+        [Fact]
+        public void TheObservedStatusWordsReportTheStoStateOfBothAxes()
+        {
+            var observation = StrategySystem.DeviceStrategyManager.GetStrategy<IParameterObservation>(I700);
+            StrategySystem.Write(I700, 0x6041, (ushort)0x8000);
+            StrategySystem.Write(I700, 0x6841, (ushort)0x0027);
+
+            foreach (var id in observation.ParametersToObserve)
+            {
+                var parameter = StrategySystem.ParameterManager.GetParameter(I700, id);
+                observation.NotifyObservedValueChanged(id, StrategySystem.ParameterManager.Read(parameter).ParameterValue);
+            }
+
+            var states = SystemManager.GetService<Lanrovel.Engineering.Device.Contracts.Services.ISTOState>().GetSTOState(I700, true).Result;
             Assert.Equal(STOState.Active, states[AxisSpecifier.AxisA]);
             Assert.Equal(STOState.Inactive, states[AxisSpecifier.AxisB]);
         }

@@ -136,14 +136,13 @@ namespace Lanrovel.Engineering.DeviceI700.Strategies.DeviceStrategies
                 return STOState.Undefined;
             }
 
-            // Bit 15 clear gives Inactive; with bit 15 set the method returns Undefined, the same
-            // as for an unverified value.
+            // Bit 15 clear gives Inactive; with bit 15 set the method returns Active.
             if ((controlWord & 0x8000) == 0)
             {
                 return STOState.Inactive;
             }
 
-            return STOState.Undefined;
+            return STOState.Active;
         }
 
         /// <summary>
