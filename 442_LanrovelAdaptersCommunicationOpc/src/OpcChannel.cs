@@ -994,7 +994,24 @@ namespace Lanrovel.Adapters.Communication.Opc
 
 			var nextTransactionId = Interlocked.Increment(ref transactionId);
 			semaphoreWrite.Wait();
-			asyncIo.Write(serverHandles.Length, serverHandles, values, nextTransactionId, out var cancelId, out resultArray);
+			int cancelId;
+			try
+			{
+				asyncIo.Write(serverHandles.Length, serverHandles, values, nextTransactionId, out cancelId, out resultArray);
+			}
+			catch
+			{
+				if (semaphoreWrite.CurrentCount == 0)
+				{
+					semaphoreWrite.Release();
+				}
+				throw;
+			}
+
+			if (resultArray != IntPtr.Zero && AllItemsFailed(resultArray, serverHandles.Length) && semaphoreWrite.CurrentCount == 0)
+			{
+				semaphoreWrite.Release();
+			}
 
 			while (semaphoreWrite.CurrentCount == 0)
 			{
@@ -1114,6 +1131,18 @@ namespace Lanrovel.Adapters.Communication.Opc
 		{
 			tracing.EnterMethod(dwTransid, hGroup);
 			tracing.LeaveMethod();
+		}
+
+		private static bool AllItemsFailed(IntPtr errors, int count)
+		{
+			for (var i = 0; i < count; i++)
+			{
+				if (Marshal.ReadInt32(errors, i * 4) == 0)
+				{
+					return false;
+				}
+			}
+			return true;
 		}
 
 		private static bool IsWaitingForInitialData(int quality)
