@@ -194,9 +194,8 @@ namespace Lanrovel.Adapters.Communication.Opc
         return false;
       }
 
-      // Compares paths with AccessPath.Equals, so the left operand must have a non-null
-      // AccessPath.
-      return opcConnectionA.AccessPath.Equals(opcConnectionB.AccessPath);
+      // Compares paths with string.Equals, so two null AccessPath values compare as equal.
+      return string.Equals(opcConnectionA.AccessPath, opcConnectionB.AccessPath);
     }
 
     public static bool operator !=(OpcConnection opcConnectionA, OpcConnection opcConnectionB)
