@@ -335,7 +335,7 @@ namespace Lanrovel.Adapters.Communication.Opc
       }
 
       XmlNamespaceManager nsmgr = new XmlNamespaceManager(document.NameTable);
-      nsmgr.AddNamespace("oct", "http://www.softing.com/OCT/V1.39");
+      nsmgr.AddNamespace("oct", serverConfiguration.NamespaceURI);
 
       string xpathExpression = string.Format(CultureInfo.InvariantCulture, @"oct:{0}[@{1}='{2}']", ServerElementName, IdAttributeName, serverId);
 
