@@ -415,14 +415,14 @@ namespace Lanrovel.Gui.MotorAndEncoder
                 }
 
                 bool noSuitableEncoderDescription = true;
-                // The encoder branch needs a selected terminal, and that terminal must be a key in
-                // EncoderTerminalsAndSupportedInterfaces.
-                string selectedTerminal = comboBoxEncoderTerminal.SelectedItem.ToString();
+                // Without a selected terminal no description counts as suitable. A selected terminal
+                // must be a key in EncoderTerminalsAndSupportedInterfaces.
+                string selectedTerminal = comboBoxEncoderTerminal.SelectedItem == null ? null : comboBoxEncoderTerminal.SelectedItem.ToString();
                 // This pre-check shows the "no suitable description for this terminal" message
                 // before any text or interface filter is applied.
                 foreach (EncoderDataForDataGridView encoderData in dgvDataOfSuitableEncoders.Values)
                 {
-                    if (feedbackConfigurationData.EncoderTerminalsAndSupportedInterfaces[selectedTerminal].Contains(encoderData.EncoderInterface))
+                    if (selectedTerminal != null && feedbackConfigurationData.EncoderTerminalsAndSupportedInterfaces[selectedTerminal].Contains(encoderData.EncoderInterface))
                     {
                         noSuitableEncoderDescription = false;
                         break;
