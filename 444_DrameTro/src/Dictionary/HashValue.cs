@@ -15,7 +15,7 @@ namespace DrameTro.Dictionary
   public class HashValue
   {
     /// <summary>
-    /// Byte count of a SHA-256 result; Add and Initialize work only on this many bytes.
+    /// Byte count of a SHA-256 result; Initialize works only on this many bytes.
     /// </summary>
     private const int HashLength = 32;
 
@@ -73,8 +73,10 @@ namespace DrameTro.Dictionary
 
       HashValue newHashValue = new HashValue(this);
       // Bytewise addition wrapping at 256, so the sum is independent of order: 200 + 100 gives 44.
-      // Only the first 32 bytes are combined, even for SHA-512 values.
-      for (int i = 0; i < HashLength; i++)
+      // The result has the length of the longer operand; missing bytes of the shorter count as zero.
+      if (val.hash.Length > newHashValue.hash.Length)
+        Array.Resize(ref newHashValue.hash, val.hash.Length);
+      for (int i = 0; i < val.hash.Length; i++)
         newHashValue.hash[i] += val.hash[i];
 
       return newHashValue;

@@ -58,9 +58,14 @@ namespace Lanrovel.Engineering.PackageDictionaries.Dictionary
             var addValue = hashValue;
             var value = new HashValue(this);
 
-            // Only the first 32 bytes are combined, and each byte addition wraps at 256: 200 + 100
-            // gives 44.
-            for (int i = 0; i < HashLength; i++)
+            // The result has the length of the longer operand, missing bytes of the shorter count
+            // as zero, and each byte addition wraps at 256: 200 + 100 gives 44.
+            if (addValue.hash.Length > value.hash.Length)
+            {
+                Array.Resize(ref value.hash, addValue.hash.Length);
+            }
+
+            for (int i = 0; i < addValue.hash.Length; i++)
             {
                 value.hash[i] += addValue.hash[i];
             }
