@@ -31,6 +31,7 @@ namespace DrameTro.Dictionary
           stream.Close();
           stream = null;
         }
+        throw;
       }
       finally
       {

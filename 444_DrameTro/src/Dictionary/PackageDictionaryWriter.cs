@@ -100,8 +100,8 @@ namespace DrameTro.Dictionary
                 Stream xmlStream = dictionaryFile.Open(FileMode.Open);
                 HashValue hashValue = new HashValue();
                 hashValue.Compute(xmlStream, PackageHashAlgorithm.Default);
-                HashValueWriter.Write(hashValue, fileInfoChk);
                 xmlStream.Close();
+                HashValueWriter.Write(hashValue, fileInfoChk);
             }
         }
 

@@ -36,6 +36,8 @@ namespace Lanrovel.Engineering.PackageDictionaries.Dictionary
                     stream.Close();
                     stream = null;
                 }
+
+                throw;
             }
             finally
             {

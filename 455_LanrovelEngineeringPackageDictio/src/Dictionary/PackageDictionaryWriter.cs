@@ -86,12 +86,12 @@ namespace Lanrovel.Engineering.PackageDictionaries.Dictionary
             // save.
             if (success)
             {
-                // The stream stays open if hashing or writing throws.
+                // The stream stays open if hashing throws.
                 var stream = dictionaryFile.Open(FileMode.Open);
                 var hashValue = new HashValue();
                 hashValue.Compute(stream, PackageHashAlgorithm.Default);
-                HashValueWriter.Write(hashValue, hashFile);
                 stream.Close();
+                HashValueWriter.Write(hashValue, hashFile);
             }
         }
 
