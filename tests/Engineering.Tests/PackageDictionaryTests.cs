@@ -30,5 +30,36 @@ namespace Engineering.Tests
                 directory.Delete(true);
             }
         }
+
+        [Fact]
+        public void ContentFolderIsSetWhenAPackageHasNoFileInfo()
+        {
+            var dictionary = new PackageDictionary();
+            dictionary.Add(new PackageManifest(Guid.NewGuid(), new Version(1, 0)));
+            var withFile = new PackageManifest(Guid.NewGuid(), new Version(1, 0));
+            var info = new PackageFileInfo { Name = "a.lpk" };
+            dictionary.Add(withFile, info);
+
+            dictionary.SetContentFolder("http://feed/");
+
+            Assert.Equal("http://feed/", info.ContentFolder);
+        }
+
+        [Fact]
+        public void DictionaryWhoseChecksumCannotBeWrittenIsNotReportedSaved()
+        {
+            var directory = new DirectoryInfo(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            try
+            {
+                directory.CreateSubdirectory("packages.xml.chk");
+                var file = new FileInfo(Path.Combine(directory.FullName, "packages.xml"));
+
+                Assert.ThrowsAny<Exception>(() => PackageDictionaryWriter.Write(new PackageDictionary(), file));
+            }
+            finally
+            {
+                directory.Delete(true);
+            }
+        }
     }
 }

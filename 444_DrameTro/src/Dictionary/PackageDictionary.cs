@@ -255,11 +255,13 @@ namespace DrameTro.Dictionary
         /// <param name="contentFolder">The content folder.</param>
         public void SetContentFolder(string contentFolder)
         {
-            // Entries added without file information hold null, and the loop throws
-            // NullReferenceException on them.
+            // Entries added without file information hold null, and the loop skips them.
             foreach (PackageFileInfo info in packages.Values)
             {
-                info.ContentFolder = contentFolder;
+                if (info != null)
+                {
+                    info.ContentFolder = contentFolder;
+                }
             }
         }
     }

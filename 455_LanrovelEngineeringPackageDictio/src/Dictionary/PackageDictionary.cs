@@ -190,8 +190,11 @@ namespace Lanrovel.Engineering.PackageDictionaries.Dictionary
         {
             foreach (var packageFileInfo in packages.Values)
             {
-                // Throws if any entry's file info is null.
-                packageFileInfo.ContentFolder = contentFolder;
+                // Entries added without file info hold null and are skipped.
+                if (packageFileInfo != null)
+                {
+                    packageFileInfo.ContentFolder = contentFolder;
+                }
             }
         }
     }
