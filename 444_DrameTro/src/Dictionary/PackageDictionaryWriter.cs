@@ -74,9 +74,9 @@ namespace DrameTro.Dictionary
             // Save the xml file.
             bool saved = false;
             int loop = 0;
-            // Up to six attempts (loop runs from 1 to 6), sleeping 1 to 6 s after each failure, so
-            // the method can block for about 21 s. If every attempt fails, the method returns
-            // without an exception.
+            // Up to six attempts (loop runs from 1 to 6), sleeping 1 to 5 s after each failure but
+            // the last, so the method can block for about 15 s. If every attempt fails, the
+            // exception of the last attempt is thrown.
             while (saved == false && loop <= 5)
             {
                 try
@@ -85,13 +85,13 @@ namespace DrameTro.Dictionary
                     doc.Save(dictionaryFile.FullName);
                     saved = true;
                 }
-                catch (Exception)
+                catch (Exception) when (loop <= 5)
                 {
                     Thread.Sleep(loop * 1000);
                 }
             }
 
-            // File is set whether or not the save succeeded.
+            // File is set only after a successful save.
             packageDictionary.File = dictionaryFile;
 
             if (saved)

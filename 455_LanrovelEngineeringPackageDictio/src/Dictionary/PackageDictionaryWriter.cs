@@ -63,8 +63,8 @@ namespace Lanrovel.Engineering.PackageDictionaries.Dictionary
             //If write fails, retry up to 6 attempts in total with increasing sleep. Mostly needed if other app tries to read & is locking file.
             var success = false;
             var round = 0;
-            // Up to six attempts, with waits of 1 to 6 s between them; a failure after the last
-            // attempt is not reported.
+            // Up to six attempts, with waits of 1 to 5 s between them; a failure of the last
+            // attempt is thrown.
             while (!success && round <= 5)
             {
                 try
@@ -74,7 +74,7 @@ namespace Lanrovel.Engineering.PackageDictionaries.Dictionary
                     success = true;
 
                 }
-                catch (Exception)
+                catch (Exception) when (round <= 5)
                 {
                     Thread.Sleep(round*1000);
                 }
