@@ -249,9 +249,13 @@ namespace DrameTro
                 return null;
             foreach (PackageModule module in this.Modules)
             {
-                // Suffix match that ignores case: "a.tpf" matches both "\a.tpf" and "\data.tpf".
-                // The first module in manifest order is returned.
-                if (module.Path.EndsWith(moduleFileName, StringComparison.OrdinalIgnoreCase))
+                // Match that ignores case on whole path segments: "a.tpf" matches "\a.tpf" but not
+                // "\data.tpf". The first module in manifest order is returned.
+                string modulePath = module.Path;
+                if (!modulePath.EndsWith(moduleFileName, StringComparison.OrdinalIgnoreCase))
+                    continue;
+                int start = modulePath.Length - moduleFileName.Length;
+                if (start == 0 || modulePath[start - 1] == '\\' || modulePath[start - 1] == '/')
                     return module;
             }
             return null;

@@ -192,9 +192,11 @@ namespace Lanrovel.Engineering.Lpk
 
             foreach (var module in Modules)
             {
-                // Case-insensitive suffix match: "a.ldp" also matches a module whose path ends in
-                // "data.ldp".
-                if (module.Path.EndsWith(moduleFileName, StringComparison.OrdinalIgnoreCase))
+                // Case-insensitive match on whole path segments: "a.ldp" matches "\a.ldp" but not
+                // "\data.ldp".
+                var start = module.Path.Length - moduleFileName.Length;
+                if (module.Path.EndsWith(moduleFileName, StringComparison.OrdinalIgnoreCase)
+                    && (start == 0 || module.Path[start - 1] == '\\' || module.Path[start - 1] == '/'))
                 {
                     return module;
                 }

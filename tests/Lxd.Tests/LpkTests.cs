@@ -51,5 +51,24 @@ namespace Lxd.Tests
             Assert.Equal(new Version(2, 1), opened.GetModule("Drive").Version);
             Assert.Equal(hash, opened.CalculateContentHash());
         }
+
+        [Fact]
+        public void AddingAFileWhoseNameEndsAnotherModulesFileNameAddsASecondModule()
+        {
+            var data = new FileInfo(Path.Combine(folder.FullName, "data.tpf"));
+            var a = new FileInfo(Path.Combine(folder.FullName, "a.tpf"));
+            File.WriteAllText(data.FullName, "data");
+            File.WriteAllText(a.FullName, "a");
+
+            var package = new Lpk(Guid.NewGuid());
+            package.AddModule(data, "Data", new Version(1, 0));
+            package.AddModule(a, "A", new Version(2, 0));
+            Assert.Equal(new[] { "A", "Data" }, package.Modules.Select(m => m.Name).OrderBy(n => n));
+
+            var drameTroPackage = new DrameTroLpk(Guid.NewGuid());
+            drameTroPackage.AddModule(data, "Data", new Version(1, 0));
+            drameTroPackage.AddModule(a, "A", new Version(2, 0));
+            Assert.Equal(new[] { "A", "Data" }, drameTroPackage.Modules.Select(m => m.Name).OrderBy(n => n));
+        }
     }
 }
