@@ -47,6 +47,7 @@ namespace DrameTro.Manifest
 
       Id = original.Id;
       Version = original.Version;
+      IsPrivate = original.IsPrivate;
       // The localized texts are copied into new LocalizedText instances so that editing the copy's
       // names leaves the original untouched.
       packageName = new LocalizedText(original.packageName);

@@ -60,6 +60,7 @@ namespace Lanrovel.Engineering.Lpk.Manifest
             // The identifier is copied rather than shared, so changing the clone's id, version or
             // company leaves the original untouched.
             packageIdentifier = new PackageIdentifier(original.packageIdentifier);
+            IsPrivate = original.IsPrivate;
 
             // Copy all text fields
             packageName = new LocalizedText(original.packageName);
