@@ -301,8 +301,8 @@ namespace DrameTro.PackageGroups
         }
 
         /// <summary>
-        /// Reads the software version from the first preview of the first module ending in ".ldp".
-        /// This check is case-sensitive, unlike the upper-cased test that routes packages here.
+        /// Reads the software version from the first preview of the first module ending in ".ldp",
+        /// ignoring case like the test that routes packages here.
         /// </summary>
         private static Version GetObjectVersion(LPK package)
         {
@@ -312,7 +312,7 @@ namespace DrameTro.PackageGroups
             {
                 foreach (PackageModule module in package.PackageManifest.Modules)
                 {
-                    if (module.Name.EndsWith(".ldp"))
+                    if (module.Name.ToUpperInvariant().EndsWith(".LDP"))
                     {
                         DirectoryInfo rootDir = new DirectoryInfo(Path.GetTempPath());
                         // The module is exported into a temp subfolder named after the module. The

@@ -178,7 +178,7 @@ namespace DrameTro.PackageGroups
             {
                 foreach (DrameTro.Manifest.PackageModule module in package.Modules)
                 {
-                    if (module.Name.EndsWith(".ldp"))
+                    if (module.Name.ToUpperInvariant().EndsWith(".LDP"))
                     {
                         DirectoryInfo rootDir = new DirectoryInfo(Path.GetTempPath());
                         tempDirectoryInfo = rootDir.CreateSubdirectory(Path.GetFileName(module.Name));

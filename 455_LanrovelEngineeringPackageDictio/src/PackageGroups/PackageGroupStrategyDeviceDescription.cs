@@ -106,8 +106,7 @@ namespace Lanrovel.Engineering.PackageDictionaries.PackageGroups
         {
             foreach (var module in packageManifest.Modules)
             {
-                // This check ignores case, but the later .ldp lookups match lowercase only. A
-                // module ending in ".LDP" therefore passes here and then returns null.
+                // This check ignores case, as do the later .ldp lookups.
                 if (module.Name.ToUpperInvariant().EndsWith(".LDP"))
                     return true;
             }
@@ -226,15 +225,15 @@ namespace Lanrovel.Engineering.PackageDictionaries.PackageGroups
 
             foreach (var packageModule in packageManifest.Modules)
             {
-                if (packageModule.Name.EndsWith(".ldp"))
+                if (packageModule.Name.ToUpperInvariant().EndsWith(".LDP"))
                 {
                     moduleFileName = packageModule.Name;
                     break;
                 }
             }
 
-            // A package with no lowercase ".ldp" module gives no classification at all, not the
-            // unrefined one.
+            // A package with no ".ldp" module gives no classification at all, not the unrefined
+            // one.
             if (moduleFileName == null)
                 return null;
 
@@ -416,11 +415,10 @@ namespace Lanrovel.Engineering.PackageDictionaries.PackageGroups
 
             try
             {
-                // Only the first lowercase ".ldp" module is read, and the method returns from
-                // inside the loop.
+                // Only the first ".ldp" module is read, and the method returns from inside the loop.
                 foreach (var packageModule in package.PackageManifest.Modules)
                 {
-                    if (packageModule.Name.EndsWith(".ldp"))
+                    if (packageModule.Name.ToUpperInvariant().EndsWith(".LDP"))
                     {
                         var tmpDirectory = new DirectoryInfo(Path.GetTempPath());
                         // The subdirectory is named after the module, and all of it is deleted in

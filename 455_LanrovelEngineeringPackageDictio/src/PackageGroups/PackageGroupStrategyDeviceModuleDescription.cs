@@ -230,7 +230,7 @@ namespace Lanrovel.Engineering.PackageDictionaries.PackageGroups
                 // the manifest modules.
                 foreach (var packageModule in package.Modules)
                 {
-                    if (packageModule.Name.EndsWith(".ldp"))
+                    if (packageModule.Name.ToUpperInvariant().EndsWith(".LDP"))
                     {
                         var tmpDirectory = new DirectoryInfo(Path.GetTempPath());
                         moduleExportDirectory = tmpDirectory.CreateSubdirectory(packageModule.Name);
