@@ -257,7 +257,7 @@ namespace _3S.OnlineHelp
                     else
                     {
                         // error
-                        return Error(3);
+                        return Error(c == '\0' ? 2 : 3);
                     }
                 }
                 else if (c == '?')
@@ -412,7 +412,7 @@ namespace _3S.OnlineHelp
                     isCommentTag = true;
                     continue;
                 }
-                else if (c0 == '\\')
+                else if (c0 == '\\' && c1 != '\0')
                 {
                     // consume escaped character
                     result.Append(_input.Consume(1));
