@@ -360,7 +360,7 @@ namespace _3S.OnlineHelp
 
             string stActualNavigationUrl = new Uri(e.Url).LocalPath;
             string stRedirectUrlLocalPath = new Uri(stNextRedirectUrl).LocalPath;
-            if (stNextRedirectUrl != stRedirectUrlLocalPath)
+            if (stActualNavigationUrl != stRedirectUrlLocalPath)
                 _stNextRedirectUrl = stNextRedirectUrl;
             else
                 _stNextRedirectUrl = null;
@@ -542,7 +542,7 @@ namespace _3S.OnlineHelp
                     {
                         string stChmFile = uri.LocalPath.Substring(0, iPos);
                         string stPDFFileOnly = uri.LocalPath.Substring(iPos + 3);
-                        stPDFName = stPDFFileOnly;
+                        stPDFName = Path.GetFileName(stPDFFileOnly);
                         return Program.Help.GetPDFData(stChmFile, stPDFFileOnly);
                     }
                 }
