@@ -83,9 +83,12 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation.ProtocolGeneration.Placeholder
                 case "FunctionData":                    
                     var functionName = propertyPath[1];
                     var safetyFunction = GetSafetyFunctionByName(functionName);
-                    // propertyPath[2] is read without a length check. A FunctionData tag with only
-                    // two path segments throws IndexOutOfRangeException here, even though the
-                    // earlier check only requires two segments.
+                    // A FunctionData tag needs a third path segment naming the property. With only
+                    // two path segments the tag resolves to no image.
+                    if (propertyPath.Length < 3)
+                    {
+                        break;
+                    }
                     if (safetyFunction != null && propertyPath[2] == "IsUsed")
                     {
                         return GetImageNameBasedOnBoolValue(safetyFunction.IsUsed, slices);
