@@ -54,9 +54,9 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation.ProtocolGeneration.Placeholder
       // The placeholder run's formatting is cloned before the text is removed, so every table cell
       // takes the template's font.
       RunProperties runProperties = placeholder?.Parent?.Descendants<RunProperties>().FirstOrDefault()?.Clone() as RunProperties;
-      // The table is appended into the run that held the placeholder, and the placeholder text is
-      // then removed from it.
-      placeholder?.Parent?.AppendChild(GetTableElement(parametersInEpcFile, wordProcessingDocument, runProperties));
+      // The table is inserted after the paragraph that held the placeholder, and the placeholder text is
+      // then removed from its run.
+      placeholder?.Ancestors<Paragraph>().FirstOrDefault()?.InsertAfterSelf(GetTableElement(parametersInEpcFile, wordProcessingDocument, runProperties));
       placeholder?.Remove();
     }
 
@@ -225,8 +225,8 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation.ProtocolGeneration.Placeholder
         tblGrid.AppendChild(new GridColumn { Width = columnWidth });
       }
 
-      // The grid is appended inside the table properties, not directly under the table.
-      tblPr.AppendChild(tblGrid);
+      // The grid is appended directly under the table, after the table properties.
+      tbl.AppendChild(tblGrid);
 
       TableRow tableRow = new TableRow();
       TableRowProperties tableRowProperties = new TableRowProperties();
