@@ -56,6 +56,7 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation.ProtocolGeneration.Placeholder
                         // Function and TestName values.
                         contentManager.ProcessWordDocument(newWordprocessingDocument);
 
+                        var clonedBlips = new List<Blip>();
                         var bodyElements = newWordprocessingDocument?.MainDocumentPart?.Document?.Body?.ChildElements;
                         if (bodyElements != null)
                         {
@@ -72,6 +73,7 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation.ProtocolGeneration.Placeholder
                                         // paragraph, one after another, so the template keeps its
                                         // order.
                                         placeholder?.Parent?.Parent?.InsertBeforeSelf(clonedElement);
+                                        clonedBlips.AddRange(clonedElement.Descendants<Blip>());
                                     }
                                 }
                             }
@@ -95,8 +97,8 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation.ProtocolGeneration.Placeholder
                         if (newWordprocessingDocument?.MainDocumentPart?.ImageParts != null)
                         {
                             // This must run after the body elements are inserted, because the blip
-                            // lookup searches the target body for the template's old relationship
-                            // id.
+                            // lookup searches the inserted template elements for the template's old
+                            // relationship id.
                             newWordprocessingDocument?.MainDocumentPart?.ImageParts.ToList().ForEach(imagePart =>
                             {
                                 string relIdInTempDoc = newWordprocessingDocument?.MainDocumentPart?.GetIdOfPart(imagePart);
@@ -107,12 +109,12 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation.ProtocolGeneration.Placeholder
                                 {
                                     // Set new rel-Id to copied image
                                     string relationshipId = wordProcessingDocument?.MainDocumentPart?.GetIdOfPart(newImagePart);
-                                    // Only the first blip that still carries the old id is
+                                    // Every inserted blip that still carries the old id is
                                     // repointed for each image.
-                                    Blip blip = wordProcessingDocument?.MainDocumentPart?.Document?.Body?.Descendants<Blip>().ToList().Where(b => b.Embed == relIdInTempDoc).FirstOrDefault();
-                                    if (blip != null)
+                                    foreach (Blip blip in clonedBlips.Where(b => b.Embed == relIdInTempDoc).ToList())
                                     {
                                         blip.Embed = relationshipId;
+                                        clonedBlips.Remove(blip);
                                     }
                                 }
                             });
@@ -129,7 +131,15 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation.ProtocolGeneration.Placeholder
                                 var elementlist = wordProcessingDocument?.MainDocumentPart?.NumberingDefinitionsPart?.RootElement?.Elements<AbstractNum>();
                                 if (!(elementlist?.Any(x => x.AbstractNumberId == id.AbstractNumberId) ?? false))
                                 {
-                                    wordProcessingDocument?.MainDocumentPart?.NumberingDefinitionsPart?.RootElement?.AppendChild(id.Clone() as AbstractNum);
+                                    var firstNumberingInstance = wordProcessingDocument?.MainDocumentPart?.NumberingDefinitionsPart?.RootElement?.Elements<NumberingInstance>().FirstOrDefault();
+                                    if (firstNumberingInstance != null)
+                                    {
+                                        firstNumberingInstance.InsertBeforeSelf(id.Clone() as AbstractNum);
+                                    }
+                                    else
+                                    {
+                                        wordProcessingDocument?.MainDocumentPart?.NumberingDefinitionsPart?.RootElement?.AppendChild(id.Clone() as AbstractNum);
+                                    }
                                 }
                             }
                         }
