@@ -54,7 +54,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View
               this.LineJoin,
               this.Aliased,
               null,
-              cliped.AddRange);
+              null);
         }
 
         rc.DrawClippedLine(
