@@ -126,7 +126,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Dialogs
                 CancelationButton.Visible = value;
                 // With Cancel hidden, OK takes Cancel's place. Showing Cancel again moves OK back
                 // to its designer position.
-                OkButton.Left = CancelationButton.Visible ? _okButtonLeft : CancelationButton.Left;
+                OkButton.Left = value ? _okButtonLeft : CancelationButton.Left;
             }
         }
 
