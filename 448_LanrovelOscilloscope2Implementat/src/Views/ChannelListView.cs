@@ -1326,7 +1326,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 		private void UpdateChannel(DataGridViewRow row)
 		{
 			IChannel tag = row.Tag as IChannel;
-			if (tag != null && tag.SignalSource != null && tag.IsVisible)
+			if (tag != null && tag.SignalSource != null && tag.IsVisible && Oscillogram.CursorChannel != null)
 			{
 				ulong sampleRate = GetSampleRate(tag);
 				ulong sampleRate2 = GetSampleRate(Oscillogram.CursorChannel);
