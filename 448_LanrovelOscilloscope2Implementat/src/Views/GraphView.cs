@@ -1645,9 +1645,9 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
                 this.VerticalScrollBar.Minimum = Convert.ToInt32(-5d * factor);
                 this.VerticalScrollBar.LargeChange = Convert.ToInt32(axisRange * factor);
                 this.VerticalScrollBar.SmallChange = Convert.ToInt32(axisRange * factor) / 5;
-                // The vertical bar grows downward while Y grows upward, hence the negated axisMin
+                // The vertical bar grows downward while Y grows upward, hence the negated axisMax
                 // here and in UpdateVerticalViewPosition.
-                this.VerticalScrollBar.Value = Convert.ToInt32(Math.Max(Math.Min(-axisMin * factor, this.VerticalScrollBar.Maximum), this.VerticalScrollBar.Minimum));
+                this.VerticalScrollBar.Value = Convert.ToInt32(Math.Max(Math.Min(-axisMax * factor, this.VerticalScrollBar.Maximum), this.VerticalScrollBar.Minimum));
                 this.ViewInfo.YFactor = factor;
             }
             catch (OverflowException)
