@@ -32,8 +32,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 
 		public bool IsReadOnly
 		{
-			get => AutoUploadCheckBox.Enabled;
-			set => AutoUploadCheckBox.Enabled = value;
+			get => !AutoUploadCheckBox.Enabled;
+			set => AutoUploadCheckBox.Enabled = !value;
 		}
 
 		public void RefreshView()
