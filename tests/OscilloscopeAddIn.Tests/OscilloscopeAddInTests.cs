@@ -154,6 +154,20 @@ namespace OscilloscopeAddIn.Tests
             Assert.NotEqual(clean.Channels[1u].Div.ToDouble(), withOutlier.Channels[1u].Div.ToDouble());
         }
 
+        // The 8400's division formula, picked for a channel as the channel list does it, opens in the calculation
+        // dialog with its operator shown.
+        [Fact]
+        public void ADivisionFormulaOpensInTheCalculationDialog()
+        {
+            var view = OpenOscilloscope(StartAddInManager(), DeviceOfType("E84AVSCE1534"));
+            var tool = view.ToolBase;
+            var formula = (IMathSignalSource)tool.DeviceFacade.GetSignalSourceCollection("Formulae", false).OfType<IMathSignalSource>().Single(s => s.Operator == MathOperator.Division).Clone();
+            formula.ParentChannel = view.GraphView.Oscillogram.Channels.First();
+            var dialog = tool.ViewFactory.CreateView<IMathChannelConfigurationView>(tool);
+            dialog.MathSignalSource = formula;
+            Assert.Equal(MathOperator.Division, dialog.Operator);
+        }
+
         /// <summary>
         /// A device with the safety module: its parameter 0xF980:2, and the other parameters given, read as the
         /// parameter managers give them.

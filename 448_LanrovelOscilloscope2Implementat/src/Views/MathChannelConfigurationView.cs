@@ -538,7 +538,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
             this.OperatorComboBox.Items.AddRange(new object[] {
             resources.GetString("OperatorComboBox.Items"),
             resources.GetString("OperatorComboBox.Items1"),
-            resources.GetString("OperatorComboBox.Items2")});
+            resources.GetString("OperatorComboBox.Items2"),
+            resources.GetString("OperatorComboBox.Items3")});
             this.OperatorComboBox.Name = "OperatorComboBox";
             this.OperatorComboBox.SelectedIndexChanged += new System.EventHandler(this.OperatorComboBox_SelectedIndexChanged);
             // 
