@@ -432,8 +432,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
             {
                 if (PrintGraph(printRec, graphics, ref topMargin, leftMargin, rectF.Width))
                 {
-                    // The graph section reports success without an image only when an earlier
-                    // failure set the force flag, so the gap follows the picture.
+                    // Without an image the graph section prints nothing, so the gap follows
+                    // the picture only.
                     if (GraphView.Picture is Image)
                         topMargin += Distance;
                     _paragraphNumber = 6;
@@ -546,12 +546,12 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
         private bool PrintGraph(RectangleF printRec, Graphics graphics, ref float topMargin, float leftMargin, float marginBoundsWidth)
         {
             string oscillogramText = ViewResources.OscillogramHeadline;
-            // Without an image, false is returned on every page, so page counting runs until the
-            // cap of 50.
-            if (GraphView.Picture == null) return false;
+            // Without an image, the graph section is skipped and printing goes on with the next
+            // section.
+            if (GraphView.Picture == null) return true;
 
             Image graphimage = GraphView.Picture as Image;
-            if (graphimage == null) return false;
+            if (graphimage == null) return true;
 
             IOscillogramSettings oscillogramSetting = GraphView.Oscillogram;
             // For an online oscillogram, the recording setup holds the values that are in effect.
@@ -1022,9 +1022,9 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
                 {
                     remainingChannelsLeft--;
                     // The first page needs 4 extra lines for the X cursor block and its trailing
-                    // blank line. Each channel takes 5 lines: a title, four values and a blank
+                    // blank line. Each channel takes 6 lines: a title, four values and a blank
                     // line.
-                    channelHeadlineHeight = (long)channelFontHeight * (((_printedChannels > 0) ? 0 : 4) + 5 * remainingChannelsLeft) + textHeight;
+                    channelHeadlineHeight = (long)channelFontHeight * (((_printedChannels > 0) ? 0 : 4) + 6 * remainingChannelsLeft) + textHeight;
                     
                 } while (remainingChannelsLeft > 1 && (printRec.Height - (topMargin + channelHeadlineHeight - printRec.Top)) <= 0);
 
