@@ -462,6 +462,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 		{
 			// OwnerView is cleared first, so later clicks find no presenter and return early.
 			OwnerView = null;
+			UnregisterEvents();
 			ToolBase = null;
 
 			if (_presenter == null)
