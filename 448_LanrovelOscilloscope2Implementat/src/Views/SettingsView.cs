@@ -2293,6 +2293,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
                             }
                         }
                     }
+
+                    return;
                 }
 
                 // An online oscillogram restores its own saved setup; any other selection is
