@@ -83,7 +83,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 
             // A result of any other type, or a failed or cancelled run, leaves the list null, and
             // a null list turns the used-block filter off for every row.
-            if (e.Result is ReadOnlyCollection<int> usedFunctionsBlockList)
+            if (e.Error == null && !e.Cancelled && e.Result is ReadOnlyCollection<int> usedFunctionsBlockList)
                 _usedFunctionsBlockList = usedFunctionsBlockList;
 
             // Runs on the UI thread, so the check box can be enabled and the current grid rebuilt
@@ -836,7 +836,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
                     }
                 }
 
-                ParentDialog.IsCommitAllowed = selectionFound;
+                if (ParentDialog != null) ParentDialog.IsCommitAllowed = selectionFound;
             }
         }
 
