@@ -174,6 +174,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 				SetCommandEnabled("StartConfiguredRecording", false);
 				SetCommandEnabled("StartCharging", false);
 				SetCommandEnabled("StopRecording", false);
+				SetCommandEnabled("StartSafetyValidation", false);
 				if (isReadOnly)
 					SetCommandEnabled("LoadOscillogram", false);
 			}
@@ -188,6 +189,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 					SetCommandEnabled("StartConfiguredRecording", false);
 					SetCommandEnabled("StartCharging", false);
 					SetCommandEnabled("StopRecording", false);
+					SetCommandEnabled("StartSafetyValidation", false);
 				}
 				else
 				{
@@ -207,8 +209,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 					SetCommandEnabled("StartConfiguredRecording", hasChannels && !isRecording);
 					SetCommandEnabled("StartCharging", hasChannels && !isRecording);
 					SetCommandEnabled("StopRecording", isRecording);
-					// StartSafetyValidation is only updated on this path; in the other branches it
-					// keeps its previous state.
+					// StartSafetyValidation can only be enabled on this path; the other branches
+					// disable it.
 					SetCommandEnabled(
 						"StartSafetyValidation",
 						!ToolBase.IsSafetyCheckRecording && !isReadOnly && !isRecording && isConnected &&
@@ -584,6 +586,16 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 			RefreshTimeBaseComboBox();
 		}
 
+		private void DetachSelectedOscillogram()
+		{
+			if (_selectedOscillogram != null)
+			{
+				_selectedOscillogram.PropertyChanged -= SelectedOscillogram_PropertyChanged;
+				_selectedOscillogram.Channels.ChannelSignalSourceChanged -= Channels_ChannelSignalSourceChanged;
+				_selectedOscillogram = null;
+			}
+		}
+
 		private void TimeBaseComboBox_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			var comboBox = sender as ToolStripComboBox;
@@ -633,6 +645,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 			Presenter?.Cleanup();
 			_presenter = null;
 
+			UnregisterEvents();
+			DetachSelectedOscillogram();
 			ToolBase = null;
 		}
 
@@ -648,6 +662,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 			// Handlers on the oscillogram list are removed on dispose too, even when CleanUp was
 			// never called.
 			UnregisterEvents();
+			DetachSelectedOscillogram();
 			ToolBase = null;
 
 			base.Dispose(disposing);
