@@ -414,7 +414,7 @@ namespace Lanrovel.Adapters.Communication.Rfid.Elatec
 
                         // If fewer than three bytes came in before the timeout, or more bytes came
                         // than the header announced, nothing is returned.
-                        if (available > 0)
+                        if (received != null)
                         {
                             if (waitLen == 0)
                             {
@@ -1067,9 +1067,8 @@ namespace Lanrovel.Adapters.Communication.Rfid.Elatec
                 {
                     if (data.Count() == 4)
                     {
-                        // Convert.ToByte with a string parses decimal, not hex, so register text
-                        // is read as a decimal number here.
-                        var result = Convert.ToByte(Encoding.ASCII.GetString(data, 0, 2), CultureInfo.InvariantCulture);
+                        // The register text is hexadecimal, so it is parsed with base 16.
+                        var result = Convert.ToByte(Encoding.ASCII.GetString(data, 0, 2), 16);
                         return (result & 0x02) != 0;
                     }
                 }
@@ -1108,7 +1107,7 @@ namespace Lanrovel.Adapters.Communication.Rfid.Elatec
             if(string.IsNullOrEmpty(answerString))
                 return;
 
-            var val = Convert.ToByte(answerString, CultureInfo.InvariantCulture);
+            var val = Convert.ToByte(answerString, 16);
 
             // 0x02 = binary protocol
             val |= 0x02;
@@ -1227,9 +1226,8 @@ namespace Lanrovel.Adapters.Communication.Rfid.Elatec
         {
             if (disposing)
             {
-                // Dispose throws if Connect never created a port, because usedComPort is null
-                // then.
-                if (usedComPort.IsOpen)
+                // usedComPort is null if Connect never created a port.
+                if (usedComPort != null && usedComPort.IsOpen)
                     usedComPort.Close();
                 usedComPort = null;
             }

@@ -31,4 +31,10 @@ public class DeviceAddInTests
         Assert.Equal(63, reader.WriteMultipleBlocks(0, new byte[6]));
         Assert.False(reader.SetPassword(1, 0x12345678));
     }
+
+    [Fact]
+    public void RfidReaderThatNeverConnectedIsDisposedQuietly()
+    {
+        Assert.Null(Record.Exception(() => new RfidCommunication().Dispose()));
+    }
 }
