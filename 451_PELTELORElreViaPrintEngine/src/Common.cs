@@ -113,7 +113,7 @@ namespace PELTELOR.ElreVia.PrintEngine
           // an image; zero and negative angles go through the rotated graphics transform.
           if (fOrientation > 0)
           {
-            using (Image img = new Bitmap(rect.Width, rect.Height))
+            using (Image img = new Bitmap(Math.Max(1, rect.Width), Math.Max(1, rect.Height)))
             {
               using (Graphics tmpg = Graphics.FromImage(img))
               {
