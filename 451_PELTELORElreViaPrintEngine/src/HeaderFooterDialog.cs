@@ -2101,8 +2101,10 @@ namespace PELTELOR.ElreVia.PrintEngine
 					PictureCellContent pictureCellContent = new PictureCellContent(imageData);
 					_headerFooter.SetContent(_nSelectedRow, _nSelectedColumn, pictureCellContent);
 					// The cell content is set directly here. This path does not go through
-					// ContentChanged, and the Tag bytes are not updated.
+					// ContentChanged, so the Tag bytes are updated here as well.
 					_pictureBox.Image = pictureCellContent.Image;
+					_pictureBox.Tag = imageData;
+					UpdateControlStates();
 				}
 				catch(Exception exc)
 				{
