@@ -377,9 +377,15 @@ namespace PELTELOR.ElreVia.PrintEngine
 
             // Get size of first page
             Size sizeF;
-            // Every cell takes the size of the page at StartPage, and the other pages are
-            // stretched into it.
-            using (MemoryStream memStream = new MemoryStream(_pageInfo[_nStartPage]))
+            // Every cell takes the size of the first converted page from StartPage on, and the
+            // other pages are stretched into it.
+            int nSizePage = _nStartPage;
+            for (int i = 1; i < _pageInfo.Count && _pageInfo[nSizePage] == null; i++)
+                nSizePage = (_nStartPage + i) % _pageInfo.Count;
+            if (_pageInfo[nSizePage] == null)
+                sizeF = PhysicalToPixels(_document.DefaultPageSettings.Bounds.Size, new Point((int)e.Graphics.DpiX, (int)e.Graphics.DpiY));
+            else
+            using (MemoryStream memStream = new MemoryStream(_pageInfo[nSizePage]))
             using (ZipArchive zipFile = new ZipArchive(memStream, ZipArchiveMode.Read, true))
             using (Stream zipStream = zipFile.Entries[0].Open())
             using (Image imageA = Image.FromStream(zipStream))
