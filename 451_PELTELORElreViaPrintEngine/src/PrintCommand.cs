@@ -126,13 +126,13 @@ namespace PELTELOR.ElreVia.PrintEngine
 				if (APEnvironment.Engine.Frame.EditorViewInFront is IPrintable || APEnvironment.Engine.Frame.EditorViewInFront is IPrintableEx)
 				{
 					// Printing the selection is passed through as a flag: it is true only when the
-					// dialog's print range is Selection. Pages come from the dialog's printer
-					// defaults, not the stored page settings.
+					// dialog's print range is Selection. Pages come from the stored page settings,
+					// as in the preview.
 					using ( SingleEditorPrintDocument document = new SingleEditorPrintDocument( APEnvironment.Engine.Frame.EditorViewInFront,
 																								dlgPrint.PrinterSettings.PrintRange == PrintRange.Selection,
 																								PrintType.Printer,
 																								false,
-																								dlgPrint.PrinterSettings.DefaultPageSettings,
+																								pageSettings,
 																								dlgPrint.PrinterSettings ) )
 					{
 						document.Print();

@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.PrintEngine
       OptionsHelper.SetPageAndPrinterSettings(pageSettings, pd.PrinterSettings);
 
       // print
-      PrintEnginePrintDocument printDocument = new PrintEnginePrintDocument(printableObject, pd.PrinterSettings.PrintRange == PrintRange.Selection, false, pd.PrinterSettings.DefaultPageSettings, pd.PrinterSettings);
+      PrintEnginePrintDocument printDocument = new PrintEnginePrintDocument(printableObject, pd.PrinterSettings.PrintRange == PrintRange.Selection, false, pageSettings, pd.PrinterSettings);
       // Print errors are swallowed, and the document is disposed only when printing succeeds.
       try
       {
