@@ -132,6 +132,7 @@ namespace PELTELOR.ElreVia.PrintEngine
 
 					APEnvironment.Engine.MessageService.Warning(stMessage);
 					Enabled = false;					
+					_doNotSave = true;
 					return;
 				}
 
@@ -293,6 +294,9 @@ namespace PELTELOR.ElreVia.PrintEngine
 					PInvoke.Kernel32.GlobalFree(hdevmode);
 					Marshal.FreeHGlobal(hdevmodeSecond);
 				}
+
+				hdevmode = IntPtr.Zero;
+				hdevmodeSecond = IntPtr.Zero;
 
 				// Reloads the paper and margin controls from _pageSettings. Edits on those tabs
 				// that have not gone through Save are replaced by the stored values here.
