@@ -800,8 +800,15 @@ namespace Lanrovel.Adapters.Communication.Opc
             // definition the caller passed in.
             var itemDefDict = new Dictionary<IItem, IItemDefinition>();
             var items = new Collection<OpcItem>();
+            var failedResults = new List<IResult<IItemDefinition, object>>();
             foreach (IResult<IItemDefinition, IItem> res in itemResults)
             {
+                if (res.ResultObject == null)
+                {
+                    failedResults.Add(new Result<IItemDefinition, object>(res.ContextObject, null, res.ErrorObject));
+                    continue;
+                }
+
                 items.Add((OpcItem)res.ResultObject);
                 itemDefDict.Add(res.ResultObject, res.ContextObject);
             }
@@ -813,6 +820,7 @@ namespace Lanrovel.Adapters.Communication.Opc
             opcChannel.RemoveItems(items);
 
             var retVal = new List<IResult<IItemDefinition, object>>(items.Count);
+            retVal.AddRange(failedResults);
             foreach (IResult<IItem, object> readValue in readValues)
             {
                 // The lookup needs ReadItems to return the same item instances as context objects.
@@ -1019,8 +1027,15 @@ namespace Lanrovel.Adapters.Communication.Opc
 
             var itemDefDict = new Dictionary<IItem, IItemDefinition>();
             var itemValuesWithValue = new Dictionary<OpcItem, object>();
+            var failedResults = new List<IResult<IItemDefinition, bool>>();
             foreach (IResult<IItemDefinition, IItem> res in itemResults)
             {
+                if (res.ResultObject == null)
+                {
+                    failedResults.Add(new Result<IItemDefinition, bool>(res.ContextObject, false, res.ErrorObject));
+                    continue;
+                }
+
                 var resultObject = (OpcItem)res.ResultObject;
                 var contextObject = res.ContextObject;
                 // The value is looked up with the result's context object, so it must be the same
@@ -1037,6 +1052,7 @@ namespace Lanrovel.Adapters.Communication.Opc
             opcChannel.RemoveItems(itemValuesWithValue.Keys);
 
             var retVal = new List<IResult<IItemDefinition, bool>>(itemValuesWithValue.Count);
+            retVal.AddRange(failedResults);
             foreach (IResult<IItem, bool> writeValue in writeValues)
             {
                 // Write results are mapped back to the caller's definitions through the item
@@ -1251,9 +1267,16 @@ namespace Lanrovel.Adapters.Communication.Opc
                     {
                         // The event is raised once for each channel whose CheckState returns true
                         // in this pass.
-                        if (channel.CheckState())
+                        try
                         {
-                            this.ChannelStateChanged(this, new ChannelEventArgs(channel));
+                            if (channel.CheckState())
+                            {
+                                this.ChannelStateChanged(this, new ChannelEventArgs(channel));
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            this.tracing.Exception(ex);
                         }
                     }
                 }
