@@ -52,6 +52,9 @@ public class ServicesTests
 
         await scheduler.StartAsync(CancellationToken.None);
         Assert.Same(crawled.Task, await Task.WhenAny(crawled.Task, Task.Delay(10000)));
+        // The stop comes once the loop sleeps: a cancellation that meets the scheduler's sleep while
+        // it is being set up can be lost, and the stop would then wait for ever.
+        await Task.Delay(500);
         await scheduler.StopAsync(CancellationToken.None);
 
         Assert.Equal(new[] { "update", "crawl" }, calls);
