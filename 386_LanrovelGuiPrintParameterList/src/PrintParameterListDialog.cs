@@ -1226,22 +1226,13 @@ namespace Lanrovel.Gui.PrintParameterList
                             string id = string.Empty;
                             int subIndex = 0;
 
-                            if (ShowAddressAndDisplayCode)
+                            // Index parameters are printed with their address and display code
+                            // when these are shown; code parameters always with their code and
+                            // subcode.
+                            IIndexParameter indexParameter = ShowAddressAndDisplayCode ? parameterValue.Parameter as IIndexParameter : null;
+                            if (indexParameter != null)
                             {
-                                // Index parameters are printed with their address and display
-                                // code; code parameters with their code and subcode.
-                                IIndexParameter indexParameter = parameterValue.Parameter as IIndexParameter;
-                                if (indexParameter != null)
-                                {
-                                    dataTable.Rows.Add(indexParameter.Id.IdString, indexParameter.DisplayCode, parameterValue.Parameter.DisplayName, parameterValue.ValueText, parameterValue.Parameter.Unit);
-                                }
-                                else if (parameterValue.Parameter.Id is CodeId)
-                                {
-                                    id = (parameterValue.Parameter.Id as CodeId).IdString;
-                                    subIndex = (parameterValue.Parameter.Id as CodeId).SubCode;
-                                    dataTable.Rows.Add(id.Substring(0, id.LastIndexOf(":", StringComparison.CurrentCulture)), subIndex,
-                                        parameterValue.Parameter.DisplayName, parameterValue.ValueText, parameterValue.Parameter.Unit);
-                                }
+                                dataTable.Rows.Add(indexParameter.Id.IdString, indexParameter.DisplayCode, parameterValue.Parameter.DisplayName, parameterValue.ValueText, parameterValue.Parameter.Unit);
                             }
                             else
                             {

@@ -816,6 +816,14 @@ namespace ElviLia.Model
         }
 
         /// <summary>
+        /// Stores a version in four-part form, missing build and revision as 0; throws for null.
+        /// </summary>
+        protected void SetVersionAttribute(string attributeName, Version value)
+        {
+            SetAttribute(attributeName, new Version(value.Major, value.Minor, Math.Max(value.Build, 0), Math.Max(value.Revision, 0)).ToString(4));
+        }
+
+        /// <summary>
         /// Produces a child such as &lt;name
         /// RID="ridValue"&gt;&lt;![CDATA[content]]&gt;&lt;/name&gt;.
         /// </summary>

@@ -127,7 +127,7 @@ namespace ElviLia.Model
                 return new Version(GetAttributeValue(ArchiveFormatAttributeName));
             }
 
-            set { SetAttribute(ArchiveFormatAttributeName, new Version(value.Major, value.Minor, Math.Max(value.Build, 0), Math.Max(value.Revision, 0)).ToString(4)); }
+            set { SetVersionAttribute(ArchiveFormatAttributeName, value); }
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace ElviLia.Model
             }
 
             // Stored in four-part form, as ArchiveFormat.
-            set { SetAttribute(ArchiveVersionAttributeName, new Version(value.Major, value.Minor, Math.Max(value.Build, 0), Math.Max(value.Revision, 0)).ToString(4)); }
+            set { SetVersionAttribute(ArchiveVersionAttributeName, value); }
         }
 
         #endregion

@@ -91,7 +91,7 @@ namespace ElviLia.Model
             }
 
             // Stored in four-part form, missing parts as 0; it throws for null.
-            set { SetAttribute(SchemaVersionAttributeName, new Version(value.Major, value.Minor, Math.Max(value.Build, 0), Math.Max(value.Revision, 0)).ToString(4)); }
+            set { SetVersionAttribute(SchemaVersionAttributeName, value); }
         }
 
         /// <summary>

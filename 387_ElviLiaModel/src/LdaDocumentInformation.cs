@@ -126,7 +126,7 @@ namespace ElviLia.Model
                 return new Version(GetAttributeValue(DocumentFormatAttributeName));
             }
 
-            set { SetAttribute(DocumentFormatAttributeName, new Version(value.Major, value.Minor, Math.Max(value.Build, 0), Math.Max(value.Revision, 0)).ToString(4)); }
+            set { SetVersionAttribute(DocumentFormatAttributeName, value); }
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace ElviLia.Model
             }
 
             // Stored in four-part form, as DocumentFormat.
-            set { SetAttribute(DocumentVersionAttributeName, new Version(value.Major, value.Minor, Math.Max(value.Build, 0), Math.Max(value.Revision, 0)).ToString(4)); }
+            set { SetVersionAttribute(DocumentVersionAttributeName, value); }
         }
 
         #endregion

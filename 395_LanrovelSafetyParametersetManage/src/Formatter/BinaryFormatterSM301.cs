@@ -383,7 +383,7 @@ namespace Lanrovel.Safety.ParametersetManager.Formatter
                 string id = string.Format(CultureInfo.InvariantCulture, "C{0}.{1}", code, subCode);
 
                 // some parameters do not have SubCodes => id should be without the subCode, but only if subCode is 0 (zero)
-                IEnumerable<ISafetyParameter> paramEnumerable = safetyOption.Parameters.Where(p => p.Id.StartsWith(id, StringComparison.OrdinalIgnoreCase) && (p.Id.Length == id.Length || !char.IsDigit(p.Id[id.Length])));
+                IEnumerable<ISafetyParameter> paramEnumerable = safetyOption.Parameters.Where(p => HasIdPrefix(p.Id, id));
                 ISafetyParameter[] parameters = paramEnumerable as ISafetyParameter[] ?? paramEnumerable.ToArray();
 
                 // try without subCode
@@ -391,7 +391,7 @@ namespace Lanrovel.Safety.ParametersetManager.Formatter
                     && subCode == 0)
                 {
                     id = string.Format(CultureInfo.InvariantCulture, "C{0}", code);
-                    paramEnumerable = safetyOption.Parameters.Where(p => p.Id.StartsWith(id, StringComparison.OrdinalIgnoreCase) && (p.Id.Length == id.Length || !char.IsDigit(p.Id[id.Length])));
+                    paramEnumerable = safetyOption.Parameters.Where(p => HasIdPrefix(p.Id, id));
                     parameters = paramEnumerable as ISafetyParameter[] ?? paramEnumerable.ToArray();
                 }
 
@@ -760,7 +760,7 @@ namespace Lanrovel.Safety.ParametersetManager.Formatter
                                 param += "." + splittedIds[1];
                             }
 
-                            IEnumerable<ISafetyParameter> genericParams = this.descreptionManager.SafetyOptionDescription.Parameters.Where(p => p.Id.StartsWith(param, StringComparison.OrdinalIgnoreCase) && (p.Id.Length == param.Length || !char.IsDigit(p.Id[param.Length])));
+                            IEnumerable<ISafetyParameter> genericParams = this.descreptionManager.SafetyOptionDescription.Parameters.Where(p => HasIdPrefix(p.Id, param));
                             ISafetyParameter[] parameters = genericParams as ISafetyParameter[] ?? genericParams.ToArray();
 
                             if (!parameters.Any())
@@ -1073,6 +1073,15 @@ namespace Lanrovel.Safety.ParametersetManager.Formatter
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Tells whether the parameter id starts with the given id as a whole number, so "C1" is a
+        /// prefix of "C1.2" but not of "C12".
+        /// </summary>
+        private static bool HasIdPrefix(string parameterId, string id)
+        {
+            return parameterId.StartsWith(id, StringComparison.OrdinalIgnoreCase) && (parameterId.Length == id.Length || !char.IsDigit(parameterId[id.Length]));
         }
     }
 }
