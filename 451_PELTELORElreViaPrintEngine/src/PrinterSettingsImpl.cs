@@ -50,12 +50,12 @@ namespace PELTELOR.ElreVia.PrintEngine
       { // the workspace object has been created, and it is modified on exit, save it
         if (_workspaceMetaObject.IsToModify)
         {
-          // All options are serialized into the workspace object; GetBuffer stays readable after
-          // Close and may hold unused trailing bytes.
+          // All options are serialized into the workspace object; ToArray stays readable after
+          // Close and returns only the written bytes.
           MemoryStream memStream = new MemoryStream();
           APEnvironment.OptionStorage.Save(OptionRoot.All, memStream);
           memStream.Close();
-          ((IWorkspaceObject)_workspaceMetaObject.Object).OptionData = memStream.GetBuffer();
+          ((IWorkspaceObject)_workspaceMetaObject.Object).OptionData = memStream.ToArray();
           APEnvironment.ObjectMgr.SetObject(_workspaceMetaObject, true, null);
         }
 
