@@ -33,6 +33,7 @@ namespace Xceed.SSH.SFtp
     public Attrs( Attrs attrs )
     {
       this.Initialize();
+      this.Version                   = attrs.Version;
       this.ForcedValidAttributeFlags = attrs.ForcedValidAttributeFlags;
       this.ValidAttributeFlags       = attrs.ValidAttributeFlags;
       this.Type                      = attrs.Type;
@@ -52,6 +53,8 @@ namespace Xceed.SSH.SFtp
       this.MimeType                  = attrs.MimeType;
       this.LinkCount                 = attrs.LinkCount;
       this.UntranslatedName          = attrs.UntranslatedName;
+      this.Uid                       = attrs.Uid;
+      this.Gid                       = attrs.Gid;
       // Array.Clone copies the array but not the pairs, so both objects share the same
       // ExtensionPair instances.
       this.Extensions                = ( attrs.Extensions != null ) ? (ExtensionPair[])attrs.Extensions.Clone() : null;
@@ -110,8 +113,8 @@ namespace Xceed.SSH.SFtp
     }
 
     /// <summary>
-    /// Builds V3 flags from the properties that hold values. Either Uid or Gid alone is enough to
-    /// set UIDGID.
+    /// Builds V3 flags from the properties that hold values. Both Uid and Gid are needed to set
+    /// UIDGID.
     /// </summary>
     protected SFtpConstants.ValidAttributeFlags GenerateValidAttributesFlagsValueV3()
     {
@@ -125,7 +128,7 @@ namespace Xceed.SSH.SFtp
         sizeToReturn += 8;
       }
 
-      if( ( this.Uid != null ) || ( this.Gid != null ) )
+      if( ( this.Uid != null ) && ( this.Gid != null ) )
       {
         result |= SFtpConstants.ValidAttributeFlags.SSH_FILEXFER_ATTR_UIDGID;
         sizeToReturn += 8;
@@ -403,9 +406,9 @@ namespace Xceed.SSH.SFtp
 
     /// <summary>
     /// V4-and-up layout: 4 bytes of flags plus 1 type byte, then each present field. Forced flags
-    /// are taken as they are, without V3-style filtering. Every time field is counted as 8 + 4
-    /// bytes because generated flags always include sub-second times. For example, size plus modify
-    /// time give 4 + 1 + 8 + 12 = 25 bytes.
+    /// are taken as they are, without V3-style filtering. Every time field is counted as 8 bytes,
+    /// plus 4 when the flags include sub-second times, as generated flags always do. For example,
+    /// size plus modify time give 4 + 1 + 8 + 12 = 25 bytes.
     /// </summary>
     protected override int DoGetCurrentSize()
     {
@@ -466,13 +469,16 @@ namespace Xceed.SSH.SFtp
         sizeToReturn += 4;
       }
 
+      bool useSubSeconds = ( actualValidAttributeFlags & SFtpConstants.ValidAttributeFlags.SSH_FILEXFER_ATTR_SUBSECOND_TIMES ) != 0;
+
       // AccessDateTime
       if( ( actualValidAttributeFlags & SFtpConstants.ValidAttributeFlags.SSH_FILEXFER_ATTR_ACMODTIME ) != 0 )
       {
         computedValidAttributeFlags |= SFtpConstants.ValidAttributeFlags.SSH_FILEXFER_ATTR_ACMODTIME;
         computedValidAttributeFlags |= SFtpConstants.ValidAttributeFlags.SSH_FILEXFER_ATTR_SUBSECOND_TIMES;
         sizeToReturn += 8;
-        sizeToReturn += 4;
+        if( useSubSeconds )
+          sizeToReturn += 4;
       }
       
       // CreateDateTime
@@ -481,7 +487,8 @@ namespace Xceed.SSH.SFtp
         computedValidAttributeFlags |= SFtpConstants.ValidAttributeFlags.SSH_FILEXFER_ATTR_CREATETIME;
         computedValidAttributeFlags |= SFtpConstants.ValidAttributeFlags.SSH_FILEXFER_ATTR_SUBSECOND_TIMES;
         sizeToReturn += 8;
-        sizeToReturn += 4;
+        if( useSubSeconds )
+          sizeToReturn += 4;
       }
 
       // ModifyDateTime
@@ -490,7 +497,8 @@ namespace Xceed.SSH.SFtp
         computedValidAttributeFlags |= SFtpConstants.ValidAttributeFlags.SSH_FILEXFER_ATTR_MODIFYTIME;
         computedValidAttributeFlags |= SFtpConstants.ValidAttributeFlags.SSH_FILEXFER_ATTR_SUBSECOND_TIMES;
         sizeToReturn += 8;
-        sizeToReturn += 4;
+        if( useSubSeconds )
+          sizeToReturn += 4;
       }
 
       // CDateTime
@@ -499,7 +507,8 @@ namespace Xceed.SSH.SFtp
         computedValidAttributeFlags |= SFtpConstants.ValidAttributeFlags.SSH_FILEXFER_ATTR_CTIME;
         computedValidAttributeFlags |= SFtpConstants.ValidAttributeFlags.SSH_FILEXFER_ATTR_SUBSECOND_TIMES;
         sizeToReturn += 8;
-        sizeToReturn += 4;
+        if( useSubSeconds )
+          sizeToReturn += 4;
       }
 
       // AccessControlList
@@ -624,7 +633,11 @@ namespace Xceed.SSH.SFtp
         || ( stream.CanSeek && ( extensionsCount > ( stream.Length - stream.Position ) / 8 ) ) )
         throw new InvalidDataException( "The extension count exceeds the available attribute data." );
 
-      return new ExtensionPair[ extensionsCount ];
+      ExtensionPair[] pairs = new ExtensionPair[ extensionsCount ];
+      for( int i = 0; i < pairs.Length; i++ )
+        pairs[ i ] = new ExtensionPair();
+
+      return pairs;
     }
 
     /// <summary>
