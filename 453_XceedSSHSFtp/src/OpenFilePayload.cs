@@ -99,12 +99,16 @@ namespace Xceed.SSH.SFtp
 
       this.Filename = SSHString.Read( stream, Encoding.UTF8, ref count );
 
-      // Below version 6 the single packed word is not read back, so DesiredAccess and Flags keep
-      // their previous values and the next read starts at the attributes.
+      // Below version 6 the single packed word is read back and mapped to DesiredAccess and Flags.
       if( effectiveVersion >= 6 )
       {
         this.DesiredAccess = (SFtpConstants.AccessFlags)SSHUInt32.Read( stream, ref count );
         this.Flags = (SFtpConstants.OpenFileFlags)SSHUInt32.Read( stream, ref count );
+      }
+      else
+      {
+        SFtpConstants.OpenFileFlagsV3 openFileFlags = (SFtpConstants.OpenFileFlagsV3)SSHUInt32.Read( stream, ref count );
+        FromOpenFileFlagsV3( openFileFlags, out this.DesiredAccess, out this.Flags );
       }
 
       this.Attributes.ReadPayload( stream, ref count );
@@ -189,6 +193,34 @@ namespace Xceed.SSH.SFtp
       }
 
       return openFileFlagsV3;
+    }
+
+    private static void FromOpenFileFlagsV3( SFtpConstants.OpenFileFlagsV3 v3,
+      out SFtpConstants.AccessFlags desiredAccess, out SFtpConstants.OpenFileFlags flags )
+    {
+      desiredAccess = (SFtpConstants.AccessFlags)0;
+      flags = (SFtpConstants.OpenFileFlags)0;
+
+      if( ( v3 & SFtpConstants.OpenFileFlagsV3.SSH_FXF_READ ) != 0 )
+        desiredAccess |= SFtpConstants.AccessFlags.ACE4_READ_DATA;
+      if( ( v3 & SFtpConstants.OpenFileFlagsV3.SSH_FXF_WRITE ) != 0 )
+        desiredAccess |= SFtpConstants.AccessFlags.ACE4_WRITE_DATA;
+      if( ( v3 & SFtpConstants.OpenFileFlagsV3.SSH_FXF_APPEND ) != 0 )
+        flags |= SFtpConstants.OpenFileFlags.SSH_FXF_APPEND_DATA;
+
+      bool creat = ( v3 & SFtpConstants.OpenFileFlagsV3.SSH_FXF_CREAT ) != 0;
+      bool trunc = ( v3 & SFtpConstants.OpenFileFlagsV3.SSH_FXF_TRUNC ) != 0;
+
+      if( creat && ( v3 & SFtpConstants.OpenFileFlagsV3.SSH_FXF_EXCL ) != 0 )
+        flags |= SFtpConstants.OpenFileFlags.SSH_FXF_CREATE_NEW;
+      else if( creat && trunc )
+        flags |= SFtpConstants.OpenFileFlags.SSH_FXF_CREATE_TRUNCATE;
+      else if( creat )
+        flags |= SFtpConstants.OpenFileFlags.SSH_FXF_OPEN_OR_CREATE;
+      else if( trunc )
+        flags |= SFtpConstants.OpenFileFlags.SSH_FXF_TRUNCATE_EXISTING;
+      else
+        flags |= SFtpConstants.OpenFileFlags.SSH_FXF_OPEN_EXISTING;
     }
 
     public SFtp SFtp
