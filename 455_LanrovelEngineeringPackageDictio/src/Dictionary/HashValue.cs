@@ -207,9 +207,14 @@ namespace Lanrovel.Engineering.PackageDictionaries.Dictionary
             {
                 if (hash != null)
                 {
-                    // This is the array's reference hash, so two equal hashes can still return
-                    // different codes.
-                    return hash.GetHashCode();
+                    // The code is built from the bytes, so equal hashes return equal codes.
+                    var code = 17;
+                    foreach (var b in hash)
+                    {
+                        code = unchecked(code * 31 + b);
+                    }
+
+                    return code;
                 }
 
                 return 0;
