@@ -53,9 +53,15 @@ namespace DrameTro.Dictionary
 
             set
             {
-                // Setting null stores a null entry under the default algorithm. The getter returns
-                // null for that case, but HashValues still yields the null value.
-                hashValues[PackageHashAlgorithm.Default] = value;
+                // Setting null removes the default entry, so HashValues does not return it.
+                if (value == null)
+                {
+                    hashValues.Remove(PackageHashAlgorithm.Default);
+                }
+                else
+                {
+                    hashValues[PackageHashAlgorithm.Default] = value;
+                }
             }
         }
 

@@ -31,8 +31,18 @@ namespace Lanrovel.Engineering.PackageDictionaries.Dictionary
         public HashValue Hash
         {
             get { return hashValues.ContainsKey(PackageHashAlgorithm.Default) ? hashValues[PackageHashAlgorithm.Default] : null; }
-            // Setting null stores a null entry, which HashValues then returns.
-            set { hashValues[PackageHashAlgorithm.Default] = value; }
+            // Setting null removes the default entry, so HashValues does not return it.
+            set
+            {
+                if (value == null)
+                {
+                    hashValues.Remove(PackageHashAlgorithm.Default);
+                }
+                else
+                {
+                    hashValues[PackageHashAlgorithm.Default] = value;
+                }
+            }
         }
 
         /// <summary>
