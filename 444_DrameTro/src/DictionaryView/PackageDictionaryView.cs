@@ -78,10 +78,11 @@ namespace DrameTro.DictionaryView
         /// </summary>
         public void Clear()
         {
+            // The compiled regex cache and the cultures are kept; the root node is replaced by an
+            // empty one.
+            this.packagesNode = new ViewNode() { Name = this.PackagesNodeText };
             this.contentNodes.Clear();
             this.packageManifests.Clear();
-            // The compiled regex cache and the cultures are kept, and nodes added under the root
-            // stay there.
             this.includePatterns.Clear();
         }
 
@@ -409,7 +410,7 @@ namespace DrameTro.DictionaryView
             return null;
         }
 
-        private readonly ViewNode packagesNode;
+        private ViewNode packagesNode;
         private readonly List<ViewNode> contentNodes = new List<ViewNode>();
         /// <summary>
         /// Maps each manifest to the node it was first placed in. GetViewNodesPath relies on it,

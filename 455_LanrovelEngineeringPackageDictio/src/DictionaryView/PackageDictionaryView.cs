@@ -19,7 +19,7 @@ namespace Lanrovel.Engineering.PackageDictionaries.DictionaryView
         /// <summary>
         /// Stores the ViewNode that represents the packages node.
         /// </summary>
-        private readonly ViewNode packagesNode;
+        private ViewNode packagesNode;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="PackageDictionaryView"/> class.
@@ -96,8 +96,8 @@ namespace Lanrovel.Engineering.PackageDictionaries.DictionaryView
         /// </summary>
         public void Clear()
         {
-            // Nodes remain attached to the packages node and compiled regexes stay cached, so a
-            // cleared view still returns its old nodes from SearchViewNode.
+            // Compiled regexes stay cached; the packages node is replaced by an empty one.
+            this.packagesNode = new ViewNode { Name = this.PackagesNodeText };
             this.contentNodes.Clear();
             this.packageManifests.Clear();
             this.includePatterns.Clear();
