@@ -18,7 +18,7 @@ namespace DrameTro
     /// Wraps a zip archive held either in memory or directly on the disk file. Write access always
     /// works on an in-memory copy, and the disk file changes only when Save copies the archive out.
     /// </summary>
-    public class LPK
+    public class LPK : IDisposable
     {
         private readonly FileAccess fileAccess;
         private readonly ZipArchive archive;
@@ -352,6 +352,14 @@ namespace DrameTro
             if (packageModule != null && packageModule.Properties.ContainsKey(propertyName))
                 return packageModule.Properties[propertyName];
             return null;
+        }
+
+        /// <summary>
+        /// Closes the archive, and with it a package file opened with read-only access.
+        /// </summary>
+        public void Dispose()
+        {
+            archive.Dispose();
         }
 
         /// <summary>

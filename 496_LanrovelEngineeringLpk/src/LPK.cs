@@ -16,7 +16,7 @@ namespace Lanrovel.Engineering.Lpk
     /// Package archive held as a zip. Writable instances always work on an in-memory copy, so edits
     /// reach disk only through Save; read-only instances read the disk file directly.
     /// </summary>
-    public class LPK
+    public class LPK : IDisposable
     {
         private readonly FileAccess fileAccess;
         private readonly ZipArchive archive;
@@ -276,6 +276,14 @@ namespace Lanrovel.Engineering.Lpk
         public static string GetModulePropertyValue(PackageModule packageModule, string propertyName)
         {
             return packageModule != null && packageModule.Properties.ContainsKey(propertyName) ? packageModule.Properties[propertyName] : null;
+        }
+
+        /// <summary>
+        /// Closes the archive, and with it a package file opened with read-only access.
+        /// </summary>
+        public void Dispose()
+        {
+            archive.Dispose();
         }
 
         public void Save()
