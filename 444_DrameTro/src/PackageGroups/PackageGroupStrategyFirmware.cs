@@ -19,8 +19,8 @@ namespace DrameTro.PackageGroups
 
         public bool Supports(FileInfo packageFile)
         {
-            LPK package = LPK.Open(packageFile, FileAccess.Read);
-            return Supports(package);
+            using (var package = LPK.Open(packageFile, FileAccess.Read))
+                return Supports(package);
         }
 
         public bool Supports(LPK package)
@@ -32,8 +32,8 @@ namespace DrameTro.PackageGroups
 
         public PackageClassification GetPackageClassification(FileInfo packageFile, PackageDictionaryView packageDictionaryView)
         {
-            LPK package = LPK.Open(packageFile, FileAccess.Read);
-            return GetPackageClassification(package, packageDictionaryView);
+            using (var package = LPK.Open(packageFile, FileAccess.Read))
+                return GetPackageClassification(package, packageDictionaryView);
         }
 
         public PackageClassification GetPackageClassification(LPK package, PackageDictionaryView packageDictionaryView)

@@ -26,8 +26,8 @@ namespace Lanrovel.Engineering.PackageDictionaries.PackageGroups
         /// </returns>
         public bool Supports(FileInfo packageFile)
         {
-            var package = LPK.Open(packageFile, FileAccess.Read);
-            return this.Supports(package);
+            using (var package = LPK.Open(packageFile, FileAccess.Read))
+                return this.Supports(package);
         }
 
 
@@ -59,8 +59,8 @@ namespace Lanrovel.Engineering.PackageDictionaries.PackageGroups
         /// </returns>
         public PackageClassification GetPackageClassification(FileInfo packageFile, PackageDictionaryView packageDictionaryView)
         {
-            var package = LPK.Open(packageFile, FileAccess.Read);
-            return this.GetPackageClassification(package, packageDictionaryView);
+            using (var package = LPK.Open(packageFile, FileAccess.Read))
+                return this.GetPackageClassification(package, packageDictionaryView);
         }
 
 
