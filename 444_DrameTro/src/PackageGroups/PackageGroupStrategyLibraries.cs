@@ -22,8 +22,8 @@ namespace DrameTro.PackageGroups
 
         public bool Supports(FileInfo packageFile)
         {
-            LPK package = LPK.Open(packageFile, FileAccess.Read);
-            return Supports(package);
+            using (var package = LPK.Open(packageFile, FileAccess.Read))
+                return Supports(package);
         }
 
         public bool Supports(LPK package)
@@ -35,8 +35,8 @@ namespace DrameTro.PackageGroups
 
         public PackageClassification GetPackageClassification(FileInfo packageFile, PackageDictionaryView packageDictionaryView)
         {
-            LPK package = LPK.Open(packageFile, FileAccess.Read);
-            return GetPackageClassification(package, packageDictionaryView);
+            using (var package = LPK.Open(packageFile, FileAccess.Read))
+                return GetPackageClassification(package, packageDictionaryView);
         }
 
         public PackageClassification GetPackageClassification(LPK package, PackageDictionaryView packageDictionaryView)

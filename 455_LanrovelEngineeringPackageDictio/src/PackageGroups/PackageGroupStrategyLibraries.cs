@@ -29,9 +29,11 @@ namespace Lanrovel.Engineering.PackageDictionaries.PackageGroups
 
         public bool Supports(FileInfo packageFile)
         {
-            // The opened package is not disposed here.
-            var package = LPK.Open(packageFile, FileAccess.Read);
-            return Supports(package);
+            // The opened package is disposed once the check is done.
+            using (var package = LPK.Open(packageFile, FileAccess.Read))
+            {
+                return Supports(package);
+            }
         }
 
         public bool Supports(LPK package)
@@ -48,8 +50,10 @@ namespace Lanrovel.Engineering.PackageDictionaries.PackageGroups
 
         public PackageClassification GetPackageClassification(FileInfo packageFile, PackageDictionaryView packageDictionaryView)
         {
-            var package = LPK.Open(packageFile, FileAccess.Read);
-            return GetPackageClassification(package, packageDictionaryView);
+            using (var package = LPK.Open(packageFile, FileAccess.Read))
+            {
+                return GetPackageClassification(package, packageDictionaryView);
+            }
         }
 
         public PackageClassification GetPackageClassification(LPK package, PackageDictionaryView packageDictionaryView)
