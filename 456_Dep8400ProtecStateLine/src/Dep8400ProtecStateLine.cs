@@ -2013,10 +2013,10 @@ namespace Dep8400ProtecStateLine
                             {
                                 CfgDat dat = cfg.Cfg[n];
                                 // An entry counts as the edited parameter when baseCode equals
-                                // offset plus the entry's code and the sub-codes are equal. For
+                                // the entry's code and the sub-codes are equal. For
                                 // 455 the exact sub-code must match, so changing 455/1 away from
                                 // 151 under preset 1000 resets the marker.
-                                if (baseCode == (offset + dat.Code) && subCode == dat.SubCode)
+                                if (baseCode == dat.Code && subCode == dat.SubCode)
                                 {
                                     // Any value other than the table value resets code 5 to 0,
                                     // even one that the preset lists at another sub-code.
@@ -2077,7 +2077,7 @@ namespace Dep8400ProtecStateLine
                             for (int n = 0; n < cfg.Cfg.Length; n++)
                             {
                                 CfgDat dat = cfg.Cfg[n];
-                                if (baseCode == (offset + dat.Code) && subCode == dat.SubCode)
+                                if (baseCode == dat.Code && subCode == dat.SubCode)
                                 {
                                     // The edited entry is judged by newValue, not by the value
                                     // read back. A mismatch clears code 5 and ends the check.

@@ -78,6 +78,17 @@ namespace Devices.Tests
         }
 
         [Fact]
+        public void ProtecStateLineEditOfAPresetEntryInTheSecondBandResetsThePreset()
+        {
+            var set = new ParameterSetFacade(3455, 1, 152d);
+            set[3005, 0] = 1000d;
+
+            Dep8400ProtecStateLine.Dep8400ProtecStateLine.Config5(set);
+
+            Assert.Equal(0d, System.Convert.ToDouble(set[3005, 0]));
+        }
+
+        [Fact]
         public void ProtecHighLinePresetInfersTheDeviceTypeFromItsMarker()
         {
             var set = new ParameterSetFacade(7, 0, 10d);
