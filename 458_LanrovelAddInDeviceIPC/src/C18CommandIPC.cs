@@ -159,56 +159,60 @@ namespace Lanrovel.AddIn.DeviceIPC
             // has to set it while the loop runs.
             this.Abort = false;
 
-            while (DateTime.Now < timeout)
+            try
             {
-                // The first read happens 100 ms after the command, so at most about 150 reads fit
-                // in the window.
-                System.Threading.Thread.Sleep(100);
+                while (DateTime.Now < timeout)
+                {
+                    // The first read happens 100 ms after the command, so at most about 150 reads fit
+                    // in the window.
+                    System.Threading.Thread.Sleep(100);
 
-                // Is the abort requested?
-                if (this.Abort)
-                {
-                    this.ErrorObject = "Abort";
-                    return false;
-                }
+                    // Is the abort requested?
+                    if (this.Abort)
+                    {
+                        this.ErrorObject = "Abort";
+                        return false;
+                    }
 
-                var result = this.Communication.Read(connection.Channel, commandStateItem);
-                if (result.HasError)
-                {
-                    this.ErrorObject = result.ErrorObject;
-                    return false;
-                }
-                // The cast assumes the read returns a boxed ushort, which matches the UInt16
-                // definition of the state item.
-                ushort state = (ushort)result.ResultObject;
+                    var result = this.Communication.Read(connection.Channel, commandStateItem);
+                    if (result.HasError)
+                    {
+                        this.ErrorObject = result.ErrorObject;
+                        return false;
+                    }
+                    // The cast assumes the read returns a boxed ushort, which matches the UInt16
+                    // definition of the state item.
+                    ushort state = (ushort)result.ResultObject;
 
-                // Progress only ever reports 50 while busy and 100 on success. Any state other
-                // than the three constants is ignored and polling goes on.
-                if (state == CommandStateBusy)
-                {
-                    this.Progress = 50;
-                }
-                else if (state == CommandStateError)
-                {
-                    this.ErrorObject = "Failed";
-                    return false;
-                }
-                else if (state == CommandStateOk)
-                {
-                    this.Progress = 100;
-                    this.ErrorObject = null;
-                    return true;
+                    // Progress only ever reports 50 while busy and 100 on success. Any state other
+                    // than the three constants is ignored and polling goes on.
+                    if (state == CommandStateBusy)
+                    {
+                        this.Progress = 50;
+                    }
+                    else if (state == CommandStateError)
+                    {
+                        this.ErrorObject = "Failed";
+                        return false;
+                    }
+                    else if (state == CommandStateOk)
+                    {
+                        this.Progress = 100;
+                        this.ErrorObject = null;
+                        return true;
+                    }
                 }
             }
-
-            var itemList = new List<IItem>();
-            foreach (var result in items)
+            finally
             {
-                itemList.Add(result.ResultObject);
+                var itemList = new List<IItem>();
+                foreach (var result in items)
+                {
+                    itemList.Add(result.ResultObject);
+                }
+                // The items are removed from the channel on every path out of the polling loop.
+                this.Communication.RemoveItems(connection.Channel, itemList);
             }
-            // The items are removed from the channel only on this timeout path. The early returns
-            // above leave them registered.
-            this.Communication.RemoveItems(connection.Channel, itemList);
             this.ErrorObject = "Timeout";
             return false;
         }

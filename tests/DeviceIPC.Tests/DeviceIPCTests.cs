@@ -177,6 +177,18 @@ namespace DeviceIPC.Tests
             Assert.Equal("Status: Not connected", command.ErrorObject);
         }
 
+        // A command that fails takes its command, state and argument items off the channel again.
+        [Fact]
+        public void FailedCommandRemovesItsItemsFromTheChannel()
+        {
+            IDevice ipc = CreateDevice("IPC3200", new IpcDevice { StateReadError = "read error" });
+            var channel = ConnectionManager.Object.GetConnection(ipc).Channel;
+
+            Assert.False(new C18CommandIPC().Execute(ipc, C18CommandIPC.ClearLogEntriesCommand, "x"));
+
+            Communication.Verify(c => c.RemoveItems(channel, It.Is<IEnumerable<Lanrovel.Engineering.Communication.Contracts.Model.IItem>>(items => items.Count() == 3)));
+        }
+
         private static List<string> Read(ILogbookFunctionExtension logbook)
         {
             List<string> lines = null;
