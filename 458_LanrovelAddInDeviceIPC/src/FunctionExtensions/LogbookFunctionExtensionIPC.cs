@@ -30,6 +30,9 @@ namespace Lanrovel.AddIn.DeviceIPC.FunctionExtensions
                 logReader.ProgressChanged += logReader_ProgressChanged;
             }
 
+            if (logReader.IsBusy)
+                return;
+
             // Call BackgroundWorker.RunWorkerAsync
             logReader.RunWorkerAsync();
         }
