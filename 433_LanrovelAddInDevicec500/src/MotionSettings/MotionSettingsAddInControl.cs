@@ -322,6 +322,12 @@ namespace Lanrovel.AddIn.Devicec500.MotionSettings
                             // The tabs are hidden and the settings view is placed directly in
                             // panel1.
                             this.tabControl.Visible = false;
+                            foreach (Control oldControl in panel1.Controls.Cast<Control>().Where(c => c is IMotionControl).ToList())
+                            {
+                                panel1.Controls.Remove(oldControl);
+                                oldControl.Dispose();
+                            }
+
                             panel1.Controls.Add(settingsControl);
                         }
                     }

@@ -398,6 +398,12 @@ namespace Lanrovel.AddIn.DeviceIPC.MotionSettings
 						else
 						{
 							this.tabControl.Visible = false;
+							foreach(Control oldControl in this.panel1.Controls.Cast<Control>().Where(c => c is IMotionControl).ToList())
+							{
+								this.panel1.Controls.Remove(oldControl);
+								oldControl.Dispose();
+							}
+
 							this.panel1.Controls.Add(settingsControl);
 						}
 					}
