@@ -1947,9 +1947,9 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary.Development
                 return null;
             }
 
-            // The cast in the foreach throws InvalidCastException when the root has child nodes
-            // that are not elements, such as comments or text.
-            foreach (XmlElement element in xmlDocument.DocumentElement)
+            // Only element children of the root are considered; comments or text between them
+            // are skipped.
+            foreach (var element in xmlDocument.DocumentElement.ChildNodes.OfType<XmlElement>())
             {
                 var encodedType =
                     element.GetAttribute("EncodedType");
@@ -1990,7 +1990,7 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary.Development
             {
                 XmlElement xmlStrategy = null;
 
-                foreach (XmlElement element in strategyListTemplate)
+                foreach (var element in strategyListTemplate.ChildNodes.OfType<XmlElement>())
                 {
                     var value = element.GetAttribute(XmlName);
 
@@ -2015,7 +2015,7 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary.Development
                 }
             }
 
-            foreach (XmlElement element in strategyListTemplate)
+            foreach (var element in strategyListTemplate.ChildNodes.OfType<XmlElement>())
             {
                 var value =
                     element.GetAttribute(XmlName);
@@ -2052,7 +2052,7 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary.Development
             {
                 var isPresent = false;
 
-                foreach (XmlElement element in xmlStrategy)
+                foreach (var element in xmlStrategy.ChildNodes.OfType<XmlElement>())
                 {
                     var value = element.GetAttribute(XmlName);
 
@@ -2076,7 +2076,7 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary.Development
                 }
             }
 
-            foreach (XmlElement element in xmlStrategy)
+            foreach (var element in xmlStrategy.ChildNodes.OfType<XmlElement>())
             {
                 var value = element.GetAttribute(XmlName);
 
@@ -2108,19 +2108,15 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary.Development
 
             var strategyList = lxd.Device.CreateChild<LXDStrategyList>();
 
-            foreach (var node in xmlStrategyList)
+            foreach (var xmlStrategy in xmlStrategyList.OfType<XmlElement>())
             {
-                var xmlStrategy = (XmlElement)node;
-
                 var strategy = strategyList.CreateChild<LXDStrategy>();
 
                 strategy.Name =
                     xmlStrategy.GetAttribute(XmlName);
 
-                foreach (var node1 in xmlStrategy)
+                foreach (var xmlImplementation in xmlStrategy.ChildNodes.OfType<XmlElement>())
                 {
-                    var xmlImplementation = (XmlElement)node1;
-
                     var implementation = strategy.CreateChild<LXDImplementation>();
 
                     implementation.Name =
@@ -2150,7 +2146,7 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary.Development
                     build = version.Revision + 1;
                 }
 
-                var documentVersion = new Version(version.Major, version.Minor, version.Build, build);
+                var documentVersion = new Version(version.Major, version.Minor, Math.Max(version.Build, 0), build);
 
                 lxd.DescriptionInformation.DocumentVersion = documentVersion.ToString();
                 log("LXD document version updated to " + lxd.DescriptionInformation.DocumentVersion);
