@@ -188,6 +188,13 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary
                 return new ImportResultObject(importInfo, package, ImportResult.Successful);
             }
 
+            // The manifest holds a single EncodedTypePattern, so differing patterns fail the import
+            // before the package is changed.
+            if (xmlFiles.Values.Select(x => x.EncodedTypePattern).Distinct().Count() > 1)
+            {
+                return new ImportResultObject(importInfo, package, ImportResult.Fail, @"Non-unique EncodedTypePattern information in error hint files");
+            }
+
             // Remove obsolete/old xml files first to avoid symbol name duplicates:
             foreach (PackageModule packageModule in filesToRemove)
             {
