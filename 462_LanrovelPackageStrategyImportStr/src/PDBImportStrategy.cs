@@ -483,6 +483,10 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary
 					LXDElement lXDElement = firstChildWith.CloneTo(this.userLXD.Device.Identity);
 					this.userLXD.Device.Identity.SetIndexOfChild(lXDElement, indexOfChild);
 				}
+				else
+				{
+					i--;
+				}
 			}
 
 			// The adapter is taken from the base, referenced by the base's PDBID and moved to the
