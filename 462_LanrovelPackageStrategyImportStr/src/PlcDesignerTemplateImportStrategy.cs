@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Xml;
 
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.Lpk;
@@ -26,7 +27,18 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary
     {
       // The file counts as supported when it reads as a configuration, meaning its root is
       // PlcDesignerTemplatesPackage with a non-empty Name.
-      return (import != null) && (PlcDesignerTemplatesConfiguration.Read(import) != null);
+      try
+      {
+        return (import != null) && (PlcDesignerTemplatesConfiguration.Read(import) != null);
+      }
+      catch (XmlException)
+      {
+        return false;
+      }
+      catch (ArgumentException)
+      {
+        return false;
+      }
     }
 
     /// <summary>
