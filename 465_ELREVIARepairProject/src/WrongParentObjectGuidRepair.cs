@@ -191,7 +191,7 @@ namespace ELREVIA.RepairProject
             }
 
             ISVFoldersProperty folderProperty = (ISVFoldersProperty)property;
-            if (folderProperty.StructuredViews == null || folderProperty.StructuredViews.Length > 1)
+            if (folderProperty.StructuredViews == null || folderProperty.StructuredViews.Length != 1)
             {
                 return null;
             }
