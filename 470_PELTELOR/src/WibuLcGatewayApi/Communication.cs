@@ -83,6 +83,7 @@ namespace WibuLcGatewayApi
                         HttpWebResponse ww = (HttpWebResponse)WE.Response;
                         if (ww.StatusCode == HttpStatusCode.ServiceUnavailable)
                         {
+                            ww.Close();
                             return JsonReturnType.TemporarilyUnreachable;
                         }
                         // Some servers reject Expect: 100-continue with 417. This retries once
@@ -90,6 +91,7 @@ namespace WibuLcGatewayApi
                         if (ww.StatusCode == HttpStatusCode.ExpectationFailed && expect100Continue == true)
                         {
                             // Try without Expect100Continue
+                            ww.Close();
                             return doWebRequest(Url, Query, out Response, out Message, false);
                         }
                     }
@@ -100,6 +102,8 @@ namespace WibuLcGatewayApi
                     StreamReader sr = new StreamReader(WE.Response.GetResponseStream());
 
                     Message = sr.ReadToEnd();
+                    sr.Close();
+                    WE.Response.Close();
                 }
                 else
                 {

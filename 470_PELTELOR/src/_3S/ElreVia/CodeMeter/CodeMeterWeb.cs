@@ -61,6 +61,7 @@ namespace PELTELOR.ElreVia.CodeMeter
                     {
                         // On 417 the request is sent again with the Expect: 100-continue header
                         // turned off.
+                        ex.Response.Close();
                         return CodeMeterWeb.PerformUpdate(stTicketId, firmCode, stRemoteContext, stUrl, false);
                     }
                     else

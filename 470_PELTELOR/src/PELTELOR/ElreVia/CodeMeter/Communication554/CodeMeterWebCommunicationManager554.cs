@@ -425,11 +425,16 @@ namespace PELTELOR.ElreVia.CodeMeter.Communication554
                         // HTTP 503 is the only status mapped to temporarily unreachable; any other
                         // HTTP error becomes server not found.
                         if (((HttpWebResponse) ex.Response).StatusCode == HttpStatusCode.ServiceUnavailable)
+                        {
+                            ex.Response.Close();
                             return JsonReturnType.TemporarilyUnreachable;
+                        }
                     }
                     catch { }
                     var result = new StreamReader(ex.Response.GetResponseStream());
                     message = result.ReadToEnd();
+                    result.Close();
+                    ex.Response.Close();
                 }
                 else
                     message = "Error: Reading response from server failed!";
