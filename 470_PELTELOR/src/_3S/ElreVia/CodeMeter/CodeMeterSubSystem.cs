@@ -147,7 +147,7 @@ namespace PELTELOR.ElreVia.CodeMeter
             CmBoxInfo[] boxList = s_api.CmGetBoxes(_handle, CmGetBoxesOption.AllPorts);
             foreach (CmBoxInfo boxInfo in boxList)
             {
-                CmBoxEntry2[] entryList = s_api.CmGetBoxContents2(_handle, CmGetBoxContentsOption.AllEntries, 0, null);
+                CmBoxEntry2[] entryList = s_api.CmGetBoxContents2(_handle, CmGetBoxContentsOption.AllEntries, 0, boxInfo);
 
                 if (entryList == null)
                     continue;
