@@ -54,7 +54,6 @@ namespace PELTELOR.ElreVia.CodeMeter
             }
             catch (System.Net.WebException ex)
             {
-                // A WebException without a response is swallowed, and an empty string is returned.
                 if (ex.Response != null)
                 {
                     if (((HttpWebResponse)ex.Response).StatusCode == HttpStatusCode.ExpectationFailed)
@@ -69,6 +68,8 @@ namespace PELTELOR.ElreVia.CodeMeter
                         throw;
                     }   
                 }   
+                // A WebException without a response is passed on to the caller.
+                throw;
             }
             return strResult;
         }
