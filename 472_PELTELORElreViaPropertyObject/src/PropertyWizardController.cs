@@ -173,7 +173,7 @@ namespace PELTELOR.ElreVia.PropertyObject
                 // Stays -1 when nothing matches. SelectAccessSpecifier then returns null, so no
                 // access keyword is written. If several items match, the last one wins.
                 var iAccessIdx = -1;
-                if (!String.IsNullOrWhiteSpace(pair.AccessModifier))
+                if (!String.IsNullOrWhiteSpace(pair.AccessModifier) && _model.AccessSpecifiers != null)
                 {
                     for (var i = 0; i < _model.AccessSpecifiers.Length; i++)
                     {
