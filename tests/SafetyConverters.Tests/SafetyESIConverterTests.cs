@@ -36,12 +36,12 @@ namespace SafetyConverters.Tests
             "\n    </Module>";
 
         /// <summary>An ESI file with one safety module; its Crc32 attribute is the module's checksum unless one is given.</summary>
-        private static string WriteEsi(string name, uint? crc = null)
+        private static string WriteEsi(string name, uint? crc = null, string moduleBody = ModuleBody)
         {
-            byte[] body = Encoding.UTF8.GetBytes(ModuleBody);
+            byte[] body = Encoding.UTF8.GetBytes(moduleBody);
             uint moduleCrc = crc ?? new Crc32().ComputeChecksum(body, 0, body.Length - 1, 0);
             string text = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<EtherCATInfo>\n  <Descriptions>\n    <Modules>\n    <Module Crc32=\"#x" +
-                          moduleCrc.ToString("X8") + "\">" + ModuleBody + "\n    </Modules>\n  </Descriptions>\n</EtherCATInfo>\n";
+                          moduleCrc.ToString("X8") + "\">" + moduleBody + "\n    </Modules>\n  </Descriptions>\n</EtherCATInfo>\n";
             string path = Path.Combine(Path.GetTempPath(), "esi_" + name + "_" + Guid.NewGuid().ToString("N") + ".xml");
             File.WriteAllBytes(path, Encoding.UTF8.GetBytes(text));
             return path;
@@ -88,6 +88,20 @@ namespace SafetyConverters.Tests
             byte[] paramData;
             Assert.Throws<ESI2SDDAppException>(() => converter.GenerateDevice(esi, "FSoE Dev", sdd, "#x00000101", out paramData));
             Assert.False(File.Exists(sdd));
+        }
+
+        /// <summary>A connection number or a parameter default that is no number is refused, not read as 0.</summary>
+        [Theory]
+        [InlineData("SafetyConnNumber=\"1\"", "SafetyConnNumber=\"one\"")]
+        [InlineData("\n    </Module>", "\n      <Profile><Dictionary><Objects><Object><Index>#x9001</Index><Name>FSoE</Name><Type>UINT</Type>" +
+                    "<Info><DefaultValue>fifty</DefaultValue></Info></Object></Objects></Dictionary></Profile>\n    </Module>")]
+        public void NonNumericValueIsRefused(string stText, string stWrong)
+        {
+            IExternalConverter converter = CreateConverter();
+            string esi = WriteEsi("nan", null, ModuleBody.Replace(stText, stWrong));
+
+            byte[] paramData;
+            Assert.Throws<ESI2SDDAppException>(() => converter.GenerateDevice(esi, "FSoE Dev", esi + ".sdd.xml", "#x00000101", out paramData));
         }
 
         [Fact]

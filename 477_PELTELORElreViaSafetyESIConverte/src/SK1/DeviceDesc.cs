@@ -592,7 +592,8 @@ namespace PELTELOR.ElreVia.SafetyESIConverter.SK1.EtherCATModule
 				TestHelper.DoNothingButRespectCodingRules();
 				
 				int retval;
-				Int32.TryParse(GetAttribute("SafetyConnNumber"), out retval);
+				bool success = Int32.TryParse(GetAttribute("SafetyConnNumber"), out retval);
+				this.Assert(success, ErrorDetail.None);
 				return retval;
 			} // SafetyConnNumber.get()
 		} // SafetyConnNumber
