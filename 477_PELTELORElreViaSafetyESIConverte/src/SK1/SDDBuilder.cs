@@ -507,7 +507,7 @@ namespace PELTELOR.ElreVia.SafetyESIConverter.SK1
                         break;
                     case EtherCATModule.ItemsChoiceType1.DefaultValue:
                         _exFactory.Assert(!bDef, ErrorID.ESIXmlError, ErrorDetail.InvalidSubItemInfo);
-                        GetHexValueLong(info.Items[iItem].ToString(), out lDefaultValue);
+                        _exFactory.Assert(GetHexValueLong(info.Items[iItem].ToString(), out lDefaultValue), ErrorID.ESIXmlError, ErrorDetail.InvalidDefaultValue);
                         bDef = true;
                         break;
                     case EtherCATModule.ItemsChoiceType1.MaxData:
@@ -518,7 +518,7 @@ namespace PELTELOR.ElreVia.SafetyESIConverter.SK1
                         break;
                     case EtherCATModule.ItemsChoiceType1.MaxValue:
                         _exFactory.Assert(!bMax, ErrorID.ESIXmlError, ErrorDetail.InvalidSubItemInfo);
-                        GetHexValueLong(info.Items[iItem].ToString(), out lMaxValue);
+                        _exFactory.Assert(GetHexValueLong(info.Items[iItem].ToString(), out lMaxValue), ErrorID.ESIXmlError, ErrorDetail.InvalidSubItemInfo);
                         bMax = true;
                         break;
                     case EtherCATModule.ItemsChoiceType1.MinData:
@@ -529,7 +529,7 @@ namespace PELTELOR.ElreVia.SafetyESIConverter.SK1
                         break;
                     case EtherCATModule.ItemsChoiceType1.MinValue:
                         _exFactory.Assert(!bMin, ErrorID.ESIXmlError, ErrorDetail.InvalidSubItemInfo);
-                        GetHexValueLong(info.Items[iItem].ToString(), out lMinValue);
+                        _exFactory.Assert(GetHexValueLong(info.Items[iItem].ToString(), out lMinValue), ErrorID.ESIXmlError, ErrorDetail.InvalidSubItemInfo);
                         bMin = true;
                         break;
                     case EtherCATModule.ItemsChoiceType1.SubItem:
