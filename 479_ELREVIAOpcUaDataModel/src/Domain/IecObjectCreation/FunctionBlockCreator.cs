@@ -115,11 +115,11 @@ namespace ELREVIA.OpcUaDataModel.Domain.IecObjectCreation
                 PlcModelTypeNode methodTypeNode = PlcModel.TypeNodeForId(method.PlcModelTypeId);
 
                 var (iecMethodName, iecMethodDecl) = TypeNodeToMethodDeclaration(methodTypeNode);
-                // The method body is left empty, so only the interface is generated. If fbIPSNode
-                // is null, or the method name clashes, newMethodNode is null and the next line
-                // throws.
+                // The method body is left empty, so only the interface is generated. If the method
+                // name clashes, newMethodNode is null and no build property is set for it.
                 IPSNode newMethodNode = AddIecMethodObjectToProject(fbIPSNode, iecMethodName, iecMethodDecl, "");
-                SetEnableSystemCallProperty(newMethodNode.ProjectHandle, newMethodNode.ObjectGuid);
+                if (newMethodNode != null)
+                    SetEnableSystemCallProperty(newMethodNode.ProjectHandle, newMethodNode.ObjectGuid);
             }
         }
 
