@@ -277,7 +277,7 @@ namespace ELREVIA.OpcUaDataModel.Domain.LanguageModelProvision
             {
                 // For a DataTypeDefinition whose body is not IEncodeable, an empty initializer is
                 // still assigned, and bDataTypeDefinitionSet is false.
-                var value = ForExtensionObject(dataType.DataTypeDefinition, out bool bTranslatedToIec);
+                var value = ForExtensionObject(dataType.DataTypeDefinition ?? new ExtensionObject(), out bool bTranslatedToIec);
                 assignments.Add(CreateAssignment("bDataTypeDefinitionSet", _lmb.CreateLiteralExpression((null), bTranslatedToIec)));
                 assignments.Add(CreateAssignment("dataTypeDefinition", value));
             }
