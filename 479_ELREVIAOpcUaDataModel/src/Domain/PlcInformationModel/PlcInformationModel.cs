@@ -35,10 +35,9 @@ namespace ELREVIA.OpcUaDataModel.Domain.PlcInformationModel
 		public IOpcUaInformationModelIdentification InformationModelId { get; private set; }
 
 		/// <summary>
-		/// Not duplicated, so a copy keeps its initial counter value rather than continuing from
-		/// the source object's counter.
+		/// Duplicated by value, so a copy continues from the source object's counter.
 		/// </summary>
-		[DefaultDuplication(DuplicationMethod.DoNothing)]
+		[DefaultDuplication(DuplicationMethod.UseSameValue)]
 		[DefaultSerialization("NextInstanceId")]
 		[StorageVersion("4.0.0.0")]
 		[StorageDefaultValue(1)]
