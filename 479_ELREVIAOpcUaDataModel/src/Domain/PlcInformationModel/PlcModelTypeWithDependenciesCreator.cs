@@ -20,6 +20,8 @@ namespace ELREVIA.OpcUaDataModel.Domain.PlcInformationModel
 
         private readonly PlcInformationModel _plcModel;
         private readonly InformationModel _model;
+        // Object instances whose unique type node is currently being filled, up the call stack.
+        private readonly Dictionary<NodeId, PlcModelTypeNode> _instancesInProgress = new Dictionary<NodeId, PlcModelTypeNode>();
 
 
         public PlcModelTypeWithDependenciesCreator(PlcInformationModel plcModel, InformationModel model)
@@ -198,9 +200,15 @@ namespace ELREVIA.OpcUaDataModel.Domain.PlcInformationModel
             {
                 //special object wrapper struct: we need different PlcModelTypeNodes for this instance
                 //and (at least) shared dictionaries for all other instances
+                if (bNeedUniqueInstanceName && _instancesInProgress.TryGetValue(asn.NodeId, out var inProgress))
+                    return inProgress.Id;
                 typeNode = AddTypeNode(typeOfNode, suggestedName, bNeedUniqueInstanceName, out var bCreated);
                 if (bCreated) //fail safe: we don't want to iterate in circles infinetly
-                    AddTypeMembers(asn, typeNode);
+                {
+                    _instancesInProgress[asn.NodeId] = typeNode;
+                    try { AddTypeMembers(asn, typeNode); }
+                    finally { _instancesInProgress.Remove(asn.NodeId); }
+                }
             }
             else
                 typeNode = AddTypeNodeWithMembers(typeOfNode, suggestedName, bNeedUniqueInstanceName);
