@@ -87,6 +87,26 @@ namespace OpcUaDataModel.Tests
          Assert.Equal("i=6", speed.DataTypeIdFormatted);
       }
 
+      /// <summary>Two models that require each other are listed once each, the required one first.</summary>
+      [Fact]
+      public void ModelsThatRequireEachOtherAreListedOnce()
+      {
+         var a = Install(NodeSet("http://test.org/A/", "http://test.org/B/"));
+         Install(NodeSet("http://test.org/B/", "http://test.org/A/"));
+         var service = (IInformationModelService)ComponentManager.Singleton.CreateInstanceOf(typeof(IInformationModelService));
+
+         Assert.Equal(new[] { "http://test.org/B/", "http://test.org/A/" }, service.ReferencedModelsSortedByDepthDesc(a).Select(m => m.ModelUri));
+      }
+
+      private static string NodeSet(string stUri, string stRequiredUri)
+      {
+         string stFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
+         File.WriteAllText(stFile, "<UANodeSet xmlns=\"http://opcfoundation.org/UA/2011/03/UANodeSet.xsd\"><NamespaceUris><Uri>" + stUri +
+            "</Uri></NamespaceUris><Models><Model ModelUri=\"" + stUri + "\" Version=\"1.0.0\" PublicationDate=\"2024-01-01T00:00:00Z\"><RequiredModel ModelUri=\"" +
+            stRequiredUri + "\" Version=\"1.0.0\" PublicationDate=\"2024-01-01T00:00:00Z\" /></Model></Models></UANodeSet>");
+         return stFile;
+      }
+
       /// <summary>A model whose required model is in no repository source is not loaded.</summary>
       [Fact]
       public void ModelWithoutItsRequiredModelIsNotLoaded()

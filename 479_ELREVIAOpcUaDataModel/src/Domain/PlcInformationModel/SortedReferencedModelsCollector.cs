@@ -16,6 +16,8 @@ namespace ELREVIA.OpcUaDataModel.Domain.PlcInformationModel
 		private readonly Dictionary<string, DepthOfId> _referencedModelIds =
 			new Dictionary<string, DepthOfId>();
 
+		private readonly HashSet<string> _modelIdsInProgress = new HashSet<string>();
+
 		public SortedReferencedModelsCollector(IOpcUaInformationModelIdentification rootModelId)
 		{
 			_rootModelId = rootModelId;
@@ -32,6 +34,11 @@ namespace ELREVIA.OpcUaDataModel.Domain.PlcInformationModel
 		private void AddReferencedModelsRecursive(IOpcUaInformationModelIdentification modelId, int depth)
 		{
 			string modelIdWithoutVersion = modelId.VersionFreeModelId();
+			// A model already on the current path of requirements is not walked again.
+			if (_modelIdsInProgress.Contains(modelIdWithoutVersion))
+			{
+				return;
+			}
 			// A later visit at the same depth or shallower is ignored, so each entry keeps its
 			// greatest depth; revisiting deeper re-walks its dependencies.
 			if (_referencedModelIds.TryGetValue(modelIdWithoutVersion, out DepthOfId entry)
@@ -55,9 +62,17 @@ namespace ELREVIA.OpcUaDataModel.Domain.PlcInformationModel
 				return;
 			}
 
-			foreach (IOpcUaInformationModelIdentification refModelId in informationModel.RequiredModels)
+			_modelIdsInProgress.Add(modelIdWithoutVersion);
+			try
 			{
-				AddReferencedModelsRecursive(refModelId, depth + 1);
+				foreach (IOpcUaInformationModelIdentification refModelId in informationModel.RequiredModels)
+				{
+					AddReferencedModelsRecursive(refModelId, depth + 1);
+				}
+			}
+			finally
+			{
+				_modelIdsInProgress.Remove(modelIdWithoutVersion);
 			}
 		}
 
