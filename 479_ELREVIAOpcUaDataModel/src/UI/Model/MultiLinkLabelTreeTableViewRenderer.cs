@@ -112,8 +112,8 @@ namespace ELREVIA.OpcUaDataModel.UI.Model
 			if (null == view) throw new ArgumentException("The node is not associated with a view.");
 			var modelNode = view.GetModelNode(node);
 			// This reads the value from the model node rather than node.CellValues as DrawCell
-			// does; a null model node here throws.
-			var contentProvider = modelNode.GetValue(nModelColumnIndex) 
+			// does; a null model node falls back to the base representation.
+			var contentProvider = modelNode?.GetValue(nModelColumnIndex) 
 				as ILinkLabelControlContentProvider;
 			if (null == contentProvider)
 			{
