@@ -371,7 +371,8 @@ namespace ELREVIA.OpcUaDataModel.UI.Presenter
                 // A null result means the menu was dismissed, so no instance is created. The
                 // instance is created under the parent of the edited object, using the same undo
                 // manager, so it can be undone together with the editor's own actions.
-                creator.AddInstance(View, MetaObject.ProjectHandle, MetaObject.ParentObjectGuid, _undoMgr, plcInformationModelTypeNode.PlcModel.InformationModelId, plcInformationModelTypeNode.TypeNode.TypeNodeId.ToString());
+                var metaObject = GetObjectToRead();
+                creator.AddInstance(View, metaObject.ProjectHandle, metaObject.ParentObjectGuid, _undoMgr, plcInformationModelTypeNode.PlcModel.InformationModelId, plcInformationModelTypeNode.TypeNode.TypeNodeId.ToString());
             }
             // This is not in a finally block, so an exception from Show or AddInstance leaves the
             // flag set and blocks all later context menus.
