@@ -34,13 +34,13 @@ namespace ELREVIA.OpcUaDataModel.UI.View {
 		}
 
 		/// <summary>
-		/// PlcInformationModelTreeTableView.NodeDrag stays attached here, so its handler keeps
-		/// running until the view itself goes away.
+		/// Removes every handler attached in the constructor from both trees.
 		/// </summary>
 		internal void UnsubscribeFromEvents() {
 			_view.InformationModelTreeTableView.NodeDrag -= InformationModelViewOnNodeDrag;
 			_view.InformationModelTreeTableView.DragEnter -= InformationModelViewOnDragEnter;
 
+			_view.PlcInformationModelTreeTableView.NodeDrag -= PlcInformationModelViewOnNodeDrag;
 			_view.PlcInformationModelTreeTableView.DragEnter -= PlcInformationModelViewOnDragEnter;
 			_view.PlcInformationModelTreeTableView.DragOver -= PlcInformationModelViewOnDragOver;
 			_view.PlcInformationModelTreeTableView.DragDrop -= PlcInformationModelViewOnDragDrop;
