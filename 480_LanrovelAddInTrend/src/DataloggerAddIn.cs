@@ -334,10 +334,13 @@ namespace Lanrovel.AddIn.Trend
     /// </summary>
     /// <param name="sender">object</param>
     /// <param name="eventArgs">EventArgs</param>
-    private void DeviceManager_DeviceRemoved( object sender, EventArgs eventArgs )
+    private void DeviceManager_DeviceRemoved( object sender, DevicesEventArgs eventArgs )
     {
       if (automationObjectList.Count > 0)
       {
+        // The check below compares against the count before this removal: the devices left plus
+        // the devices removed.
+        this.deviceCount = this.DeviceManager.Devices.Count + eventArgs.Devices.Count();
         var device         = default(IDevice);
         var removedDevices = new ArrayList();
 
@@ -422,8 +425,6 @@ namespace Lanrovel.AddIn.Trend
           }
         }
 
-        // Recorded only when at least one view exists, so the baseline for the check above can lag
-        // behind.
         this.deviceCount = this.DeviceManager.Devices.Count;
       }
     }
