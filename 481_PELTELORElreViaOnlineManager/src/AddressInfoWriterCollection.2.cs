@@ -71,15 +71,16 @@ namespace PELTELOR.ElreVia.OnlineManager
 						IAbsoluteAddressInfo aoAbsInfo = bitinfo.Base as IAbsoluteAddressInfo;
 						if ((null != aoAbsInfo) && (aoAbsInfo.BitOffset == 255))
 						{
-							// An 8-byte base with BitOffset 255 is refused for these runtime
-							// versions; only smaller sizes get the end-of-range offset below.
-							if (8 == bitinfo.Size)
-								return false;
-							// The offset moves to the last byte of the variable. Example: Offset
-							// 10 with Size 4 becomes 13, and the runtime reads Size bytes from
-							// there.
-							nOffset = aoAbsInfo.Offset + bitinfo.Size - 1; //From this offset, we need bitinfo.Size bytes!
-							baseinfo = new AbsoluteAddressInfo(aoAbsInfo.Area, nOffset, aoAbsInfo.BitOffset, aoAbsInfo.Size);
+							// An 8-byte base with BitOffset 255 keeps the 4-byte word built above for
+							// these runtime versions; only smaller sizes get the end-of-range offset below.
+							if (8 != bitinfo.Size)
+							{
+								// The offset moves to the last byte of the variable. Example: Offset
+								// 10 with Size 4 becomes 13, and the runtime reads Size bytes from
+								// there.
+								nOffset = aoAbsInfo.Offset + bitinfo.Size - 1; //From this offset, we need bitinfo.Size bytes!
+								baseinfo = new AbsoluteAddressInfo(aoAbsInfo.Area, nOffset, aoAbsInfo.BitOffset, aoAbsInfo.Size);
+							}
 						}
 					}
 				}
