@@ -171,7 +171,7 @@ namespace PELTELOR.ElreVia.OnlineManager
             // With force flags present, the flags word comes first in the block, so the block uses
             // a different alignment.
             ContentAlignment alignValueBlock = 
-                rawDataToWrite != null && usForceFlags != null ? ContentAlignment.Align40 : ContentAlignment.Align42;
+                usForceFlags != null ? ContentAlignment.Align40 : ContentAlignment.Align42;
             IDataNodeWriter vv = tagList.AddDataTag((int)monitoringTag, alignValueBlock);
             if (usForceFlags != null)
                 vv.Write((ushort)usForceFlags);
