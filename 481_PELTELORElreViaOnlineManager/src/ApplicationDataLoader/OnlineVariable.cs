@@ -164,6 +164,10 @@ namespace PELTELOR.ElreVia.OnlineManager.ApplicationDataLoader
                     continue;
                 }
             }
+            if (_onlineVarRefs.Count == 0)
+            {
+                RaiseNoMoreOnlineVarRefs();
+            }
         }
 
         /// <summary>
