@@ -719,9 +719,9 @@ namespace PELTELOR.ElreVia.OnlineManager
                     //add main header to code area
                     CodeArea.CDHeader.SizeBlob += (uint)(oBlobData.Length + CompactDownloadHeader.StructSize_BlobTLVHeader);
                     //add main header to stream
-                    CodeArea.Write(BitConverter.GetBytes(uiTargetConstant));
-                    CodeArea.Write(BitConverter.GetBytes(uiReflectedPart));
-                    CodeArea.Write(BitConverter.GetBytes(oBlobData.Length));
+                    CodeArea.Write(_ch.ConvertUint32(uiTargetConstant));
+                    CodeArea.Write(_ch.ConvertUint32(uiReflectedPart));
+                    CodeArea.Write(_ch.ConvertUint32((uint)oBlobData.Length));
                     
                     //add generic parameter to stream
                     CodeArea.Write(oBlobData);
