@@ -26,9 +26,11 @@ namespace PELTELOR.ElreVia.OnlineManager
         public uint ConvertIdToNumber(string stId)
         {
             // Spaces are removed and the hex digits parsed, for example "00 01 00 04" gives
-            // 0x00010004 = 65540. An all-zero id trims to an empty string and makes the conversion
-            // throw.
-            return Convert.ToUInt32(stId.Replace(" ", String.Empty).TrimStart(new char[] { '0' }),16);
+            // 0x00010004 = 65540. An all-zero id trims to an empty string and gives zero.
+            string stHex = stId.Replace(" ", String.Empty).TrimStart(new char[] { '0' });
+            if (stHex.Length == 0)
+                return 0;
+            return Convert.ToUInt32(stHex,16);
         }
 
         /// <summary>
