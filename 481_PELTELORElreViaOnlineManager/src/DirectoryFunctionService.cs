@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.OnlineManager
         #region [ class FunctionServiceAsyncHandler ]
         /// <summary>
         /// IAsyncResult used by the directory listing, rename and delete calls. The wait handle is
-        /// signalled by Complete or SetCompletedSynchronously; Dispose closes it, after which
+        /// signalled by Complete; Dispose closes it, after which
         /// Validate throws.
         /// </summary>
         private class FunctionServiceAsyncHandler : IAsyncResult, IDisposable
@@ -70,14 +70,13 @@ namespace PELTELOR.ElreVia.OnlineManager
             }
 
             /// <summary>
-            /// Signals the event as well as recording the flag, so a listing that finished inline
-            /// already counts as complete.
+            /// Records the flag only; the event is signalled by Complete once the last page has
+            /// been read.
             /// </summary>
             public bool SetCompletedSynchronously
             {
                 set
                 {
-                    _waitHandle.Set();
                     _bCompletedSynchronously = value;
                 }
             }
@@ -115,8 +114,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                 get { return AsyncWaitHandle; }
             }
             /// <summary>
-            /// Polls the event without blocking; it becomes true once Complete or
-            /// SetCompletedSynchronously has run.
+            /// Polls the event without blocking; it becomes true once Complete has run.
             /// </summary>
             public bool IsCompleted
             {
@@ -166,8 +164,8 @@ namespace PELTELOR.ElreVia.OnlineManager
 
         /// <summary>
         /// Sends a directory listing request for path. The returned handler is always non-null;
-        /// request setup failures are swallowed, so the handler stays unsignalled and
-        /// EndGetDirectoryInfo would wait with no end.
+        /// request setup failures are stored on the handler and complete it, so
+        /// EndGetDirectoryInfo throws them.
         /// </summary>
         public IAsyncResult BeginGetDirectoryInfos(AsyncCallback callback, object state, string path, bool bWasAlreadyConnected)
         {
@@ -195,8 +193,10 @@ namespace PELTELOR.ElreVia.OnlineManager
                 }
 
             }
-            catch
+            catch (Exception e)
             {
+                daAsyncResult.Exception = e;
+                daAsyncResult.Complete();
             }
 
             return daAsyncResult;
@@ -215,17 +215,18 @@ namespace PELTELOR.ElreVia.OnlineManager
             if (asyncResult == null)
                 throw new ArgumentException(string.Format("result", SA.Empty<object>()));
             
-            // The stored exception is rethrown before waiting, so a caller that reaches this
-            // before completion waits instead and gets no error for a failure set later.
-            if (asyncResult.Exception != null)
-                throw asyncResult.Exception;
+            // The stored exception is rethrown only after waiting, so a failure recorded while
+            // the caller waits is still reported.
             
             asyncResult.Validate();
-            // Blocks until Complete or SetCompletedSynchronously has signalled the event; Dispose
+            // Blocks until Complete has signalled the event; Dispose
             // then closes it, so a second End call fails in Validate.
             asyncResult.AsyncWaitHandle.WaitOne();
 
             asyncResult.Dispose();
+
+            if (asyncResult.Exception != null)
+                throw asyncResult.Exception;
 
             IDirInfo[] RetVal = asyncResult._dir;
             return RetVal;
@@ -243,8 +244,8 @@ namespace PELTELOR.ElreVia.OnlineManager
                 UInt32 uiFlags = 0;
                 IServiceReader reader = _onlineDevice.EndExecuteService(asRes);
                 bool success = true;
-                // Each outer tag may add entries, but the accumulated array is rebuilt after every
-                // outer tag, so entries already in _dir are kept in front of the new ones.
+                // Each outer tag may add entries, and the accumulated array is rebuilt once per
+                // reply, so entries already in _dir are kept in front of the new ones.
                 foreach (IServiceTagReader tagOuter in reader)
                 {
                     if (tagOuter.TagId == 141)
@@ -322,6 +323,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                     {
                         asyncResult.Error = tagOuter.ReadShort();
                     }
+                }
 
                     // On the first reply _dir is null and is filled from this reply alone; on a
                     // follow-up reply the earlier entries are prepended so the final array keeps
@@ -355,8 +357,12 @@ namespace PELTELOR.ElreVia.OnlineManager
                                 ReadDirInfoCallback(asRes);
                             }
                         }
-                        catch { }
-                        continue;
+                        catch (Exception e)
+                        {
+                            asyncResult.Exception = e;
+                            asyncResult.Complete();
+                        }
+                        return;
                     }
                     //error occured no directorys
                     else if (asyncResult.Error != 0 && asyncResult.Error != 21)
@@ -392,10 +398,10 @@ namespace PELTELOR.ElreVia.OnlineManager
                         asyncResult.Exception = new Exception(strText);
                     }
                     asyncResult.Complete();
-                }
             }
-            catch
+            catch (Exception e)
             {
+                asyncResult.Exception = e;
                 asyncResult.SetErrorDir = true;
                 asyncResult.Complete();
             }
@@ -436,8 +442,8 @@ namespace PELTELOR.ElreVia.OnlineManager
             }
             catch (Exception e)
             {
-                daAsyncResult.Complete();
                 daAsyncResult.Exception = e;
+                daAsyncResult.Complete();
             }
 
             return daAsyncResult;
@@ -558,8 +564,8 @@ namespace PELTELOR.ElreVia.OnlineManager
             }
             catch (Exception e)
             {
-                daAsyncResult.Complete();
                 daAsyncResult.Exception = e;
+                daAsyncResult.Complete();
             }
 
             return daAsyncResult;
@@ -574,16 +580,17 @@ namespace PELTELOR.ElreVia.OnlineManager
             if (asyncResult == null)
                 throw new ArgumentException("", "result");
 
-            // The exception is checked before waiting here, so a failure recorded after this point
-            // is not thrown by EndDeleteDir.
-            if (asyncResult.Exception != null)
-                throw asyncResult.Exception;
+            // The exception is checked after waiting here, so a failure recorded during completion
+            // is thrown by EndDeleteDir.
 
             asyncResult.Validate();
 
             asyncResult.AsyncWaitHandle.WaitOne();
 
             asyncResult.Dispose();
+
+            if (asyncResult.Exception != null)
+                throw asyncResult.Exception;
         }
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Critical Code Smell", "S927:Parameter names should match base declaration and other partial definitions", Justification = "Parameter names were changed to be more clear")]
@@ -614,8 +621,8 @@ namespace PELTELOR.ElreVia.OnlineManager
             }
             catch (Exception e)
             {
-                daAsyncResult.Complete();
                 daAsyncResult.Exception = e;
+                daAsyncResult.Complete();
             }
 
             return daAsyncResult;
@@ -788,8 +795,8 @@ namespace PELTELOR.ElreVia.OnlineManager
             }
             catch (Exception e)
             {
-                daAsyncResult.Complete();
                 daAsyncResult.Exception = e;
+                daAsyncResult.Complete();
             }
 
             return daAsyncResult;
@@ -1041,21 +1048,21 @@ namespace PELTELOR.ElreVia.OnlineManager
             if (asyncResult == null)
                 throw new ArgumentException("result");
 
-            if (asyncResult.Exception != null)
-                throw asyncResult.Exception;
-
             asyncResult.Validate();
 
             asyncResult.AsyncWaitHandle.WaitOne();
 
             asyncResult.Dispose();
 
+            if (asyncResult.Exception != null)
+                throw asyncResult.Exception;
+
             return asyncResult._fciFileContentInfo;
         }
 
         /// <summary>
-        /// If EndExecuteService throws, the handler is completed, then parsing goes on with a null
-        /// reader; the exception that causes is dropped because Exception keeps the first value.
+        /// If EndExecuteService throws, the handler is completed with that error and the reply is
+        /// not parsed.
         /// </summary>
         private void CBGetFileContentInfo(IAsyncResult asRes)
         {
@@ -1070,6 +1077,7 @@ namespace PELTELOR.ElreVia.OnlineManager
             {
                 asyncResult.Exception = e;
                 asyncResult.Complete();
+                return;
             }
 
             try
@@ -1187,7 +1195,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 
                     // Each batch gets its own handler, because EndGetMultipleFileContentInfo
                     // disposes the one it is given.
-                    MultiFileContentInfoAsyncHandler resultHandler = new MultiFileContentInfoAsyncHandler(callback, state);
+                    MultiFileContentInfoAsyncHandler resultHandler = new MultiFileContentInfoAsyncHandler(null, state);
                     asRes = _onlineDevice.BeginExecuteService(service, CBGetMultiFileContentInfo, resultHandler);
                     if (asRes.CompletedSynchronously)
                     {
@@ -1216,11 +1224,13 @@ namespace PELTELOR.ElreVia.OnlineManager
                 }
 
                 daAsyncResult.SetCompleted(true);
+                daAsyncResult.Complete();
             }
             catch (Exception e)
             {
                 daAsyncResult.Exception = new Exception(Strings.GetFileInfoFailed + e.Message);
                 daAsyncResult.SetCompleted(true);
+                daAsyncResult.Complete();
             }
 
             return daAsyncResult;
