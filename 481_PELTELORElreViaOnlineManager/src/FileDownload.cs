@@ -359,14 +359,15 @@ namespace PELTELOR.ElreVia.OnlineManager
             int ioResult;
             try
             {
-                // If this call fails, swGetInfo stays null. The foreach below then throws, and the
-                // outer catch handles it, but the first stored error is kept.
+                // If this call fails, the error is stored and the handler completes without reading
+                // the reply.
                 swGetInfo = _onlineDevice.EndExecuteService(result);
             }
             catch (Exception ex)
             {
                 bdAsyncResult.Exception = ex;
                 bdAsyncResult.Complete();
+                return;
             }
             ioResult = 0;
             try
@@ -400,6 +401,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                         bdAsyncResult.Exception = new Exception(APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "CommunicationError"));
                         bdAsyncResult.Complete();
                         ioResult = (int)ServiceReply.ioComError;
+                        return;
                     }
                 }
 
@@ -407,6 +409,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                 {
                     bdAsyncResult.Exception = new Exception(APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "DownloadCancel"));
                     bdAsyncResult.Complete();
+                    return;
                 }
 
                 // The target copy counts as identical only when a name came back and both its size
@@ -423,7 +426,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                     default:
                         bdAsyncResult.Exception = new Exception(APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "FileNotValid"));
                         bdAsyncResult.Complete();
-                        break;
+                        return;
                 }
                 // An identical copy completes the download without sending anything.
                 // AlreadyUpToDate then reports true.
@@ -724,7 +727,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 
         /// <summary>
         /// A stored error is thrown before the method waits. If there is no error, the method
-        /// blocks until the chain signals and then disposes the handler.
+        /// blocks until the chain signals, disposes the handler and throws an error stored meanwhile.
         /// </summary>
         public void EndDownload(IAsyncResult result)
         {
@@ -742,6 +745,8 @@ namespace PELTELOR.ElreVia.OnlineManager
             //Block execution until the method has finished
             bdAsyncResult.AsyncWaitHandle.WaitOne();
             bdAsyncResult.Dispose();
+            if (bdAsyncResult.Exception != null)
+                throw bdAsyncResult.Exception;
         }
 
         private uint BuildCRCSum(ulong ulSize)
