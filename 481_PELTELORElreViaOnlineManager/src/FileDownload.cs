@@ -344,8 +344,11 @@ namespace PELTELOR.ElreVia.OnlineManager
             {
                 // On failure BeginDownload does not throw. The error is stored in the handler, and
                 // EndDownload throws it.
+                bool bAlreadyCompleted = _bdAsyncHandler.IsCompleted;
                 _bdAsyncHandler.Exception = new Exception(Strings.GetFileInfoFailed + ex.Message);
                 _bdAsyncHandler.SetCompletedSynchronously = true;
+                if (!bAlreadyCompleted)
+                    _bdAsyncHandler.Complete();
             }
             return _bdAsyncHandler;
         }

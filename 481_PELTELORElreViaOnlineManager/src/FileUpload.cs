@@ -204,8 +204,11 @@ namespace PELTELOR.ElreVia.OnlineManager
 				// Failures before the first request are reported through the handle;
 				// SetCompletedSynchronously also signals the wait handle so EndUpload does not
 				// block.
+				bool bAlreadyCompleted = asyncResult.IsCompleted;
 				asyncResult.Exception = new Exception(APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "GetFileInfoFailed " + ex.Message));
 				asyncResult.SetCompletedSynchronously = true;
+				if (!bAlreadyCompleted)
+					asyncResult.Complete();
 			}
 
 			return asyncResult;
@@ -229,7 +232,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 				if (ar == null)
 					throw new ArgumentException(string.Format("IAsyncResult == null)", Array.Empty<object>()));
 
-				// Errors recorded by the callbacks surface to the caller only at this point.
+				// Errors recorded by the callbacks surface to the caller here and after the wait.
 				if (ar.Exception != null)
 					throw ar.Exception;
 
@@ -238,6 +241,8 @@ namespace PELTELOR.ElreVia.OnlineManager
 				// Dispose must come after this wait.
 				ar.AsyncWaitHandle.WaitOne();
 				ar.Dispose();
+				if (ar.Exception != null)
+					throw ar.Exception;
 			} 
 			catch (Exception)
 			{// Remove existing authentification to make the authentification prompt on next try
