@@ -494,9 +494,10 @@ namespace PELTELOR.ElreVia.OnlineManager
                     throw;
                 }
 				// A request that completes synchronously is treated as a failure: it is ended at
-				// once and a GWException is thrown. The slot in _enumAsyncResult is left as it is.
+				// once and a GWException is thrown. The slot in _enumAsyncResult is freed first.
 				if (result.AsyncResult.CompletedSynchronously)
 				{
+					_enumAsyncResult = null;
 					_connection.EndEnumDevices(result.AsyncResult);
 					throw new GWException("Enum devices failed.");
 				}
@@ -511,6 +512,8 @@ namespace PELTELOR.ElreVia.OnlineManager
 				if (_connection == null || _connection.IsConnected == false)
 					throw new GWNotConnectedException("No connection to gateway");
 
+				IGatewayConnection3 conn3 = (IGatewayConnection3)_connection;
+
 				if (_enumAsyncResult != null)
 					throw new GWNumRequestsException("Cannot handle more then one enum devices request at a time");
 
@@ -519,7 +522,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                 
                 try
                 {
-                    result.AsyncResult = ((IGatewayConnection3)_connection).BeginResolveName(
+                    result.AsyncResult = conn3.BeginResolveName(
                         nodeName, uiTimeoutMs, bFinishWithFirstNode, 
                         new EnumDevicesCallback(DeviceCallback), 
                         new AsyncCallback(EnumDevicesAsyncCallback), 
@@ -532,6 +535,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                 }
 				if (result.AsyncResult.CompletedSynchronously)
 				{
+					_enumAsyncResult = null;
 					((IGatewayConnection3)_connection).EndResolveName(result.AsyncResult);
 					throw new GWException("resolve name failed.");
 				}
@@ -636,6 +640,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                 }
 				if (result.AsyncResult.CompletedSynchronously)
 				{
+					_enumAsyncResult = null;
 					((IGatewayConnection2)_connection).EndResolveBlockDriverAddress(result.AsyncResult);
 					throw new GWException("Enum devices failed.");
 				}
@@ -697,6 +702,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                 }
 				if (result.AsyncResult.CompletedSynchronously)
 				{
+					_enumAsyncResult = null;
 					((IGatewayConnection2)_connection).EndResolveAddress(result.AsyncResult);
 					throw new GWException("Enum devices failed.");
 				}
@@ -875,13 +881,13 @@ namespace PELTELOR.ElreVia.OnlineManager
 
 		internal void ConnectCallback(IAsyncResult asyncResult)
 		{
-			// Checked without the lock. A callback that arrives after BailOutAfterGWException has
+			// Checked under the lock. A callback that arrives after BailOutAfterGWException has
 			// cleared the state is ignored.
-			if (_connectAsyncResult == null)
-				return;
-
 			lock (_mutexConnection)
 			{
+				if (_connectAsyncResult == null)
+					return;
+
 				Exception conEx = null;
 				try
 				{
