@@ -35,7 +35,14 @@ namespace PELTELOR.ElreVia.OnlineManager
 				// The existing entry is removed first because Add throws on a duplicate key; the
 				// net effect is replace-or-insert.
 				if(_ldictGatewaysByGuid.ContainsKey(guid))
+				{
+					GatewayInstance gdOld;
+					_ldictGatewaysByGuid.TryGetValue(guid, out gdOld);
+					GatewayInstance gdNamed;
+					if(gdOld != null && _ldictGateways.TryGetValue(gdOld.Name, out gdNamed) && gdNamed == gdOld)
+						_ldictGateways.Remove(gdOld.Name);
 					_ldictGatewaysByGuid.Remove(guid);
+				}
 				_ldictGatewaysByGuid.Add(guid, value);
 				GatewayInstance gd = value;
 				if(gd != null)
@@ -99,11 +106,12 @@ namespace PELTELOR.ElreVia.OnlineManager
 				_ldictGateways.Remove(stName);
 				// The other index may lack the entry, so it is checked before removal; an unknown
 				// name changes nothing and raises no event.
-				if(_ldictGatewaysByGuid.ContainsKey(gd.GatewayGuid))
+				if(gd != null && _ldictGatewaysByGuid.ContainsKey(gd.GatewayGuid))
 					_ldictGatewaysByGuid.Remove(gd.GatewayGuid);
 				// Unsubscribing stops a removed gateway from still raising this list's change
 				// event.
-				gd.GatewayChanged -= OnGatewayChanged;
+				if(gd != null)
+					gd.GatewayChanged -= OnGatewayChanged;
 				RaiseGatewaysChanged();
 			}
 		}
@@ -120,9 +128,10 @@ namespace PELTELOR.ElreVia.OnlineManager
 			if(_ldictGatewaysByGuid.TryGetValue(guid, out gd))
 			{
 				_ldictGatewaysByGuid.Remove(guid);
-				if(_ldictGateways.ContainsKey(gd.Name))
+				if(gd != null && _ldictGateways.ContainsKey(gd.Name))
 					_ldictGateways.Remove(gd.Name);
-				gd.GatewayChanged -= OnGatewayChanged;
+				if(gd != null)
+					gd.GatewayChanged -= OnGatewayChanged;
 				RaiseGatewaysChanged();
 			}
 		}
@@ -184,11 +193,16 @@ namespace PELTELOR.ElreVia.OnlineManager
 			// Only one dictionary may hold entries after loading stored data, so the empty one is
 			// rebuilt from the other before it is counted or enumerated.
 			if(_ldictGatewaysByGuid.Count == 0 && _ldictGateways.Count > 0)
+			{
 				foreach(GatewayInstance gwInst in _ldictGateways.Values)
-					_ldictGatewaysByGuid.Add(gwInst.GatewayGuid, gwInst);
+					if(gwInst != null)
+						_ldictGatewaysByGuid.Add(gwInst.GatewayGuid, gwInst);
+			}
 			else if(_ldictGateways.Count == 0 && _ldictGatewaysByGuid.Count > 0)
 				foreach(GatewayInstance gwInst in _ldictGatewaysByGuid.Values)
 				{
+					if(gwInst == null)
+						continue;
 					// Two gateways sharing a name leave only the last one under that name.
 					if(_ldictGateways.ContainsKey(gwInst.Name))
 						_ldictGateways.Remove(gwInst.Name);
