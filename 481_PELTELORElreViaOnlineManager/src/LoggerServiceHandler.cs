@@ -247,7 +247,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 										entry.SetTimeStamp( subReader.ReadUInt(), TimeFormat.TimeFormatSeconds31 );
 										break;
 									case 7:		//UI		TimeStampHiRes_63 			high resolution time in system ticks 63 Bit Prog-Directive (new)
-										entry.SetTimeStamp( subReader.ReadUInt(), TimeFormat.TimeFormat63 );
+										entry.SetTimeStamp( subReader.ReadULong(), TimeFormat.TimeFormat63 );
 										break;
 									case 8:		//UI		TimeStampHiRes_31 			high resolution time in system ticks 31 Bit Prog-Directive (new)
 										entry.SetTimeStamp( subReader.ReadUInt(), TimeFormat.TimeFormat31 );
@@ -274,7 +274,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 										uleAsyncResult._leContainer = new LoggerEntries[_tempdir.Count];
 										_tempdir.CopyTo( uleAsyncResult._leContainer );
 										uleAsyncResult.Complete();
-										break;
+										return;
 									case 5: // Role (deprecated)
 										break;
 									default:
@@ -372,8 +372,10 @@ namespace PELTELOR.ElreVia.OnlineManager
 				if( result.CompletedSynchronously == true )
 					CBGetLoggerEntries( result );
 			}
-			catch
+			catch( Exception exc )
 			{
+				uleAsyncResult.Exception = exc;
+				uleAsyncResult.Complete();
 			}
 		}
 
@@ -384,7 +386,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 	
 		/// <summary>
 		/// Blocks until the operation is signalled, then disposes the result; a stored exception is
-		/// rethrown before the wait.
+		/// rethrown before and after the wait.
 		/// </summary>
 		public ILoggerEntries[] EndGetLoggerEntries( IAsyncResult result )
 		{
@@ -402,6 +404,8 @@ namespace PELTELOR.ElreVia.OnlineManager
 
 			handler.AsyncWaitHandle.WaitOne();
 			handler.Dispose();
+			if( handler.Exception != null )
+				throw handler.Exception;
 			return handler._leContainer;
 		}
 
@@ -416,12 +420,15 @@ namespace PELTELOR.ElreVia.OnlineManager
 				// request.
 				tsw = _onlineDevice.CreateService( 5L, 3 );	//logger service group, get logger names
 				//nix addon
+				_alLoggerNames.Clear();
 				result = _onlineDevice.BeginExecuteService( tsw, CBGetLoggerNames, uleAsyncResult );
 				if( result.CompletedSynchronously == true )
 					CBGetLoggerNames( result );
 			}
-			catch
+			catch( Exception exc )
 			{
+				uleAsyncResult.Exception = exc;
+				uleAsyncResult.Complete();
 			}
 			if( uleAsyncResult.IsCompleted == false )
 				uleAsyncResult.ResetCompletedSynchronously();
@@ -480,6 +487,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 				{
 					lsah.loggerNames = new string[_alLoggerNames.Count];
 					_alLoggerNames.CopyTo( lsah.loggerNames );
+					lsah.Complete();
 				}
 			}
 			catch( Exception exc )
@@ -487,7 +495,6 @@ namespace PELTELOR.ElreVia.OnlineManager
 				lsah.Exception = exc;
 				lsah.Complete();
 			}
-			lsah.Complete();
 		}
 
 		public string[] EndGetLoggerNames( IAsyncResult result )
@@ -532,8 +539,10 @@ namespace PELTELOR.ElreVia.OnlineManager
 				if( result.CompletedSynchronously == true )
 					CBGetCmpNames( result );
 			}
-			catch
+			catch( Exception exc )
 			{
+				uleAsyncResult.Exception = exc;
+				uleAsyncResult.Complete();
 			}
 			if( uleAsyncResult.IsCompleted == false )
 				uleAsyncResult.ResetCompletedSynchronously();
@@ -544,8 +553,9 @@ namespace PELTELOR.ElreVia.OnlineManager
 		{
 			LoggerServiceAsyncHandler uleAsyncResult = result.AsyncState as LoggerServiceAsyncHandler;
 			uleAsyncResult.Remaining = false;
-			uleAsyncResult.Cmp = new Hashtable();
-			int idx=0;
+			if( uleAsyncResult.Cmp == null )
+				uleAsyncResult.Cmp = new Hashtable();
+			int idx=(int) uleAsyncResult.Handle;
 
 			try
 			{
@@ -593,7 +603,8 @@ namespace PELTELOR.ElreVia.OnlineManager
 				{
 					tsw = _onlineDevice.CreateService( 5L, 2 );	//logger service group, get component name
 					// The follow-up request asks again for the IDs from position idx onwards.
-					for( int i = idx; i < _nCmpIDs.Length-1; i++ )
+					uleAsyncResult.Handle = (uint) idx;
+					for( int i = idx; i < _nCmpIDs.Length; i++ )
 					{
 						tsw.AddDataTag( 5, ContentAlignment.Align40 ).Write( _nCmpIDs[i]);
 					}
