@@ -101,6 +101,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 				if (aiwriter == null)
 				{
 					stErrorMsg = string.Format ("Unknown type of addressInfo '{0}'", ai.GetType().FullName);
+					m_tagList.RemoveAt (iSavePos);
 					return false;
 				}
 
@@ -110,6 +111,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 					&& aiwriter.IsSupported (ai, false) == false)
 				{
 					stErrorMsg = string.Format ("Cannot monitor the given expression of type '{0}'", ai.GetType().FullName);
+					m_tagList.RemoveAt (iSavePos);
 					return false;
 				}
 
