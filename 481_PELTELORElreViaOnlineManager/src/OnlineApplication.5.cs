@@ -16,9 +16,12 @@ namespace PELTELOR.ElreVia.OnlineManager
 		{
 			// Only the reply to the request currently in flight is evaluated; a late callback from
 			// an earlier or abandoned request is dropped without touching any expression.
-			if (asyncResult != this._flowAsyncResult)
+			lock (this._dicflows)
 			{
-				return;
+				if (asyncResult != this._flowAsyncResult)
+				{
+					return;
+				}
 			}
 			LDictionary<IMonitoringExpression, IMonitoringExpression> lDictionary = new LDictionary<IMonitoringExpression, IMonitoringExpression>();
 			try
@@ -168,7 +171,10 @@ namespace PELTELOR.ElreVia.OnlineManager
 				}
 				// A device can complete the request synchronously, and in that case the callback
 				// is invoked directly.
-				this._flowAsyncResult = this.OnlineDevice.BeginExecuteService(taggedServiceWriter, new AsyncCallback(this.FlowCallback), null);
+				lock (this._dicflows)
+				{
+					this._flowAsyncResult = this.OnlineDevice.BeginExecuteService(taggedServiceWriter, new AsyncCallback(this.FlowCallback), null);
+				}
 				if (this._flowAsyncResult.CompletedSynchronously)
 				{
 					this.FlowCallback(this._flowAsyncResult);
@@ -409,13 +415,10 @@ namespace PELTELOR.ElreVia.OnlineManager
 				// Returning an empty array adds nothing to the tag and consumes no flow id.
 				return new byte[0];
 			}
-			// The id is mapped to the expression before encoding, so the mapping is in place even
-			// when encoding then fails and the id is left unconsumed for the next expression.
-			if (!this._dicflows.ContainsKey(this._flowvarid))
-			{
-				this._dicflows.Add(this._flowvarid, monexp);
-				this._dicdoreached.Add(this._flowvarid, bDoReached);
-			}
+			// The id is mapped to the expression before encoding. When encoding then fails, the id
+			// is left unconsumed and the next expression takes over its mapping.
+			this._dicflows[this._flowvarid] = monexp;
+			this._dicdoreached[this._flowvarid] = bDoReached;
 			bool flag = bDoReached && !flowVarRef.ReadAccess;
 			ContentAlignment align = new ContentAlignment(4, 0);
 			IComplexNodeWriter complexNodeWriter = this.OnlineDevice.CreateService(2L, 50).AddComplexTag(131);
