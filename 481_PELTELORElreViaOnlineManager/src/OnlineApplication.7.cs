@@ -836,9 +836,9 @@ namespace PELTELOR.ElreVia.OnlineManager
 
         public override int GetHashCode()
         {
-            // Built from the locations' own hash codes, while Equals uses IsEqual. The two agree
-            // only if DataLocation hashing follows area and offset.
-            return _dlPOU.GetHashCode() ^ _dlInstance.GetHashCode();
+            // Built from area and offset of both locations, the same fields that IsEqual compares.
+            return _dlPOU.Area.GetHashCode() ^ _dlPOU.Offset.GetHashCode()
+                ^ (_dlInstance.Area.GetHashCode() << 16) ^ (_dlInstance.Offset.GetHashCode() * 31);
         }
     }
 
