@@ -380,9 +380,9 @@ namespace PELTELOR.ElreVia.OnlineManager {
 			if (mode == InteractiveLoginMode.Blink)
 			{
 				var error = SendInteractiveLoginService(mode, string.Empty, DeviceInteractiveLoginRequests.LoginRequest, false, out dwCurrentSessionId);
-				// The blink request must return Ok before the user is asked to confirm. Pending or
-				// any other code ends the login here.
-				if (error != ERROR.Ok) // Also anything but Pending is now an error.
+				// The blink request must return Ok or Pending before the user is asked to confirm.
+				// Any other code ends the login here.
+				if (error != ERROR.Ok && error != ERROR.Pending) // Also anything but Ok or Pending is now an error.
 				{
 					throw new InteractiveLoginFailedException(Strings.InteractiveLoginFailedGenericError + " " + OnlineUtility.GetResultExceptionString(error), false);
 				}
