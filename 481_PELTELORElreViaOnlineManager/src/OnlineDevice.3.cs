@@ -342,6 +342,12 @@ namespace PELTELOR.ElreVia.OnlineManager
 
 					throw svcObj.ServiceException;
 				}
+
+				// Without an error and without a reader, the device did not answer within the timeout.
+				if (svcObj.Reader == null)
+				{
+					throw new OM.OnlineManagerException(Strings.ErrNetTimeout);
+				}
 			}
 			finally
 			{
