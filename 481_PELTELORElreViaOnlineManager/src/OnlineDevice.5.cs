@@ -256,9 +256,14 @@ namespace PELTELOR.ElreVia.OnlineManager
 
             foreach (IServiceTagReader tagTop in ExecuteService(writer))
             {
-                // Only the unknown-command-group answer is checked, so any other reply, including
-                // a result tag, is treated as success.
-                if (tagTop.TagId == PELTELOR.ElreVia.Core.Online.Constants.RTS_ID_UNKNOWN_CMD_GRP)	//will not happen particularly often (for example: runtime is there, but does not support this function) 
+                // A result tag and an unknown-command-group answer are both passed to
+                // ThrowResultException; any other reply is treated as success.
+                if (tagTop.TagId == Constants.RTS_ID_RESULT)
+                {
+                    OnlineUtility.ThrowResultException((ERROR)tagTop.ReadUShort());
+                    return;
+                }
+                else if (tagTop.TagId == PELTELOR.ElreVia.Core.Online.Constants.RTS_ID_UNKNOWN_CMD_GRP)	//will not happen particularly often (for example: runtime is there, but does not support this function) 
                 {
                     OnlineUtility.ThrowResultException((ERROR)tagTop.ReadUShort());
                     return; 	//argh - an executeService call above could call code inside catch blocks where previously thrown exceptions can be handled 
