@@ -673,10 +673,10 @@ namespace PELTELOR.ElreVia.OnlineManager
                                     tmpScenario.Uri = tagEnumerator.Current.ReadString(strEncoding);
                                     break;
                                 case 26:
-                                    tmpScenario.State &= OnlineX509CertStates.Expired;
+                                    tmpScenario.State |= OnlineX509CertStates.Expired;
                                     break;
                                 case 25:
-                                    tmpScenario.State &= OnlineX509CertStates.Missing;
+                                    tmpScenario.State |= OnlineX509CertStates.Missing;
                                     break;
                                 case 21:
                                     keyUsages.Add(tagEnumerator.Current.ReadString(strEncoding));
@@ -698,7 +698,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                                         tmpScenario.UpdatePlcThumbprint(thumbprint);
                                         for (int j = 0; j < thumbprint.Length; j++)
                                             tmpScenario.PlcThumbprint += thumbprint[j].ToString("X2");
-                                        tmpScenario.State &= OnlineX509CertStates.New;
+                                        tmpScenario.State |= OnlineX509CertStates.New;
                                     }
                                 }
                                     break;
