@@ -1823,6 +1823,8 @@ namespace PELTELOR.ElreVia.OnlineManager
                 }
             }
 
+            try
+            {
             foreach (var provider in CachedProvider)
             {
                 if (specificProvider == null || specificProvider == provider.Provider)
@@ -1844,6 +1846,15 @@ namespace PELTELOR.ElreVia.OnlineManager
                         DownloadSyncFiles_TryDownload(onlineDevice, guidApplication, provider, timing, ref cb);
                     }
                 }
+            }
+            }
+            catch
+            {
+                // The name is not returned on failure, so the matching "finished" notification is
+                // sent here; the progress dialog is left to the caller's cleanup.
+                IProgressCallback noProgress = null;
+                DownloadSyncFiles_HandleFinallyCleanup(onlineDevice, timing, ref noProgress, stAppName);
+                throw;
             }
 
             return stAppName;
@@ -2710,9 +2721,13 @@ namespace PELTELOR.ElreVia.OnlineManager
                     // Watches are cleared before the logouts, so that no monitoring request
                     // reaches a device that is being disconnected.
                     _monitoring.ClearWatches();
-                    foreach (var app in _onlineApps.Values)
+                    foreach (Guid guidApp in new LList<Guid>(_onlineApps.Keys))
                     {
-                        LogoutAppOnClosing(app, progress, e);
+                        if (!LogoutAppOnClosing(_onlineApps[guidApp], progress, e))
+                        {
+                            return; // closing was cancelled by the user
+                        }
+                        _onlineApps.Remove(guidApp);
                     }
                     _onlineApps.Clear();
 
@@ -2737,10 +2752,10 @@ namespace PELTELOR.ElreVia.OnlineManager
 
         /// <summary>
         /// Logs out an application during project closing. When the user declines because of forced
-        /// values, project closing is cancelled and the application is not disposed. Otherwise the
-        /// application is disposed, even after a failed logout.
+        /// values, project closing is cancelled, the application is not disposed and false is
+        /// returned. Otherwise the application is disposed, even after a failed logout.
         /// </summary>
-        void LogoutAppOnClosing(IOnlineApplication app, IProgressCallback progress, ProjectClosingEventArgs e)
+        bool LogoutAppOnClosing(IOnlineApplication app, IProgressCallback progress, ProjectClosingEventArgs e)
         {
             try
             {
@@ -2757,7 +2772,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                     else
                     {
                         e.Cancel(new OperationCanceledException());
-                        return; // logout was cancelled by the user
+                        return false; // logout was cancelled by the user
                     }
                 }
                 else
@@ -2772,6 +2787,7 @@ namespace PELTELOR.ElreVia.OnlineManager
             {
                 (app as IDisposable).Dispose();
             }
+            return true;
         }
 
         /// <summary>
