@@ -220,6 +220,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 					throw new System.ArgumentException();
 
 				_stCommand = sCmdLine[0];
+				_stArgs = string.Empty;
 				if (sCmdLine.Length > 1)
 					_stArgs = stCommand.Remove(0, sCmdLine[0].Length + 1);
 
@@ -246,8 +247,9 @@ namespace PELTELOR.ElreVia.OnlineManager
 			catch (Exception lp_ex1)
 			{
 				// Errors are stored in the result rather than thrown, and EndExecuteShellCommand
-				// rethrows them. In that case the handle is never signalled.
+				// rethrows them. In that case the handle is signalled here.
 				myAsyncResult.Exception = new Exception(APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "ExecuteBrowserCommandFailed") + " " + lp_ex1.Message);
+				myAsyncResult.Complete();
 			}
 			// The result counts as synchronous only if it was already signalled here. Otherwise
 			// later completions will invoke the callback.
@@ -305,7 +307,10 @@ namespace PELTELOR.ElreVia.OnlineManager
 			// A stored exception is thrown before waiting, and the result is not disposed in that
 			// case.
 			if (myAsync.Exception != null)
+			{
+				_usBlockId = 0;
 				throw myAsync.Exception;
+			}
 			myAsync.Validate();
 			myAsync.AsyncWaitHandle.WaitOne();
 			// Disposes the wait handle, so this result cannot be ended or polled again.
@@ -441,9 +446,10 @@ namespace PELTELOR.ElreVia.OnlineManager
 			}
 			catch
 			{
-				// On this path the handle is never signalled, so a caller waiting on it will block
-				// until the end.
+				// On this path the handle is signalled with the error, so a caller waiting on it
+				// is released.
 				myAsyncResult.Exception = new Exception(APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "PlcShellErr_ExecuteCommandFailed"));
+				myAsyncResult.Complete();
 			}
 			if (!myAsyncResult.IsCompleted)
 				myAsyncResult.ResetCompletedSynchronously();
