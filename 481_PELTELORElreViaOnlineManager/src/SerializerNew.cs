@@ -553,7 +553,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 
 		internal int MaxContentSize
 		{
-			get { return _nMaxServiceSize - HeaderSize; }
+			get { return _nMaxServiceSize - HeaderSize - 4; }
 		}
 		internal int AvailableContentBytes
 		{
