@@ -75,9 +75,8 @@ namespace PELTELOR.ElreVia.OnlineManager
 					// For a function block this is its "__Main" body, because that is the
 					// signature a frame of the block reports.
 					ISignature signOfVariable = GetVariableTestSignature(declaringSignOfVar);
-					// signOfFrame is not null-checked, so a frame whose signature id is unknown to
-					// the compile context throws here.
-					if (signOfVariable != null && signOfVariable.Id == signOfFrame.Id)
+					// A frame whose signature id is unknown to the compile context is skipped.
+					if (signOfVariable != null && signOfFrame != null && signOfVariable.Id == signOfFrame.Id)
 					{
 						if (IsStaticSignature(comcon, signOfVariable))
 						{
@@ -261,6 +260,9 @@ namespace PELTELOR.ElreVia.OnlineManager
 
 		static private bool CheckSignature(ISignature declaringSignOfVar, ISignature signOfUserSelectedFrame)
 		{
+			if (declaringSignOfVar == null || signOfUserSelectedFrame == null)
+				return false;
+
 			if (declaringSignOfVar.Id == signOfUserSelectedFrame.Id)
 				return true;
 
@@ -291,7 +293,8 @@ namespace PELTELOR.ElreVia.OnlineManager
 				comparableInstancePath = comparableInstancePath.Substring(0, comparableInstancePath.Length - ".__INSTANCEPOINTER^".Length);
 
 			// Prefix test: the frame's instance path may go deeper than the variable's path.
-			return locinfo.InstancePath.StartsWith(comparableInstancePath);
+			return locinfo.InstancePath == comparableInstancePath
+				|| locinfo.InstancePath.StartsWith(comparableInstancePath + ".");
 		}
 
 
