@@ -25,8 +25,8 @@ namespace PELTELOR.ElreVia.OnlineManager
 		}
 
 		/// <summary>
-		/// Returns how much the whole tag grows. This is the content change plus Modulus when the
-		/// size MBUI has to lengthen, or minus Modulus when it can shorten.
+		/// Returns how much the whole tag grows. This is the content change plus Modulus for each
+		/// step the size MBUI has to lengthen, or minus Modulus when it can shorten.
 		/// </summary>
 		internal int ChangeContentSize( int nDiff )
 		{
@@ -36,8 +36,12 @@ namespace PELTELOR.ElreVia.OnlineManager
 
 			if ( _nContentSize > s_anLengthBounds[_nLengthOfContentSize] )
 			{
-				_nLengthOfContentSize += _align.Modulus; // extend the MBUI with some zero MSBs to align size and content
-				nStuffingDiff = nDiff + _align.Modulus;
+				nStuffingDiff = nDiff;
+				while ( _nContentSize > s_anLengthBounds[_nLengthOfContentSize] )
+				{
+					_nLengthOfContentSize += _align.Modulus; // extend the MBUI with some zero MSBs to align size and content
+					nStuffingDiff += _align.Modulus;
+				}
 			}
 			else if ( _nLengthOfContentSize > _align.Modulus && _nContentSize <= s_anLengthBounds[_nLengthOfContentSize - _align.Modulus] )
 			{
