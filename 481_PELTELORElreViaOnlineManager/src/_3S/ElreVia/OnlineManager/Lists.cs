@@ -70,7 +70,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 
             DeviceUser user = new DeviceUser(_userMgmt,
                 // The new user can be edited, renamed and deleted.
-                DeviceUserManagementFlags.Undefined,
+                DeviceUserManagementFlags.CanEdit | DeviceUserManagementFlags.CanRename | DeviceUserManagementFlags.CanDelete,
                 stName);
 
             _list.Add(user);
@@ -469,8 +469,9 @@ namespace PELTELOR.ElreVia.OnlineManager
                 throw new NotSupportedException();
 
             DeviceGroup group = new DeviceGroup(_userMgmt,
-                // The new group can be edited, renamed and deleted.
-                DeviceUserManagementFlags.Undefined,
+                // The new group can be edited, renamed and deleted, and members can be added and removed.
+                DeviceUserManagementFlags.CanEdit | DeviceUserManagementFlags.CanRename | DeviceUserManagementFlags.CanDelete |
+                DeviceUserManagementFlags.CanAddMember | DeviceUserManagementFlags.CanRemoveMember,
                 stName);
 
             _list.Add(group);
@@ -1070,11 +1071,11 @@ namespace PELTELOR.ElreVia.OnlineManager
             {
                 if (node is XmlElement && node.Name == "UserMember")
                 {
-                    _userMembers.AddNoCheck(node.InnerXml);
+                    _userMembers.AddNoCheck(node.InnerText);
                 }
                 else if (node is XmlElement && node.Name == "GroupMember")
                 {
-                    _groupMembers.AddNoCheck(node.InnerXml);
+                    _groupMembers.AddNoCheck(node.InnerText);
                 }
             }
         }
