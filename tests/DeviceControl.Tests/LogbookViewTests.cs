@@ -80,6 +80,9 @@ namespace DeviceControl.Tests
             Assert.Equal(new[] { 19 }, items.Where(preset.IsVisible).Select(item => (int)item.Item.EventId));
             Assert.Equal(5, layers.SelectedLayer.Value);
             Assert.Equal(new[] { -1, 1, 3, 5 }, layers.Layers.Select(layer => layer.Value));
+            // A second read while the initial settings still stand selects the listed layer again.
+            filter.Update(this.device, logbook);
+            Assert.Contains(layers.SelectedLayer, layers.Layers);
 
             filter.RegisterFilter(new ComponentFilter(this.ViewModel(), modules));
             Assert.Same(preset, filter.ComponentFilter);

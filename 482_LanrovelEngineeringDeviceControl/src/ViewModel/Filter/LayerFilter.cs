@@ -105,6 +105,10 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Gui.Wpf.ViewModel.Filte
                     {
                         Layers.Add(item);
                     }
+                    else
+                    {
+                        item = Layers.First(x => x.Value == item.Value);
+                    }
 
                     // if initial setting exists and this is the layer to be set initially, select it
                     if (FilterSettings != null && FilterSettings.Layer == layer)
