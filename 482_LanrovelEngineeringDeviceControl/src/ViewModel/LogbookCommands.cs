@@ -130,12 +130,13 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Gui.Wpf.ViewModel
 
         private void ExportLogbookFile(string filename)
         {
-            // The file is created before the try block, so an exception from File.CreateText is
-            // not caught by the handler below.
-            StreamWriter fileStreamWriter = File.CreateText(filename);
+            // The file is created inside the try block, so an exception from File.CreateText is
+            // caught by the handler below.
+            StreamWriter fileStreamWriter = null;
 
             try
             {
+                fileStreamWriter = File.CreateText(filename);
                 var logbookLine = new StringBuilder();
 
                 //Prepare header
@@ -218,7 +219,7 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Gui.Wpf.ViewModel
             {
                 // Closing in finally flushes whatever was written, even after a failure, so a
                 // partial file can be left behind.
-                fileStreamWriter.Close();
+                fileStreamWriter?.Close();
             }
         }
 
