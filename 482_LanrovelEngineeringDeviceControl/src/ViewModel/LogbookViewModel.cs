@@ -529,10 +529,19 @@ namespace Lanrovel.Engineering.Device.ControllerPlatform.Gui.Wpf.ViewModel
                 // the PC time; it is "-" until the first notification arrives.
                 LastUpdatedAt = CurrentTime;
             }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
+            catch (Exception ex)
+            {
+                CurrentReadStatus = ex.Message;
+                return;
+            }
             finally
             {
                 // Resetting the flag in finally re-enables the commands even when a read throws.
-                // The exception still propagates out of this async void method.
+                // A failed or cancelled read ends this method and leaves the logbook not loaded.
                 ReadingLogbook = false;
             }
 
