@@ -79,7 +79,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.Commands.Common
         //iSize...........size of buffer
         public void CRC32Update(byte[] bBuffer, int offset, int iSize)
         {
-            for (int i = offset, j = iSize - 1; i < j; i += 1)
+            for (int i = offset, j = offset + iSize; i < j; i += 1)
             {
                 CRC32Update(bBuffer[i]);
             }
