@@ -182,7 +182,7 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel
                 scope = (IScope5)globalScope.FindScope(library);
             }
             // Variables of the application or pool scope are looked up directly in globalScope.
-            return CompiledSignatureForPrecompileId(varId.DeclarationLocation, scope)[varId.Name];
+            return CompiledSignatureForPrecompileId(varId.DeclarationLocation, scope)?[varId.Name];
         }
 
         /// <summary>
@@ -194,6 +194,10 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.IecLanguageModel
         private ISignature CompiledSignatureForPrecompileId(IecPrecompileSignatureId precomId, IScope5 scope)
         {
             ISignature sign = SignatureForId(precomId, ((ICompileContextCommon)(scope.ApplicationContext)).ApplicationGuid);
+            if (sign == null)
+            {
+                return null;
+            }
             var ctx = (_ICompileContext)scope.ApplicationContext;
             // The precompiled signature is used only to get the search name; the signature
             // actually returned comes from the compiled application set.
