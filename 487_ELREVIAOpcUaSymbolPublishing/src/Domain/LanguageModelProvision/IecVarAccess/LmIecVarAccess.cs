@@ -104,13 +104,16 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
             // stable for the same set of flags, and duplicates are kept as they are. For example,
             // IncludeComment and ReadWriteOpcUa yield "...IncludeComments OR ...SupportOPCUA".
             var flags = string.Join(" OR ", featureFlags.Select(TryGetFeatureFlagCode).Where(f => f != null).OrderBy(x => x));
-            // With no mappable flags, nothing is emitted and _eContentFeatureFlags keeps its
-            // current value.
+            // With no mappable flags, _eContentFeatureFlags is set to 0.
             if (flags.Length > 0)
             {
-                // The flags are ORed into the existing value rather than assigned, so bits that
-                // are already set stay set.
-                AddInitCodeStatement($"{instanceIdentifier}._eContentFeatureFlags := {instanceIdentifier}._eContentFeatureFlags OR {flags};");
+                // The flags are assigned rather than ORed into the existing value, so bits that
+                // are no longer configured are cleared.
+                AddInitCodeStatement($"{instanceIdentifier}._eContentFeatureFlags := {flags};");
+            }
+            else
+            {
+                AddInitCodeStatement($"{instanceIdentifier}._eContentFeatureFlags := 0;");
             }
         }
 
