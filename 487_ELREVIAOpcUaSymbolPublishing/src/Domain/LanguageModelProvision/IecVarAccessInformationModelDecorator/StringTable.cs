@@ -15,9 +15,9 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
         /// <inheritdoc />
         public IExpression ReferenceToString(string value)
         {
-            // The value is inserted between quotes without escaping, so a single quote inside it
-            // changes the parsed expression.
-            return _lmb.ParseExpression($"ADR('{value}')");
+            // The value is inserted between quotes, with '$' and single quotes written as
+            // IEC escape sequences so the literal keeps its content.
+            return _lmb.ParseExpression($"ADR('{value.Replace("$", "$$").Replace("'", "$'")}')");
         }
     }
 }
