@@ -78,9 +78,11 @@ namespace ELREVIA.OpcUaSymbolPublishing.Domain.LanguageModelProvision.IecVarAcce
                     }
                 }
 
-                // Runs for every user-defined class, so uaTypeNode must not be null here, unlike
-                // the enum branch which checks it.
-                CreateMetadataForMembers(typeDesc as TypeDescUserDef, uaTypeNode);
+                // Members are only decorated when a UA type node is available, as in the enum branch.
+                if (uaTypeNode != null)
+                {
+                    CreateMetadataForMembers(typeDesc as TypeDescUserDef, uaTypeNode);
+                }
             }
             else if (typeDescEnum != null && TypeClass.Enum == typeDesc.TypeClass)
             {
