@@ -42,6 +42,8 @@ namespace ELREVIA.OpcUaSymbolPublishing.UI.View
 		/// </summary>
 		private void InitializeInformationModelSelection()
 		{
+			var previousModelId = ( _cbInformationModel.SelectedItem as InformationModelIdListBoxItem )?.ModelId;
+			int selectedIndex = -1;
 			_cbInformationModel.Items.Clear();
 
 			var comparer = APEnvironment.CreateOpcUaInformationModelIdentificationComparer();
@@ -51,13 +53,17 @@ namespace ELREVIA.OpcUaSymbolPublishing.UI.View
 					.ToArray();
 				Array.Sort( informationModels, comparer );
 				foreach( var informationModel in informationModels )
+				{
 					_cbInformationModel.Items.Add( new InformationModelIdListBoxItem( informationModel ) );
+					if( selectedIndex < 0 && previousModelId != null && comparer.Compare( informationModel, previousModelId ) == 0 )
+						selectedIndex = _cbInformationModel.Items.Count - 1;
+				}
 			}
 
 			// With no models nothing is selected and InformationModelId would fail on a null item;
 			// Validate reports that case first.
 			if( _cbInformationModel.Items.Count > 0 )
-				_cbInformationModel.SelectedIndex = 0;
+				_cbInformationModel.SelectedIndex = Math.Max( selectedIndex, 0 );
 		}
 
 		public Control NameControl => _tbName;
