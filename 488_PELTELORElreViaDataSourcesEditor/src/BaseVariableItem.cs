@@ -225,7 +225,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
     /// <summary>
     /// A completion item for a project variable. Its children come from the language model, queried
-    /// by this item's own name.
+    /// by this item's qualified path.
     /// </summary>
     internal sealed class LocalVariableInputAssistantItem : BaseVariableItem, IInputAssistantItem
     {
@@ -262,7 +262,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
             List<IInputAssistantItem> items = new List<IInputAssistantItem>();
             var guid = Common.GetApplicationGuid(_nProjectHandle, _objectGuid);
             bool bCaseSensitiveFilter = false;
-            IIdentifierInfo[] identifiers = APEnvironment.LanguageModelMgr.GetPrecompileContext(guid).FindSubelements(guid, _variableName, FindSubelementsFlags.IgnoreCase | FindSubelementsFlags.FilterPrefix, out bCaseSensitiveFilter);
+            IIdentifierInfo[] identifiers = APEnvironment.LanguageModelMgr.GetPrecompileContext(guid).FindSubelements(guid, QualifiedVariableName, FindSubelementsFlags.IgnoreCase | FindSubelementsFlags.FilterPrefix, out bCaseSensitiveFilter);
             if (identifiers != null)
             {
                 for (int n = 0; n < identifiers.Length; n++)
