@@ -41,8 +41,8 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
         internal IDataSourceObject DsoCopy { get; set; }
 
 
-        internal Hashtable htMappingTypesToGenerate = new Hashtable();
-        internal Hashtable htMappingTypesToGenerateByRemoteName = new Hashtable();
+        internal Hashtable htMappingTypesToGenerate = new Hashtable(StringComparer.OrdinalIgnoreCase);
+        internal Hashtable htMappingTypesToGenerateByRemoteName = new Hashtable(StringComparer.OrdinalIgnoreCase);
         internal Hashtable htBrowsePouNodes = new Hashtable();
         internal Dictionary<string, string> renamedMappingTypes = new Dictionary<string, string>();
     }
