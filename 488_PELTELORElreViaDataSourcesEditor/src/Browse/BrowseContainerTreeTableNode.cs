@@ -735,10 +735,9 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                         if (!POUChildren.TryGetValue(splitFullPath[ii], out existingPouChild))
                         {
                             existingPouChild = new BrowsePouTreeTableNode(sigtype, sign, this, false, htTypesReferencedByNode);
-                            // The child is keyed by the full path but looked up by the first
-                            // segment, so a later signature with the same first segment will not
-                            // find it under that key.
-                            POUChildren.Add(path, existingPouChild);
+                            // The child is keyed and looked up by the first segment, so a later
+                            // signature with the same first segment finds it under that key.
+                            POUChildren.Add(splitFullPath[ii], existingPouChild);
 
                             existingPouChild.UpdateSignature(sigtype, sign, htTypesReferencedByNode);
                             return;
@@ -766,7 +765,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                             BrowsePouTreeTableNode containterPouChild = null;
                             if (!existingPouChild.POUChildren.TryGetValue(splitFullPath[ii], out containterPouChild))
                             {
-                                containterPouChild = new BrowsePouTreeTableNode(sigtype, sign, this, false, htTypesReferencedByNode);
+                                containterPouChild = new BrowsePouTreeTableNode(sigtype, sign, existingPouChild, false, htTypesReferencedByNode);
                                 existingPouChild.POUChildren.Add(splitFullPath[ii], containterPouChild);
 
                                 containterPouChild.UpdateSignature(sigtype, sign, htTypesReferencedByNode);
