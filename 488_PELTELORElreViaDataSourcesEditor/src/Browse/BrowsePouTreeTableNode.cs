@@ -869,12 +869,13 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                 // doppelganger suffix.
                 if (!hasArray)
                 {
-                    // Probe for a free name; the suffix is built from the browsed type, so
+                    // Probe for a free name; the suffix is built from the local type name, so
                     // "MyType" taken becomes "MyType#1", then "MyType#2", and so on. bFirst
                     // records that a rename happened.
+                    string stLocalTypeBase = stLocalType;
                     while (IsTypeNameAlreadyUsed(typeGenerationInfo, stLocalType))
                     {
-                        stLocalType = string.Format("{0}#{1}", browseVar.Type, nDoppelgangerIndex++);
+                        stLocalType = string.Format("{0}#{1}", stLocalTypeBase, nDoppelgangerIndex++);
                         bFirst = true;
                     }
                 }
