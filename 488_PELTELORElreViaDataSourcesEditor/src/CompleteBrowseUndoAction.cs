@@ -27,8 +27,8 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 		protected override object DoRedo(IDataSourceObject dataSourceObject)
 		{
 			Editor.SetDataSourceObject(_dsoAfter);
-			// Returns the "before" object on redo as well, the same value undo returns.
-			return _dsoBefore;
+			// Returns the "after" object on redo, matching the state that was restored.
+			return _dsoAfter;
 		}
 
 		internal override DataSourceEditorPageType AffectedPage
