@@ -214,7 +214,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
                 currentInterval_ms = (uint)value;
                 if (task.IntervalUnit.Equals("us", StringComparison.OrdinalIgnoreCase))
                 {
-                    return currentInterval_ms * 1000;
+                    return currentInterval_ms / 1000;
                 }
             }
 
