@@ -201,6 +201,12 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
                 // add first undo value
                 dataSourceObject.AddUpdateByDefault(path);
 
+                // undo parent removal up to the root
+                foreach (string parentPath in _removedUpdateByDefaultParents)
+                {
+                    dataSourceObject.AddUpdateByDefault(parentPath);
+                }
+
                 // undo child removal one level down
                 foreach (string childPath in _removedUpdateByDefaultChilds)
                 {
@@ -749,8 +755,8 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
             IMappingTypeBase mappingType = dataSourceObject.Mapping.GetMappingTypeById(_node.MappingId);
 
             // _oldMappingType is null only before the first redo, so this block runs once.
-            // bMappingNameChanged is set only here, so the name is propagated to the instances
-            // editor on the first redo alone.
+            // bMappingNameChanged is also set below when the node is written back (no type change),
+            // so the name is then propagated to the instances editor on every redo.
             if (_oldMappingType == null)
             {
                 // Initialisation on first call
@@ -797,7 +803,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
                 // The node gets the new snapshot, and the stored mapping type is then filled from
                 // the node, so both end up with the edited values.
                 _node.AssignByMapping(_newMappingType);
-                UndoHelper.FillMappingByNode(_node, mappingType);
+                bMappingNameChanged = UndoHelper.FillMappingByNode(_node, mappingType) || bMappingNameChanged;
 
                 Editor.TreeTableView(this.AffectedPage).Model.RaiseChanged(
                     new TreeTableModelEventArgs(null, -1, _node));
