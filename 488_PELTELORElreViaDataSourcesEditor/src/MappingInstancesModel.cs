@@ -367,7 +367,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
                     // Cuts the remote name down to the scope that holds it. For example, "Arr[2]"
                     // becomes "Arr", "Prog.Var" becomes "Prog", and "Var" becomes "".
-                    if (qualifiersName.EndsWith("]"))
+                    if (qualifiersName.EndsWith("]") && qualifiersName.LastIndexOf('[') >= 0)
                     {
                         qualifiersName = qualifiersName.Substring(0, qualifiersName.LastIndexOf('['));
                     }
