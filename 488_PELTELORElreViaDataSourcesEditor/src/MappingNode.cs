@@ -90,14 +90,13 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 
             if (parent == null)
             {
-                // Root nodes build their first level of children right away. Those children still
-                // see this node's UpdateByDefault as false, so they are checked only through their
-                // own entry in UpdateByDefault.
-                _ = ChildCount; //children laden
+                // Root nodes build their first level of children right away, after their own
+                // UpdateByDefault is set, so those children can inherit it.
                 if (_editor.ObjectToRead.UpdateByDefault.ContainsKey(stPath))
                 {
                     _bUpdateByDefault = true;
                 }
+                _ = ChildCount; //children laden
             }
             else
             {
@@ -268,6 +267,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
             {
                 _mappingId = mappingInstance.Id;
                 _localName = mappingInstance.LocalVariableName;
+                ClearCachedPath();
                 _accessRight = mappingInstance.AccessRight;
                 _maximalAccessRight = mappingInstance.MaximalAccessRight;
                 _mapType = mappingInstance.MappingTypeName;
@@ -517,6 +517,10 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
                 _bUpdateByDefault = bValue;
                 ClearCachedChildInfo();
             }
+            else
+            {
+                _bUseCachedChildInfo = false;
+            }
 
             // The index is -1 for a root node.
             _model.RaiseChangedUpdateByDefault(_parent, _parent == null ? -1 : _parent.GetIndex(this), this, bPerformUndoAction, bValue);
@@ -724,7 +728,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
                 case MappingInstancesModel.Column.LocalName:
                     // The cached path is cleared before the compare, so it is recomputed even if
                     // the name is unchanged.
-                    _stPath = string.Empty;
+                    ClearCachedPath();
                     if (_localName != ((string)value))
                     {
                         Modify(() =>
@@ -839,6 +843,16 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
         private void RaiseInserted()
         {
             _model.RaiseInserted(_parent, _parent == null ? -1 : _parent.GetIndex(this), this);
+        }
+
+        private void ClearCachedPath()
+        {
+            _stPath = string.Empty;
+            var children = ChildCountNoCreate;
+            for (int k = 0; k < children; k++)
+            {
+                (GetChild(k) as MappingNode).ClearCachedPath();
+            }
         }
 
         #endregion private methods
