@@ -20,8 +20,9 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 		{
 			// Always do children first !!!
 			ChildFirstUpdateSet notifiedParents = new ChildFirstUpdateSet();
-			foreach (SetCheckBoxBackup node in this._oldStateBackup)
+			for (int i = this._oldStateBackup.Count - 1; i >= 0; i--)
 			{
+				SetCheckBoxBackup node = this._oldStateBackup[i];
 				node.Node.SetAccessStateReplay(node.OldAccess);
 				notifiedParents.Add(node.Node.InternalParent);
 			}
