@@ -95,7 +95,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 				// the substring at 4 of length 2.
 				int posCheckNoFormerReplacement = nOffset - (_stReplaceWith.Length - _stFindWhat.Length);
 				string stPossibleFormerReplacement = string.Empty;
-				if (nOffset > 0 && posCheckNoFormerReplacement > 0)
+				if (nOffset > 0 && posCheckNoFormerReplacement >= 0)
 				{
 					stPossibleFormerReplacement = stBlock.Substring(posCheckNoFormerReplacement, _stReplaceWith.Length);
 				}
