@@ -58,18 +58,18 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 				IMappingTypeStructured structure = mappingType as IMappingTypeStructured;
 				if (structure.Mappings.Mappings.Count() == 0)
 				{
-					htEmpty.Add(structure.Name, structure);
+					htEmpty[structure.Name] = structure;
 				}
 
 				var mappingTypeId = mappingType.Id;
 				//check structures with the same name
 				var sameType = dso.Mapping.GetMappingTypeByName(structure.Name.ToUpper());
 				// A different id stored under the same upper-case name counts as a duplicate.
-				// Hashtable.Add throws if the same name is already in htEmpty, for example an
-				// empty type that is also a duplicate.
+				// A name already in htEmpty, for example an empty type that is also a duplicate,
+				// is set again, not added twice.
 				if (sameType != null && sameType.Id != mappingTypeId)
 				{
-					htEmpty.Add(structure.Name, structure);
+					htEmpty[structure.Name] = structure;
 				}
 			}
 
