@@ -310,9 +310,10 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ActuatingSpeedOverview
             }
             else
             {
-                // In other op modes the label is hidden here, but the Tag is not cleared.
+                // In other op modes the label is hidden here and the Tag is cleared.
                 // Visibility is then recomputed again from the Tag further down.
                 this.linkLabelSignalFlow.Visible = false;
+                this.linkLabelSignalFlow.Tag = null;
             }
 
             if (this.linkLabelSignalFlow.Tag == null)
