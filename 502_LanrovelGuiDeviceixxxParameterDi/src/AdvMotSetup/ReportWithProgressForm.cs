@@ -391,8 +391,8 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup
     }
 
     /// <summary>
-    /// Only a run that ended without an exception reaches the result view and the enabling of Close
-    /// and Copy.
+    /// Only a run that ended without an exception reaches the result view and the enabling of Copy.
+    /// A run that ended with an exception shows the error and enables Close.
     /// </summary>
     private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
