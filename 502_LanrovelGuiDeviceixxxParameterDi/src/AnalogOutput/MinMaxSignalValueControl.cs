@@ -286,8 +286,8 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AnalogOutput
         public void SetWriteProtection(bool isProtected)
         {
             hasWriteProtection = isProtected;
-            // allowEdit follows the protection state, but UpdateEditState only looks at
-            // hasWriteProtection. The AllowEdit setter therefore has no effect on editability.
+            // allowEdit follows the protection state; UpdateEditState honours both
+            // hasWriteProtection and the AllowEdit flag.
             allowEdit = !isProtected;
             UpdateEditState();
         }
@@ -303,7 +303,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AnalogOutput
                 valueTextBoxControlMinMaxValue.IsEditable = false;
                 return;
             }
-            valueTextBoxControlMinMaxValue.IsEditable = true;
+            valueTextBoxControlMinMaxValue.IsEditable = allowEdit;
         }
 
         #endregion
@@ -416,11 +416,15 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AnalogOutput
                 IParameter param = ParameterManager.GetParameter(Device, id);
                 if (param != null)
                 {
-                    // If the new parameter has no linear option, the previous Denominator is kept
-                    // rather than reset.
+                    // If the new parameter has no linear option, the Denominator is reset
+                    // so that no scaling is applied.
                     if (param.Option is ILinearValue)
                     {
                         Denominator = (param.Option as ILinearValue).Denominator;
+                    }
+                    else
+                    {
+                        Denominator = 0;
                     }
                     valueTextBoxControlMinMaxValue.Parameter = param;
                     label2.Text = param.Unit;

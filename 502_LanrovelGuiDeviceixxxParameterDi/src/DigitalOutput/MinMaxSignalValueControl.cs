@@ -378,11 +378,15 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalOutput
 				{
 					var linearValue = minMaxparam.Option as ILinearValue;
 
+					// Without a linear option the Denominator is reset to zero, so no scaling is
+					// applied.
 					if (linearValue != null)
 					{
-						// Without a linear option the previous Denominator is kept, not reset to
-						// zero.
 						Denominator = linearValue.Denominator;
+					}
+					else
+					{
+						Denominator = 0;
 					}
 
 					this.valueTextBoxControlMinMaxValue.Parameter = minMaxparam;
