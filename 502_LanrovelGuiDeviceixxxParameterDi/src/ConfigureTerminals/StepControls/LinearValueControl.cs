@@ -121,7 +121,10 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ConfigureTerminals.StepContro
                 handleIntAsFloat = value;
                 // Switching the interpretation mode discards any pending edit and re-renders the
                 // baseline value in the new format.
-                CancelEdit();
+                if (ConfigurationSettingLinearValue != null)
+                {
+                    CancelEdit();
+                }
             }
         }
 
