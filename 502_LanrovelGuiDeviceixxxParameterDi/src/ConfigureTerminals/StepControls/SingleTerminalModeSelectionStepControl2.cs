@@ -667,7 +667,8 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ConfigureTerminals.StepContro
 
                 if (index.HasValue)
                 {
-                    this.comboBoxMode.SelectedIndex = index.Value;
+                    var offset = (0 < comboBoxMode.Items.Count && Resource.PleaseSelect.Equals(comboBoxMode.Items[0]?.ToString())) ? 1 : 0;
+                    this.comboBoxMode.SelectedIndex = index.Value + offset;
                 }
                 else
                 {
@@ -1883,7 +1884,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.ConfigureTerminals.StepContro
                     this.toolStripMenuItemDoNotUse.Enabled = true;
                     this.contextMenuStrip.Show(Cursor.Position.X, Cursor.Position.Y);
                 }
-                else if (pdiSignalDescription.DataType == PdiSignalDescription.SignalDataType.Float32 && this.SingleTerminalModeSelectionStep.TerminalCapabilities.Input.Float32Support)
+                else if (dataGridView == this.dataGridViewIn && pdiSignalDescription.DataType == PdiSignalDescription.SignalDataType.Float32 && this.SingleTerminalModeSelectionStep.TerminalCapabilities.Input.Float32Support)
                 {
                     this.toolStripMenuItemUseAsSignal.Visible = true;
                     this.toolStripMenuItemUseAsSignal.Enabled = true;
