@@ -263,7 +263,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalOutput
 		{
 			hasWriteProtection = isProtected;
 			// Write protection also resets AllowEdit, so a later AllowEdit = true does not lift
-			// protection; UpdateEditState looks only at hasWriteProtection.
+			// protection; UpdateEditState checks hasWriteProtection before allowEdit.
 			allowEdit = !isProtected;
 			this.UpdateEditState();
 		}
@@ -277,7 +277,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalOutput
 				return;
 			}
 
-			valueTextBoxControlMinMaxValue.IsEditable = true;
+			valueTextBoxControlMinMaxValue.IsEditable = allowEdit;
 		}
 
 		private void valueTextBoxControl_ValueConfirmed(object sender, EventArgs e)
