@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Security.Permissions;
 using System.Windows.Forms;
 using Lanrovel.Engineering;
@@ -157,8 +158,8 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AnalogOutput
                 {
                     formatString = FormatString;
                 }
-                // Formatting uses the regional settings, while ConfirmEdit and ValidateInput parse
-                // with the current culture. The two must agree for a round trip to work.
+                // Formatting uses the regional settings, as ConfirmEdit and ValidateInput parse
+                // with them. The two must agree for a round trip to work.
                 Text = string.Format(CultureSettings.RegionalSettings, formatString, value);
                 
                 programaticChange = false;
@@ -253,7 +254,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AnalogOutput
             try
             {
                 decimal tempval;
-                if (decimal.TryParse(Text, out tempval))
+                if (decimal.TryParse(Text, NumberStyles.Number, CultureSettings.RegionalSettings, out tempval))
                 {
                     // The value is only accepted if it still fits into an int once scaled to raw.
                     // For example, with denominator 100 the limit is about 21474836.47.
@@ -404,7 +405,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AnalogOutput
         {
             // Reassigning Value reformats the text, and the listener then reads the new Value.
             // Because isValueChanged is cleared only afterwards, the italic font stays until then.
-            Value = Convert.ToDecimal(Text);
+            Value = Convert.ToDecimal(Text, CultureSettings.RegionalSettings);
             if (ValueConfirmed != null)
             {
                 ValueConfirmed(this, new EventArgs());
@@ -480,7 +481,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AnalogOutput
         {
             // This uses default decimal formatting, not the parameter's format, so the text can
             // differ from what the Value setter would show.
-            Text = Value.ToString();
+            Text = Value.ToString(CultureSettings.RegionalSettings);
 
             SetBackColor();
         }

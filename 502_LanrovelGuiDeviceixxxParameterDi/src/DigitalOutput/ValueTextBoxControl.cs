@@ -2,6 +2,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalOutput
 {
 	using System;
 	using System.Drawing;
+	using System.Globalization;
 	using System.Security.Permissions;
 	using System.Windows.Forms;
 	using Lanrovel.Engineering;
@@ -285,7 +286,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalOutput
 			{
 				decimal decValue;
 				// Validating denominator
-				if (decimal.TryParse(this.Text, out decValue))
+				if (decimal.TryParse(this.Text, NumberStyles.Number, Engineering.CultureSettings.RegionalSettings, out decValue))
 				{
 					if ((decValue * divident <= int.MaxValue) && (decValue * divident >= int.MinValue))
 					{
@@ -425,7 +426,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalOutput
 		{
 			// Reparses the text to normalise its format; ValueConfirmed handlers read Value, so it
 			// must be set before the event.
-			this.Value = Convert.ToDecimal(this.Text);
+			this.Value = Convert.ToDecimal(this.Text, Engineering.CultureSettings.RegionalSettings);
 			
 			if (this.ValueConfirmed != null)
 			{
@@ -525,9 +526,9 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalOutput
 		/// </summary>
 		public void ShowLastValue()
 		{
-			// Uses ToString with the current culture instead of the format from Value, so decimal
-			// places can differ from normal display, and ValidateInput is not rerun.
-			this.Text = this.Value.ToString();
+			// Uses ToString with the regional settings, which ConfirmEdit parses with, instead of
+			// the format from Value, so decimal places can differ from normal display.
+			this.Text = this.Value.ToString(Engineering.CultureSettings.RegionalSettings);
 			this.SetBackColor();
 		}
 	}
