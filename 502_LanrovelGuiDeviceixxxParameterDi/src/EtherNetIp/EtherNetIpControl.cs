@@ -130,7 +130,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.EtherNetIp
             lblRunForwardCW.Text = Defines.GetDisplayNameAfterColonOrComplete(device, new IndexId(9777, 8)) + ", ";
             lblRunReverseCCW.Text = Defines.GetDisplayNameAfterColonOrComplete(device, new IndexId(9777, 9));
             fieldbusMappingTableControl.ShowOnlyMappedParameter = true;
-            fieldbusMappingTableControl.Initialize(device, new IndexId(9440, 0), 16, 256, bBufferInvalidationsActive: true, "", PdoType.AdjInDynUser16bit);
+            fieldbusMappingTableControl.Initialize(device, new IndexId(9440, 0), 16, 256, bBufferInvalidationsActive: true, "", PdoType.AdjInDynUser32bit);
             fieldbusMappingTableControl.SetFilter(FilterMappableParameters);
             fieldbusMappingTableControl.RefreshData();
             InitializeAlarmSuppressionPanel(device);
