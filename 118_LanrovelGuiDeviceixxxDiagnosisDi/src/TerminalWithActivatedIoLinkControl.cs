@@ -303,7 +303,7 @@ namespace Lanrovel.Gui.Deviceixxx.DiagnosisDialogs.DiagnosticDialogs
             }
 
             // Only the first process-data usage is displayed.
-            var pdUsage = _terminalFunction?.ApplicationConfiguration?.PdCollectionUsage?.ProcessDataUsages?.First();
+            var pdUsage = _terminalFunction?.ApplicationConfiguration?.PdCollectionUsage?.ProcessDataUsages?.FirstOrDefault();
 
             // create input signal flow controls
             if (pdUsage?.ProcessDataInUsage?.SignalFlows != null)

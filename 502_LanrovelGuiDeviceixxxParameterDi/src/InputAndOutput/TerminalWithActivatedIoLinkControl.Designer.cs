@@ -265,7 +265,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.InputAndOutput
                 return;
             }
 
-            PdUsage pdUsage = this._terminalFunction?.ApplicationConfiguration?.PdCollectionUsage?.ProcessDataUsages?.First();
+            PdUsage pdUsage = this._terminalFunction?.ApplicationConfiguration?.PdCollectionUsage?.ProcessDataUsages?.FirstOrDefault();
 
             if (pdUsage?.ProcessDataInUsage?.SignalFlows != null)
             {
