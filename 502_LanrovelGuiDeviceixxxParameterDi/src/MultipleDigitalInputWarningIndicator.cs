@@ -32,6 +32,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs
         private IParameterManager parameterManager;
         private bool isFirstTick = true;
         private bool subParametersOf2630Found = false;
+        private readonly object syncRoot = new object();
 
         public event EventHandler<IndicateWarningEventArgs> IndicateWarning;
 
@@ -135,7 +136,10 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs
             if (!UsageOfIndicatorMakesSense)
                 return;
 
-            if (!newParameterResult.HasError)
+            if (newParameterResult.HasError)
+                return;
+
+            lock (syncRoot)
             {
                 if (newParameterResult.Parameter.Id == parameterId2630Sub2) // parameter 2630/2
                     parameterResult2630Sub2 = newParameterResult;
@@ -150,8 +154,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs
                     parameterResults[parameterResults.IndexOf(oldParameterResult)] = newParameterResult;
                 }
 
-                // Marks that a new value arrived; both raise methods consume this flag, so only
-                // the first of them per tick sees it.
+                // Marks that a new value arrived; both raise methods see it on the next tick.
                 canCheckForWarning = true;
             }
         }
@@ -173,7 +176,12 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs
                 isFirstTick = false;
             }
 
+            // The lock is taken only around the checks, not around the events: a handler that
+            // invokes onto the UI thread must not wait while that thread waits in Notify.
+            var hasNewValue = canCheckForWarning;
             RaiseIndicateWarningEventIfRequired();
+            if (hasNewValue)
+                canCheckForWarning = true;
             RaiseIndicateParameterizedWarningEventIfRequired();
         }
 
@@ -181,10 +189,14 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs
         {
             if (IndicateWarning != null && canCheckForWarning)
             {
-                var result = CanIndicateWarning();
-                // Cleared here, so RaiseIndicateParameterizedWarningEventIfRequired only rechecks
-                // if forced by CanRaiseIndicateParameterizedWarningEventOnce.
-                canCheckForWarning = false;
+                bool result;
+                lock (syncRoot)
+                {
+                    result = CanIndicateWarning();
+                    // Cleared here; OnTimerElapsed restores it so
+                    // RaiseIndicateParameterizedWarningEventIfRequired also sees the new value.
+                    canCheckForWarning = false;
+                }
 
                 // Raised only on change; lastResult starts false, so an initial no-warning state
                 // is never announced.
@@ -202,8 +214,12 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs
             {
                 if (CanRaiseIndicateParameterizedWarningEventOnce || canCheckForWarning)
                 {
-                    var warningParameterIds = GetWarningParameterIds();
-                    canCheckForWarning = false;
+                    IList<ParameterId> warningParameterIds;
+                    lock (syncRoot)
+                    {
+                        warningParameterIds = GetWarningParameterIds();
+                        canCheckForWarning = false;
+                    }
 
                     // Order-sensitive comparison, since ids are appended in scan order of the
                     // function values 11-15.

@@ -67,7 +67,10 @@ namespace ParameterDialogs2.Tests
             using (var indicator = new MultipleDigitalInputWarningIndicator(this.device))
             using (var raised = new ManualResetEventSlim())
             {
+                // Both events are subscribed, and each of them sees the new values.
                 IndicateParameterizedWarningEventArgs warning = null;
+                var shown = false;
+                indicator.IndicateWarning += (s, e) => shown = e.CanIndicateWarning;
                 indicator.IndicateParameterizedWarning += (s, e) => { warning = e; raised.Set(); };
                 indicator.Activate();
 
@@ -79,6 +82,7 @@ namespace ParameterDialogs2.Tests
 
                 Assert.True(raised.Wait(5000));
                 indicator.Deactivate();
+                Assert.True(shown);
                 Assert.Equal(new ParameterId[] { inputs[0].Id, inputs[2].Id }, warning.WarningParameterIds);
             }
 
