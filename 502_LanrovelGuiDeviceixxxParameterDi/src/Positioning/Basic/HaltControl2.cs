@@ -521,7 +521,10 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Positioning.Basic
                 components.Dispose();
 
                 connectionManager = SystemManager.GetService<IConnectionManager>();
-                connectionManager.ConnectionStateChanged -= ConnectionManager_ConnectionStateChanged;
+                if (connectionManager != null)
+                {
+                    connectionManager.ConnectionStateChanged -= ConnectionManager_ConnectionStateChanged;
+                }
 
                 if (writeAccessProtectionManager != null)
                 {
