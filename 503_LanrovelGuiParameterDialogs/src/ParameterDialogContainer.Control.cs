@@ -1586,9 +1586,13 @@ namespace Lanrovel.Gui.ParameterDialogs
                     var allNode = new List<ComboTreeNode>();
                     foreach (var result1 in this.names)
                     {
-                        result = true;
-
                         var comboNode = GetComboTreeNode(this.comboTree.Nodes, result1.Key);
+                        if (comboNode == null)
+                        {
+                            continue;
+                        }
+
+                        result = true;
                         allNode.Add(comboNode);
                         // following style for combo tree
                         comboNode.FontStyle = FontStyle.Bold;
@@ -1825,6 +1829,11 @@ namespace Lanrovel.Gui.ParameterDialogs
                 {
                     // Clears combo tree search result
                     var tmp = GetComboTreeNode(this.comboTree.Nodes, dialogs.Key);
+                    if (tmp == null)
+                    {
+                        continue;
+                    }
+
                     tmp.FontStyle = FontStyle.Regular;
 
                     // clear tree view search result

@@ -8,6 +8,9 @@ using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Model;
 using Lanrovel.Engineering.WriteAccessProtection.Contracts.Services;
 using Lanrovel.Gui.ParameterDialogs;
+using Lanrovel.Gui.FunctionExtensions;
+using Engineering.ComponentModel.FunctionStrategies;
+using Lanrovel.GuiToolbox.EditControls.Search;
 using Lanrovel.Gui.ParameterToolbox;
 using Lanrovel.Model.Device;
 using Moq;
@@ -27,6 +30,21 @@ namespace ParameterDialogs.Tests
             this.speedControl.ParameterMonitor = this.parameterMonitorComponent;
             this.Controls.Add(this.speedControl);
         }
+    }
+
+    /// <summary>A page the device hides: its description reports it as unavailable, so no tree shows it.</summary>
+    public class BrakePage : ParameterDialogBase
+    {
+    }
+
+    public class UnavailableDescription : ParameterDialogDescription
+    {
+        public UnavailableDescription(string id, string displayName, Type parameterDialogType)
+            : base(id, displayName, parameterDialogType)
+        {
+        }
+
+        public override bool IsAvailable => false;
     }
 
     public class ParameterDialogContainerTests
@@ -122,6 +140,41 @@ namespace ParameterDialogs.Tests
                 Assert.False(container.ExistsDialog("motor.fan"));
                 Assert.Equal("Motor", container.GetFullName());
             }
+        }
+
+        /// <summary>The settings search meets a parameter that only a hidden page shows: it finds nothing, and the next
+        /// keystroke's search still runs.</summary>
+        [Fact]
+        public void SearchingAParameterOfAHiddenPageFindsNothingAndTheNextSearchRuns()
+        {
+            string mapFile = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(mapFile, "<Controls><Control Name='ParameterDialogs.Tests.BrakePage'><Parameters>"
+                + "<Parameter ParameterId='0x2911:001' Index='2911' Subindex='1' Name='Brake time' FullName='0x2911:001 Brake time'/>"
+                + "</Parameters></Control></Controls>");
+            var mapper = new Mock<IParameterMapperExtension>();
+            mapper.Setup(m => m.SupportSettingsSearch).Returns(true);
+            mapper.Setup(m => m.GetDestinationFolder(this.device)).Returns(mapFile);
+            var factory = new Mock<IFunctionStrategyFactory>();
+            factory.Setup(f => f.GetFunctionStrategy<IParameterMapperExtension>(this.device)).Returns(mapper.Object);
+            SystemManager.FunctionStrategyManager.RegisterFunctionStrategyFactory(factory.Object);
+
+            var brake = new UnavailableDescription("speed.brake", "Brake", typeof(BrakePage));
+            using (var container = new ParameterDialogContainer())
+            {
+                container.Initialize(this.device, null, new[] { new ParameterDialogDescription("speed", "Speed", typeof(SpeedPage), new IParameterDialogDescription[] { brake }) });
+                var searchBox = AllControls(container).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripControlHost>())
+                    .Select(h => h.Control).OfType<SearchDialogTextBox>().Single();
+                var filter = typeof(ParameterDialogContainer).GetMethod("Filter", BindingFlags.NonPublic | BindingFlags.Instance);
+                foreach (string typed in new[] { "brake", "brake t" })
+                {
+                    // As the search box raises SearchTextChanged once typing pauses.
+                    searchBox.SearchText = typed;
+                    filter.Invoke(container, new object[] { searchBox, EventArgs.Empty });
+                    Assert.Equal(System.Drawing.Color.White.ToArgb(), searchBox.SearchTextBackColor.ToArgb());
+                }
+            }
+
+            System.IO.File.Delete(mapFile);
         }
 
         private ParameterDialogContainer ShowContainer()
