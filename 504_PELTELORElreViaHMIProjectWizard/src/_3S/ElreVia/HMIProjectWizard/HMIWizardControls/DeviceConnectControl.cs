@@ -215,9 +215,11 @@ namespace PELTELOR.ElreVia.HMIProjectWizard.HMIWizardControls
                 _DevAddr = (devDesc != null) ? devDesc.Address : null;
 
                 _gwToUse = APEnvironment.OnlineMgr.GetGateway(stGatewayname);
-                // Changing the combo selection here runs SelectedIndexChanged with _bInit false,
-                // and that may overwrite _DevAddr and _DevName from the old text.
+                // Changing the combo selection here runs SelectedIndexChanged. _bInit keeps it from
+                // overwriting _DevAddr and _DevName from the old text.
+                _bInit = true;
                 UpdateGateWay();
+                _bInit = false;
 
                 // Setting the text raises TextChanged. _bInit keeps the handler from clearing the
                 // name and address just taken from the dialog.
@@ -225,7 +227,7 @@ namespace PELTELOR.ElreVia.HMIProjectWizard.HMIWizardControls
                 _textBoxDevice.Text = _DevName;
                 _bInit = false;
 
-                // Read again because the gateway selection above may have replaced it.
+                // Read again from the dialog result.
                 _DevAddr = (devDesc != null) ? devDesc.Address : null;
 
                 UpdateTextCommunicationPath();
