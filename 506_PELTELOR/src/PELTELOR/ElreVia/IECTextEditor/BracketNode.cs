@@ -73,7 +73,7 @@ namespace PELTELOR.ElreVia.IECTextEditor
         /// Region markers use their own token id, so they never match a keyword or bracket with the
         /// same text.
         /// </summary>
-        internal static readonly BracketNode REGION               = new BracketNode(26, "}", false, false);
+        internal static readonly BracketNode REGION               = new BracketNode(26, "{region}", false, false);
         internal static readonly BracketNode END_REGION           = new BracketNode(26, "{endregion}", false, false);
 
 
@@ -102,6 +102,7 @@ namespace PELTELOR.ElreVia.IECTextEditor
             // END_CASE.
             AddLink(ELSE, END_IF, forwardLinkList, backwardLinkList, _allBracketNodes);
             AddLink(ELSE, END_CASE, forwardLinkList, backwardLinkList, _allBracketNodes);
+            AddLink(CASE, ELSE, forwardLinkList, backwardLinkList, _allBracketNodes);
             AddLink(IF, ELSE, forwardLinkList, backwardLinkList, _allBracketNodes);
             AddLink(IF, ELSIF, forwardLinkList, backwardLinkList, _allBracketNodes);
             AddLink(IF, END_IF, forwardLinkList, backwardLinkList, _allBracketNodes);
@@ -275,12 +276,12 @@ namespace PELTELOR.ElreVia.IECTextEditor
                 _text = text.ToUpperInvariant();
             }
             /// <summary>
-            /// Keys built from nodes take Text exactly as declared, without uppercasing.
+            /// Keys built from nodes take Text uppercased, matching lookup keys.
             /// </summary>
             internal Id(BracketNode node)
             {
                 _tokenId = node.TokenId;
-                _text = node.Text;
+                _text = node.Text.ToUpperInvariant();
             }
 
             public override bool Equals(object obj)
