@@ -275,6 +275,7 @@ namespace PELTELOR.ElreVia.IECTextEditor
 		/// </summary>
 		private void Finish_ClassicCompare(StringBuilder sb)
 		{
+			bool bLineWritten = false;
 			for (int i = 0; i < _textDiff.GetVirtualLineCount(); i++)
 			{
 				string leftLineText = _textDiff.GetVirtualLeftLineText(i);
@@ -283,12 +284,13 @@ namespace PELTELOR.ElreVia.IECTextEditor
 				if (leftLineText != null)
 				{
 					// do not insert a '\n' prior to the first line
-					if (i > 0)
+					if (bLineWritten)
 					{
 						sb.Append("\n");
 					}
 
 					sb.Append(leftLineText);
+					bLineWritten = true;
 				}
 			}
 		}
@@ -301,6 +303,7 @@ namespace PELTELOR.ElreVia.IECTextEditor
 		{
 			//Attention: Text must be constructed from merge control and not from the left one
 			int lineCount = _synEdControlMerge.Buffer.LineCount;
+			bool bLineWritten = false;
 			_isMerged = true;
 
 			for (int i = 0; i < lineCount; i++)
@@ -322,12 +325,13 @@ namespace PELTELOR.ElreVia.IECTextEditor
 					if (lineText != null)
 					{
 						// don't insert a '\n' before the first line
-						if (i > 0)
+						if (bLineWritten)
 						{
 							sb.Append("\n");
 						}
 
 						sb.Append(lineText);
+						bLineWritten = true;
 					}
 				}
 			}
