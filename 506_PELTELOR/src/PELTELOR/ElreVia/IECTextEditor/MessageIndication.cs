@@ -212,11 +212,12 @@ namespace PELTELOR.ElreVia.IECTextEditor
         /// <param name="editor">Editor object</param>
         public void HandleTextRemoved(int offset, int length, IECTextEditor editor)
         {
-            // Any removal starting at or before the hint start shifts it back by the whole removed
-            // length; one starting inside or at the end shrinks the length.
+            // Any removal starting at or before the hint start shifts it back by the removed
+            // length, but not before the removal start; one starting inside or at the end shrinks
+            // the length.
             if (offset <= Offset)
             {
-                Offset -= length;
+                Offset = Math.Max(Offset - length, offset);
             }
             else if (offset <= Offset + Length)
             {
