@@ -391,7 +391,9 @@ namespace PELTELOR.ElreVia.IECTextEditor
 
             // A new font is created on every paint at the current zoom, so the text follows zoom
             // changes; GetSize uses this font when it first measures the average character size.
+            var oldFont = s_font;
             s_font = new Font(s_font.FontFamily, 0.75f * OptionsHelper.FontSize*ZoomFactor);
+            oldFont.Dispose();
             var size = GetSize(gfx);
             size = size.Multiply(ZoomFactor);
             // The box is centred vertically in the line: half of the spare height (nHeight minus
