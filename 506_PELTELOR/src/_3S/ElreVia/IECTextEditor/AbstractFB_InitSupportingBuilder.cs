@@ -162,7 +162,7 @@ namespace _3S.ElreVia.IECTextEditor
             {
                 // If nothing matches, the access path is searched as scopes for an entry named
                 // FB_Init, ignoring case, and the first match's signature is used.
-                iis = pcc.FindSubelements(gdObject, accessPath, FindSubelementsFlags.Scopes | FindSubelementsFlags.ReturnActualOnly, out bComplete).Where(ii => ii.Name.Equals("FB_Init", StringComparison.InvariantCultureIgnoreCase)).ToArray();
+                iis = (pcc.FindSubelements(gdObject, accessPath, FindSubelementsFlags.Scopes | FindSubelementsFlags.ReturnActualOnly, out bComplete) ?? new IIdentifierInfo[0]).Where(ii => ii.Name.Equals("FB_Init", StringComparison.InvariantCultureIgnoreCase)).ToArray();
                 if (iis.Any())
                 {
                     sign = iis.First().Signature;
