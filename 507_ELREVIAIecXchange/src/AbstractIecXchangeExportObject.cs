@@ -1054,8 +1054,9 @@ namespace ELREVIA.IecXchange
                 set.Add(variable);
             }
 
-            // This element is filled but never added to elem.
+            // The Interface element holds the result type and all variable lists.
             XElement interfaceElement = new XElement(IecXchangeNamespaces.NS_DEFAULT + "Interface");
+            elem.Add(interfaceElement);
             if (resultType != null)
             {
                 ExportPPXDataType(interfaceElement, "ResultType", resultType,
@@ -1132,9 +1133,11 @@ namespace ELREVIA.IecXchange
                 }
             }
 
-            // This also runs when no new list element was created, in which case elementVarList is
-            // elem itself.
-            elem.Add(elementVarList);
+            // Only a new list element that has no parent yet is added to elem.
+            if (elementVarList != elem && elementVarList.Parent == null)
+            {
+                elem.Add(elementVarList);
+            }
 
             if (bUseAccessSpecifier && !string.IsNullOrEmpty(attrs.Scope))
             {
@@ -1724,7 +1727,7 @@ namespace ELREVIA.IecXchange
                     attributesElement.Add(attrElement);
                     if (attr.Value != null)
                     {
-                        attrElement.SetAttributeValue("nalue", attr.Value);
+                        attrElement.SetAttributeValue("value", attr.Value);
                     }
                 }
             }
