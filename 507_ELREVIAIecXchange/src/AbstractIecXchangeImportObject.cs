@@ -441,7 +441,7 @@ namespace ELREVIA.IecXchange
             // The xsi:type attribute names the child element that holds the language body; when it
             // is missing or no such child exists, the body element itself is used.
             implLanguage = elem.Attribute(IecXchangeNamespaces.NS_XSI + "type")?.Value;
-            XElement impl = elem.Element(ns + implLanguage) ?? elem;
+            XElement impl = (string.IsNullOrEmpty(implLanguage) ? null : elem.Element(ns + implLanguage)) ?? elem;
             return impl;
         }
 
