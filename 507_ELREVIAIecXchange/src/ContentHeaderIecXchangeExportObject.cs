@@ -161,6 +161,7 @@ namespace ELREVIA.IecXchange
                 new XAttribute("name", strLocation),
                 new XAttribute("creationDateTime", XmlConvert.ToString(_creationTime, XmlDateTimeSerializationMode.Unspecified)),
                 new XAttribute("modificationDateTime", XmlConvert.ToString(tsLastModification, XmlDateTimeSerializationMode.Unspecified)));
+            try
             {
                 //  creation date is current date, modification time is the modification date of the current project.
                 //  There is no other way to determine all these dates and times.
@@ -168,14 +169,15 @@ namespace ELREVIA.IecXchange
                 if (_pio.GetValue("Author") is string name && string.IsNullOrEmpty(name) == false)
                     cn.Add(new XAttribute("author", name));
 
-                // Author, company and version are read again here outside the try, so an exception
-                // from GetValue here is not caught.
+                // Author, company and version are read again here; an exception from GetValue here
+                // keeps the attributes added so far.
                 if (_pio.GetValue("Company") is string organization && string.IsNullOrEmpty(organization) == false)
                     cn.Add(new XAttribute("organization", organization));
 
                 if (_pio.GetValue("Version") is IVersion version)
                     cn.Add(new XAttribute("version", version));
             }
+            catch { }
             elem.Add(cn);
 
             // <AddDataInfo>
