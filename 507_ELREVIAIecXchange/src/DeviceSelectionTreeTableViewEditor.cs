@@ -92,6 +92,7 @@ namespace ELREVIA.IecXchange
                 ForeColor = view.ForeColor
             };
 
+            selectDeviceControl.Disposed += (sender, e) => _currentlyEditing = false;
             _currentlyEditing = true;
             return selectDeviceControl;
         }
