@@ -259,9 +259,9 @@ namespace ELREVIA.IecXchange
             {
                 foreach (var xNamespaceDecl in xNamespaceDecls)
                 {
-                    // Nested declarations are checked one level deep only, because checkChildren
-                    // is false in this call.
-                    if (!IsNamespaceHandled(xNamespaceDecl, false))
+                    // Nested declarations are checked recursively, including their own
+                    // sub-namespaces.
+                    if (!IsNamespaceHandled(xNamespaceDecl))
                         return false;
                 }
                 return true;
