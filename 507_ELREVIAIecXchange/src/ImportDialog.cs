@@ -106,6 +106,15 @@ namespace ELREVIA.IecXchange
             this.UpdateTreeAndControlStates();
         }
 
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            // The project may have been closed while the dialog was open.
+            IProject project = APEnvironment.Engine.Projects.PrimaryProject;
+            if (project != null)
+                project.SelectionChanged -= new ProjectChangedEventHandler(OnNavigatorSelectionChanged);
+            base.OnFormClosed(e);
+        }
+
         private void OnNavigatorSelectionChanged(IProject project)
         {
             this._selectedSVNodes = project.SelectedSVNodes;
