@@ -207,8 +207,11 @@ namespace ELREVIA.IecXchange
             foreach (IIecXchangeObjectPropertyProvider provider in APEnvironment.ObjectPropertyProviders)
             {
                 // Each provider gets the converted body element, so whatever it writes ends up in
-                // the new element that ConvertToXmlElement returns, not directly in body.
-                provider.ExportProperties(ConversionHelper.ConvertToXmlElement(body), _pouObject);
+                // the element that ConvertToXmlElement returns; its content is copied back into body.
+                var convertedBody = ConversionHelper.ConvertToXmlElement(body);
+                provider.ExportProperties(convertedBody, _pouObject);
+                XElement mergedBody = ConversionHelper.ConvertToXElement(convertedBody);
+                body.ReplaceAll(mergedBody.Attributes(), mergedBody.Nodes());
             }
         }
 
