@@ -74,10 +74,8 @@ namespace ELREVIA.IecXchange
             if (implements.Count > 0)
             {
                 sb.Append(" IMPLEMENTS");
-                // The implemented interfaces are separated only by spaces; no commas are written
-                // between them.
-                foreach (string implementedType in implements)
-                    sb.Append(" " + implementedType);
+                // The implemented interfaces are separated by commas.
+                sb.Append(" " + string.Join(", ", implements));
             }
 
             List<string> extends = GetExtends(RootElement, reporter);

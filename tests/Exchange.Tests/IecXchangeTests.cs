@@ -115,6 +115,27 @@ namespace Exchange.Tests
          Assert.Equal(-1, info.Version.Build);
       }
 
+      /// <summary>A function block's interfaces are listed with commas, and its global list keeps its own CONSTANT.</summary>
+      [Fact]
+      public void AFunctionBlocksInterfacesAndConstantGlobalsReachTheDeclarations()
+      {
+         XElement fb = new XElement(Ns + "FunctionBlock", new XAttribute("name", "FB"),
+            new XElement(Ns + "Implements", new XElement(Ns + "TypeName", "I1")),
+            new XElement(Ns + "Implements", new XElement(Ns + "TypeName", "I2")),
+            new XElement(Ns + "GlobalVars", new XAttribute("constant", "true"),
+               new XElement(Ns + "Variable", new XAttribute("name", "g"), new XElement(Ns + "Type", new XElement(Ns + "TypeName", "INT")))));
+         IIecXchangeFile file = ImportService.Open(File(fb), Reporter);
+         foreach (IIecXchangeImportObject obj in file.Objects.Skip(1))
+            obj.MarkedForImport = true;
+         int nHandle = PLCopenXMLTests.NewProject();
+
+         ImportService.Import(new ImportServiceConfiguration { ProjectHandle = nHandle, File = file, Reporter = new TestIecXchangeReporter() });
+
+         IObject[] objects = PLCopenXMLTests.ObjectMgr.GetAllObjects(nHandle).Select(g => PLCopenXMLTests.ObjectMgr.GetObjectToRead(nHandle, g).Object).ToArray();
+         Assert.StartsWith("FUNCTION_BLOCK FB IMPLEMENTS I1, I2", ((ITextVarDeclObject)objects.OfType<IPOUObject>().Single().Interface).TextDocument.Text);
+         Assert.StartsWith("VAR_GLOBAL CONSTANT", ((ITextVarDeclObject)objects.OfType<PELTELOR.ElreVia.GVLObject.IGVLObject>().Single().Interface).TextDocument.Text);
+      }
+
       /// <summary>A file is checked against the IEC 61131-10 schema before it is read.</summary>
       [Fact]
       public void AFileThatBreaksTheSchemaIsRefused()
