@@ -77,7 +77,7 @@ namespace ELREVIA.IecXchange
                     }
 
                     // Clear last ",".
-                    _stDocumentation = _stDocumentation.Trim(',').Trim();
+                    _stDocumentation = (_stDocumentation ?? string.Empty).Trim(',').Trim();
                 }
                 else
                 {
