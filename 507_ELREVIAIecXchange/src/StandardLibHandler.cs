@@ -187,10 +187,10 @@ namespace ELREVIA.IecXchange
             { return false; }
 
             // checks if a standard library or a standard64 library is available
-            if (_standardLibAvailable.TryGetValue(Guid.Empty, out bool ra) && ra)
+            if (!standard64 && _standardLibAvailable.TryGetValue(Guid.Empty, out bool ra) && ra)
             { return false; }
 
-            if (_standard64LibAvailable.TryGetValue(Guid.Empty, out bool r64a) && r64a)
+            if (standard64 && _standard64LibAvailable.TryGetValue(Guid.Empty, out bool r64a) && r64a)
             { return false; }
 
             return true;
