@@ -60,13 +60,12 @@ namespace ELREVIA.IecXchange
                             continue;
                         LStringBuilder strBuilder = new LStringBuilder();
                         strBuilder.Append("VAR_GLOBAL");
-                        // The constant and retain flags are read from the element passed in, not
-                        // from the list being examined. Each flag is added only when its attribute
-                        // parses as true.
-                        string stConstant = element.Attribute("constant")?.Value;
+                        // The constant and retain flags are read from the list being examined. Each
+                        // flag is added only when its attribute parses as true.
+                        string stConstant = elVars.Attribute("constant")?.Value;
                         if (!String.IsNullOrEmpty(stConstant) && Boolean.TryParse(stConstant, out bool bConstant) && bConstant)
                             strBuilder.Append(" CONSTANT");
-                        string stRetain = element.Attribute("retain")?.Value;
+                        string stRetain = elVars.Attribute("retain")?.Value;
                         if (!String.IsNullOrEmpty(stRetain) && Boolean.TryParse(stRetain, out bool bRetain) && bRetain)
                             strBuilder.Append(" RETAIN");
                         stOpener = strBuilder.ToString();
