@@ -192,12 +192,12 @@ namespace ELREVIA.IecXchange
         public static XElement GetXElementAddData(XElement elem)
         {
             // Export_400: Make sure there is an AddData node in case the current export object do not have one.
-            if (elem.Name.ToString() == "AddData")
+            if (elem.Name.LocalName == "AddData")
             {
                 return elem;
             }
             else if (elem.Parent != null &&
-                     elem.Parent.Name.ToString() == "AddData")
+                     elem.Parent.Name.LocalName == "AddData")
             {
                 return elem.Parent;
             }
@@ -222,12 +222,11 @@ namespace ELREVIA.IecXchange
         public static XElement GetXElementData(XElement elem)
         {
             XElement elemTargetData = elem;
-            if (elem.Name.ToString() != "Data")
+            if (elem.Name.LocalName != "Data")
             {
-                // This looks up Data with no namespace, but creates it in NS_DEFAULT. Once
-                // created, the NS_DEFAULT Data is not found by this lookup, so each later call
-                // adds another Data element.
-                XElement elemExistingData = elem.Element("Data");
+                // This looks up Data in NS_DEFAULT first, then with no namespace, and creates it
+                // in NS_DEFAULT if neither exists.
+                XElement elemExistingData = elem.Element(IecXchangeNamespaces.NS_DEFAULT + "Data") ?? elem.Element("Data");
                 if (elemExistingData != null)
                 {
                     elemTargetData = elemExistingData;
@@ -437,10 +436,12 @@ namespace ELREVIA.IecXchange
             // Export_370: Call each plugin that has registered to provide property info
             foreach (IIecXchangeObjectPropertyProvider objPropProv in APEnvironment.ObjectPropertyProviders)
             {
-                // The body is passed as a fresh XmlDocument copy built from bodyNode, so anything
-                // a provider writes into that copy does not show up in bodyNode or the exported
-                // output.
-                objPropProv.ExportProperties(ConversionHelper.ConvertToXmlElement(bodyNode), _actionObject);
+                // The body is passed as a fresh XmlDocument copy built from bodyNode, and what a
+                // provider writes into that copy is then copied back into bodyNode.
+                XmlElement xmlBody = ConversionHelper.ConvertToXmlElement(bodyNode);
+                objPropProv.ExportProperties(xmlBody, _actionObject);
+                XElement updatedBody = ConversionHelper.ConvertToXElement(xmlBody);
+                bodyNode.ReplaceAll(updatedBody.Attributes(), updatedBody.Nodes());
             }
         }
     }
