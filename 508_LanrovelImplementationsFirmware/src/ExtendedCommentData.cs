@@ -255,6 +255,11 @@ namespace Lanrovel.Implementations.Firmware
 
                         // new
                         var entry = ReadSection(controller, restComment, 0);
+                        if (entry == null)
+                        {
+                            return;
+                        }
+
                         uint nextVariant = 0;
                         if (i < (NumberOfFiles - 1))
                         {
@@ -384,6 +389,11 @@ namespace Lanrovel.Implementations.Firmware
                 }
 
                 var entry = ReadSection(controllerOriginal, restComment2, InfoVersion);
+                if (entry == null)
+                {
+                    return;
+                }
+
                 uint nextVariant = 0;
                 if (i < (NumberOfFiles - 1))
                 {
@@ -479,8 +489,7 @@ namespace Lanrovel.Implementations.Firmware
 
             if (!TagCheck(restComment.Substring(3, 1)))
             {
-                // A null entry is still added to the list by both callers, and reading VariantNo
-                // on it there throws.
+                // Both callers stop parsing on a null entry and leave FileEntries unset.
                 return null;
             }
 
