@@ -117,6 +117,7 @@ namespace Lanrovel.Implementations.Firmware
                 catch (FormatException e)
                 {
                     Console.WriteLine(e.Data);
+                    return null;
                 }
             }
 
@@ -493,6 +494,7 @@ namespace Lanrovel.Implementations.Firmware
                 {
                     _tracing.Debug("Format exception- xml file: {0} ('{1}')",
                         fullFileNameXmlConfig, e.ToString());
+                    return null;
                 }
            }
            else
