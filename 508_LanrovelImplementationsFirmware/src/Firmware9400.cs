@@ -19,14 +19,13 @@ namespace Lanrovel.Implementations.Firmware
     public class Firmware9400 : FirmwareBase, IFirmware9400
     {
         /// <summary>
-        /// Static, so every instance shares the file last opened by ReadConfig. ReadConfigXml sets
-        /// it to null, and GetPossibleText4Version, GetDisplayText and GetRevision read through it
-        /// whichever instance calls them.
+        /// The file last opened by ReadConfig on this instance. ReadConfigXml sets it to null,
+        /// and GetPossibleText4Version, GetDisplayText and GetRevision read through it.
         /// </summary>
-        private static InIFile _iniFile;
+        private InIFile _iniFile;
 
         /// <summary>
-        /// Also static. Each constructor replaces it, so traces from all instances go to the tracer
+        /// Static. Each constructor replaces it, so traces from all instances go to the tracer
         /// of the most recently created one.
         /// </summary>
         private static ITracing _tracing;
@@ -139,7 +138,7 @@ namespace Lanrovel.Implementations.Firmware
         public override string ReadConfigXml(string fullFileNameXmlConfig, string xmlSchema)
         {
             // Cleared so the INI lookups cannot read a file left over from an earlier ReadConfig
-            // call on any instance.
+            // call on this instance.
             _iniFile = null;
 
             //// read data from config file
@@ -341,7 +340,7 @@ namespace Lanrovel.Implementations.Firmware
                 // BinaryData rereads the firmware file on every access and is null when the read
                 // failed. The offset must lie inside the data for the pointer stored there to be
                 // read.
-                if ((this.BinaryData == null) || (this.BinaryData.Count <= this.InfoStructOffset))
+                if ((this.BinaryData == null) || (this.BinaryData.Count - 4 < this.InfoStructOffset))
                 {
                     return HwVersion9400.Undefined;
                 }
@@ -354,7 +353,7 @@ namespace Lanrovel.Implementations.Firmware
                 int offsetHardware = BitConverter.ToInt32(data, (int)this.InfoStructOffset);
 
                 // check offset to hardware information
-                if (this.BinaryData.Count <= offsetHardware)
+                if ((offsetHardware < 0) || (data.Length - 4 < offsetHardware))
                 {
                     return HwVersion9400.Undefined;
                 }
@@ -372,6 +371,11 @@ namespace Lanrovel.Implementations.Firmware
                 if (lengthOfInformationStructure <= 64)
                 {
                     return HwVersion9400.Old;
+                }
+
+                if (data.Length - 72 < offsetHardware)
+                {
+                    return HwVersion9400.Undefined;
                 }
 
                 // Order matters: bits 0x10 and 0x20 are checked before 0x800000, so a word with
@@ -622,7 +626,7 @@ namespace Lanrovel.Implementations.Firmware
         private string GetRevision(uint i, InIFile iniFile, FirmwareConfigReader xmlFile)
         {
             // Only 1 and 2 are known. Other numbers, or both readers null, give string.Empty. The
-            // INI branch reads the static _iniFile; iniFile only selects the branch.
+            // INI branch reads the _iniFile field; iniFile only selects the branch.
             switch (i)
             {
                 case 1:
