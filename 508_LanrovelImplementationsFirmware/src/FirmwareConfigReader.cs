@@ -135,6 +135,7 @@ namespace Lanrovel.Implementations.Firmware
 
             if (configList == null)
             {
+                fileStreamXmlConfig.Close();
                 return;
             }
 
@@ -147,18 +148,21 @@ namespace Lanrovel.Implementations.Firmware
             }
             catch (Exception)
             {
+                fileStreamXmlConfig.Close();
                 return;
             }
 
             var xmlRoot = configXml.DocumentElement;
             if (xmlRoot == null)
             {
+                fileStreamXmlConfig.Close();
                 return;
             }
 
             // Read child nodes
             if (string.Compare(xmlRoot.Name, "LfwConfig", StringComparison.OrdinalIgnoreCase) != 0)
             {
+                fileStreamXmlConfig.Close();
                 return;
             }
 
