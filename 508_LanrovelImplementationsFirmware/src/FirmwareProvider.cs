@@ -294,7 +294,7 @@ namespace Lanrovel.Implementations.Firmware
                 // means the cfg file could not be read.
                 EvalFirmwareResult evalResult = new EvalFirmwareResult { Error = 0, FwName = lfwFile.Name };
                 FirmwareBase firmwareBase = null;
-                bool success = true;
+                bool success = false;
                 bool availableBin = true;
 
                 ILfwFileElements lfwFileData = new LfwFile();
