@@ -468,7 +468,7 @@ namespace Lanrovel.Implementations.Firmware
                 // Reads the last SizeBin bytes of the file: with a 1000-byte file and SizeBin 800,
                 // bytes 200 to 999. The file is opened anew on each access, and only
                 // ArgumentException is mapped to null.
-                FileStream fileStream = File.Open(this.FullFileName, FileMode.Open);
+                FileStream fileStream = File.Open(this.FullFileName, FileMode.Open, FileAccess.Read);
                 byte[] buffer = new byte[this.SizeBin];
                 try
                 {

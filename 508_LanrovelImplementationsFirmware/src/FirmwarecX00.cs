@@ -119,7 +119,7 @@ namespace Lanrovel.Implementations.Firmware
                         {
                             try
                             {
-                                Stream lfwFirmware = new FileStream(RawFirmwareFile.FullName, FileMode.Open);
+                                Stream lfwFirmware = new FileStream(RawFirmwareFile.FullName, FileMode.Open, FileAccess.Read);
                                 TotalDataSize = lfwFirmware.Length;
                                 // The length is cast to ushort, so for files of 65536 bytes or
                                 // more the value passed wraps. For example, 70000 bytes becomes
@@ -183,7 +183,7 @@ namespace Lanrovel.Implementations.Firmware
                         var foundIxFirmware = false;
                         foreach (var file in listOfFileNameAndChecksum)
                         {
-                            var extFile = new FileStream(file.Key.FullName, FileMode.Open);
+                            var extFile = new FileStream(file.Key.FullName, FileMode.Open, FileAccess.Read);
                             var extFileLength = extFile.Length;
                             var crc16 = new ChecksumCrc16(extFile, (ushort)extFileLength);
                             extFile.Close();

@@ -160,7 +160,7 @@ namespace Lanrovel.Implementations.Firmware
                         {
                             try
                             {
-                                Stream fileStream = new FileStream(RawFirmwareFile.FullName, FileMode.Open);
+                                Stream fileStream = new FileStream(RawFirmwareFile.FullName, FileMode.Open, FileAccess.Read);
                                 TotalDataSize = fileStream.Length;
                                 // The length is cast to ushort, so for a file of 70000 bytes the
                                 // checksum gets 70000 - 65536 = 4464 as its length.
@@ -239,12 +239,24 @@ namespace Lanrovel.Implementations.Firmware
                         var foundContentFile = false;
                         foreach (var pair in fileInfoChecksumDictionary)
                         {
-                            Stream fileStream = new FileStream(pair.Key.FullName, FileMode.Open);
-                            var length = fileStream.Length;
-                            // The same ushort length cast applies here as in the single-file
-                            // branch.
-                            var fileChecksumCrc = new ChecksumCrc16(fileStream, (ushort)length);
-                            fileStream.Close();
+                            long length;
+                            ChecksumCrc16 fileChecksumCrc;
+                            try
+                            {
+                                using (Stream fileStream = new FileStream(pair.Key.FullName, FileMode.Open, FileAccess.Read))
+                                {
+                                    length = fileStream.Length;
+                                    // The same ushort length cast applies here as in the single-file
+                                    // branch.
+                                    fileChecksumCrc = new ChecksumCrc16(fileStream, (ushort)length);
+                                    fileStream.Close();
+                                }
+                            }
+                            catch (Exception)
+                            {
+                                ChecksumCheck = false;
+                                continue;
+                            }
                             var checksum = fileChecksumCrc.Crc16 == pair.Value;
 
                             if (pair.Key.Name.EndsWith(".tar.gz"))
