@@ -57,10 +57,11 @@ namespace Lanrovel.ApplicationLoader
         {
             string value = InIReadValueWithDefault(section, key, defaultValue).Trim();
             // Text from the first ';' onward is an inline comment; a ';' at position 0 is kept.
+            // Whitespace before the comment is cut too, so "5 ;x" yields "5".
             int index = value.IndexOf(";", StringComparison.OrdinalIgnoreCase);
             if (index > 0)
             {
-                value = value.Substring(0, index);
+                value = value.Substring(0, index).TrimEnd();
             }
 
             return value;

@@ -542,12 +542,12 @@ namespace Lanrovel.Implementations.Firmware
         {
             string value = InIReadValueWithDefault(section, key, defaultValue).Trim();
             // Text from the first ';' onward is treated as an inline comment. A ';' at position 0
-            // is kept, because only an index above 0 cuts. After cutting, the value is not trimmed
-            // again, so "5 ;x" yields "5 ".
+            // is kept, because only an index above 0 cuts. After cutting, trailing whitespace is
+            // removed, so "5 ;x" yields "5".
             int index = value.IndexOf(";", StringComparison.OrdinalIgnoreCase);
             if (index > 0)
             {
-                value = value.Substring(0, index);
+                value = value.Substring(0, index).TrimEnd();
             }
 
             return value;
