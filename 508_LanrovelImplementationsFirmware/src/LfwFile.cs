@@ -50,7 +50,7 @@ namespace Lanrovel.Implementations.Firmware
                 // it.
                 br = new BinaryReader(File.Open(file, FileMode.Open, FileAccess.Read));
             }
-            catch (AccessViolationException)
+            catch (UnauthorizedAccessException)
             {
                 return false;
             }
@@ -101,9 +101,14 @@ namespace Lanrovel.Implementations.Firmware
                 return false;
             }
             // Characters 3 and 4 of the EKZ hold the device code, the same two characters
-            // TargetSystem matches on. A file shorter than 16 bytes past offset 12 yields a short
-            // string and Substring throws.
-            string filecontent = ByteArrayToString(data).Substring(3, 2);
+            // TargetSystem matches on. A file shorter than 16 bytes past offset 12 may yield a short
+            // string, which is rejected.
+            string ekzText = ByteArrayToString(data);
+            if (ekzText.Length < 5)
+            {
+                return false;
+            }
+            string filecontent = ekzText.Substring(3, 2);
             return checkDevices.Contains(filecontent);
         }
 

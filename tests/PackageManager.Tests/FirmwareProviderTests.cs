@@ -75,6 +75,17 @@ namespace PackageManager.Tests
             Assert.Null(result.Revisions);
         }
 
+        [Fact]
+        public void TruncatedFirmwareFile_IsNotOffered()
+        {
+            var lfw = Path.Combine(Path.GetTempPath(), "truncated.lfw");
+            File.WriteAllBytes(lfw, new byte[] { 0, 0, 0, 1, 0, 0, 0, 2, 0, 0, 0, 3, (byte)'E', (byte)'8', (byte)'4' });
+
+            var result = SystemManager.GetService<IFirmwareProvider>().GetInterfaceForFirmwareFile(new[] { lfw }, ConfigPath, null);
+
+            Assert.Null(result.Firmware);
+        }
+
         private static FileInfo Install(string folder, string lfwName, string description)
         {
             var packageFile = PackageEnvironment.CreatePackageFile(folder, "Firmware", "StandardStrategy", null, lfwName, Lfw, Path.ChangeExtension(lfwName, ".xml"), description);
