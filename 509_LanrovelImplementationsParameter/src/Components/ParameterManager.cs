@@ -1089,16 +1089,19 @@ namespace Lanrovel.Implementations.Parameter.Components
             if (connectionState == ConnectionState.Connected)
             {
                 // subscribe items if still not subscribed (failed on startup)
-                ReadOnlyCollection<IParameter> notSubscribedParameters = subscription.GetNotConnectedParameters(device);
-                // Connects parameters whose items could not be added earlier, for example while
-                // the device was offline.
-                if (notSubscribedParameters.Count > 0)
+                lock (subscription)
                 {
-                    // connect parameters
-                    List<IResult<IParameter, IItem>> connectResults = this.Connect(notSubscribedParameters);
+                    ReadOnlyCollection<IParameter> notSubscribedParameters = subscription.GetNotConnectedParameters(device);
+                    // Connects parameters whose items could not be added earlier, for example while
+                    // the device was offline.
+                    if (notSubscribedParameters.Count > 0)
+                    {
+                        // connect parameters
+                        List<IResult<IParameter, IItem>> connectResults = this.Connect(notSubscribedParameters);
 
-                    // associate items with parameters
-                    subscription.UpdateItems(connectResults);
+                        // associate items with parameters
+                        subscription.UpdateItems(connectResults);
+                    }
                 }
 
                 var projectService = SystemManager.GetService<IApplicationController>();
@@ -1108,7 +1111,9 @@ namespace Lanrovel.Implementations.Parameter.Components
                 if (projectService == null || projectService.ApplicationFrame != ApplicationFrames.Identification)
                 {
                     // read parameters in subscribtion
-                    ReadOnlyCollection<IParameter> parameters = subscription.GetParameters(device);
+                    ReadOnlyCollection<IParameter> parameters;
+                    lock (subscription)
+                        parameters = subscription.GetParameters(device);
                     ReadOnlyCollection<IParameterResult> parameterResults = this.Read(parameters);
 
                     // notify subscriber
@@ -1122,12 +1127,15 @@ namespace Lanrovel.Implementations.Parameter.Components
             }
             else if (connectionState == ConnectionState.Disconnected)
             {
-                // disconnect items
-                ReadOnlyCollection<IParameter> parameters = subscription.GetParameters(device);
-                this.Disconnect(subscription.GetItems(parameters));
+                lock (subscription)
+                {
+                    // disconnect items
+                    ReadOnlyCollection<IParameter> parameters = subscription.GetParameters(device);
+                    this.Disconnect(subscription.GetItems(parameters));
 
-                // remove items from subscription
-                subscription.RemoveItems(parameters);
+                    // remove items from subscription
+                    subscription.RemoveItems(parameters);
+                }
             }
         }
 
@@ -1216,6 +1224,9 @@ namespace Lanrovel.Implementations.Parameter.Components
 
             foreach (IItem item in items)
             {
+                lock (this.onlineItems)
+                    this.onlineItems.Remove(item);
+
                 IChannel channel = item.Connection.Channel;
                 if (channel != null && channel.IsOpen)
                 {
@@ -1801,6 +1812,9 @@ namespace Lanrovel.Implementations.Parameter.Components
                 motorParameterGroup = new ParameterGroup(parameterList.Device, lxdMotorParameterGroup.Name);
             }
 
+            if (lxdSlot == null)
+                return;
+
             foreach (LXDCode lxdCode in lxdCodeList.Codes)
                 AddCodeParameters(parameterList, lxdCode, lxdSlot.Offset, communicationParameterGroup, motorParameterGroup);
         }
@@ -1830,6 +1844,9 @@ namespace Lanrovel.Implementations.Parameter.Components
                 parameterList.MotorParametersAreSpecified = true;
                 motorParameterGroup = new ParameterGroup(parameterList.Device, lxdMotorParameterGroup.Name);
             }
+
+            if (lxdSlot == null)
+                return;
 
             foreach (LXDCode lxdCode in lxdCodeList.Codes)
                 AddCodeParameters(parameterList, lxdCode, lxdSlot.Offset, communicationParameterGroup, motorParameterGroup);
