@@ -142,9 +142,9 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
 
             for (int i = 0; i < arrayLength; i++)
             {
-                // Reads two characters per byte; with an odd digit count the last Substring runs
-                // past the end and throws.
-                value[i] = byte.Parse(text.Substring(i * 2, 2), System.Globalization.NumberStyles.HexNumber, formatProvider);
+                // Reads two characters per byte; with an odd digit count the last byte takes the
+                // single remaining character.
+                value[i] = byte.Parse(text.Substring(i * 2, Math.Min(2, text.Length - i * 2)), System.Globalization.NumberStyles.HexNumber, formatProvider);
             }
 
             this.tracing.LeaveMethod(value);
