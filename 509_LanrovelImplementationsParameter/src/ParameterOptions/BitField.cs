@@ -175,9 +175,8 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
                 {
                     //do not trust BitConverter -> doesn’t support SByte!!!! use explicit cast
                     short valueShort = (short)((sbyte)value);
-                    // Widening to short keeps the sign, so a negative sbyte yields 16 bits with
-                    // the upper byte all ones.
-                    val = BitConverter.GetBytes(valueShort);
+                    // Only the low byte of the widened value is kept, so the array holds 8 bits.
+                    val = new byte[] { unchecked((byte)valueShort) };
                 }
                 else if (value is Int64)
                 {
