@@ -129,11 +129,11 @@ namespace ParameterManager.Tests
             IParameter speed = Manager.GetParameter(device, Speed);
             IParameter mode = Manager.GetParameter(device, Mode);
 
-            // The device value is a whole number of display steps.
+            // A floating point device value keeps the fraction of a display step.
             IParseResult parsed = Manager.Parse(speed, "1.27", CultureInfo.InvariantCulture);
             Assert.Null(parsed.Message);
             Assert.Equal(1.27, parsed.Value.Value);
-            Assert.Equal(13f, parsed.Value.DeviceValue);
+            Assert.Equal(12.7f, parsed.Value.DeviceValue);
             Assert.Equal(2.5, Manager.CreateParameterValue(speed, null, 25f).Value);
             Assert.Null(Manager.Parse(speed, "fast", CultureInfo.InvariantCulture).Value);
 

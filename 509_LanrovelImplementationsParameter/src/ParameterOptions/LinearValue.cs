@@ -185,7 +185,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
             }
 
             // Numerator and denominator are swapped here to undo the display scaling; the result
-            // is rounded to a whole number.
+            // is rounded to a whole number for integer device types.
             double tmpResult = this.EvaluateDisplayFactor(Convert.ToDouble(value, CultureInfo.InvariantCulture), this.Denominator, this.Numerator);
 
             switch (this.Parameter.ItemDataType)
@@ -445,7 +445,10 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
         private double EvaluateDisplayFactor(double sourceValue, int numeratorValue, int denominatorValue)
         {
             double result = (sourceValue * numeratorValue) / denominatorValue;
-            result = Math.Round(result, 0);
+            if (this.Parameter.ItemDataType != ItemDataType.Real && this.Parameter.ItemDataType != ItemDataType.Lreal)
+            {
+                result = Math.Round(result, 0);
+            }
 
             // On overflow to infinity the unscaled input is returned unchanged.
             if (double.IsNegativeInfinity(result) || double.IsPositiveInfinity(result))
@@ -637,7 +640,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
         /// </returns>
         private double CalculateValidLowLimit(double lowLimit, double factor, double deviceLowLimit)
         {
-            if ((lowLimit / factor) > deviceLowLimit)
+            if ((lowLimit / factor) >= deviceLowLimit)
             {
                 return lowLimit;
             }
@@ -647,7 +650,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
             // Plausibility - also necessary - check for the FDI (LowLimit)
             if (this.IsCrooked)
             {
-                while ((result / factor) <= deviceLowLimit)
+                while ((result / factor) < deviceLowLimit)
                 {
                     result = this.GetSmallerValue(result);
                 }
@@ -664,7 +667,7 @@ namespace Lanrovel.Implementations.Parameter.ParameterOptions
                     resultAsDouble /= 10;
                 }
 
-                while ((result / factor) <= deviceLowLimit)
+                while ((result / factor) < deviceLowLimit)
                 {
                     result += resultAsDouble;
                 }
