@@ -49,4 +49,18 @@ public class ZenmeToTests : IDisposable
         Assert.Equal(new Version(1, 2), installed.Version);
         Assert.Equal(exe, installed.ExecutablePath.FullName);
     }
+
+    [Fact]
+    public void ToolsWithNoInstalledVersionHaveNoDefaultExecutable()
+    {
+        SystemManager.RegisterInstance(Mock.Of<ICustomization>(c => c.CompanyName == "Lanrovel"));
+        SystemManager.Initialize().Add(new ZenmeToModule());
+        SystemManager.Startup();
+        SystemManager.StartServices();
+
+        var programs = SystemManager.GetService<IZenmeTo>().Programs;
+
+        Assert.Null(programs.Single(p => p.Name == "Lorlatix Engineer").DefaultExecutable);
+        Assert.Null(programs.Single(p => p.Name == "Drive Solution Designer").DefaultExecutable);
+    }
 }

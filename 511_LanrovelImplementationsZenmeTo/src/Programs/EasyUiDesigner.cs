@@ -265,8 +265,13 @@ namespace Lanrovel.Implementations.ZenmeTo.Programs
         private ExecutableInfo GetHighestVersion(string name)
         {
             ExecutableInfo highestExecutableInfo = null;
-            // ExecutableInfos can return null, and then this loop throws.
-            foreach (ExecutableInfo exec in this.ExecutableInfos)
+            // ExecutableInfos can return null, and then there is no version to return.
+            IEnumerable<IExecutableInfo> executableInfos = this.ExecutableInfos;
+            if (executableInfos == null)
+            {
+                return null;
+            }
+            foreach (ExecutableInfo exec in executableInfos)
             {
                 // This relies on the display name text; GetDisplayName produces "Engineer X.Y", so
                 // which names contain these words depends on ExecutableInfo.

@@ -141,9 +141,15 @@ namespace Lanrovel.Implementations.ZenmeTo.Programs
 			get
 			{
 				ExecutableInfo maxVersionExecutable = null;
+				// ExecutableInfos can return null, and then there is no version to return.
+				IEnumerable<IExecutableInfo> executableInfos = ExecutableInfos;
+				if (executableInfos == null)
+				{
+					return null;
+				}
 				// The cast throws if any entry is an IExecutableInfo that is not an
 				// ExecutableInfo.
-				foreach (ExecutableInfo executableInfo in ExecutableInfos)
+				foreach (ExecutableInfo executableInfo in executableInfos)
 				{
 					if (maxVersionExecutable == null || executableInfo.Version > maxVersionExecutable.Version)
 					{
