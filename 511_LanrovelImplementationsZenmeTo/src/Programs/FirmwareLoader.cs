@@ -17,6 +17,7 @@ namespace Lanrovel.Implementations.ZenmeTo.Programs
     internal sealed class FirmwareLoader : ProgramBase, IProgram
     {
         private bool loaderEnabled;
+        private FileSystemWatcher watcher;
         public FirmwareLoader()
         {
             // Initial state, so the first file event is only reported when visibility really
@@ -37,9 +38,8 @@ namespace Lanrovel.Implementations.ZenmeTo.Programs
                 }
             }
 
-            // The watcher is only held in a local variable, so nothing here keeps a reference to
-            // it.
-            var watcher = new FileSystemWatcher
+            // The watcher is held in a field, so it lives as long as this program object.
+            watcher = new FileSystemWatcher
             {
                 Path = LoaderInstallationFolder.FullName,
                 NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.Size | NotifyFilters.LastWrite | NotifyFilters.LastAccess,
