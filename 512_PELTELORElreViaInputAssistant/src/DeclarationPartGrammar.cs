@@ -160,9 +160,9 @@ namespace PELTELOR.ElreVia.InputAssistant
 		INonTerminal OneOrN(string start, ILexicalElement el)
 		{
 			INonTerminal startSymbol = NonTerminal(start);
-			// The ZeroOrN call adds its rules to the same name, so this name gains the rules
-			// empty, itself plus el, and el plus itself.
-			Sequence(start, el, ZeroOrN(start, el));
+			// The ZeroOrN call adds its rules to a separate name, so this name gains only the rule
+			// el followed by zero or more el.
+			Sequence(start, el, ZeroOrN(start + "-more", el));
 			return startSymbol;
 		}
 
@@ -205,12 +205,12 @@ namespace PELTELOR.ElreVia.InputAssistant
 			var IDENTIFIER_TYPE = new ExpectedIdentifierType();
 			var NS_DOT = Sequence("ns-dot", new ExpectedNamespace(), DOT);
 			var ZERO_OR_N_NAMESPACES = ZeroOrN("zero-or-n-ns-dot", NS_DOT);
-			// Several calls reuse the name "type", so all four sequences become alternatives of
-			// one non-terminal and each variable stands for the whole set.
+			// Each of the four sequences has its own name, so each variable stands for one
+			// identifier kind.
 			var TYPE_IDENTIFIER = Sequence("type", ZERO_OR_N_NAMESPACES, new ExpectedIdentifierType(new VariablesInputAssistantCategory()));
-			var VARIABLES_IDENTIFIER = Sequence("type", ZERO_OR_N_NAMESPACES, new ExpectedIdentifierType(new VariablesInputAssistantCategory()));
-			var STRUCT_TYPE_IDENTIFIER = Sequence("type", ZERO_OR_N_NAMESPACES, new ExpectedIdentifierType(new StructuredTypesInputAssistantCategory()));
-			var QUALIFIED_TYPE_IDENTIFIER = Sequence("type", ZERO_OR_N_NAMESPACES, new ExpectedType());
+			var VARIABLES_IDENTIFIER = Sequence("variables-identifier", ZERO_OR_N_NAMESPACES, new ExpectedIdentifierType(new VariablesInputAssistantCategory()));
+			var STRUCT_TYPE_IDENTIFIER = Sequence("struct-type-identifier", ZERO_OR_N_NAMESPACES, new ExpectedIdentifierType(new StructuredTypesInputAssistantCategory()));
+			var QUALIFIED_TYPE_IDENTIFIER = Sequence("qualified-type-identifier", ZERO_OR_N_NAMESPACES, new ExpectedType());
 			var STRUCT_TYPE_TERMINAL = new ExpectedIdentifierType(new StructuredTypesInputAssistantCategory());
 			var VARIABLES_TERMINAL = new ExpectedIdentifierType(new VariablesInputAssistantCategory());
 			var GENERIC_OP_TERMINAL = new ExpectedGenericOperator();
