@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 		/// paths that differ only in what stands inside the brackets are handed on in the same
 		/// form.
 		/// </summary>
-		private static readonly Regex s_regexIndexAccess = new Regex(@"[\[][^\]+[^\[]+[\]]");
+		private static readonly Regex s_regexIndexAccess = new Regex(@"[\[](?:[^\[\]]|[\[][^\[\]]*[\]])+[\]]");
 
 		/// <summary>
 		/// Returns null when no categories are assigned or the path is null. Otherwise it returns

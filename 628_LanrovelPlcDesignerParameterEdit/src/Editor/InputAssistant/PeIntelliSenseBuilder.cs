@@ -22,7 +22,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant
         /// <summary>
         /// Matches a bracketed index so it can be replaced by "[]", e.g. "a[3].b" becomes "a[].b".
         /// </summary>
-        private static readonly Regex s_regexIndexAccess = new Regex(@"[\[][^\]+[^\[]+[\]]");
+        private static readonly Regex s_regexIndexAccess = new Regex(@"[\[](?:[^\[\]]|[\[][^\[\]]*[\]])+[\]]");
 
         /// <summary>
         /// Get assistant items for specified access path.
