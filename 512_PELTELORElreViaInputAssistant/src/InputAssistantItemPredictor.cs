@@ -56,10 +56,11 @@ namespace PELTELOR.ElreVia.InputAssistant
 			{
 				//init table completely
 				_table = new LDictionary<int, HashSet<ParseState>>();
+				_table[0] = new HashSet<ParseState>();
 				foreach (IGrammarRule rule in _grammar.GetRulesForSymbol(_grammar.StartSymbol))
 				{
 					ParseState state = new ParseState(rule, 0);
-					_table[0] = new HashSet<ParseState>() { state };
+					_table[0].Add(state);
 				}
 				// Entries from start to tableSize-1 become new empty sets; later ones are cleared
 				// but kept, so the table can have more entries than tokens.
