@@ -188,10 +188,10 @@ namespace PELTELOR.ElreVia.InputAssistant
             foreach (IVariable val in av)
             {
                 IType type = val.Type;
-                // A variable without a type ends the whole loop, not just this entry. The
-                // variables after it are not listed.
+                // A variable without a type is skipped. The variables after it are still
+                // listed.
                 if (null == type)
-                    return;
+                    continue;
 
                 // The set is cleared per variable, so two top-level variables of the same type
                 // both get their members listed.
@@ -234,9 +234,9 @@ namespace PELTELOR.ElreVia.InputAssistant
                         // The components are added under stQualifier, not stTemp, so the
                         // VAR_IN_OUT name itself does not appear in the member paths.
                         AddComponents(pcc, val.Type, stQualifier, signature, null, hsRecursionCheck, 0);
-                        // After a VAR_IN_OUT variable is expanded the method returns, so the
-                        // variables after it are not processed.
-                        return;      // add the root node also for top level
+                        // After a VAR_IN_OUT variable is expanded the loop goes on with the
+                        // variables after it.
+                        continue;      // add the root node also for top level
                     }
 
                     bool bIsStructured = Common.IsStructured(type);
@@ -408,9 +408,9 @@ namespace PELTELOR.ElreVia.InputAssistant
 
                         if (((type.Class == TypeClass.ARRAY || type.Class == TypeClass.POINTER) || isCallable || Selector.GetFlag(SelectorFlags.SubSignaturesOnly)))
                         {
-                            // This re-enters with the same sign but a longer qualifier. Only the
-                            // shared depth and path set bound this recursion.
-                            AddComponentsOfSignature(sign, pccFound, stTemp, signTopLevel, null, hsRecursionCheck2, nDepth);     // the node was different
+                            // This walks the member's own type under the longer qualifier. Only
+                            // the shared depth and path set bound this recursion.
+                            AddComponents(pccFound, type, stTemp, signTopLevel, null, hsRecursionCheck2, nDepth);     // the node was different
                             continue;
                         }
                     }

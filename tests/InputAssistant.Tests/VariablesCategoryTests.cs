@@ -72,6 +72,21 @@ namespace InputAssistant.Tests
          Assert.Equal(new[] { "bStart", "nCount" }, items.Select(item => item.Name).OrderBy(s => s));
       }
 
+      // A variable whose type is unresolved, or a VAR_IN_OUT, does not end the list: the variables declared after it are listed too.
+      [Fact]
+      public void VariablesAfterAnUntypedOrInOutVariableAreListed()
+      {
+         var untyped = Mock.Get(Variable("xBad", VarFlag.Local));
+         untyped.SetupGet(v => v.Type).Returns((IType)null);
+         Guid programGuid = MakeProgram(out int nHandle, untyped.Object, Variable("nCount", VarFlag.Local));
+         var category = (IVariablesInputAssistantCategory)ComponentManager.Singleton.CreateInstanceOf(typeof(IVariablesInputAssistantCategory));
+         Assert.Equal(new[] { "nCount" }, category.GetItems(false, nHandle, programGuid).Select(item => item.Name));
+
+         programGuid = MakeProgram(out nHandle, Variable("refData", VarFlag.InOut), Variable("bStart", VarFlag.Input));
+         category = (IVariablesInputAssistantCategory)ComponentManager.Singleton.CreateInstanceOf(typeof(IVariablesInputAssistantCategory));
+         Assert.Contains("bStart", category.GetItems(false, nHandle, programGuid).Select(item => item.Name));
+      }
+
       // The dialog's filter box narrows the category to one kind of variable: with the inputs filter only the inputs stay.
       [Fact]
       public void TheInputsFilterKeepsOnlyTheInputs()
