@@ -27,8 +27,8 @@ namespace DrameTro.PackageGroups
         /// </summary>
         public bool Supports(FileInfo packageFile)
         {
-            LPK package = LPK.Open(packageFile, FileAccess.Read);
-            return Supports(package);
+            using (var package = LPK.Open(packageFile, FileAccess.Read))
+                return Supports(package);
         }
 
         public bool Supports(LPK package)
@@ -40,8 +40,8 @@ namespace DrameTro.PackageGroups
 
         public PackageClassification GetPackageClassification(FileInfo packageFile, PackageDictionaryView packageDictionaryView)
         {
-            LPK package = LPK.Open(packageFile, FileAccess.Read);
-            return GetPackageClassification(package, packageDictionaryView);
+            using (var package = LPK.Open(packageFile, FileAccess.Read))
+                return GetPackageClassification(package, packageDictionaryView);
         }
 
         /// <summary>
@@ -197,9 +197,9 @@ namespace DrameTro.PackageGroups
                     return new PackageClassification(packageClassification.GroupName + "#" + groupNameExtension, packageObject);
                 }
             }
-            else if (name.StartsWith("32") && name.Substring(3).StartsWith("1C_"))
+            else if (name.StartsWith("32") && name.Substring(5).StartsWith("1C_"))
             {
-                // Keeps the first five characters, for example "32x1C" from "32x1C_...".
+                // Keeps the first five characters, for example "3254S" from "3254S1C_...".
                 string groupNameExtension = name.Substring(0, 5);
 
                 return new PackageClassification(packageClassification.GroupName + "#" + groupNameExtension, packageObject);
@@ -255,10 +255,10 @@ namespace DrameTro.PackageGroups
             else if (name.ToUpperInvariant().StartsWith("ENECSMOT_A"))
             {
                 // Here the group name is kept and only the object version changes. Digits at index
-                // 10 and 11 become major and minor, so "ENECSMOT_A23..." gives version 2.3.
-                if (11 < name.Length && char.IsNumber(name[10]) && char.IsNumber(name[11]))
+                // 11 and 12 become major and minor, so "ENECSMOT_A_23..." gives version 2.3.
+                if (12 < name.Length && char.IsNumber(name[11]) && char.IsNumber(name[12]))
                 {
-                    var groupObjectVersion = new Version(int.Parse(name.Substring(10, 1)), int.Parse(name.Substring(11, 1)));
+                    var groupObjectVersion = new Version(int.Parse(name.Substring(11, 1)), int.Parse(name.Substring(12, 1)));
 
                     return new PackageClassification(packageClassification.GroupName, new PackageObject(groupObjectVersion, packageObject.PackageId, packageObject.PackageVersion));
                 }

@@ -29,9 +29,9 @@ namespace Lanrovel.Engineering.PackageDictionaries.PackageGroups
         /// </returns>
         public bool Supports(FileInfo packageFile)
         {
-            // The package opened here is not closed in the code shown.
-            var package = LPK.Open(packageFile, FileAccess.Read);
-            return this.Supports(package);
+            // The opened package is disposed once the check is done, which closes the file.
+            using (var package = LPK.Open(packageFile, FileAccess.Read))
+                return this.Supports(package);
         }
 
 
@@ -62,8 +62,8 @@ namespace Lanrovel.Engineering.PackageDictionaries.PackageGroups
         /// </returns>
         public PackageClassification GetPackageClassification(FileInfo packageFile, PackageDictionaryView packageDictionaryView)
         {
-            var package = LPK.Open(packageFile, FileAccess.Read);
-            return this.GetPackageClassification(package, packageDictionaryView);
+            using (var package = LPK.Open(packageFile, FileAccess.Read))
+                return this.GetPackageClassification(package, packageDictionaryView);
         }
 
 
@@ -253,7 +253,7 @@ namespace Lanrovel.Engineering.PackageDictionaries.PackageGroups
             }
 
             //check lanrovel ac drive technology packages, ex: 3254S1C_hf_08_11V_0,0.lpk
-            if (moduleFileName.StartsWith("32") && moduleFileName.Substring(3).StartsWith("1C_"))
+            if (moduleFileName.StartsWith("32") && moduleFileName.Substring(5).StartsWith("1C_"))
             {
                 var refinedGroupName = moduleFileName.Substring(0, 5);
                 return new PackageClassification(packageClassification.GroupName + "#" + refinedGroupName, packageObject);
@@ -334,14 +334,14 @@ namespace Lanrovel.Engineering.PackageDictionaries.PackageGroups
             if (moduleFileName.ToUpperInvariant().StartsWith("ENECSMOT_A"))
             {
                 // For this family the group stays as it is. The object version is replaced by the
-                // major and minor digits found at positions 10 and 11.
-                if (moduleFileName.Length > 11)
+                // major and minor digits found at positions 11 and 12.
+                if (moduleFileName.Length > 12)
                 {
-                    if (Char.IsNumber(moduleFileName[10]) && Char.IsNumber(moduleFileName[11]))
+                    if (Char.IsNumber(moduleFileName[11]) && Char.IsNumber(moduleFileName[12]))
                     {
                         // Char.IsNumber also accepts non-ASCII digits, which int.Parse rejects;
                         // that throws and the outer catch gives null.
-                        var newPackageVersion = new Version(int.Parse(moduleFileName.Substring(10, 1)), int.Parse(moduleFileName.Substring(11, 1)));
+                        var newPackageVersion = new Version(int.Parse(moduleFileName.Substring(11, 1)), int.Parse(moduleFileName.Substring(12, 1)));
                         return new PackageClassification(packageClassification.GroupName, new PackageObject(newPackageVersion, packageObject.PackageId, packageObject.PackageVersion));
                     }
                 }
