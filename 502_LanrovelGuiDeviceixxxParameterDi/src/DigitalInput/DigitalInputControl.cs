@@ -435,6 +435,11 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.DigitalInput
 
         private void parameterValueComponent_2630_002_ParameterResultNotified(object sender, ParameterResultEventArgs e)
         {
+            if (e.ParameterResult == null || e.ParameterResult.HasError || e.ParameterResult.ParameterValue == null)
+            {
+                return;
+            }
+
             // The raw 2630/2 value picks the encoder or frequency layout. Values 1 and 4 share the
             // AB encoder view. Any value other than 1 to 4 falls to the default layout.
             switch (System.Convert.ToInt32(e.ParameterResult.ParameterValue.Value))
