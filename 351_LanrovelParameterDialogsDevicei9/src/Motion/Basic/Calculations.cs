@@ -7,7 +7,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.Basic
     {
         /// <summary>
         /// The gear factor is (z2/z1)*(z4/z3), and nN is divided by 60 to give speed per second.
-        /// Example: nN=3000, cv=10, z2/z1=2 and z4/z3=1 give 3000*10/(2*60)=250.
+        /// Example: nN=3000, cv=10, z2/z1=2 and z4/z3=1 give 3000*10/(2*60)=250. A zero factor gives 0.
         /// </summary>
         public static double RatedVelocity(double nN, double cv, double z1, double z2, double z3, double z4)
         {
@@ -18,7 +18,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Motion.Basic
                 cf = (z2 / z1) * (z4 / z3);
             }
 
-            return (nN * cv) / (cf * 60);
+            return cf != 0.0 ? (nN * cv) / (cf * 60) : 0.0;
         }
 
         /// <summary>

@@ -11,20 +11,24 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Positioning.Basic
         ///<summary>Calculates the rated velocity of the motor</summary>
         ///<param name="nN">rated motor rotating speed [min-1]</param>
         ///<param name="cv">linear velocity coefficient [m/rev]</param>
-        ///<param name="z1">number of motor revolutions</param>
-        ///<param name="z2">number of machine revolutions</param>
+        ///<param name="z1">gear ratio denominator (I500A:34)</param>
+        ///<param name="z2">gear ratio numerator (I500A:33)</param>
         ///<returns>Value of the rated velocity</returns>
         public static double RatedVelocity(double nN, double cv, double z1, double z2)
         {
-            // Gear factor is machine revolutions per motor revolution. A zero z1 leaves it at zero
-            // rather than dividing by zero here.
+            // Gear factor is the gearbox ratio z2/z1 (I500A:33 over I500A:34), by which the motor
+            // speed is divided. A zero z1 leaves it at zero rather than dividing by zero here.
             double gearF = 0;
             if(z1 != 0)
             {
                 gearF = z2 / z1;
             }
             // Dividing by 60 turns min-1 into per second. Example: nN=3000, cv=0.01, z1=2, z2=1
-            // gives gearF=0.5 and 3000*0.01/(0.5*60) = 1.0.
+            // gives gearF=0.5 and 3000*0.01/(0.5*60) = 1.0. A zero gear factor gives 0.
+            if (gearF == 0)
+            {
+                return 0;
+            }
             return (nN * cv / (gearF * 60));
         }
 

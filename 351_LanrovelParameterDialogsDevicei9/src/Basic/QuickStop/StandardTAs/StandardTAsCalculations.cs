@@ -5,8 +5,8 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.QuickStop.StandardTAs
     public static class StandardTAsCalculations
     {
         /// <summary>
-        /// Speed from nN, cv and the four ratio terms; when z1 or z3 is zero the factor stays 0 and
-        /// the division yields infinity or NaN rather than throwing.
+        /// Speed from nN, cv and the four ratio terms; when a ratio term is zero the factor stays 0
+        /// and the speed is 0.
         /// </summary>
         public static double GetRatedVelocity(double nN, double cv, double z1, double z2, double z3, double z4)
         {
@@ -15,7 +15,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.QuickStop.StandardTAs
             if ((z1 != 0) && (z3 != 0))
                 factor = (z2 / z1) * (z4 / z3);
 
-            return nN * cv / (factor * 60);
+            return factor != 0 ? nN * cv / (factor * 60) : 0;
         }
 
         /// <summary>
