@@ -280,16 +280,16 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
                                     ignoreEvent = true;
                                     switch (lastSelection) {
                                         case 0:
-                                            radioButtonNo.Checked = true;
+                                            radioButtonFullWriteAccess.Checked = true;
                                             break;
                                         case 1:
                                             radioButtonFavoritesOnly.Checked = true;
                                             break;
                                         case 2:
-                                            radioButtonNoFavoritesOnly.Checked = true;
+                                            radioButtonNo.Checked = true;
                                             break;
                                         case 3:
-                                            radioButtonFullWriteAccess.Checked = true;
+                                            radioButtonNoFavoritesOnly.Checked = true;
                                             break;
                                     }
                                     ignoreEvent = false;
@@ -336,16 +336,16 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
                                         ignoreEvent = true;
                                         switch (lastSelection) {
                                             case 0:
-                                                radioButtonNo.Checked = true;
+                                                radioButtonFullWriteAccess.Checked = true;
                                                 break;
                                             case 1:
                                                 radioButtonFavoritesOnly.Checked = true;
                                                 break;
                                             case 2:
-                                                radioButtonNoFavoritesOnly.Checked = true;
+                                                radioButtonNo.Checked = true;
                                                 break;
                                             case 3:
-                                                radioButtonFullWriteAccess.Checked = true;
+                                                radioButtonNoFavoritesOnly.Checked = true;
                                                 break;
                                         }
                                         ignoreEvent = false;
@@ -395,16 +395,16 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
                                         ignoreEvent = true;
                                         switch (lastSelection) {
                                             case 0:
-                                                radioButtonNo.Checked = true;
+                                                radioButtonFullWriteAccess.Checked = true;
                                                 break;
                                             case 1:
                                                 radioButtonFavoritesOnly.Checked = true;
                                                 break;
                                             case 2:
-                                                radioButtonNoFavoritesOnly.Checked = true;
+                                                radioButtonNo.Checked = true;
                                                 break;
                                             case 3:
-                                                radioButtonFullWriteAccess.Checked = true;
+                                                radioButtonNoFavoritesOnly.Checked = true;
                                                 break;
                                         }
                                         ignoreEvent = false;
@@ -450,16 +450,16 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
                                         ignoreEvent = true;
                                         switch (lastSelection) {
                                             case 0:
-                                                radioButtonNo.Checked = true;
+                                                radioButtonFullWriteAccess.Checked = true;
                                                 break;
                                             case 1:
                                                 radioButtonFavoritesOnly.Checked = true;
                                                 break;
                                             case 2:
-                                                radioButtonNoFavoritesOnly.Checked = true;
+                                                radioButtonNo.Checked = true;
                                                 break;
                                             case 3:
-                                                radioButtonFullWriteAccess.Checked = true;
+                                                radioButtonNoFavoritesOnly.Checked = true;
                                                 break;
                                         }
                                         ignoreEvent = false;
@@ -524,20 +524,19 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
         /// </summary>
         /// <param name="writeAccessProtectionState">Current <see cref="WriteProtectionState"/>.</param>
         private void SetWriteAccessProtectionState(WriteProtectionState writeAccessProtectionState) {
-            // View-only mode and a missing connection both force PartiallyProtected. That enables
-            // the buttons, while edits stay blocked through the offline enabling in Initialize and
-            // the label click guards.
+            // View-only mode and a missing connection both force PartiallyProtected. That disables
+            // the buttons, as Initialize does offline, and the label click guards block edits too.
             if (isViewOnlyMode) {
                 writeAccessProtectionState = WriteProtectionState.PartiallyProtected;
             }
 
             switch (writeAccessProtectionState) {
-                // Only Protected disables the buttons. Unknown states leave them as they are.
+                // Only Unprotected enables the buttons. Unknown states leave them as they are.
                 case WriteProtectionState.Protected:
-                    SetWriteAccessProtection(false);
+                    SetWriteAccessProtection(true);
                     break;
                 case WriteProtectionState.Unprotected:
-                    SetWriteAccessProtection(true);
+                    SetWriteAccessProtection(false);
                     break;
                 case WriteProtectionState.PartiallyProtected:
                     SetWriteAccessProtection(true);
@@ -637,7 +636,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
             }
 
             // Hier wird der Pin 1 übertragen.
-            pin1 = Convert.ToSByte(e.ParameterResult.ParameterValue.Value);
+            pin1 = Convert.ToInt16(e.ParameterResult.ParameterValue.Value);
             // Each new PIN value immediately re-derives the selected option.
             CalculateActuallyProtectionState();
         }
@@ -658,7 +657,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Protection {
             }
 
             // Hier wird der Pin 2 übertragen.
-            pin2 = Convert.ToSByte(e.ParameterResult.ParameterValue.Value);
+            pin2 = Convert.ToInt16(e.ParameterResult.ParameterValue.Value);
             CalculateActuallyProtectionState();
         }
         #endregion
