@@ -859,6 +859,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 					{
 						image.Dispose();
 					}
+					_ImageCache.Clear();
 					_htImageItems.Clear();
 					// Every image item uses index 0, so the image lists only need the one
 					// information icon added the first time.
