@@ -358,7 +358,7 @@ namespace PELTELOR.ElreVia.WorkspaceEditor
 
 				IWorkspaceObject workspaceObject = _metaObject.Object as IWorkspaceObject;
 				Debug.Assert(workspaceObject != null);
-				workspaceObject.OptionData = stream.GetBuffer();
+				workspaceObject.OptionData = stream.ToArray();
 
 				APEnvironment.ObjectMgr.SetObject(_metaObject, bCommit, this);
 				_metaObject = null;
