@@ -249,7 +249,6 @@ namespace Lanrovel.Implementations.Firmware
                                     // The same ushort length cast applies here as in the single-file
                                     // branch.
                                     fileChecksumCrc = new ChecksumCrc16(fileStream, (ushort)length);
-                                    fileStream.Close();
                                 }
                             }
                             catch (Exception)
