@@ -756,17 +756,18 @@ namespace PELTELOR.ElreVia.InputAssistant
                 _htLibScopes.TryGetValue(pcc.LibraryPath.ToUpperInvariant(), out ls);
                 if (ls != null)
                 {
-                    // If the library's own scope lacks the type, application-bound contexts are
-                    // searched through the typed overload. Contexts with an empty application guid
-                    // are skipped, and the typed overload shares the signature cache.
+                    // If the library's own scope lacks the type, the application contexts are
+                    // searched through the typed overload. Library contexts and contexts with an
+                    // empty application guid are skipped, so the lookup does not re-enter this
+                    // branch, and the typed overload shares the signature cache.
                     ISignature sign = ls.FindSignature(stType, out pccFound);
                     if (sign == null)
                     {
-                        // not found in the library scope, search stType in other libs
+                        // not found in the library scope, search stType through the application contexts
 
                         foreach (IPreCompileContext lib in _htAllPccs.Keys)
                         {
-                            if (lib.ApplicationGuid == Guid.Empty)
+                            if (!string.IsNullOrEmpty(lib.LibraryPath) || lib.ApplicationGuid == Guid.Empty)
                             {
                                 continue;
                             }

@@ -605,7 +605,7 @@ namespace Lanrovel.PlcDesigner.ParameterEditor.Plugin.Editor.InputAssistant.VonE
 						// that context.
 						foreach (IPreCompileContext foreachPCC in  _htAllPccs.Keys)
 						{
-							if (foreachPCC.ApplicationGuid != Guid.Empty)
+							if (foreachPCC.ApplicationGuid != Guid.Empty && string.IsNullOrEmpty(foreachPCC.LibraryPath))
 							{
 								ISignature signAll = this.FindSignature(foreachPCC, typeUdt, out pccFound);
 
