@@ -273,7 +273,7 @@ namespace PELTELOR.ElreVia.InputAssistant
                 { 
                     IPreCompileContext iapccFrom;
                     ISignature signature = this._iasScope.FindSignature(pcc, type, out iapccFrom);
-                    if (signature == null || ! signature.GetFlag(SignatureFlag.Enum))
+                    if (signature == null || signature.GetFlag(SignatureFlag.Enum))
                         return false;
                     return true;
                 }

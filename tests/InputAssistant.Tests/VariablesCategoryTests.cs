@@ -97,5 +97,28 @@ namespace InputAssistant.Tests
 
          Assert.Equal(new[] { "bStart" }, category.GetItems(false, nHandle, programGuid).Select(item => item.Name));
       }
+
+      // A selector for function block instances (its type class FunctionOrFBOrClassOrActionOrMethodOrProg) allows a
+      // variable of a function block type and refuses one of an enumeration type.
+      [Fact]
+      public void TheFunctionBlockClassAllowsFunctionBlockTypesNotEnumerations()
+      {
+         Guid programGuid = MakeProgram(out int nHandle);
+         IPreCompileContext pcc = TestHost.Mock<ILanguageModelManager22>().Object.AllPreCompileContexts(true, true)[0];
+         IType UserType(string stName, bool bEnum)
+         {
+            Mock.Get(pcc).Setup(p => p.GetSignature(stName)).Returns(Mock.Of<ISignature>(s => s.GetFlag(SignatureFlag.Enum) == bEnum));
+            var type = new Mock<IUserdefType2>();
+            type.SetupGet(t => t.Class).Returns(TypeClass.UserDefined);
+            type.Setup(t => t.ToString()).Returns(stName);
+            return type.Object;
+         }
+         var selector = new Mock<ISelector> { DefaultValue = DefaultValue.Mock };
+         selector.SetupGet(s => s.typeClasses).Returns(new[] { TypeClass.FunctionOrFBOrClassOrActionOrMethodOrProg });
+         var walker = new Mock<PreCompileContextWalker>(selector.Object, new InputAssistantScope(nHandle, programGuid)).Object;
+
+         Assert.True(walker.IsAllowedType(pcc, UserType("FB_Motor", false), selector.Object));
+         Assert.False(walker.IsAllowedType(pcc, UserType("E_State", true), selector.Object));
+      }
    }
 }
