@@ -223,8 +223,6 @@ namespace PELTELOR.ElreVia.InputAssistant
 			// node of the accessor so get and set map to one property.
 			bool bVisible = signature.HasAttribute(CompileAttributes.ATTRIBUTE_TRANSITION);
 
-			IntPlusGuid key = new IntPlusGuid(svNode.ProjectHandle, svNode.ObjectGuid);
-
 			// for visible properties use the node, for global access use the svnode of the property, not of the accessor (set/get)
 			ISVNode svNodeProperty = null;
 			if (bVisible)
@@ -256,9 +254,8 @@ namespace PELTELOR.ElreVia.InputAssistant
 			if (!_iasScope.IsTopLevel(pcc, signature, _signCurrent) && svNodeProperty.Parent != null)
 			{
 				InputAssistantItemBase ioiaNodeParent = InsertStructuringItem(iapcc, svNodeProperty.Parent);
-				// Stored under the accessor's key, while the duplicate check uses the property
-				// key.
-				_items[key] = ioiaItem;
+				// Stored under the property key, which the duplicate check also uses.
+				_items[keyProperty] = ioiaItem;
 				ioiaNodeParent.AddItem(ioiaItem);
 			}
 			else if (!Selector.GetFlag(SelectorFlags.IgnoreCurrentSignature) || _signCurrent != signature)
