@@ -238,7 +238,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 								parentItem.AddItem(siai);
 								// A qualified name that is already present makes Add throw; the
 								// surrounding catch then skips that variable.
-								itemsToFill.Add(siai.Name, siai);
+								itemsToFill.Add(siai.QualifiedName, siai);
 								bFound = true;
 							}
 						}
@@ -261,7 +261,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 			VariableInputAssistantItem vai			= new VariableInputAssistantItem(iapcc, variable, stText, stName, /*!bCanUseInIEC*/true, null, this, false);
 			// The item is added to the flat list and also to its parent, so one item builds both
 			// views.
-			itemsToFill.Add(vai.Name, vai);
+			itemsToFill.Add(vai.QualifiedName, vai);
 			if(parentItem is SignatureInputAssistantItem)
 				((SignatureInputAssistantItem)parentItem).AddItem(vai);
 			else if(parentItem is VariableInputAssistantItem)
