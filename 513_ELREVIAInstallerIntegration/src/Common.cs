@@ -245,9 +245,8 @@ namespace ELREVIA.InstallerIntegration
     }
     /// <summary>
     /// Records one entry per profile GUID with whether the active installation satisfies it, and
-    /// ANDs the outcome into everythingOk. The first non-exact constraint sets everythingOk to true
-    /// and stops the scan, discarding earlier failures. Dictionary.Add throws on a repeated GUID
-    /// and version pair.
+    /// ANDs the outcome into everythingOk. Entries with a non-exact constraint are skipped and not
+    /// recorded. Dictionary.Add throws on a repeated GUID and version pair.
     /// </summary>
     internal static void AnalyzeProfile(Profile profile, IDictionary<GuidAndVersion, bool> pluginGuidAndVersionDict, Profile activeProfile, PlugInCache cache, ref bool everythingOk)
     {
@@ -255,8 +254,7 @@ namespace ELREVIA.InstallerIntegration
       {
         if(profile.GetVersionConstraint(g) is ExactVersionConstraint cons == false)
         {
-          everythingOk = true;
-          break;
+          continue;
         }
 
         var pluginVersion = cons.Version;
