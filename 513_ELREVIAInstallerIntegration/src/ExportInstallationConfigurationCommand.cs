@@ -60,15 +60,9 @@ namespace ELREVIA.InstallerIntegration
             }
             var cfg = installationConfigurationService.GetSerializedInstallationConfiguration();
 
-            // Any failure while writing is swallowed, so the caller gets no sign that the file was
-            // not written.
-            try
-            {
-                AuthFile.WriteAllText(arguments[0], cfg);
-            }
-            catch
-            {
-            }
+            // Any failure while writing is passed on to the caller, so a file that was not
+            // written is reported.
+            AuthFile.WriteAllText(arguments[0], cfg);
         }
 
         public string[] CreateBatchArguments()
