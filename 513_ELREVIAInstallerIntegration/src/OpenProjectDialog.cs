@@ -146,8 +146,8 @@ namespace ELREVIA.InstallerIntegration
 
         /// <summary>
         /// Preselects the first other installation when there is one. Without candidates, the
-        /// new-installation option is preselected only when no add-ons are missing; otherwise no
-        /// option is checked.
+        /// new-installation option is preselected only when no add-ons are missing and it is
+        /// enabled; otherwise no option is checked.
         /// </summary>
         private void UpdateStates()
         {
@@ -165,7 +165,7 @@ namespace ELREVIA.InstallerIntegration
                 _rbUseOtherInstallation.Enabled = false;
                 _cbOtherInstallations.Enabled = false;
 
-                if (!projectHasRequirements)
+                if (!projectHasRequirements && _rbDownloadNewInstallation.Enabled)
                 {
                     _rbDownloadNewInstallation.Checked = true;
                 }
