@@ -740,6 +740,7 @@ namespace ELREVIA.InstallerIntegration
                                 missingAddOnInformations.Add(addOnInfo);
                                 continue;
                             }
+                            pluginsMovedToAddons.RemoveAt(pluginCounter);
                         }
                         else
                         {
