@@ -758,7 +758,8 @@ namespace ELREVIA.InstallerIntegration
                 // required for the new installation.
                 foreach (var elem in _optionalAddOns.Where(p => _typeToAddOn.Values.Any(plugin => plugin.Id == p.Id && plugin.Version == p.Version)))
                 {
-                    requiredAddOns.Add(elem);
+                    if (!requiredAddOns.Exists(q => q.Id == elem.Id && q.Version == elem.Version))
+                        requiredAddOns.Add(elem);
                 }	
             }
             else
