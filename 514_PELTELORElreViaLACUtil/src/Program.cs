@@ -894,7 +894,7 @@ namespace PELTELOR.ElreVia.LACUtil
             {
                 // Parents are created first, recursively, down to the first segment. A path with
                 // no separator left after trimming counts as the root and is not created.
-                int lastIndex = stDirectory.Trim(sep).LastIndexOfAny(sep);
+                int lastIndex = stDirectory.TrimEnd(sep).LastIndexOfAny(sep);
                 if (lastIndex < 0) return; // root
 
                 string parentDirectory = stDirectory.Substring(0, lastIndex);
