@@ -364,8 +364,8 @@ public class MessageService : Rpc.Communication.CommunicationBase
                 {
                     Message = $"Heartbeat:{heartbeatNumber}"
                 });
-                await heartBeatSemaphoreSlim.WaitAsync(HeartbeatTimeout).ConfigureAwait(false);
-                if (isHeartbeatVerified)
+                var confirmed = await heartBeatSemaphoreSlim.WaitAsync(HeartbeatTimeout).ConfigureAwait(false);
+                if (confirmed && isHeartbeatVerified)
                 {
                     retryCount = 0;
                 }
@@ -489,8 +489,9 @@ public class MessageService : Rpc.Communication.CommunicationBase
         using var cancel = CancellationTokenSource.CreateLinkedTokenSource(timeout.Token, context.CancellationToken);
         var access = await GetFileAccess(request.Client, request.HandleChannel, request.HandleConnection).ConfigureAwait(false);
         var start = await access.StartReadFileAsync(request.FilePath, request.HashAlgorithmName).ConfigureAwait(false);
-        while (!cancel.IsCancellationRequested)
+        while (true)
         {
+            cancel.Token.ThrowIfCancellationRequested();
             var data = await access.ReadFilePartAsync(start.Handle).ConfigureAwait(false);
             var progress = start.Size == 0 ? 0 : Math.Max(0, Math.Min(100, Convert.ToInt32(Math.Round(100.0 * (data.StartPosition + data.Data.Length) / start.Size))));
             var resp = new ReadFileResponse
@@ -656,7 +657,7 @@ public class MessageService : Rpc.Communication.CommunicationBase
                 new Handles.ItemValue(this.mapper.Map<object>(w.Value), this.mapper.Map<Handles.ItemDataType>(w.DataType), Handles.ErrorCode.None)));
             await channel.ItemCache.WriteValuesAsync(values).ConfigureAwait(false);
         }
-        catch (Exception e)
+        catch (Exception e) when (uint.TryParse(e.Message, out _))
         {
             var res = this.mapper.Map<BulkWriteDefinitionResponse>(request);
             foreach (var r in res.ItemResponses)
