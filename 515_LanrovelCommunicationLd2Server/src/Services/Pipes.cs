@@ -35,16 +35,16 @@ public class Pipes : IDisposable
         this.handle = handle;
         this.onDropCallback = onDropCallback;
 
-        //data changed channel with wait option when buffer is full
+        //data changed channel with drop-write option when buffer is full, so the drop callback fires
         dataChangedPipe =
             new Lazy<Channel<ItemDataChangeResponse>>(() => Channel.CreateBounded<ItemDataChangeResponse>(
-                new BoundedChannelOptions(ChannelSize) { FullMode = BoundedChannelFullMode.Wait }, _ => OnDrop()));
+                new BoundedChannelOptions(ChannelSize) { FullMode = BoundedChannelFullMode.DropWrite }, _ => OnDrop()));
         channelChangedPipe =
             new Lazy<Channel<ChannelStateResponse>>(() => Channel.CreateBounded<ChannelStateResponse>(
-                new BoundedChannelOptions(ChannelSize) { FullMode = BoundedChannelFullMode.Wait }, _ => OnDrop()));
+                new BoundedChannelOptions(ChannelSize) { FullMode = BoundedChannelFullMode.DropWrite }, _ => OnDrop()));
         connectionChangedPipe =
             new Lazy<Channel<ConnectionOpenCloseResponse>>(() => Channel.CreateBounded<ConnectionOpenCloseResponse>(
-                new BoundedChannelOptions(ChannelSize) { FullMode = BoundedChannelFullMode.Wait }, _ => OnDrop()));
+                new BoundedChannelOptions(ChannelSize) { FullMode = BoundedChannelFullMode.DropWrite }, _ => OnDrop()));
 
         log.Info(this).Text(TextData.PipesInstanceCreated, ChannelSize).Write();
     }
