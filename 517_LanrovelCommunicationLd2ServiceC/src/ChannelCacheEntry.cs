@@ -187,13 +187,22 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Cache.Legacy
             // event, and only the log lines are written.
             if (view.State != ChannelStateType.Open)
             {
+                var previousState = view.State;
                 view.State = ChannelStateType.Open;
                 // Select is lazy; the OpenAsync calls start when Task.WhenAll enumerates them, so
                 // all connections open concurrently.
                 var innerTask = ConnectionCache.Connections.ToList().Select(e => e.OpenAsync(clientHandle));
                 // If any connection fails to open, the exception propagates and no event is
-                // raised, but the view is already marked open.
-                await Task.WhenAll(innerTask).ConfigureAwait(false);
+                // raised, and the view returns to its previous state.
+                try
+                {
+                    await Task.WhenAll(innerTask).ConfigureAwait(false);
+                }
+                catch
+                {
+                    view.State = previousState;
+                    throw;
+                }
                 await RaiseChannelViewChangedEventAsync(view).ConfigureAwait(false);
             }
             log.Create().Level(LogLevel.Information).Text(ToString).Text(TextData.LogChannelCacheEntryEndOpen).Write();
