@@ -143,6 +143,10 @@ public class ConnectionCacheEntry : IConnectionCacheEntry
             // added as open.
             isOpenAttemptNecessary = this.usages.TryGetValue(handle, out UsageState state) && state == UsageState.IsClosed &&
                                      this.usages.Values.All(x => x == UsageState.IsClosed);
+            if (!isOpenAttemptNecessary)
+            {
+                this.usages[handle] = UsageState.IsOpen;
+            }
         }
 
         ILogExpression row = this
@@ -158,11 +162,6 @@ public class ConnectionCacheEntry : IConnectionCacheEntry
 
         if (!isOpenAttemptNecessary)
         {
-            lock (this.usages)
-            {
-                this.usages[handle] = UsageState.IsOpen;
-            }
-
             return true;
         }
 
