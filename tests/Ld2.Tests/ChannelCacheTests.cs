@@ -3,6 +3,7 @@ using Lanrovel.Common.Tools.Timing;
 using Lanrovel.Communication.Ld2.Service.Contracts.Handles;
 using Lanrovel.Communication.Ld2.Service.Core.Cache.Legacy;
 using Lanrovel.Communication.Ld2.Service.Core.Cache.Legacy.Factories;
+using Lanrovel.Communication.Ld2.Service.Core.Cache.Legacy.Repositories.ItemStorage;
 using Lanrovel.Communication.Ld2.Service.Core.Driver;
 using Lanrovel.Communication.Ld2.Service.Core.EventHub;
 using Lanrovel.Communication.Ld2.Shared;
@@ -41,6 +42,18 @@ namespace Ld2.Tests
             var read = await channel.ItemCache.ReadAllItemsAsync(new[] { definition.Handle });
             Assert.Equal(7u, read.Single().Value);
             Assert.Contains(opened, s => s.IsOpen);
+        }
+
+        [Fact]
+        public void ClientThatRemovesItsLastDefinitionLeavesTheRepository()
+        {
+            var repository = new ItemRepository(new HandleFactory(), new Metrics(new ClockRepository().GetClock(1000), TimeSpan.FromMinutes(1)));
+            var client = new ClientHandle(1);
+            var definition = repository.GetOrAddDefinition(client, new ConnectionHandle(2), new ItemAddress(4096, 1), _ => null);
+
+            repository.RemoveDefinitions(client, new[] { definition.Handle });
+
+            Assert.False(repository.IsAnyClientPresent);
         }
     }
 }

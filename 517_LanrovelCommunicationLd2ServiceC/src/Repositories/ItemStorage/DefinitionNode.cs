@@ -50,6 +50,11 @@ public class DefinitionNode {
     }
 
     public void RemoveClient(ClientNode node) {
+        if (this._localClients.Count == 1 && this._localClients.ContainsKey(node.Handle)) {
+            this.Close();
+            return;
+        }
+
         this._localClients.TryRemove(key: node.Handle, out _);
         // Dropping the last client closes the node, so later adds to it are no longer tracked by
         // the repository.
