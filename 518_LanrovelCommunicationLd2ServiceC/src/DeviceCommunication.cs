@@ -233,9 +233,9 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Driver
             }
 
             // Keyed by the converted DrvParameter so driver results can be mapped back to their
-            // request index. Two items that convert to equal parameters throw ArgumentException
-            // from ToDictionary.
-            var indexes = adr.Select((a, i) => new { parameter = Convert(a), datatype = a.DataType, index = i }).ToDictionary(i => i.parameter);
+            // request indexes. Items that convert to equal parameters share one key and all
+            // receive the same result.
+            var indexes = adr.Select((a, i) => new { parameter = Convert(a), datatype = a.DataType, index = i }).GroupBy(i => i.parameter).ToDictionary(g => g.Key, g => g.ToArray());
 
             try
             {
@@ -247,7 +247,7 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Driver
                 {
                     // The indexer throws KeyNotFoundException if the driver returns a parameter
                     // that was not requested.
-                    var idx = indexes[r.Parameter];
+                    var idxs = indexes[r.Parameter];
                     var code = ErrorCodes.ToErrorCode(r.Result.ErrorCode);
 
                     // A success code with a null value is reported as NullValue. This way callers
@@ -256,7 +256,8 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Driver
                         if (r.Value is null)
                             code = ErrorCodes.NullValue;
 
-                    ret[idx.index] = new ItemValue(code.IsError ? null : r.Value, idx.datatype, code);
+                    foreach (var idx in idxs)
+                        ret[idx.index] = new ItemValue(code.IsError ? null : r.Value, idx.datatype, code);
                 }
             }
             catch (SoltanoException e)

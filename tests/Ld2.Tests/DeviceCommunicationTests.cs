@@ -34,6 +34,18 @@ namespace Ld2.Tests
             Assert.Equal(ErrorCodes.LostConnection, (await channel.ReadAsync(driver.Address, ItemDataType.Uint, new ItemAddress(4096, 2), 4)).Error);
         }
 
+        [Fact]
+        public async Task BulkReadOfTheSameAddressTwiceGivesBothItemsTheValue()
+        {
+            var driver = new Driver();
+            var channel = new DeviceCommunicationFactory(new SettingsFactory(), new NoLog(), new Handles(), new ClockRepository(), new[] { driver })
+                .FindAllDeviceCommunications().Single();
+            var item = new ItemAddressWithDataType(new ItemAddress(4096, 2), ItemDataType.Uint, 4);
+
+            var values = await channel.ReadAsync(driver.Address, new[] { item, item });
+            Assert.All(values, v => Assert.Equal(7u, v.Value));
+        }
+
         internal class Handles : IHandleFactory
         {
             private int next;
@@ -52,7 +64,7 @@ namespace Ld2.Tests
             public DrvParameter Read;
             public bool IsConnected { get; set; } = true;
             public Task<ReadSingleResult> ReadParameterAsync(DrvParameter parameter) => Task.FromResult(new ReadSingleResult(Read = parameter, 7u, true));
-            public Task<ReadBlockResult> ReadParametersAsync(IEnumerable<DrvParameter> parameters) => throw new NotSupportedException();
+            public Task<ReadBlockResult> ReadParametersAsync(IEnumerable<DrvParameter> parameters) => Task.FromResult(new ReadBlockResult(parameters.Select(p => new ReadSingleResult(p, 7u, true))));
             public Task<WriteSingleResult> WriteParameterAsync(WriteSingleRequest valuePerParameter) => throw new NotSupportedException();
             public Task<WriteBlockResult> WriteParametersAsync(ICollection<WriteSingleRequest> valuesPerParameters) => throw new NotSupportedException();
         }
