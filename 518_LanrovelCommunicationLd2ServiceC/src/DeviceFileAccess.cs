@@ -78,7 +78,15 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Driver
 					// Each open file gets at most one second to close, so Dispose cannot hang on
 					// an unresponsive device. Whether the close finished in time is logged per
 					// file.
-					var done=handling.FileCloseAsync(entry.Handle).Wait(1000);
+					var done=false;
+					try
+					{
+						done=handling.FileCloseAsync(entry.Handle).Wait(1000);
+					}
+					catch(Exception ex)
+					{
+						row.Error(ex);
+					}
 					row.Set(string.Format(TextData.DeviceFileAccessCloseOnDispose,entry),done);
 				}
 			}
