@@ -320,7 +320,7 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Driver
 
 			// The caller's buffer is split to fit the device's maximum transfer size. For example,
 			// 1000 bytes with a maximum of 256 are written as 256, 256, 256 and 232 bytes.
-			var bytesToWrite = Math.Min(data.Length,(int)state.MaxBytes);
+			var bytesToWrite = state.MaxBytes == 0 ? data.Length : Math.Min(data.Length,(int)state.MaxBytes);
 			var emmittedBytes = 0;
 			while(emmittedBytes<data.Length)
 			{

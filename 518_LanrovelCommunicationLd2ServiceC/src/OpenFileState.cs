@@ -67,7 +67,7 @@ namespace Lanrovel.Communication.Ld2.Service.Core.Driver {
         /// <summary>
         /// bytes left in the file to be read: minimum of <see cref="MaxBytes"/> and the bytes of <see cref="Size"/> after <see cref="Position"/>
         /// </summary>
-        public UInt32 RemainingReadBytes => Math.Min(MaxBytes, Math.Max(0, Size - Position));
+        public UInt32 RemainingReadBytes => Math.Min(MaxBytes == 0 ? UInt32.MaxValue : MaxBytes, Math.Max(0, Size - Position));
 
         /// <summary>
         /// file size in bytes
