@@ -361,7 +361,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.AdsEtherCat
                 // The link goes offline only when every result is a connection error; a mix of
                 // good and failed results keeps it online. The distinct codes are joined into the
                 // reason, so codes 5, 5 and 7 give "5,7".
-                if (readResults.All(res => res.Result.IsConnectionError))
+                if (readResults.Any() && readResults.All(res => res.Result.IsConnectionError))
                 {
                     var msg = string.Join(",", readResults.Where(res => res.Result.IsConnectionError).Select(res => res.Result.ErrorCode).Distinct());
                     await this.SetOffline(string.Format(TextData.DriverCommonOfflineReasonReturnCode, msg, nameof(ReadParametersAsync))).ConfigureAwait(false);
