@@ -113,8 +113,13 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Common {
 
         // The link is pooled even when the first connect failed; the reconnect timer retries it
         // later.
-        links.TryAdd(connection, link);
-        keepAlivePool.Add(link);
+        ILink pooled = links.GetOrAdd(connection, link);
+        if (ReferenceEquals(pooled, link))
+          keepAlivePool.Add(link);
+        else {
+          link.Dispose();
+          link = pooled;
+        }
       }
 
       logger.Set("IsConnected", link.IsConnected)
