@@ -146,6 +146,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Common
         {
             // Runs before the early return so subscribers get a final state change even if the
             // protocol was never created.
+            this.isInitialized = false;
             this.UpdateIsConnected();
 
             if (!this.protocolGci.IsValueCreated)
