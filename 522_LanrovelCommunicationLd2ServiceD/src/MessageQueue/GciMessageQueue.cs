@@ -56,7 +56,8 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.MessageQueue {
     #region Methods
 
     public async System.Threading.Tasks.Task DequeueAllAndRunAsync () {
-      while (!cancelOnDispose.IsCancellationRequested) {
+      var token = cancelOnDispose.Token;
+      while (!token.IsCancellationRequested) {
         var disabled = !Enable;
         // The random 1.5 to 3 s wait also lets the loop recheck cancellation and Enable when no
         // signal comes.
@@ -68,7 +69,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.MessageQueue {
         // a running request.
         var list = DissolveNodeList ();
         foreach (var node in list) {
-          await node.ExecuteAsync (cancelOnDispose.Token).ConfigureAwait (false);
+          await node.ExecuteAsync (token).ConfigureAwait (false);
           node.Dispose ();
         }
       }
@@ -88,10 +89,13 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.MessageQueue {
       // A disabled queue answers at once with an Unknown state and queues nothing.
       if (! Enable) return System.Threading.Tasks.Task.FromResult<RoundtripResult<TResponse>>(new(default, ResponseState.Offline));
 
-      var e = GetOrAddNode (new TaskCollectionQueueNode<TRequest, TResponse> (request, callbackAsync, clock));
-      // A merged duplicate hands back the node already queued, so both callers await the same
-      // result.
-      var result = e.WaitAsync (timeoutWaitMs, timeoutRunMs);
+      System.Threading.Tasks.Task<RoundtripResult<TResponse>> result;
+      lock (rootLock) {
+        var e = GetOrAddNode (new TaskCollectionQueueNode<TRequest, TResponse> (request, callbackAsync, clock));
+        // A merged duplicate hands back the node already queued, so both callers await the same
+        // result.
+        result = e.WaitAsync (timeoutWaitMs, timeoutRunMs);
+      }
       autoReset.Set ();
       return result;
     }
