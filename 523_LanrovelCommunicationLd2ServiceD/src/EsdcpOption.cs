@@ -118,6 +118,10 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Scan.Esdcp
         /// <returns>A byte array that holds the Options.</returns>
         public byte[] ToArray()
         {
+            // A Nop option is written as its single code byte.
+            if (Code == EsdcpOpt.Nop)
+                return new[] { (byte) Code };
+
             var array = new byte[Data.Length + 4];
             array[0] = (byte) Code;
             // The length byte caps at 255, while all data bytes are still copied, so longer data
