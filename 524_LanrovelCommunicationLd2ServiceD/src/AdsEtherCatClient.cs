@@ -118,7 +118,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Transport.AdsEtherCat
             { SoltanoDataType.UInt16, val => System.Convert.ToUInt16(val) },
             { SoltanoDataType.UInt32, val => System.Convert.ToUInt32(val) },
             { SoltanoDataType.UInt64, val => System.Convert.ToUInt64(val) },
-            { SoltanoDataType.Single, val => System.Convert.ToDouble(val) },
+            { SoltanoDataType.Single, val => System.Convert.ToSingle(val) },
             { SoltanoDataType.Double, val => System.Convert.ToDouble(val) },
             { SoltanoDataType.Boolean, val => System.Convert.ToBoolean(val) },
             { SoltanoDataType.ByteArray16, val => val },
@@ -330,6 +330,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Transport.AdsEtherCat
                         adsClient.Close();
                         adsEtherCatClient.cancellationTokenSource.Cancel();
                         adsClient = null;
+                        adsEtherCatClient.client = null;
                     }
                 }
             }
@@ -513,9 +514,10 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Transport.AdsEtherCat
                 // Read the current server state.
                 var etherCatServerState = await ReadEtherCatMasterServerState(scanClient, cancellationToken).ConfigureAwait(false);
                 // The master state is kept as uppercase hex with no leading zeros. Only its last
-                // two characters are compared, so a state value below 0x10 gives a one-character
-                // string, and Substring throws on it.
-                string lastTwoChar = etherCatServerState.Substring(etherCatServerState.Length - 2, 2);
+                // two characters are compared, so a state value below 0x10 is first padded to two
+                // characters.
+                string lastTwoChar = etherCatServerState.PadLeft(2, '0');
+                lastTwoChar = lastTwoChar.Substring(lastTwoChar.Length - 2, 2);
                 if (lastTwoChar != "02" && lastTwoChar != "08")
                 {
                     return null;
@@ -549,7 +551,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Transport.AdsEtherCat
                 // Slaves whose state does not end in the same two accepted values as the master
                 // are dropped before vendor lookup.
                 var slaveStates = results
-                    .Where(r => (new[] { "02", "08" }).Contains(r.State.Substring(r.State.Length - 2, 2)))
+                    .Where(r => (new[] { "02", "08" }).Contains(r.State.PadLeft(2, '0').Substring(Math.Max(r.State.Length, 2) - 2, 2)))
                     .Select(r => r.Id)
                     .ToList();
                 var vendortasks = slaveStates.Select(async t =>
