@@ -133,6 +133,15 @@ internal class TransportAdsEtherCat : IDataTransport
         {
             await this.DisconnectAsync().ConfigureAwait(false);
         }
+        catch (Exception exception)
+        {
+            this.log.Create()
+                      .Level(LogLevel.Error)
+                      .Text(this.ToString)
+                      .Text(Resources.TextData.ExceptionOccured)
+                      .Error(exception)
+                      .Write();
+        }
         finally
         {
             log1.Write();
@@ -213,6 +222,7 @@ internal class TransportAdsEtherCat : IDataTransport
         await this.semaphore1.WaitAsync().ConfigureAwait(false);
         try
         {
+            this.isAdsEtherCatClientDisconnected = false;
             this.isAdsEtherCatClientDisconnected = this.adsEtherCatClient.DisconnectClient();
             if (this.isAdsEtherCatClientDisconnected == true)
             {
@@ -226,6 +236,11 @@ internal class TransportAdsEtherCat : IDataTransport
         finally
         {
             log1.Write();
+            if (!this.isAdsEtherCatClientDisconnected)
+            {
+                this.disconnectCancelSource = new CancellationTokenSource();
+            }
+
             this.semaphore1.Release();
         }
     }
@@ -250,7 +265,7 @@ internal class TransportAdsEtherCat : IDataTransport
             }
 
             using var timeoutSource = new CancellationTokenSource(timeout);
-            // disconnectCancelSource is created only by TryConnectAsync or by a failed Dispose.
+            // disconnectCancelSource is created only by TryConnectAsync or by a failed disconnect.
             // Reaching this point before either has run throws NullReferenceException.
             using var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(this.disconnectCancelSource.Token, timeoutSource.Token);
             FrameResult result;
@@ -283,10 +298,9 @@ internal class TransportAdsEtherCat : IDataTransport
                       .Text(processlog.ToString(), timeout)
                       .Write();
                 this.State = ConnectionState.Unconnected;
-                // The inner handler logs the converted code and then throws a plain Exception.
-                // Because that is not an AdsErrorException, the outer catch does not handle it,
-                // and it travels to the caller.
-                throw new Exception();
+                // The inner handler logs the converted code and then rethrows the original
+                // exception, which the outer catch passes to the caller as a SoltanoException.
+                throw;
             }
             return new ReadFrameResult((byte[])result.Data, false, false);
 
@@ -499,6 +513,10 @@ internal class TransportAdsEtherCat : IDataTransport
                 return false;
             }
 
+            this.adsEtherCatClient.RouterConnectionChanged -= this.Client_RouterConnectionChanged;
+            this.adsEtherCatClient.ClientConnectionChanged -= this.Client_ClientConnectionChanged;
+            this.adsEtherCatClient.RouterConnectionChanged += this.Client_RouterConnectionChanged;
+            this.adsEtherCatClient.ClientConnectionChanged += this.Client_ClientConnectionChanged;
             bool isClientConnected = await this.adsEtherCatClient.ConnectClient().ConfigureAwait(false);
             this.State = isClientConnected ? ConnectionState.Connected : ConnectionState.Unconnected;
 
