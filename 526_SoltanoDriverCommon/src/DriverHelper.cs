@@ -82,9 +82,9 @@ namespace Soltano.Driver.Common
         {
             if (size == 0) size = Marshal.SizeOf(structData);
             var res = Marshal.AllocCoTaskMem(size);
-            // Passing true asks the marshaller to free old content at the target first, which
-            // assumes the fresh block holds valid structure data.
-            Marshal.StructureToPtr(structData, res, true);
+            // Passing false keeps the marshaller from freeing old content at the target, since
+            // the fresh block holds no valid structure data.
+            Marshal.StructureToPtr(structData, res, false);
             return res;
         }
 
@@ -190,7 +190,7 @@ namespace Soltano.Driver.Common
                     if (hostArrayCompareStartIndex != -1)
                         return false;
 
-                    hostIndex++;
+                    hostIndex = hostIndex - subArrayIndex + 1;
                     // Stops once fewer host bytes remain than the sub array needs.
                     if (hostArray.Count - hostIndex < subArray.Count)
                         return false;
@@ -213,9 +213,17 @@ namespace Soltano.Driver.Common
                         // do not map to one ANSI byte can make it disagree with the bytes
                         // produced.
                         resByteList = new byte[val.ToString().Length];
-                        // The unmanaged buffer from GetPtrFromString is not released after the
+                        // The unmanaged buffer from GetPtrFromString is released after the
                         // copy.
-                        Marshal.Copy(GetPtrFromString(val.ToString()), resByteList, 0, val.ToString().Length);
+                        var strPtr = GetPtrFromString(val.ToString());
+                        try
+                        {
+                            Marshal.Copy(strPtr, resByteList, 0, val.ToString().Length);
+                        }
+                        finally
+                        {
+                            FreeMemoryForPtr(strPtr);
+                        }
                         break;
                     case VTTypes.Eklsbyte:
                         // Byte arrays are passed through as the same array instance, and any other
