@@ -183,7 +183,8 @@ namespace Soltano.Driver.Common.Gci
         this.StopKeepAliveThread = false;
         this.KeepAliveThread = new Thread (this.KeepAliveThreadProcedure)
         {
-          Priority = ThreadPriority.BelowNormal
+          Priority = ThreadPriority.BelowNormal,
+          IsBackground = true
         };
         this.KeepAliveThread.Start ();
       }
@@ -461,7 +462,7 @@ namespace Soltano.Driver.Common.Gci
     {
       // The uint.MaxValue id and the 8 match the other identification reads in GetDeviceType.
       var versionParameter = new DrvParameter(this.Id, uint.MaxValue, versionIndex, versionSubIndex, 8);
-      var versionResult = this.ReadParameter (versionParameter);
+      var versionResult = this.ReadParameter (versionParameter, true);
       // Dictionary.Add throws on a duplicate key. GetDeviceType clears IdParameters first, so each
       // identification parameter is added once per run. Failed results are cached too.
       this.IdParameters.Add(versionParameter.ParamId, versionResult);
@@ -488,7 +489,7 @@ namespace Soltano.Driver.Common.Gci
       // Identification tries three probes in order. The first probe that answers decides the
       // family. A probe that answers with an unknown value stops the search and leaves a default
       // DeviceInfo.
-      var p200Result = this.ReadParameter(p200Param);
+      var p200Result = this.ReadParameter(p200Param, true);
       this.IdParameters.Add(p200Param.ParamId, p200Result);
       if (p200Result.Success)
       {
@@ -511,7 +512,7 @@ namespace Soltano.Driver.Common.Gci
       else
       {
         var devClassParam = new DrvParameter(this.Id, uint.MaxValue, 8192, 5, 8);
-        var devClassResult = this.ReadParameter(devClassParam);
+        var devClassResult = this.ReadParameter(devClassParam, true);
         this.IdParameters.Add(devClassParam.ParamId, devClassResult);
         if (devClassResult.Success)
         {
@@ -536,7 +537,7 @@ namespace Soltano.Driver.Common.Gci
           // These probe results are not cached in IdParameters, so later reads of them still go to
           // the device.
           var p4120sc3Param = new DrvParameter(this.Id, uint.MaxValue, 4120, 2, 19);
-          var p4120sc3Result = this.ReadParameter(p4120sc3Param);
+          var p4120sc3Result = this.ReadParameter(p4120sc3Param, true);
           if (p4120sc3Result.Success)
           {
             // Only the upper 16 bits are compared, and the lower 16 bits are ignored.
@@ -552,7 +553,7 @@ namespace Soltano.Driver.Common.Gci
             }
 
             var p4120sc3Param1 = new DrvParameter(this.Id, uint.MaxValue, 4120, 3, 19);
-            var p4120sc3Result1 = this.ReadParameter(p4120sc3Param1);
+            var p4120sc3Result1 = this.ReadParameter(p4120sc3Param1, true);
             if (p4120sc3Result1.Success)
             {
               // Shifted left by 8 to fit the packed form used by GetVersionFromString and the
