@@ -28,6 +28,8 @@ namespace Soltano.Driver.UsbHash
             if (data == null)
                 throw new ArgumentNullException(nameof(data));
 
+            _hash = FnvInitValue;
+
             // Length is not checked against data.Length, so a larger length throws
             // IndexOutOfRange.
             for (var i = 0; i < length; i++)
