@@ -341,11 +341,12 @@ namespace Soltano.Logger
                 reader = null;
 
                 // dynamic log queue size
-                if ((_logRel & (LogCat.LCLogSync | LogCat.LCLogDebug | LogCat.LCLogNeop)) !=
+                if (init || (_logRel & (LogCat.LCLogSync | LogCat.LCLogDebug | LogCat.LCLogNeop)) !=
                     (_logRelTmp & (LogCat.LCLogSync | LogCat.LCLogDebug | LogCat.LCLogNeop)))
                 {
                     // Debug-type levels make the queue ten times larger, e.g. 1000 becomes 10000;
-                    // the size only changes when those bits flip.
+                    // the size is set on the first read and afterwards changes only when those
+                    // bits flip.
                     if ((_logRelTmp & (LogCat.LCLogSync | LogCat.LCLogDebug | LogCat.LCLogNeop)) != 0)
                     {
                         LogQueueMaxSize = LogQueueMaxSizeRead * 10;
@@ -362,6 +363,7 @@ namespace Soltano.Logger
                 // event when the mask has changed.
                 if (init)
                 {
+                    if (_path1 == "public") Path1 = _path1;
                     // A user path from the file is used as given, while "public" resolves through
                     // %PUBLIC% and gets Path2 appended.
                     if (!UserPath)
@@ -508,9 +510,9 @@ namespace Soltano.Logger
         
         /// <summary>
         /// Converts kB to bytes per file, e.g. 10000 kB over 4 files gives 2,560,000 bytes; a
-        /// LogFileNo of 0 throws DivideByZeroException.
+        /// LogFileNo of 0 is treated as one file.
         /// </summary>
-        public long Size => (_size * 1024) / LogFileNo;
+        public long Size => (_size * 1024) / Math.Max(LogFileNo, 1u);
 
         public string LogPath { get; set; }
 

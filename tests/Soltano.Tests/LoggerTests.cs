@@ -33,5 +33,24 @@ namespace Soltano.Tests
             Assert.Contains(((ulong)(LogCat.Std | LogCat.OnSignal | LogCat.LCDSimulator)).ToString("X16"), line);
             Assert.Contains("LoggerTests.StdLineReachesLogFileWithItsCategoryAndDebugStaysOff", line);
         }
+
+        [Fact]
+        public void ControlFileQueueSizeIsTakenAndDefaultPathResolvesUnderPublic()
+        {
+            _env.WriteSetting("LogCtrl.xml", "<LogCtrl><Enable Enable=\"1\"/><Levels Standard=\"1\"/>"
+                + "<LogQueueSize LogQueueMaxSize=\"2000\"/></LogCtrl>");
+            var ctrl = new Soltano.Logger.LogCtrl();
+            try
+            {
+                Assert.False(ctrl.DefaultConfigOnError);
+                Assert.Equal(2000u, ctrl.LogQueueMaxSize);
+                Assert.StartsWith(_env.Root, ctrl.LogPath);
+            }
+            finally
+            {
+                ctrl.Shutdown();
+                File.Delete(_env.Root + "/LCommunication/Communication/Soltano/LogCtrl.xml");
+            }
+        }
     }
 }
