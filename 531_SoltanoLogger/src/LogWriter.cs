@@ -475,12 +475,18 @@ namespace Soltano.Logger
                                 if (errCnt < 5)
                                 {
                                     Thread.Sleep(50);
-                                    lock (_path)
+                                    try
                                     {
-                                        using (var sw = File.AppendText(_path))
+                                        lock (_path)
                                         {
-                                            sw.WriteLine("   log write delay on write exception");
+                                            using (var sw = File.AppendText(_path))
+                                            {
+                                                sw.WriteLine("   log write delay on write exception");
+                                            }
                                         }
+                                    }
+                                    catch (Exception)
+                                    {
                                     }
                                 }
                                 else
@@ -571,8 +577,8 @@ namespace Soltano.Logger
         }
 
         /// <summary>
-        /// The caller holds the queue lock. A Backup entry writes no text of its own: the backup is
-        /// made and the method returns without flushing.
+        /// The caller holds the queue lock. A Backup entry writes no text of its own: the writer is
+        /// closed, the backup is made and the method returns.
         /// </summary>
         private void PutMsgToFile(TextWriter sw)
         {
@@ -580,6 +586,7 @@ namespace Soltano.Logger
             {
                 if (lqEntry.Ctrl == LogWriteCtrl.Backup)
                 {
+                    sw.Close();
                     CreateLogBackup();
                     return;
                 }
@@ -692,11 +699,11 @@ namespace Soltano.Logger
         /// <summary>
         /// Each name must end in a timestamp of exactly BackupTimestampFormat's length. ParseExact
         /// throws on any other name, and the caller swallows that exception. Only directories older
-        /// than the current local time can be selected.
+        /// than the current UTC time can be selected.
         /// </summary>
         private static void DeleteOldestBackupDirectory(IEnumerable<string> backupDirectoryNames)
         {
-            var oldestTimestamp = DateTime.Now;
+            var oldestTimestamp = DateTime.UtcNow;
             var oldestFound = "";
             foreach (var directoryName in backupDirectoryNames)
             {
