@@ -134,9 +134,9 @@ namespace Soltano.Logger
         private void StartLogCatModifiedThread()
         {
             // Every Logging instance starts its own watcher thread, including ones built from a
-            // parent that share the same control. This is a foreground thread, so the process
-            // stays alive until Shutdown is called.
-            _logCatModifiedThread = new Thread(LogCatModifiedLoop) {Priority = ThreadPriority.Lowest};
+            // parent that share the same control. This is a background thread, so it does not
+            // keep the process alive when Shutdown is never called.
+            _logCatModifiedThread = new Thread(LogCatModifiedLoop) {Priority = ThreadPriority.Lowest, IsBackground = true};
 
             _logCatModifiedThread.Start();
         }
