@@ -160,10 +160,10 @@ namespace Soltano.Protocol.UdpIp
 
                 _log.RDbg?.Dbg("RX", received, data, _logMask, LogCat.DataSniff);
 
-                // Dictionary.Add throws on a key already present, so a second datagram from the
-                // same endpoint ends the receive loop through the general catch and only the first
-                // reply per sender is kept.
-                _messages.Add(received, data);
+                // Only the first reply per sender is kept; a later datagram from the same
+                // endpoint is ignored and the receive loop continues.
+                if (!_messages.ContainsKey(received))
+                    _messages.Add(received, data);
                 // Each completed receive posts the next one, so listening continues until the
                 // client is closed.
                 StartListen();
