@@ -181,10 +181,10 @@ None = 0,
 Minimum = 1,
 Maximum = 2,
 /// <summary>
-/// Inflection has the value 3, the same bits as Minimum | Maximum, so a flag test for Minimum or
-/// Maximum is also true for Inflection.
+/// Inflection has its own bit, so it stays distinct from Minimum | Maximum and a flag test for
+/// Minimum or Maximum is not true for Inflection.
 /// </summary>
-Inflection = 3
+Inflection = 4
 }
 public enum SlideMode {
 Rigid = 0,
