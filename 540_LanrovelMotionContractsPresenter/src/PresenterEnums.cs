@@ -110,7 +110,7 @@ namespace Lanrovel.Motion.Contracts.Presenter
         None = 0,
         Visible = 1,
         Locked = 2,
-        Highlighted = 3,
+        Highlighted = 4,
     }
 
     [Flags]
