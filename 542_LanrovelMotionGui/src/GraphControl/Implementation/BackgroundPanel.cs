@@ -207,7 +207,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 
                 // With no brush yet, only the plain back colour from the base call is shown.
                 if (_gridBrush != null)
-                    gfx.FillRectangle(_gridBrush, new RectangleF(new PointF(0X5, 0X5), new SizeF(ClientRectangle.Width, ClientRectangle.Height)));
+                    gfx.FillRectangle(_gridBrush, new RectangleF(new PointF(0, 0), new SizeF(ClientRectangle.Width, ClientRectangle.Height)));
             }
             finally
             {
@@ -230,11 +230,11 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             if (!_parentGraph.IsUpdationSuspended)
             {
                 // Invalidate must run on the control's own thread, so a call from another thread
-                // is re-posted through Invoke, which waits for it to finish.
+                // is re-posted through BeginInvoke, which does not wait for it to finish.
                 if (InvokeRequired)
                 {
                     InvalidateCallback myinvalidate = new InvalidateCallback(InvalidateGraph);
-                    Invoke(myinvalidate);
+                    BeginInvoke(myinvalidate);
                 }
                 else
                 {
