@@ -63,9 +63,8 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 			this.fixedControlPointsManager = fixedControlPointsManager;
 			this.logger = LogManager.GetCurrentClassLogger(typeof(NLog.Logger));
             updationState = new Dictionary<int, UpdationState>();
-            // Neither delegate is null-checked; TryVarySelectedControlPoint and
-            // TrySelectControlPoint invoke them directly, so instances built with the first
-            // constructor fail there.
+            // Either delegate may be null, as with the first constructor; TryVarySelectedControlPoint
+            // and TrySelectControlPoint then skip the notification.
             this.updating = updatingDelegate;
 			this.updated = updatedDelegate;
         }
@@ -227,7 +226,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 
                     eventArgs.XScaleMinResolution = graphicalElement.XScale.MinResolution;
                     eventArgs.YScaleMinResolution = graphicalElement.YScale.MinResolution;
-                    updating(eventArgs);
+                    updating?.Invoke(eventArgs);
 
                     // Remembered per index so IsUpdationInProgress can report a drag in progress;
                     // the index is the remapped one, not necessarily the selected point's own
@@ -236,14 +235,16 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                 }
                 else
                 {
-                    // An empty id list is built when no element is given, yet the scale reads
-                    // below still dereference graphicalElement, so a null element is only
-                    // tolerated in the id list.
+                    // An empty id list is built when no element is given, and the scale reads
+                    // below are skipped in that case.
                     GraphicalObjectsUpdatedEventArgs eventArgs = new GraphicalObjectsUpdatedEventArgs(UpdationType.ControlPoints, index, previousPoint, point, new ReadOnlyCollection<UniqueId>( 
                         graphicalElement == null ? new UniqueId[] { } : new [] { graphicalElement.Id }));
-                    eventArgs.XScaleMinResolution = graphicalElement.XScale.MinResolution;
-                    eventArgs.YScaleMinResolution = graphicalElement.YScale.MinResolution;
-                    updated(eventArgs);
+                    if (graphicalElement != null)
+                    {
+                        eventArgs.XScaleMinResolution = graphicalElement.XScale.MinResolution;
+                        eventArgs.YScaleMinResolution = graphicalElement.YScale.MinResolution;
+                    }
+                    updated?.Invoke(eventArgs);
 
                     // Marks the drag on this index as finished, which turns IsUpdationInProgress
                     // back to false for it.
@@ -281,14 +282,14 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 						// the owner can call back, typically through SetControlPointLocation,
 						// which actually changes SelectedControlPoint.
 						GraphicalObjectsUpdatedEventArgs e = new GraphicalObjectsUpdatedEventArgs(UpdationType.SelectedControlPoint, graphicalElement.Id, indexOfControlPoint);
-						updated(e);
+						updated?.Invoke(e);
 						return;
 					}
 					// Reselecting the point that is already selected raises nothing.
 					if (ControlPoints[indexOfControlPoint].Index != SelectedControlPoint.Index)
 					{
 						GraphicalObjectsUpdatedEventArgs e = new GraphicalObjectsUpdatedEventArgs(UpdationType.SelectedControlPoint, graphicalElement.Id, indexOfControlPoint);
-						updated(e);
+						updated?.Invoke(e);
 						return;
 					}
 				}
@@ -302,13 +303,13 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                     if (oldLocation.HasValue && newLocation.HasValue)
                     {
                         GraphicalObjectsUpdatedEventArgs location = new GraphicalObjectsUpdatedEventArgs(UpdationType.OldNewSelectedControlPoints, SelectedControlPoint.Index, oldLocation.Value, newLocation.Value, graphicalElementIds);
-                        updated(location);
+                        updated?.Invoke(location);
                     }
 
                     GraphicalObjectsUpdatedEventArgs e = new GraphicalObjectsUpdatedEventArgs(UpdationType.OldNewSelectedControlPoints,
                         graphicalElementIds,
 						indexOfControlPoint);
-					updated(e);
+					updated?.Invoke(e);
 				}
 			}
 		}
@@ -377,9 +378,10 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 		/// </returns>
 		public bool IsUpdationInProgress(int index)
 		{
-			// Throws KeyNotFoundException for an index that has never been dragged, because
+			// Returns false for an index that has never been dragged, because
 			// entries are only added by TryVarySelectedControlPoint.
-			return updationState[index] == UpdationState.Updating;
+			UpdationState current;
+			return updationState.TryGetValue(index, out current) && current == UpdationState.Updating;
 		}
 
 		/// <summary>

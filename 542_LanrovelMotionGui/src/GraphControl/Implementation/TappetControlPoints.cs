@@ -287,10 +287,8 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 						GraphicalObjectsUpdatingEventArgs args = new GraphicalObjectsUpdatingEventArgs(UpdationType.ControlPoint, point1, point2, graphicalObject.Id, this.SelectedControlPoint.Index);
 						args.XScaleMinResolution = graphicalObject.XScale.MinResolution;
 						args.YScaleMinResolution = graphicalObject.YScale.MinResolution;
-						// The updating callback must have been supplied through the five-argument
-						// constructor. With the two-argument constructor it is null and this call
-						// throws.
-						this.updating(args);
+						// With the two-argument constructor the callbacks are null and are skipped.
+						this.updating?.Invoke(args);
 
 						// Save to object for use
 						this.updationStateData[selectedControlPointIndex] = UpdationState.InDrag;
@@ -309,7 +307,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 
 						args.XScaleMinResolution = graphicalObject.XScale.MinResolution;
 						args.YScaleMinResolution = graphicalObject.YScale.MinResolution;
-						this.updated(args);
+						this.updated?.Invoke(args);
 
 						// Save to object for use.
 						this.updationStateData[selectedControlPointIndex] = UpdationState.End;
@@ -351,7 +349,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 								UpdationType.ControlPoint,
 								graphicalObject.Id,
 								index);
-						this.updated(args);
+						this.updated?.Invoke(args);
 					}
 					else
 					{
@@ -365,7 +363,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 									UpdationType.ControlPoint,
 									graphicalObject.Id,
 									index);
-							this.updated(args);
+							this.updated?.Invoke(args);
                         }
 					}
 				}
@@ -394,7 +392,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                                     (PointF)point2,
                                     paramter
                                 );
-                            this.updated(args);
+                            this.updated?.Invoke(args);
                         }
 
                         GraphicalObjectsUpdatedEventArgs updatedEventArgs
@@ -403,7 +401,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                                 paramter,
                                 index
                             );
-                        this.updated(updatedEventArgs);
+                        this.updated?.Invoke(updatedEventArgs);
                     }
 				}
 			}
@@ -610,13 +608,13 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 			if(this.CanVaryControlPoints == true)
 			{
 				// Indices outside the list are ignored, as is a merge made while nothing is
-				// selected. The merge callback must not be null when these checks pass.
+				// selected. A null merge callback is skipped.
 				if (index != -1 && index < this.controlPoints.Count)
 				{
 					if (this.SelectedControlPoint != null)
 					{
 						MergeEventArgs args = new MergeEventArgs(graphicalObject.Id, index);
-						this.merge(args);
+						this.merge?.Invoke(args);
 					}
 				}
 			}
