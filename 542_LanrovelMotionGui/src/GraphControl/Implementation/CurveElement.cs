@@ -362,7 +362,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                 graphics.FillRectangle(_selectionBrush, points[EmbeddedAssemblyLoader.GetInt(2)].X, points[EmbeddedAssemblyLoader.GetInt(2)].Y - (height + EmbeddedAssemblyLoader.GetFloat(1)), width, height);
             }
             // The hit region is replaced on every draw; DrawClippedLabel clips to this region.
-            HitRegion = new Region(Rectangle.Empty);
+            HitRegion = new Region(HitBounds);
         }
 
         /// <summary>
