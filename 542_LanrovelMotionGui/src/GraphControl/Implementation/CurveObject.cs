@@ -95,9 +95,10 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             if (this.PointIsValidLine)
             {
                 // When start and end coincide, the bound is a box of twice the inflation around
-                // the start point rather than the path bounds. This box reaches Bound only at the
-                // end of the method, so the Region built below still uses the previous Bound.
+                // the start point rather than the path bounds. Bound is set here because the
+                // Region built below is made from Bound.
                 bound = new RectangleF(this.startPoint.X - inflateX, this.startPoint.Y - inflateY, inflateX * 2f, inflateY * 2f);
+                this.Bound = bound;
             }
             else
             {
@@ -231,7 +232,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 
             // The horizontal screen span of the last polyline limits the room for vertical text.
             // Text is only drawn when its column height fits inside this span.
-            var wheelTypeWidth = Math.Abs(screenPoints[screenPoints.Length - 1].X - screenPoints[0].X);
+            var wheelTypeWidth = screenPoints == null ? 0f : Math.Abs(screenPoints[screenPoints.Length - 1].X - screenPoints[0].X);
 
             SizeF measureString = graphics.MeasureString(CurveType, CommentFontBold);
             SolidBrush wheelTypeBrush = new SolidBrush(Color.FromArgb(123, 104, 238));

@@ -262,9 +262,8 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             }
             else
             {
-                // This takes the area computed on the previous call, because Bounds is only
-                // reassigned on the next line.
-                bufferregion = new Region(this.Bounds);
+                // The area computed above, as Bounds is only reassigned below.
+                bufferregion = new Region(bufferrect);
             }
 
             // Setting Bounds and ClipRegion through their setters also marks HasRegion as true.

@@ -167,6 +167,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                 // The box starts one indent before the start point and is seven indents wide and
                 // high.
                 boundaries = new RectangleF(startPoint.X - indentFactorX, startPoint.Y - indentFactorY, indentFactorX * NumericConstants.GetFloat(7), indentFactorY * NumericConstants.GetFloat(7));
+                Bound = boundaries;
                 debugLogger.Debug("Display the curve; curve will be built incorrectly because points are the same");
             }
             else
@@ -200,14 +201,10 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             }
             else
             {
-                // Bound is read here before the shared assignment below, so in the
-                // identical-points case it still holds the value from the last call that had
-                // distinct points.
+                // Both branches above have set Bound to the current boundaries.
                 er = new Region(Bound);
             }
 
-            // Bound is set after the region is built, so the ClipAreaBoundary case above sees the
-            // earlier value of Bound.
             Bound = boundaries;
             Region = er;
         }

@@ -225,6 +225,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 						this.StartPoint.Y - sovfactor,
 						sofactor * NumericConstants.GetFloat(7),
 						sovfactor * NumericConstants.GetFloat(7));
+				this.Bound = bounds;
 
 				this.mLogger.Debug("SQUAREWAVE HORIZONTAL: EVERYTHING GOES WRONG! ELSE CASE!");
 			}
