@@ -257,7 +257,6 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                     GraphicsPath calulatepath = this.segmentPath.Clone() as GraphicsPath;
                     calulatepath.Widen(penviewport);
                     bufferregion = new Region(calulatepath);
-                    this.NativeTransform.TransformRegion(bufferregion);
                 }
             }
             else
