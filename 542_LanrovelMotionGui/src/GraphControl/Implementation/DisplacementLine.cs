@@ -104,8 +104,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             if (IsPointBased)
             {
                 // A zero-length segment gives an empty path, so the bound is a box of twice the
-                // inflation centred on the point. In this branch Bound is not assigned before the
-                // region is built.
+                // inflation centred on the point.
                 bound = new RectangleF(_startPoint.X - paperHorizontalInflation,
                                        _startPoint.Y - paperVerticalInflation,
                                        paperHorizontalInflation * 2,
@@ -137,9 +136,8 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             }
             else
             {
-                // This reads the Bound property as it stands at this point, before it is updated
-                // below.
-                region = new Region(Bound);
+                // This uses the bound computed above for the current end points.
+                region = new Region(bound);
             }
 
             Bound = bound;
