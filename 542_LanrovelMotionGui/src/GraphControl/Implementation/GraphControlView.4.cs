@@ -555,6 +555,8 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             ISegment iSegment = segments[uniqueId];
             if (bSelect)
             {
+                foreach (ISegment prevSegment in selectedSegments.Values)
+                    prevSegment.CurveState.SwitchToStatic(prevSegment);
                 selectedSegments.Clear();
                 selectedSegments[uniqueId] = iSegment;
                 iSegment.CurveState.SwitchToSelected(iSegment);
