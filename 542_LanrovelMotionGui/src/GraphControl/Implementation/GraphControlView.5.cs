@@ -41,11 +41,11 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                     {
                         if (ControlAccessType == typeof(ITappetControl))
                         {
-                            // Track lookup uses exact float equality against YCentre, so it only
-                            // finds a track when the decoded Y lands exactly on a centre;
-                            // otherwise FirstOrDefault yields the default track ID.
+                            // Track lookup picks the track whose bar holds the pointer, as the
+                            // creation event does; off every bar FirstOrDefault yields the default
+                            // track ID.
                             var trackId = (from tappet in Tracks
-                                           where tappet.YCentre == realPoint.Y
+                                           where tappet.IsTrackNearPoint(clientPoint)
                                            select tappet.TrackID).FirstOrDefault();
 
                             // With approximation on, only X is snapped through the first X scale;
@@ -63,7 +63,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                         if (ControlAccessType == typeof(ITappetControl))
                         {
                             var trackId = (from tappet in Tracks
-                                           where tappet.YCentre == realPoint.Y
+                                           where tappet.IsTrackNearPoint(clientPoint)
                                            select tappet.TrackID).FirstOrDefault();
 
                             base.OnDragDrop(new TappetDragEventArgs(trackId, hitSegmentIds.First(), realPoint.X, drgevent));
@@ -83,7 +83,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                     if (ControlAccessType == typeof(ITappetControl))
                     {
                         var trackId = (from tappet in Tracks
-                                       where tappet.YCentre == realPoint.Y
+                                       where tappet.IsTrackNearPoint(clientPoint)
                                        select tappet.TrackID).FirstOrDefault();
 
                         // -1 is passed as the segment ID when nothing is under the pointer, so
@@ -100,7 +100,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                     if (ControlAccessType == typeof(ITappetControl))
                     {
                         var trackId = (from tappet in Tracks
-                                       where tappet.YCentre == realPoint.Y
+                                       where tappet.IsTrackNearPoint(clientPoint)
                                        select tappet.TrackID).FirstOrDefault();
 
                         base.OnDragDrop(new TappetDragEventArgs(trackId, -1, realPoint.X, drgevent));
@@ -159,7 +159,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                     if (ControlAccessType == typeof(ITappetControl))
                     {
                         var trackId = (from tappet in Tracks
-                                       where tappet.YCentre == realPoint.Y
+                                       where tappet.IsTrackNearPoint(clientPoint)
                                        select tappet.TrackID).FirstOrDefault();
 
                         base.OnDragOver(new TappetDragEventArgs(trackId, hitSegmentIds.First(), realPoint.X, drgevent));
@@ -176,7 +176,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                 if (ControlAccessType == typeof(ITappetControl))
                 {
                     var trackId = (from tappet in Tracks
-                                   where tappet.YCentre == realPoint.Y
+                                   where tappet.IsTrackNearPoint(clientPoint)
                                    select tappet.TrackID).FirstOrDefault();
 
                     base.OnDragOver(new TappetDragEventArgs(trackId, -1, realPoint.X, drgevent));
