@@ -75,11 +75,13 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             // throw.
             foreach (var iTappetID in channelLinks[trackID].ToList())
             {
-                channelLinks[trackID].Remove(iTappetID);
+                RemoveTappet(iTappetID);
             }
 
             channelLinks.Remove(trackID);
             channelsByIndex.Remove(trackID);
+
+            UpdateTrackLayout(true);
         }
 
         public void SetTrackName(int trackID, string name)
