@@ -78,12 +78,13 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
         }
 
         /// <summary>See Contract definition for details. </summary>
-        // ReSharper disable once BaseObjectGetHashCodeCallInGetHashCode
         public override int GetHashCode()
         {
-            // Uses the reference hash, so two modes that are equal by value can still hash
-            // differently. Hash-based collections will then treat them as separate keys.
-            return base.GetHashCode();
+            // Uses the same fields as Equals, so two modes that are equal by value hash alike.
+            unchecked
+            {
+                return (modeId * 397) ^ (modeName != null ? modeName.GetHashCode() : 0);
+            }
         }
 
         /// <summary>See Contract definition for details. </summary>
