@@ -59,19 +59,19 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
         }
 
         /// <summary>
-        /// Elements[4] is the X translation term, even though the property name says Vertical.
+        /// Elements[5] is the Y translation term.
         /// </summary>
         public float VerticalScreenToPaperTranslateFactor
         {
-            get { return Math.Abs(_screenToPaperTransform.Elements[4]); }
+            get { return Math.Abs(_screenToPaperTransform.Elements[5]); }
         }
 
         /// <summary>
-        /// Elements[3] is the Y scale term, the same value VerticalScreenToPaperFactor returns.
+        /// Elements[4] is the X translation term.
         /// </summary>
         public float HorizontalScreenToPaperTranslateFactor
         {
-            get { return Math.Abs(_screenToPaperTransform.Elements[3]); }
+            get { return Math.Abs(_screenToPaperTransform.Elements[4]); }
         }
 
         public float VerticalScreenToPaperFactor
