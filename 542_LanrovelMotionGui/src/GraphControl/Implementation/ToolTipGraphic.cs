@@ -219,6 +219,11 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                 // A box taller than 650 units in Bound is not drawn at all.
                 if (Bound.Height > 650)
                 {
+                    if (isBeFiltered)
+                    {
+                        graphics.ResetTransform();
+                    }
+
                     return;
                 }
 
@@ -306,7 +311,11 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             {
                 if (isDisposing)
                 {
-                    _areaInternal.Dispose();
+                    if (_areaInternal != null)
+                    {
+                        _areaInternal.Dispose();
+                    }
+
                     _toolTipCaptionFont.Dispose();
                     NativeTransform.Dispose();
                 }
