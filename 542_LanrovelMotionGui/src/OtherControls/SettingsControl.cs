@@ -221,9 +221,10 @@ namespace Lanrovel.Motion.Gui.OtherControls
             if (e.KeyCode == Keys.Enter)
             {
                 ignoreErrorProvider = false;
-                // Moving focus away makes the box raise Validating, so Enter goes through the same
+                // Validate makes the box raise Validating, so Enter goes through the same
                 // path as tabbing out.
-                label_Move.Focus();
+                Validate();
+                ignoreErrorProvider = true;
             }
         }
 
