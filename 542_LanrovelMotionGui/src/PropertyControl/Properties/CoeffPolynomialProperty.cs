@@ -151,9 +151,15 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
         public void SetCoefficientValue(int coefficientIndex, string coefficientValue)
         {
             _isLoaded = true;
-            ((topPanel.Controls[Degree - coefficientIndex]) as CoefficientControl).CoefficientValue = coefficientValue;
-            _coeffValues[coefficientIndex] = coefficientValue;
-            _isLoaded = false;
+            try
+            {
+                ((topPanel.Controls[coefficientIndex]) as CoefficientControl).CoefficientValue = coefficientValue;
+                _coeffValues[coefficientIndex] = coefficientValue;
+            }
+            finally
+            {
+                _isLoaded = false;
+            }
         }
 
         public string GetCoefficientValue(int coefficientIndex)
@@ -169,8 +175,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
         private void Control_ResizeRequested(object sender, EventArgs e)
         {
             // The body reads Controls.Count - 2 and Controls[1], so it needs at least two rows.
-            // The Degree > 1 check guards it.
-            if (Degree > 1)
+            // The row count check guards it.
+            if (topPanel.Controls.Count > 1)
             {
                 topPanel.SuspendLayout();
                 panel3.SuspendLayout();
@@ -178,8 +184,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 panel1.Height = x3Y + 54;
                 Height = topPanel.Controls[1].Location.Y + panel1.Height + 50;
                 int childOwnHeight = topPanel.Controls[topPanel.Controls.Count - 2].Height;
-                // This writes into the parent's height, so a parent must exist once Degree is
-                // above 1.
+                // This writes into the parent's height, so a parent must exist once there are
+                // two or more rows.
                 Parent.Height = Height + 8;
                 topPanel.ResumeLayout(true);
                 // Row sizes are set after the first ResumeLayout, so every row takes the
