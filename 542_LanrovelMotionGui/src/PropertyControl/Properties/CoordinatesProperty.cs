@@ -477,6 +477,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     // On Escape the edit is dropped without telling the host.
                     this.StartXTextBox.Text = this.StartXTextBox.Tag.ToString();
+                    this.escapeKeyEntered = false;
                     this.InputValidation(this.StartXTextBox, this.ErrorMessage, this.ThisUnitOfMeasurementXLabel);
                     return;
                 }
@@ -501,6 +502,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
 
             // Reset after every validation, so keeping rejected text applies to a single Tab only.
             this.cancelByEscapeKeyEntered = true;
+            this.escapeKeyEntered = false;
 
             // set error
             this.InputValidation(this.StartXTextBox, this.ErrorMessage, this.ThisUnitOfMeasurementXLabel);
@@ -523,6 +525,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 if (this.escapeKeyEntered)
                 {
                     this.StartYTextBox.Text = this.StartYTextBox.Tag.ToString();
+                    this.escapeKeyEntered = false;
                     this.InputValidation(this.StartYTextBox, this.ErrorMessage, this.ThisUnitOfMeasurementYLabel);
                     return;
                 }
@@ -542,6 +545,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
 
             this.cancelByEscapeKeyEntered = true;
+            this.escapeKeyEntered = false;
 
             // set error
             this.InputValidation(this.StartYTextBox, this.ErrorMessage, this.ThisUnitOfMeasurementYLabel);
@@ -564,6 +568,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 if (this.escapeKeyEntered)
                 {
                     this.EndXTextBox.Text = this.EndXTextBox.Tag.ToString();
+                    this.escapeKeyEntered = false;
                     this.InputValidation(this.EndXTextBox, this.ErrorMessage, this.OtherUnitOfMeasurementYLabel);
                     return;
                 }
@@ -583,6 +588,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
 
             this.cancelByEscapeKeyEntered = true;
+            this.escapeKeyEntered = false;
 
             // set error
             this.InputValidation(this.EndXTextBox, this.ErrorMessage, this.OtherUnitOfMeasurementYLabel);
@@ -605,6 +611,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 if (this.escapeKeyEntered)
                 {
                     this.EndYTextBox.Text = this.EndYTextBox.Tag.ToString();
+                    this.escapeKeyEntered = false;
                     this.InputValidation(this.EndYTextBox, this.ErrorMessage, this.OtherUnitOfMeasurementXLabel);
                     return;
                 }
@@ -624,6 +631,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
 
             this.cancelByEscapeKeyEntered = true;
+            this.escapeKeyEntered = false;
 
             // set error
             this.InputValidation(this.EndYTextBox, this.ErrorMessage, this.OtherUnitOfMeasurementXLabel);
@@ -651,7 +659,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             {
                 // Moving focus to the caption label makes the text box raise Validating. The
                 // Validating handler then sees this flag and restores the text from Tag. The flag
-                // stays set until Tab is pressed.
+                // is cleared once that validation has run.
                 this.escapeKeyEntered = true;
                 this.CoordinatesLabel.Focus();
             }
