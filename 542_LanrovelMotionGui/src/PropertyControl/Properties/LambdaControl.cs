@@ -106,6 +106,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     text.Text = text.Tag.ToString();
                     this.ShowErrorMessage(text, this.ErrorMessage);
+                    this.cancelValidate = false;
+                    this.isCancelEditing = true;
                     return;
                 }
 
@@ -130,6 +132,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             // Reset after every validation so only the edit that pressed Enter keeps its rejected
             // text.
             this.isCancelEditing = true;
+            this.cancelValidate = false;
             this.ShowErrorMessage(text, this.ErrorMessage);
         }
 
