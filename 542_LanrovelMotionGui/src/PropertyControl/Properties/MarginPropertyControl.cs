@@ -445,6 +445,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     this.textBoxStartVelocity.Text = this.textBoxStartVelocity.Tag.ToString();
                     ShowMarginPropertyError(this.textBoxStartVelocity, ErrorMessage, this.labelStartVelocityUnit);
+                    isRevalidate = false;
+                    this.isAllowRevalidate = true;
                     return;
                 }
 
@@ -472,6 +474,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             // Restored before the error is shown so that only the one validation after Enter or
             // Escape is affected.
             this.isAllowRevalidate = true;
+            isRevalidate = false;
             this.ShowMarginPropertyError(this.textBoxStartVelocity, ErrorMessage, this.labelStartVelocityUnit);
         }
 
@@ -486,6 +489,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     this.textBoxEndVelocity.Text = this.textBoxEndVelocity.Tag.ToString();
                     ShowMarginPropertyError(this.textBoxEndVelocity, ErrorMessage, this.labelEndVelocityUnit);
+                    isRevalidate = false;
+                    this.isAllowRevalidate = true;
                     return;
                 }
 
@@ -505,6 +510,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
 
             this.isAllowRevalidate = true;
+            isRevalidate = false;
             this.ShowMarginPropertyError(this.textBoxEndVelocity, ErrorMessage, this.labelEndVelocityUnit);
         }
 
@@ -519,6 +525,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     this.textBoxStartAcceleration.Text = this.textBoxStartAcceleration.Tag.ToString();
                     ShowMarginPropertyError(this.textBoxStartAcceleration, ErrorMessage, this.labelStartAccelerationUnit);
+                    isRevalidate = false;
+                    this.isAllowRevalidate = true;
                     return;
                 }
 
@@ -538,6 +546,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
 
             this.isAllowRevalidate = true;
+            isRevalidate = false;
             this.ShowMarginPropertyError(this.textBoxStartAcceleration, ErrorMessage, this.labelStartAccelerationUnit);
         }
 
@@ -552,6 +561,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     this.textBoxEndAcceleration.Text = this.textBoxEndAcceleration.Tag.ToString();
                     ShowMarginPropertyError(this.textBoxEndAcceleration, ErrorMessage, this.labelEndAccelerationUnit);
+                    isRevalidate = false;
+                    this.isAllowRevalidate = true;
                     return;
                 }
 
@@ -571,6 +582,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
 
             this.isAllowRevalidate = true;
+            isRevalidate = false;
             this.ShowMarginPropertyError(this.textBoxEndAcceleration, ErrorMessage, this.labelEndAccelerationUnit);
         }
 
@@ -585,6 +597,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     this.textBoxStartJerk.Text = this.textBoxStartJerk.Tag.ToString();
                     ShowMarginPropertyError(this.textBoxStartJerk, ErrorMessage, this.labelStartJerkUnit);
+                    isRevalidate = false;
+                    this.isAllowRevalidate = true;
                     return;
                 }
 
@@ -604,6 +618,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
 
             this.isAllowRevalidate = true;
+            isRevalidate = false;
             this.ShowMarginPropertyError(this.textBoxStartJerk, ErrorMessage, this.labelStartJerkUnit);
         }
 
@@ -618,6 +633,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     this.textBoxEndJerk.Text = this.textBoxEndJerk.Tag.ToString();
                     ShowMarginPropertyError(this.textBoxEndJerk, ErrorMessage, this.labelEndJerkUnit);
+                    isRevalidate = false;
+                    this.isAllowRevalidate = true;
                     return;
                 }
 
@@ -637,6 +654,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
 
             this.isAllowRevalidate = true;
+            isRevalidate = false;
             this.ShowMarginPropertyError(this.textBoxEndJerk, ErrorMessage, this.labelEndJerkUnit);
         }
 
@@ -651,6 +669,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     this.textBoxStartX.Text = this.textBoxStartX.Tag.ToString();
                     ShowMarginPropertyError(this.textBoxStartX, ErrorMessage, this.labelStartX);
+                    isRevalidate = false;
+                    this.isAllowRevalidate = true;
                     return;
                 }
 
@@ -670,6 +690,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
 
             this.isAllowRevalidate = true;
+            isRevalidate = false;
             this.ShowMarginPropertyError(this.textBoxStartX, ErrorMessage, this.labelStartX);
         }
 
@@ -684,6 +705,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     this.textBoxStartY.Text = this.textBoxStartY.Tag.ToString();
                     ShowMarginPropertyError(this.textBoxStartY, ErrorMessage, this.labelStartY);
+                    isRevalidate = false;
+                    this.isAllowRevalidate = true;
                     return;
                 }
 
@@ -703,6 +726,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
 
             this.isAllowRevalidate = true;
+            isRevalidate = false;
             this.ShowMarginPropertyError(this.textBoxStartY, ErrorMessage, this.labelStartY);
         }
 
@@ -717,6 +741,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     this.textBoxEndX.Text = this.textBoxEndX.Tag.ToString();
                     ShowMarginPropertyError(this.textBoxEndX, ErrorMessage, this.labelEndX);
+                    isRevalidate = false;
+                    this.isAllowRevalidate = true;
                     return;
                 }
 
@@ -736,6 +762,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
 
             this.isAllowRevalidate = true;
+            isRevalidate = false;
             this.ShowMarginPropertyError(this.textBoxEndX, ErrorMessage, this.labelEndX);
         }
 
@@ -750,6 +777,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     this.textBoxEndY.Text = this.textBoxEndY.Tag.ToString();
                     ShowMarginPropertyError(this.textBoxEndY, ErrorMessage, this.labelEndY);
+                    isRevalidate = false;
+                    this.isAllowRevalidate = true;
                     return;
                 }
 
@@ -769,6 +798,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
 
             this.isAllowRevalidate = true;
+            isRevalidate = false;
             this.ShowMarginPropertyError(this.textBoxEndY, ErrorMessage, this.labelEndY);
         }
 
