@@ -407,6 +407,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     this._textBoxLambda.Text = this._textBoxLambda.Tag.ToString();
                     this.SetError(this._textBoxLambda, this.ErrorMessage);
+                    this._isEscapeMode = false;
+                    this._resetOnError = true;
                     return;
                 }
                 this.OnPropertyChanged(ParametersField.LAMBDA, this._textBoxLambda.Text);
@@ -430,6 +432,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 }
             }
             this._resetOnError = true;
+            this._isEscapeMode = false;
             // Shows the host's message, or clears the icon, and focuses the box when there is an
             // error.
             this.SetError(this._textBoxLambda, this.ErrorMessage);
@@ -453,6 +456,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 {
                     this._textBoxSection.Text = this._textBoxSection.Tag.ToString();
                     this.SetError(this._textBoxSection, this.ErrorMessage);
+                    this._isEscapeMode = false;
+                    this._resetOnError = true;
                     return;
                 }
                 this.OnPropertyChanged(ParametersField.SECTION, this._textBoxSection.Text);
@@ -470,6 +475,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 }
             }
             this._resetOnError = true;
+            this._isEscapeMode = false;
             this.SetError(this._textBoxSection, this.ErrorMessage);
         }
 
@@ -559,8 +565,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
             else if (e.KeyCode == Keys.Return)
             {
-                // Return leaves _resetOnError as it is, so a rejected entry is reset unless an
-                // earlier Escape pass is still pending.
+                // Return leaves _resetOnError as it is, which every validation sets back to true,
+                // so a rejected entry is reset.
                 this._isEscapeMode = false;
                 this._labelLambda.Focus();
             }
