@@ -96,6 +96,9 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             //For point tables within sub directories PointTableProperty is watching.
             this.fileSystemWatcher.IncludeSubdirectories = true;
 
+            //Raise file system events on the thread that owns this control.
+            this.fileSystemWatcher.SynchronizingObject = this;
+
             //Start listening to file system events.
             this.fileSystemWatcher.EnableRaisingEvents = true;
 
@@ -460,8 +463,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
 
         #region FileSystemWatcher
         /// <summary>
-        /// A new file resets the change counting and shows the plain import icon. This runs on a
-        /// watcher thread, which relies on the cross-thread check being switched off in Initialize.
+        /// A new file resets the change counting and shows the plain import icon. This runs on the
+        /// control's thread through the watcher's SynchronizingObject set in Initialize.
         /// </summary>
         private void FileSystemWatcher_Created(object sender, FileSystemEventArgs e)
         {
