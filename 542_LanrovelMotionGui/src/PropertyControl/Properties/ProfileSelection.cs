@@ -113,12 +113,12 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
 		#endregion
 
         /// <summary>
-        /// The panel holds velocity, jerk, acceleration in that order. The height follows the jerk
-        /// box's top plus 22 pixels, so if the flow wraps, the boxes below it are cut off.
+        /// The panel holds velocity, jerk, acceleration in that order. The height follows the last
+        /// box's (acceleration) top plus 22 pixels, so if the flow wraps, every row stays visible.
         /// </summary>
         private void ProfileSelection_Resize(object sender, EventArgs e)
         {
-            Height = cbxJerk.Top + 22;
+            Height = cbxAcceleration.Top + 22;
         }
 
         #region Windows Form Designer generated code
