@@ -141,6 +141,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 lostFocus = false;
                 reset = true;
                 Control_Validating(sender, new CancelEventArgs());
+                reset = false;
             }
         }
 
