@@ -186,6 +186,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             // Re-arm the focus-loss behaviour, since only a single Enter or Escape press should
             // suppress it.
             _dontLooseFocus = true;
+            _grrr = false;
             SetError(tbv_left_input, ErrorMessage, label10);
         }
 
@@ -220,6 +221,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 }
             }
             _dontLooseFocus = true;
+            _grrr = false;
             SetError(tbv_right_input, ErrorMessage, label9);
         }
 
@@ -253,6 +255,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 }
             }
             _dontLooseFocus = true;
+            _grrr = false;
             SetError(tbv_length_input, ErrorMessage, label5);
         }
 
@@ -324,9 +327,10 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
 
         private void TappetPropertyControl_Resize(object sender, EventArgs e)
         {
-            // The host window is kept 50 pixels taller than this panel. A Parent is required when
-            // the panel resizes.
-            Parent.Height = Height + 50;
+            // The host window is kept 50 pixels taller than this panel, once the panel has a
+            // Parent.
+            if (Parent != null)
+                Parent.Height = Height + 50;
         }
 
         #endregion
