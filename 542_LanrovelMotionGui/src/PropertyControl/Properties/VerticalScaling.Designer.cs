@@ -95,6 +95,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 if (this.txtUpperBoundLeave)
                 {
                     this.txtUpperBound.Text = this.txtUpperBound.Tag.ToString();
+                    this.txtUpperBoundLeave = false;
+                    this.txtLowerBoundLeave = true;
                     this.DisplayListError(this.txtUpperBound, this.ErrorMessage, this.lbUpperBoundSymbol);
                     return;
                 }
@@ -119,6 +121,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
             }
 
             this.txtLowerBoundLeave = true;
+            this.txtUpperBoundLeave = false;
             this.DisplayListError(this.txtUpperBound, this.ErrorMessage, this.lbUpperBoundSymbol);
         }
 
@@ -132,6 +135,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 if (this.txtUpperBoundLeave)
                 {
                     this.txtLowerBound.Text = this.txtLowerBound.Tag.ToString();
+                    this.txtUpperBoundLeave = false;
+                    this.txtLowerBoundLeave = true;
                     this.DisplayListError(this.txtLowerBound, this.ErrorMessage, this.lbLowerBoundSymbol);
                     return;
                 }
@@ -155,6 +160,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
                 }
             }
             this.txtLowerBoundLeave = true;
+            this.txtUpperBoundLeave = false;
             this.DisplayListError(this.txtLowerBound, this.ErrorMessage, this.lbLowerBoundSymbol);
         }
 
@@ -166,7 +172,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl.Properties
 
         private void TextBox_OnKeyUpDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == (Keys)((Int32)Keys.Tab | (Int32)Keys.Shift))
+            if (e.KeyData == (Keys)((Int32)Keys.Tab | (Int32)Keys.Shift))
             {
                 this.txtLowerBoundLeave = false;
                 this.txtUpperBoundLeave = false;
