@@ -73,7 +73,7 @@ namespace Lanrovel.Motion.Gui.PropertyControl
             // font size.
             float scriptSize = (this.Font.Size) * this.ScriptScale;
             scriptSize = scriptSize == 0f ? this.Font.Size : scriptSize;
-            // This font is created on each paint and never disposed.
+            // This font is created on each paint and disposed at the end of it.
             Font scriptFont = new Font(this.Font.FontFamily, scriptSize);
 
             // The main text width is the x offset where the script begins.
@@ -94,6 +94,8 @@ namespace Lanrovel.Motion.Gui.PropertyControl
                 System.Drawing.PointF pTextPositionScript = new System.Drawing.PointF(size.Width, size.Height - sizescript.Height + 0.75f);
                 e.Graphics.DrawString(this.ScriptText, scriptFont, System.Drawing.Brushes.Black, pTextPositionScript);
             }
+
+            scriptFont.Dispose();
         }
     }
 }
