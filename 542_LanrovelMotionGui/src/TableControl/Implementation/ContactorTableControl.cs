@@ -685,6 +685,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
             resources.ApplyResources(this.colDrawMode, EncryptedStringTable.GetString(22591));
             this.colDrawMode.Name = EncryptedStringTable.GetString(22591);
             this.colDrawMode.ReadOnly = true;
+            this.colDrawMode.SortMode = DataGridViewColumnSortMode.NotSortable;
 
             // colLeft
             this.colLeft.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
@@ -693,7 +694,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
             this.colLeft.DefaultCellStyle = leftCellStyle;
             resources.ApplyResources(this.colLeft, EncryptedStringTable.GetString(23280));
             this.colLeft.Name = EncryptedStringTable.GetString(23280);
-            this.colLeft.SortMode = DataGridViewColumnSortMode.Automatic;
+            this.colLeft.SortMode = DataGridViewColumnSortMode.NotSortable;
 
             // colRight
             this.colRight.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
@@ -702,7 +703,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
             this.colRight.DefaultCellStyle = rightCellStyle;
             resources.ApplyResources(this.colRight, EncryptedStringTable.GetString(23694));
             this.colRight.Name = EncryptedStringTable.GetString(23694);
-            this.colRight.SortMode = DataGridViewColumnSortMode.Automatic;
+            this.colRight.SortMode = DataGridViewColumnSortMode.NotSortable;
 
             // colLength
             this.colLength.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
@@ -711,7 +712,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation
             this.colLength.DefaultCellStyle = lengthCellStyle;
             resources.ApplyResources(this.colLength, EncryptedStringTable.GetString(23648));
             this.colLength.Name = EncryptedStringTable.GetString(23648);
-            this.colLength.SortMode = DataGridViewColumnSortMode.Automatic;
+            this.colLength.SortMode = DataGridViewColumnSortMode.NotSortable;
 
             // ContactorTableControl
             resources.ApplyResources(this, EncryptedStringTable.GetString(23840));
