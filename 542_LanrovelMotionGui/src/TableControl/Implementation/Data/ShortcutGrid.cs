@@ -13,10 +13,15 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Data
     internal class ShortcutGrid : DataGridView
     {
         /// <summary>
-        /// The Windows key-down message; other messages such as system keys pass straight to the
+        /// The Windows key-down message; other messages except system key-down pass straight to the
         /// base handler.
         /// </summary>
         private const int WM_KEYDOWN = 0x100; // If the event is kept down
+
+        /// <summary>
+        /// The Windows system key-down message, sent for key presses with Alt held.
+        /// </summary>
+        private const int WM_SYSKEYDOWN = 0x104;
 
         /// <summary>
         /// Outer key is the modifier combination, inner key is the plain key, value is the action
@@ -67,7 +72,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Data
         /// <returns><c>true</c> if the specified message has processed command key; otherwise, <c>false</c>.</returns>
         protected override bool ProcessCmdKey(ref Message message, Keys keyData)
         {
-            if (message.Msg == WM_KEYDOWN) // if either of the action key with modifier or only action key is pressed
+            if (message.Msg == WM_KEYDOWN || message.Msg == WM_SYSKEYDOWN) // if either of the action key with modifier or only action key is pressed
             {
                 // WParam carries only the key code; the modifiers are read separately from
                 // ModifierKeys.
@@ -217,7 +222,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Data
             }
 
             // Only columns 1 and 2 from the second row on are grouped.
-            if (e.RowIndex == 0 || (e.ColumnIndex != 2 && e.ColumnIndex != 1))
+            if (e.RowIndex <= 0 || (e.ColumnIndex != 2 && e.ColumnIndex != 1))
             {
                 return;
             }
