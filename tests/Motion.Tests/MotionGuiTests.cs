@@ -13,11 +13,11 @@ namespace Motion.Tests
 {
     public class MotionGuiTests
     {
-        private static IDataTableControl CreateSegmentTable(Form host)
+        private static IDataTableControl CreateSegmentTable(Form host, IDataTableControl table = null)
         {
             // As the motion editor's table view does: the factory hands out the table manager,
             // whose grid the view shows.
-            IDataTableControl table = Factory.CreateInstance<IDataTableControl>();
+            table = table ?? Factory.CreateInstance<IDataTableControl>();
             host.Controls.Add(table.Control);
             host.Show();
             var columns = new List<Column>
@@ -78,6 +78,26 @@ namespace Motion.Tests
                 Assert.Equal(new object[] { 7 }, table.SelectedIdentifier.ToArray());
                 Assert.True(grid.Rows[0].Selected);
                 Assert.False(grid.Rows[1].Selected);
+            }
+        }
+
+        [Fact]
+        public void AClearedTableIsInitializedAgainAndAnUnknownRowDeletesNothing()
+        {
+            using (var host = new Form())
+            {
+                IDataTableControl table = CreateSegmentTable(host);
+                AddSegment(table, 7, "Rise", "Polynomial 5");
+                table.DeleteData(8);
+                Assert.NotNull(table.GetData(7));
+
+                var grid = (DataGridView)table.Control;
+                int columnCount = grid.Columns.Count;
+                table.Clear();
+                CreateSegmentTable(host, table);
+                AddSegment(table, 9, "Dwell", "Line");
+                Assert.Equal(columnCount, grid.Columns.Count);
+                Assert.Equal(new object[] { "Dwell", "Line" }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value).ToArray());
             }
         }
 

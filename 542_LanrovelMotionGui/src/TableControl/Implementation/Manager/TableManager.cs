@@ -308,7 +308,11 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Manager
             // Removing a row can move the grid selection. The flag suppresses the resulting
             // SelectionChanged report.
             _stopSelectionChanged = true;
-            _source.Rows.Remove(row);
+            if (row != null)
+            {
+                _source.Rows.Remove(row);
+            }
+
             _dataGridView.ClearSelection();
             _stopSelectionChanged = false;
         }
@@ -370,6 +374,10 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Manager
             _columns.Clear();
             _dataGridView.Update();
             _dataGridView.DataSource = null;
+            _dataGridView.Columns.Clear();
+            _contextMenuStrip.Items.Clear();
+            _source.PrimaryKey = null;
+            _source.Columns.Clear();
         }
 
         /// <summary>Adds a shortcut key action to the data grid view.</summary>
@@ -773,7 +781,10 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Manager
             // Select the cell to allow to record the edit mode.
             _dataGridView.Rows[e.RowIndex].Selected = true;
             // The argument selects all of the cell's text when editing starts.
-            _dataGridView.BeginEdit(true);
+            if (!_dataGridView.BeginEdit(true))
+            {
+                return;
+            }
 
             if (_columns[e.ColumnIndex].ColumnType == ColumnDataType.ComboBox)
             {
@@ -951,8 +962,8 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Manager
 
             if (dataType == typeof(int))
             {
-                // The value must be a boxed int, or the cast throws.
-                return (int)cellValue;
+                // A value that is not a boxed int, such as DBNull, becomes the default int.
+                return cellValue is int intValue ? intValue : default(int);
             }
 
             return cellValue;
