@@ -102,6 +102,27 @@ namespace Motion.Tests
         }
 
         [Fact]
+        public void ATappetTableWithoutSavedSortOrderTakesRows()
+        {
+            var table = Factory.CreateInstance<ITappetTableControl>();
+            table.Initialize(new ReadOnlyCollection<Column>(new List<Column>
+            {
+                new Column("Identifier", 0, ColumnDataType.TrackTappet),
+                new Column("WorkingDirection", 1, ColumnDataType.Image),
+                new Column("TrackNo", 2, ColumnDataType.String),
+                new Column("Left", 3, ColumnDataType.String),
+                new Column("Right", 4, ColumnDataType.String),
+                new Column("Length", 5, ColumnDataType.String),
+            }));
+            table.AddRow(new TappetInfo { TrackId = 1, TappetId = -1, TrackName = "Track 1" });
+            table.AddRow(new TappetInfo { TrackId = 1, TappetId = 4, TrackName = "Track 1", Left = "10", Right = "20", Length = "10" });
+
+            var grid = (DataGridView)table.Control;
+            Assert.Equal(2, grid.Rows.Count);
+            Assert.False(grid.Rows[0].Visible);
+        }
+
+        [Fact]
         public void TheTappetTableComesFromTheFactoryAndAnUnknownTableKindDoesNot()
         {
             Assert.NotNull(Factory.CreateInstance<ITappetTableControl>());

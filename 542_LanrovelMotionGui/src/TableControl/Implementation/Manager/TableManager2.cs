@@ -148,8 +148,8 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Manager
             initialized = true;
 
             BuildColumns(columns);
-            // sortingComparer is only created here. After the overload without saved data, AddRow
-            // and ShowHideTrackRow pass a null comparer to grid.Sort.
+            // sortingComparer is only created here. After the overload without saved data it stays
+            // null, and AddRow and ShowHideTrackRow skip sorting.
             sortingComparer = new SortingComparer(serializedTappetData);
 
             // Only columns with a sort direction are registered, and they are added in column
@@ -214,7 +214,10 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Manager
 
             // Sorting right after adding keeps a new tappet grouped with its track. Sort uses
             // Rows.Add indices, so the index in the local variable is stale after this call.
-            grid.Sort(sortingComparer);
+            if (sortingComparer != null)
+            {
+                grid.Sort(sortingComparer);
+            }
 
             // This finds the header row of the track. If there is no header row, FirstOrDefault
             // returns 0, and the test below then checks row 0 instead.
@@ -307,7 +310,7 @@ namespace Lanrovel.Motion.Gui.TableControl.Implementation.Manager
                 }
             }
 
-            if (show)
+            if (show && sortingComparer != null)
             {
                 // Re-sorting puts the header row that has just been shown back at the head of its
                 // group.
