@@ -286,6 +286,10 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
                 return;
             }
             childControl = InitializeEditor();
+            if (childControl == null)
+            {
+                return;
+            }
 
             // Runs while childControl is set but before it is added to Controls. PendingSave is
             // normally false at this point, so nothing is written and the call returns early.
@@ -323,7 +327,7 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
             {
                 mSession = SessionLoader.CreateSession();
                 // Returns null when no session or editor instance can be created. InitializeData
-                // then sets Dock on a null control, so callers depend on creation succeeding.
+                // then leaves the view without an editor.
                 if (mSession == null) return null;
 
                 ((IPresenterSession)mSession).UserPermission = HasModifyAccess ? Permission.Granted : Permission.Denied;
@@ -920,16 +924,8 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
             var localDataModel = dataModel == Contracts.View.DataModel.Tappet
                 ? Contracts.View.DataModel.Tappet
                 : Contracts.View.DataModel.Segment;
-            // With an editor present, the values go straight to it and the buffered copies are
-            // left unchanged. Without one, they are stored for LoadViewData.
-            if (camEditorView != null)
-            {
-                camEditorView.ModifyMeasureSystemParameters(measureSystemName, trackNames, measureOffset, measureFactor,
-                    measureUnit, measureMinimum, measureMaximum, measureLabel, localDataModel, localPointDistribution,
-                    amountOfPoints, referenceVelocity);
-                return;
-            }
-
+            // The values are always stored for LoadViewData. With an editor present, they also
+            // go straight to it.
             MeasureSystemName = measureSystemName;
             PendingTrackNames = trackNames;
             MeasureOffset = measureOffset;
@@ -943,6 +939,12 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
             AmountOfPoints = amountOfPoints;
             ReferenceVelocity = referenceVelocity;
 
+            if (camEditorView != null)
+            {
+                camEditorView.ModifyMeasureSystemParameters(measureSystemName, trackNames, measureOffset, measureFactor,
+                    measureUnit, measureMinimum, measureMaximum, measureLabel, localDataModel, localPointDistribution,
+                    amountOfPoints, referenceVelocity);
+            }
         }//UpdateMeasureSystemParameters
         /// <summary>
         /// Gets or sets the measure system name.
