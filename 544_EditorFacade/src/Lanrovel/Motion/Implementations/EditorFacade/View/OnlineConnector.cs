@@ -81,7 +81,8 @@ namespace Lanrovel.Motion.Implementations.EditorFacade.View
 
         public void SetOnlineState(bool isOnline)
         {
-             // IsOnline is never updated here; only the event carries the new state.
+             // IsOnline is updated here before the event carries the new state.
+             IsOnline = isOnline;
              if (OnlineStateChanged != null)
             {
                 OnlineStateChanged(this, new OnlineStateChangedEventArgs(isOnline));
