@@ -123,18 +123,16 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.AnalyzingFunctions
                     dy.Mul(dy).Mul(EvaluateSegment(3, ddy)).Add(
                     j.Mul(EvaluateSegment(1, ddy)));
             }
-            // Second-order term: f''(g) times g' cubed, plus 2 times g' times the inner order-3
-            // value times f'''(g), plus the inner order-2 value times f'(g).
+            // Second-order term: f''(g) times g' squared, plus the inner order-2 value times
+            // f'(g).
             if (derivative == 2)
             {
                 var ddy = this.InnerFunction.Evaluate(0, index);
                 var dy = this.InnerFunction.Evaluate(1, index);
-                var j = this.InnerFunction.Evaluate(3, index);
                 var a = this.InnerFunction.Evaluate(2, index);
 
                 return
-                    EvaluateSegment(2, ddy).Mul(dy).Mul(dy).Mul(dy).Add(dy.Mul(2).Mul(j).Mul(
-                    EvaluateSegment(3, ddy))).Add(
+                    EvaluateSegment(2, ddy).Mul(dy).Mul(dy).Add(
                     a.Mul(EvaluateSegment(1, ddy)));
             }
             // Any derivative order above 3 gives zero.
