@@ -216,8 +216,8 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.Base
                             // Except for interpolation functions, Position.X and Position.Y are
                             // merged, and only whichever comes first is raised. For example, the
                             // queue [Position.X, Position.X, Position.Y] raises only Position.X.
-                            if (((this is InterpolationFunction) || ((key != @"Position.X") || !allreadyFiredEvents.ContainsKey(@"Position.Y"))) &&
-                                ((key != @"Position.Y") || !allreadyFiredEvents.ContainsKey(@"Position.X")))
+                            if ((this is InterpolationFunction) || (((key != @"Position.X") || !allreadyFiredEvents.ContainsKey(@"Position.Y")) &&
+                                ((key != @"Position.Y") || !allreadyFiredEvents.ContainsKey(@"Position.X"))))
                             {
                                 if (!allreadyFiredEvents.ContainsKey(key))
                                 {
