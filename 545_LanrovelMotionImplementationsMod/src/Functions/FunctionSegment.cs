@@ -136,6 +136,13 @@ namespace Lanrovel.Motion.Implementations.Model.Functions
       target.leftSegment = leftSegment;
       target.rightSegment = rightSegment;
       target.numberSet = numberSet;
+      target.segmentId = segmentId;
+      target.index = index;
+
+      foreach (var entry in marginSynchronization)
+      {
+        target.marginSynchronization[entry.Key] = new Dictionary<byte, bool>(entry.Value);
+      }
     }
 
     public object Clone()
