@@ -119,7 +119,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.NormedFunctions
                 return number;
             }
             // Finite difference over samples six grid steps apart, so h = 6/steps. The numerator
-            // combines four samples with weights 1, -2, 2, -1 and is divided by h cubed.
+            // combines four samples with weights 1, -3, 3, -1 and is divided by h cubed.
             if (degree == 2)
             {
                 var index = MathHelper.Round(point.Mul(steps)).ToInt32();
@@ -177,9 +177,9 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.NormedFunctions
                     }
                 }
 
-                return highPoint.Y.Sub(lowPoint.Y.Mul(2)).Add(index1.Y.Mul(2)).Sub(index0.Y).Div(scalingFactor.Mul(scalingFactor).Mul(scalingFactor));
+                return highPoint.Y.Sub(lowPoint.Y.Mul(3)).Add(index1.Y.Mul(3)).Sub(index0.Y).Div(scalingFactor.Mul(scalingFactor).Mul(scalingFactor));
             }
-            // Uses samples 0, 3 and 6 grid steps back with weights 1, -3, 1, divided by h squared,
+            // Uses samples 0, 3 and 6 grid steps back with weights 1, -2, 1, divided by h squared,
             // where h = 10/steps. Points before six grid steps fall back to indices 0, 3 and 6.
             if (degree == 3)
             {
@@ -214,7 +214,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.NormedFunctions
 
                 }
 
-                return highPoint.Y.Sub(midPoint.Y.Mul(3)).Add(lowPoint.Y).Div(scalingFactor.Mul(scalingFactor));
+                return highPoint.Y.Sub(midPoint.Y.Mul(2)).Add(lowPoint.Y).Div(scalingFactor.Mul(scalingFactor));
             }
             // Degrees above 3 are reported as zero.
             return NumberFactory.CreateNumber(NumberKind.Zero);
