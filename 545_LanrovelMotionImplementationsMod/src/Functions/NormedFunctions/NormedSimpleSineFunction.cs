@@ -122,14 +122,15 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.NormedFunctions
         /// <param name="degree"> The degree of the differntiation.</param>
         public INumber Minimum(byte degree)
         {
-            // Only 0, 0.5 and 1 are sampled. That covers the extremes of degrees 0 and 2, but
-            // degrees 1 and 3 peak at 0.25 and 0.75. There the result is the sampled value near 0,
-            // not ±pi or ±4pi^3.
+            // 0, 0.25, 0.5, 0.75 and 1 are sampled. That covers the extremes of degrees 0 and 2
+            // at 0, 0.5 and 1, and those of degrees 1 and 3 at 0.25 and 0.75.
             var x_beg = Evaluate(degree, NumberFactory.CreateNumber(0));
             var x_end = Evaluate(degree, NumberFactory.CreateNumber(1));
             var x_mid = Evaluate(degree, NumberFactory.CreateNumber(1).Div(2));
+            var x_q1 = Evaluate(degree, NumberFactory.CreateNumber(1).Div(4));
+            var x_q3 = Evaluate(degree, NumberFactory.CreateNumber(3).Div(4));
 
-            var tmp = new[] { x_beg, x_end, x_mid };
+            var tmp = new[] { x_beg, x_end, x_mid, x_q1, x_q3 };
 
             return MathHelper.Min(tmp);
         }
@@ -142,10 +143,12 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.NormedFunctions
             var x_beg = Evaluate(degree, NumberFactory.CreateNumber(0));
             var x_end = Evaluate(degree, NumberFactory.CreateNumber(1));
             var x_mid = Evaluate(degree, NumberFactory.CreateNumber(1).Div(2));
+            var x_q1 = Evaluate(degree, NumberFactory.CreateNumber(1).Div(4));
+            var x_q3 = Evaluate(degree, NumberFactory.CreateNumber(3).Div(4));
 
-            // With three samples the result depends only on these points. Values computed in
+            // With five samples the result depends only on these points. Values computed in
             // floating point may differ from zero by rounding, for example sin(2pi).
-            var tmp = new[] { x_beg, x_end, x_mid };
+            var tmp = new[] { x_beg, x_end, x_mid, x_q1, x_q3 };
 
             return MathHelper.Max(tmp);
 
