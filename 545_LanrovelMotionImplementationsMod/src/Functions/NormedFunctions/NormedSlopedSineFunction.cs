@@ -117,13 +117,15 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.NormedFunctions
         /// </returns>
         public INumber Minimum(byte degree)
         {
-            // Only the ends and the midpoint are sampled. For degree 1 this gives 0 at both ends
+            // The ends, the quarter points and the midpoint are sampled. For degree 1 this gives 0 at both ends
             // and 2 at x = 0.5, so the minimum is 0. For degree 3 it gives 4π² ≈ 39.48 at both
             // ends and −4π² at the midpoint.
             var x0 = this.Evaluate(degree, this.NumberFactory.CreateNumber(0));
             var x1 = this.Evaluate(degree, this.NumberFactory.CreateNumber(1));
             var x2 = this.Evaluate(degree, this.NumberFactory.CreateNumber(1).Div(2));
-            var xs = new[] { x0, x1, x2 };
+            var x3 = this.Evaluate(degree, this.NumberFactory.CreateNumber(1).Div(4));
+            var x4 = this.Evaluate(degree, this.NumberFactory.CreateNumber(3).Div(4));
+            var xs = new[] { x0, x1, x2, x3, x4 };
             return xs.Min();
         }
 
@@ -136,12 +138,14 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.NormedFunctions
         /// </returns>
         public INumber Maximum(byte degree)
         {
-            // Uses the same three samples as Minimum. For degree 1 the maximum is 2 at x = 0.5,
+            // Uses the same five samples as Minimum. For degree 1 the maximum is 2 at x = 0.5,
             // and for degree 3 it is 4π² at x = 0 and x = 1.
             var x0 = this.Evaluate(degree, this.NumberFactory.CreateNumber(0));
             var x1 = this.Evaluate(degree, this.NumberFactory.CreateNumber(1));
             var x2 = this.Evaluate(degree, this.NumberFactory.CreateNumber(1).Div(2));
-            var xs = new[] { x0, x1, x2 };
+            var x3 = this.Evaluate(degree, this.NumberFactory.CreateNumber(1).Div(4));
+            var x4 = this.Evaluate(degree, this.NumberFactory.CreateNumber(3).Div(4));
+            var xs = new[] { x0, x1, x2, x3, x4 };
             return xs.Max();
         }
 
@@ -158,7 +162,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.NormedFunctions
                 {
                 new ExtremumPoint2(
                         NumberFactory.CreateNumber(3).Div(4),
-                        this.Evaluate(1,NumberFactory.CreateNumber(3).Div(4)))
+                        this.Evaluate(2,NumberFactory.CreateNumber(3).Div(4)))
                 };
             }
             if (degree == 3)
@@ -168,7 +172,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.NormedFunctions
                 {
                 new ExtremumPoint2(
                         NumberFactory.CreateNumber(1).Div(2),
-                        this.Evaluate(1,NumberFactory.CreateNumber(1).Div(2)))
+                        this.Evaluate(3,NumberFactory.CreateNumber(1).Div(2)))
                 };
             }
             // Degrees 0 and 1 report no minimum points here, and neither does any degree above 3.
@@ -198,7 +202,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.NormedFunctions
                 {
                 new ExtremumPoint2(
                         NumberFactory.CreateNumber(1).Div(4),
-                        this.Evaluate(1,NumberFactory.CreateNumber(1).Div(4)))
+                        this.Evaluate(2,NumberFactory.CreateNumber(1).Div(4)))
                 };
             }
             // Only degrees 1 and 2 report maximum points. Every other degree gets an empty array.
