@@ -126,12 +126,12 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
       string[] strPoints = sets.Split(new [] { '}' });
       if (strPoints.Length > 1)
       {
-        // If the first entry contains a comma, the fields are taken to be separated by ';' and the
-        // numbers to use a decimal comma. For example, "{0,5;1}{1;2,5}" gives (0.5, 1) and (1,
+        // If the first entry contains a ';', the fields are taken to be separated by ';' and the
+        // numbers may use a decimal comma. For example, "{0,5;1}{1;2,5}" gives (0.5, 1) and (1,
         // 2.5).
-        char decimalSeperator = strPoints[0].Contains(",") ? ';' : ',';
+        char decimalSeperator = strPoints[0].Contains(";") ? ';' : ',';
         CultureInfo culture = CultureInfo.InvariantCulture;
-        if (strPoints.Any(x => x.Contains(",")))
+        if (decimalSeperator == ';' && strPoints.Any(x => x.Contains(",")))
         {
           // It may happen that the point x,y coordinates use the decimal comma
           // The CultureInfo to be used for converting them to decimal needs to be changed in that case
@@ -800,9 +800,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
               point.Y.Add(normalizedDeviation)
                 .Mul(deviation)
                 .Add(LowerBound),
-              xYA.A.Mul(deviation)
-                .Mul(deviation)
-                .Mul(deviation)));
+              xYA.A.Mul(deviation)));
           else
             tempList.Add(new ExtremumPoint2(
               point.X.Mul(XWidth)
