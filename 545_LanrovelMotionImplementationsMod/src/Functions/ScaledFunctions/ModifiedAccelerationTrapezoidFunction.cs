@@ -278,7 +278,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
                     break;
                 }
 
-                if (distance.IsEqualTo(1.0)) { break; }
+                if (x.IsEqualTo(xEnd)) { break; }
             }
 
             Log.Trace($@"{nameof(GetInternalPoints)}                       *** Points of ModifiedAccelerationTrapezoidFunction computed, ComponentId={ComponentId}");
