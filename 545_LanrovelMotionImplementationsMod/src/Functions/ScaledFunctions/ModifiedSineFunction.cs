@@ -155,7 +155,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
         /// </summary>
         public INumber AccelerationStartCondition
         {
-            get { return Denormalize(DerivationOrderBasic.Third, NormedModifiedSineFunction.AccelerationStartCondition); }
+            get { return Denormalize(DerivationOrderBasic.Second, NormedModifiedSineFunction.AccelerationStartCondition); }
             set {
             }
 
@@ -246,7 +246,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
         /// </summary>
         public INumber AccelerationEndCondition
         {
-            get { return Denormalize(DerivationOrderBasic.Third, NormedModifiedSineFunction.AccelerationEndCondition); }
+            get { return Denormalize(DerivationOrderBasic.Second, NormedModifiedSineFunction.AccelerationEndCondition); }
             set {
             }
 
@@ -324,7 +324,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
                             internalPointsList.Add(new ExtremumPoint2(EndPosition.X, Evaluate(degreeOfDerivation, EndPosition.X)));
                             break;
                         }
-                        if (yStepWidth.IsEqualTo(NumberFactory.CreateNumber(1)))
+                        if (currentValueX.IsGreaterOrEqualThan(EndPosition.X))
                         {
                             break;
                         }
@@ -367,12 +367,12 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
                             break;
                         }
 
-                        currentValueX = currentValueX.Add(yStepWidth);
-
-                        if (yStepWidth.IsEqualTo(NumberFactory.CreateNumber(1)))
+                        if (currentValueX.IsGreaterOrEqualThan(EndPosition.X))
                         {
                             break;
                         }
+
+                        currentValueX = currentValueX.Add(yStepWidth);
                     }
                 }
 
@@ -445,10 +445,10 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
                         maximumY.IsGreaterThan(VerticalDisplacementMeasureSystem.RangeMax))
                     {
                         // The previous point is restored without a PropertyChanged. Internal
-                        // points are cleared again because Update already ran with the rejected
-                        // point.
+                        // points and normed velocities are rebuilt because Update already ran with
+                        // the rejected point.
                         startPoint = originValue;
-                        ResetInternalPoints();
+                        Update();
                         return;
                     }
                 }
@@ -630,7 +630,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
                         maximumY.IsGreaterThan(VerticalDisplacementMeasureSystem.RangeMax))
                     {
                         endPoint = originValue;
-                        ResetInternalPoints();
+                        Update();
                         return;
                     }
                 }
@@ -695,7 +695,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
             {
                 INumber valueRangeY = GetMinimum(DerivationOrderBasic.Stationary);
                 INumber numberRangeY = GetMaximum(DerivationOrderBasic.Stationary);
-                var mirrorValueY = valueRangeY.Add(numberRangeY.Sub(valueRangeY).Div(3)).Mul(3);
+                var mirrorValueY = valueRangeY.Add(numberRangeY);
 
                 INumber orignalPosY = Position.Y;
 
@@ -864,7 +864,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
         /// </value>
         public INumber JerkStartCondition
         {
-            get { return Denormalize(DerivationOrderBasic.Second, NormedModifiedSineFunction.JerkStartCondition); }
+            get { return Denormalize(DerivationOrderBasic.Third, NormedModifiedSineFunction.JerkStartCondition); }
             // Jerk conditions come only from the normed function; IsJerkStartConditionAdjustable
             // is always false.
             set { throw new NotSupportedException(); }
@@ -890,7 +890,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
         /// </value>
         public INumber JerkEndCondition
         {
-            get { return Denormalize(DerivationOrderBasic.Second, NormedModifiedSineFunction.JerkEndCondition); }
+            get { return Denormalize(DerivationOrderBasic.Third, NormedModifiedSineFunction.JerkEndCondition); }
             set { throw new NotSupportedException(); }
         }
 
