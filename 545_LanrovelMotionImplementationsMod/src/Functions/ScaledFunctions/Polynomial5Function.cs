@@ -214,7 +214,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
             {
                 // The jerk is held in normalized form and is converted back to real-world units on
                 // every read.
-                return this.Denormalize(2, this.NormedPolynomial5Function.JerkStartCondition);
+                return this.Denormalize(3, this.NormedPolynomial5Function.JerkStartCondition);
             }
         }
 
@@ -223,10 +223,8 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
         {
             get
             {
-                // Unlike the start jerk, this value comes from NormedFunction2, and the explicit
-                // cast throws InvalidCastException when that object does not implement
-                // IConditionAdjustability.
-                return this.Denormalize(2, ((IConditionAdjustability)this.NormedFunction2).JerkEndCondition);
+                // Like the start jerk, this value comes from the normed polynomial function.
+                return this.Denormalize(3, this.NormedPolynomial5Function.JerkEndCondition);
             }
         }
 
