@@ -117,7 +117,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
                         break;
                     }
 
-                    if (step.IsEqualTo(1))
+                    if (x.IsEqualTo(this.EndPosition.X))
                     {
                         break;
                     }
@@ -204,8 +204,8 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
         /// </summary>
         public INumber AccelerationStartCondition
         {
-            get => this.Denormalize(3, this.NormedQuadraticParabolaFunction.AccelerationStartCondition);
-            set => this.NormedQuadraticParabolaFunction.AccelerationStartCondition = this.Normalize(3, value);
+            get => this.Denormalize(2, this.NormedQuadraticParabolaFunction.AccelerationStartCondition);
+            set => this.NormedQuadraticParabolaFunction.AccelerationStartCondition = this.Normalize(2, value);
         }
 
         /// <summary>
@@ -218,8 +218,8 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
         /// </summary>
         public INumber AccelerationEndCondition
         {
-            get => this.Denormalize(3, this.NormedQuadraticParabolaFunction.AccelerationEndCondition);
-            set => this.NormedQuadraticParabolaFunction.AccelerationEndCondition = this.Normalize(3, value);
+            get => this.Denormalize(2, this.NormedQuadraticParabolaFunction.AccelerationEndCondition);
+            set => this.NormedQuadraticParabolaFunction.AccelerationEndCondition = this.Normalize(2, value);
         }
 
         /// <summary>
@@ -232,8 +232,8 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
         /// </summary>
         public INumber JerkStartCondition
         {
-            get => this.Denormalize(2, this.NormedQuadraticParabolaFunction.JerkStartCondition);
-            set => this.NormedQuadraticParabolaFunction.JerkStartCondition = this.Normalize(2, value);
+            get => this.Denormalize(3, this.NormedQuadraticParabolaFunction.JerkStartCondition);
+            set => this.NormedQuadraticParabolaFunction.JerkStartCondition = this.Normalize(3, value);
         }
 
         /// <summary>
@@ -246,8 +246,8 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
         /// </summary>
         public INumber JerkEndCondition
         {
-            get => this.Denormalize(2, this.NormedQuadraticParabolaFunction.JerkEndCondition);
-            set => this.NormedQuadraticParabolaFunction.JerkEndCondition = this.Normalize(2, value);
+            get => this.Denormalize(3, this.NormedQuadraticParabolaFunction.JerkEndCondition);
+            set => this.NormedQuadraticParabolaFunction.JerkEndCondition = this.Normalize(3, value);
         }
 
         public override ExtremumPoint Position
