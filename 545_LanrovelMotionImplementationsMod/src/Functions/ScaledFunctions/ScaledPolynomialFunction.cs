@@ -555,7 +555,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
                        denormMax.IsGreaterThan(VerticalDisplacementMeasureSystem.RangeMax))
                     {
                         this.position = oldValue;
-                        this.ResetInternalPoints();
+                        this.Update();
                         return;
                     }
                 }
@@ -617,7 +617,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
                        denormMax.IsGreaterThan(VerticalDisplacementMeasureSystem.RangeMax))
                     {
                         this.endPosition = oldValue;
-                        this.ResetInternalPoints();
+                        this.Update();
                         return;
                     }
                 }
@@ -809,9 +809,9 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
                 EndPosition = new ExtremumPoint2(EndPosition.X, startY);
                 Position = new ExtremumPoint2(Position.X, endY);
 
-                // Start and end swap only if both are adjustable. Signs flip because the segment
-                // is traversed in reverse. Example: velocity start 1 and end 3 become start -3 and
-                // end -1.
+                // Start and end swap only if both are adjustable. Odd derivatives flip sign because
+                // the segment is traversed in reverse, while acceleration keeps its sign. Example:
+                // velocity start 1 and end 3 become start -3 and end -1.
                 if (IsVelocityStartConditionAdjustable && IsVelocityEndConditionAdjustable)
                 {
                     // The old start value is saved because the next line overwrites it.
@@ -823,8 +823,8 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
                 if (IsAccelerationStartConditionAdjustable && IsAccelerationEndConditionAdjustable)
                 {
                     var tmp = AccelerationStartCondition;
-                    AccelerationStartCondition = MathHelper.Negate(AccelerationEndCondition);
-                    AccelerationEndCondition = MathHelper.Negate(tmp);
+                    AccelerationStartCondition = AccelerationEndCondition;
+                    AccelerationEndCondition = tmp;
                 }
 
                 if (IsJerkStartConditionAdjustable && IsJerkEndConditionAdjustable)
