@@ -143,11 +143,11 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
     {
       get
       {
-        return this.Denormalize(3, NormedSimpleSineFunction.AccelerationStartCondition);
+        return this.Denormalize(2, NormedSimpleSineFunction.AccelerationStartCondition);
       }
       set
       {
-        NormedSimpleSineFunction.AccelerationStartCondition = this.Normalize(3, value);
+        NormedSimpleSineFunction.AccelerationStartCondition = this.Normalize(2, value);
       }
     }
 
@@ -175,11 +175,11 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
     {
       get
       {
-        return this.Denormalize(3, NormedSimpleSineFunction.AccelerationEndCondition);
+        return this.Denormalize(2, NormedSimpleSineFunction.AccelerationEndCondition);
       }
       set
       {
-        NormedSimpleSineFunction.AccelerationEndCondition = this.Normalize(3, value);
+        NormedSimpleSineFunction.AccelerationEndCondition = this.Normalize(2, value);
       }
     }
 
@@ -207,11 +207,11 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
     {
       get
       {
-        return this.Denormalize(2, NormedSimpleSineFunction.JerkStartCondition);
+        return this.Denormalize(3, NormedSimpleSineFunction.JerkStartCondition);
       }
       set
       {
-        NormedSimpleSineFunction.JerkStartCondition = this.Normalize(2, value);
+        NormedSimpleSineFunction.JerkStartCondition = this.Normalize(3, value);
       }
     }
 
@@ -239,11 +239,11 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
     {
       get
       {
-        return this.Denormalize(2, NormedSimpleSineFunction.JerkEndCondition);
+        return this.Denormalize(3, NormedSimpleSineFunction.JerkEndCondition);
       }
       set
       {
-        NormedSimpleSineFunction.JerkEndCondition = this.Normalize(2, value);
+        NormedSimpleSineFunction.JerkEndCondition = this.Normalize(3, value);
       }
     }
 
@@ -408,7 +408,7 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
             break;
           }
 
-          if (deltaValuex.IsEqualTo(1))
+          if (positionEvaluation.IsEqualTo(this.EndPosition.X))
           {
             break;
           }
