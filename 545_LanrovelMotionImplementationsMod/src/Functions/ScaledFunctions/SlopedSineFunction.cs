@@ -179,13 +179,13 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
       {
          get
          {
-            return this.Denormalize(3, ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).AccelerationStartCondition);
+            return this.Denormalize(2, ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).AccelerationStartCondition);
          }
 
          set
          {
             ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).AccelerationStartCondition =
-                           this.Normalize(3, value);
+                           this.Normalize(2, value);
          }
       }
 
@@ -208,12 +208,12 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
       {
          get
          {
-            return this.Denormalize(3, ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).AccelerationEndCondition);
+            return this.Denormalize(2, ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).AccelerationEndCondition);
          }
 
          set
          {
-            ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).AccelerationEndCondition = this.Normalize(3, value);
+            ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).AccelerationEndCondition = this.Normalize(2, value);
          }
       }
 
@@ -236,12 +236,12 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
       {
          get
          {
-            return this.Denormalize(2, ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).JerkStartCondition);
+            return this.Denormalize(3, ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).JerkStartCondition);
          }
 
          set
          {
-            ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).JerkStartCondition = this.Normalize(2, value);
+            ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).JerkStartCondition = this.Normalize(3, value);
          }
       }
 
@@ -264,12 +264,12 @@ namespace Lanrovel.Motion.Implementations.Model.Functions.ScaledFunctions
       {
          get
          {
-            return this.Denormalize(2, ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).JerkEndCondition);
+            return this.Denormalize(3, ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).JerkEndCondition);
          }
 
          set
          {
-            ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).JerkEndCondition = this.Normalize(2, value);
+            ((INormedSlopedSineFunction)this.NormedSlopedSineFunction).JerkEndCondition = this.Normalize(3, value);
          }
       }
 
