@@ -388,10 +388,12 @@ namespace Lanrovel.Motion.Implementations.Model
 			{
 				foreach (var boundaryCall in boundaryCalls)
 				{
-					// Only calls marked IsValid are reverted. Operand2 is reset from Operand4 and
-					// the synchronization runs again, and the result of that rerun is ignored.
+					// Only calls marked IsValid are reverted. Operand1 is reset from Operand3 and
+					// Operand2 from Operand4, then the synchronization runs again, and the result
+					// of that rerun is ignored.
 					if (boundaryCall.IsValid)
 					{
+						boundaryCall.Operand1 = boundaryCall.Operand3;
 						boundaryCall.Operand2 = boundaryCall.Operand4;
 						CheckSegmentSynchronization(boundaryCall, numberSet, conditionType);
 					}
