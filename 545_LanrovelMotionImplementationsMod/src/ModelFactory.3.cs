@@ -29,7 +29,7 @@ namespace Lanrovel.Motion.Implementations.Model {
             // counts as a change.
             var margin = numberFactory.CreateNumber(0);
             var currentComponent = queryResult.Function as NormalizedFunctionBase;
-            ISegment currentSegment = GetSegmentByComponentId(currentComponent.ComponentId);
+            ISegment currentSegment = currentComponent != null ? GetSegmentByComponentId(currentComponent.ComponentId) : null;
             if (currentComponent != null) {
                 margin = currentComponent.PositionTolerance;
             }
@@ -341,7 +341,7 @@ namespace Lanrovel.Motion.Implementations.Model {
                 };
 
 
-                PropagateChanges(currentComponent, modelQueryResults, deltaDistance, ComponentSide.Left);
+                PropagateChanges(currentComponent, modelQueryResults, deltaDistance, ComponentSide.Right);
                 PropagateChanges(affectedComponent, modelQueryResults, deltaDistance, ComponentSide.Left);
             }
             // All collected shifts are applied together, and the boolean from ApplyAllSlides
