@@ -47,8 +47,8 @@ namespace Lanrovel.Motion.Implementations.Model
             // This is evaluated before any synchronisation runs, so it reflects the set of
             // functions as it was when the event arrived.
             var isGlobalPermissionAllowed = GetComponents<IModelFunction>().ToArray().All(DelegateCache.Instance.IsPolynomial2);
-            // Sets the first margin index the loops below start from. The loops always stop at 2,
-            // so a start value of 3 runs no iterations. A property name not listed here keeps 0.
+            // Sets the first margin index the loops below start from. The loops always stop at 2.
+            // A property name not listed here keeps 0.
             byte firstMarginValue = 0;
             if (e.PropertyName == ConstantNames.PropertyNameOfVelocityStartCondition || e.PropertyName == ConstantNames.PropertyNameOfVelocityStartCondition1)
             {
@@ -60,7 +60,7 @@ namespace Lanrovel.Motion.Implementations.Model
             }
             else if (e.PropertyName == ConstantNames.PropertyNameOfAccelerationStartCondition || e.PropertyName == ConstantNames.PropertyNameOfJerkStartCondition)
             {
-                firstMarginValue = 3;
+                firstMarginValue = 2;
             }
             else if (e.PropertyName == ConstantNames.PropertyNameOfAccelerationEndCondition || e.PropertyName == ConstantNames.PropertyNameOfJerkEndCondition)
             {
