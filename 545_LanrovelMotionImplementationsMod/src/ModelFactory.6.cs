@@ -177,7 +177,7 @@ namespace Lanrovel.Motion.Implementations.Model
                     // Only attributes declared directly on the type count, because inherit is
                     // false.
                     object[] classAttributes = curveData.SourceType.GetCustomAttributes(typeof(ModelNameAttribute), false);
-                    if (classAttributes[0] != null)
+                    if (classAttributes.Length > 0 && classAttributes[0] != null)
                     {
                         ModelNameAttribute classAttribute = classAttributes[0] as ModelNameAttribute;
                         if (classAttribute != null)
