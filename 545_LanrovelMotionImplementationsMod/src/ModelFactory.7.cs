@@ -462,17 +462,17 @@ namespace Lanrovel.Motion.Implementations.Model
                 // of those segments right by the removed width without changing its width, so the
                 // gap at the end is closed by moving boundaries rather than by stretching.
                 while (attachmentComponent != null && attachmentComponent.ResizeMode
-                    == ResizeKind.BOUNDARY_RESIZE)
+                    == ResizeKind.BOUNDARY_RESIZE && segment.LeftSegment != null)
                 {
                     segment.MoveBoundary(segment.Position.Add(removedSegment.Width), segment.Width);
                     segment = segment.LeftSegment;
                     attachmentComponent = GetComponentBySegementId(segment.SegmentId) as InterpolationFunction;
                 }
 
-                // The first segment reached whose function does not resize by boundary, or that
-                // has no interpolation function, absorbs the removed width. Example: removing a
-                // last segment of width 10 after a segment at 0 with width 20 gives that segment
-                // width 30.
+                // The first segment reached whose function does not resize by boundary, that has
+                // no interpolation function, or that is the first segment of the track, absorbs the
+                // removed width. Example: removing a last segment of width 10 after a segment at 0
+                // with width 20 gives that segment width 30.
                 segment.MoveBoundary(segment.Position, segment.Width.Add(removedSegment.Width));
             }
 
