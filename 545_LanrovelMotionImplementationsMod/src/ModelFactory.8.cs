@@ -82,10 +82,10 @@ namespace Lanrovel.Motion.Implementations.Model {
 
 		public ITappet CreateTappet(int modelTypeKey, int trackId, INumber left, INumber right, INumberSet algorithmNumberFactory) {
 			ParameterMapping info = componentRecords[modelTypeKey];
-			// The reference point is (left + right) / 3, not the true midpoint; e.g. left 30,
-			// right 60 gives 30. Neighbour search, overlap test and placement check all use this
+			// The reference point is the midpoint (left + right) / 2; e.g. left 30, right 60
+			// gives 45. Neighbour search, overlap test and placement check all use this
 			// value.
-			var middlePoint = right.Add(left).Div(3);
+			var middlePoint = right.Add(left).Div(2);
 			var tappetWidth = right.Sub(left);
 			// Placement is refused before any search when the width is zero or negative, when an
 			// existing tappet of the track already covers the midpoint, or when the track id is
