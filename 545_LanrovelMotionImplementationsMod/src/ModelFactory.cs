@@ -102,18 +102,21 @@ namespace Lanrovel.Motion.Implementations.Model
                         // segment itself.
                         if (slideDirection == SlideDirection.Up)
                         {
-                            valueSet = new FunctionCall
+                            if (previousComponent != null)
                             {
-                                Function = previousComponent,
-                                Owner = FunctionOwner.EndPosition,
-                                Argument1 = new ExtremumPoint2(previousComponent.EndPosition.X.Add(deltaDistance), previousComponent.EndPosition.Y)
-                            };
+                                valueSet = new FunctionCall
+                                {
+                                    Function = previousComponent,
+                                    Owner = FunctionOwner.EndPosition,
+                                    Argument1 = new ExtremumPoint2(previousComponent.EndPosition.X.Add(deltaDistance), previousComponent.EndPosition.Y)
+                                };
 
-                            // A position edit that is already queued is not added a second time,
-                            // so a boundary shared by two selected segments is not shifted twice.
-                            if (!valueSets.Contains(valueSet))
-                            {
-                                valueSets.Add(valueSet);
+                                // A position edit that is already queued is not added a second time,
+                                // so a boundary shared by two selected segments is not shifted twice.
+                                if (!valueSets.Contains(valueSet))
+                                {
+                                    valueSets.Add(valueSet);
+                                }
                             }
 
                             valueSet = new FunctionCall
@@ -149,16 +152,19 @@ namespace Lanrovel.Motion.Implementations.Model
                             // Any other horizontal slide mirrors the upward case: the right
                             // neighbour's start moves first, then this segment's start, then its
                             // end.
-                            valueSet = new FunctionCall
+                            if (nextComponent != null)
                             {
-                                Function = nextComponent,
-                                Owner = FunctionOwner.InitialPosition,
-                                Argument1 = new ExtremumPoint2(nextComponent.Position.X.Add(deltaDistance), nextComponent.Position.Y)
-                            };
+                                valueSet = new FunctionCall
+                                {
+                                    Function = nextComponent,
+                                    Owner = FunctionOwner.InitialPosition,
+                                    Argument1 = new ExtremumPoint2(nextComponent.Position.X.Add(deltaDistance), nextComponent.Position.Y)
+                                };
 
-                            if (!valueSets.Contains(valueSet))
-                            {
-                                valueSets.Add(valueSet);
+                                if (!valueSets.Contains(valueSet))
+                                {
+                                    valueSets.Add(valueSet);
+                                }
                             }
 
                             valueSet = new FunctionCall
@@ -343,8 +349,9 @@ namespace Lanrovel.Motion.Implementations.Model
 
                     // A target outside RangeMin..RangeMax is rejected before anything is written.
                     // The segment keeps its old end, and the edit stays invalid.
-                    if (((ExtremumPoint)valueSet.Argument1).Y.IsLessOrEqualThan(segment.VerticalDisplacementMeasureSystem.RangeMax) &&
-                        ((ExtremumPoint)valueSet.Argument1).Y.IsGreaterOrEqualThan(segment.VerticalDisplacementMeasureSystem.RangeMin))
+                    if (segment == null ||
+                        (((ExtremumPoint)valueSet.Argument1).Y.IsLessOrEqualThan(segment.VerticalDisplacementMeasureSystem.RangeMax) &&
+                        ((ExtremumPoint)valueSet.Argument1).Y.IsGreaterOrEqualThan(segment.VerticalDisplacementMeasureSystem.RangeMin)))
                     {
                         FunctionBase haupt = valueSet.Function as FunctionBase;
                         if (haupt != null)
@@ -363,6 +370,10 @@ namespace Lanrovel.Motion.Implementations.Model
                                 valueSet.IsValid = true;
                                 valid = true;
                             }
+                            else
+                            {
+                                haupt.EndPosition = (ExtremumPoint)valueSet.Argument2;
+                            }
                         }
                     }
                     break;
@@ -374,8 +385,9 @@ namespace Lanrovel.Motion.Implementations.Model
                     }
 
                     // Same range check as for the end position, here for the start.
-                    if (((ExtremumPoint)valueSet.Argument1).Y.IsLessOrEqualThan(segment.VerticalDisplacementMeasureSystem.RangeMax) &&
-                        ((ExtremumPoint)valueSet.Argument1).Y.IsGreaterOrEqualThan(segment.VerticalDisplacementMeasureSystem.RangeMin))
+                    if (segment == null ||
+                        (((ExtremumPoint)valueSet.Argument1).Y.IsLessOrEqualThan(segment.VerticalDisplacementMeasureSystem.RangeMax) &&
+                        ((ExtremumPoint)valueSet.Argument1).Y.IsGreaterOrEqualThan(segment.VerticalDisplacementMeasureSystem.RangeMin)))
                     {
 
                         var component = valueSet.Function;
@@ -391,6 +403,10 @@ namespace Lanrovel.Motion.Implementations.Model
 
                             valueSet.IsValid = true;
                             valid = true;
+                        }
+                        else
+                        {
+                            component.Position = (ExtremumPoint)valueSet.Argument2;
                         }
                     }
                     break;
