@@ -176,11 +176,11 @@ namespace Lanrovel.Motion.Implementations.Model
 
         /// <summary>
         /// The snapshot copies the current field values, so later edits to this model do not reach
-        /// it. The orthogonal system is not passed, so it starts unset on the copy.
+        /// it. The orthogonal system is assigned to the copy by reference.
         /// </summary>
         public override HorizontalMeasureSystem CreateNewInstance()
         {
-            return new ScaledValueSnapshot(this.Name, this.RangeMin, this.RangeMax, this.AbsoluteMin, this.AbsoluteMax, this.Unit, this.UserDefinedUnit, this.TraverseType, this.ReferenceVelocity, this.Scaling);
+            return new ScaledValueSnapshot(this.Name, this.RangeMin, this.RangeMax, this.AbsoluteMin, this.AbsoluteMax, this.Unit, this.UserDefinedUnit, this.TraverseType, this.ReferenceVelocity, this.Scaling) { OrthogonalMeasureSystem = this.OrthogonalMeasureSystem };
         }
 
         protected HorizontalMeasureSystem OrthogonalMeasureSystemValue;
