@@ -261,7 +261,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                 return isCurveModified;
 
             ControlPoints[controlPointIndex] = location;
-            InterpolationFunction.EndPosition = ControlPoints[1];
+            InterpolationFunction.EndPosition = ControlPoints[ControlPoints.Count - 1];
             // The swap check runs after the new location is stored, so it sees the moved point.
             isCurveModified = CheckAndSwapControlPoints();
 
