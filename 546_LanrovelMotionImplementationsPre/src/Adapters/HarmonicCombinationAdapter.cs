@@ -223,7 +223,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                             }
                             if (!IsVelocityEndConditionReadOnly)
                             {
-                                if (SelectedControlPointIndex == 4)
+                                if (SelectedControlPointIndex == updateControlPoints.Count)
                                 {
                                     // we're working the user control point
                                     updateControlPoints.Add(OverrideWithUserControlPoint);

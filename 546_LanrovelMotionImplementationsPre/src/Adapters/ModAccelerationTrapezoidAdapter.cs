@@ -223,7 +223,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                             }
                             if (!this.IsVelocityEndConditionReadOnly)
                             {
-                                if (this.SelectedControlPointIndex == 4)
+                                if (this.SelectedControlPointIndex == controlPointList.Count)
                                     controlPointList.Add(this.OverrideWithUserControlPoint);
                                 else
                                     controlPointList.Add(this.GetDisplacementControlPointLocation(this.ModAccelerationTrapezoidModel.EndPosition, displacementUnder.Mul(-1), zeroOffset.Mul(-1)));

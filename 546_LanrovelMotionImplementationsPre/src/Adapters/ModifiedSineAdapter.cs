@@ -180,7 +180,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
 
                         if (IsVelocityEndConditionReadOnly == false)
                         {
-                            if (SelectedControlPointIndex == 4)
+                            if (SelectedControlPointIndex == currentControlPoints.Count)
                             {
                                 currentControlPoints.Add(OverrideWithUserControlPoint);
                             }
