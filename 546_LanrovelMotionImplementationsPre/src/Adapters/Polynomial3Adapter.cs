@@ -90,8 +90,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                 if (this.OverrideWithUserControlPoint != null)
                 {
                     #region C1
-                    // Only handle 1 is replaced by the dragged point here. The other arrow is
-                    // always recomputed from its velocity condition.
+                    // Handle 1 is replaced by the dragged point when it is selected; otherwise it
+                    // is recomputed from its velocity condition.
                     if (this.SelectedControlPointIndex == 1)//Control Point 1
                     {
                         controlPoints.Add(this.OverrideWithUserControlPoint);
@@ -106,9 +106,9 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                     #endregion
 
                     #region C2
-                    // Index 4 is checked for the end arrow even though that arrow is stored at
-                    // position 2 of the list.
-                    if (this.SelectedControlPointIndex == 4)//Control Point 4
+                    // Index 2 is checked for the end arrow, which is stored at position 2 of the
+                    // list.
+                    if (this.SelectedControlPointIndex == 2)//Control Point 2
                     {
                         controlPoints.Add(this.OverrideWithUserControlPoint);
                     }
