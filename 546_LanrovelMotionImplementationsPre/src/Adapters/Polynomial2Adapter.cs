@@ -177,11 +177,11 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
         }
 
         /// <summary>
-        /// Mirrors an index about 2, so 1 maps to 3 and 3 maps to 1.
+        /// Mirrors an index about 1, so 0 maps to 2 and 2 maps to 0.
         /// </summary>
         public override int OppositeEnd(int controlPointIndex)
         {
-            return 4 - controlPointIndex;
+            return 2 - controlPointIndex;
         }
     }
 }

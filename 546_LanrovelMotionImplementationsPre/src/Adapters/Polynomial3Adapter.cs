@@ -178,11 +178,11 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
         }
 
         /// <summary>
-        /// Mirrors an index about 2.5, so 1 maps to 4 and 2 maps to 3.
+        /// Mirrors an index about 1.5, so 0 maps to 3 and 1 maps to 2.
         /// </summary>
         public override int OppositeEnd(int controlPointIndex)
         {
-            return 5 - controlPointIndex;
+            return 3 - controlPointIndex;
         }
     }
 }

@@ -150,7 +150,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                         points.Add(Utility.GetPointOnTheLine(this.polynomial.Position, this.polynomial.VelocityStartCondition, controlPointXAxisOffset, this.polynomial.VerticalScaleFactor, aspectRatio));
                     }
 
-                    if (this.SelectedControlPointIndex == 4)
+                    if (this.SelectedControlPointIndex == 2)
                     {
                         points.Add(this.OverrideWithUserControlPoint);
                     }
@@ -219,7 +219,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
         public override int OppositeEnd(int controlPointIndex)
         {
             // The checked context makes an overflowing index throw rather than wrap around.
-            return checked(5 - controlPointIndex);
+            return checked(3 - controlPointIndex);
         }
 
         /// <summary>
@@ -233,9 +233,9 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                 return 1;
             }
 
-            if (controlPointIndex == 5)
+            if (controlPointIndex == 3)
             {
-                return 4;
+                return 2;
             }
 
             if (controlPointIndex == 1)
@@ -243,9 +243,9 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                 return 0;
             }
 
-            if (controlPointIndex == 4)
+            if (controlPointIndex == 2)
             {
-                return 5;
+                return 3;
             }
 
             return null;

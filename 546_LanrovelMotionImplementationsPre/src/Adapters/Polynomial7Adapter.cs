@@ -190,8 +190,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                             controlPoints.Add(Utility.GetPointOnTheLine(polynomialObjectModel.Position, polynomialObjectModel.VelocityStartCondition, yScalingFactor, polynomialObjectModel.VerticalScaleFactor, aspectRatio));
                         }
 
-                        // Selected index 4 marks the end handle being dragged.
-                        if (SelectedControlPointIndex == 4)
+                        // Selected index 2 marks the end handle being dragged.
+                        if (SelectedControlPointIndex == 2)
                         {
                             // EndPoint Handle
                             controlPoints.Add(OverrideWithUserControlPoint);
@@ -263,24 +263,24 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
         /// <inheritdoc/>
         public override int OppositeEnd(int controlPointIndex)
         {
-            // Mirrors an index around 5: 1 gives 4, and 0 gives 5. checked throws on int.MinValue
+            // Mirrors an index around 3: 1 gives 2, and 0 gives 3. checked throws on int.MinValue
             // instead of wrapping.
-            return checked(5 - controlPointIndex);
+            return checked(3 - controlPointIndex);
         }
 
         /// <inheritdoc/>
         internal override int? FindCounterpartIndex(int originalIndex)
         {
-            // Pairs each end point with its neighbouring handle and back (0 and 1, 5 and 4). Other
+            // Pairs each end point with its neighbouring handle and back (0 and 1, 3 and 2). Other
             // indices have no counterpart and give null.
             if (originalIndex == 0)
             {
                 return 1;
             }
 
-            if (originalIndex == 5)
+            if (originalIndex == 3)
             {
-                return 4;
+                return 2;
             }
 
             if (originalIndex == 1)
@@ -288,9 +288,9 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                 return 0;
             }
 
-            if (originalIndex == 4)
+            if (originalIndex == 2)
             {
-                return 5;
+                return 3;
             }
 
             return null;
