@@ -171,8 +171,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                 {
                     ControlPoints[controlPointIndex] = location;
 
-                    // Only the end point is pushed to the curve; moving the start point is written
-                    // to ControlPoints but not to the curve's start position.
+                    // Both the start and end points are pushed to the curve.
+                    quadraticParabolaFunction.Position = ControlPoints[ConstantLookup.Get2(0)];
                     quadraticParabolaFunction.EndPosition = ControlPoints[ConstantLookup.Get2(1)];
 
                     // The result is stored in the field so that later calls that change nothing
@@ -256,9 +256,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                                                                        INumber aspectRatio)
         {
             AspectRatio = aspectRatio;
-            // The array has four slots but only start and end are filled; the remaining slots stay
-            // null.
-            var controlPoints = new IPoint[ConstantLookup.Get2(4)];
+            // The array has two slots, filled with the start and end points.
+            var controlPoints = new IPoint[2];
             controlPoints[ConstantLookup.Get2(0)] = startPoint;
             controlPoints[ConstantLookup.Get2(1)] = endPoint;
             return new Collection<IPoint>(controlPoints);
@@ -271,9 +270,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
 
         public override bool IsStartOrEnd(int controlPointIndex)
         {
-            // This ignores the index: every point counts as a start or end point when exactly four
-            // points are present, and none do otherwise.
-            return ControlPoints.Count == 4;
+            // Only the first and second points are the start and end points.
+            return controlPointIndex == ConstantLookup.Get2(0) || controlPointIndex == ConstantLookup.Get2(1);
         }
 
         public override int OppositeEnd(int controlPointIndex)
