@@ -236,8 +236,9 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                 if ((controlPoint != null) && !controlPoint.Equals(location))
                 {
                     ControlPoints[controlPointIndex] = location;
-                    // Only the end position is written back to the model, even when index 0 was
-                    // moved. This has to happen before the swap check reorders the points.
+                    // Both positions are written back to the model. This has to happen before the
+                    // swap check reorders the points.
+                    _simpleSineFunction.Position = ControlPoints[0];
                     _simpleSineFunction.EndPosition = ControlPoints[1];
                     _pointsSwapped = CheckAndSwapControlPoints();
                     UpdateMinimumAndMaximum();
