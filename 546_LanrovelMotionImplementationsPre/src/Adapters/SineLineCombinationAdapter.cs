@@ -272,9 +272,12 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                     this.InvokePropertyChanged("ControlPoints");
                     break;
 
-                // The list is not rebuilt here; only the bounds are recomputed and listeners are
-                // told that both the position and the control points changed.
+                // The list is read again from the function, the bounds are recomputed and listeners
+                // are told that both the position and the control points changed.
                 case "Position":
+                    this.ControlPoints.Clear();
+                    this.ControlPoints.Add(this.sineLineFunction.Position);
+                    this.ControlPoints.Add(this.sineLineFunction.EndPosition);
                     this.UpdateMinimumAndMaximum();
                     this.InvokePropertyChanged("Position");
                     this.InvokePropertyChanged("ControlPoints");
@@ -328,15 +331,15 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                 if (existingPoint != null && !existingPoint.Equals(location))
                 {
                     this.ControlPoints[controlPointIndex] = location;
-                    // Only index 1 is pushed to the function as the end position, so moving index
-                    // 0 changes just the adapter's list; the function's start position is left
-                    // untouched here.
+                    // Index 0 is pushed to the function as the start position and index 1 as the
+                    // end position.
+                    this.sineLineFunction.Position = this.ControlPoints[0];
                     this.sineLineFunction.EndPosition = this.ControlPoints[1];
 
                     // Check if the control points are swaped
                     this.isRelocated = this.CheckAndSwapControlPoints();
                     this.UpdateMinimumAndMaximum();
-                    this.InvokePropertyChanged("ControlPoint");
+                    this.InvokePropertyChanged("ControlPoints");
                 }
             }
 
