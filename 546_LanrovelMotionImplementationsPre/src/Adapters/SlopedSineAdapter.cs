@@ -271,9 +271,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                                                                           INumber aspectRatio)
         {
             AspectRatio = aspectRatio;
-            // The array has four slots but only the first two are filled, so the collection holds
-            // start, end and two null entries; its count is 4.
-            IPoint[] initializer = new IPoint[4];
+            // The array has two slots, so the collection holds start and end; its count is 2.
+            IPoint[] initializer = new IPoint[2];
             initializer[0] = startPoint;
             initializer[1] = endPoint;
 
@@ -289,8 +288,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
         /// <param name="location">the new location</param>
         /// <returns>true if the control points were swapped; false otherwise</returns>
         /// <remarks>
-        /// after the relocation the end position of the function is set
-        /// to the second control point
+        /// after the relocation the start and end positions of the function are set
+        /// to the first and second control points
         /// </remarks>
         public override bool RelocateControlPoint(int controlPointIndex, IPoint location)
         {
@@ -304,8 +303,9 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                 {
                     ControlPoints[controlPointIndex] = location;
 
-                    // The end position is always taken from index 1, whichever index was moved;
-                    // moving index 0 alone does not write the start position to the model here.
+                    // The start position is taken from index 0 and the end position from index 1,
+                    // whichever index was moved.
+                    _slopedSineFunction.Position = ControlPoints[0];
                     _slopedSineFunction.EndPosition = ControlPoints[1];
 
                     // The swap check runs after the model update, so the value passed to
@@ -383,9 +383,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
         /// <returns>true if the control point is start or end control point; false otherwise</returns>
         public override bool IsStartOrEnd(int controlPointIndex)
         {
-            // Returns true for every index whenever exactly four control points are held, and
-            // false for every index otherwise; the index itself is not inspected.
-            return ControlPoints.Count == 4 ? true : false;
+            // Returns true for index 0 (start) and index 1 (end), and false for every other index.
+            return (controlPointIndex == 0 || controlPointIndex == 1) ? true : false;
         }
 
         /// <summary>
