@@ -283,9 +283,10 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
                 if ((controlPoint != null) && !controlPoint.Equals(location))
                 {
                     ControlPoints[controlPointIndex] = location;
-                    // Only the end position is written to the model, even for index 0, and this
-                    // happens before the swap check may reorder the points. The resulting property
-                    // change also refreshes the slope and intercept.
+                    // Both positions are written to the model, and this happens before the swap
+                    // check may reorder the points. The resulting property change also refreshes
+                    // the slope and intercept.
+                    _straightLineFunction.Position = ControlPoints[0];
                     _straightLineFunction.EndPosition = ControlPoints[1];
                     _pointsSwapped = CheckAndSwapControlPoints();
                     UpdateMinimumAndMaximum();
