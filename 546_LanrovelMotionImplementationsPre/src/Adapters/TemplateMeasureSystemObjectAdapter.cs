@@ -117,14 +117,19 @@ namespace Lanrovel.Motion.Implementations.Presenter.Adapters
         }
 
         /// <summary>
-        /// Disposing only sets the flag, and later calls return at once; Dispose can be called any
-        /// number of times.
+        /// Disposing detaches from the model's change event and sets the flag, and later calls
+        /// return at once; Dispose can be called any number of times.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
             if (this.disposed)
             {
                 return;
+            }
+
+            if (disposing)
+            {
+                this.measureSystemModel.PropertyChanged -= this.PropertyChangedOnMeasureSystemModel;
             }
 
             this.disposed = true;
