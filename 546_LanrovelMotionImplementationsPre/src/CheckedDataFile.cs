@@ -307,6 +307,7 @@ namespace Lanrovel.Motion.Implementations.Presenter
             binaryReader.ReadUInt32();
 
             // Data
+            fileStream.Seek(8, SeekOrigin.Begin);
             byte[] data = binaryReader.ReadBytes((int)(fileStream.Length - 16));
 
             // Checksum
