@@ -75,9 +75,9 @@ namespace Lanrovel.Motion.Implementations.Presenter
             get
             {
                 DateTime unixStart = new DateTime(1970, 1, 1);
-                // Uses local time, not UTC, while ReadTimestamp treats the stored value as UTC.
+                // Uses UTC, as ReadTimestamp treats the stored value as UTC.
                 // The cast to uint wraps or fails for times before 1970.
-                return (uint)DateTime.Now.Subtract(unixStart).TotalSeconds;
+                return (uint)DateTime.UtcNow.Subtract(unixStart).TotalSeconds;
             }
         }
 
