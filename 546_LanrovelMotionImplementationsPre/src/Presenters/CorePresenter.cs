@@ -278,16 +278,20 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
 										{
 											canMove = false;
 										}
-
-										scalableFunctionSegmentsPosition.Add(scalableStaticFunctionSegment.SegmentId, new StartXEndX(scalableStaticFunctionSegment.Position.Add(mousediff), scalableStaticFunctionSegment.Width.Sub(mousediff)));
-
-										leftStartPosition = tempMathematicalFunction.Position;
-
-										tempMathematicalFunction.SetPosition(new Point2D((tempMathematicalFunction.Position.X.Add(mousediff)), tempMathematicalFunction.Position.Y), tempMathematicalFunction.EndPosition);
-
-										if (tempMathematicalFunction.Position.X.IsEqualTo(leftStartPosition.X) == true)
+										else
 										{
-											canMove = false;
+											scalableFunctionSegmentsPosition.Add(scalableStaticFunctionSegment.SegmentId, new StartXEndX(scalableStaticFunctionSegment.Position.Add(mousediff), scalableStaticFunctionSegment.Width.Sub(mousediff)));
+
+											leftStartPosition = tempMathematicalFunction.Position;
+
+											tempMathematicalFunction.SetPosition(new Point2D((tempMathematicalFunction.Position.X.Add(mousediff)), tempMathematicalFunction.Position.Y), tempMathematicalFunction.EndPosition);
+
+											if (tempMathematicalFunction.Position.X.IsEqualTo(leftStartPosition.X) == true)
+											{
+												canMove = false;
+											}
+
+											scalableSegmentsPosition.Add(tempMathematicalFunction.ComponentId, new StartXEndX(leftStartPosition.X, tempMathematicalFunction.EndPosition.X));
 										}
 									}
 
@@ -544,10 +548,10 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
 						VerticalDisplacementUnit = ((IScaledFunction)dataSourceFunction).GetVerticalScaleUnit(0),
 						Velocity = dataSourceFunction.Evaluate(1, referncePosition.X),
 						VelocityUnit = ((IScaledFunction)dataSourceFunction).GetVerticalScaleUnit(1),
-						Acceleration = dataSourceFunction.Evaluate(4, referncePosition.X),
-						AccelerationUnit = ((IScaledFunction)dataSourceFunction).GetVerticalScaleUnit(4),
-						Jerk = dataSourceFunction.Evaluate(5, referncePosition.X),
-						JerkUnit = ((IScaledFunction)dataSourceFunction).GetVerticalScaleUnit(5)
+						Acceleration = dataSourceFunction.Evaluate(2, referncePosition.X),
+						AccelerationUnit = ((IScaledFunction)dataSourceFunction).GetVerticalScaleUnit(2),
+						Jerk = dataSourceFunction.Evaluate(3, referncePosition.X),
+						JerkUnit = ((IScaledFunction)dataSourceFunction).GetVerticalScaleUnit(3)
 					};
 					graphAdapter.RulerValue = rulerValue;
 					graphAdapter.ReferenceLinePosition = referncePosition;
