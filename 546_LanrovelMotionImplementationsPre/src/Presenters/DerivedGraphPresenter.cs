@@ -382,7 +382,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                             if (segment.LeftSegment != null && (segment.IsMarginValueSettingSynchronized(MarginKind.Beginning, (byte)MarginControlPointItem.Velocity) && velocityStartConditionSource.VelocityStartCondition.IsEqualTo(position)))
                             {
                                 IVelocityEndFunction leftVelocityEndConditionSource = modelFactory.GetComponentBySegementId(segment.LeftSegment.SegmentId) as IVelocityEndFunction;
-                                oldValue = leftVelocityEndConditionSource.VelocityEndCondition;
+                                oldValue = leftVelocityEndConditionSource != null ? leftVelocityEndConditionSource.VelocityEndCondition : oldValue;
 
                                 // A neighbour whose end velocity is fixed keeps its value. The
                                 // check below then reverts this segment to match it.
@@ -394,7 +394,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                                 // If the left neighbour does not take the exact value, both sides
                                 // fall back to the neighbour's previous end velocity, so the
                                 // shared boundary still matches.
-                                if (!(leftVelocityEndConditionSource.VelocityEndCondition.IsEqualTo(position)))
+                                if (leftVelocityEndConditionSource != null && !(leftVelocityEndConditionSource.VelocityEndCondition.IsEqualTo(position)))
                                 {
                                     leftVelocityEndConditionSource.VelocityEndCondition = oldValue;
                                     velocityStartConditionSource.VelocityStartCondition = oldValue;
@@ -458,7 +458,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                             if (segment.RightSegment != null && (segment.IsMarginValueSettingSynchronized(MarginKind.End, (byte)MarginControlPointItem.Velocity) && velocityEndConditionSource.VelocityEndCondition.IsEqualTo(position)))
                             {
                                 IVelocityStartFunction rightVelocityStartConditionSource = modelFactory.GetComponentBySegementId(segment.RightSegment.SegmentId) as IVelocityStartFunction;
-                                oldValue = rightVelocityStartConditionSource.VelocityStartCondition;
+                                oldValue = rightVelocityStartConditionSource != null ? rightVelocityStartConditionSource.VelocityStartCondition : oldValue;
 
                                 if (rightVelocityStartConditionSource != null && rightVelocityStartConditionSource.IsVelocityStartConditionAdjustable)
                                 {
@@ -467,7 +467,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
 
                                 // On a mismatch, both this end velocity and the neighbour's start
                                 // velocity return to the neighbour's previous start velocity.
-                                if (!(rightVelocityStartConditionSource.VelocityStartCondition.IsEqualTo(position)))
+                                if (rightVelocityStartConditionSource != null && !(rightVelocityStartConditionSource.VelocityStartCondition.IsEqualTo(position)))
                                 {
                                     rightVelocityStartConditionSource.VelocityStartCondition = oldValue;
                                     velocityEndConditionSource.VelocityEndCondition = oldValue;
@@ -540,7 +540,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                                     leftAccelerationEndConditionSource.AccelerationEndCondition = position;
                                 }
 
-                                if (!(leftAccelerationEndConditionSource.AccelerationEndCondition.IsEqualTo(position)))
+                                if (leftAccelerationEndConditionSource != null && !(leftAccelerationEndConditionSource.AccelerationEndCondition.IsEqualTo(position)))
                                 {
                                     // Continuity is kept by copying the left neighbour's
                                     // acceleration, not by reverting to the previous state of this
@@ -606,7 +606,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                                     rightAccelerationStartConditionSource.AccelerationStartCondition = position;
                                 }
 
-                                if (!(rightAccelerationStartConditionSource.AccelerationStartCondition.IsEqualTo(position)))
+                                if (rightAccelerationStartConditionSource != null && !(rightAccelerationStartConditionSource.AccelerationStartCondition.IsEqualTo(position)))
                                 {
                                     // The end acceleration takes the right neighbour's actual
                                     // start value, so both sides agree at the boundary.
@@ -917,7 +917,10 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
             result.ResultParameters.Add(ParameterName.IsSelected, isSelected);
             result.ResultParameters.Add(ParameterName.MoveCondition, controlCondition);
 
-            result.ExecutionState = ExecutionState.Success;
+            if (result.ExecutionState != ExecutionState.Error)
+            {
+                result.ExecutionState = ExecutionState.Success;
+            }
             return result;
         }
 
@@ -946,7 +949,6 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
             CommandResult result = new CommandResult();
 
             int[] componentIds = (int[])parameters[ParameterName.ComponentIds];
-            IPoint newSegmentPosition = (IPoint)parameters[ParameterName.Offset];
             IPoint oldSegmentPosition = (IPoint)parameters[ParameterName.OldControlPosition];
             IPoint offset = (IPoint)parameters[ParameterName.Position];
             // Horizontal shift of the segment group. For example, an old X of 10 and a new X of 12
@@ -1119,7 +1121,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
             result.ResultParameters.Add(ParameterName.ComponentIds, componentIds);
             result.ResultParameters.Add(ParameterName.Offset, offset);
             result.ResultParameters.Add(ParameterName.OldControlPosition, offset);
-            result.ResultParameters.Add(ParameterName.Position, newSegmentPosition);
+            result.ResultParameters.Add(ParameterName.Position, oldSegmentPosition);
             // The undo entry is always unrestricted, so replaying it cannot be skipped by the
             // zero-offset shortcut.
             result.ResultParameters.Add(ParameterName.MoveCondition, ControlPointAction.Unrestricted);
