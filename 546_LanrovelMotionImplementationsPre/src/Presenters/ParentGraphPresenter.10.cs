@@ -163,10 +163,11 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                                 }
                             }
 
-                            // The left side is scanned only when the right side found no anchor.
+                            // The left side is scanned when the right side found no anchor or the
+                            // restored piece does not start at the parent's start.
                             // That covers a run of proportional functions that reaches the right
                             // edge of the graph.
-                            if (nextRightFunction == null && parentSegment.LeftSegment != null)
+                            if ((nextRightFunction == null || !removedElementInfo.Segment.Position.IsEqualTo(parentSegment.Position)) && parentSegment.LeftSegment != null)
                             {
                                 var leftSegment = parentSegment.LeftSegment;
 
@@ -318,6 +319,11 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                             }
                             else if (removedElementInfo.Segment.EndPosition.IsEqualTo(parentSegment.EndPosition) && previousLeftFunction != null)
                             {
+                                foreach (Tuple<Contracts.Model.Functions.IComponent, int> rightItem in bwdRightFunctionCollection)
+                                {
+                                    ((Contracts.Model.Functions.ScaledFunctions.IInterpolationFunction)rightItem.Item1).ResizeMode = Contracts.Model.ResizeMode.Proportional;
+                                }
+
                                 if (!isFirstInterpolationFunctionOnLeftSide)
                                 {
                                     tpLeftFunctionCollection.Add(new Tuple<int, Contracts.Math.INumber>(parentInterpolationFunction.ComponentId,
@@ -474,10 +480,12 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                             jerkControlledParentInterpolationFunction.JerkStartCondition = removedElementInfo.ComponentState.RightJerk;
                         }
 
-                        // This assumes the restored segment has a left neighbour after insertion.
-                        // That neighbour's end conditions take the state recorded at the piece's
+                        // When the restored segment has a left neighbour after insertion,
+                        // that neighbour's end conditions take the state recorded at the piece's
                         // left end.
-                        Contracts.Model.Functions.IComponent leftFunction = modelFactory.GetComponentBySegementId(segmentSync.Segment.LeftSegment.SegmentId);
+                        Contracts.Model.Functions.IComponent leftFunction = segmentSync.Segment.LeftSegment != null
+                            ? modelFactory.GetComponentBySegementId(segmentSync.Segment.LeftSegment.SegmentId)
+                            : null;
 
                         velocityControlledLeftInterpolationFunction = leftFunction as Contracts.Model.Functions.IVelocityEndFunction;
                         if (velocityControlledLeftInterpolationFunction != null && velocityControlledLeftInterpolationFunction.IsVelocityEndConditionAdjustable)
