@@ -162,7 +162,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
 
                     // The same walk is done leftwards, and only while the right side still allows
                     // the update.
-                    while (lDoUpdate && (rightResizeFpF != null && (rightResizeFpF.ResizeMode == ResizeMode.RightResizable)))
+                    while (lDoUpdate && (rightResizeFpF != null && (rightResizeFpF.ResizeMode == ResizeMode.LeftResizable)))
                     {
                         tempComponentIds.Add(rightResizeFpF.ComponentId);
                         L = adapter.GetSegmentAdapterByIndex(model.GetSegmentByComponentId(rightResizeFpF.ComponentId).Index - 1);
