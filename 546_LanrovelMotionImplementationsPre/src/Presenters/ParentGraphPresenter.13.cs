@@ -399,6 +399,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                                             var backupMaxY = point.UpperBound;
                                             var isEverythingFine = true;
                                             var undoList = new List<Tuple<int, IPoint, IPoint>>();
+                                            var boundaryBackup = new List<Tuple<int, StartXEndX>>();
 
                                             // startXAndEndXDic collects the segment boundary
                                             // moves, and they are applied only after all checks
@@ -589,13 +590,13 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
 
                                                         if (isEverythingFine)
                                                         {
-                                                            // The new start X is computed by subtracting
-                                                            // segmentW, while the boundary entry above adds it.
+                                                            // The new start X is computed by adding
+                                                            // segmentW, matching the boundary entry above.
                                                             // The start X only needs to change, because the only
                                                             // test made is whether SetPosition accepted the
                                                             // move.
                                                             backUpPosition = ((IInterpolationFunction)point).Position;
-                                                            ((IInterpolationFunction)point).SetPosition(new Point2D(((IComponent)point).Position.X.Sub(segmentW), ((IComponent)point).Position.Y), ((IInterpolationFunction)point).EndPosition);
+                                                            ((IInterpolationFunction)point).SetPosition(new Point2D(((IComponent)point).Position.X.Add(segmentW), ((IComponent)point).Position.Y), ((IInterpolationFunction)point).EndPosition);
 
                                                             if (((IComponent)point).Position.X.IsEqualTo(backUpPosition.X))
                                                             {
@@ -711,7 +712,9 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                                                     foreach (var sstartXAndEndXDic in startXAndEndXDic.Keys)
                                                     {
                                                         var sv = startXAndEndXDic[sstartXAndEndXDic];
-                                                        modelFactory.GetSegment(sstartXAndEndXDic).MoveBoundary(sv.StartX, sv.EndX);
+                                                        var seg = modelFactory.GetSegment(sstartXAndEndXDic);
+                                                        boundaryBackup.Add(new Tuple<int, StartXEndX>(sstartXAndEndXDic, new StartXEndX(seg.Position, seg.Width)));
+                                                        seg.MoveBoundary(sv.StartX, sv.EndX);
                                                     }
 
                                                     result.ExecutionState = ExecutionState.Success;
@@ -791,11 +794,23 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                                                 }
 
                                                 // Any refused neighbour rolls back every X move from
-                                                // both passes, the upper bound, and the neighbour
-                                                // moves. Boundary moves already applied by the width
-                                                // step are not undone here.
+                                                // both passes, the upper bound, the neighbour moves,
+                                                // and the boundary moves and points applied by the
+                                                // width step.
                                                 if (nextIsNotPossible)
                                                 {
+                                                    for (int i = boundaryBackup.Count - 1; i >= 0; i--)
+                                                    {
+                                                        modelFactory.GetSegment(boundaryBackup[i].Item1).MoveBoundary(boundaryBackup[i].Item2.StartX, boundaryBackup[i].Item2.EndX);
+                                                    }
+
+                                                    if (!segmentW.IsEqualTo(0))
+                                                    {
+                                                        point.Points = new ReadOnlyCollection<IPoint>(backupPoints);
+                                                    }
+
+                                                    result = new CommandResult();
+
                                                     if (startXAndEndXDicWidth.Count > 0)
                                                     {
                                                         foreach (var obj in startXAndEndXDicWidth)
@@ -837,7 +852,10 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                                                     // have been aligned. When only the width changed,
                                                     // the replacement already happened in the width
                                                     // step.
-                                                    backupPoints = point.Points.ToList();
+                                                    if (segmentW.IsEqualTo(0))
+                                                    {
+                                                        backupPoints = point.Points.ToList();
+                                                    }
                                                     point.Points = new ReadOnlyCollection<IPoint>(pointCollection);
                                                     result.ExecutionState = ExecutionState.Success;
                                                 }
@@ -874,8 +892,17 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                             }
                         }
                     }
-                    catch (Exception)
+                    catch (IOException)
                     {
+                        throw;
+                    }
+                    catch (Exception ex)
+                    {
+                        dialogService.ShowMessage(
+                            graphAdapter.OverrideControlSuspendUpdate,
+                            sender,
+                            ex.Message,
+                            MessageType.Error);
                     }
                     finally
                     {
