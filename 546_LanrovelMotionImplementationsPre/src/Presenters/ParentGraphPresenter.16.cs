@@ -362,7 +362,10 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                                         startPosition = prevComponent.Position;
                                         // Only its start moves; its end stays, which makes it
                                         // wider by widthDiff.
-                                        prevComponent.SetPosition(new Point2D(prevComponent.Position.X.Sub(widthDiff), prevComponent.Position.Y), prevComponent.EndPosition);
+                                        if (performSegmentUpdate)
+                                        {
+                                            prevComponent.SetPosition(new Point2D(prevComponent.Position.X.Sub(widthDiff), prevComponent.Position.Y), prevComponent.EndPosition);
+                                        }
 
                                         // stop if the start position didn't move
                                         if (prevComponent.Position.X.IsEqualTo(startPosition.X))
@@ -532,9 +535,12 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                                             // move PI segment end to the right
                                             endPosition = prevComponent.EndPosition;
                                             // Only its end moves right, so it widens by widthDiff.
-                                            prevComponent.SetPosition(
-                                                prevComponent.Position,
-                                                new Point2D(prevComponent.EndPosition.X.Add(widthDiff), prevComponent.EndPosition.Y));
+                                            if (performSegmentUpdate)
+                                            {
+                                                prevComponent.SetPosition(
+                                                    prevComponent.Position,
+                                                    new Point2D(prevComponent.EndPosition.X.Add(widthDiff), prevComponent.EndPosition.Y));
+                                            }
 
                                             // stop if the end position didn't move
                                             if (prevComponent.EndPosition.X.IsEqualTo(endPosition.X))
