@@ -106,9 +106,9 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                   }
                }
 
-               // If every right neighbour is CenteredOneToOne, no segment can absorb the shift, so
-               // the collected neighbours are left in SequenceLengthOneToOne mode.
-               if (firstFreeSegment != null)
+               // If every right neighbour is CenteredOneToOne, no segment absorbs the shift, but the
+               // collected neighbours are still moved and returned to CenteredOneToOne mode.
+               if (firstFreeSegment != null || fixedSegments.Count > 0)
                {
                   var func = function as IFunctionComponent;
                   var prevY = func.EndPosition.Y;
@@ -148,13 +148,16 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                      func = fs.Item1 as IFunctionComponent;
                   }
 
-                  var tmp = firstFreeSegment as IFunctionComponent;
-                  var x1 = func.EndPosition.X;
-                  var x2 = tmp.EndPosition.X;
-                  // The free segment's start is pinned to the end of the last moved neighbour
-                  // while its end stays put, so only this segment changes length.
-                  tmp.SetPosition(new Point2D(x1, func.EndPosition.Y), tmp.EndPosition);
-                  moveData.Add(new Tuple<ISegment, INumber, INumber>(model.GetSegmentByComponentId(firstFreeSegment.ComponentId), x1, x2.Sub(x1)));
+                  if (firstFreeSegment != null)
+                  {
+                     var tmp = firstFreeSegment as IFunctionComponent;
+                     var x1 = func.EndPosition.X;
+                     var x2 = tmp.EndPosition.X;
+                     // The free segment's start is pinned to the end of the last moved neighbour
+                     // while its end stays put, so only this segment changes length.
+                     tmp.SetPosition(new Point2D(x1, func.EndPosition.Y), tmp.EndPosition);
+                     moveData.Add(new Tuple<ISegment, INumber, INumber>(model.GetSegmentByComponentId(firstFreeSegment.ComponentId), x1, x2.Sub(x1)));
+                  }
                   // Boundaries are applied in ascending segment index order, whatever order they
                   // were collected in.
                   moveData = moveData.OrderBy(md => md.Item1.Index).ToList();
@@ -194,7 +197,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                   }
                }
 
-               if (firstFreeSegment != null)
+               if (firstFreeSegment != null || movedSegments.Count > 0)
                {
                   var func = function as IFunctionComponent;
                   var prevY = func.Position.Y;
@@ -231,13 +234,16 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                      func = fs.Item1 as IFunctionComponent;
                   }
 
-                  var tmp = firstFreeSegment as IFunctionComponent;
-                  var x1 = tmp.Position.X;
-                  var x2 = func.Position.X;
-                  // The free segment keeps its start, and its end is pinned to the start of the
-                  // leftmost moved neighbour.
-                  tmp.SetPosition(tmp.Position, new Point2D(x2, func.Position.Y));
-                  moveData.Add(new Tuple<ISegment, INumber, INumber>(model.GetSegmentByComponentId(firstFreeSegment.ComponentId), x1, x2.Sub(x1)));
+                  if (firstFreeSegment != null)
+                  {
+                     var tmp = firstFreeSegment as IFunctionComponent;
+                     var x1 = tmp.Position.X;
+                     var x2 = func.Position.X;
+                     // The free segment keeps its start, and its end is pinned to the start of the
+                     // leftmost moved neighbour.
+                     tmp.SetPosition(tmp.Position, new Point2D(x2, func.Position.Y));
+                     moveData.Add(new Tuple<ISegment, INumber, INumber>(model.GetSegmentByComponentId(firstFreeSegment.ComponentId), x1, x2.Sub(x1)));
+                  }
                   moveData = moveData.OrderBy(md => md.Item1.Index).ToList();
 
                   foreach (var md in moveData)
