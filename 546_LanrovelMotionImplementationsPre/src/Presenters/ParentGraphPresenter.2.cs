@@ -63,13 +63,13 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                 }
             }
 
-            if (changeScope == ChangeScope.ManualSegment)
+            if (changeScope == ChangeScope.ManualSegment && componentIds.Length > 0)
             {
                 int[] sortedSegmentIndex = componentIds.Select(componentId => graphAdapter.GetSegmentIdByComponentId(componentId)).Select(segmentId => graphAdapter.GetSegmentIndexBySegmentId(segmentId)).OrderBy(indexValue => indexValue).ToArray();
                 List<int> selectedSegments = new List<int>();
                 // Fills every segment index between the lowest and highest requested ones, so a
-                // selection of segments 2 and 5 becomes 2, 3, 4 and 5. sortedSegmentIndex[0]
-                // throws when componentIds is empty.
+                // selection of segments 2 and 5 becomes 2, 3, 4 and 5. An empty id list skips
+                // this block.
                 for (int segmentId = sortedSegmentIndex[0]; segmentId <= sortedSegmentIndex[sortedSegmentIndex.Length - 1]; segmentId++)
                 {
                     selectedSegments.Add(graphAdapter.GetComponentAdapterBySegmentId(graphAdapter.GetSegmentAdapterByIndex(segmentId).SegmentId).ComponentId);
