@@ -46,6 +46,10 @@ public partial class ParentGraphPresenter : CorePresenter, IParentGraphPresenter
         if (component != null)
         {
             DiscreteObjectAdapter? segment = graph.GetGraphicalObjectAdapter<GraphicalObjectAdapter2>(segmentId) as DiscreteObjectAdapter;
+            if (segment == null)
+            {
+                return returnValue;
+            }
 
             // Every component's model update is turned off while the edit runs, so the several
             // changes of one drag are pushed back by the presenter rather than each one firing its
@@ -267,6 +271,9 @@ public partial class ParentGraphPresenter : CorePresenter, IParentGraphPresenter
                                             scaledComponent.UpperBound = newMovementPosition.Y;
 
                                             ISegmentAdapter segment2 = graph.GetSegmentAdapter(graph.GetSegmentIdByComponentId(((IComponent)scaledComponent).ComponentId));
+                                            IFunctionComponent? leftFunction = segment2.LeftSegmentAdapter != null && segment2.Index > segment2.LeftSegmentAdapter.Index ?
+                                                    model.GetComponentBySegementId(segment2.LeftSegmentAdapter.SegmentId) as IFunctionComponent : null;
+                                            IPoint? leftOldEnd = leftFunction?.EndPosition;
 
                                             // check whether moving the bound is OK with respect to resizing of adjacent components
                                             if (segment2.LeftSegmentAdapter != null && segment2.Index > segment2.LeftSegmentAdapter.Index)
@@ -312,13 +319,17 @@ public partial class ParentGraphPresenter : CorePresenter, IParentGraphPresenter
                                                 }
                                             }
 
-                                            // A right-side rejection restores only the bound; a
-                                            // left neighbour already resized in this pass keeps
-                                            // its new end position.
+                                            // A rejection restores the bound and the end position
+                                            // of a left neighbour already resized in this pass.
                                             if (isRejected)
                                             {
                                                 // recover from rejection
                                                 scaledComponent.UpperBound = discardedBound;
+                                                if (leftFunction != null && leftOldEnd != null &&
+                                                        (!leftFunction.EndPosition.X.IsEqualTo(leftOldEnd.X) || !leftFunction.EndPosition.Y.IsEqualTo(leftOldEnd.Y)))
+                                                {
+                                                    leftFunction.SetPosition(((IComponent)leftFunction).Position, leftOldEnd);
+                                                }
                                             }
                                         }
 
