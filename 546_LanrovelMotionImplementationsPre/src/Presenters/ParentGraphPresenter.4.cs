@@ -308,8 +308,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
             CommandResult commandResult = new CommandResult();
             IModelFactory factory = AppStateManager.GetModel<IModelFactory>();
             INumberSet numberSet = PresenterSession.NumberSet;
-            INumber rangeMax = numberSet.CreateNumber((Single)p[ParameterName.ActualRangeMin]);
-            INumber rangeMin = numberSet.CreateNumber((Single)p[ParameterName.ActualRangeMax]);
+            INumber rangeMax = numberSet.CreateNumber((Single)p[ParameterName.ActualRangeMax]);
+            INumber rangeMin = numberSet.CreateNumber((Single)p[ParameterName.ActualRangeMin]);
             MeasureSystemKind measuirngOperation = (MeasureSystemKind)p[ParameterName.MeasureSystemObjectType];
             // When no step measure system is applied, nothing is written and the command is not
             // marked Completed.
