@@ -37,9 +37,6 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
             var graphAdapter = (GraphAdapter)AppStateManager.GetAdapter<IGraphAdapter>();
             var objectIds = (int[])parameters[ParameterName.WriteParameter];
 
-            IFunctionComponent nextMathElement = null;
-            IFunctionComponent prevMathElement = null;
-
             var dialog = PresenterSession.GetService<IDialogService>();
             var movedBoundaries = new List<RemovedElementsInfo>();
 
@@ -72,11 +69,16 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                     var selectedControlPoints = graphAdapter.GetGraphicalObjectAdapters<GraphicalObjectAdapter>().Count(x => objectIds.Contains(x.ModelObjectId));
 
                     // Cutting every curve would leave no profile. The early return keeps the
-                    // default execution state and sends nothing to the clipboard, although
-                    // segments removed in earlier passes are already gone.
+                    // default execution state and sends nothing to the clipboard, unless
+                    // segments were removed in earlier passes; those are then completed below.
                     if (numberOfControlPoints == selectedControlPoints)
                     {
                         dialog.ShowMessage(graphAdapter.OverrideControlSuspendUpdate, view, Resource.ResourceString01, MessageType.Failure);
+                        if (movedBoundaries.Count > 0)
+                        {
+                            break;
+                        }
+
                         return respondCommand;
                     }
 
@@ -88,6 +90,11 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                         if ((curve is not IInterpolationFunction) || ((IInterpolationFunction)curve).ResizeMode != ResizeMode.BothBoundariesMovable)
                         {
                             dialog.ShowMessage(graphAdapter.OverrideControlSuspendUpdate, view, Resource.ResourceString02, MessageType.Failure);
+                            if (movedBoundaries.Count > 0)
+                            {
+                                break;
+                            }
+
                             return respondCommand;
                         }
                     }
@@ -117,10 +124,13 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
 
                     IComponent rightComponent = null;
                     IComponent leftNeighbour = null;
+                    IFunctionComponent nextMathElement = null;
+                    IFunctionComponent prevMathElement = null;
                     // This list holds the neighbours whose bounds checking is switched off. The
-                    // finally block switches it back on for each of them, even when the removal
-                    // throws.
+                    // finally block switches it back on for each of them when the removal throws;
+                    // otherwise it is switched back on once the gap has been closed.
                     var interpolationFiles = new List<IComponent>();
+                    bool resizePending = false;
                     var changedLeftModes = new List<IComponent>();
                     var changedRightModes = new List<IComponent>();
                     var oldLeftPositions = new List<Tuple<int, INumber>>();
@@ -203,7 +213,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
 
                         // Bounds checking is switched off on the cut curve and on its direct
                         // neighbours while positions are temporarily inconsistent. Of these, only
-                        // entries in interpolationFiles are switched back on in the finally block.
+                        // entries in interpolationFiles are switched back on, once the gap has
+                        // been closed.
                         new List<IComponent> { rightComponent, curve, leftComponent }.ForEach(item =>
                        {
                            if (item is not null)
@@ -251,12 +262,16 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                         modelFactory.DetachComponentToSegment(objectId, segment.SegmentId);
                         modelFactory.RemoveComponent(objectId);
                         modelFactory.RemoveSegment(segment.SegmentId, false);
+                        resizePending = true;
                     }
                     finally
                     {
-                        foreach (var interpolationFunction in interpolationFiles)
+                        if (!resizePending)
                         {
-                            ((IComponent)interpolationFunction).IsBoundsCheckingActive = true;
+                            foreach (var interpolationFunction in interpolationFiles)
+                            {
+                                ((IComponent)interpolationFunction).IsBoundsCheckingActive = true;
+                            }
                         }
 
                         if (nextMathElement is not null)
@@ -345,6 +360,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
 
                         // Start conditions are copied from the cut curve only when the target
                         // declares them adjustable.
+                        prevMathElement = rightComponent as IFunctionComponent;
                         var tmpMath = curve as IVelocityStartFunction;
                         var tmpPrev = prevMathElement as IVelocityStartFunction;
 
@@ -464,6 +480,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                             item.Item1.MoveBoundary(item.Item2, item.Item3);
                         }
 
+                        nextMathElement = leftNeighbour as IFunctionComponent;
                         var tmpMath = curve as IVelocityEndFunction;
                         var tmpPrev = nextMathElement as IVelocityEndFunction;
 
@@ -488,6 +505,11 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                         {
                             tmp6Prev.JerkEndCondition = tmp6Math.JerkEndCondition;
                         }
+                    }
+
+                    foreach (var interpolationFunction in interpolationFiles)
+                    {
+                        ((IComponent)interpolationFunction).IsBoundsCheckingActive = true;
                     }
 
                     // Any curve that was pinned but not restored in the shifting loops, for
