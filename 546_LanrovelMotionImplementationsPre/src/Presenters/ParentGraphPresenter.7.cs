@@ -303,10 +303,9 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                             // target again on each pass.
                             if (graphAdapter.GetSelectedGraphicalObjectAdapterCount<IComponentAdapter>() > 0)
                             {
-                                // FirstOrDefault takes the first adapter in the collection, not
-                                // necessarily a selected one. Nothing is pasted when no adapters
-                                // exist.
-                                var firstAdapter = graphAdapter.GetGraphicalObjectAdapters<IComponentAdapter>().FirstOrDefault();
+                                // FirstOrDefault takes the first selected adapter in the
+                                // collection. Nothing is pasted when no such adapter exists.
+                                var firstAdapter = graphAdapter.GetGraphicalObjectAdapters<IComponentAdapter>().FirstOrDefault(adapter => adapter is ComponentAdapter selectedAdapter && selectedAdapter.IsSelected != SelectionState.Unselected);
 
                                 if (firstAdapter != null)
                                 {
