@@ -198,7 +198,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                                 JerkStartCondition = (pljs != null) ? pljs.JerkStartCondition != null ? pljs.JerkStartCondition.ToString(CultureInfo.InvariantCulture) : string.Empty : string.Empty,
                                 JerkEndCondition = (pljes != null) ? pljes.JerkEndCondition != null ? pljes.JerkEndCondition.ToString(CultureInfo.InvariantCulture) : string.Empty : string.Empty,
                                 CurveVersion = graphAdapter.GetClassVersion(pastedComponent.ModelTypeKey),
-                                Comment = discreteObjectAdapter.Comment
+                                Comment = discreteObjectAdapter != null ? discreteObjectAdapter.Comment : removedElementInfo.Comment
                             };
                             curveClipboardObjectList.Add(cco);
                         }
