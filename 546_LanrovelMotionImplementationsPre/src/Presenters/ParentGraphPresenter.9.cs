@@ -38,9 +38,6 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
             GraphAdapter graphAdapter = (GraphAdapter)AppStateManager.GetAdapter<IGraphAdapter>();
             int[] componentsToRemove = (int[])parameters[ParameterName.RemoveIds];
 
-            IFunctionComponent adjustableSegmentLeft = null;
-            IFunctionComponent adjustableSegmentRight = null;
-
             IDialogService dialogService = PresenterSession.GetService<IDialogService>();
 
             List<RemovedElementsInfo> removedElementsInfo = new List<RemovedElementsInfo>();
@@ -187,11 +184,14 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                     List<IComponent> ffThatNeedsToBeReset = new List<IComponent>();
                     IComponent rightAdjustableSegment = null;
                     IComponent leftAdjustableSegment = null;
+                    IFunctionComponent adjustableSegmentLeft = null;
+                    IFunctionComponent adjustableSegmentRight = null;
                     List<Tuple<int, INumber>> rightNeighbourSegmentYCorrection = new List<Tuple<int, INumber>>();
                     List<Tuple<int, INumber>> leftNeighbourSegmentYCorrection = new List<Tuple<int, INumber>>();
 
-                    // The finally block turns bounds checking back on even when a model call below
-                    // throws. Without it, the anchor neighbours would stay unchecked.
+                    // The finally block turns bounds checking back on when a model call below
+                    // throws. Otherwise it is turned back on once the anchors have been repositioned.
+                    bool resizePending = false;
                     try
                     {
                         segment = modelFactory.GetSegmentByComponentId(projection.ComponentId);
@@ -323,12 +323,16 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
 
                         // Removes segment
                         modelFactory.RemoveSegment(segment.SegmentId, false);
+                        resizePending = true;
                     }
                     finally
                     {
-                        foreach (var mathematicalObject in adjustableSegments)
+                        if (!resizePending)
                         {
-                            (mathematicalObject as IFunctionComponent).IsBoundsCheckingActive = true;
+                            foreach (var mathematicalObject in adjustableSegments)
+                            {
+                                (mathematicalObject as IFunctionComponent).IsBoundsCheckingActive = true;
+                            }
                         }
 
                         if (adjustableSegmentLeft != null)
@@ -420,6 +424,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                         }
 
                         PerformLocalResizeHandling = false;
+                        adjustableSegmentRight = rightAdjustableSegment as IFunctionComponent;
 
                         // Update affected segment states
                         IVelocityStartFunction leftVelocity = projection as IVelocityStartFunction;
@@ -531,6 +536,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                         }
 
                         // Update affected segment states
+                        adjustableSegmentLeft = leftAdjustableSegment as IFunctionComponent;
                         IVelocityEndFunction leftVelocity = projection as IVelocityEndFunction;
                         if (adjustableSegmentLeft is IVelocityEndFunction rightVelocity)
                         {
@@ -557,6 +563,11 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                                 rightJerk.JerkEndCondition = leftJerk.JerkEndCondition;
                             }
                         }
+                    }
+
+                    foreach (var mathematicalObject in adjustableSegments)
+                    {
+                        (mathematicalObject as IFunctionComponent).IsBoundsCheckingActive = true;
                     }
 
                     // Neighbours that are still ConditionBased at this point, for example because
