@@ -157,8 +157,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
         try
         {
           // Conditions are applied in dictionary order, and the first out-of-range value returns
-          // at once. Changes already made to earlier keys stay on the model, and nothing reports
-          // them for undo, because the result parameters are cleared.
+          // at once. Changes already made to earlier keys are restored to their old values before
+          // the result parameters are cleared.
           foreach (var newCondition in newConditions)
           {
             var conditionParam = newCondition.Key;
@@ -182,6 +182,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                   }
                   else
                   {
+                    RestoreConditions(functionComponent, returnConditions);
                     // On a range failure the result holds only the upper limit under Value. The
                     // execution state stays at its default rather than Completed, and no Id or
                     // Conditions entry is returned.
@@ -206,6 +207,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                   }
                   else
                   {
+                    RestoreConditions(functionComponent, returnConditions);
                     commandResult.ResultParameters.Clear();
                     commandResult.ResultParameters.Add(ParameterName.Value, ConstantLookup.Get2(102));
                     return commandResult;
@@ -227,6 +229,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                   }
                   else
                   {
+                    RestoreConditions(functionComponent, returnConditions);
                     commandResult.ResultParameters.Clear();
                     commandResult.ResultParameters.Add(ParameterName.Value, ConstantLookup.Get2(105));
                     return commandResult;
@@ -248,6 +251,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                   }
                   else
                   {
+                    RestoreConditions(functionComponent, returnConditions);
                     commandResult.ResultParameters.Clear();
                     commandResult.ResultParameters.Add(ParameterName.Value, ConstantLookup.Get2(105));
                     return commandResult;
@@ -306,6 +310,34 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
       var graphAdapter = (GraphAdapter)AppStateManager.GetAdapter<IGraphAdapter>();
 
       return graphAdapter.GetSelectedGraphicalObjectAdapterCount<GraphicalObjectAdapter2>() == 1;
+    }
+
+    private static void RestoreConditions(object functionComponent, IDictionary<ConditionKey, INumber> oldConditions)
+    {
+      foreach (var oldCondition in oldConditions)
+      {
+        switch (oldCondition.Key)
+        {
+          case ConditionKey.VelocityStart:
+            ((IVelocityStartFunction)functionComponent).VelocityStartCondition = oldCondition.Value;
+            break;
+          case ConditionKey.VelocityEnd:
+            ((IVelocityEndFunction)functionComponent).VelocityEndCondition = oldCondition.Value;
+            break;
+          case ConditionKey.AccelerationStart:
+            ((IAccelerationStartAdjustable)functionComponent).AccelerationStartCondition = oldCondition.Value;
+            break;
+          case ConditionKey.AccelerationEnd:
+            ((IAccelerationEndAdjustable)functionComponent).AccelerationEndCondition = oldCondition.Value;
+            break;
+          case ConditionKey.JerkStart:
+            ((IJerkStartAdjustable)functionComponent).JerkStartCondition = oldCondition.Value;
+            break;
+          case ConditionKey.JerkEnd:
+            ((IJerkEndAdjustable)functionComponent).JerkEndCondition = oldCondition.Value;
+            break;
+        }
+      }
     }
     #endregion
 
