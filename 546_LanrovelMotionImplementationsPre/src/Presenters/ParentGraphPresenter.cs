@@ -110,9 +110,13 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                         {
                             neighbourComponent = modelFactory.GetComponentBySegementId(neighbourAdapter.SegmentId) as BoundedCurveFunction;
 
-                            if (neighbourComponent != null)
+                            if (neighbourComponent != null && isRightChanged)
                             {
                                 ((IFunctionComponent)neighbourComponent).SetPosition(new Point2D(componentState.RightPosition.X, ((IFunctionComponent)restoredComponent).EndPosition.Y), ((IFunctionComponent)neighbourComponent).EndPosition);
+                            }
+                            else if (neighbourComponent != null)
+                            {
+                                ((IFunctionComponent)neighbourComponent).SetPosition(((IComponent)neighbourComponent).Position, new Point2D(componentState.LeftPosition.X, ((IComponent)restoredComponent).Position.Y));
                             }
                         }
 
@@ -124,12 +128,18 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                         {
                             ISegment neighbourSegment = modelFactory.GetSegment(neighbourAdapter.SegmentId);
 
-                            if (neighbourSegment != null)
+                            if (neighbourSegment != null && isRightChanged)
                             {
                                 // The neighbour now starts at the restored right X and keeps its
                                 // own end, so its new length is its old end minus that X. An end
                                 // of 9 with a right X of 5 gives 4.
                                 neighbourSegment.MoveBoundary(componentState.RightPosition.X, neighbourSegment.EndPosition.Sub(componentState.RightPosition.X));
+                            }
+                            else if (neighbourSegment != null && neighbourComponent != null)
+                            {
+                                // A preceding neighbour keeps its own start and now ends at the
+                                // restored left X.
+                                neighbourSegment.MoveBoundary(((IComponent)neighbourComponent).Position.X, componentState.LeftPosition.X.Sub(((IComponent)neighbourComponent).Position.X));
                             }
                         }
 
