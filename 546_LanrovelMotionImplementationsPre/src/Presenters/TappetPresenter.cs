@@ -1151,6 +1151,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                         else if (executionPattern == ControlPointAction.FinalEventRaised && tappet.MergeLocation != null)
                         {
                             modifiedPosition = tappet.MergeLocation;
+                            tappet.PreviousPosition = null;
+                            tappet.MergeLocation = null;
                         }
 
                         continue;
@@ -1182,6 +1184,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                         else if (executionPattern == ControlPointAction.FinalEventRaised && tappet.MergeLocation != null)
                         {
                             modifiedPosition = tappet.MergeLocation;
+                            tappet.PreviousPosition = null;
+                            tappet.MergeLocation = null;
                         }
 
                         continue;
