@@ -75,10 +75,15 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
         #region Utility_Functions
         private bool SaveToFile(string fileName, IView view, bool flag)
         {
-            // OpenOrCreate does not truncate, so writing fewer bytes than an existing file holds
-            // leaves its old tail in place.
+            // OpenOrCreate does not truncate, so after a successful export the file is cut to the
+            // written length; a failed export leaves an existing file as it was.
             var fileStream = new FileStream(fileName, FileMode.OpenOrCreate);
             bool result = ExportMeasureSettings(fileStream, view, flag);
+            if (result)
+            {
+                fileStream.SetLength(fileStream.Position);
+            }
+
             // Flush(true) pushes the data through to disk before the handle is released.
             fileStream.Flush(true);
             fileStream.Close();
