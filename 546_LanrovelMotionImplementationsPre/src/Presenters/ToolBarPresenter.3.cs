@@ -32,10 +32,11 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
             var schemaFile = Path.Combine(Lanrovel.Motion.Common.Environment.ExecutablePath, Resource.Motion_xsd);
             var problem = false;
             // Without the schema file nothing is written to the stream and only an error message
-            // is shown; the method still returns true in that case.
+            // is shown; the method returns false in that case.
             if (!File.Exists(schemaFile))
             {
                 saveKinematicSelectionDialog.ShowMessage(graphAdapter.OverrideControlSuspendUpdate, view, Resource.ResourceString37, MessageType.Error);
+                problem = true;
             }
             else
             {
@@ -210,8 +211,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                             xmlPolynomSegmentDef.Add(new XElement(XName.Get(Resource.LastModifiedPointTableTimeTag), new XAttribute(Resource.Value, lastModifiedTime)));
 
                             xmlPolynomSegmentDef.Add(new XElement(XName.Get(Resource.BorderMinMax),
-                                new XElement(XName.Get(Resource.Min), new XAttribute(Resource.Value, polynomResizebleElement.UpperBound.ToString(formatString, CultureInfo.InvariantCulture))),
-                                new XElement(XName.Get(Resource.Max), new XAttribute(Resource.Value, polynomResizebleElement.LowerBound.ToString(formatString, CultureInfo.InvariantCulture)))));
+                                new XElement(XName.Get(Resource.Min), new XAttribute(Resource.Value, polynomResizebleElement.LowerBound.ToString(formatString, CultureInfo.InvariantCulture))),
+                                new XElement(XName.Get(Resource.Max), new XAttribute(Resource.Value, polynomResizebleElement.UpperBound.ToString(formatString, CultureInfo.InvariantCulture)))));
                         }
 
 
