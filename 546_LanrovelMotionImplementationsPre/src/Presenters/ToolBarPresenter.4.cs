@@ -495,12 +495,12 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
 
                                     if (yMinNumber != null)
                                     {
-                                        getObject.UpperBound = yMinNumber;
+                                        getObject.LowerBound = yMinNumber;
                                     }
 
                                     if (yMaxNumber != null)
                                     {
-                                        getObject.LowerBound = yMaxNumber;
+                                        getObject.UpperBound = yMaxNumber;
                                     }
                                 }
                             }
@@ -564,7 +564,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                         {
                             // The tappet is attached to its track before it is added as a
                             // component.
-                            modelFactory.AttachedTappetToTrack(segmentId, tappet);
+                            modelFactory.AttachedTappetToTrack(trackId, tappet);
                             modelFactory.AddComponent((IComponent)tappet);
 
                             var positionPointAdapter = (TappetConnectionAdapter)graphAdapter.GetGraphicalObjectAdapter<ITappetAdapter>(((IComponent)tappet).ComponentId);
