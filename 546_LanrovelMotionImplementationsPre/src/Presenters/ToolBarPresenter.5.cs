@@ -223,27 +223,31 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                 }
 
                 // last element -> we need to check the ends of segmented graphical objects
-                var last = sortedGraphicalObjects.Last();
-                var lastCurveTrackPoint = new SampleRecord();
-                lastCurveTrackPoint.Id = (uint)(last.TargetTypeKey + last.TargetTypeKeyMode);
-                lastCurveTrackPoint.Id = ((CurveAdapter)last).EndPosition.X.ToDouble();
-                lastCurveTrackPoint.Velocity = ((CurveAdapter)last).EndPosition.Y.ToDouble();
+                if (sortedGraphicalObjects.Count > 0)
+                {
+                    var last = sortedGraphicalObjects.Last();
+                    var lastCurveTrackPoint = new SampleRecord();
+                    lastCurveTrackPoint.Id = (uint)(last.TargetTypeKey + last.TargetTypeKeyMode);
+                    lastCurveTrackPoint.Id = ((CurveAdapter)last).EndPosition.X.ToDouble();
+                    lastCurveTrackPoint.Velocity = ((CurveAdapter)last).EndPosition.Y.ToDouble();
 
-                var velocityOnlyAdapter = last as IControlPointsAdapter;
-                lastCurveTrackPoint.Acceleration = velocityOnlyAdapter != null ? last.Unscale(1, velocityOnlyAdapter.VelocityEndCondition).ToDouble() : 0.0;
+                    var velocityOnlyAdapter = last as IControlPointsAdapter;
+                    lastCurveTrackPoint.Acceleration = velocityOnlyAdapter != null ? last.Unscale(1, velocityOnlyAdapter.VelocityEndCondition).ToDouble() : 0.0;
 
-                var accelerationOnlyAdapter = last as AccelerationEndAdapter;
-                lastCurveTrackPoint.Torque = accelerationOnlyAdapter != null ? last.Unscale(4, accelerationOnlyAdapter.AccelerationEndCondition).ToDouble() : 0.0;
+                    var accelerationOnlyAdapter = last as AccelerationEndAdapter;
+                    lastCurveTrackPoint.Torque = accelerationOnlyAdapter != null ? last.Unscale(4, accelerationOnlyAdapter.AccelerationEndCondition).ToDouble() : 0.0;
 
-                var jerkOnlyAdapter = last as IJerkEndConditionAdapter;
-                lastCurveTrackPoint.Current = jerkOnlyAdapter != null ? last.Unscale(5, jerkOnlyAdapter.JerkEndCondition).ToDouble() : 0.0;
+                    var jerkOnlyAdapter = last as IJerkEndConditionAdapter;
+                    lastCurveTrackPoint.Current = jerkOnlyAdapter != null ? last.Unscale(5, jerkOnlyAdapter.JerkEndCondition).ToDouble() : 0.0;
 
-                var arcLenghtAdapter = last as ILambdaAdapter;
-                lastCurveTrackPoint.Voltage = arcLenghtAdapter != null ? arcLenghtAdapter.Lambda.ToDouble() : 0.0;
+                    var arcLenghtAdapter = last as ILambdaAdapter;
+                    lastCurveTrackPoint.Voltage = arcLenghtAdapter != null ? arcLenghtAdapter.Lambda.ToDouble() : 0.0;
 
-                // The final sample closes the track at the end position of the rightmost object,
-                // carrying its end conditions rather than its start conditions.
-                curveTrackParamBlockPackage.AddSample(lastCurveTrackPoint);
+                    // The final sample closes the track at the end position of the rightmost object,
+                    // carrying its end conditions rather than its start conditions.
+                    curveTrackParamBlockPackage.AddSample(lastCurveTrackPoint);
+                }
+
                 curveTrackFile.Body = curveTrackParamBlockPackage;
             }
 
@@ -284,10 +288,10 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                     }
 
                     byte[] memory = curveTrackFile.AppendChecksum(stream.ToArray());
-                    // Checks the payload from offset 8 up to eight bytes before the end of the
-                    // buffer that has the checksum appended.
-                    byte[] cs = new byte[memory.Length - 9];
-                    for (int j = 8; j < memory.Length - 7; j += 1)
+                    // Checks the payload from offset 8 together with the first appended copy of
+                    // its checksum; over a correct checksum the CRC comes out as 0.
+                    byte[] cs = new byte[memory.Length - 12];
+                    for (int j = 8; j < memory.Length - 4; j += 1)
                     {
                         cs[j - 8] = memory[j];
                     }
@@ -339,7 +343,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                     else
                     {
                         // Save file named by user and current settings.
-                        using (var binaryWriter = new BinaryWriter(System.IO.File.Open(filePath, FileMode.OpenOrCreate)))
+                        using (var binaryWriter = new BinaryWriter(System.IO.File.Open(filePath, FileMode.Create)))
                         {
                             curveTrackFile.Serialize(binaryWriter);
                         }
