@@ -68,7 +68,7 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters {
             var f = false;
             // FileMode.Open requires an existing file, and the using block closes the stream even
             // when the import throws.
-            using (var fileStream = new FileStream(fileName, FileMode.Open)) {
+            using (var fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read)) {
                 f = ImportGraphDocument(fileStream, view, firstOption, secondOption);
             }
             return f;
