@@ -25,7 +25,6 @@ namespace Lanrovel.Motion.Implementations.View
     /// </summary>
     public class ViewService : IViewService
     {
-        private readonly Type _type = typeof(ClipboardData);
         /// <summary>
         /// Custom clipboard format name. It must match between writers and readers, or pasted data
         /// is not found.
@@ -44,9 +43,9 @@ namespace Lanrovel.Motion.Implementations.View
             // Existing clipboard data is reused so that only the curve part is replaced and any
             // copied track data is kept.
             var dataObj = Clipboard.GetDataObject();
-            if (dataObj.GetDataPresent(this._type))
+            if (dataObj.GetDataPresent(this.ClipboardDataformat))
             {
-                var clipboardData = (ClipboardData)dataObj.GetData(this._type);
+                var clipboardData = (ClipboardData)dataObj.GetData(this.ClipboardDataformat);
                 if (clipboardData.CurveObjects != null)
                 {
                     clipboardData.CurveAction = action;
