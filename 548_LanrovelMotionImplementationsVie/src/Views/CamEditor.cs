@@ -818,7 +818,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
             {
                 this.tappetTableView.RegisterEvents();
                 this.tappetTableView.ShowView();
-                OnViewEnter(this.tableView, EventArgs.Empty);
+                OnViewEnter(this.tappetTableView, EventArgs.Empty);
             }
             else
             {
