@@ -491,9 +491,12 @@ namespace Lanrovel.Motion.Implementations.View.Views
                                     this.graph.ChangeSegmentColor(adapter.RightSegmentAdapter.SegmentId, beClrYellowSeg);
                                 }
 
-                                // This reads ctrlObjSegment without the null check used above. A
-                                // segment without the controllable module throws here.
-                                ctrlObjSegment.SetControlPointLocation(segment, Selection.None, 0, newControlPoints[0], newControlPoints[0]);
+                                // The handle location is reset only when the segment has the
+                                // controllable module.
+                                if (ctrlObjSegment != null)
+                                {
+                                    ctrlObjSegment.SetControlPointLocation(segment, Selection.None, 0, newControlPoints[0], newControlPoints[0]);
+                                }
 
                                 this.InvalidateGraphControl(false);
                                 break;
