@@ -385,8 +385,8 @@ namespace Lanrovel.Motion.Implementations.View.Views
                     case "Group Position":
                         this.ResetGroupPositionView();
                         break;
-                    // The view stores the key "Coefficient" here, but ResetCoefficientView checks
-                    // for "Coefficients".
+                    // The view stores the key "Coefficient" here, and ResetCoefficientView checks
+                    // for the same key.
                     case "Coefficient":
                         this.ResetCoefficientView();
                         break;
@@ -569,22 +569,27 @@ namespace Lanrovel.Motion.Implementations.View.Views
 
                         case TappetTrackField.WorkingDirection:
                             {
-                                // This throws if no track adapter is selected, because First has
-                                // no default.
-                                var trackAdapter = this.graphAdapter.AllTrackAdapters.First(track => track.IsSelected);
-                                parameters.Add(ParameterName.VehicleId, trackAdapter.Id);
-                                parameters.Add(ParameterName.VehicleWorkingDirection, (WorkingDirection)eventArgs.Value);
-                                Psession = this.presenter.ExecuteIndirectCommand(this.changeTrackWorkingDirection, parameters, true);
+                                // The track is the one that holds the selected tappet.
+                                var trackAdapter = this.graphAdapter.GetTrackAdapter(this.graphAdapter.GetTrackIdOfTappet(this.tappetObjectAdapter.ComponentId));
+                                if (trackAdapter != null)
+                                {
+                                    parameters.Add(ParameterName.VehicleId, trackAdapter.Id);
+                                    parameters.Add(ParameterName.VehicleWorkingDirection, (WorkingDirection)eventArgs.Value);
+                                    Psession = this.presenter.ExecuteIndirectCommand(this.changeTrackWorkingDirection, parameters, true);
+                                }
                             }
 
                             break;
 
                         case TappetTrackField.TrackMode:
                             {
-                                var trackAdapter = this.graphAdapter.AllTrackAdapters.First(track => track.IsSelected);
-                                parameters.Add(ParameterName.VehicleId, trackAdapter.Id);
-                                parameters.Add(ParameterName.VehicleWorkingDirection, (TrackMode)eventArgs.Value);
-                                Psession = this.presenter.ExecuteIndirectCommand(this.changeTrackModeCommand, parameters, true);
+                                var trackAdapter = this.graphAdapter.GetTrackAdapter(this.graphAdapter.GetTrackIdOfTappet(this.tappetObjectAdapter.ComponentId));
+                                if (trackAdapter != null)
+                                {
+                                    parameters.Add(ParameterName.VehicleId, trackAdapter.Id);
+                                    parameters.Add(ParameterName.VehicleMode, (TrackMode)eventArgs.Value);
+                                    Psession = this.presenter.ExecuteIndirectCommand(this.changeTrackModeCommand, parameters, true);
+                                }
                             }
 
                             break;
@@ -2495,7 +2500,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
         {
             if (this.discreteObjectAdapter != null)
             {
-                if (this.propertyState.ContainsKey("Coefficients") && this.propertyState["Coefficients"])
+                if (this.propertyState.ContainsKey("Coefficient") && this.propertyState["Coefficient"])
                 {
                     Dictionary<int, string> coefficients = new Dictionary<int, string>();
                     string valueFormat = this.numberFactory.NumberDisplayFormatString;
