@@ -772,7 +772,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
                                     var commandArgumentCollection = new Dictionary<ParameterName, object>();
                                     commandArgumentCollection.Add(ParameterName.NumberTappetEx, tappetAdapter.ComponentId);
                                     commandArgumentCollection.Add(ParameterName.Index, 0);
-                                    commandArgumentCollection.Add(ParameterName.ActuallPoint, new TwipsPointType(tappetAdapter.EndPosition.X, maximumRangeOfInchingFactor));
+                                    commandArgumentCollection.Add(ParameterName.ActuallPoint, new TwipsPointType(tappetAdapter.Position.X, maximumRangeOfInchingFactor));
                                     commandArgumentCollection.Add(ParameterName.ModifiedPoint, new TwipsPointType(tappetAdapter.EndPosition.X.Sub(tappetLength), maximumRangeOfInchingFactor));
                                     commandArgumentCollection.Add(ParameterName.FlagAttr, AdapterAttributeFlag.Static);
                                     _logger.Log(LogLevel.Debug, "Executing command.");
