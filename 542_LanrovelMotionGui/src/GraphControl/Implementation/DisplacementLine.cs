@@ -117,7 +117,6 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                 _aPath.AddLine(_startPoint, _endPoint);
                 bound = _aPath.GetBounds();
                 bound.Inflate(paperHorizontalInflation, paperVerticalInflation);
-                Bound = bound;
             }
 
             if (ClipAreaType == ClipAreaType.Boundary)

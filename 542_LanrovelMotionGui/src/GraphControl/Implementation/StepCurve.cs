@@ -167,7 +167,6 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                 // The box starts one indent before the start point and is seven indents wide and
                 // high.
                 boundaries = new RectangleF(startPoint.X - indentFactorX, startPoint.Y - indentFactorY, indentFactorX * NumericConstants.GetFloat(7), indentFactorY * NumericConstants.GetFloat(7));
-                Bound = boundaries;
                 debugLogger.Debug("Display the curve; curve will be built incorrectly because points are the same");
             }
             else
@@ -201,8 +200,8 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
             }
             else
             {
-                // Both branches above have set Bound to the current boundaries.
-                er = new Region(Bound);
+                // This uses the boundaries computed above for the current points.
+                er = new Region(boundaries);
             }
 
             Bound = boundaries;

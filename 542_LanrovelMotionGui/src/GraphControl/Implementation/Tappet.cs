@@ -225,7 +225,6 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 						this.StartPoint.Y - sovfactor,
 						sofactor * NumericConstants.GetFloat(7),
 						sovfactor * NumericConstants.GetFloat(7));
-				this.Bound = bounds;
 
 				this.mLogger.Debug("SQUAREWAVE HORIZONTAL: EVERYTHING GOES WRONG! ELSE CASE!");
 			}
@@ -257,7 +256,7 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
 			}
 			else
 			{
-				ssobj = new Region(this.Bound);
+				ssobj = new Region(bounds);
 			}
 			// Bound is assigned here in both branches, so the horizontal case also gets its small
 			// box.
