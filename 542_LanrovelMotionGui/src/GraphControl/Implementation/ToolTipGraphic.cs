@@ -211,20 +211,15 @@ namespace Lanrovel.Motion.Gui.GraphControl.Implementation
                     return;
                 }
 
-                if (isBeFiltered)
-                {
-                    NativeTransform.ApplyToGraphics(graphics);
-                }
-
                 // A box taller than 650 units in Bound is not drawn at all.
                 if (Bound.Height > 650)
                 {
-                    if (isBeFiltered)
-                    {
-                        graphics.ResetTransform();
-                    }
-
                     return;
+                }
+
+                if (isBeFiltered)
+                {
+                    NativeTransform.ApplyToGraphics(graphics);
                 }
 
                 // Back colour is drawn with alpha 128 of 255, so the curve behind stays about half
