@@ -45,22 +45,11 @@ public class ChannelCache : IChannelCache, IDisposable
     {
         // Snapshot the entries so closing works on a fixed set even if the dictionary changes
         // meanwhile.
-        var tasks = channels.Value.Values.ToArray().Select(e => CloseClientOnEntryAsync(e, client))
+        var tasks = channels.Value.Values.ToArray().Where(e => e.TryGetView(client, out _))
+            .Select(e => e.CloseClientAsync(client, "Client lost"))
             .ToList();
         if (!tasks.Any()) return;
         await Task.WhenAll(tasks).ConfigureAwait(false);
-    }
-
-    private static async Task CloseClientOnEntryAsync(IChannelCacheEntry entry, ClientHandle client)
-    {
-        try
-        {
-            await entry.CloseClientAsync(client, "Client lost").ConfigureAwait(false);
-        }
-        catch (InvalidHandleException)
-        {
-            // The client holds no view on this channel; nothing to close here.
-        }
     }
 
     public void Configure(ILd2ServerSettings config)
