@@ -657,11 +657,11 @@ public class MessageService : Rpc.Communication.CommunicationBase
                 new Handles.ItemValue(this.mapper.Map<object>(w.Value), this.mapper.Map<Handles.ItemDataType>(w.DataType), Handles.ErrorCode.None)));
             await channel.ItemCache.WriteValuesAsync(values).ConfigureAwait(false);
         }
-        catch (Exception e) when (uint.TryParse(e.Message, out _))
+        catch (Exception e) when (uint.TryParse(e.Message, out var error))
         {
             var res = this.mapper.Map<BulkWriteDefinitionResponse>(request);
             foreach (var r in res.ItemResponses)
-                r.Error = uint.TryParse(e.Message, out var error) ? error : 0;
+                r.Error = error;
 
             return res;
         }
