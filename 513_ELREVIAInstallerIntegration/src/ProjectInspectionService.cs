@@ -727,8 +727,8 @@ namespace ELREVIA.InstallerIntegration
                     {
                         var addOnInfo = pluginsMovedToAddons[pluginCounter] as AddOnInformation;
                         // An add-on with an Id that is not yet installed is scheduled for
-                        // installation and listed as missing; an empty Id means no add-on exists
-                        // and the entry is dropped.
+                        // installation and listed as missing; an installed add-on, or an empty Id
+                        // (no add-on exists), drops the entry.
                         if (addOnInfo.Id != Guid.Empty)
                         {
                             gavPlugins.RemoveAt(pluginCounter);
@@ -740,12 +740,8 @@ namespace ELREVIA.InstallerIntegration
                                 missingAddOnInformations.Add(addOnInfo);
                                 continue;
                             }
-                            pluginsMovedToAddons.RemoveAt(pluginCounter);
                         }
-                        else
-                        {
-                            pluginsMovedToAddons.RemoveAt(pluginCounter);
-                        }
+                        pluginsMovedToAddons.RemoveAt(pluginCounter);
                     }
                 }
 
