@@ -188,11 +188,32 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary
                 return new ImportResultObject(importInfo, package, ImportResult.Successful);
             }
 
-            // The manifest holds a single EncodedTypePattern, so differing patterns fail the import
-            // before the package is changed.
-            if (xmlFiles.Values.Select(x => x.EncodedTypePattern).Distinct().Count() > 1)
+            // Set manifest capability: Encoded Type Pattern
+            bool first = true;
+            // With no XML files the empty-package check below returns before etp reaches the
+            // manifest, so etp is set when it does.
+            string etp = null;
+
+            // All error hint files must share one EncodedTypePattern because the manifest holds a
+            // single value; the first file sets the reference and any differing file fails the
+            // import before the package is changed.
+            foreach (var xmlFileItem in xmlFiles.Values)
             {
-                return new ImportResultObject(importInfo, package, ImportResult.Fail, @"Non-unique EncodedTypePattern information in error hint files");
+                if (first)
+                {
+                    etp = xmlFileItem.EncodedTypePattern;
+                    first = false;
+                    continue;
+                }
+                else
+                {
+                    // The reader rejects an empty pattern, so etp is non-null once the first file
+                    // has been seen.
+                    if (!etp.Equals(xmlFileItem.EncodedTypePattern))
+                    {
+                        return new ImportResultObject(importInfo, package, ImportResult.Fail, @"Non-unique EncodedTypePattern information in error hint files");
+                    }
+                }
             }
 
             // Remove obsolete/old xml files first to avoid symbol name duplicates:
@@ -224,34 +245,6 @@ namespace Lanrovel.PackageStrategy.ImportStrategyLibrary
             package.PackageManifest.InstallStrategyName = @"ErrorHintsStrategy";
             package.PackageManifest.Properties["InstallGuid"] = "true";
             package.PackageManifest.Properties["HelpType"] = "ErrorHints";
-
-            // Set manifest capability: Encoded Type Pattern
-            bool first = true;
-            // With no XML files the earlier empty-package check has already returned, so etp is
-            // set when it reaches the manifest.
-            string etp = null;
-
-            // All error hint files must share one EncodedTypePattern because the manifest holds a
-            // single value; the first file sets the reference and any differing file fails the
-            // import.
-            foreach (var xmlFileItem in xmlFiles.Values)
-            {
-                if (first)
-                {
-                    etp = xmlFileItem.EncodedTypePattern;
-                    first = false;
-                    continue;
-                }
-                else
-                {
-                    // The reader rejects an empty pattern, so etp is non-null once the first file
-                    // has been seen.
-                    if (!etp.Equals(xmlFileItem.EncodedTypePattern))
-                    {
-                        return new ImportResultObject(importInfo, package, ImportResult.Fail, @"Non-unique EncodedTypePattern information in error hint files");
-                    }
-                }
-            }
 
             package.PackageManifest.Properties["DeviceEncodedTypePattern"] = etp;
 
