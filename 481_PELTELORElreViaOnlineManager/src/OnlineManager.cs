@@ -1575,7 +1575,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                 }
                 else // other timings performs also the download
                 {
-                    stAppName = DownloadSyncFiles_HandleAfterApplicationDownloadOrOnDemand(onlineDevice, guidApplication, specificProvider, timing, ref progress, bIsOnlineChange);
+                    DownloadSyncFiles_HandleAfterApplicationDownloadOrOnDemand(onlineDevice, guidApplication, specificProvider, timing, ref progress, bIsOnlineChange, ref stAppName);
                 }
             }
             finally
@@ -1791,13 +1791,14 @@ namespace PELTELOR.ElreVia.OnlineManager
         /// <summary>
         /// Sends the "prepare" notification and then runs each selected provider whose
         /// PrepareTransfer agrees. An empty application guid means device-only files, marked with
-        /// DEVICE_IDENTIFIER. The returned name is empty when no notification was accepted, or when
-        /// the application object no longer exists in the primary project; in that case no
-        /// "finished" notification follows.
+        /// DEVICE_IDENTIFIER. The name is handed back in stPreparedAppName before the providers run,
+        /// so that the caller's cleanup also sees it when a provider throws. It is empty when no
+        /// notification was accepted, or when the application object no longer exists in the
+        /// primary project; in that case no "finished" notification follows.
         /// </summary>
-        private string DownloadSyncFiles_HandleAfterApplicationDownloadOrOnDemand(IOnlineDevice10 onlineDevice, Guid guidApplication, 
+        private void DownloadSyncFiles_HandleAfterApplicationDownloadOrOnDemand(IOnlineDevice10 onlineDevice, Guid guidApplication, 
                                                                           ISyncOnlineFileProvider specificProvider, SyncOnlineFileTiming timing,
-                                                                          ref IProgressCallback cb, bool bIsOnlineChange)
+                                                                          ref IProgressCallback cb, bool bIsOnlineChange, ref string stPreparedAppName)
         {
             var stAppName = "";
             if (guidApplication == Guid.Empty)
@@ -1823,8 +1824,7 @@ namespace PELTELOR.ElreVia.OnlineManager
                 }
             }
 
-            try
-            {
+            stPreparedAppName = stAppName;
             foreach (var provider in CachedProvider)
             {
                 if (specificProvider == null || specificProvider == provider.Provider)
@@ -1847,17 +1847,6 @@ namespace PELTELOR.ElreVia.OnlineManager
                     }
                 }
             }
-            }
-            catch
-            {
-                // The name is not returned on failure, so the matching "finished" notification is
-                // sent here; the progress dialog is left to the caller's cleanup.
-                IProgressCallback noProgress = null;
-                DownloadSyncFiles_HandleFinallyCleanup(onlineDevice, timing, ref noProgress, stAppName);
-                throw;
-            }
-
-            return stAppName;
         }
 
         /// <summary>
