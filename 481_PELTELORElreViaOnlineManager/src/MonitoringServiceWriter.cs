@@ -90,18 +90,10 @@ namespace PELTELOR.ElreVia.OnlineManager
 
 			try
 			{
-				IDataNodeWriter idnw = m_tagList.AddDataTag (MOldDataTags.READ_EXP, ContentAlignment.Align40);
-				// Index of the READ_EXP tag just added; on overflow everything from here on is
-				// removed, including tags the address info writer appended.
-				iSavePos = (int)m_tagList.Count - 1; // tag start
-				idnw.Write (usVarId);
-				idnw.Write ((ushort)ai.Size);
-
 				var aiwriter = AddressInfoWriterCollection.GetAddressInfoWriter (ai);
 				if (aiwriter == null)
 				{
 					stErrorMsg = string.Format ("Unknown type of addressInfo '{0}'", ai.GetType().FullName);
-					m_tagList.RemoveAt (iSavePos);
 					return false;
 				}
 
@@ -111,9 +103,15 @@ namespace PELTELOR.ElreVia.OnlineManager
 					&& aiwriter.IsSupported (ai, false) == false)
 				{
 					stErrorMsg = string.Format ("Cannot monitor the given expression of type '{0}'", ai.GetType().FullName);
-					m_tagList.RemoveAt (iSavePos);
 					return false;
 				}
+
+				IDataNodeWriter idnw = m_tagList.AddDataTag (MOldDataTags.READ_EXP, ContentAlignment.Align40);
+				// Index of the READ_EXP tag just added; on overflow everything from here on is
+				// removed, including tags the address info writer appended.
+				iSavePos = (int)m_tagList.Count - 1; // tag start
+				idnw.Write (usVarId);
+				idnw.Write ((ushort)ai.Size);
 
 				if (aiwriter is IAddressInfoWriter2)
 					return ((IAddressInfoWriter2)aiwriter).WriteAddressInfo (m_tagList, _runtimeSystemVersion, m_bByteSupport, ai, usVarId, null, null, out stErrorMsg);
