@@ -46,11 +46,6 @@ namespace Lanrovel.AddIn.Trend
     /// </summary>
     private const string keyAllDevices = "AllDevices";
 
-    /// <summary>
-    /// Stores the device count in the project
-    /// </summary>
-    private int deviceCount;
-
     // Cache for commonly used services
     private IDeviceManager deviceManager;
     private INavigator navigator;
@@ -103,8 +98,6 @@ namespace Lanrovel.AddIn.Trend
 
     public void StartUpAddIn()
     {
-      // Stores the device count in the project
-      this.deviceCount = 0;
       // The handler is detached in ShutDownAddIn; keep the two in step or a shut-down add-in would
       // keep reacting to device removal.
       DeviceManager.DevicesRemoved += this.DeviceManager_DeviceRemoved;
@@ -340,7 +333,7 @@ namespace Lanrovel.AddIn.Trend
       {
         // The check below compares against the count before this removal: the devices left plus
         // the devices removed.
-        this.deviceCount = this.DeviceManager.Devices.Count + eventArgs.Devices.Count();
+        int deviceCountBefore = this.DeviceManager.Devices.Count + eventArgs.Devices.Count();
         var device         = default(IDevice);
         var removedDevices = new ArrayList();
 
@@ -414,7 +407,7 @@ namespace Lanrovel.AddIn.Trend
         }
 
         // Stop the All Devices datalogger since at most a single device is left
-        if (this.DeviceManager.Devices.Count < this.deviceCount && this.DeviceManager.Devices.Count <= 1)
+        if (this.DeviceManager.Devices.Count < deviceCountBefore && this.DeviceManager.Devices.Count <= 1)
         {
           if (automationObjectList[keyAllDevices] != null)
           {
@@ -424,8 +417,6 @@ namespace Lanrovel.AddIn.Trend
             }
           }
         }
-
-        this.deviceCount = this.DeviceManager.Devices.Count;
       }
     }
 
