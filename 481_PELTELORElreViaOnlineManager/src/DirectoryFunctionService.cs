@@ -346,21 +346,13 @@ namespace PELTELOR.ElreVia.OnlineManager
                     // the caller keeps waiting until the last page arrives.
                     if (asyncResult.Error == 27)
                     {
-                        try
+                        ITaggedServiceWriter serviceWriter = _onlineDevice.CreateService(8, 12);
+                        serviceWriter.AddDataTag(12, ContentAlignment.Align40).Write(uiFlags);
+                        asRes = _onlineDevice.BeginExecuteService(serviceWriter, ReadDirInfoCallback, asyncResult);
+                        if (asRes.CompletedSynchronously)
                         {
-                            ITaggedServiceWriter serviceWriter = _onlineDevice.CreateService(8, 12);
-                            serviceWriter.AddDataTag(12, ContentAlignment.Align40).Write(uiFlags);
-                            asRes = _onlineDevice.BeginExecuteService(serviceWriter, ReadDirInfoCallback, asyncResult);
-                            if (asRes.CompletedSynchronously)
-                            {
-                                asyncResult.SetCompletedSynchronously = true;
-                                ReadDirInfoCallback(asRes);
-                            }
-                        }
-                        catch (Exception e)
-                        {
-                            asyncResult.Exception = e;
-                            asyncResult.Complete();
+                            asyncResult.SetCompletedSynchronously = true;
+                            ReadDirInfoCallback(asRes);
                         }
                         return;
                     }
