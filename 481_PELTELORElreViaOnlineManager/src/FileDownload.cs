@@ -403,7 +403,6 @@ namespace PELTELOR.ElreVia.OnlineManager
                         // communication error.
                         bdAsyncResult.Exception = new Exception(APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "CommunicationError"));
                         bdAsyncResult.Complete();
-                        ioResult = (int)ServiceReply.ioComError;
                         return;
                     }
                 }
