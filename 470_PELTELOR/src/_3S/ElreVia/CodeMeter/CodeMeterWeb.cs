@@ -63,12 +63,8 @@ namespace PELTELOR.ElreVia.CodeMeter
                         ex.Response.Close();
                         return CodeMeterWeb.PerformUpdate(stTicketId, firmCode, stRemoteContext, stUrl, false);
                     }
-                    else
-                    {
-                        throw;
-                    }   
                 }   
-                // A WebException without a response is passed on to the caller.
+                // Any other WebException is passed on to the caller.
                 throw;
             }
             return strResult;
