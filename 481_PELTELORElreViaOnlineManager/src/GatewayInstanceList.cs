@@ -34,10 +34,9 @@ namespace PELTELOR.ElreVia.OnlineManager
 			{
 				// The existing entry is removed first because Add throws on a duplicate key; the
 				// net effect is replace-or-insert.
-				if(_ldictGatewaysByGuid.ContainsKey(guid))
+				GatewayInstance gdOld;
+				if(_ldictGatewaysByGuid.TryGetValue(guid, out gdOld))
 				{
-					GatewayInstance gdOld;
-					_ldictGatewaysByGuid.TryGetValue(guid, out gdOld);
 					GatewayInstance gdNamed;
 					if(gdOld != null && _ldictGateways.TryGetValue(gdOld.Name, out gdNamed) && gdNamed == gdOld)
 						_ldictGateways.Remove(gdOld.Name);
