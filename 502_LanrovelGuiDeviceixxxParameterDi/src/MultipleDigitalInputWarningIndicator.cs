@@ -176,26 +176,28 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs
                 isFirstTick = false;
             }
 
-            // The lock is taken only around the checks, not around the events: a handler that
-            // invokes onto the UI thread must not wait while that thread waits in Notify.
-            var hasNewValue = canCheckForWarning;
-            RaiseIndicateWarningEventIfRequired();
-            if (hasNewValue)
-                canCheckForWarning = true;
-            RaiseIndicateParameterizedWarningEventIfRequired();
+            // The flag is taken once per tick, so both raise methods see a new value. The lock is
+            // taken only around the checks, not around the events: a handler that invokes onto
+            // the UI thread must not wait while that thread waits in Notify.
+            bool hasNewValue;
+            lock (syncRoot)
+            {
+                hasNewValue = canCheckForWarning;
+                canCheckForWarning = false;
+            }
+
+            RaiseIndicateWarningEventIfRequired(hasNewValue);
+            RaiseIndicateParameterizedWarningEventIfRequired(hasNewValue);
         }
 
-        private void RaiseIndicateWarningEventIfRequired()
+        private void RaiseIndicateWarningEventIfRequired(bool hasNewValue)
         {
-            if (IndicateWarning != null && canCheckForWarning)
+            if (IndicateWarning != null && hasNewValue)
             {
                 bool result;
                 lock (syncRoot)
                 {
                     result = CanIndicateWarning();
-                    // Cleared here; OnTimerElapsed restores it so
-                    // RaiseIndicateParameterizedWarningEventIfRequired also sees the new value.
-                    canCheckForWarning = false;
                 }
 
                 // Raised only on change; lastResult starts false, so an initial no-warning state
@@ -208,17 +210,16 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs
             }
         }
 
-        private void RaiseIndicateParameterizedWarningEventIfRequired()
+        private void RaiseIndicateParameterizedWarningEventIfRequired(bool hasNewValue)
         {
             if (IndicateParameterizedWarning != null)
             {
-                if (CanRaiseIndicateParameterizedWarningEventOnce || canCheckForWarning)
+                if (CanRaiseIndicateParameterizedWarningEventOnce || hasNewValue)
                 {
                     IList<ParameterId> warningParameterIds;
                     lock (syncRoot)
                     {
                         warningParameterIds = GetWarningParameterIds();
-                        canCheckForWarning = false;
                     }
 
                     // Order-sensitive comparison, since ids are appended in scan order of the
