@@ -47,6 +47,10 @@ namespace Lanrovel.Gui.ToolPageView
                 {
                     DeviceManager.DevicesRemoved -= DeviceManager_DevicesRemoved;
                 }
+                if (globalTrendAction != null)
+                {
+                    globalTrendAction.ExecuteImplementation -= ShowGlobalTrend;
+                }
             }
             base.Dispose(disposing);
         }

@@ -78,7 +78,6 @@ namespace Lanrovel.Gui.ToolPageView
                 if (globalTrendAction != null)
                 {
                     globalTrendAction.ExecuteImplementation += ShowGlobalTrend;
-                    Disposed += UnsubscribeGlobalTrend;
                 }
             }
 
@@ -157,11 +156,6 @@ namespace Lanrovel.Gui.ToolPageView
         #endregion
 
         #region Event handlers
-
-        private void UnsubscribeGlobalTrend(object sender, EventArgs e)
-        {
-            globalTrendAction.ExecuteImplementation -= ShowGlobalTrend;
-        }
 
         /// <summary>
         /// This runs when the "GlobalTrend" action executes. It selects the first tab whose created
