@@ -1249,13 +1249,6 @@ namespace Lanrovel.Implementations.Parameter.Components
                 // connection might be closed meanwhile
                 if (channel.IsOpen)
                     this.Communication.RemoveItems(channel, channelItems);
-
-                foreach (IItem itemToRemove in channelItems)
-                {
-                    lock (this.onlineItems)
-                        if (this.onlineItems.ContainsKey(itemToRemove))
-                            this.onlineItems.Remove(itemToRemove);
-                }
             }
         }
         #endregion
