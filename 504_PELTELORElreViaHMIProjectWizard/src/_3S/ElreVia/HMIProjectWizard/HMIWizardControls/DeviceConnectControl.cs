@@ -215,20 +215,13 @@ namespace PELTELOR.ElreVia.HMIProjectWizard.HMIWizardControls
                 _DevAddr = (devDesc != null) ? devDesc.Address : null;
 
                 _gwToUse = APEnvironment.OnlineMgr.GetGateway(stGatewayname);
-                // Changing the combo selection here runs SelectedIndexChanged. _bInit keeps it from
-                // overwriting _DevAddr and _DevName from the old text.
-                _bInit = true;
-                UpdateGateWay();
-                _bInit = false;
-
-                // Setting the text raises TextChanged. _bInit keeps the handler from clearing the
+                // Changing the combo selection here runs SelectedIndexChanged, and setting the text
+                // raises TextChanged. _bInit keeps both handlers from overwriting or clearing the
                 // name and address just taken from the dialog.
                 _bInit = true;
+                UpdateGateWay();
                 _textBoxDevice.Text = _DevName;
                 _bInit = false;
-
-                // Read again from the dialog result.
-                _DevAddr = (devDesc != null) ? devDesc.Address : null;
 
                 UpdateTextCommunicationPath();
                 _labelInfo.Text = String.Empty;
