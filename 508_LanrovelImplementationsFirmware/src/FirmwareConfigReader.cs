@@ -148,21 +148,23 @@ namespace Lanrovel.Implementations.Firmware
             }
             catch (Exception)
             {
-                fileStreamXmlConfig.Close();
                 return;
+            }
+            finally
+            {
+                // The stream is not needed once the document is loaded.
+                fileStreamXmlConfig.Close();
             }
 
             var xmlRoot = configXml.DocumentElement;
             if (xmlRoot == null)
             {
-                fileStreamXmlConfig.Close();
                 return;
             }
 
             // Read child nodes
             if (string.Compare(xmlRoot.Name, "LfwConfig", StringComparison.OrdinalIgnoreCase) != 0)
             {
-                fileStreamXmlConfig.Close();
                 return;
             }
 
@@ -176,7 +178,6 @@ namespace Lanrovel.Implementations.Firmware
             }
 
             xmlSettings.Reset();
-            fileStreamXmlConfig.Close();
         }
 
         /// <summary>
