@@ -337,17 +337,18 @@ namespace Lanrovel.Implementations.Firmware
                     return (HwVersion9400)this.HwType;
                 }
 
-                // BinaryData rereads the firmware file on every access and is null when the read
-                // failed. The offset must lie inside the data for the pointer stored there to be
-                // read.
-                if ((this.BinaryData == null) || (this.BinaryData.Count - 4 < this.InfoStructOffset))
+                // BinaryData rereads the firmware file on every access, so it is read once here; it
+                // is null when the read failed. The offset must lie inside the data for the pointer
+                // stored there to be read.
+                ReadOnlyCollection<byte> binaryData = this.BinaryData;
+                if ((binaryData == null) || (binaryData.Count - 4 < this.InfoStructOffset))
                 {
                     return HwVersion9400.Undefined;
                 }
 
                 // The int32 at InfoStructOffset is the position of the information structure
                 // within the same data. BitConverter reads it in machine byte order.
-                byte[] data = this.BinaryData.ToArray();
+                byte[] data = binaryData.ToArray();
 
                 // extract offset value (int) from binary data at position InfoStructOffset
                 int offsetHardware = BitConverter.ToInt32(data, (int)this.InfoStructOffset);
