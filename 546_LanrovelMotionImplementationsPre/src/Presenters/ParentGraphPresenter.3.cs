@@ -271,9 +271,8 @@ public partial class ParentGraphPresenter : CorePresenter, IParentGraphPresenter
                                             scaledComponent.UpperBound = newMovementPosition.Y;
 
                                             ISegmentAdapter segment2 = graph.GetSegmentAdapter(graph.GetSegmentIdByComponentId(((IComponent)scaledComponent).ComponentId));
-                                            IFunctionComponent? leftFunction = segment2.LeftSegmentAdapter != null && segment2.Index > segment2.LeftSegmentAdapter.Index ?
-                                                    model.GetComponentBySegementId(segment2.LeftSegmentAdapter.SegmentId) as IFunctionComponent : null;
-                                            IPoint? leftOldEnd = leftFunction?.EndPosition;
+                                            IFunctionComponent? leftFunction = null;
+                                            IPoint? leftOldEnd = null;
 
                                             // check whether moving the bound is OK with respect to resizing of adjacent components
                                             if (segment2.LeftSegmentAdapter != null && segment2.Index > segment2.LeftSegmentAdapter.Index)
@@ -282,6 +281,8 @@ public partial class ParentGraphPresenter : CorePresenter, IParentGraphPresenter
                                                 {
                                                     INumber testY = ((IComponent)scaledComponent).Position.Y.Sub(myFunction.EndPosition.Y);
                                                     IPoint oldPosition = myFunction.EndPosition;
+                                                    leftFunction = myFunction;
+                                                    leftOldEnd = oldPosition;
 
                                                     if (!testY.IsEqualTo(0))
                                                     {
