@@ -127,15 +127,14 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                     IFunctionComponent nextMathElement = null;
                     IFunctionComponent prevMathElement = null;
                     // This list holds the neighbours whose bounds checking is switched off. The
-                    // finally block switches it back on for each of them when the removal throws;
+                    // catch block switches it back on for each of them when the removal throws;
                     // otherwise it is switched back on once the gap has been closed.
                     var interpolationFiles = new List<IComponent>();
-                    bool resizePending = false;
                     var changedLeftModes = new List<IComponent>();
                     var changedRightModes = new List<IComponent>();
                     var oldLeftPositions = new List<Tuple<int, INumber>>();
                     var oldRightPositions = new List<Tuple<int, INumber>>();
-                    // Steps taken here must be rolled back in the finally block if any of them
+                    // Steps taken here must be rolled back in the catch block if any of them
                     // fails. Only the bounds-checking flags are restored there; the resize modes
                     // are handled after the block.
                     try
@@ -262,17 +261,18 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                         modelFactory.DetachComponentToSegment(objectId, segment.SegmentId);
                         modelFactory.RemoveComponent(objectId);
                         modelFactory.RemoveSegment(segment.SegmentId, false);
-                        resizePending = true;
+                    }
+                    catch
+                    {
+                        foreach (var interpolationFunction in interpolationFiles)
+                        {
+                            ((IComponent)interpolationFunction).IsBoundsCheckingActive = true;
+                        }
+
+                        throw;
                     }
                     finally
                     {
-                        if (!resizePending)
-                        {
-                            foreach (var interpolationFunction in interpolationFiles)
-                            {
-                                ((IComponent)interpolationFunction).IsBoundsCheckingActive = true;
-                            }
-                        }
 
                         if (nextMathElement is not null)
                         {

@@ -189,9 +189,8 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
                     List<Tuple<int, INumber>> rightNeighbourSegmentYCorrection = new List<Tuple<int, INumber>>();
                     List<Tuple<int, INumber>> leftNeighbourSegmentYCorrection = new List<Tuple<int, INumber>>();
 
-                    // The finally block turns bounds checking back on when a model call below
+                    // The catch block turns bounds checking back on when a model call below
                     // throws. Otherwise it is turned back on once the anchors have been repositioned.
-                    bool resizePending = false;
                     try
                     {
                         segment = modelFactory.GetSegmentByComponentId(projection.ComponentId);
@@ -323,17 +322,18 @@ namespace Lanrovel.Motion.Implementations.Presenter.Presenters
 
                         // Removes segment
                         modelFactory.RemoveSegment(segment.SegmentId, false);
-                        resizePending = true;
+                    }
+                    catch
+                    {
+                        foreach (var mathematicalObject in adjustableSegments)
+                        {
+                            (mathematicalObject as IFunctionComponent).IsBoundsCheckingActive = true;
+                        }
+
+                        throw;
                     }
                     finally
                     {
-                        if (!resizePending)
-                        {
-                            foreach (var mathematicalObject in adjustableSegments)
-                            {
-                                (mathematicalObject as IFunctionComponent).IsBoundsCheckingActive = true;
-                            }
-                        }
 
                         if (adjustableSegmentLeft != null)
                         {
