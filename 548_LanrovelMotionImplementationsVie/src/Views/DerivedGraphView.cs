@@ -369,8 +369,8 @@ namespace Lanrovel.Motion.Implementations.View.Views
         {
             for (byte index = 0; index < this.graph.XScaleCount; index++)
             {
-                this.graph.SetActualRange(index, ScaleType.ScaleX, measureSystemAdapter.ActualRangeMin.ToSingle(), measureSystemAdapter.ActualRangeMax.ToSingle());
                 this.graph.SetRange(index, ScaleType.ScaleX, measureSystemAdapter.RangeMin.ToSingle(), measureSystemAdapter.RangeMax.ToSingle());
+                this.graph.SetActualRange(index, ScaleType.ScaleX, measureSystemAdapter.ActualRangeMin.ToSingle(), measureSystemAdapter.ActualRangeMax.ToSingle());
             }
         }
 
@@ -1754,14 +1754,14 @@ namespace Lanrovel.Motion.Implementations.View.Views
         }
 
         /// <summary>
-        /// Applies the same X range to every X scale, setting the actual range before the range.
+        /// Applies the same X range to every X scale, setting the range before the actual range.
         /// </summary>
         private void UpdateXScale(IMeasureSystemAdapter measureSystemAdapter)
         {
             for (byte index = 0; index < this.graph.XScaleCount; index++)
             {
-                this.graph.SetActualRange(index, ScaleType.ScaleX, measureSystemAdapter.ActualRangeMin.ToSingle(), measureSystemAdapter.ActualRangeMax.ToSingle());
                 this.graph.SetRange(index, ScaleType.ScaleX, measureSystemAdapter.RangeMin.ToSingle(), measureSystemAdapter.RangeMax.ToSingle());
+                this.graph.SetActualRange(index, ScaleType.ScaleX, measureSystemAdapter.ActualRangeMin.ToSingle(), measureSystemAdapter.ActualRangeMax.ToSingle());
             }
         }
 
@@ -1772,8 +1772,8 @@ namespace Lanrovel.Motion.Implementations.View.Views
                 // Y scale i spans (2 * (i + 1)) times the measure range. Example: -1..1 becomes
                 // -2..2, -4..4 and -6..6. SetRangeBasedOnAllObjects later replaces these once
                 // objects exist.
-                this.graph.SetActualRange(index, ScaleType.ScaleY, measureSystemAdapter.ActualRangeMin.ToSingle() * 2 * (index + 1), measureSystemAdapter.ActualRangeMax.ToSingle() * 2 * (index + 1));
                 this.graph.SetRange(index, ScaleType.ScaleY, measureSystemAdapter.RangeMin.ToSingle() * 2 * (index + 1), measureSystemAdapter.RangeMax.ToSingle() * 2 * (index + 1));
+                this.graph.SetActualRange(index, ScaleType.ScaleY, measureSystemAdapter.ActualRangeMin.ToSingle() * 2 * (index + 1), measureSystemAdapter.ActualRangeMax.ToSingle() * 2 * (index + 1));
             }
         }
 

@@ -716,11 +716,13 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
 
     /// <summary>
     /// The adapter's scale type is converted to the graph's own enum by name. X and Y currently get
-    /// the same actual range call, followed by the outer range.
+    /// the outer range, followed by the same actual range call.
     /// </summary>
     private void UpdateGraphScale(ScaleType pScaleType, IMeasureSystemAdapter measureSystemAdapter)
     {
         Lanrovel.Motion.Gui.GraphControl.Contracts.ScaleType dScaleType = pScaleType;
+        graph.SetRange(Lanrovel.Motion.Gui.GraphControl.Contracts.GraphConstants.FirstScaleId, dScaleType,
+            measureSystemAdapter.RangeMin.ToSingle(), measureSystemAdapter.RangeMax.ToSingle());
         if(pScaleType == ScaleType.X)
         {
             graph.SetActualRange(Lanrovel.Motion.Gui.GraphControl.Contracts.GraphConstants.FirstScaleId, dScaleType,
@@ -732,8 +734,6 @@ internal partial class ParentGraphView : ViewBase, IGraphBitmap, IParentGraphVie
                 measureSystemAdapter.ActualRangeMin.ToSingle(),
                 measureSystemAdapter.ActualRangeMax.ToSingle());
         }
-        graph.SetRange(Lanrovel.Motion.Gui.GraphControl.Contracts.GraphConstants.FirstScaleId, dScaleType,
-            measureSystemAdapter.RangeMin.ToSingle(), measureSystemAdapter.RangeMax.ToSingle());
     }
 
     /// <summary>

@@ -609,10 +609,10 @@ namespace Lanrovel.Motion.Implementations.View.Views
 			ScaleType scaleType = pScaleType.ToScaleType();
 			if (pScaleType == PScaleType.X)
 			{
-				// The actual range is set before the full range, the reverse of
+				// The full range is set before the actual range, as in
 				// LoadAppliedMeasureSystem.
-				tappetControl.SetActualRange(0, scaleType, measureSystemAdapter.ActualRangeMin.ToSingle(), measureSystemAdapter.ActualRangeMax.ToSingle());
 				tappetControl.SetRange(0, scaleType, measureSystemAdapter.RangeMin.ToSingle(), measureSystemAdapter.RangeMax.ToSingle());
+				tappetControl.SetActualRange(0, scaleType, measureSystemAdapter.ActualRangeMin.ToSingle(), measureSystemAdapter.ActualRangeMax.ToSingle());
 			}
 			else
 			{
@@ -818,9 +818,9 @@ namespace Lanrovel.Motion.Implementations.View.Views
 					ITappetTrackAdapter trackAdapter = adapterArgs.Adapter as ITappetTrackAdapter;
 					if (trackAdapter != null)
 					{
-						// For a track adapter, only the Selection property is mirrored to the
+						// For a track adapter, only the IsSelected property is mirrored to the
 						// control. Every other property returns here.
-						if (e.PropertyName != "Selection")
+						if (e.PropertyName != "IsSelected")
 						{
 							return;
 						}
@@ -1179,9 +1179,9 @@ namespace Lanrovel.Motion.Implementations.View.Views
 								if (controllableModule != null)
 								{
 									controllableModule.SetControlPoints(tappetObject, tappetAdapter.ControlPoints.ToPointFArray());
-									// Internal points are taken from the control points here.
-									// Creation instead takes them from InternalPoints.
-									tappetObject.SetInternalPoints(tappetAdapter.ControlPoints.ToPointFArray());
+									// Internal points are taken from InternalPoints, as on
+									// creation.
+									tappetObject.SetInternalPoints(tappetAdapter.InternalPoints.ToPointFArray());
 								}
 								
 								break;
@@ -2043,6 +2043,10 @@ namespace Lanrovel.Motion.Implementations.View.Views
 						break;
 					case "IsVisible":
 						tappetControl.SetTrackVisiblity(tappetTrackAdapter.Id, tappetTrackAdapter.IsVisible);
+						if (this.TrackVisibilityChanged != null)
+						{
+							this.TrackVisibilityChanged(this, new TrackVisibilityChangedEventArgs(tappetTrackAdapter.Id, tappetTrackAdapter.IsVisible));
+						}
 						this.tappetControl.InvalidateAndUpdateControl(true);
 						break;
 					case "TrackMode":
