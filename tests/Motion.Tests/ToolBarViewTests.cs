@@ -127,6 +127,31 @@ namespace Motion.Tests
             }
         }
 
+        // A hidden track that the presenter adds changes no check state; the user's next toggle of
+        // a track is still reported as a toggle, not as a track added.
+        [Fact]
+        public void TrackToggledAfterAHiddenTrackWasAddedIsReportedAsAToggle()
+        {
+            var host = new Host();
+            var track = Mock.Of<ITrackAdapter>(t => t.Id == 1 && t.Name == "T1" && t.IsVisible == false);
+            host.Graph.Setup(g => g.AllTrackAdapters).Returns(new ReadOnlyCollection<ITrackAdapter>(new List<ITrackAdapter> { track }));
+            host.Graph.Setup(g => g.GetTrackAdapter(1)).Returns(track);
+            host.Graph.Setup(g => g.GetSelectedTappetAdapterByTrackId(1)).Returns(new ReadOnlyCollection<ITappetAdapter>(new List<ITappetAdapter>()));
+            var reports = new List<string>();
+            host.ToolBar.TableViewChanged += (s, e) => { };
+            host.ToolBar.GraphViewChanged += (s, e) => { };
+            host.ToolBar.ShowHidePropertyViewDataEvent += (s, e) => { };
+            host.ToolBar.TappetViewIndividualTrackVisibility += (s, e) => { };
+            host.ToolBar.TappetViewChanged += (s, e) => reports.Add("toggled");
+            host.ToolBar.TappetViewAddRemove += (s, e) => reports.Add("added");
+            host.Graph.Raise(g => g.TrackAdapterCollectionChanged += null, new System.ComponentModel.CollectionChangeEventArgs(System.ComponentModel.CollectionChangeAction.Add, track));
+
+            var item = ((ToolStripDropDownItem)host.Button("tsButtonViewShow")).DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text.EndsWith(" T1"));
+            item.Checked = true;
+
+            Assert.Equal(new[] { "toggled" }, reports);
+        }
+
         // The toolbar's debug window exports the chosen number of points of the chosen curves
         // through the export points command.
         [Fact]

@@ -1861,6 +1861,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 							this.eventFromAdapterCollection = true;
 							this.isTrackCollectionAdded = true;
 							this.AddTracks(trackAdapter.Id);
+							this.eventFromAdapterCollection = false;
 							break;
 						}
 
@@ -1883,6 +1884,7 @@ namespace Lanrovel.Motion.Implementations.View.Views
 							this.eventFromAdapterCollection = true;
 							this.isTrackCollectionAdded = false;
 							toolStripItem.Checked = false;
+							this.eventFromAdapterCollection = false;
 							this.tsButtonViewShow.DropDownItems.Remove(toolStripItem);
 							this.tracksList.Remove(toolStripItem);
 
