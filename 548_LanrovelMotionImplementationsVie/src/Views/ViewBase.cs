@@ -174,10 +174,10 @@ namespace Lanrovel.Motion.Implementations.View.Views
                         PerfromTrasferKeybordAction("Redo");
                         return true;
                     default:
-                        return false;
+                        return base.ProcessCmdKey(ref msg, keyData);
                 }
             }
-            return false;
+            return base.ProcessCmdKey(ref msg, keyData);
         }
 
         /// <summary>
