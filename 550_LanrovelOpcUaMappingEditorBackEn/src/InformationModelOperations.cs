@@ -70,9 +70,9 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
 
             var nodeInstance = new NodeInstance
             {
-                NodeClass = NodeClassType.VariableType,
+                NodeClass = NodeClassType.Variable,
                 BrowseName = !string.IsNullOrWhiteSpace(formData.BrowseNameValue) ? formData.BrowseNameValue : formData.Name,
-                DisplayName = !string.IsNullOrWhiteSpace(formData.BrowseNameValue) ? formData.DisplayNameValue : formData.Name,
+                DisplayName = !string.IsNullOrWhiteSpace(formData.DisplayNameValue) ? formData.DisplayNameValue : formData.Name,
                 DataType = NodeId.Parse(formData.SelectedDatatypeNodeId),
                 SymbolicName = formData.Name,
                 DisplayNameLocale = formData.DisplayNameLocale,
@@ -118,8 +118,8 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
         }
 
         /// <summary>
-        /// Returns null for a missing field id. The element has no namespace URI, so the uax prefix
-        /// is set without a bound namespace.
+        /// Returns null for a missing field id. The element is created in the uax namespace with
+        /// the uax prefix.
         /// </summary>
         private XmlElement CreateStaticValueAsXmlElement(UaNodeModel uaDataType, SubmittableFieldInfo valueFieldInfo)
         {
@@ -136,7 +136,7 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
             }
             else
             {
-                var xmlElement = xmlDocument.CreateElement(this.GetName(uaDataType));
+                var xmlElement = xmlDocument.CreateElement(this.GetName(uaDataType), UaxNamespaceUri);
                 xmlElement.Prefix = UaxPrefix;
                 xmlElement.InnerText = valueFieldInfo.SelectedFieldValue;
                 return xmlElement;

@@ -11,8 +11,7 @@ namespace Lanrovel.OpcUaModel.InformationModel.InputModels
         Object,
         Variable,
         Method,
-        // The names the mapping editor back end (550) gives an object and a variable instance.
-        UaObject = Object,
-        VariableType = Variable
+        // The name the mapping editor back end (550) gives an object.
+        UaObject = Object
     }
 }
