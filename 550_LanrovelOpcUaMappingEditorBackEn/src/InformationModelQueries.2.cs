@@ -518,10 +518,10 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                     // original node is left in place.
                     var nodeId = CurrentInformationModelProject.CopyNode(_copiedUaNodeModel, _copiedUaNodeModel.ParentId, parent.NodeId);
                     // A cut is completed by deleting the source only if that node still exists.
-                    // The deletion runs even when CopyNode returned null, and _cuttedNodeId is not
+                    // The deletion runs only when CopyNode returned a node id, and _cuttedNodeId is not
                     // reset here, so a later paste of the same cut finds no node and copies
                     // without deleting.
-                    if (_cuttedNodeId != null && CurrentInformationModelProject?.GetUaNodeModel(_cuttedNodeId) != null)
+                    if (nodeId != null && _cuttedNodeId != null && CurrentInformationModelProject?.GetUaNodeModel(_cuttedNodeId) != null)
                         DeleteInformationNodeCallback(result.Id, _cuttedNodeId.ToString());
 
                     if (nodeId == null)
@@ -560,14 +560,14 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
 
         public EventTypeNotifierFormData GetDefaultEventTypeNotifierFormDataById(string selectedNodeId)
         {
-            // The name comes from the last selected event type, but the node id returned is always
-            // BaseEventType. Returns null if the stored selection no longer exists in the project.
+            // The name and node id both come from the last selected event type. Returns null if
+            // the stored selection no longer exists in the project.
             var projectModel = CurrentInformationModelProject.GetUaNodeModel(_oldEventTypeNotifierSelection);
             if (projectModel == null)
                 return null;
             var formData = new EventTypeNotifierFormData
             {
-                SelectedTypeDefinitionNodeId = BaseNodesetInfo.EventTypes.BaseEventType.ToString(),
+                SelectedTypeDefinitionNodeId = _oldEventTypeNotifierSelection.ToString(),
                 SelectedTypeDefinitionNodeName = projectModel.DisplayName.Current
             };
             return formData;
