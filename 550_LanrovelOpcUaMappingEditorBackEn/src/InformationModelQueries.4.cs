@@ -516,7 +516,7 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                     NodeClass = InputModels.NodeClassType.UaObject,
 
                     BrowseName = !string.IsNullOrWhiteSpace(formData.BrowseNameValue) ? formData.BrowseNameValue : formData.Name,
-                    DisplayName = !string.IsNullOrWhiteSpace(formData.BrowseNameValue) ? formData.DisplayNameValue : formData.Name,
+                    DisplayName = !string.IsNullOrWhiteSpace(formData.DisplayNameValue) ? formData.DisplayNameValue : formData.Name,
                     SymbolicName = formData.Name,
                     DisplayNameLocale = formData.DisplayNameLocale,
                     Description = !string.IsNullOrWhiteSpace(formData.DescriptionValue) ? formData.DescriptionValue : null,
