@@ -483,7 +483,7 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                 {
                     NodeClass = OpcInformationModel.InputModels.NodeClassType.Method,
                     BrowseName = !string.IsNullOrWhiteSpace(formData.BrowseNameValue) ? formData.BrowseNameValue : formData.Name,
-                    DisplayName = !string.IsNullOrWhiteSpace(formData.BrowseNameValue) ? formData.DisplayNameValue : formData.Name,
+                    DisplayName = !string.IsNullOrWhiteSpace(formData.DisplayNameValue) ? formData.DisplayNameValue : formData.Name,
                     SymbolicName = formData.Name,
                     DisplayNameLocale = formData.DisplayNameLocale,
                     Description = formData.DescriptionValue,
