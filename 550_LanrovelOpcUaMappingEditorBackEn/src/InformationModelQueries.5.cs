@@ -601,9 +601,6 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                             }
                         }
 
-                        // This event is raised whether or not the removal succeeded, so listeners
-                        // must check IsOperationSuccessful.
-                        this.EventTypeNotifierRemoved?.Invoke(this, args);
                         if (args.IsOperationSuccessful)
                         {
                             this.CurrentHostQueries.OnInformationModelChanged();
@@ -620,9 +617,6 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                             UaNodeModel deletedNode = this.CurrentInformationModelProject?.GetUaNodeModel(nodeId);
                             if (deletedNode == null)
                             {
-                                // The return leaves the lock, but the finally block still calls
-                                // EndBackendTransaction with false. In this case onInstanceDeleted
-                                // is not raised.
                                 return; // User tries to remove a node that's not available anymore
                             }
 
@@ -661,8 +655,6 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                             args.AffectedNodeAddresses = affectedNodeAddresses;
                         }
 
-                        // This event is raised on success and on a failed transaction start alike.
-                        this.onInstanceDeleted?.Invoke(this, args);
                         if (args.IsOperationSuccessful)
                         {
                             this.CurrentHostQueries.OnInformationModelChanged();
@@ -677,6 +669,15 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
             }
             finally
             {
+                if (InformationModelHelper.IsNodeInfoIdEvent(selectedNodeId))
+                {
+                    this.EventTypeNotifierRemoved?.Invoke(this, args);
+                }
+                else
+                {
+                    this.onInstanceDeleted?.Invoke(this, args);
+                }
+
                 // EndBackendTransaction runs on every path, including exceptions and the early
                 // returns above, and commits only when the operation succeeded.
                 this.CurrentHostQueries.EndBackendTransaction(args.IsOperationSuccessful);

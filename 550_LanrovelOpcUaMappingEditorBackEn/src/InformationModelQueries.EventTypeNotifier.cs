@@ -224,7 +224,7 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
             {
                 lock (instance.GlobalChangeModelActionsLockObject)
                 {
-                    // Ids that are not event ids cause no transaction and no event. The finally
+                    // Ids that are not event ids cause no transaction. The finally
                     // block still calls EndBackendTransaction with false.
                     if (InformationModelHelper.IsNodeInfoIdEvent(selectedNodeId))
                     {
@@ -283,9 +283,6 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                             }
                         }
 
-                        // This is raised inside the lock; if the event type cannot be resolved,
-                        // subscribers receive IsOperationSuccessful false.
-                        instance.EventTypeNotifierRemoved?.Invoke(instance, nodeChangedEventArgs);
                         if (nodeChangedEventArgs.IsOperationSuccessful)
                             instance.CurrentHostQueries.OnInformationModelChanged();
                     }
@@ -297,6 +294,9 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
             }
             finally
             {
+                // Subscribers are always told the result; if the event type cannot be resolved,
+                // they receive IsOperationSuccessful false.
+                instance.EventTypeNotifierRemoved?.Invoke(instance, nodeChangedEventArgs);
                 instance.CurrentHostQueries.EndBackendTransaction(nodeChangedEventArgs.IsOperationSuccessful);
             }
         }
@@ -500,16 +500,14 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                     specificNode.MappingInfo.IsMappingPossible = false;
 
                     // Mapping Information
-                    var nodeId = treeNode.Id;
                     var isMappingValid = false;
                     var symbolPath = string.Empty;
-                    // This matches with a StartsWith prefix on the tree node id and compares the
-                    // type display name, while the event-level lookup below compares exact ids.
-                    // Because of that, the two lookups can return different items.
+                    // This compares the exact parent and type ids, like the event-level lookup
+                    // below.
                     global::OpcUaMappingEditor.Persistence.Contracts.SerializationModel.MappingItem mappingItem = CurrentMappingModelProject?.MappingItems?
                         .FirstOrDefault(m => m.MappingType == MappingType.EventTypeNotifier &&
-                                             nodeId.StartsWith(m.UaNodeId) &&
-                                             m.EventTypeNodeName == treeNode.Name);
+                                             m.UaNodeId == eventParentId &&
+                                             m.EventTypeNodeId == uaNodeModelEventType.NodeId.ToString());
 
                     if (mappingItem != null)
                     {
