@@ -151,14 +151,9 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
         private void PerformMappingOperationCallback(string returnId,
             MappingOperationNodes mappingOperationNodes)
         {
-            // The affected addresses are taken before the lock and before the change, from the
-            // selected node's current paths.
             var args = new NodeChangedEventArgs
             {
-                Id = returnId,
-                AffectedNodeAddresses =
-                    InformationModelHelper.GetNodeIdPaths(CurrentInformationModelProject,
-                        mappingOperationNodes.InformationModelSelectedNodeId)
+                Id = returnId
             };
 
             try
@@ -181,6 +176,10 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                         return;
                     }
 
+                    // Taken before the change, from the selected node's current paths.
+                    args.AffectedNodeAddresses =
+                        InformationModelHelper.GetNodeIdPaths(CurrentInformationModelProject,
+                            mappingOperationNodes.InformationModelSelectedNodeId);
                     args.IsOperationSuccessful = SetMapping(mappingOperationNodes.InformationModelSelectedNodeId,
                         mappingOperationNodes.DataSourceSelectedNodeId);
                 }
@@ -649,10 +648,10 @@ namespace Lanrovel.OpcUaMappingEditor.BackEndQueries.Implementation.BackEndWebQu
                     // when a sibling already uses it.
                     string name = FindUniqueName(parentNode, selectedDataSourceNode.Name);
                     defaultAddInstanceFormData.Name = name;
-                    // The new variable always uses BaseDataType as its type definition; only the
+                    // The new variable always uses BaseDataVariableType as its type definition; only the
                     // data type comes from the IEC type.
-                    defaultAddInstanceFormData.VariableTypeFormData.SelectedTypeDefinitionNodeId = "ns=0;i=24";
-                    defaultAddInstanceFormData.VariableTypeFormData.SelectedTypeDefinitionNodeName = "BaseDataType";
+                    defaultAddInstanceFormData.VariableTypeFormData.SelectedTypeDefinitionNodeId = "ns=0;i=63";
+                    defaultAddInstanceFormData.VariableTypeFormData.SelectedTypeDefinitionNodeName = "BaseDataVariableType";
 
                     if (NodeIdsByIecType.ContainsKey(selectedDataSourceNode.Type.ToUpperInvariant()))
                     {
