@@ -102,6 +102,8 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.UIBackEnd
 
                         await sw.FlushAsync();
                     }
+
+                    return;
                 }
 
                 await next.Invoke();
