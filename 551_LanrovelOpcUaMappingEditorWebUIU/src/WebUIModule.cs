@@ -150,7 +150,7 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.UIBackEnd
             {
                 Byte[] buffer = new Byte[e.Request.Content.Length];
                 e.Request.Content.Read(buffer, 0, buffer.Length);
-                postRequest = new StringContent(Security.DataCryptor.Encrypt(System.Text.Encoding.ASCII.GetString(buffer, 0, buffer.Length)), System.Text.Encoding.ASCII, "application/json");
+                postRequest = new StringContent(Security.DataCryptor.Encrypt(System.Text.Encoding.UTF8.GetString(buffer, 0, buffer.Length)), System.Text.Encoding.ASCII, "application/json");
             }
 
             HttpResponseMessage responseMessage;
@@ -260,6 +260,7 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.UIBackEnd
             {
                 var bytes = responseMessage.Content.ReadAsByteArrayAsync().Result;
                 stream.Write(bytes, 0, bytes.Length);
+                stream.Seek(0, System.IO.SeekOrigin.Begin);
             }
 
             var response = webViewControl.CoreWebView2.Environment.CreateWebResourceResponse(stream, (int)responseMessage.StatusCode, responseMessage.ReasonPhrase, MimeType);
