@@ -203,7 +203,7 @@ namespace Lanrovel.OpcUaModel.InformationModel.InformationModel
             }
 
             // Keys are checked in the order i, s, g, b. When several are present the first wins,
-            // so "s=x;i=5" yields numeric id 5.
+            // but everything after "s=" is the string identifier, so "s=x;i=5" yields string id "x;i=5".
             if (data.ContainsKey("i"))  // Numeric
             {
                 // Only Int32 values parse, and Id then holds an int. A value such as
@@ -336,7 +336,10 @@ namespace Lanrovel.OpcUaModel.InformationModel.InformationModel
         {
             Dictionary<string, string> dict = new Dictionary<string, string>();
 
-            foreach (string part in expression.Trim().Split(';'))
+            string text = expression.Trim();
+            int start = 0;
+
+            foreach (string part in text.Split(';'))
             {
                 // The limit of 2 keeps any further '=' in the value, so "s=a=b" gives string id
                 // "a=b". Parts without '=' are skipped.
@@ -344,8 +347,17 @@ namespace Lanrovel.OpcUaModel.InformationModel.InformationModel
 
                 if (record.Length == 2)
                 {
+                    if (record[0] == "s")
+                    {
+                        // A string identifier may contain ';', so it takes the rest of the text.
+                        dict.Add(record[0], text.Substring(text.IndexOf('=', start) + 1));
+                        break;
+                    }
+
                     dict.Add(record[0], record[1]);
                 }
+
+                start += part.Length + 1;
             }
 
             return dict;
