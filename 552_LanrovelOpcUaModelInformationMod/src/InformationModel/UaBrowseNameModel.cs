@@ -38,10 +38,7 @@ namespace Lanrovel.OpcUaModel.InformationModel.InformationModel
 
         public override int GetHashCode()
         {
-            // Starts from the base object hash, which is per instance, so two Equals-equal browse
-            // names normally get different hashes and will not match in hash sets or as dictionary
-            // keys.
-            var result = base.GetHashCode();
+            var result = 0;
             if (Name != null)
             {
                 result ^= Name.GetHashCode();

@@ -54,9 +54,9 @@ namespace Lanrovel.OpcUaModel.InformationModel.InformationModel
 
         public override int GetHashCode()
         {
-            // The hash mixes in the per-instance base hash, so equal entries usually hash
-            // differently; do not use these entries as hash-set keys.
-            var result = base.GetHashCode();
+            // The hash depends only on Locale and Text, matching Equals, so equal entries
+            // hash the same.
+            var result = 0;
             if (Locale != null)
             {
                 result ^= Locale.GetHashCode();
