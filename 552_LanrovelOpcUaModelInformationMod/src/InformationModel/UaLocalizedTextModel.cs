@@ -54,7 +54,7 @@ namespace Lanrovel.OpcUaModel.InformationModel.InformationModel
 
         public override int GetHashCode()
         {
-            var result = base.GetHashCode();
+            var result = 0;
             if (Current != null)
             {
                 result ^= Current.GetHashCode();
