@@ -1133,10 +1133,10 @@ namespace Lanrovel.OpcUaModel.InformationModel.Project
         }
 
         /// <summary>
-        /// Rewrites the namespace prefix of every reference target and alias value whose text
-        /// starts with an old "ns=N" that was remapped. Each mapping is applied in turn to the same
-        /// value, so chained remaps (for example 3→2 followed by 2→1) can shift a value more than
-        /// once. A prefix test on "ns=1" also matches "ns=12".
+        /// Rewrites the namespace index of every reference target and alias value whose text
+        /// starts with an old "ns=N;" that was remapped, and of every browse name and data type
+        /// definition name that starts with an old "N:". The whole index is parsed and each value
+        /// is remapped once, so "ns=1" does not match "ns=12" and remaps never chain.
         /// </summary>
         private void UpdateNamespaceIndexOfNodeSet(Dictionary<int, int> changeNamespaceIndexInfo)
         {
@@ -1145,36 +1145,36 @@ namespace Lanrovel.OpcUaModel.InformationModel.Project
             
             foreach (var node in _nodeSet.Items)
             {
+                node.BrowseName = RemapNamespaceIndex(node.BrowseName, "", ':', changeNamespaceIndexInfo);
+                if (node is OpcInformationModel.UADataType dataTypeNode && dataTypeNode.Definition != null)
+                {
+                    dataTypeNode.Definition.Name = RemapNamespaceIndex(dataTypeNode.Definition.Name, "", ':', changeNamespaceIndexInfo);
+                }
+
                 foreach (var reference in node.References)
                 {
-                    foreach (var keyValuePair in changeNamespaceIndexInfo)
-                    {
-                        var oldNsIndex = keyValuePair.Key;
-                        var newNsIndex = keyValuePair.Value;
-                        var oldNsIndexString = $"ns={oldNsIndex}";
-                        var newNsIndexString = $"ns={newNsIndex}";
-                        if (reference.Value.StartsWith(oldNsIndexString))
-                        {
-                            reference.Value = reference.Value.Replace(oldNsIndexString, newNsIndexString);
-                        }
-                    }
+                    reference.Value = RemapNamespaceIndex(reference.Value, "ns=", ';', changeNamespaceIndexInfo);
                 }
             }
 
             foreach (var alias in _nodeSet.Aliases)
             {
-                foreach (var keyValuePair in changeNamespaceIndexInfo)
-                {
-                    var oldNsIndex = keyValuePair.Key;
-                    var newNsIndex = keyValuePair.Value;
-                    var oldNsIndexString = $"ns={oldNsIndex}";
-                    var newNsIndexString = $"ns={newNsIndex}";
-                    if (alias.Value.StartsWith(oldNsIndexString))
-                    {
-                        alias.Value = alias.Value.Replace(oldNsIndexString, newNsIndexString);
-                    }
-                }
+                alias.Value = RemapNamespaceIndex(alias.Value, "ns=", ';', changeNamespaceIndexInfo);
             }
+        }
+
+        private static string RemapNamespaceIndex(string value, string prefix, char separator, Dictionary<int, int> changeNamespaceIndexInfo)
+        {
+            if (value == null || !value.StartsWith(prefix, StringComparison.Ordinal))
+                return value;
+
+            var end = value.IndexOf(separator, prefix.Length);
+            if (end <= prefix.Length
+                || !int.TryParse(value.Substring(prefix.Length, end - prefix.Length), NumberStyles.None, CultureInfo.InvariantCulture, out var oldIndex)
+                || !changeNamespaceIndexInfo.TryGetValue(oldIndex, out var newIndex))
+                return value;
+
+            return prefix + newIndex.ToString(CultureInfo.InvariantCulture) + value.Substring(end);
         }
 
         /// <summary>
