@@ -642,19 +642,18 @@ namespace Lanrovel.OpcUaModel.InformationModel.Project
 
         /// <summary>
         /// Snapshot-and-restore wrapper around every nodeset edit. The deep clone is taken before
-        /// the action runs, so a failure while re-parsing the edited nodeset can put back its
-        /// Items, Aliases and Models. Only an exception from ReCalculateNodes triggers the restore.
-        /// An exception thrown by the action itself leaves this method before the try block is
-        /// reached.
+        /// the action runs, so a failure while editing or re-parsing the nodeset can put back its
+        /// Items, Aliases and Models. An exception from the action or from ReCalculateNodes
+        /// triggers the restore.
         /// </summary>
         private void RunWithTransaction(Action action)
         {
             var currentNodeset = UaNodeset.DeepClone();
 
-            action();
-
             try
             {
+                action();
+
                 ReCalculateNodes();
             }
             catch (Exception)
@@ -723,6 +722,7 @@ namespace Lanrovel.OpcUaModel.InformationModel.Project
             _parser = new Parser(_uaInformationModel);
             Model = _parser.ParseModelInfo();
             var parsedNodes = _parser.ParseNodes(out UaNodeModel rootNode);
+            _nodes.Clear();
             _nodes.AddRange(parsedNodes);
 
             // New numeric node ids in the main namespace start at 7000 at the lowest, or after the
