@@ -710,7 +710,7 @@ namespace Lanrovel.OpcUaModel.InformationModel.Project
                         {
                             TypeId = new OpcInformationModel.Types.NodeId
                             {
-                                Identifier = valueNode.NodeId.IdPart
+                                Identifier = encodingNode.NodeId.IdPart
                             },
                             Body = XmlUtil.CreateXmlElement(string.Empty, valueString)
                         };
