@@ -77,13 +77,11 @@ namespace Lanrovel.OpcUaModel.InformationModel.Project.RequiredModels
 
         public IEnumerable<RequiredModelInfo> GetRequiredModelsDependedOn(RequiredModelInfo requiredModelInfo)
         {
-            // Only candidates that differ from the given model in all three of file name, URI and
-            // version are kept. A different file that shares the URI or the version is therefore
-            // excluded.
+            // Only candidates that differ from the given model in both file name and URI are
+            // kept. A different file that shares the URI is therefore excluded.
             var availableRequiredModelInfos = GetAvailableRequiredModelInfos()
                 .Where(item => string.Compare(item.FileName, requiredModelInfo.FileName, StringComparison.InvariantCultureIgnoreCase) != 0 &&
-                               string.Compare(item.ModelInfo.ModelUri, requiredModelInfo.ModelInfo.ModelUri, StringComparison.InvariantCultureIgnoreCase) != 0 &&
-                               item.ModelInfo.Version != requiredModelInfo.ModelInfo.Version);
+                               string.Compare(item.ModelInfo.ModelUri, requiredModelInfo.ModelInfo.ModelUri, StringComparison.InvariantCultureIgnoreCase) != 0);
 
             var requiredModelInfos = GetRequiredModelsDependedOn(requiredModelInfo, availableRequiredModelInfos);
             return Distinct(requiredModelInfos);
