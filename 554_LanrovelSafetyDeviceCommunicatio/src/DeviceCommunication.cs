@@ -390,7 +390,19 @@ namespace Lanrovel.Safety.DeviceCommunication
             // The first non-null adapter returned by the controller is cached and used for every
             // later call. A null result is not cached, so the controller is asked again on the
             // next access. After Dispose clears the field, the next access fetches afresh.
-            get { return communicationAdapter ?? (communicationAdapter = this.AdapterController.GetAdapter<ICommunicationAdapter>()); }
+            get
+            {
+                if (communicationAdapter == null)
+                {
+                    communicationAdapter = this.AdapterController.GetAdapter<ICommunicationAdapter>();
+                    if (communicationAdapter != null)
+                    {
+                        communicationAdapter.ConnectionStateChanged += this.CommunicationAdapterOnConnectionStateChanged;
+                    }
+                }
+
+                return communicationAdapter;
+            }
         }
 
         /// <summary>
