@@ -39,5 +39,19 @@ namespace Safety.Tests
             Assert.True(reopened.ParameterGroups.Single().Subgroups.Single().IsSelected);
             Assert.Equal(new[] { motion.ParameterGroup }, published);
         }
+
+        // A device whose safety option description is not loaded gets an empty tree with nothing
+        // selected.
+        [Fact]
+        public void ParameterGroupTreeWithoutDescriptionIsEmpty()
+        {
+            var settings = new CommonSettingsComponent { DeviceInformation = new TestDevice() };
+            var descriptions = new Lanrovel.Safety.DescriptionManager.DescriptionManager(new ChecksumCalculation(), settings);
+
+            var tree = new ParameterGroupsViewModel(descriptions, new EventAggregator(), settings, null);
+
+            Assert.Empty(tree.ParameterGroups);
+            Assert.Null(settings.LastSelectedParameterGroup);
+        }
     }
 }

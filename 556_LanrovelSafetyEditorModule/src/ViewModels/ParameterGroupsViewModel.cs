@@ -75,9 +75,9 @@ namespace Lanrovel.Safety.EditorModule.ViewModels
                 }
                 else
                 {
-                    // Assumes at least one top-level group with at least one subgroup; an empty
-                    // tree throws here (index or First on an empty sequence).
-                    IParameterGroup defaultGroup = ParameterGroups[0].ParameterGroup.Subgroups.First();
+                    // Uses the first subgroup of the first top-level group; an empty tree leaves
+                    // nothing selected.
+                    IParameterGroup defaultGroup = ParameterGroups.Count > 0 ? ParameterGroups[0].ParameterGroup.Subgroups.FirstOrDefault() : null;
 
                     // Selecting raises IsSelected, which publishes ParameterGroupChangedEvent
                     // while the constructor is still running.
