@@ -60,7 +60,8 @@ namespace Lanrovel.Setup.Frame.Gui.Themes
             var hasOpacity = s.Length == 8;
             var hasNoOpacity = s.Length == 6;
 
-            if (!hasOpacity && !hasNoOpacity)
+            if ((!hasOpacity && !hasNoOpacity)
+                || !uint.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out _))
             {
                 // On failure the out value is Transparent, and callers skip the entry.
                 c = Colors.Transparent;
