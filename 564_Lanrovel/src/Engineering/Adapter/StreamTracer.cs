@@ -46,7 +46,7 @@ namespace Lanrovel.Engineering.Adapter
         /// </summary>
         ~StreamTracer()
         {
-            // The finalizer also closes the writer.
+            // The finalizer leaves the managed writer alone.
             Dispose(false);
         }
 
@@ -56,7 +56,7 @@ namespace Lanrovel.Engineering.Adapter
         /// <param name="disposing"><c>true</c> to release both managed and unmanaged resources; <c>false</c> to release only unmanaged resources.</param>
         protected virtual void Dispose(bool disposing)
         {
-            if (stream != null)
+            if (disposing && stream != null)
             {
                 // Setting the field to null after closing makes a second Dispose and later writes
                 // no-ops.
