@@ -27,10 +27,10 @@ namespace Lanrovel.Setup.Plcd.FinalJobs.CustomActions
         private const string InstalledDevicesFile = "InstalledDevices.txt";
 
         /// <summary>
-        /// Captures a numeric type and a quoted id made of digits and spaces, e.g. 4096, "1234
+        /// Captures a numeric type and a quoted id made of hex digits and spaces, e.g. 4096, "1234
         /// 5678" gives type "4096" and id "1234 5678"; lines that don't match are skipped silently.
         /// </summary>
-        private static readonly Regex RegexTypeAndId = new Regex(@"([0-9]+)\s*[,]\s*""([0-9\s]+)""");
+        private static readonly Regex RegexTypeAndId = new Regex(@"([0-9]+)\s*[,]\s*""([0-9A-Fa-f\s]+)""");
         private static readonly string TempFolder = Path.Combine(Path.GetTempPath(), "Lanrovel");
 
         private readonly ILog log;
