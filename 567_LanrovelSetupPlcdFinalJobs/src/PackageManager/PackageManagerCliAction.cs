@@ -96,9 +96,9 @@ namespace Lanrovel.Setup.Plcd.FinalJobs.PackageManager
                 Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
                 "AP",
                 "PlugInCaches");
-            // Only top-level *.cache files are removed. If the cache folder is missing, GetFiles
-            // throws DirectoryNotFoundException.
-            var fileEntries = Directory.GetFiles(cacheFolder, "*.cache");
+            // Only top-level *.cache files are removed. If the cache folder is missing, there is
+            // nothing to remove.
+            var fileEntries = Directory.Exists(cacheFolder) ? Directory.GetFiles(cacheFolder, "*.cache") : new string[0];
 
             this.log.Log(TextData.PackageManagerCliAction_ClearApplicationCache, fileEntries.Length, cacheFolder);
 
