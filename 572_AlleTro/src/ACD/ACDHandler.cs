@@ -16,8 +16,8 @@ namespace AlleTro.ACD
 	class ACDHandler
 	{
 		/// <summary>
-		/// Inserts pointer and reference declarations right after the slave start marker; with no
-		/// slaves the declaration text is written back unchanged.
+		/// Inserts pointer and reference declarations right after the slave start marker, replacing
+		/// the old slave region; with no slaves the region is left empty.
 		/// </summary>
 		private void AddDeclarationToModuleFB(int nProjectHandle, Guid guidObject, List<SlaveItem> slaveItems)
 		{
@@ -38,6 +38,8 @@ namespace AlleTro.ACD
 
 					ITextVarDeclObject ivdObj = pouObj.Interface as ITextVarDeclObject;
 					StringBuilder sbText = new StringBuilder(ivdObj.TextDocument.Text);
+
+					RemoveACDSlaveDeclaration(ref sbText, pouToModify.Name);
 
 					string sACDDeclarationPart = CreateACDSlaveDeclarationPart(slaveItems);
 					if (!string.IsNullOrEmpty(sACDDeclarationPart))
