@@ -395,8 +395,8 @@ namespace AlleTro
                 throw new System.ArgumentNullException("cfcImpl == null");
             }
 
-            // The list is copied first so that matches can be marked during enumeration and
-            // removed afterwards without changing the collection while it is being enumerated.
+            // The list is copied first so that non-matching entries can be cleared during
+            // enumeration and the matches removed afterwards without changing the collection.
             ICFCItem[] cfcItems = new ICFCItem[cfcImpl.Items.Count];
             cfcImpl.Items.CopyTo(cfcItems, 0);
             int itemsPos = 0;
@@ -412,10 +412,10 @@ namespace AlleTro
                         int size = cfcElement.Texts.Count;
                         ICFCText textInstanceName = cfcElement.Texts[size - 1] as ICFCText;
                         ICFCText textTypeName = (cfcElement.Texts[(size) - 2] as ICFCText);
-                        if (textInstanceName.Text == stName && textTypeName.Text == stType)
+                        if (!(textInstanceName.Text == stName && textTypeName.Text == stType))
                         {
-                            // The copy has the same order as Items, so itemsPos marks the matching
-                            // element. Only null entries are matches.
+                            // The copy has the same order as Items, so itemsPos marks the
+                            // element. Null entries are function blocks that do not match.
                             cfcItems[itemsPos] = null;
                         }
                     }
@@ -1581,17 +1581,17 @@ namespace AlleTro
             {
                 throw new ArgumentNullException("folderObject == null");
             }
-            List<string> listPendingFBs = new List<string>() {RefactoringConstants.VARLIST_MM_Dcl.ToUpper(), 
-                                                                                        RefactoringConstants.VARLIST_MM_IO.ToUpper(),
-                                                                                        RefactoringConstants.VARLIST_MM_Par.ToUpper(),
-                                                                                        RefactoringConstants.VARLIST_MM_Vis.ToUpper(),
-                                                                                        RefactoringConstants.VARLIST_MM_PD.ToUpper()};
+            List<string> listPendingFBs = new List<string>() {RefactoringConstants.VARLIST_MM_Dcl, 
+                                                                                        RefactoringConstants.VARLIST_MM_IO,
+                                                                                        RefactoringConstants.VARLIST_MM_Par,
+                                                                                        RefactoringConstants.VARLIST_MM_Vis,
+                                                                                        RefactoringConstants.VARLIST_MM_PD};
 
             foreach (ISVNode child in folderObject.Children)
             {
                 // The comparison ignores case. Any list already present, under any casing, is not
                 // created again.
-                listPendingFBs.Remove(child.Name.ToUpper());
+                listPendingFBs.RemoveAll(n => string.Equals(n, child.Name, StringComparison.CurrentCultureIgnoreCase));
             }
             if (listPendingFBs.Count > 0)
             {
