@@ -214,8 +214,10 @@ namespace AlleTro
             if (typeof(IGVLObject).IsAssignableFrom(mos.ObjectType))
             {
                 IEditorView editorView = APEnvironment.Engine.Frame.EditorViewInFront;
+                IEditor frontEditor = editorView as IEditor;
 
-                if (editorView != null)
+                if (editorView != null && frontEditor != null &&
+                    frontEditor.ObjectGuid == mos.ObjectGuid && frontEditor.ProjectHandle == mos.ProjectHandle)
                 {
                     long dwPos;
                     int nLen;
