@@ -150,6 +150,27 @@ namespace AlleTro.Tests
       }
 
       [Fact]
+      public void AMessageWithCommasAndQuotesIsWrittenBackWhole()
+      {
+         // An error and an alarm whose texts hold a comma, parentheses and an escaped quote.
+         Guid errors = AddErrorList("MM_Conveyor",
+            "TYPE MEL_Conveyor EXTENDS L_EATP_scMEL_Base:\nSTRUCT\n" +
+            "\t(wErrorCode := 10, eType := L_EATP.L_EATP_FAST_ErrorType.Warning, dwPriority := 2, xAckNeeded := True, sText := 'Belt slips, check the belt$'s tension (left)', dwErrorDetail := 0, dwCategory := 1)\n" +
+            "END_STRUCT\nEND_TYPE\n");
+         Select(errors);
+         RunConfirmingTheEditor((IStandardCommand)ComponentManager.Singleton.CreateInstance(EditErrorListCommandTypeGuid));
+         Assert.Contains("sText := 'Belt slips, check the belt$'s tension (left)', dwErrorDetail := 0", Declaration(errors));
+
+         Guid alarms = AddErrorList("MM_Press_PackML",
+            "TYPE MEL_Conveyor EXTENDS L_EATP_scMEL_Base:\nSTRUCT\n" +
+            "\t(wAlarmID := 7,dwAlarmValue := 4, sAlarmMessage := 'Jam, clear the feeder$'s exit', dwAlarmCategory := 2, eAlarmReaction := L_EATP.L_EATP_AlarmReactionType.Stop, dwAlarmPriority := 3, xAlarmAckNeeded := TRUE)\n" +
+            "END_STRUCT\nEND_TYPE\n");
+         Select(alarms);
+         RunConfirmingTheEditor((IStandardCommand)ComponentManager.Singleton.CreateInstance(EditErrorListCommandTypeGuid));
+         Assert.Contains("sAlarmMessage := 'Jam, clear the feeder$'s exit', dwAlarmCategory := 2", Declaration(alarms));
+      }
+
+      [Fact]
       public void AnErrorListOfMoreThanAThousandEntriesIsRefusedAndLeftAsItWas()
       {
          var lines = new System.Text.StringBuilder("TYPE MEL_Conveyor EXTENDS L_EATP_scMEL_Base:\nSTRUCT\n");

@@ -175,13 +175,14 @@ namespace AlleTro.Errortext_Handling
 
       // Example output: "\t(<code> := 5, <reaction> := L_EATP.L_EATP_ErrorType.<enum>, <prio> :=
       // 2, <ack> := True, <text> := 'msg', <detail> := 0, <cat> := 1)". AckNeeded prints as
-      // "True"/"False", which bool.TryParse reads back. The message is not escaped.
+      // "True"/"False", which bool.TryParse reads back. In the message, "$" and "'" are written
+      // as "$$" and "$'".
       var stLine = "\t(" + RefactoringConstants.WERROR_CODE + " := " + Id + ", "
                    + stOutputParameter + " := L_EATP." + stErrorType + "." + GetReactionEnum()
                    + ", "
                    + RefactoringConstants.WERROR_PRIORITY + " := " + Priority   + ", "
                    + RefactoringConstants.WERROR_ACKNEEDED + " := " + AckNeeded + ", "
-                   + RefactoringConstants.WERROR_TEXT + " := '" + Message     + @"', "
+                   + RefactoringConstants.WERROR_TEXT + " := '" + EscapeMessage(Message) + @"', "
                    + RefactoringConstants.WERROR_DETAIL + " := " + Value        + ", "
                    + RefactoringConstants.WERROR_CATEGORY + " := " + Category   + ")";
 
@@ -207,8 +208,10 @@ namespace AlleTro.Errortext_Handling
         throw new InvalidOperationException("No error line.");
       }
 
-      // Splitting on "(" and then on "," means a message that contains a comma, "(" or ":=" is cut
-      // apart, and only its first fragment is read as the text.
+      // The message is taken out of the line before splitting on "(" and then on ",", so commas,
+      // "(" or ":=" inside it do not cut it apart.
+      string stMessage = CutMessage(ref stLine, RefactoringConstants.WERROR_TEXT, RefactoringConstants.WERROR_DETAIL);
+
       foreach (var stVarValue in stLine.Split(new[] { "(" }, StringSplitOptions.None))
       {
         string[] stValues = stVarValue.Split(new[] { "," }, StringSplitOptions.None);
@@ -259,7 +262,7 @@ namespace AlleTro.Errortext_Handling
             else if (keyValues[0].Trim().Equals(RefactoringConstants.WERROR_TEXT))
             {
               var stText = keyValues[1];
-              // This strips every quote, including any quote inside the message itself.
+              // Only used when the message could not be cut out above; its quotes are dropped.
               stText     = stText.Replace("'", string.Empty).Trim();
               Message = stText;
             }
@@ -274,6 +277,37 @@ namespace AlleTro.Errortext_Handling
           }
         }
       }
+
+      if (stMessage != null)
+      {
+        Message = stMessage;
+      }
+    }
+
+    /// <summary>
+    /// Takes the text between "stKey := '" and "', stNextKey" out of the line and returns it with
+    /// "$'" and "$$" read back as "'" and "$"; null when the line does not hold it.
+    /// </summary>
+    protected static string CutMessage(ref string stLine, string stKey, string stNextKey)
+    {
+      string stTextKey  = stKey + " := '";
+      int    nTextStart = stLine.IndexOf(stTextKey, StringComparison.Ordinal);
+      int    nTextEnd   = stLine.LastIndexOf("', " + stNextKey, StringComparison.Ordinal);
+      if (nTextStart < 0 || nTextEnd < nTextStart + stTextKey.Length)
+      {
+        return null;
+      }
+      string stMessage = stLine.Substring(nTextStart + stTextKey.Length, nTextEnd - nTextStart - stTextKey.Length);
+      stLine = stLine.Remove(nTextStart + stTextKey.Length, stMessage.Length);
+      return stMessage.Replace("$'", "'").Replace("$$", "$");
+    }
+
+    /// <summary>
+    /// Writes "$" and "'" of the message as "$$" and "$'", as a string literal needs them.
+    /// </summary>
+    protected static string EscapeMessage(string stMessage)
+    {
+      return (stMessage ?? string.Empty).Replace("$", "$$").Replace("'", "$'");
     }
 
 

@@ -51,8 +51,8 @@ namespace AlleTro.Errortext_Handling
 
         /// <summary>
         /// Splits on "(", then ",", then ":=" and matches each trimmed key. Unknown keys are
-        /// ignored, and a number that fails to parse leaves its field unchanged. Because splitting
-        /// comes first, a message must not contain "(", "," or ":=" to be read whole.
+        /// ignored, and a number that fails to parse leaves its field unchanged. The message is
+        /// taken out of the line first, so "(", "," or ":=" inside it do not cut it apart.
         /// </summary>
         public override void Init(string stLine)
         {
@@ -61,6 +61,7 @@ namespace AlleTro.Errortext_Handling
             if (!stLine.Contains(RefactoringConstants.ALARM_ID))
                 throw new InvalidOperationException("No error line.");
 
+            string stMessage = CutMessage(ref stLine, RefactoringConstants.ALARM_MESSAGE, RefactoringConstants.ALARM_CATEGORY);
             var cols = stLine.Split(new string[] { "(" }, StringSplitOptions.None);
             foreach (var col in cols)
             {
@@ -87,8 +88,7 @@ namespace AlleTro.Errortext_Handling
                         else if (points[0].Trim().Equals(RefactoringConstants.ALARM_MESSAGE))
                         {
                             var msg = points[1] as string;
-                            // Removes every single quote, including any inside the text, not only
-                            // the enclosing pair.
+                            // Only used when the message could not be cut out above; its quotes are dropped.
                             msg = msg.Replace("'", "").Trim();
                             Message = msg;
                         }
@@ -136,6 +136,8 @@ namespace AlleTro.Errortext_Handling
                     }
                 }
             }
+            if (stMessage != null)
+                Message = stMessage;
         }
             internal Reaction_PACKML Reaction
         {
@@ -158,7 +160,7 @@ namespace AlleTro.Errortext_Handling
             if (sb == null)
                 throw new ArgumentNullException("sb == null");
             String stLine = "\t(" + RefactoringConstants.ALARM_ID + " := " + Id.ToString()
-                + "," + RefactoringConstants.ALARM_VALUE + " := " + Value.ToString() + ", " + RefactoringConstants.ALARM_MESSAGE + " := '" + Message + "', "
+                + "," + RefactoringConstants.ALARM_VALUE + " := " + Value.ToString() + ", " + RefactoringConstants.ALARM_MESSAGE + " := '" + EscapeMessage(Message) + "', "
                 + RefactoringConstants.ALARM_CATEGORY + " := " + Category.ToString() + ", "
                 + RefactoringConstants.ALARM_REACTION + " := " + "L_EATP.L_EATP_AlarmReactionType." + Reaction.ToString() + ", "
                 + RefactoringConstants.ALARM_PRIORITY + " := " + Priority.ToString() + ", " + RefactoringConstants.ALARM_ACKNEEDED
