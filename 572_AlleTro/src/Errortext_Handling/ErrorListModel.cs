@@ -77,7 +77,8 @@ namespace AlleTro.Errortext_Handling
                 }
             }
 
-            UnderlyingModel.RemoveRootNode(entry);
+            if (entry != null && entry.ErrorEntry == args.Error)
+                UnderlyingModel.RemoveRootNode(entry);
         }
 
         private void OnDutWrapper_RaiseAddErrorLine(object sender, AddErrorLineEventArgs args)
