@@ -156,8 +156,8 @@ namespace AlleTro.Errortext_Handling
 
 		public bool Aborting
 		{
-			// Unlike the report methods, this requires a callback; a null callback throws here.
-			get { return _callback.Aborting; }
+			// Like the report methods, this allows a null callback; then the import is not aborting.
+			get { return _callback != null && _callback.Aborting; }
 		}
 
 		#endregion

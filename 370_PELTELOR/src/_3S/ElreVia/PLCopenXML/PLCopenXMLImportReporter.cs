@@ -108,11 +108,10 @@ namespace _3S.ElreVia.PLCopenXML
 
         public bool Aborting
         {
-            // Assumes a callback was given; with a null callback this property throws, although
-            // the report methods tolerate null.
+            // Like the report methods, this allows a null callback; then the import is not aborting.
             get
             {
-                return _callback.Aborting;
+                return _callback != null && _callback.Aborting;
             }
         }
     }
