@@ -57,7 +57,10 @@ namespace AlleTro.Import_Export_MM {
     /// </summary>
     internal Icon GetIcon(CopyObject entry)
       {
-      foreach (IObjectFactory factory in GetObjectFactories(entry))
+      IEnumerable<IObjectFactory> factories = GetObjectFactories(entry);
+      if (factories == null)
+        return null;
+      foreach (IObjectFactory factory in factories)
         {
         if (factory.SmallIcon != null)
           return factory.SmallIcon;
