@@ -328,7 +328,7 @@ namespace AlleTro.Import_Export_MM
             ImportMachineModuleDialog importdialog = new ImportMachineModuleDialog();//Dialog anlegen
             importdialog.Initialize(entries, baseName, stTargetName);//Initializierung kriegt die Argumente 
             // The dialog is modeless, so this loop pumps messages until it reports OK or Cancel.
-            // Closing it any other way leaves the loop running.
+            // Closing it any other way is treated as Cancel.
             importdialog.Show(APEnvironment.FrameForm);
             while (true)
             {
@@ -345,6 +345,10 @@ namespace AlleTro.Import_Export_MM
                 if (importdialog.DialogResult == DialogResult.Cancel)
                 {
                     importdialog.Close();
+                    return null;
+                }
+                if (importdialog.IsDisposed)
+                {
                     return null;
                 }
 
