@@ -662,7 +662,12 @@ namespace AlleTro.Import_Export_MM
         {
             if (IsValidNodeSelected() == true)
             {
-                _bNameEditedByUser = _tbName.Text != GetTBName();
+                string defaultName = GetTBName();
+                if (defaultName.StartsWith(RefactoringConstants.MM_PREFIX))
+                {
+                    defaultName = defaultName.Remove(0, RefactoringConstants.MM_PREFIX.Length);
+                }
+                _bNameEditedByUser = _tbName.Text != defaultName;
             }
         }
 
