@@ -33,10 +33,10 @@ namespace AlleTro.Import_Export_MM
 
         /// <summary>
         /// Enabled only for a valid navigator selection while the active application is offline.
-        /// IsValidPosition reads Frame.ActiveView before the Frame null check runs, so the order of
+        /// IsValidPosition reads Frame.ActiveView, so the Frame null check must run first; the order of
         /// operands matters here.
         /// </summary>
-        public override bool Enabled { get { return IsValidPosition() && !AlleTroHelper.IsActiveApplicationOnline() && APEnvironment.Engine.Frame != null; } }
+        public override bool Enabled { get { return APEnvironment.Engine.Frame != null && IsValidPosition() && !AlleTroHelper.IsActiveApplicationOnline(); } }
 
         public override Icon LargeIcon { get { return Resources.FileSave; } }
 
@@ -87,6 +87,10 @@ namespace AlleTro.Import_Export_MM
             // apart at the last underscore.
             string file = Path.Combine(exportPath, arguments[0] + "_" + arguments[1] + ".export");
 
+            // A malformed GUID aborts with a batch error, before any existing file is touched.
+            if (!Guid.TryParse(arguments[2], out Guid guidForType))
+                throw new BatchInteractiveException(BatchCommand);
+
             // Verify file can be overwritten (if exists)
             if (AuthFile.Exists(file))
             {
@@ -106,10 +110,6 @@ namespace AlleTro.Import_Export_MM
             }
 
             int projectHandle = APEnvironment.Engine.Projects.PrimaryProject.Handle;
-            // A malformed GUID aborts with a batch error, after the old file may already have been
-            // deleted.
-            if (!Guid.TryParse(arguments[2], out Guid guidForType))
-                throw new BatchInteractiveException(BatchCommand);
 
             CopyObject root = AlleTroHelper.GetMachineModuleTemplateRoot(projectHandle, guidForType);
             IArchiveWriter writer = APEnvironment.CreateBinaryArchiveWriter();
