@@ -806,7 +806,7 @@ namespace AlleTro
                                     ISignature[] foundMethSignatures = FindSignaturesByName(ProjectHandle, ObjectGuid, stMethName, bForceLoadLibraries, bUseAppGuid);
                                     if (foundMethSignatures.Length > 0)
                                     {
-                                        foreach (ISignature sigme in foundSignatures)
+                                        foreach (ISignature sigme in foundMethSignatures)
                                         {
                                             if (sigme.ObjectGuid == curSig.ObjectGuid)
                                             {
