@@ -131,7 +131,14 @@ public partial class InsertMachineModuleInstanceDialogue : Form
     /// <param name="e"></param>
     void OnButtonInsertPouClick(object sender, EventArgs e)
     {
-        InsertMMTNode();
+        try
+        {
+            InsertMMTNode();
+        }
+        catch (InvalidOperationException ex)
+        {
+            APEnvironment.Engine.MessageService.Error(ex.Message);
+        }
     }
 
     /// <summary>

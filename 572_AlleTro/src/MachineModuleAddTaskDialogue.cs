@@ -141,7 +141,14 @@ namespace AlleTro
 
         private void OnButtonInsertPouClick(object sender, System.EventArgs e)
         {
-            InsertPOUNode();
+            try
+            {
+                InsertPOUNode();
+            }
+            catch (InvalidOperationException ex)
+            {
+                APEnvironment.Engine.MessageService.Error(ex.Message);
+            }
         }
 
         /// <summary>
