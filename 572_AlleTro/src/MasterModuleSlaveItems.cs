@@ -8,7 +8,7 @@ namespace AlleTro
     internal class MasterModule
     {
         private SlaveItem _master;
-        private List<SlaveItem> _slaves;
+        private List<SlaveItem> _slaves = new List<SlaveItem>();
 
         internal SlaveItem Master { get { return _master; } }
         internal List<SlaveItem> Slaves { get { return _slaves; } }
@@ -26,8 +26,6 @@ namespace AlleTro
         /// </summary>
         internal void AddSlaves(List<SlaveItem> slaveItems)
         {
-            // Creating the list here, even when null is passed, means one AddSlaves(null) call is
-            // enough to make the module report zero slaves.
             if (_slaves == null)
             {
                 _slaves = new List<SlaveItem>();
@@ -41,8 +39,8 @@ namespace AlleTro
         {
             get
             {
-                // The slave list only exists after AddSlaves has run once; until then this getter,
-                // the lookups and HasSlaves throw instead of reporting no slaves.
+                // The slave list exists from construction, so with no slaves added this getter
+                // reports an empty string.
                 if (_slaves.Count() == 0)
                     return String.Empty;
 
