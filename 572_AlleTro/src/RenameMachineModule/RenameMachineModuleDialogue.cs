@@ -204,6 +204,7 @@ namespace AlleTro.RenameMachineModule
             // 
             resources.ApplyResources(this._RenameButton, "_RenameButton");
             this._RenameButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this._RenameButton.Enabled = false;
             this._RenameButton.Name = "_RenameButton";
             this._RenameButton.UseVisualStyleBackColor = true;
             this._RenameButton.Click += new System.EventHandler(this._RenameButton_Click);
