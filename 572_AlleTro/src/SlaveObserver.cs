@@ -229,12 +229,14 @@ namespace AlleTro
                             foreach (SlaveItem slaveTemp in masterModule.Slaves)
                             {
                                 // A slave is matched by IEC type first, then by address; the
-                                // result reflects only the last slave that found a match, so an
-                                // earlier address match can be overwritten.
+                                // first matched slave whose address differs marks the master as
+                                // different.
                                 SlaveItem slaveTempExist = master.GetSlaveByIECTypeName(slaveTemp.TypeNameIEC);
                                 if (slaveTempExist != null)
                                 {
                                     bIsUnique = master.GetSlaveByAddress(slaveTemp.Address) == null;
+                                    if (bIsUnique)
+                                        break;
                                 }
                             }
 
