@@ -124,6 +124,9 @@ namespace AlleTro
                 else if (typeof(IPOUObject).IsAssignableFrom(tmpNode.ObjectType))
                 {
                     IPOUObject iPou = tmpNode.GetObjectToRead().Object as IPOUObject;
+                    // Only network-based programs can take the calls; other programs are not listed.
+                    if (!(iPou.Implementation is PELTELOR.ElreVia.NWLObject.INWLImplementationObject))
+                        continue;
                     IMetaObjectStub mosTask = AlleTroHelper.GetApplication(tmpNode.GetMetaObjectStub());
 
                     

@@ -31,9 +31,9 @@ namespace AlleTro
 			
 			this._prgObject = prgObject;
 			// Only network-based implementations are supported; any other language leaves nwl null
-			// and throws here.
+			// and is skipped here.
 			INWLImplementationObject nwl = _prgObject.Implementation as INWLImplementationObject;
-			if (nwl.NetworkList != null) 
+			if (nwl != null && nwl.NetworkList != null) 
 			{
 				foreach (INetwork iNetwork in nwl.NetworkList) 
 				{
