@@ -185,7 +185,8 @@ namespace PELTELOR.ElreVia.LibManEditor.AddManagedLibrary.BrowserControl
 
                 // Uses libname, version and company from the parse above, so this relies on that
                 // parse having succeeded.
-                FindInLibrary(result, new LibraryBrowserTreeTableNodeCreationParameters(libname, ((IExactVersion)version).ToVersion(), company), browserLibrary.Nodes, findWhat, this);
+                if(version != null)
+                    FindInLibrary(result, new LibraryBrowserTreeTableNodeCreationParameters(libname, ((IExactVersion)version).ToVersion(), company), browserLibrary.Nodes, findWhat, this);
                 if(result.ExactMatchCount >= MAX_RESULTS)
                 {
                     break;
