@@ -137,7 +137,14 @@ namespace PELTELOR.ElreVia.LibManEditor.BrowserControl
 					}
 					else if (ttn is LibraryCategoryNode)
 					{
-						_childCategoryNodes.Remove(((LibraryCategoryNode)ttn).Category);
+						foreach (KeyValuePair<string, LibraryCategoryNode> kvp in _childCategoryNodes)
+						{
+							if (kvp.Value == ttn)
+							{
+								_childCategoryNodes.Remove(kvp.Key);
+								break;
+							}
+						}
 					}
 					else if (ttn is LibraryTitleVersionCompanyNode)
 					{
