@@ -277,8 +277,9 @@ namespace PELTELOR.ElreVia.LibManEditor
                 // while this call still returns the current one.
                 if (!_view.BrowserAvailable)
                 {
-                    // After this line the method returns null for this call.
+                    DocumentationView currentView = _view;
                     _view = null;
+                    return currentView;
                 }
             }
             else
