@@ -414,7 +414,8 @@ namespace PELTELOR.ElreVia.LibManEditor
                         // library-title hits the library's content is not searched.
                         if (EnoughResultsFound(maxResults))
                             break;
-                        Find(library.Name, title, ((IExactVersion)version).ToVersion(), company, library.Nodes, findWhat, maxResults);
+                        if (version != null)
+                            Find(library.Name, title, ((IExactVersion)version).ToVersion(), company, library.Nodes, findWhat, maxResults);
                         if (EnoughResultsFound(maxResults))
                             break;
                     }
