@@ -77,8 +77,7 @@ namespace PELTELOR.ElreVia.LibManEditor.LibManCtrl
                 int lineheight = g.MeasureString(stNameExamplein60p, font).ToSize().Height + 1;
 
                 int top = pageRect.Top;
-                string s;
-                while ((s = _reader.ReadLine()) != null)
+                while (_reader.Peek() != -1)
                 {
                     // A line is only drawn if it fits completely. Returning true tells the caller
                     // that another page is needed, and the unread lines stay in the reader.
@@ -88,6 +87,7 @@ namespace PELTELOR.ElreVia.LibManEditor.LibManCtrl
                         return true;
                     }
 
+                    string s = _reader.ReadLine();
                     g.DrawString(s, font, Brushes.Black, pageRect.Left, top);
                     top += lineheight;
                 }
