@@ -396,15 +396,15 @@ namespace PELTELOR.ElreVia.LibManEditor.LibManCtrl
 				}
 			}
 
-			// This scan detects circular dependencies and thus is necessary to prevent an endless loop. If there is such
-			// a loop, then the node for which we search is deemed to not being in the tree.
+			// This scan detects circular dependencies and thus is necessary to prevent an endless loop. Items that were
+			// already visited are not searched again.
 			for (var i = 0; i < parentNode.ChildCount; i++)
 			{
 				var child = parentNode.GetChild(i) as LibraryTreeNode;
-				// Meeting an item id a second time means a dependency cycle; the whole search then
-				// returns null, so a node reachable only through a cycle is reported as absent.
+				// An item id met a second time was already searched (shared dependency or cycle), so
+				// its subtree is skipped and the search goes on with the next sibling.
 				if (visitedItemIds.Contains(child.ItemId))
-					return null; // Give up
+					continue; // Already searched
 				visitedItemIds.Add(child.ItemId);
 				if (child.ItemId == nItemId)
 					return child; // Found
