@@ -106,6 +106,9 @@ namespace PELTELOR.ElreVia.LibManEditor
             //Add all libraries with version change so that affected libraries can be easily compared
             var setChangedVersionInLibs = new HashSet<LibraryIdentification>();
 
+            // Returns null both when no table exists and when no row changed.
+            if (_tableModel == null)
+                return null;
             // Libraries that the rebranded-library page also lists are left to that page and are
             // not set to newest here.
             var uiListenerForLibs = GetAffectedLibraries();
@@ -118,9 +121,6 @@ namespace PELTELOR.ElreVia.LibManEditor
                 setChangedVersionInLibs.AddRange(uiListenerForLibs);
 
             var returnDictionary = new Dictionary<string, string>();
-            // Returns null both when no table exists and when no row changed.
-            if (_tableModel == null)
-                return null;
 
             for (int i = 0; i < _tableModel.Sentinel.ChildCount; i++)
             {
