@@ -38,9 +38,11 @@ namespace PELTELOR.ElreVia.LibManEditor
                 stLibDisplayName = rp.DefaultResolution; //DefaultResolution is the Title of the Library that is referenced
             }else if(lmi is IPlaceholderLibManItem)
             {
-                // An unbound placeholder keeps an empty display name.
-                if (!Common.IsUnboundPlaceholder((ILibManObject5)lmo, lmi, out string _))
+                // An unbound placeholder uses the resolution reported for it as display name.
+                if (!Common.IsUnboundPlaceholder((ILibManObject5)lmo, lmi, out string stPlaceholderRes))
                     stLibDisplayName = Common.GetDisplayNameForPlaceholderItem(lmi);
+                else
+                    stLibDisplayName = stPlaceholderRes;
             }
             else
             {
