@@ -572,6 +572,7 @@ namespace PELTELOR.ElreVia.LibManEditor
 				}
                 catch (InvalidProjectHandleException)
 				{
+					bool bFlagSetHere = false;
 					try
 					{
 						// The flag stops the recursion: a refill that still leaves an invalid
@@ -580,6 +581,7 @@ namespace PELTELOR.ElreVia.LibManEditor
 						if (!_bDuringRefillOnInvalidProjectHandle)
 						{
 							_bDuringRefillOnInvalidProjectHandle = true;
+							bFlagSetHere = true;
 
 							/* handle last navigator refill, so that update
 							 * will occur by the caller of this function 
@@ -595,7 +597,8 @@ namespace PELTELOR.ElreVia.LibManEditor
 					}
 					finally
 					{
-						_bDuringRefillOnInvalidProjectHandle = false;
+						if (bFlagSetHere)
+							_bDuringRefillOnInvalidProjectHandle = false;
 					}
 				}
 			}
