@@ -76,6 +76,9 @@ namespace PELTELOR.ElreVia.LibManEditor.LibraryParameters
                     {
                         parameterTable[oldParameterValue.Key] = oldParameterValue.Value;
                     }
+
+                    // Removing the key keeps the restored table from being cleared by the loop below.
+                    val.Remove(pair.Key);
                 }
             }
 
