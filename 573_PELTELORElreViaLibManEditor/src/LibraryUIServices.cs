@@ -52,12 +52,15 @@ namespace PELTELOR.ElreVia.LibManEditor
 			// Declared outside the try so the finally block can close the project and delete the
 			// temporary file even when a step throws.
 			string stTempCopiedLib = null;
+			string stTempDir = null;
 			IProject pr = null;
 			try
 			{
 				// Convert the project at the supplied path.
 				// Work with a copy of it then modify and save as library.
-				stTempCopiedLib = Path.ChangeExtension(stPath, ".library");
+				stTempDir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+				Directory.CreateDirectory(stTempDir);
+				stTempCopiedLib = Path.Combine(stTempDir, Path.GetFileNameWithoutExtension(stPath) + ".library");
 
 				//      stPath is the input project path, and stTempCopiedLib is the output library path
 				pr = APEnvironment.Engine.Projects.ImportProject(stPath, stTempCopiedLib, converterFactoryGuid,
@@ -141,6 +144,9 @@ namespace PELTELOR.ElreVia.LibManEditor
 					// the temporary file staying in place.
 					LongPathFile.Delete(stTempCopiedLib, false, false);
 				}
+
+				if (stTempDir != null)
+				{ LongPathDirectory.SafeDeleteDir(stTempDir, true); }
 			}
 		}
 
