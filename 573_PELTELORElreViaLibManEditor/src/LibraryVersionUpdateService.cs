@@ -212,11 +212,11 @@ namespace PELTELOR.ElreVia.LibManEditor
 			{
 				IManagedLibraryRepository repo;
 				IManagedLibrary newMLib = APEnvironment.ManagedLibraryMgr.FindLibrary(replacementLibName, out repo);
-				// bFailed makes the caller skip the item, but the code below still runs with the
-				// null library.
+				// bFailed makes the caller skip the item; nothing is created or redirected.
 				if (newMLib == null)
 				{
 					bFailed = true;
+					return null;
 				}
 				// An unbound placeholder is not replaced by an item; it gets a redirection instead
 				// and null is returned, with no leading "#" in the placeholder name.
