@@ -84,13 +84,14 @@ namespace PELTELOR.ElreVia.LibManEditor.PlaceholdersDialog
 
             try
             {
-                // The bold, underlined caption font is disposed when this block ends, and the menu
-                // items that use it are still referring to it at that point.
-                using (var captionFont = new Font(form.Font, FontStyle.Bold | FontStyle.Underline))
+                // The bold, underlined caption font is disposed when the menu closes, because the
+                // menu items use it while the menu is shown.
+                var captionFont = new Font(form.Font, FontStyle.Bold | FontStyle.Underline);
                 {
                     _inContextMenu = true;
 
                     var contextMenu = new ContextMenuStrip();
+                    contextMenu.Closed += (s, ea) => captionFont.Dispose();
                     // The order of these calls fixes the menu layout: reset, then other versions,
                     // then candidates, and the browse entry last.
                     AddResetMenuItem(modelNode, actions, contextMenu);
