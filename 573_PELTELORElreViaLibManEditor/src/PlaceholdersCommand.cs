@@ -88,9 +88,12 @@ namespace PELTELOR.ElreVia.LibManEditor
             }
 
             LibManControl libManControl = APEnvironment.Engine.Frame.EditorViewInFront as LibManControl;
-            // The assert is the only check here. A release build dereferences null when no library
-            // manager is in front.
+            // Without a library manager in front the command cannot run and reports an error.
             Debug.Assert(null != libManControl);
+            if (null == libManControl)
+            {
+                throw new BatchInteractiveException(BatchCommand);
+            }
             libManControl.LibManViewListener.ShowPlaceholders();
         }
     }

@@ -146,9 +146,10 @@ namespace PELTELOR.ElreVia.LibManEditor
 				throw new BatchInteractiveException(BatchCommand);
 
 			LibManCtrl.LibManControl libManCtrl = APEnvironment.Engine.Frame.EditorViewInFront as LibManCtrl.LibManControl;
-			// The caller must have a library manager editor in front; in a release build a null
-			// here fails on the next line.
+			// Without a library manager editor in front the command cannot run and reports an error.
 			Debug.Assert(libManCtrl != null);
+			if (libManCtrl == null)
+				throw new BatchInteractiveException(BatchCommand);
 			
 			libManCtrl.LibManViewListener.TrustSelfSignedCertificate();
 		}

@@ -150,9 +150,10 @@ namespace PELTELOR.ElreVia.LibManEditor
 				throw new BatchInteractiveException(BatchCommand);
 
 			LibManCtrl.LibManControl libManCtrl = APEnvironment.Engine.Frame.EditorViewInFront as LibManCtrl.LibManControl;
-			// Only checked in debug builds; a missing editor throws on the next line in release
-			// builds.
+			// Without a library manager in front the command cannot run and reports an error.
 			Debug.Assert(libManCtrl != null);
+			if (libManCtrl == null)
+				throw new BatchInteractiveException(BatchCommand);
 
 			libManCtrl.LibManViewListener.TryToReloadLibrary();
 		}
