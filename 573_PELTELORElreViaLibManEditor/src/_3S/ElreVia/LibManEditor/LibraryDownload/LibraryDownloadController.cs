@@ -52,8 +52,8 @@ namespace PELTELOR.ElreVia.LibManEditor.LibraryDownload {
 		internal bool Canceled => DialogState.CANCEL == _state;
 
 		/// <summary>
-		/// Progress is counted as 100 units per task; the item total and unit are not used in that
-		/// count.
+		/// Progress is counted as 100 units per task; the item total scales the items of a task to
+		/// those 100 units, and the unit is not used in that count.
 		/// </summary>
 		internal void NextTask(string stTask, int nItemsTotal, string stItemsUnit) {
 			_stCurrentTask = stTask;
@@ -63,12 +63,15 @@ namespace PELTELOR.ElreVia.LibManEditor.LibraryDownload {
 		}
 
 		/// <summary>
-		/// Example: during the third task (index 2) with 40 items done, the value sent is 240.
+		/// Example: during the third task (index 2) with 40 of 100 items done, the value sent is 240.
 		/// </summary>
 		internal void TaskProgress(string stItem, int nItemsCompletedIncrement) {
 			_nCurrentItemsTask += nItemsCompletedIncrement;
+			int nScaled = _nTotalItemsTask > 0
+				? (int)Math.Min(100L, (long)_nCurrentItemsTask * 100 / _nTotalItemsTask)
+				: 0;
 			_libraryDownloadModelListener?.TaskProgress(
-				_nCurrentTasks * 100 + _nCurrentItemsTask);
+				_nCurrentTasks * 100 + nScaled);
 		}
 
 		private void AddMessage(string stText, Severity eSeverity) {
