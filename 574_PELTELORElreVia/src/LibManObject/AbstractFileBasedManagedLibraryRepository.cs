@@ -452,7 +452,7 @@ namespace PELTELOR.ElreVia.LibManObject
                             arrFilepath = LongPathDirectory.GetFiles(dir, "*." + libExt, SearchOption.TopDirectoryOnly);
                             if (arrFilepath.Length != 0) break;
                         }
-                        if (arrFilepath == null || arrFilepath.Length == 0) break;
+                        if (arrFilepath == null || arrFilepath.Length == 0) continue;
                         stPath = arrFilepath[0];
                         var library = new ManagedLibrary(stPath,
                                                     stTitle,
@@ -962,6 +962,7 @@ namespace PELTELOR.ElreVia.LibManObject
             }
             catch
             {
+                project?.Close();
                 throw new ManagedLibraryNoProjectInfoException();
             }
 
@@ -971,14 +972,17 @@ namespace PELTELOR.ElreVia.LibManObject
 
             if (String.IsNullOrWhiteSpace(title))
             {
+                project.Close();
                 throw new ManagedLibraryNoTitleException();
             }
             if (version == null)
             {
+                project.Close();
                 throw new ManagedLibraryNoVersionException();
             }
             if (String.IsNullOrWhiteSpace(company))
             {
+                project.Close();
                 throw new ManagedLibraryNoCompanyException();
             }
             // A missing or non-boolean value counts as not an interface library.
@@ -1478,6 +1482,8 @@ namespace PELTELOR.ElreVia.LibManObject
             using (new PasswordContext(stPath))
             {
                 GetInterfaceLibraryInfo(stPath, out var title, out var version, out var company, out var isInterfaceLibrary, out var projHandle);
+                try
+                {
 
                 // An interface library is first installed as a sandbox copy and checked against
                 // its nearest older and newer versions. The sandbox copy is always uninstalled
@@ -1540,10 +1546,14 @@ namespace PELTELOR.ElreVia.LibManObject
                 }
 
                 // The real install reuses the project opened by GetInterfaceLibraryInfo, then
-                // closes it here.
+                // closes it in the finally below.
                 IManagedLibrary result = this.DoInstallLibrary(stPath, queryOverwriteCallback, false, projHandle);
-                if (projHandle.HasValue) APEnvironment.Engine.Projects.GetProjectByHandle(projHandle.Value)?.Close();
                 return result;
+                }
+                finally
+                {
+                    if (projHandle.HasValue) APEnvironment.Engine.Projects.GetProjectByHandle(projHandle.Value)?.Close();
+                }
             }
         }
 
@@ -1975,9 +1985,9 @@ namespace PELTELOR.ElreVia.LibManObject
                 {
                     try
                     {
-                        // The first folder level is read as the title here, while GetLibFolder
-                        // puts the vendor first; the two names end up swapped in the display names
-                        // built from this scan.
+                        // GetLibFolder puts the vendor first, so the first folder level named
+                        // stTitle here holds the vendor and the second the title; they are passed
+                        // in that order below.
                         string stTitle = Path.GetFileName(stTitleDir);
                         string[] arrCompanyDirs = LongPathDirectory.GetDirectories(stTitleDir, "*", SearchOption.TopDirectoryOnly);
                         foreach (string stCompanyDir in arrCompanyDirs)
@@ -2003,7 +2013,7 @@ namespace PELTELOR.ElreVia.LibManObject
                                             var arrDlls = LongPathDirectory.GetFiles(stVersionDirPath, "*." + libExt, SearchOption.TopDirectoryOnly);
                                             if (arrDlls.Length != 0)
                                             {
-                                                AddLibraryToCache(cachedLibraries, cachedLibraryCategories, arrDlls, stTitle, version, stCompany);
+                                                AddLibraryToCache(cachedLibraries, cachedLibraryCategories, arrDlls, stCompany, version, stTitle);
                                                 break;
                                             }
                                         }
@@ -2015,7 +2025,7 @@ namespace PELTELOR.ElreVia.LibManObject
                                         // message.
                                         if (ex is ManagedLibraryNoProjectInfoException)
                                         {
-                                            string stVersionString = stTitle + ", " + stVersionDir + " (" + stCompany + ")";
+                                            string stVersionString = stCompany + ", " + stVersionDir + " (" + stTitle + ")";
                                             result.Add(new MessageProvider(string.Format(Strings.MissingProjectInfo_Error, stVersionString), stVersionDirPath));
                                         }
                                     }
@@ -2118,9 +2128,8 @@ namespace PELTELOR.ElreVia.LibManObject
             stTitle = stTitle.Trim();
 
             string stResult;
-            // Only invalid path characters are replaced here, not invalid file-name characters, so
-            // for some names this path can differ from the parent of GetLibFolder.
-            foreach (char ch in Path.GetInvalidPathChars())
+            // Invalid file-name and path characters become "_", as in GetLibFolder.
+            foreach (char ch in Path.GetInvalidFileNameChars().Concat(Path.GetInvalidPathChars()))
             {
                 stTitle = stTitle.Replace(ch, '_');
                 stCompany = stCompany.Replace(ch, '_');
@@ -2147,7 +2156,7 @@ namespace PELTELOR.ElreVia.LibManObject
             stCompany = stCompany.Trim();
 
             string stResult;
-            foreach (char ch in Path.GetInvalidPathChars())
+            foreach (char ch in Path.GetInvalidFileNameChars().Concat(Path.GetInvalidPathChars()))
             {
                 stCompany = stCompany.Replace(ch, '_');
             }

@@ -852,7 +852,7 @@ namespace PELTELOR.ElreVia.LibManObject
                 stCompany = "(General)";
             stCompany = stCompany.Trim();
             stTitle = stTitle.Trim();
-            foreach (char ic in Path.GetInvalidPathChars())
+            foreach (char ic in Path.GetInvalidFileNameChars().Concat(Path.GetInvalidPathChars()))
             {
                 stTitle = stTitle.Replace(ic, '_');
                 stCompany = stCompany.Replace(ic, '_');
