@@ -609,6 +609,8 @@ namespace PELTELOR.ElreVia.LibManObject
           // Each parameter is cloned, so editing the clone's parameters leaves the source
           // unaffected. A null element would throw here.
           c[nI] = p[nI].Clone() as ParameterInfo;
+          c[nI]._stName = p[nI]._stName;
+          c[nI]._exp = p[nI]._exp;
         }
       }
       this.ParametersToSerialize = c;
