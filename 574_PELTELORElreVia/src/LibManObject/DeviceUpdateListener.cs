@@ -123,11 +123,11 @@ namespace PELTELOR.ElreVia.LibManObject
 		/// <param name="libraryLoader">The library loader that is used to unload libraries which are no longer used (after updating placeholders)</param>
 		public void HandleChangeInDeviceObject(IPSChange change, LibraryLoader libraryLoader)
 		{
-			// Acts only when the recorded main device is deleted, which is the step of the device
-			// update that this code treats as the change. Any other change leaves the snapshot in
-			// place.
+			// Acts only when the recorded main device is changed without being deleted, which is
+			// the step of the device update that this code treats as the change. Any other change
+			// leaves the snapshot in place.
 			if (CurrentMainDevice.HasValue && 
-				change.Action == PSChangeAction.Delete && 
+				change.Action != PSChangeAction.Delete && 
 				typeof(IDeviceObject).IsAssignableFrom(change.AffectedNode.ObjectType) && 
 				change.AffectedNode.ObjectGuid == CurrentMainDevice.Value)
 			{
