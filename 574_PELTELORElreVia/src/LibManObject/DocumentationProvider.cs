@@ -127,10 +127,10 @@ namespace PELTELOR.ElreVia.LibManObject
             Version verAvailable;
             Uri uri = this.TryGetLibraryDocumentation(stDisplayName, objectGuid, out bManifestFound, out verAvailable);
             // Create the library document if not found and requested
-            if (uri == null || bForceCreate)
+            if ((uri == null || bForceCreate) && verLibVersion != null)
             {
-                // verLibVersion is null when the library is not found. ToString would then throw
-                // here, so callers must pass a known library.
+                // verLibVersion is null when the library is not found. That case skips this block
+                // and returns the uri found so far.
                 stLibraryRootPath = Path.Combine(stLibraryRootPath, verLibVersion.ToString());
                 // The documentation in the current culture won't be created so we index the docs in the default culture
                 if (bForceCreate)
