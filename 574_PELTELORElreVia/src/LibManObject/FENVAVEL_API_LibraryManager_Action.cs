@@ -268,7 +268,7 @@ namespace PELTELOR.ElreVia.LibManObject
 
         public override int GetHashCode()
         {
-            return ToString().GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(ToString());
         }
 
         public override string ToString()
