@@ -1435,7 +1435,7 @@ namespace PELTELOR.ElreVia.LibManObject
 			ILibManItem[] libs = GetAllLibraries(false);
 
 			StringWriter sw = new StringWriter();
-			XmlTextWriter xmlWriter = new XmlTextWriter(sw);
+			DepthTrackingXmlTextWriter xmlWriter = new DepthTrackingXmlTextWriter(sw);
 			xmlWriter.WriteStartElement("language-model");
 			if (guidPlclogic != Guid.Empty)
 				xmlWriter.WriteAttributeString("plclogic-id", guidPlclogic.ToString());
@@ -1453,6 +1453,7 @@ namespace PELTELOR.ElreVia.LibManObject
 			var ctx = CreateResolutionContext();
 			foreach (var lmi in libs)
 			{
+				int nDepth = xmlWriter.Depth;
 				try
 				{
 					if (lmi is IPlaceholderLibManItem)
@@ -1503,8 +1504,9 @@ namespace PELTELOR.ElreVia.LibManObject
 							{
 								xmlWriter.WriteStartElement("parameter");
 								xmlWriter.WriteAttributeString("name", key);
-								// A null parameter value throws here and drops the item; only the
-								// library branch further down writes an empty string instead.
+								// A null parameter value throws here; the catch below closes the
+								// elements already started. Only the library branch further down
+								// writes an empty string instead.
 								xmlWriter.WriteAttributeString("value", parameters[key].ToString());
 								xmlWriter.WriteEndElement();
 							}
@@ -1694,6 +1696,8 @@ namespace PELTELOR.ElreVia.LibManObject
 				}
 				catch
 				{
+					while (xmlWriter.Depth > nDepth)
+						xmlWriter.WriteEndElement();
 					continue;
 				}
 			}
@@ -1707,6 +1711,31 @@ namespace PELTELOR.ElreVia.LibManObject
 		}
 
 		public bool NeedsContextForLanguageModelProvision { get { return true; } }
+
+		private sealed class DepthTrackingXmlTextWriter : XmlTextWriter
+		{
+			public DepthTrackingXmlTextWriter(TextWriter w) : base(w) { }
+
+			public int Depth { get; private set; }
+
+			public override void WriteStartElement(string prefix, string localName, string ns)
+			{
+				base.WriteStartElement(prefix, localName, ns);
+				Depth++;
+			}
+
+			public override void WriteEndElement()
+			{
+				base.WriteEndElement();
+				Depth--;
+			}
+
+			public override void WriteFullEndElement()
+			{
+				base.WriteFullEndElement();
+				Depth--;
+			}
+		}
 
 		#endregion ILanguageModelProvider implementation
 
