@@ -168,6 +168,8 @@ namespace PELTELOR.ElreVia.LibManObject
 				IMetaObject mo = APEnvironment.ObjectMgr.GetObjectToRead(nProjectHandle, guidLibManObject);
 				Debug.Assert(mo != null);
 				ILibManObject lmo = mo.Object as ILibManObject;
+				if (mo.Object is IUnknownObject)
+					continue;
 				Debug.Assert(lmo != null);
 				List<ILibManItem> lmiList = [];
 				lmiList.AddRange(lmo.GetAllLibraries(false));

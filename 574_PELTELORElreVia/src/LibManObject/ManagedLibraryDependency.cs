@@ -239,6 +239,8 @@ namespace PELTELOR.ElreVia.LibManObject
                 Debug.Assert(mo != null);
 
                 var libManObject = mo.Object as ILibManObject;
+                if (mo.Object is IUnknownObject)
+                    continue;
                 Debug.Assert(libManObject != null);
 
                 List<ILibManItem> lmis = new List<ILibManItem>();
