@@ -44,12 +44,11 @@ namespace PELTELOR.ElreVia.LibManObject
 				resultWithPreservedAsterisk = tarset.GetStringValue( resultInSettings, null );
 			}
 			
-			// Here second-level resolvers run before the device setting is used. So a resolver
-			// result overrides a target-settings entry, which is the reverse of the order in the
-			// full overload.
+			// A second-level resolver result is used only when the device setting gives none, as
+			// in the full overload.
 			string result2ndLevel = Do2ndLevelLibResolution( tarset, stPlaceholderName, stDefaultLibrary, out string defaultNamespace2ndLevel,
 															out string _);
-			if (result2ndLevel != null)
+			if (String.IsNullOrEmpty( resultWithPreservedAsterisk ) && result2ndLevel != null)
 			{
 				stDefaultNamespace = defaultNamespace2ndLevel;
 				return result2ndLevel;
@@ -190,10 +189,9 @@ namespace PELTELOR.ElreVia.LibManObject
 			if (string.IsNullOrEmpty(resultWithPreservedAsterisk))
 			{
 				var resultInSettings = string.Format("library-management\\placeholder-libraries\\{0}", stPlaceholderName);
-				// This step is skipped when an earlier step returned an empty string rather than
-				// null. Even so, the resolution info is set to Device here when the setting comes
-				// back null.
-				if (resultWithPreservedAsterisk == null && tarset != null)
+				// The resolution info is set to Device here even when the setting comes back
+				// null.
+				if (tarset != null)
 				{
 					resultWithPreservedAsterisk = tarset.GetStringValue(resultInSettings, null);
 					stResolutionInfo = Strings.ResolutionInfoDevice;
@@ -400,11 +398,14 @@ namespace PELTELOR.ElreVia.LibManObject
 				}
 			}
 
-			// This assumes LibraryProfileMgr is non-null, although the resolution paths check it
-			// first.
-			foreach ( var entry in APEnvironment.ManagedLibraryMgr.LibraryProfileMgr.GetEntries() )
+			// Profile entries are added only when a LibraryProfileMgr is available, as in the
+			// resolution paths.
+			if ( APEnvironment.ManagedLibraryMgr.LibraryProfileMgr != null )
 			{
-				result.Add( entry.PlaceholderName );
+				foreach ( var entry in APEnvironment.ManagedLibraryMgr.LibraryProfileMgr.GetEntries() )
+				{
+					result.Add( entry.PlaceholderName );
+				}
 			}
 
 			return result.ToArray();
