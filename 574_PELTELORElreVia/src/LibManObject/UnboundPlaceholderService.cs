@@ -619,9 +619,12 @@ namespace PELTELOR.ElreVia.LibManObject
 					// immediately.
 					_delayedPlaceholders = null;
 				}
-				// This dereferences PrimaryProject without a null check, unlike the undo block
-				// above.
-				APEnvironment.LibraryLoader.CloseUnusedLibraryProjects(APEnvironment.Engine.Projects.PrimaryProject.Handle);
+				// Unused library projects are only closed while a primary project is open, as in
+				// the undo block above.
+				if (APEnvironment.Engine.Projects.PrimaryProject != null)
+				{
+					APEnvironment.LibraryLoader.CloseUnusedLibraryProjects(APEnvironment.Engine.Projects.PrimaryProject.Handle);
+				}
 			}
 			UpdateStage = VersionCompatibilityManager.UpdateEnvironmentStage.Unknown;
 		}
