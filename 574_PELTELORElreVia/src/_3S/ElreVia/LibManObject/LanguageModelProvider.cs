@@ -139,6 +139,8 @@ namespace PELTELOR.ElreVia.LibManObject
 
                         var callerData = new SetLibraryPreCompileContextCompletionData(project);
                         APEnvironment.LanguageModelMgr.EnqueueSetLibraryPreCompileContextFromArchive(memStreamAux, typeGuid, project.Id, sharedDataStorage, OnSetLibraryPreCompileContextCompletion, callerData);
+                        // The queued loader still reads the stream, so it is not closed here.
+                        memStreamAux = null;
 
                         // Loading is not finished while the queued work is outstanding, so the
                         // flag is cleared.
@@ -178,7 +180,7 @@ namespace PELTELOR.ElreVia.LibManObject
             }
             finally
             {
-                // The stream is closed even after it has been enqueued for background loading.
+                // The stream is closed unless it has been enqueued for background loading.
                 if (memStreamAux != null)
                     memStreamAux.Close();
             }
