@@ -226,7 +226,8 @@ namespace PELTELOR.ElreVia.LibManObject
                 if (!_fileReferences.TryGetValue(stPath, out var value))
                 {
                     value = CreateFileReference(stPath);
-                    _fileReferences[stPath] = value;
+                    if (value != null)
+                        _fileReferences[stPath] = value;
                 }
                 return value;
             }
@@ -287,7 +288,7 @@ namespace PELTELOR.ElreVia.LibManObject
             if (_fileReferences.TryGetValue(stPath, out var value))
             {
                 // The reference is disposed before its entry is dropped.
-                value.Dispose();
+                value?.Dispose();
                 _fileReferences.Remove(stPath);
             }
         }
@@ -301,7 +302,7 @@ namespace PELTELOR.ElreVia.LibManObject
 
             foreach (IFileReference link in _fileReferences.Values)
             {
-                link.Dispose();
+                link?.Dispose();
             }
             _fileReferences.Clear();
         }
