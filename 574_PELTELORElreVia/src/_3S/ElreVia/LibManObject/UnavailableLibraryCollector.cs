@@ -156,8 +156,8 @@ namespace PELTELOR.ElreVia.LibManObject
 
 		private void ProgressToNextLibMan()
 		{
-			// If the repository is unavailable, the current object and items stay as they were and
-			// the index has still moved on, so this object is skipped.
+			// If the repository is unavailable, the items are left empty and the index has still
+			// moved on, so this object is skipped.
 			try
 			{
 				if (this._lmoIdx < this._libManObjects.Length)
@@ -175,6 +175,8 @@ namespace PELTELOR.ElreVia.LibManObject
 			}
 			catch (ManagedLibraryRepositoryNotAvailableException)
 			{
+				this._libManItems = new ILibManItem5[0];
+				this._lmiIdx = 0;
 			}
 		}
 
