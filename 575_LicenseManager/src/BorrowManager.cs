@@ -43,9 +43,16 @@ namespace LicenseManager
             foreach (var ipAddress in ipAddresses)
             {
                 // A subsystem handle is opened only to read the runtime version, then released at
-                // once; if the access fails, the exception from GetHandleSubsystem ends the whole
-                // listing.
-                var hcmseSys = GetHandleSubsystem(new CmServer(ipAddress));
+                // once; if the access fails, that server is left out of the listing.
+                HCMSysEntry hcmseSys;
+                try
+                {
+                    hcmseSys = GetHandleSubsystem(new CmServer(ipAddress));
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
                 var version = _cmApi.CmGetVersion(hcmseSys);
                 _cmApi.CmRelease(hcmseSys);
                 cmServers.Add(new CmServer(ipAddress, version));
