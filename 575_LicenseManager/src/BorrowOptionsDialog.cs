@@ -47,6 +47,7 @@ namespace LicenseManager
 				this.lvAvailableCmContainer.Items[0].Focused = true;
 				this.lvAvailableCmContainer.Items[0].Selected = true;
 			}
+			this.lvAvailableCmContainer.SelectedIndexChanged += new System.EventHandler(this.OnBorrowSecondsTextChanged);
 		}
 
 		public uint GetBorrowSeconds()
@@ -66,9 +67,9 @@ namespace LicenseManager
 		private void OnBorrowSecondsTextChanged(object sender, EventArgs e)
 		{
 			uint result;
-			// OK is enabled only for a whole, non-negative number of days no larger than the
-			// maximum.
-			if (!uint.TryParse(this.txtBorrowSeconds.Text, out result) || result > this._nMaxBorrowTime)
+			// OK is enabled only with a selected container and a whole, non-negative number of
+			// days no larger than the maximum.
+			if (this.lvAvailableCmContainer.SelectedItems.Count == 0 || !uint.TryParse(this.txtBorrowSeconds.Text, out result) || result > this._nMaxBorrowTime)
 			{
 				this._btnOk.Enabled = false;
 				return;
