@@ -446,6 +446,7 @@ namespace LicenseManager
 				{
 					APEnvironment.MessageService.Error(_stActivationError,
 						"ErrorOnOnNextClickWithActivationPage");
+					return;
 				}
 
 				Cursor = Cursors.Default;
@@ -1160,14 +1161,14 @@ namespace LicenseManager
 		private void PreSelectContainer()
 		{
 			var stTicketId = _ticketIdTextBox.Text;
-			var url = ValidateUrl();
-			if (string.IsNullOrEmpty(url))
-			{
-				return;
-			}
-
 			if (IsValidTicket(stTicketId))
 			{
+				var url = ValidateUrl();
+				if (string.IsNullOrEmpty(url))
+				{
+					return;
+				}
+
 				if (!_communicationManagerInitialized)
 				{
 					PELTELOR.ElreVia.CodeMeter.Communication554.CodeMeterWebCommunicationManager554.Initialize(url);
@@ -1283,7 +1284,7 @@ namespace LicenseManager
 		{
 			if (sender is ComboBox comboBox)
 			{
-				string itemText = comboBox.GetItemText(comboBox.Items[args.Index]);
+				string itemText = args.Index >= 0 ? comboBox.GetItemText(comboBox.Items[args.Index]) : string.Empty;
 				args.DrawBackground();
 				using (SolidBrush solidBrush = new SolidBrush(args.ForeColor))
 				{
