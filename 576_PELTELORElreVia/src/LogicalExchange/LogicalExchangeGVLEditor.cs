@@ -372,7 +372,7 @@ namespace PELTELOR.ElreVia.LogicalExchange
 
         public override int GetHashCode( )
         {
-            return _nProjectHandle.GetHashCode( ) ^ _objectGuid.GetHashCode( ) ^ _onlineState.GetHashCode( );
+            return _nProjectHandle.GetHashCode( ) ^ _objectGuid.GetHashCode( );
         }
 
         #endregion
@@ -390,9 +390,9 @@ namespace PELTELOR.ElreVia.LogicalExchange
         }
 
         /// <summary>
-        /// Writes the checkbox values to a modifiable copy. The combined option is written only
-        /// when CanUseCombinedType is true. Any exception is swallowed, but the finally still
-        /// commits whatever was changed before it.
+        /// Writes the checkbox values to a modifiable copy. The combined option is set only when
+        /// CanUseCombinedType is true, but may always be cleared. Any exception is swallowed, but
+        /// the finally still commits whatever was changed before it.
         /// </summary>
         void _btUpdate_Click( object sender, EventArgs e )
         {
@@ -404,7 +404,7 @@ namespace PELTELOR.ElreVia.LogicalExchange
                     && newMeta.Object != null )
                 {
                     if ( newMeta.Object is ILogicalGVLObject2
-                    && ( newMeta.Object as ILogicalGVLObject2 ).CanUseCombinedType )
+                    && ( ( newMeta.Object as ILogicalGVLObject2 ).CanUseCombinedType || !_ckbCombined.Checked ) )
                     {
                         ( newMeta.Object as ILogicalGVLObject2 ).UseCombinedType = _ckbCombined.Checked;
                     }
