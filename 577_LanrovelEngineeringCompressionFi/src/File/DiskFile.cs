@@ -310,8 +310,8 @@ namespace Lanrovel.Engineering.Compression.FileSystem.File
         /// </summary>
         public override void Delete()
         {
-            // Uses the cached FileInfo state without Refresh, so it can disagree with Exists.
-            if (!_fileInfo.Exists) throw new ItemDoesNotExistException(this);
+            // Uses Exists, which refreshes the FileInfo state before checking.
+            if (!Exists) throw new ItemDoesNotExistException(this);
 
             try
             {
