@@ -335,9 +335,10 @@ namespace Lanrovel.Engineering.Compression.FileSystem.File
         {
             _memoryStream?.Dispose();
             _memoryStream = null;
-            // Unlike Delete, Dispose leaves the path unregistered, so a later MemoryFile for this
-            // path starts empty.
-            MemoryStorage.RemoveFile(FilePath);
+            // Unlike Delete, Dispose of the registered instance leaves the path unregistered, so a
+            // later MemoryFile for this path starts empty.
+            if (ReferenceEquals(MemoryStorage.TryGetFile(FilePath), this))
+                MemoryStorage.RemoveFile(FilePath);
             GC.SuppressFinalize(this);
         }
 
@@ -424,7 +425,7 @@ namespace Lanrovel.Engineering.Compression.FileSystem.File
                     int chunkIndex = (int)(_position / _chunkSize);
                     int chunkOffset = (int)(_position % _chunkSize);
                     // Chunks are added one at a time as writing reaches them.
-                    if (chunkIndex >= _chunks.Count)
+                    while (chunkIndex >= _chunks.Count)
                         _chunks.Add(new byte[_chunkSize]);
 
                     // A write that crosses a chunk boundary is split, and the loop continues in
@@ -456,7 +457,10 @@ namespace Lanrovel.Engineering.Compression.FileSystem.File
                     // are never returned.
                     int toRead = (int)Math.Min(count, _length - _position);
                     int bytesToCopy = Math.Min(toRead, _chunkSize - chunkOffset);
-                    Buffer.BlockCopy(_chunks[chunkIndex], chunkOffset, buffer, offset, bytesToCopy);
+                    if (chunkIndex >= _chunks.Count)
+                        Array.Clear(buffer, offset, bytesToCopy);
+                    else
+                        Buffer.BlockCopy(_chunks[chunkIndex], chunkOffset, buffer, offset, bytesToCopy);
                     _position += bytesToCopy;
                     offset += bytesToCopy;
                     count -= bytesToCopy;
