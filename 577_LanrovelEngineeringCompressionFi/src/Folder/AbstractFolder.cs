@@ -283,10 +283,9 @@ public abstract class AbstractFolder : FileSystemItem, IDisposable
 
             if (recursive)
             {
-                // Recursive folder enumeration already returns every nested match, and each one
-                // then recurses again, so deeper folders can be visited more than once and copied
-                // beside their parents.
-                foreach (var sub in GetFolders(true, fs))
+                // Only direct child folders are enumerated, without filters, and each one
+                // recurses so deeper folders keep their place under their parents.
+                foreach (var sub in GetFolders())
                 {
                     var destSub = destinationFolder.GetFolder(sub.Name);
                     destSub ??= destinationFolder.CreateFolder(sub.Name);
