@@ -320,9 +320,8 @@ public class DiskFolder : AbstractFolder
         // Recursively copy subfolders
         foreach (var folder in GetFolders())
         {
-            // Subfolders are copied into the same destination, not into a folder of their own
-            // name, so their files are flattened into it.
-            _ = folder.CopyTo(destinationFolder, replaceExistingFiles);
+            // Each subfolder is copied into a folder of its own name inside the destination.
+            _ = folder.CopyTo(destinationFolder.CreateFolder(folder.Name), replaceExistingFiles);
         }
         return destinationFolder;
     }
