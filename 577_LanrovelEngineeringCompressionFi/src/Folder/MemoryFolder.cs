@@ -19,8 +19,8 @@ namespace Lanrovel.Engineering.Compression.FileSystem.Folder
         /// Keys compare ordinal ignore-case, so "A.txt" and "a.txt" name the same entry; a second
         /// CreateFile with either spelling replaces the first.
         /// </summary>
-        private readonly Dictionary<string, MemoryFile> _files;    // Files collection in memory
-        private readonly Dictionary<string, MemoryFolder> _folders; // Subfolders collection in memory
+        private Dictionary<string, MemoryFile> _files;    // Files collection in memory
+        private Dictionary<string, MemoryFolder> _folders; // Subfolders collection in memory
         private MemoryFolder _parent;                               // Parent folder, null if root
         private readonly AbstractFolder _root;                     // Top-level root folder (self if parent == null)
         private bool _exists;                                       // Track existence state
@@ -273,6 +273,7 @@ namespace Lanrovel.Engineering.Compression.FileSystem.Folder
             // registers it in MemoryStorage under that path.
             string fullPath = Path.Combine(FolderPath, folderName);
             var folder = new MemoryFolder(fullPath);
+            folder._parent = this;
             folder.Create();
 
             // Stored under the name as given; a later call with the same name in any case replaces
@@ -571,7 +572,8 @@ namespace Lanrovel.Engineering.Compression.FileSystem.Folder
         {
             // Runs on the finalizer thread, so MemoryStorage.RemoveFolder can be called
             // concurrently with normal code.
-            MemoryStorage.RemoveFolder(FullName);   // cleanup on GC/finalize
+            if (ReferenceEquals(MemoryStorage.TryGetFolder(FullName), this))
+                MemoryStorage.RemoveFolder(FullName);   // cleanup on GC/finalize
         }
 
 
@@ -595,14 +597,10 @@ namespace Lanrovel.Engineering.Compression.FileSystem.Folder
         /// </remarks>
         private void CopyFrom(MemoryFolder existing)
         {
-            // References are copied, not the files themselves, so both instances share the same
-            // MemoryFile and MemoryFolder objects; later additions to either map do not reach the
-            // other.
-            foreach (var kvp in existing._files)
-                _files[kvp.Key] = kvp.Value;
-
-            foreach (var kvp in existing._folders)
-                _folders[kvp.Key] = kvp.Value;
+            // The maps themselves are shared, so both instances hold the same MemoryFile and
+            // MemoryFolder objects and later additions through either reach the other.
+            _files = existing._files;
+            _folders = existing._folders;
 
             _exists = existing._exists;
             RootName = existing.RootName;
