@@ -41,8 +41,8 @@ namespace Lanrovel.Engineering.Compression.Zip
 
             // The base needs a trailing separator, otherwise MakeRelativeUri treats its last
             // folder as a file and drops it from the result.
-            var baseUri = new Uri(AppendDirectorySeparatorChar(baseDir));
-            var fileUri = new Uri(filePath);
+            var baseUri = new Uri(AppendDirectorySeparatorChar(Path.GetFullPath(baseDir)));
+            var fileUri = new Uri(Path.GetFullPath(filePath));
 
             var relativeUri = baseUri.MakeRelativeUri(fileUri);
             // MakeRelativeUri percent-encodes characters such as spaces, so they are unescaped
@@ -79,18 +79,22 @@ namespace Lanrovel.Engineering.Compression.Zip
                 throw new IOException("The specified zip file already exists and overwrite is not allowed.");
 
             var filesList = new List<string>();
+            // The archive being replaced is left out, as it is truncated while the list is zipped.
+            var zipFullPath = Path.GetFullPath(zipFileName);
+            var pathComparison = Path.DirectorySeparatorChar == '\\' ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
             foreach (var path in filesToZip)
             {
                 // Paths that are neither an existing file nor an existing folder are silently
                 // ignored, and an empty list still produces a valid empty archive.
                 if (File.Exists(path))
                 {
-                    filesList.Add(path);
+                    if (!string.Equals(Path.GetFullPath(path), zipFullPath, pathComparison))
+                        filesList.Add(path);
                 }
                 else if (Directory.Exists(path))
                 {
                     var searchOption = recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
-                    filesList.AddRange(Directory.GetFiles(path, "*.*", searchOption));
+                    filesList.AddRange(Directory.GetFiles(path, "*.*", searchOption).Where(f => !string.Equals(Path.GetFullPath(f), zipFullPath, pathComparison)));
                 }
             }
 
@@ -115,7 +119,7 @@ namespace Lanrovel.Engineering.Compression.Zip
                         // If the first given path is a directory, use the first provided directory as base
                         var baseDir = Directory.Exists(filesToZip.First())
                                       ? filesToZip.First(f => Directory.Exists(f))
-                                      : Path.GetDirectoryName(filePath);
+                                      : Path.GetDirectoryName(Path.GetFullPath(filePath));
 
                         // Compute relative path
                         entryName = GetRelativePath(baseDir, filePath);
