@@ -104,9 +104,9 @@ namespace Lanrovel.Engineering.Compression.Zip
 
             // If user wants to replace existing files, we simply extract them; otherwise skip them.
             // SharpZipLib doesn't provide a direct "skip if exists" option for FastZip, so we do a custom approach if needed.
-            if (!replaceExistingFiles)
+            if (!replaceExistingFiles || !recursive || !preservePaths)
             {
-                // Extract to temp, then copy only the files that don't exist yet at the final location.
+                // Extract to temp, then copy the wanted files to the final location.
                 string tempDir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
                 // The whole filtered archive is extracted to a temp folder first, so it needs
                 // enough temporary disk space for everything that matches.
@@ -115,22 +115,23 @@ namespace Lanrovel.Engineering.Compression.Zip
                 // Extract to temp folder
                 fastZip.ExtractZip(zipFileName, tempDir, fileFilter);
 
-                // Now copy from temp to destination, skipping existing files
+                // Now copy from temp to destination, skipping existing files unless replacing
                 foreach (var file in Directory.GetFiles(tempDir, "*", SearchOption.AllDirectories))
                 {
                     // produce the destination path
                     var relativePath = file.Substring(tempDir.Length).TrimStart(Path.DirectorySeparatorChar);
+                    if (!recursive && relativePath.IndexOf(Path.DirectorySeparatorChar) >= 0) continue;
                     // The path relative to the temp root keeps the archive's folder layout at the
-                    // destination.
-                    var destinationPath = Path.Combine(destinationFolder, relativePath);
+                    // destination when paths are preserved.
+                    var destinationPath = Path.Combine(destinationFolder, preservePaths ? relativePath : Path.GetFileName(relativePath));
 
-                    if (!File.Exists(destinationPath))
+                    if (replaceExistingFiles || !File.Exists(destinationPath))
                     {
                         var dir = Path.GetDirectoryName(destinationPath);
                         if (!Directory.Exists(dir)) Directory.CreateDirectory(dir);
-                        // Files already present at the destination are left as they are; only new
-                        // ones are copied.
-                        File.Copy(file, destinationPath);
+                        // Unless replacing, files already present at the destination are left as
+                        // they are; only new ones are copied.
+                        File.Copy(file, destinationPath, replaceExistingFiles);
                     }
                 }
                 // Cleanup
