@@ -52,6 +52,9 @@ namespace Lanrovel.Engineering.Compression.Zip
         /// </summary>
         private string _defaultDecryptionPassword;
 
+        // Password set last through either setter; applied whenever the zip is opened.
+        private string? _lastSetPassword;
+
         // Internal state management.
         private bool _disposed;
 
@@ -131,7 +134,7 @@ namespace Lanrovel.Engineering.Compression.Zip
         }
 
         /// <summary>
-        /// After every open, the decryption password is applied, so a password set earlier is kept
+        /// After every open, the password set last is applied, so a password set earlier is kept
         /// when the zip is reopened.
         /// </summary>
         private void InitSharpZipLib()
@@ -140,7 +143,7 @@ namespace Lanrovel.Engineering.Compression.Zip
             _sharpZipFile = OpenZipFile(zipFilePath!);
 
             // Assign passwords from ZipArchive members
-            _sharpZipFile.Password = DefaultDecryptionPassword;
+            _sharpZipFile.Password = _lastSetPassword;
         }
 
 
@@ -163,6 +166,7 @@ namespace Lanrovel.Engineering.Compression.Zip
             set
             {
                 _defaultEncryptionPassword = value;
+                _lastSetPassword = value;
                 // Only pushed to an open instance; a closed one receives the password through
                 // InitSharpZipLib when it is next opened.
                 if (_sharpZipFile is not null)
@@ -180,6 +184,7 @@ namespace Lanrovel.Engineering.Compression.Zip
             set
             {
                 _defaultDecryptionPassword = value;
+                _lastSetPassword = value;
                 if (_sharpZipFile is not null)
                     ProtectedZip.Password = value;
             }
@@ -273,9 +278,16 @@ namespace Lanrovel.Engineering.Compression.Zip
         /// </summary>
         ~ZipArchive()
         {
-            // Dispose can throw if committing fails, and the finalizer does not catch it. It also
+            // Dispose can throw if committing fails; the finalizer ignores such errors. It also
             // closes managed objects that may already have been finalized.
-            Dispose();
+            try
+            {
+                Dispose();
+            }
+            catch
+            {
+                // Ignore errors in finalizer
+            }
             CleanupTempDir(); // Extra cleanup in finalizer
         }
 
@@ -463,9 +475,12 @@ namespace Lanrovel.Engineering.Compression.Zip
                 }
                 catch (IOException ioEx)
                 {
-                    // As a last resort an empty archive is written over path, so whatever content
-                    // the file had is replaced.
+                    // As a last resort an empty archive is written at path, unless a file with
+                    // content already exists there.
                     Console.WriteLine($"[WARN] Read-only also failed: {ioEx.Message}");
+                    var existing = new FileInfo(path);
+                    if (existing.Exists && existing.Length > 0)
+                        throw;
 
                     // Last resort: create a new empty archive, then reopen it read-write
                     using (var tmpZip = ICSharpCode.SharpZipLib.Zip.ZipFile.Create(path))
