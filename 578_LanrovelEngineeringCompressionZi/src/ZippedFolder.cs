@@ -455,8 +455,8 @@ namespace Lanrovel.Engineering.Compression.Zip
             return results.ToArray();
         }
         /// <summary>
-        /// Reduces a path under this folder to its immediate child folder, then dedups it and
-        /// filters on that child's name rather than the full path.
+        /// Reduces a path under this folder to the folder path up to its last '/', then dedups it
+        /// and filters on that folder's name rather than the full path.
         /// </summary>
         private void AddFolderEntry(
     string name,
@@ -467,7 +467,7 @@ namespace Lanrovel.Engineering.Compression.Zip
             string relative = name.Substring(_folderPath.Length);
             int slashIndex = relative.IndexOf('/');
             if (slashIndex < 0) return;
-            string immediate = relative.Substring(0, slashIndex + 1);
+            string immediate = relative.Substring(0, relative.LastIndexOf('/') + 1);
             string subFolderEntryPath = _folderPath + immediate;
             if (!seen.Add(subFolderEntryPath)) return;
             // Trailing slash is removed first so GetFileName returns the last segment, e.g. "a/b/"
