@@ -49,7 +49,9 @@ namespace PELTELOR.ElreVia.MessageView
 
         private void FireQueuedCategories()
         {
-            foreach (var e in _queuedCategories)
+            var queued = _queuedCategories.ToArray();
+            _queuedCategories.Clear();
+            foreach (var e in queued)
             {
                 _added?.Invoke(this, e);
             }
