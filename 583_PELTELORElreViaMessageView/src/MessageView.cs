@@ -139,6 +139,20 @@ namespace PELTELOR.ElreVia.MessageView
 			_msgCatControls.Removed -= OnCategoryRemoved;
 		}
 
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);
+			// Attaches the handlers again when the handle is recreated; removing first avoids duplicates.
+			_categoryComboBox.SelectedIndexChanged -= OnCategoryComboBoxSelectedIndexChanged;
+			_categoryComboBox.SelectedIndexChanged += OnCategoryComboBoxSelectedIndexChanged;
+			_msgCatControls.MaySwitchCategory -= OnMaySwitchCategory;
+			_msgCatControls.MaySwitchCategory += OnMaySwitchCategory;
+			_msgCatControls.Added -= OnCategoryAdded;
+			_msgCatControls.Added += OnCategoryAdded;
+			_msgCatControls.Removed -= OnCategoryRemoved;
+			_msgCatControls.Removed += OnCategoryRemoved;
+		}
+
 		#endregion
 
 		#region private methods

@@ -34,6 +34,19 @@ namespace MessageView.Tests
          public string Text { get; }
       }
 
+      [TypeGuid("{6E0B3F52-8C1D-4A7E-9B24-3D5F1A0C8E71}")]
+      private class ExportMessageCategory : IMessageCategory
+      {
+         public string Text => "Export";
+         public Icon Icon => null;
+      }
+
+      /// <summary>A view whose handle is made again, as when the view is docked elsewhere.</summary>
+      private class RedockedMessageView : PELTELOR.ElreVia.MessageView.MessageView
+      {
+         public void Redock() => RecreateHandle();
+      }
+
       private static IEnumerable<Control> AllControls(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
 
       /// <summary>Adds the message to the storage and waits until the opened view's list shows it.</summary>
@@ -75,6 +88,20 @@ namespace MessageView.Tests
 
          Assert.IsType<PELTELOR.ElreVia.MessageView.MessageView>(frame.ActiveView);
          Assert.Same(frame.ActiveView, frame.GetViews(MessageViewFactory.TypeGuid).Single());
+      }
+
+      [Fact]
+      public void ViewWhoseHandleWasMadeAgainListsANewCategory()
+      {
+         var view = new RedockedMessageView();
+         view.CreateControl();
+         view.Redock();
+         ToolStripComboBox categories = AllControls(view).OfType<ToolStrip>().Single().Items.OfType<ToolStripComboBox>().Single();
+         int nBefore = categories.Items.Count;
+
+         ComponentManager.Singleton.GetSystemInstance<IMessageStorage3>().AddMessage(new ExportMessageCategory(), new BuildMessage(Severity.Warning, "Export skipped"));
+
+         Assert.Equal(nBefore + 1, categories.Items.Count);
       }
    
 
