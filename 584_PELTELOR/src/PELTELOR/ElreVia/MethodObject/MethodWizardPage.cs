@@ -877,7 +877,7 @@ namespace PELTELOR.ElreVia.MethodObject
                 {
                     string stSelectedAccess = _accessComboBox.SelectedItem == null ? null : _accessComboBox.SelectedItem.ToString();
                     
-                    if (_stPrivateKeyWord.Equals(stSelectedAccess))
+                    if (_stPrivateKeyWord != null && _stPrivateKeyWord.Equals(stSelectedAccess))
                     {
                         _accessComboBox.SelectedIndex = 0;
                     }
