@@ -135,6 +135,36 @@ namespace LadderEditor.Tests
          Assert.Equal("bLamp", ((Coil)model.Networks[1].Sequence.Elements[1]).Operand.Expression);
       }
 
+      /// <summary>The count of accepted changes that the project compare reads from the ladder diff viewer (all kinds of change by
+      /// default) takes in the network accepted there.</summary>
+      [Fact]
+      public void TheDiffViewerCountsAnAcceptedNetworkAmongAllChanges()
+      {
+         Guid leftGuid = CreateLadderPouInProject(out int nHandle);
+         Guid rightGuid = CreateLadderPouInProject(out int nRightHandle);
+         IMetaObject right = ObjectMgr.GetObjectToModify(nRightHandle, rightGuid);
+         var rightBody = (ILadderImplementationObject)((IPOUObject)right.Object).Implementation;
+         rightBody.SetModels(new LadderDataModel(new[] { rightBody.DataModel.Networks[0], new Network("Lamp", string.Empty, string.Empty, string.Empty, false,
+            new Sequence(new ILadderElement[] { new Coil(new Operand("bLamp", string.Empty, Modifier.None)) })) }), null);
+         ObjectMgr.SetObject(right, true, null);
+
+         var factory = (_3S.ElreVia.ProjectCompare.IEmbeddedDiffViewerFactory)ComponentManager.Singleton.CreateInstance(new Guid("{825A00D6-28ED-4791-81B0-F5F655B5C51F}"));
+         var viewer = factory.Create(nHandle, leftGuid, nRightHandle, rightGuid, false, false, false, "left", "right");
+         using (var form = new Form { Width = 900, Height = 500 })
+         {
+            form.Controls.Add(viewer.EmbeddedControl);
+            form.Show();
+            viewer.UpdateContents(false);
+            var ladderViewer = Find<PELTELOR.ELREVIA.LadderEditor.Compare.LadderEmbeddedDiffViewer>(viewer.EmbeddedControl);
+            ladderViewer.NextDiff();
+            Assert.Equal(0, ladderViewer.GetAcceptionCount());
+
+            ladderViewer.AcceptSingle();
+
+            Assert.Equal(1, ladderViewer.GetAcceptionCount());
+         }
+      }
+
       /// <summary>The option page as the host's options dialog creates and saves it (the editor reads the options when it opens).</summary>
       [Fact]
       public void TheOptionPageShowsTheLadderOptionsAndSavesAChangedOne()

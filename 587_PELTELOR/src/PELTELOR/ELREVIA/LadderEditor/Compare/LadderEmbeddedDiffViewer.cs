@@ -616,7 +616,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
                 int nSelectedVirtualNetwork = SelectedVirtualNetwork;
                 if (_ladderImplObjDiff != null && nSelectedVirtualNetwork >= 0 && nSelectedVirtualNetwork < _ladderImplObjDiff.VirtualItemsCount)
                 {
-                    _ladderImplObjDiff.SetAcceptState(
+                    SetAcceptState(
                         nSelectedVirtualNetwork,
                         ConvertToLadderAcceptState(value.Value));
                 }
@@ -708,7 +708,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
         }
 
         /// <summary>
-        /// Counts networks whose diff state equals state numerically and that are not Unaccepted.
+        /// Counts networks whose diff state shares a bit with state and that are not Unaccepted.
         /// This never returns null.
         /// </summary>
         public int? GetAcceptionCount(DiffState state = DiffState.All)
@@ -718,7 +718,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Compare
             {
                 for (int nVirtualNetwork = 0; nVirtualNetwork < _ladderImplObjDiff.VirtualItemsCount; nVirtualNetwork++)
                 {
-                    if ((int)_ladderImplObjDiff.GetDiffState(nVirtualNetwork) == (int)state)
+                    if (((int)_ladderImplObjDiff.GetDiffState(nVirtualNetwork) & (int)state) != 0)
                     {
                         if (_ladderImplObjDiff.GetAcceptState(nVirtualNetwork) != LadderAcceptState.None)
                         {
