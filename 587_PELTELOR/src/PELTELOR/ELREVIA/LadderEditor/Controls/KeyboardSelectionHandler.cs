@@ -91,7 +91,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Controls
 
       bool changeObject, endOfObject;
 
-      ILadderPath newPath = ChangeSelection(impl, selectedItemPath, keyData, switchToParent, out changeObject, out endOfObject);
+      ILadderPath newPath = ChangeSelection(impl, selectedItemPath, keyData, switchToParent, out endOfObject, out changeObject);
       ILayoutElementBase newSelectedElement = null;
 
       // Skips paths that have no selectable layout element and stops once navigation leaves the
@@ -106,7 +106,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Controls
         else
         {
           selectedItemPath = newPath;
-          newPath = ChangeSelection(impl, selectedItemPath, keyData, switchToParent, out changeObject, out endOfObject);
+          newPath = ChangeSelection(impl, selectedItemPath, keyData, switchToParent, out endOfObject, out changeObject);
 
           // Stops when navigation yields no path and there is no current path left to continue
           // from.
