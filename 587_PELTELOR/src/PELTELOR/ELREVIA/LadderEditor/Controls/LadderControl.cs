@@ -800,7 +800,10 @@ namespace PELTELOR.ELREVIA.LadderEditor.Controls
             {
                 // Ctrl plus a character toggles the primary element in or out of the selection
                 // through updateCurrent instead of starting an edit.
-                ModifySelectedItems(selectedElement, absolutePosition, true, false, true);
+                if (selectedElement != null)
+                {
+                    ModifySelectedItems(selectedElement, absolutePosition, true, false, true);
+                }
                 Invalidate();
                 return;
             }
@@ -813,7 +816,10 @@ namespace PELTELOR.ELREVIA.LadderEditor.Controls
             if (e.KeyChar == ' ' || e.KeyChar == '\r') // spacebar or return
             {
                 // A watch box value is prepared before the editor opens on it.
-                MaybePrepareVariable(selectedElement.Path);
+                if (selectedElement?.Path != null)
+                {
+                    MaybePrepareVariable(selectedElement.Path);
+                }
 
                 // open editor
                 EnterInlineTextEdit(selectedElement, '\0', editLocation, out _);
@@ -1198,9 +1204,9 @@ namespace PELTELOR.ELREVIA.LadderEditor.Controls
                     {
                         using (var memory = new System.IO.MemoryStream(imageContent.Content))
                         {
-                            using (var _ = Image.FromStream(memory))
+                            using (var image = Image.FromStream(memory))
                             {
-                                blockImageContent = Image.FromStream(memory);
+                                blockImageContent = new Bitmap(image);
                             }
                         }
                     }
