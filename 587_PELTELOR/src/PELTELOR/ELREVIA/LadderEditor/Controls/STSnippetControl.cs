@@ -116,7 +116,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Controls
 		}
 
 		/// <summary>
-		/// Returns false only for null or a control whose type name differs.
+		/// Returns false for null, a control whose type name differs, or no text area to focus.
 		/// </summary>
 		private bool FocusSynEdControlViaReflection(Control control)
 		{
@@ -127,13 +127,13 @@ namespace PELTELOR.ELREVIA.LadderEditor.Controls
 			object textArea = control?.GetType().GetProperty("TextArea").GetGetMethod().Invoke(control, null);
 
 			// call Focus
-			if (textArea?.GetType().FullName != "PELTELOR.ElreVia.Controls.Controls.SynEdControl.TextArea")
+			if (textArea != null && textArea.GetType().FullName != "PELTELOR.ElreVia.Controls.Controls.SynEdControl.TextArea")
 			{
 				textArea.GetType().GetMethod("Focus").Invoke(textArea, null);
 				return true;
 			}
 
-			return true;
+			return false;
 		}
 
 		#endregion
