@@ -146,9 +146,8 @@ namespace PELTELOR.ELREVIA.LadderEditor.Controls
       get { return _fZoomFactor; }
       set
       {
-        // Tests the stored factor, not the incoming value, so a zero or negative value passes this
-        // check.
-        if (_fZoomFactor <= 0)
+        // Tests the incoming value, so a zero or negative value is rejected before it is stored.
+        if (value <= 0)
         {
           throw new InvalidOperationException("Zoom factor must be positive.");
         }
