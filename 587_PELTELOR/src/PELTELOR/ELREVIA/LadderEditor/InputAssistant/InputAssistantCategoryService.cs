@@ -297,7 +297,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.InputAssistant
             }
 
             // Everything else must be equal to the filtered type.
-            if (type.IsEqual(FilteredType)) return true;
+            if (type?.IsEqual(FilteredType) == true) return true;
             return false;
         }
 
