@@ -1477,6 +1477,8 @@ namespace PELTELOR.ELREVIA.LadderEditor
         {
             // Keyboard & Authentic replacement handling
             var impl = GetImplementationObject(true);
+            if (impl == null)
+                return false;
             var path = impl.IdentificationModel.Convert(nPosition, out short offset);
 
             var editorstate = new EditorState(impl.DataModel, impl.IdentificationModel, new Locus(ProjectHandle, ObjectGuid),
