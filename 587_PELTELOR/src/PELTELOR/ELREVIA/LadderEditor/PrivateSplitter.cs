@@ -110,11 +110,12 @@ namespace PELTELOR.ELREVIA.LadderEditor
             string text, float? maxWidth, float? maxHeight, CanBreakLineAtPositionDelegate canBreakLineAtPosition,
             out string[] lines, out float width, out float height)
         {
-            // Empty text, or limits smaller than one line or the widest cached char, yield no
-            // lines and a zero size rather than overflowing output.
+            var charWidths = text.Select(c => _charSizeCache.GetWidth(c)).ToArray();
+            // Empty text, or limits smaller than one line or the widest cached or given char,
+            // yield no lines and a zero size rather than overflowing output.
             if (text.Length == 0 ||
                 (maxHeight != null && maxHeight.Value < LineHeight) ||
-                (maxWidth != null && maxWidth.Value  < _maxCharWidth))
+                (maxWidth != null && maxWidth.Value  < Math.Max(_maxCharWidth, charWidths.Max())))
             {
                 lines = Array.Empty<string>();
                 width = 0;
@@ -124,7 +125,6 @@ namespace PELTELOR.ELREVIA.LadderEditor
 
             maxWidth ??= int.MaxValue;
             canBreakLineAtPosition ??= (_, __) => true;
-            var charWidths = text.Select(c => _charSizeCache.GetWidth(c)).ToArray();
             // Only whole lines count, e.g. a maxHeight of 50 with a LineHeight of 16 allows 3
             // lines.
             var maxLines = maxHeight != null
