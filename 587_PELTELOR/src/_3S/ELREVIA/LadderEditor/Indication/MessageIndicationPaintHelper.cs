@@ -26,15 +26,15 @@ namespace _3S.ELREVIA.LadderEditor.Indication
             if (messagesToIndicate == null)
                 return;
 
+            RectangleF baseRect = rect;
             foreach (MessageIndication mi in messagesToIndicate)
             {
-                // Each message narrows rect to its own span on the current line, and the result is
-                // fed to the next message, so later spans start from the earlier one's X and
-                // width.
-                rect = AdaptRect(g, fontToUse, stringFormat, lines, currentIndex, rect, mi);
-                // An empty rect means the message offset lies beyond the current line, so nothing
-                // more is drawn for this line.
-                if (rect.IsEmpty) return;
+                // Each message narrows the original rect to its own span on the current line,
+                // independently of the other messages.
+                rect = AdaptRect(g, fontToUse, stringFormat, lines, currentIndex, baseRect, mi);
+                // An empty rect means the message offset is not on the current line, so this
+                // message is skipped for this line.
+                if (rect.IsEmpty) continue;
 
                 // Wavy line marks precompile messages, double straight line marks compile
                 // messages; red is for errors, blue for warnings.
@@ -188,6 +188,8 @@ namespace _3S.ELREVIA.LadderEditor.Indication
             if (mi.Message.PositionOffset > 0)
             {
                 int end = Math.Min(currentLine.Length, offsetChars);
+                if (mi.Message.Length <= 0)
+                    length = currentLine.Length - end;
                 string firstPart = currentLine.Substring(0, end);
                 string secondPart;
                 // When the span would run past the line end, the whole line is underlined from the
@@ -250,7 +252,7 @@ namespace _3S.ELREVIA.LadderEditor.Indication
                     divergence -= lines[ii].Length;
                     included += lines[ii].Length;
                     if (divergence < 0)
-                        break;
+                        return ii == currentIndex ? offsetChars : -1;
                     offsetChars = divergence; //relative spot is within current line
                     // The spot lies before or at the end of an earlier line, so it does not belong
                     // to the current line.
