@@ -339,6 +339,8 @@ namespace _3S.ELREVIA.LadderEditor.Monitoring
 
         private WatchLine TryToRegisterVarRef(ILadderPath path, MonitoringVariableParams wbParams, ILadderPath purePath, string monitoringExpression)
         {
+            if (_watchLines.TryGetValue(path, out var existingLine))
+                return existingLine;
             var varRef = CreateWatchSubBoxGetVarRef(purePath, monitoringExpression);
             if (varRef == null)
             {
