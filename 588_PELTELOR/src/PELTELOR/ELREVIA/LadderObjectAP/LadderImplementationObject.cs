@@ -88,9 +88,8 @@ namespace PELTELOR.ELREVIA.LadderObjectAP
 
 		public string GetContentString(ref long nPosition, ref int nLength, bool bWord)
 		{
-			// This reads the field, not the lazy property, so before any model is built or
-			// assigned every position yields an empty string.
-			object @object = _identificationModel?.GetObject(nPosition);
+			// This reads the lazy property, so the model is built on first use if needed.
+			object @object = IdentificationModel?.GetObject(nPosition);
 			if (@object == null)
 			{
 				return string.Empty;
