@@ -304,6 +304,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
 			else
 			{
 				index -= blockInfo.Inputs.Length;
+				if (block.Eno && index == -1) return BOOL_TYPE;
 				if (blockInfo.Outputs.Length > index)
 				{
 					typeFromPin = blockInfo.Outputs[index].Type;
