@@ -293,6 +293,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
 
 				stPragmas += msg.Text + "'}\r\n";
 				STWriter.AddToken(stPragmas);				
+				stPragmas = string.Empty;
 			}
 
 			STWriter.AddToken(Indent);
@@ -609,6 +610,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
 			if (null != vds.AddressLocation)
 			{
 				STWriter.AddToken(" AT ");
+				VisitExpression(vds.AddressLocation);
 			}
 			STWriter.AddToken(":");
 			STWriter.AddToken(vds.GetType().ToString());
@@ -796,14 +798,11 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
 				for (i = 0; i < operands.Count; i++)
 				{
 					operands[i].AcceptVisitor(this);
-					if (i == 0)
-					{
-						STWriter.AddToken(" ");
-					}
-					// A binary infix operator is written as "(a op b)"; the space after the first
-					// operand and the operator text between operands give that spacing.
+					// A binary infix operator is written as "(a op b)": a space, the operator text
+					// and a space follow each operand but the last.
 					if (i < (operands.Count - 1))
 					{
+						STWriter.AddToken(" ");
 						STWriter.AddToken(strName);
 						STWriter.AddToken(" ");
 					}
@@ -1600,10 +1599,10 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
 			}
 			else
 			{
-				STWriter.AddToken("{{undefine");
+				STWriter.AddToken("{undefine");
 				STWriter.AddToken(" ");
 				STWriter.AddToken(defstate.Ident);
-				STWriter.AddToken("}}");
+				STWriter.AddToken("}");
 				STWriter.NewLine();
 
 			}
