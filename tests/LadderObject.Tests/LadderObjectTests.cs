@@ -103,6 +103,28 @@ namespace LadderObject.Tests
       }
 
       [Fact]
+      public void RenamingAVariableInABlocksInstanceExpressionRenamesOnlyItsReference()
+      {
+         var block = new Block("FB_Axis", Op("fbAxis[i]"), CallType.FB, new Input[0], new Output[0]);
+         LadderImplementationObject body = Body(Net(new Contact(Op("x")), block));
+         long nPosition = body.IdentificationModel.GetPositionId(block.Instance);
+         var operation = Mock.Of<IRefactoringRenameOperation>(o => o.OldName == "i" && o.NewName == "nAxis");
+         var node = new Mock<ICrossReferenceNode>();
+         node.Setup(n => n.Position).Returns(nPosition);
+         node.Setup(n => n.PositionOffset).Returns((short)7);
+         node.Setup(n => n.Length).Returns((short)1);
+         var references = new Mock<ICrossRefCollection>();
+         references.Setup(c => c.GetEnumerator()).Returns(() => new List<ICrossReferenceNode> { node.Object }.GetEnumerator());
+         references.Setup(c => c.GetOperationFor(node.Object)).Returns(operation);
+         references.Setup(c => c[node.Object]).Returns(operation);
+         references.Setup(c => c.SplitByPositionId()).Returns(() => new Dictionary<long, ICrossRefCollection> { { nPosition, references.Object } });
+
+         Assert.True(body.Perform(null, references.Object));
+
+         Assert.Equal("fbAxis[nAxis]", Assert.IsType<Block>(body.DataModel.Networks[0].Sequence.Elements[1]).Instance.Expression);
+      }
+
+      [Fact]
       public void FindFindsAnOperandAndReplaceChangesItInTheBody()
       {
          LadderImplementationObject body = Body(Net(new Contact(Op("xStart", "go")), new Coil(Op("xMotor"))));

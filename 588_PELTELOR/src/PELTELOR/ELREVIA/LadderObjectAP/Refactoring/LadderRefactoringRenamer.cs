@@ -57,7 +57,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Refactoring
 
 				if (block != null)
 				{
-					ReplaceBlockTextsParameters replaceParams = CreateReplaceBlockTextsParameters(block, path, nStart, nLength, RefactoredText);
+					ReplaceBlockTextsParameters replaceParams = CreateReplaceBlockTextsParameters(block, path, nStart, nLength, RefactoredText, lstReplaceBlockTexts);
 					// The result is null when the path points at neither type, expression, input
 					// nor output, and such a match is dropped.
 					if (replaceParams != null)
@@ -100,7 +100,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Refactoring
 		/// <param name="nLength">Länge des Suchstrings im Block.</param>
 		/// <param name="stNewName">Der neue String.</param>
 		/// <returns>Die Parameter zum Umbenennen im Block.</returns>
-		private ReplaceBlockTextsParameters CreateReplaceBlockTextsParameters(Block block, ILadderPath path, int nStart, int nLength, string stNewName)
+		private ReplaceBlockTextsParameters CreateReplaceBlockTextsParameters(Block block, ILadderPath path, int nStart, int nLength, string stNewName, List<ReplaceBlockTextsParameters> queued)
 		{
 			bool bOutput, bExpression;
 			int nInputIndex = -1, nOutputIndex = -1;		// neu setzender Eingangs- oder Ausgangsindex
@@ -137,13 +137,13 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Refactoring
 				string stOldBlockType = block.BlockType;
 				stNewOutputs = GetNewOutputs(block, stNewName);
 
-				stBlockType = stOldBlockType.Replace(stOldBlockType.Substring(nStart, nLength), stNewName);							// Umbenennung 
+				stBlockType = stOldBlockType.Remove(nStart, nLength).Insert(nStart, stNewName);							// Umbenennung 
 				return new ReplaceBlockTextsParameters(path, new BlockTexts(stBlockType, stExpression, stTypeInArg, stNewInputs, stNewOutputs));
 			}
 			if (bExpression)
 			{
-				stExpression = block.Instance.Expression;
-				stExpression = stExpression.Replace(stExpression.Substring(nStart, nLength), stNewName);								// Umbenennung 
+				stExpression = queued.LastOrDefault(p => p.Path.Equals(path) && p.BlockTexts.Expression != null)?.BlockTexts.Expression ?? block.Instance.Expression;
+				stExpression = stExpression.Remove(nStart, nLength).Insert(nStart, stNewName);								// Umbenennung 
 				return new ReplaceBlockTextsParameters(path, new BlockTexts(stBlockType, stExpression, stTypeInArg, stNewInputs, stNewOutputs));
 			}
 
