@@ -33,7 +33,7 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.Refactoring
 			Block[] blocks = pathOps.Select(po => GetBlockAtPath(po.Path)).ToArray();
 			// Every reference must lie on a block. If even one does not, nothing is changed and
 			// Modified is reset.
-			if (blocks.Contains(null))							// Wenn blocks null ist, dann ist der Ausdruck z.B in einem Netzwerkkommentar. 
+			if (blocks.Length == 0 || blocks.Contains(null))							// Wenn blocks null ist, dann ist der Ausdruck z.B in einem Netzwerkkommentar. 
 			{													// Dieser wird momentan nicht behandelt.
 				Modified = false;
 				return;
