@@ -499,15 +499,12 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 				// this may be an option type
 				try
 				{
-					string stTypeName = stName.Substring( 0, iPos );
 					string stAlternative = String.Empty;
 					string stAlternativePrefix = GetTypePrefix( stName, callingObjectGuid );
 					if( !String.IsNullOrEmpty( stAlternativePrefix ) )
 					{
-						// Replace substitutes every occurrence of the prefix text, not just the
-						// leading one. For example, "INST.X" with a prefix type of "FB_T" becomes
-						// "FB_T.X".
-						stAlternative = stName.Replace( stTypeName, stAlternativePrefix );
+						// Only the leading prefix text is substituted; the member part is kept as written.
+						stAlternative = stAlternativePrefix + stName.Substring( iPos );
 						signatures = APEnvironment.LanguageModelMgr.FindSignaturesByName( nProjectHandle, callingObjectGuid, stAlternative );
 						if( ( signatures == null || signatures.Length == 0 ) && bUseAppGuid )
 						{

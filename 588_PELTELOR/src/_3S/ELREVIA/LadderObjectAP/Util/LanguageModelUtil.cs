@@ -72,13 +72,12 @@ namespace _3S.ELREVIA.LadderObjectAP.Util
             {
                 try
                 {
-                    var substring = stName.Substring(0, lastIndexOf);
                     var typePrefix = GetTypePrefix(stName, locus.ObjectGuid());
                     if (!string.IsNullOrEmpty(typePrefix))
                     {
-                        // Replace substitutes every occurrence of the prefix text, not only the
-                        // leading one.
-                        var stType = stName.Replace(substring, typePrefix);
+                        // Only the leading prefix text is substituted; the member part is kept
+                        // as written.
+                        var stType = typePrefix + stName.Substring(lastIndexOf);
                         signatures = APEnvironment.LanguageModelMgr.FindSignaturesByName(locus.ProjectHandle(),
                             locus.ObjectGuid(), stType);
                         // The global pool is searched for the rewritten name only when the caller
