@@ -117,8 +117,8 @@ namespace Lanrovel.Datalogger.Core.Controls
                     // reused editing text box.
                     textBox.KeyPress -= new KeyPressEventHandler(OnPositionTextBoxKeyPress);
                     textBox.KeyPress += new KeyPressEventHandler(OnPositionTextBoxKeyPress);
-                    // On focus loss the typed offset or position is rounded to a whole number and
-                    // committed. For example, "12.6" becomes 13. Text that does not parse is
+                    // On focus loss the typed offset or position is written to the cell and
+                    // committed. For example, "12.6" stays 12.6. Text that does not parse is
                     // committed unchanged.
                     textBox.LostFocus -= new EventHandler(OnPositionTextBoxLostFocus);
                     textBox.LostFocus += new EventHandler(OnPositionTextBoxLostFocus);
@@ -154,7 +154,7 @@ namespace Lanrovel.Datalogger.Core.Controls
             double position;
             if (double.TryParse(textBox.Text, out position))
             {
-                this.channelGrid.CurrentCell.Value = Math.Round(position);
+                this.channelGrid.CurrentCell.Value = position;
             }
             this.channelGrid.CommitEdit(DataGridViewDataErrorContexts.Commit);
         }

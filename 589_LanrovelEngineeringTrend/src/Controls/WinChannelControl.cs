@@ -97,13 +97,13 @@ namespace Lanrovel.Engineering.Trend.Controls
                     textbox.KeyPress -= this.OnPositionTextBoxKeyPress;
                     textbox.KeyPress += this.OnPositionTextBoxKeyPress;
                     // Each time the editing text box is shown this adds another LostFocus handler,
-                    // because only KeyPress is detached first; on focus loss the text is rounded
-                    // to a whole number before the commit, so "3.7" is stored as 4.
+                    // because only KeyPress is detached first; on focus loss the parsed text is
+                    // written to the cell before the commit, so "3.7" is stored as 3.7.
                     textbox.LostFocus += (s, ev) =>
                     {
                         if (Double.TryParse(textbox.Text, out double z))
                         {
-                            channelGrid.CurrentCell.Value = Math.Round(z);
+                            channelGrid.CurrentCell.Value = z;
                         }
                         channelGrid.CommitEdit(DataGridViewDataErrorContexts.Commit);
                     };
