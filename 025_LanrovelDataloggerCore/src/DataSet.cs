@@ -259,9 +259,8 @@ namespace Lanrovel.Datalogger.Core
 
                 nearestPointIndex = GetNearestDataPointFromXPosition(current, horizontalRulerGridScalePosition);
                 minNearestValue = GetScaledCurveXValue(current, nearestPointIndex);
-                // GetScaledCurveXValue returns -1 on failure, so this skips failed lookups as well
-                // as samples at or left of zero.
-                if (minNearestValue <= 0)
+                // Channels without samples are left out of the candidates.
+                if (current.CurvePointCollection.Count <= 0)
                 {
                     continue;
                 }
@@ -326,7 +325,7 @@ namespace Lanrovel.Datalogger.Core
 
                 nearestPointIndex = GetNearestDataPointFromXPosition(current, horizontalLineGridScalePosition);
                 minNearestValue = GetScaledCurveXValue(current, nearestPointIndex);
-                if (minNearestValue <= 0)
+                if (current.CurvePointCollection.Count <= 0)
                 {
                     continue;
                 }

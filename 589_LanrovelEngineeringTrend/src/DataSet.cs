@@ -280,9 +280,8 @@ namespace Lanrovel.Engineering.Trend
                 {
                     dataPoint = GetNearestDataPointFromXPosition(activeChannel, horizontalRulerGridScalePosition);
                     minNearestValue = this.GetScaledCurveXValue(activeChannel, dataPoint);
-                    // Channels whose snapped X is zero or negative, including the -1 failure
-                    // value, are left out of the candidates.
-                    if (minNearestValue <= 0)
+                    // Channels without samples are left out of the candidates.
+                    if (activeChannel.CurvePointCollection.Count <= 0)
                         continue;
                     nearestChannelList.Add(new Tuple<int, double, double>((int)activeChannel.ChannelNumber, minNearestValue, Math.Abs(horizontalRulerGridScalePosition - minNearestValue)));
                 }
@@ -337,7 +336,7 @@ namespace Lanrovel.Engineering.Trend
                 {
                     dataPoint = GetNearestDataPointFromXPosition(activeChannel, horizontalLineGridScalePosition);
                     minNearestValue = this.GetScaledCurveXValue(activeChannel, dataPoint);
-                    if (minNearestValue <= 0)
+                    if (activeChannel.CurvePointCollection.Count <= 0)
                         continue;
                     nearestChannelList.Add(new Tuple<int, double, double>((int)activeChannel.ChannelNumber, minNearestValue, Math.Abs(horizontalLineGridScalePosition - minNearestValue)));
                 }
