@@ -419,7 +419,7 @@ namespace Lanrovel.Engineering.Trend
             finally
             {
                 //delete existing directory if it exsists
-                if (Directory.Exists(System.IO.Path.GetDirectoryName(filePath)))
+                if (!string.IsNullOrEmpty(filePath) && Directory.Exists(System.IO.Path.GetDirectoryName(filePath)))
                 {
                     Directory.Delete(System.IO.Path.GetDirectoryName(filePath), true);
                 }
@@ -449,8 +449,8 @@ namespace Lanrovel.Engineering.Trend
                 FileType.External);
 
             ErrorInfo errorInfo = session.GetSystemService<Contracts.Services.IConfigurationService>().LoadOfflineDataSetFromConfiguration(filePath, offlineDataSet);
-            // The set is added even when errorInfo reports a failure, unlike the project load.
-            if (offlineDataSet != null)
+            // The set is added only when errorInfo reports no failure, as in the project load.
+            if (offlineDataSet != null && string.IsNullOrEmpty(errorInfo.ErrorMessage))
             {
                 //add and event registration
                 AddDataSet(offlineDataSet, session);
@@ -521,8 +521,8 @@ namespace Lanrovel.Engineering.Trend
             Contracts.Services.IDeviceOperations ideviceOperations = session.GetSystemService<Contracts.Services.IDeviceOperations>();
 
             OnlineDataSet onlineDataSet;
-            // A newly created online set is only loaded and returned; it is never added to the
-            // collection or stored in the field.
+            // A newly created online set is added to the collection and stored in the field
+            // before it is loaded.
             if (this.OnlineDataSet == null)
             {
                 //default maximumChannels used initially
@@ -531,6 +531,7 @@ namespace Lanrovel.Engineering.Trend
                         ideviceOperations.TimingSpecifications,
                         ideviceOperations.TriggerSpecifications,
                         this.trendControl);
+                AddDataSet(onlineDataSet, session);
             }
             else
             {
