@@ -390,7 +390,7 @@ namespace Lanrovel.Datalogger.Core
 
                     if (isMeasurementEndReached)
                     {
-                        CancelPolling = true;
+                        cancelPolling = true;
                     }
                     else
                     {
@@ -522,7 +522,7 @@ namespace Lanrovel.Datalogger.Core
 
                         if (isMeasurementEndReached)
                         {
-                            CancelPolling = true;
+                            cancelPolling = true;
                         }
                         else
                         {
@@ -729,7 +729,7 @@ namespace Lanrovel.Datalogger.Core
                         if (isMeasurementEndReached)
                         {
                             isMeasurementFinished = true;
-                            CancelPolling = true;
+                            cancelPolling = true;
                         }
                         else
                         {

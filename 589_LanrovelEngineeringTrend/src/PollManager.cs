@@ -428,7 +428,7 @@ namespace Lanrovel.Engineering.Trend
 
                     if (exceededRecordTime)
                     {
-                        this.CancelPolling = true;
+                        this.cancelPolling = true;
                     }
                     else
                     {
@@ -518,8 +518,8 @@ namespace Lanrovel.Engineering.Trend
 
                 bool isErrorHandled = false;
 
-                // Any entry in the read result, error or not, stops polling in this mode.
-                if (!isErrorHandled && valueError.Count > 0)
+                // Any entry in the read result that carries an error stops polling in this mode.
+                if (!isErrorHandled && valueError.Values.Any(e => !string.IsNullOrEmpty(e.ErrorMessage)))
                 {
                     this.Stop();
                     return;
@@ -544,7 +544,7 @@ namespace Lanrovel.Engineering.Trend
 
                         if (exceededRecordTime)
                         {
-                            this.CancelPolling = true;
+                            this.cancelPolling = true;
                         }
                         else
                         {
@@ -764,7 +764,7 @@ namespace Lanrovel.Engineering.Trend
                         if (exceededRecordTime)
                         {
                             this.isMeasurementFinished = true;
-                            this.CancelPolling = true;
+                            this.cancelPolling = true;
                         }
                         else
                         {
@@ -974,10 +974,17 @@ namespace Lanrovel.Engineering.Trend
         /// </summary>
         public void Stop()
         {
-            // Called from the polling thread, this aborts the thread before the parameters are set
-            // offline, so that call may not run. Called from another thread, it aborts the polling
+            // Called from the polling thread, this only sets the flag, so the parameters are set
+            // offline before the thread returns. Called from another thread, it aborts the polling
             // thread and then sets the parameters offline.
-            this.CancelPolling = true;
+            if (Thread.CurrentThread == this.pollingThread)
+            {
+                this.cancelPolling = true;
+            }
+            else
+            {
+                this.CancelPolling = true;
+            }
             session.GetSystemService<ICommunicationService>().SetParametersOffline(deviceName, deviceId, deviceReferenceId, GetParameterList().AsReadOnly());
         }
 
