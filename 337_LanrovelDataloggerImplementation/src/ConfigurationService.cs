@@ -64,9 +64,8 @@ namespace Lanrovel.Datalogger.Implementation.Services
             TriggerSourceInfo triggersourceinfo = Session.GetStrategy<IDataLoggerConfigurationStrategy>().CheckTriggerSourceType(filePath);
             if (triggersourceinfo.IsVariableTrigger)
             {
-                // Offline loading ignores bit meaning by passing false and -1 as the bit number,
-                // unlike the online load, which takes both from the file.
-                triggerVariable = Session.GetAdapter<IControllerAdapter>().GetCodeIndexedVariable(triggersourceinfo.Code, (int)triggersourceinfo.SubCode, false, -1, triggersourceinfo.IsCodeVariable, null, false);
+                // As in the online load, bit meaning and bit number are taken from the file.
+                triggerVariable = Session.GetAdapter<IControllerAdapter>().GetCodeIndexedVariable(triggersourceinfo.Code, (int)triggersourceinfo.SubCode, triggersourceinfo.IsBitMeaning, triggersourceinfo.BitNumber, triggersourceinfo.IsCodeVariable, null, false);
             }
             // Setting trigger variable time from configuration file
             ErrorInfo configResult = Session.GetStrategy<IDataLoggerConfigurationStrategy>().LoadTimingTriggerSpecifications(filePath, offlineDataSet, triggerVariable);
@@ -93,8 +92,8 @@ namespace Lanrovel.Datalogger.Implementation.Services
             TriggerSourceInfo triggerSourceInfo = Session.GetStrategy<IDataLoggerConfigurationStrategy>().CheckTriggerSourceType(configurationFilePath);
             if (triggerSourceInfo.IsVariableTrigger)
             {
-                // Unlike the offline load, bit meaning and bit number come from the trigger source
-                // in the file, so bit-level trigger variables resolve here.
+                // Bit meaning and bit number come from the trigger source in the file, so
+                // bit-level trigger variables resolve here.
                 triggerVariable = Session.GetAdapter<IControllerAdapter>().GetCodeIndexedVariable(triggerSourceInfo.Code, (int)triggerSourceInfo.SubCode, triggerSourceInfo.IsBitMeaning, triggerSourceInfo.BitNumber, triggerSourceInfo.IsCodeVariable, null, false);
             }
             // Setting trigger variable time from configuration file

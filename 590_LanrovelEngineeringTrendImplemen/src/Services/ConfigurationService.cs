@@ -67,13 +67,12 @@ namespace Lanrovel.Engineering.Trend.Implementation.Services
             // and trigger load.
             if (triggerSourceInfo.IsVariableTrigger)
             {
-                // Unlike the online load, false and -1 are passed for the bit arguments, so the
-                // file's bit meaning and bit number are not used here.
+                // As in the online load, the file's bit meaning and bit number are passed through.
                 triggerVariable = Session.GetAdapter<IControllerAdapter>().GetCodeIndexedVariable(
                     triggerSourceInfo.Code,
                     (int)triggerSourceInfo.SubCode,
-                    false,
-                    -1,
+                    triggerSourceInfo.IsBitMeaning,
+                    triggerSourceInfo.BitNumber,
                     triggerSourceInfo.IsCodeVariable,
                     null,
                     false);
