@@ -1785,12 +1785,18 @@ namespace Lanrovel.Datalogger.Implementation.Strategies
                         case TypeCode.Double:
                             typeCode = TypeCode.Double;
                             break;
+                        case TypeCode.Single:
+                            typeCode = TypeCode.Single;
+                            break;
                     }
 
                     switch (typeCode)
                     {
                         case TypeCode.Double:
                             Array.Copy(BitConverter.GetBytes(Convert.ToDouble(cocoCurveYValue, StandardCulture)), 0, byteArray, i, byteSize);
+                            break;
+                        case TypeCode.Single:
+                            Array.Copy(BitConverter.GetBytes(Convert.ToSingle(cocoCurveYValue, StandardCulture)), 0, byteArray, i, byteSize);
                             break;
                         case TypeCode.Boolean:
                             Array.Copy(BitConverter.GetBytes(Convert.ToBoolean(cocoCurveYValue, StandardCulture)), 0, byteArray, i, byteSize);

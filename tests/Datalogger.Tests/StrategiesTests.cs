@@ -119,6 +119,32 @@ namespace Datalogger.Tests
             }
         }
 
+        [Fact]
+        public void RealCurveValuesAreSavedWithTheirBytes()
+        {
+            var strategy = new DataloggerSpecificationStrategy();
+            var dataSet = new TestDataSet(strategy);
+            IChannel channel = dataSet.Channels.CreateChannel(1, new ScaledVariable(0, 100) { SystemMappedDataType = typeof(float) });
+            var points = new CurvePoints(typeof(float));
+            points.AddCurvePoint(new CurvePoint(0L, 1.5f, true));
+            channel.CurvePointCollection = points;
+
+            var configuration = new DataloggerConfigurationStrategy();
+            string xml = configuration.CreateDataSetConfiguration(dataSet, "Drive", "E84", true, true, new DeviceIdentity("E84AVSC", "01.00"));
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ltr");
+            File.WriteAllText(path, xml, System.Text.Encoding.Unicode);
+            try
+            {
+                ReadOnlyCollection<XmlVariable> variables = configuration.GetXmlVariableFromConfiguration(path, new TestDataSet(strategy));
+
+                Assert.Equal(BitConverter.GetBytes(1.5f), variables[0].CurveYValues);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         /// <summary>
         /// The data held by a data set, without its view (the core's data sets draw into a WPF control).
         /// </summary>

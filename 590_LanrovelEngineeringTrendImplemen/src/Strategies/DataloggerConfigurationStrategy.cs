@@ -1720,9 +1720,9 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
 
             int index = 0;
             byte[] originalCurvePointRawArray = null;
-            // The Marshal size of the mapped type sets the bytes per value; for example, Int32
-            // gives 4, so 100 points need 400 bytes.
-            var valueLenghtInMemory = Marshal.SizeOf(channel.Variable.SystemMappedDataType);
+            // The Marshal size of the mapped type sets the bytes per value, except bool, which
+            // takes one byte; for example, Int32 gives 4, so 100 points need 400 bytes.
+            var valueLenghtInMemory = channel.Variable.SystemMappedDataType == typeof(bool) ? 1 : Marshal.SizeOf(channel.Variable.SystemMappedDataType);
             originalCurvePointRawArray = new byte[valueLenghtInMemory * yValueCollection.Count];
             foreach (object obj in yValueCollection)
             {
@@ -1772,6 +1772,9 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
                         case TypeCode.Double:
                             channelTypeCode = TypeCode.Double;
                             break;
+                        case TypeCode.Single:
+                            channelTypeCode = TypeCode.Single;
+                            break;
                     }
 
                     // Each copy takes exactly the Marshal size, which must equal the BitConverter
@@ -1781,6 +1784,9 @@ namespace Lanrovel.Engineering.Trend.Implementation.Strategies
                     {
                         case TypeCode.Double:
                             Array.Copy(BitConverter.GetBytes(Convert.ToDouble(obj, (IFormatProvider)StandardCulture)), 0, originalCurvePointRawArray, index, valueLenghtInMemory);
+                            break;
+                        case TypeCode.Single:
+                            Array.Copy(BitConverter.GetBytes(Convert.ToSingle(obj, (IFormatProvider)StandardCulture)), 0, originalCurvePointRawArray, index, valueLenghtInMemory);
                             break;
                         case TypeCode.Int16:
                             Array.Copy(BitConverter.GetBytes(Convert.ToInt16(obj, (IFormatProvider)StandardCulture)), 0, originalCurvePointRawArray, index, valueLenghtInMemory);
