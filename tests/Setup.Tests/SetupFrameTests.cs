@@ -34,6 +34,26 @@ namespace Setup.Tests
             protected override void Run() => this.app.Run();
         }
 
+        /// <summary>Reads the program's options from the bundle command line, and runs nothing.</summary>
+        private class OptionsReader : BootstrapperApplication
+        {
+            public Lanrovel.Setup.Frame.Contracts.Parameters.ICommandParameters Options { get; private set; }
+
+            protected override void OnCreate(CreateEventArgs args) => this.Options = new WiXCommandParameterExtractor(args.Command).GetOptions("/setup/Setup.exe");
+
+            protected override void Run() { }
+        }
+
+        [Fact]
+        public void AQuotedConfigFilePathWithASpaceIsRead()
+        {
+            var reader = new OptionsReader();
+
+            ManagedBootstrapperApplication.Run(reader, new[] { "/M=\"my configs/setup.xml\"", "/norestart" });
+
+            Assert.Equal(Path.Combine("/setup", "my configs/setup.xml"), reader.Options.ConfigurationFile);
+        }
+
         [Fact]
         public void SilentSetupRunsThePluginStepsAndEndsWithSuccess()
         {

@@ -48,7 +48,8 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.WiX
 
         /// <summary>
         /// Splits on spaces outside quotes; quotes are dropped and close a token, so "a b" gives
-        /// one argument, a b. Empty quotes add nothing.
+        /// one argument, a b. An opening quote inside a token is kept with its prefix, so
+        /// /M="a b" gives /M="a b. Empty quotes add nothing.
         /// </summary>
         private static string[] SpiltCommandArguments(string args)
         {
@@ -67,7 +68,11 @@ namespace Lanrovel.Setup.Frame.Engine.Controller.WiX
                             resultList.Add(args.Substring(startIndex, i - startIndex));
                         }
 
-                        startIndex = i + 1;
+                        if (!inQuotes || i == startIndex)
+                        {
+                            startIndex = i + 1;
+                        }
+
                         break;
                     case ' ' when !inQuotes:
                     {
