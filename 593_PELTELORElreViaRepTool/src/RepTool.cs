@@ -1520,12 +1520,17 @@ namespace PELTELOR.ElreVia.RepTool
 			{
 				string[] afiles = Directory.GetFiles(stFolder, "*.library");
 				string[] adirs	= Directory.GetDirectories(stFolder);
+				int nResult = 0;
 				
 				foreach (string file in afiles)
 				{
 					try
 					{
-						CompileLib(file);
+						if (CompileLib(file) != 0)
+						{
+							nResult = 255;
+							continue;
+						}
 						Console.WriteLine("{0} compiled.", file);
 					}
 					catch (Exception e)
@@ -1536,9 +1541,12 @@ namespace PELTELOR.ElreVia.RepTool
 				
 				foreach (string dir in adirs)
 				{
-					CompileLibsRecurs(dir);
+					if (CompileLibsRecurs(dir) != 0)
+					{
+						nResult = 255;
+					}
 				}
-				return 0;
+				return nResult;
             }
             catch (Exception e)
             {
@@ -1553,12 +1561,17 @@ namespace PELTELOR.ElreVia.RepTool
 			{
 				string[] afiles = Directory.GetFiles(stFolder, "*.library");
 				string[] adirs = Directory.GetDirectories(stFolder);
+				int nResult = 0;
 
 				foreach (string file in afiles)
 				{
 					try
 					{
-						CompileAndSignLib(file, stSignatureThumbprint, stTimestampingServerUrl);
+						if (CompileAndSignLib(file, stSignatureThumbprint, stTimestampingServerUrl) != 0)
+						{
+							nResult = 255;
+							continue;
+						}
 						Console.WriteLine("{0} compiled and signed.", file);
 					}
 					catch (Exception e)
@@ -1569,9 +1582,12 @@ namespace PELTELOR.ElreVia.RepTool
 
 				foreach (string dir in adirs)
 				{
-					CompileAndSignLibsRecurs(dir, stSignatureThumbprint, stTimestampingServerUrl);
+					if (CompileAndSignLibsRecurs(dir, stSignatureThumbprint, stTimestampingServerUrl) != 0)
+					{
+						nResult = 255;
+					}
 				}
-				return 0;
+				return nResult;
 			}
 			catch (Exception e)
 			{
@@ -3191,9 +3207,9 @@ namespace PELTELOR.ElreVia.RepTool
 					outFile.Close();
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				Console.WriteLine(ex.Message);
+				throw;
 			}
 		}
 	}
