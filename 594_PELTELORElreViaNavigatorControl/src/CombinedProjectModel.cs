@@ -202,9 +202,13 @@ namespace PELTELOR.ElreVia.NavigatorControl
         {
             if (NodeLoaded != null && _projectStructure != null)
             {
-                // If the loaded object is not in this structure, psNode is null and the node
-                // wrapper constructor throws ArgumentNullException.
+                // If the loaded object is not in this structure, psNode is null and the object
+                // is ignored.
                 var psNode = _projectStructure.FindNode(e.ObjectGuid, true);
+                if (psNode == null)
+                {
+                    return;
+                }
                 var eventArgs = CreateProjectModelNodeEventArgs(psNode);
                 NodeLoaded(this, eventArgs);
             }
