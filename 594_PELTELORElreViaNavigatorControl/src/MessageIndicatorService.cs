@@ -124,6 +124,7 @@ namespace PELTELOR.ElreVia.NavigatorControl
             IProjectStructure ps = APEnvironment.ObjectMgr.GetProjectStructure(projectHandle);
             IPSNode node = ps.FindNode(objectGuid, true);
             IAssociatedMessage ret = null;
+            IAssociatedMessage warning = null;
             if (node != null)
             {
                 foreach (IPSNode subNode in node.GetNodes())
@@ -142,10 +143,11 @@ namespace PELTELOR.ElreVia.NavigatorControl
                             return ret;
 
                         // 3. warnings
-                        ret = messages.FirstOrDefault(p => IsCompileOrPrecompileWarning(p));
+                        if (warning == null)
+                            warning = messages.FirstOrDefault(p => IsCompileOrPrecompileWarning(p));
                     }
                 }
-                return ret;
+                return warning;
             }
             return ret;
         }
