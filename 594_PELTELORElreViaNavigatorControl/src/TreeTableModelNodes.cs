@@ -756,8 +756,8 @@ namespace PELTELOR.ElreVia.NavigatorControl
         
         /// <summary>
         /// For an IEmptyObject placeholder, the type recorded as its original object type is used,
-        /// so the placeholder sorts with objects of that type. If resolving the type throws, the
-        /// placeholder's own type is kept.
+        /// so the placeholder sorts with objects of that type. If resolving the type throws or
+        /// finds no type, the placeholder's own type is kept.
         /// </summary>
         private static Type GetTypeForCompare(IMetaObjectStub mos){
             Type origType = mos.ObjectType;
@@ -766,7 +766,9 @@ namespace PELTELOR.ElreVia.NavigatorControl
 				if(emptyObject != null){
 					Guid originalTypeGuid = emptyObject.OriginalObjectTypeGuid;
 					try{
-						origType = APEnvironment.TryGetType(originalTypeGuid);
+						Type resolvedType = APEnvironment.TryGetType(originalTypeGuid);
+						if(resolvedType != null)
+							origType = resolvedType;
 					}catch{
 					}
 				}
