@@ -123,7 +123,7 @@ namespace PELTELOR.ElreVia.NWLObject
         {
             LStringBuilder sbImpl = new LStringBuilder();
             Network nw = inwil as Network;
-            nw.GetImplementationSnippetFromIL(sbImpl, true, true);
+            nw.GetImplementationSnippetFromIL(sbImpl, bPositionPragmas, bImplicitVars);
             return sbImpl.ToString();
         }
         public string GetImplementationSnippetFromIL(INetworkWithIL inwil, bool bErrors, bool bPositionPragmas, bool bImplicitVars)
