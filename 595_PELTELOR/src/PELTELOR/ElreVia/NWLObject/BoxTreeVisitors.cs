@@ -633,7 +633,7 @@ namespace PELTELOR.ElreVia.NWLObject
 							{									// For all sub-operator-like-calls, a post-fix "," is added
 								// The index taken from the target network's count is used on the
 								// local network; the bound check keeps that index in range.
-								if ((_inwil.ILLineCount > 0) && (_inwilLocal.ILLineCount >= (_inwil.ILLineCount - 1)))
+								if ((_inwil.ILLineCount > 0) && (_inwilLocal.ILLineCount > (_inwil.ILLineCount - 1)))
 								{
 									_inwilLocal.GetILLine(_inwil.ILLineCount - 1).PostFix = ",";
 								}
