@@ -5,6 +5,7 @@ namespace PELTELOR.ElreVia.NWLObject
     using System.Linq;
     using System.Diagnostics;
     using System.Diagnostics.CodeAnalysis;
+    using System.Threading;
 
     using PELTELOR.ElreVia;
     using PELTELOR.ElreVia.Core;
@@ -31,7 +32,7 @@ namespace PELTELOR.ElreVia.NWLObject
         /// LocalizationManagerOrNull may yield no manager; resolving lazily defers that lookup
         /// until a caller actually needs the helper.
         /// </summary>
-        private static readonly Lazy<ILocalizationHelper> s_translationHelper = new Lazy<ILocalizationHelper>(() => APEnvironment.LocalizationManagerOrNull.Helper);
+        private static readonly Lazy<ILocalizationHelper> s_translationHelper = new Lazy<ILocalizationHelper>(() => APEnvironment.LocalizationManagerOrNull.Helper, LazyThreadSafetyMode.PublicationOnly);
 
         internal static IPreCompileUtilities7 PreCompileUtilities7
         {
