@@ -170,9 +170,9 @@ namespace PELTELOR.ElreVia.NWLObject
                         // line has no next line, so the loop is skipped for it.
                         while (lCurrentLine < _inwil.ILLineCount - 1)                           // there is no next line for the last line, but there must be parameters in the call
                         {
-                            // On newer compilers the look-ahead stops at the end of the list,
+                            // The look-ahead stops at the end of the list,
                             // since empty lines counted by iNextLine can run past the last line.
-                            if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 2, 0) && _inwil.ILLineCount <= lCurrentLine+iNextLine)  // it is possible that when operand is in call the is another embedded line
+                            if (_inwil.ILLineCount <= lCurrentLine+iNextLine)  // it is possible that when operand is in call the is another embedded line
                                 break;
 
                             IILStatement iiNextLine = _inwil.GetILLine(lCurrentLine + iNextLine++);
@@ -514,13 +514,13 @@ namespace PELTELOR.ElreVia.NWLObject
                         if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 4, 0))
                         {
                             _sbSnippet.Append(stPosPragma + "{ error '" + Strings.NWLShortCircuitingOperatorNotSupported + "'}\r\n");
-
-                            bool bDummy = false;
-                            stInFixOperator = GetInFixOperator(stOperator, ref bDummy);
-
-                            stLastLdSt = stPosPragma + "(" + stLastLdSt + " " + stInFixOperator + " " + stPosOperandPragma + stOperand + ")";
-                            stTmpAssigment = stLastLdSt;
                         }
+
+                        bool bDummy = false;
+                        stInFixOperator = GetInFixOperator(stOperator, ref bDummy);
+
+                        stLastLdSt = stPosPragma + "(" + stLastLdSt + " " + stInFixOperator + " " + stPosOperandPragma + stOperand + ")";
+                        stTmpAssigment = stLastLdSt;
                     }
 
                     // Pragma :=
