@@ -731,7 +731,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                             }
 							// Skips past the branches that were just inserted so they are not
 							// visited again.
-							i += j;
+							i += j - 1;
 						}
 					}
                 }

@@ -326,7 +326,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                         IBoxTree otherBranchParent = ppfSel.Parent;
                         IBoxTree otherBranchLastElement = ppfSel.LastElement;
 
-                        if (otherBranchParent is IBoxTreeBox)
+                        if (otherBranchParent is IBoxTreeBox || otherBranchParent is IBoxTreeAssign)
                         {
                             // An operand at the end of the branch cannot take an input, so an AND
                             // box combines the former input with that operand.

@@ -245,7 +245,7 @@ namespace PELTELOR.ElreVia.NWLObject.Modification
 
                             // The loop skips past the spliced-in trees, so they are not examined
                             // again.
-                            i += j;
+                            i += j - 1;
                         }
                     }
                 }
@@ -298,7 +298,7 @@ namespace PELTELOR.ElreVia.NWLObject.Modification
 
             // An operand end becomes AND(input, operand) at the parent's slot 0. A terminator end
             // takes the parallel's input directly.
-            if (container is IBoxTreeBox) // v1, v2 := x ~ ... ~ y
+            if (container is IBoxTreeBox || container is IBoxTreeAssign) // v1, v2 := x ~ ... ~ y
             {
                 if (currentLast is IBoxTreeOperand)
                 {

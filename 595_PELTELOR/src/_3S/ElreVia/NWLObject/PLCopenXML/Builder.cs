@@ -948,14 +948,14 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 							{
 								var tmp = subp.Trees[j];
 
-								if (ibtp.Trees.Length < i + j)
+								if (i + j < ibtp.Trees.Length)
 									ibtp.Insert(i + j, tmp);
 								else
 									ibtp.Append(tmp);
 							}
 							// Skips the trees that were just spliced in so they are not examined a
 							// second time.
-							i += j;
+							i += j - 1;
 
 						}
 					}
