@@ -214,6 +214,9 @@ namespace PELTELOR.ElreVia.NWLObject.Modification
 
         public void VisitDemux(IBoxTreeDemux ibtdm)
         {
+            if (_tree == null)
+                _tree = ibtdm;
+
             if (ibtdm.Input != null)
             {
                 ibtdm.Input.Visit(this);
@@ -225,6 +228,10 @@ namespace PELTELOR.ElreVia.NWLObject.Modification
 
         public void VisitMux(IBoxTreeMux ibtm)
         {
+            if (_tree == null)
+                _tree = ibtm;
+
+            _last = ibtm;
         }
 
         public void VisitOperand(IBoxTreeOperand ibto)
