@@ -670,7 +670,7 @@ namespace PELTELOR.ElreVia.NWLObject
             if (iop.OperandExpr?.Length > 2 && iop.OperandExpr.Substring(0, 2) == "_B" && _inwCurrent != null)
             {
                 INetworkWithIL niwl = _inwCurrent as INetworkWithIL;
-                if (niwl != null && !niwl.ILActive)
+                if (niwl == null || !niwl.ILActive)
                 {
                     for (int i = 0; i < _inwCurrent.NetworkItemCount; i++)
                     {

@@ -800,7 +800,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 				if (_inwCurrent != null)
 				{
 					INetworkWithIL netWithIL = _inwCurrent as INetworkWithIL;
-					if (netWithIL != null && !netWithIL.ILActive)
+					if (netWithIL == null || !netWithIL.ILActive)
 					{
 						// Compare to split points.
 						for (int i = 0; i < _inwCurrent.NetworkItemCount; i++)
