@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.NWLObject
 
         // A line with no operator, operand or prefix leaves all flags untouched, so blank IL lines
         // do not break a pending value.
-        if (stOp == "" && (stmt.Operand.OperandExpr == null || stmt.Operand.OperandExpr.TrimEnd(new char[0]) == "") && (stmt.PreFix == null || stmt.PreFix.TrimEnd(new char[0]) == ""))
+        if (stOp == "" && (stmt.Operand == null || stmt.Operand.OperandExpr == null || stmt.Operand.OperandExpr.TrimEnd(new char[0]) == "") && (stmt.PreFix == null || stmt.PreFix.TrimEnd(new char[0]) == ""))
           continue;
         if (stOp == "LD" || stOp == "LDN")
         {
@@ -297,7 +297,7 @@ namespace PELTELOR.ElreVia.NWLObject
         if (ibtb.CallType == Operator.jcn || ibtb.CallType == Operator.jc)
         {
           IOperand ibto = ibtb.Outputs.List[1];
-          if (ibto.OperandExpr.Trim().StartsWith("?"))
+          if (ibto != null && ibto.OperandExpr.Trim().StartsWith("?"))
           {
             _implVars.Add(_stActionName, ibto.Id, 0); //Nebenratio
           }
