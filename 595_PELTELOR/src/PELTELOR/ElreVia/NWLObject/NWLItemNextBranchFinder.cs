@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.NWLObject
       if (inwlItem is IOperand op && op.OperandExpr != null)
       {
         // generated branches have names like _Bn
-        if (op.OperandExpr.Length > 4 &&  op.OperandExpr.Substring(0, 2) == "_B")
+        if (op.OperandExpr.Length > 2 &&  op.OperandExpr.Substring(0, 2) == "_B")
         {
           int value;
 

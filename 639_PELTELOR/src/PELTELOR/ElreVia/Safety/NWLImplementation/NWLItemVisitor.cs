@@ -120,9 +120,9 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 
 			if( operand != null && operand.OperandExpr != null)
 			{
-				// Only operands shaped like "_B" followed by at least three characters count, for
-				// example "_B012" but not "_B12". The text after "_B" must parse as an int.
-				if(operand.OperandExpr.Length > 4 && operand.OperandExpr.Substring(0,2) == "_B")
+				// Only operands shaped like "_B" followed by at least one character count, for
+				// example "_B012" or "_B12". The text after "_B" must parse as an int.
+				if(operand.OperandExpr.Length > 2 && operand.OperandExpr.Substring(0,2) == "_B")
 				{
 					int num5;
 					try
