@@ -64,7 +64,7 @@ namespace PELTELOR.ElreVia.NWLObject
             {
                 return false;
             }
-			if (stLeft == null && stRight == null)
+			if (string.IsNullOrEmpty(stLeft) && string.IsNullOrEmpty(stRight))
 			{
 				return true;
 			}
@@ -408,7 +408,7 @@ namespace PELTELOR.ElreVia.NWLObject
                             {
                                 bSame = true;
                             }
-                            else
+                            else if (left != null && right != null)
                             {
                                 bSame = this.Equals(left, right, bIgnoreWhitespace, bIgnoreComments, bIgnoreProperties);
                             }
