@@ -176,7 +176,8 @@ namespace PELTELOR.ElreVia.NWLObject
           if (_ownerObject != null)
           {
             // Unlike the overload above, a method gets 'instancevar' here whatever its parent is.
-            // The inner check at 165 can then only be true for an accessor or a transition.
+            // The check below then gives it only to an accessor or a transition whose parent is
+            // a function block.
             if (_bPouMethod)
             {
               atribute = atribute + "{attribute 'instancevar'} ";
@@ -186,8 +187,11 @@ namespace PELTELOR.ElreVia.NWLObject
             {
               if (_bPouMethod || _bPropertyAccessor || _bTransition)
               {
-                atribute = atribute + "{attribute 'instancevar'} ";
-                _bInstanceVarAttributeDeclared = true;
+                if (_bParentObjectIsFunctionBlock || (!_bPropertyAccessor && !_bTransition))
+                {
+                  atribute = atribute + "{attribute 'instancevar'} ";
+                  _bInstanceVarAttributeDeclared = true;
+                }
               }
             }
           }
