@@ -202,6 +202,7 @@ namespace PELTELOR.ElreVia.NWLObject
 
             add.Operand = new Operand();
             add.Operand.OperandExpr = pouSequence;
+            AssignId(add.Operand);
 
             // Only add the item once to the dictionary. Important by Cross referencing single POUs
             if (!_networdIdToItemId.Any((p) => p.NetworkId == iILStatement.Id))
