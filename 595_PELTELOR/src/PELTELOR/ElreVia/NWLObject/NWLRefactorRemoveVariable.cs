@@ -129,6 +129,7 @@ namespace PELTELOR.ElreVia.NWLObject
               iILStatement.Operand.OperandExpr = string.Empty;
               iILStatement.Operator = string.Empty;
               iILStatement.PreFix = string.Empty;
+              _bModified = true;
             }
             else
             {
