@@ -360,6 +360,7 @@ namespace PELTELOR.ElreVia.NWLObject
                     string stNewName = rrop.NewName;
 
                     string stNewText = string.Empty;
+                    string stOldText = stOldName;
                     // The text document is given the id generator before any change that may
                     // create line ids.
                     snippet.Snippet.TextDocument.SetUniqueIdGenerator(_idGenerator);
@@ -367,14 +368,15 @@ namespace PELTELOR.ElreVia.NWLObject
                     if (crossRefNode is ICrossReferenceNode2 && ((ICrossReferenceNode2)crossRefNode).Shadowed)
                     {
                         stNewText = ((ICrossReferenceNode2)crossRefNode).ShadowedNewText;
+                        stOldText = ((ICrossReferenceNode2)crossRefNode).ShadowedOldText;
                     }
                     else if (crossRefNode.MatchType.HasFlag(CrossReferenceMatchType.ExactMatch))
                     {
                         stNewText = stNewName;
                     }
-                    if (!string.IsNullOrEmpty(stNewText) && ChangeTextPossible(stSnippetText, stOldName, nPositionOffset, crossRefNode.Length))
+                    if (!string.IsNullOrEmpty(stNewText) && ChangeTextPossible(stSnippetText, stOldText, nPositionOffset, crossRefNode.Length))
                     {
-                        bChanged |= DoTextChangeIfPossible(ref stSnippetText, stNewText, stOldName,
+                        bChanged |= DoTextChangeIfPossible(ref stSnippetText, stNewText, stOldText,
                             nPositionOffset, crossRefNode.Length, false);
                     }
                 }
