@@ -147,6 +147,17 @@ namespace NwlObject.Tests
       }
 
       [Fact]
+      public void AnOperatorResultLeftUnstoredBeforeTheNextLoadBecomesATreeOfItsOwn()
+      {
+         INetworkWithIL network = CreateILNetwork("LD bA\nAND bB\nLD bC\nST bD", out INWLImplementationObject2 impl);
+
+         network.ActivateFBD(Guid.Empty);
+
+         Assert.Equal("AND", Assert.IsAssignableFrom<IBoxTreeBox>(network.GetTree(0)).BoxType);
+         Assert.Equal("bD", Assert.IsAssignableFrom<IBoxTreeAssign>(network.GetTree(1)).Outputs.List.Single().OperandExpr);
+      }
+
+      [Fact]
       public void ADiagramChangedAfterConversionIsWrittenBackAsIL()
       {
          INetworkWithIL network = CreateILNetwork("LD bStart\nOR bJog\nST bMotor", out INWLImplementationObject2 impl);

@@ -1225,7 +1225,7 @@ namespace PELTELOR.ElreVia.NWLObject
                 for (int i = iStartIndex; i < this.NetworkItemCount; i++)
                 {
                     IBoxTreeBox boxCall = this.GetTree(i) as IBoxTreeBox;
-                    if (boxCall != null)
+                    if (boxCall != null && (boxCall.CallType == Operator.MethodCallNode || boxCall.Instance.OperandExpr != null))
                     {
                         string[] outNames = boxCall.OutputParams.Names;
                         string strNameDot;
