@@ -111,19 +111,17 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 							IILStatement ils = inwil.GetILLine(iLine);
 							RecordSelectedItem(ils);
 				            RecordSelectedItem(ils.Operand);
-							if (ils.Id == _idFocused)
+							if (_objFocused == null && ils.Id == _idFocused)
 							{
 								_iIndexInParent = iLine;
 								_objFocused = ils;
-								// Stops at the first match, so selected items in later IL lines
-								// are never recorded.
-								return;	//work is done, return
+								// Only the first match is the focus; later IL lines are still
+								// walked to record selected items.
 							}
-                            if (ils.Operand.Id == _idFocused)
+                            if (_objFocused == null && ils.Operand != null && ils.Operand.Id == _idFocused)
 							{
 								_iIndexInParent = iLine;
 								_objFocused = ils.Operand;
-								return;	//work is done, return
 							}
 						}
 					} 
