@@ -45,8 +45,9 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
             // Always replaced below, so the bits in the id only decide the element id.
             idPosition = idCombined & 263882790666240L;
 
-            // Matches the full combined id against LocalId; with no match the position is Text.
-            GraphicalObjectBase gobTmp = gobList.Where(x => (long)x.LocalId == idCombined).FirstOrDefault();	//only search allowed element in the list
+            // Matches the element id against LocalId; with no match the position is Text.
+            long idElement = id;
+            GraphicalObjectBase gobTmp = gobList.Where(x => (long)x.LocalId == idElement).FirstOrDefault();	//only search allowed element in the list
 
             if (gobTmp is Contact)
             {
