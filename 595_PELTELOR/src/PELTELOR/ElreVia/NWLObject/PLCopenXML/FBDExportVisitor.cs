@@ -132,7 +132,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 			// Output pins are emitted unless the box has exactly one null output, no output
 			// parameter names and is not an operator. In that single case the box gets no output
 			// pins.
-			if (ibtb.Outputs != null && ibtb.Outputs.List != null && ibtb.Outputs.List.Length != 0 && (ibtb.Outputs.List.Length != 1 || ibtb.Outputs.List[0] != null || ibtb.OutputParams.Names.Length != 0 || isOperator))
+			if (ibtb.Outputs != null && ibtb.Outputs.List != null && ibtb.Outputs.List.Length != 0 && (ibtb.Outputs.List.Length != 1 || ibtb.Outputs.List[0] != null || (ibtb.OutputParams != null && ibtb.OutputParams.Names != null && ibtb.OutputParams.Names.Length != 0) || isOperator))
 			{
 				for (int j = 0; j < ibtb.Outputs.List.Length; j++)
 				{
