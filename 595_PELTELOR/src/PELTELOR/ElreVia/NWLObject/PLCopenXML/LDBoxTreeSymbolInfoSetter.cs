@@ -134,7 +134,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 
                     // The hint is applied only when a declaration was found but has no type; a
                     // null or empty result leaves the type as it was.
-                    if (adecl != null && adecl.Length > 0 && adecl[0].Type == null
+                    if (adecl != null && adecl.Length > 0 && adecl[0] != null && adecl[0].Type == null
                         && _stGuessType != null)
                         iop.Type = _stGuessType;
                 }
@@ -305,7 +305,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 
             // Once the outputs are set, the first output's resolved type becomes the hint for the
             // right-hand side, so both sides of the assignment agree.
-            if (outputs.Length > 0)
+            if (outputs.Length > 0 && outputs[0] != null)
                 _stGuessType = outputs[0].Type;
             ibta.RValue.Visit(this);
             _stGuessType = null;
