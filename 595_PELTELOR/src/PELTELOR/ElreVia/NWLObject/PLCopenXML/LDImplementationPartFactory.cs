@@ -511,7 +511,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 							if (connectedToExistingBoxTree != null)
 							{
 								bConnectedToExistingBoxTree = true;
-								return new LDImplementationPart(connectedToExistingBoxTree, _networks[connection.RefLocalId]);
+								return new LDImplementationPart(connectedToExistingBoxTree, _created.Contains(connection.RefLocalId) ? _currentNetwork : _networks[connection.RefLocalId]);
 							}
 						}
 
