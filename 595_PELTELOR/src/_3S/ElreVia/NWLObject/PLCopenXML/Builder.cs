@@ -2015,7 +2015,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 						if (ibtb.InputItemList.Length != 0)
 							ibtb.SetInputTree(0, ibt);
 					}
-					else if (ces.Parent is IBoxTreeAssign || ces.WorkObject is IBoxTreeAssign)
+					else if (ces.Parent is IBoxTreeAssign)
 					{
 						var ibtaWork = ces.WorkObject as IBoxTreeAssign;
 						var ibtaParent = ces.Parent as IBoxTreeAssign;
@@ -2488,6 +2488,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 
 							// Subtree members are marked processed and remembered here, so the
 							// outer builder does not insert them again in its own networks.
+							cond1List = cond1List.Distinct().ToList();
 							foreach (GraphicalObjectBase item in cond1List)
 							{
 								MarkProcessed(item.LocalId, null);
@@ -3184,7 +3185,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 				if (!(bIncludeSubBoxes || ignoreMainInput))
 				{
 					//only take the first input
-					predecessors.Add(gobStart.GetInputConnections().First());
+					predecessors = new List<Connection> { gobStart.GetInputConnections().First() };
 				}
 				else
 				{
@@ -3441,7 +3442,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 									if (parentParent != null)
 										parentParent.SetInputTree(indexInParentParent, tmpAnd2);
 									else
-										explorer.Network.SetTree(explorer.NetworkItemIndex, ibta);
+										explorer.Network.SetTree(explorer.NetworkItemIndex, tmpAnd2);
 								}
 								else if (indexInParent == ibtb.InputItemList.Length - 1)
 								{
@@ -3653,9 +3654,9 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 				Label labelNext = null;
 				if (gobFirst is Comment)
 				{
-					// Takes the next unused item with a higher id, whatever kind it is; if it is
-					// not a title, titleNext stays null and the item is only marked as used.
-					gobLast = unprocessedList.Where(x => x.LocalId > gobFirst.LocalId).FirstOrDefault();
+					// Takes the next unused item with a higher id; if it is not a title, nothing
+					// is paired with the comment.
+					gobLast = unprocessedList.Where(x => x.LocalId > gobFirst.LocalId).FirstOrDefault() as VendorElement;
 
 					commentNext = gobFirst as Comment;
 					titleNext = gobLast as VendorElement;
