@@ -506,7 +506,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 					// is held back, so it is built with that block's network and does not start a
 					// new one.
 					bool bEndsOnNewNetwork = true;
-					Connection conn = gob.GetInputConnections().First();
+					Connection conn = gob.GetInputConnections().FirstOrDefault();
 					if (conn != null) {
 						ulong inBlock = conn.RefLocalId;
 						LList<ulong> lluls = null;
@@ -874,18 +874,28 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 			}
 
 			/// <summary>
-			/// Follows the map recursively; a cycle in the connections never ends this recursion.
+			/// Follows the map recursively; an element already on the current path is not followed
+			/// again, so a cycle in the connections ends the recursion.
 			/// </summary>
 			internal void BuildChain(ulong element, LList<ulong> chain)
 			{
+				BuildChainOnPath(element, chain, new HashSet<ulong>());
+			}
+
+			private void BuildChainOnPath(ulong element, LList<ulong> chain, HashSet<ulong> path)
+			{
+				if (!path.Add(element)) {
+					return;
+				}
 				// find connections for this object
 				LList<ulong> refIds = null;
 				if (_fbd.Map.TryGetValue(element, out refIds)) {
 					foreach (var refId in refIds) {
 						chain.Add(refId);
-						BuildChain(refId, chain);
+						BuildChainOnPath(refId, chain, path);
 					}
 				}
+				path.Remove(element);
 			}
 
 			public void Analyze()
@@ -1266,9 +1276,9 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 
 			INetwork inwResult = new Network();
 
-			// With nothing left to build, an empty network is returned that still carries the
+			// With no element to build from, an empty network is returned that still carries the
 			// queued texts.
-			if (pending.Count == 0 && gob == null) {
+			if (gob == null) {
 				ApplyNetworkTexts(inwResult, reporter, queuedTitles, queuedComments, queuedLabels);
 				return inwResult;
 			}
