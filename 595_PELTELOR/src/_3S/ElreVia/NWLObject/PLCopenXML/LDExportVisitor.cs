@@ -722,9 +722,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
     {
       if (ibtt.Input != null)
       {
-        // Passes this same terminator back to the visitor, not its input, so whether this returns
-        // depends on how the terminator dispatches the call.
-        ibtt.Visit(this);
+        ibtt.Input.Visit(this);
       }
     }
     #endregion
