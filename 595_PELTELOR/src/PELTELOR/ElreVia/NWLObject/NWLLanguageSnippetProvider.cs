@@ -836,12 +836,12 @@ namespace PELTELOR.ElreVia.NWLObject
                         sbInput.Append(" := ");
                         _bHasSideEffect = true;
                     }
-                    else if (opOut.OperandExpr.Trim().StartsWith("?") ||
+                    else if (opOut == null || opOut.OperandExpr.Trim().StartsWith("?") ||
                         opOut.OperandExpr.Trim() == "")
                     {
                         AddMessage(MessageType.Error, GetPositionPragma(opOut, 0),
                             Strings.NWLErrNoAssignmentExpression);
-                        if (_bImplicitVars && _implVarGen.Vars.Contains(_stActionName, opOut.Id, 0))
+                        if (opOut != null && _bImplicitVars && _implVarGen.Vars.Contains(_stActionName, opOut.Id, 0))
                         {
                             sbInput.Append(_implVarGen.Vars.GetName(_stActionName, opOut.Id, 0));
                             sbInput.Append(" := ");
@@ -870,7 +870,7 @@ namespace PELTELOR.ElreVia.NWLObject
                         sbInput.Append(" := ");
                         _bHasSideEffect = true;
                     }
-                    if (_bInVersionsRangeB && (opOut.Flags as IFlags2).Negation2)
+                    if (_bInVersionsRangeB && opOut != null && (opOut.Flags as IFlags2).Negation2)
                     {
                         sbInput.Append("NOT(");
                         bPostBracked = true;
@@ -1916,10 +1916,12 @@ namespace PELTELOR.ElreVia.NWLObject
             if (!_bOffsetFound && _ids != null)
             {
                 _ids.Add(ibta.Id);
-                foreach (IOperand op in outputs)
-                {
-                    _ids.Add(op.Id);
-                }
+                if (outputs != null)
+                    foreach (IOperand op in outputs)
+                    {
+                        if (op != null)
+                            _ids.Add(op.Id);
+                    }
             }
         }
 

@@ -857,11 +857,11 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 						sb.Append(" := ");
 						_bHasSideEffect = true;
 					}
-					else if (opo.OperandExpr.Trim().StartsWith("?") || opo.OperandExpr.Trim() == "")
+					else if (opo == null || opo.OperandExpr.Trim().StartsWith("?") || opo.OperandExpr.Trim() == "")
 					{
 						AddMessage(MessageType.Error, GetPositionPragma(opo, 0), Strings.NWLErrNoAssignmentExpression);
 
-						if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 3, 1, 0) &&
+						if (opo != null && APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 3, 1, 0) &&
 							_bImplicitVars &&
 							_implVarGen.Vars.Contains(_stActionName, opo.Id, 0))
 						{
@@ -893,7 +893,7 @@ namespace PELTELOR.ElreVia.Safety.NWLImplementation
 						_bHasSideEffect = true;
 					}
 
-					if (_bInVersionsRangeB)
+					if (_bInVersionsRangeB && opo != null)
 					{
 						if ((opo.Flags as IFlags2).Negation2)
 						{
