@@ -313,10 +313,13 @@ namespace PELTELOR.ElreVia.NWLObject
 				if (i < inputAssigns.Length && inputAssigns[i].RValue != null && inputAssigns[i].RValue.ToString() != "!!!ERROR!!!") {
 					Push();
 					inputAssigns[i].RValue.AcceptVisitor(this);
-					// An argument that builds no tree gets no input slot, which shifts later
-					// inputs against their parameter names.
 					if (TopOfStack.CurrentBoxTree != null) {
 						box.AppendInputItem(TopOfStack.CurrentBoxTree);
+					}
+					else {
+						BoxTreeOperand emptyArg = new BoxTreeOperand();
+						emptyArg.Operand.OperandExpr = "";
+						box.AppendInputItem(emptyArg);
 					}
 					Pop();
 				}

@@ -412,6 +412,12 @@ namespace _3S.ElreVia.Safety.NWLImplementation
           ((IExprement)inputitems[i].RValue).AcceptVisitor(this);
           if (TopOfStack.CurrentBoxTree != null)
             boxtree.AppendInputItem(TopOfStack.CurrentBoxTree);
+          else
+          {
+            IBoxTreeOperand iocopy = new BoxTreeOperand();
+            iocopy.Operand.OperandExpr = "";
+            boxtree.AppendInputItem(iocopy);
+          }
           Pop();
         }
         else
