@@ -212,7 +212,7 @@ namespace Lanrovel.Setup.Frame.Gui.Content.InstallDirectory
                 // A folder that does not exist opens the dialog with an empty start path.
                 var path = Directory.Exists(this.InstallationPath) ? this.InstallationPath : "";
                 var result = this.dialogService.ShowOpenFolderDialogModal(ref path);
-                if (result == DialogResult.Yes)
+                if (result == DialogResult.OK)
                 {
                     this.InstallationPath = path;
                 }
