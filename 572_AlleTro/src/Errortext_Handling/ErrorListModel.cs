@@ -73,12 +73,10 @@ namespace AlleTro.Errortext_Handling
                 // matches, not an equal copy.
                 if (entry.ErrorEntry == args.Error)
                 {
+                    UnderlyingModel.RemoveRootNode(entry);
                     break;
                 }
             }
-
-            if (entry != null && entry.ErrorEntry == args.Error)
-                UnderlyingModel.RemoveRootNode(entry);
         }
 
         private void OnDutWrapper_RaiseAddErrorLine(object sender, AddErrorLineEventArgs args)
