@@ -216,7 +216,7 @@ namespace AlleTro
                 IEditorView editorView = APEnvironment.Engine.Frame.EditorViewInFront;
                 IEditor frontEditor = editorView as IEditor;
 
-                if (editorView != null && frontEditor != null &&
+                if (frontEditor != null &&
                     frontEditor.ObjectGuid == mos.ObjectGuid && frontEditor.ProjectHandle == mos.ProjectHandle)
                 {
                     long dwPos;
