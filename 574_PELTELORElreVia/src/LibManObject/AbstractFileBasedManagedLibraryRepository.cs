@@ -962,7 +962,6 @@ namespace PELTELOR.ElreVia.LibManObject
             }
             catch
             {
-                project?.Close();
                 throw new ManagedLibraryNoProjectInfoException();
             }
 
@@ -972,17 +971,14 @@ namespace PELTELOR.ElreVia.LibManObject
 
             if (String.IsNullOrWhiteSpace(title))
             {
-                project.Close();
                 throw new ManagedLibraryNoTitleException();
             }
             if (version == null)
             {
-                project.Close();
                 throw new ManagedLibraryNoVersionException();
             }
             if (String.IsNullOrWhiteSpace(company))
             {
-                project.Close();
                 throw new ManagedLibraryNoCompanyException();
             }
             // A missing or non-boolean value counts as not an interface library.
@@ -1481,9 +1477,12 @@ namespace PELTELOR.ElreVia.LibManObject
             // than once without asking again.
             using (new PasswordContext(stPath))
             {
-                GetInterfaceLibraryInfo(stPath, out var title, out var version, out var company, out var isInterfaceLibrary, out var projHandle);
+                // The project that GetInterfaceLibraryInfo opens is closed in the finally below,
+                // also when one of its checks throws.
+                int? projHandle = null;
                 try
                 {
+                GetInterfaceLibraryInfo(stPath, out var title, out var version, out var company, out var isInterfaceLibrary, out projHandle);
 
                 // An interface library is first installed as a sandbox copy and checked against
                 // its nearest older and newer versions. The sandbox copy is always uninstalled
