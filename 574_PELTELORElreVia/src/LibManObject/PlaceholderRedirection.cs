@@ -46,12 +46,15 @@ namespace PELTELOR.ElreVia.LibManObject
 			
 			// A second-level resolver result is used only when the device setting gives none, as
 			// in the full overload.
-			string result2ndLevel = Do2ndLevelLibResolution( tarset, stPlaceholderName, stDefaultLibrary, out string defaultNamespace2ndLevel,
-															out string _);
-			if (String.IsNullOrEmpty( resultWithPreservedAsterisk ) && result2ndLevel != null)
+			if (String.IsNullOrEmpty( resultWithPreservedAsterisk ))
 			{
-				stDefaultNamespace = defaultNamespace2ndLevel;
-				return result2ndLevel;
+				string result2ndLevel = Do2ndLevelLibResolution( tarset, stPlaceholderName, stDefaultLibrary, out string defaultNamespace2ndLevel,
+																out string _);
+				if (result2ndLevel != null)
+				{
+					stDefaultNamespace = defaultNamespace2ndLevel;
+					return result2ndLevel;
+				}
 			}
 
 			if ( String.IsNullOrEmpty( resultWithPreservedAsterisk ) && ( !APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq( 3, 5, 18, 0) ) && APEnvironment.ManagedLibraryMgr.LibraryProfileMgr != null )
