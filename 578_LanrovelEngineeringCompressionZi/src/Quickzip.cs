@@ -79,24 +79,25 @@ namespace Lanrovel.Engineering.Compression.Zip
                 throw new IOException("The specified zip file already exists and overwrite is not allowed.");
 
             var filesList = new List<string>();
-            // The archive being replaced is left out, as it is truncated while the list is zipped.
-            var zipFullPath = Path.GetFullPath(zipFileName);
-            var pathComparison = Path.DirectorySeparatorChar == '\\' ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
             foreach (var path in filesToZip)
             {
                 // Paths that are neither an existing file nor an existing folder are silently
                 // ignored, and an empty list still produces a valid empty archive.
                 if (File.Exists(path))
                 {
-                    if (!string.Equals(Path.GetFullPath(path), zipFullPath, pathComparison))
-                        filesList.Add(path);
+                    filesList.Add(path);
                 }
                 else if (Directory.Exists(path))
                 {
                     var searchOption = recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
-                    filesList.AddRange(Directory.GetFiles(path, "*.*", searchOption).Where(f => !string.Equals(Path.GetFullPath(f), zipFullPath, pathComparison)));
+                    filesList.AddRange(Directory.GetFiles(path, "*.*", searchOption));
                 }
             }
+
+            // The archive being replaced is left out, as it is truncated while the list is zipped.
+            var zipFullPath = Path.GetFullPath(zipFileName);
+            var pathComparison = Path.DirectorySeparatorChar == '\\' ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+            filesList.RemoveAll(f => string.Equals(Path.GetFullPath(f), zipFullPath, pathComparison));
 
             // GetDirectoryName returns empty for a bare file name, in which case the archive goes
             // into the current directory and nothing is created.
