@@ -269,9 +269,9 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
 
 			var messages = ((ILMPreCompileService3)APEnvironment.LMServiceProvider.PreCompileService).GetExprementMessages(empty);
 
-			string stPragmas = string.Empty;
 			foreach (var msg in messages)
 			{
+				string stPragmas = string.Empty;
 				switch (msg.Severity)
 				{
 					case PELTELOR.ElreVia.Core.Messages.Severity.Error:
@@ -293,7 +293,6 @@ namespace PELTELOR.ELREVIA.LadderObjectAP.LanguageModel
 
 				stPragmas += msg.Text + "'}\r\n";
 				STWriter.AddToken(stPragmas);				
-				stPragmas = string.Empty;
 			}
 
 			STWriter.AddToken(Indent);
