@@ -3185,7 +3185,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 				if (!(bIncludeSubBoxes || ignoreMainInput))
 				{
 					//only take the first input
-					predecessors = new List<Connection> { gobStart.GetInputConnections().First() };
+					predecessors = new List<Connection> { predecessors.First() };
 				}
 				else
 				{
