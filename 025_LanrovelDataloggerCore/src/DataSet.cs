@@ -257,13 +257,13 @@ namespace Lanrovel.Datalogger.Core
                     continue;
                 }
 
-                nearestPointIndex = GetNearestDataPointFromXPosition(current, horizontalRulerGridScalePosition);
-                minNearestValue = GetScaledCurveXValue(current, nearestPointIndex);
                 // Channels without samples are left out of the candidates.
                 if (current.CurvePointCollection.Count <= 0)
                 {
                     continue;
                 }
+                nearestPointIndex = GetNearestDataPointFromXPosition(current, horizontalRulerGridScalePosition);
+                minNearestValue = GetScaledCurveXValue(current, nearestPointIndex);
                 nearestValuesList.Add(
                     new Tuple<int, double, double>(
                         (int)current.ChannelNumber,
@@ -323,12 +323,12 @@ namespace Lanrovel.Datalogger.Core
                     continue;
                 }
 
-                nearestPointIndex = GetNearestDataPointFromXPosition(current, horizontalLineGridScalePosition);
-                minNearestValue = GetScaledCurveXValue(current, nearestPointIndex);
                 if (current.CurvePointCollection.Count <= 0)
                 {
                     continue;
                 }
+                nearestPointIndex = GetNearestDataPointFromXPosition(current, horizontalLineGridScalePosition);
+                minNearestValue = GetScaledCurveXValue(current, nearestPointIndex);
                 nearestValuesList.Add(
                     new Tuple<int, double, double>(
                         (int)current.ChannelNumber,

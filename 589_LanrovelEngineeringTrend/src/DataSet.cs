@@ -278,11 +278,11 @@ namespace Lanrovel.Engineering.Trend
                 activeChannel = Channels.GetChannel(index);
                 if ((activeChannel != null) && activeChannel.Visible)
                 {
-                    dataPoint = GetNearestDataPointFromXPosition(activeChannel, horizontalRulerGridScalePosition);
-                    minNearestValue = this.GetScaledCurveXValue(activeChannel, dataPoint);
                     // Channels without samples are left out of the candidates.
                     if (activeChannel.CurvePointCollection.Count <= 0)
                         continue;
+                    dataPoint = GetNearestDataPointFromXPosition(activeChannel, horizontalRulerGridScalePosition);
+                    minNearestValue = this.GetScaledCurveXValue(activeChannel, dataPoint);
                     nearestChannelList.Add(new Tuple<int, double, double>((int)activeChannel.ChannelNumber, minNearestValue, Math.Abs(horizontalRulerGridScalePosition - minNearestValue)));
                 }
             }
@@ -334,10 +334,10 @@ namespace Lanrovel.Engineering.Trend
 
                 if ((activeChannel != null) && activeChannel.Visible)
                 {
-                    dataPoint = GetNearestDataPointFromXPosition(activeChannel, horizontalLineGridScalePosition);
-                    minNearestValue = this.GetScaledCurveXValue(activeChannel, dataPoint);
                     if (activeChannel.CurvePointCollection.Count <= 0)
                         continue;
+                    dataPoint = GetNearestDataPointFromXPosition(activeChannel, horizontalLineGridScalePosition);
+                    minNearestValue = this.GetScaledCurveXValue(activeChannel, dataPoint);
                     nearestChannelList.Add(new Tuple<int, double, double>((int)activeChannel.ChannelNumber, minNearestValue, Math.Abs(horizontalLineGridScalePosition - minNearestValue)));
                 }
             }
