@@ -8,7 +8,7 @@ using Xunit;
 
 namespace VisualElem.Tests
 {
-   /// <summary>Issue 52: the chart's stored gradient (its conversion from and to the editor's gradient, and its copy) and
+   /// <summary>The chart's stored gradient (its conversion from and to the editor's gradient, and its copy) and
    /// the cycling selection of overlapping elements (Ctrl+Shift click).</summary>
    public class ChartGradientAndRingSelectionTests
    {

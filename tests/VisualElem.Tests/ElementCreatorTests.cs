@@ -5,7 +5,7 @@ using Xunit;
 
 namespace VisualElem.Tests
 {
-   /// <summary>Issue 15: the element model's element creators, created by the host's component manager.</summary>
+   /// <summary>The element model's element creators, created by the host's component manager.</summary>
    [Collection(InstalledElementsFixture.Collection)]
    public class ElementCreatorTests
    {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace VisualElem.Tests
 {
-   /// <summary>Issue 50: element model jobs that stopped on a value the code itself allows for.</summary>
+   /// <summary>Element model jobs that stopped on a value the code itself allows for.</summary>
    [Collection(InstalledElementsFixture.Collection)]
    public class ElementModelFaultTests
    {

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace VisualElem.Tests
 {
-   /// <summary>Issue 15: a generic element of a visualization made for the test, created through the host.</summary>
+   /// <summary>A generic element of a visualization made for the test, created through the host.</summary>
    [Collection(InstalledElementsFixture.Collection)]
    public class GenericElementTests
    {

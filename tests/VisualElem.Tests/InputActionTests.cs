@@ -11,7 +11,7 @@ using Xunit;
 
 namespace VisualElem.Tests
 {
-   /// <summary>Issue 15: the element model's input actions, created by the host's component manager.</summary>
+   /// <summary>The element model's input actions, created by the host's component manager.</summary>
    public class InputActionTests
    {
       private static readonly Guid ChangeVisuInputActionFactoryGuid = new Guid("{63A2CC67-9085-41BD-BF46-97F0908EFD56}");

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace VisualElem.Tests
 {
-   /// <summary>Issue 15 (tr5): the input configuration dialog of an element's input event, as the property view's input
+   /// <summary>The input configuration dialog of an element's input event, as the property view's input
    /// configuration editor (the wrapper the host creates by its type guid) opens it.</summary>
    public class InputConfigurationEditorTests
    {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace VisualElem.Tests
 {
-   /// <summary>The trace configuration dialog's parts that came in (tr1): the trace's editor position calculator, the
+   /// <summary>The trace configuration dialog's parts that came in: the trace's editor position calculator, the
    /// variable settings' graph type and the trend's format patterns.</summary>
    public class TraceConfigSettingsTests
    {

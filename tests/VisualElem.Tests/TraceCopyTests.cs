@@ -13,7 +13,7 @@ using OnlineTriggerEdge = PELTELOR.ElreVia.Core.Online.TriggerEdge;
 
 namespace VisualElem.Tests
 {
-   /// <summary>Issue 15 (tr3): the trace copy's controller, which also converts a trace object for a runtime trace element.</summary>
+   /// <summary>The trace copy's controller, which also converts a trace object for a runtime trace element.</summary>
    public class TraceCopyTests
    {
       private static readonly Guid CopyFromTraceDialogControllerTypeGuid = new Guid("{7C8294A7-ADFB-47C3-A567-E5D2D1CDE595}");

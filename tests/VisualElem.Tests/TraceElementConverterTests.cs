@@ -9,7 +9,7 @@ using Xunit;
 
 namespace VisualElem.Tests
 {
-   /// <summary>Issue 15 (vel14): the converter of runtime trace elements to trace elements, as the host creates it.</summary>
+   /// <summary>The converter of runtime trace elements to trace elements, as the host creates it.</summary>
    public class TraceElementConverterTests
    {
       private static readonly Guid RuntimeTraceToTraceGuid = new Guid("{2C6246A6-4069-4B24-9B40-14DDE46D989A}");

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace VisualElem.Tests
 {
-   /// <summary>Issue 15 (tr3): the trace variables' compare (content provider and snippet context as the host creates them).</summary>
+   /// <summary>The trace variables' compare (content provider and snippet context as the host creates them).</summary>
    public class TraceVariableCompareTests
    {
       private static readonly Guid TracePacketTypeGuid = new Guid("{FEE3662D-4A4F-4476-A66F-BBAB4723D827}");

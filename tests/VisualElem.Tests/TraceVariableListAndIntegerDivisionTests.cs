@@ -12,7 +12,7 @@ using Xunit;
 
 namespace VisualElem.Tests
 {
-   /// <summary>Issue 52: trace variable lists and integer division that gave a wrong result or lost data.</summary>
+   /// <summary>Trace variable lists and integer division that gave a wrong result or lost data.</summary>
    public class TraceVariableListAndIntegerDivisionTests
    {
       private static readonly Guid TracePacketTypeGuid = new Guid("{FEE3662D-4A4F-4476-A66F-BBAB4723D827}");

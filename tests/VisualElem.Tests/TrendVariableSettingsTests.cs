@@ -13,7 +13,7 @@ using Xunit;
 
 namespace VisualElem.Tests
 {
-   /// <summary>Issue 15 (tr3): the trend appearance dialog's variable settings tab.</summary>
+   /// <summary>The trend appearance dialog's variable settings tab.</summary>
    public class TrendVariableSettingsTests
    {
       static TrendVariableSettingsTests()

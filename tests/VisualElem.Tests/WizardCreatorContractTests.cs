@@ -6,7 +6,7 @@ using Xunit;
 namespace VisualElem.Tests
 {
    /// <summary>
-   /// Issue 15: the element creators as the visual editor's wizards use them, through the creator contracts (the lamp's
+   /// The element creators as the visual editor's wizards use them, through the creator contracts (the lamp's
    /// variable, the toggle and tap inputs of the complex input factory).
    /// </summary>
    [Collection(InstalledElementsFixture.Collection)]
