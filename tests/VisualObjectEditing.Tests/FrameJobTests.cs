@@ -13,7 +13,7 @@ using TheVisualEditor = PELTELOR.ElreVia.VisualEditor.VisualEditor;
 
 namespace VisualObject.Tests
 {
-   /// <summary>Issue 15: the visual editor's frame jobs (661) on the test profile's frame element.</summary>
+   /// <summary>The visual editor's frame jobs (661) on the test profile's frame element.</summary>
    [Collection(VisualizationProjectFixture.Collection)]
    public class FrameJobTests
    {

@@ -14,7 +14,7 @@ using TheVisualEditor = PELTELOR.ElreVia.VisualEditor.VisualEditor;
 
 namespace VisualObject.Tests
 {
-   /// <summary>Issue 15: the visual editor (661) that the host creates for a visualization of the project.</summary>
+   /// <summary>The visual editor (661) that the host creates for a visualization of the project.</summary>
    [Collection(VisualizationProjectFixture.Collection)]
    public class VisualEditorJobTests
    {

@@ -13,7 +13,7 @@ using TheVisualEditor = PELTELOR.ElreVia.VisualEditor.VisualEditor;
 
 namespace VisualObject.Tests
 {
-   /// <summary>Issue 15: the visual editor's own jobs (661) in the editor the host creates.</summary>
+   /// <summary>The visual editor's own jobs (661) in the editor the host creates.</summary>
    [Collection(VisualizationProjectFixture.Collection)]
    public class VisualEditorViewJobTests
    {

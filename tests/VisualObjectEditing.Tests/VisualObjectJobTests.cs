@@ -16,7 +16,7 @@ using Xunit;
 
 namespace VisualObject.Tests
 {
-   /// <summary>Issue 15: the visual object (666) created by the host, with an element of 663's element model.</summary>
+   /// <summary>The visual object (666) created by the host, with an element of 663's element model.</summary>
    [Collection(VisualizationProjectFixture.Collection)]
    public class VisualObjectJobTests
    {

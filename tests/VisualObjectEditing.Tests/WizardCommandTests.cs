@@ -14,7 +14,7 @@ using Xunit;
 
 namespace VisualObject.Tests
 {
-   /// <summary>Issue 15: the visual editor's wizard commands (661) as the host runs them: the command created by its
+   /// <summary>The visual editor's wizard commands (661) as the host runs them: the command created by its
    /// type guid, executed on the editor in front with the wizard's element selected; the wizard's dialog is answered as a
    /// user would (OK on the model its controller made).</summary>
    [Collection(VisualizationProjectFixture.Collection)]
@@ -202,7 +202,7 @@ namespace VisualObject.Tests
       }
 
       /// <summary>The trend wizard with the date range selector, the legend and the zoom group chosen at their default
-      /// places (the time selector not chosen, see notes/wz2.md): the date range selector below the trend, in
+      /// places (the time selector not chosen): the date range selector below the trend, in
       /// microseconds (the unit of the wizard's zoom times), and the legend, each attached to the trend by its instance
       /// name; the trend names its attached elements; the zoom group's boxes named after the trend, the trend's zoom and
       /// pan variables named after its id. The command's closing save stops at the offline painter (the test
