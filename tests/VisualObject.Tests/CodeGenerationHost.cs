@@ -1,4 +1,4 @@
-// Test helper (kt2): the host services that the visual object's code generation asks for (the IDE host's compiler and
+// Test helper: the host services that the visual object's code generation asks for (the IDE host's compiler and
 // the visualization profile manager, 665, are not rebuilt here): the newest compiler and visualization profile.
 using System;
 using PELTELOR.ElreVia.Core.Components;

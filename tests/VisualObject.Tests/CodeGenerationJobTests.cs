@@ -15,7 +15,7 @@ using Xunit;
 
 namespace VisualObject.Tests
 {
-   /// <summary>Issue 15: the visual object's code generation, through the visualization and visual manager the host creates.</summary>
+   /// <summary>The visual object's code generation, through the visualization and visual manager the host creates.</summary>
    public class CodeGenerationJobTests
    {
       private static readonly Guid VisualObjectFactoryTypeGuid = new Guid("{C351E8A2-C063-47de-A429-EE0BED555955}");
