@@ -14,7 +14,7 @@ using Xunit;
 
 namespace ScriptDriverVisualization.Tests
 {
-   /// <summary>Issue 15: a script's input action factory asks the element model's creator factory (the host's, by type guid).</summary>
+   /// <summary>A script's input action factory asks the element model's creator factory (the host's, by type guid).</summary>
    public class ScriptInputActionFactoryTests
    {
       private static readonly Guid ObjectExtenderTypeGuid = new Guid("{6C003FF8-F9AD-481F-A6F0-0405DD57AC06}");
