@@ -6,7 +6,7 @@ using Xunit;
 namespace VisuElementImplementationExtensions.Tests
 {
    /// <summary>
-   /// Issue 52: the string measurer's wrapping of a line wider than the maximum length.
+   /// The string measurer's wrapping of a line wider than the maximum length.
    /// </summary>
    public class StringMeasurerWrapTests
    {
