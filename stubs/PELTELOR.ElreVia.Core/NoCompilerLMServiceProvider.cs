@@ -1,7 +1,7 @@
 // Stand-in for the host's language model service provider (the compiler is not rebuilt), which the library manager
 // (574, held by the version compatibility manager beside the visual styles editor 669 and the HTML5 control editor
 // 505) asks for at its first idle: its services answer as a host with no compiler plug-in does, like the language
-// model manager of More_vst: nothing is cached, compiled or precompiled; building a language model is refused; its
+// model manager of NoCompilerServices.cs: nothing is cached, compiled or precompiled; building a language model is refused; its
 // scanner reads IEC identifiers. Beside it, the host's project manager where the program opens no project file: it creates
 // an empty project where a part asks for one.
 // The service provider is a plug-in class with a type guid, not a system class: the component manager hands it out only where no system

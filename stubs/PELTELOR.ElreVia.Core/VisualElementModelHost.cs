@@ -1,5 +1,5 @@
 // Stand-in for the IDE platform: the call forms the visual element model (663) uses for the object manager's load state
-// and the IEC literal converter, handed on to the forms the stand-in holds (vel2).
+// and the IEC literal converter, handed on to the forms the stand-in holds.
 using System;
 using System.Globalization;
 using PELTELOR.ElreVia.Core.LanguageModel;

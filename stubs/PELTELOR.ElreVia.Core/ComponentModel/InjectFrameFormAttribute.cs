@@ -1,5 +1,5 @@
 // Stand-in for the IDE platform's injection attribute of the main window's proxy (the host that
-// loads the plug-in parts is not rebuilt; the frame form's injection target of 227 makes the proxy, More_dev).
+// loads the plug-in parts is not rebuilt; the frame form's injection target of 227 makes the proxy, ComponentModel/Internal/InjectionTargets.cs).
 using System;
 
 namespace PELTELOR.ElreVia.Core.ComponentModel

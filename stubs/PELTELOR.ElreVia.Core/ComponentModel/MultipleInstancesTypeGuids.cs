@@ -1,4 +1,4 @@
-// Stand-in member of the platform host's injection (see More46): the type guids of the plug-in classes
+// Stand-in member of the platform host's injection (see PELTELOR/ElreVia/Controls/Controls/DeviceScanHost.cs): the type guids of the plug-in classes
 // that serve a multiple-instances provider, which the EtherCAT editor (035) reads to learn whether any
 // external converter is there without creating one.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the IDE platform (the host, not rebuilt), r2a: the host pieces the visual object's code generators (666)
+// Stand-in for the IDE platform (the host, not rebuilt): the host pieces the visual object's code generators (666)
 // name and no other host piece gives: the signature flag value of its extendable FB_Init method (Superordinates), and a
 // compiler message attached to an expression (a literal of an initialization list) rather than to a statement.
 // Called members only.

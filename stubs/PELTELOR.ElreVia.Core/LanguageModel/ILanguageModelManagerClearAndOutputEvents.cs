@@ -1,4 +1,4 @@
-// Stand-in for the IDE platform (the host, not rebuilt), kn7: what the visual object (666) reads of the host beyond the
+// Stand-in for the IDE platform (the host, not rebuilt): what the visual object (666) reads of the host beyond the
 // other stand-in files: the type guid of the class that serves a shared single instance (the visual object hands it
 // to the command manager), and the language model manager's events before it clears all language models and before
 // it puts out a build's messages (its watchers listen to them; the manager interfaces gain no members, so they stand

@@ -1,4 +1,4 @@
-// Stand-ins for the IDE platform (vel8): the language model's scope of the global signatures, handed on to a language
+// Stand-ins for the IDE platform: the language model's scope of the global signatures, handed on to a language
 // model manager that offers it, and a tree-table model's column editor; only what the visual element model's input
 // actions call.
 namespace PELTELOR.ElreVia.Core.LanguageModel

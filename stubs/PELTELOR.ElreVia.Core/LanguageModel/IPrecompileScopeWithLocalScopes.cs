@@ -1,4 +1,4 @@
-// Stand-ins for the IDE platform (vel6): the precompile scope's local scope of a signature (the scope in which that
+// Stand-ins for the IDE platform: the precompile scope's local scope of a signature (the scope in which that
 // signature's members are found), handed on to a scope that offers it; only what the visual element model calls.
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {

@@ -1,5 +1,5 @@
 // Stand-in for the IDE platform: the call forms the visual element model's input assistant (663) uses on an
-// identifier's info, read from the kind flags the stand-in's identifier info holds (vel3).
+// identifier's info, read from the kind flags the stand-in's identifier info holds.
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {

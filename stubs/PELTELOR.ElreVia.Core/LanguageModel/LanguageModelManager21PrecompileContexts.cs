@@ -1,4 +1,4 @@
-// Host stand-in (the platform's language model manager), vel14: the pre-compile contexts as the obsolete table
+// Host stand-in (the platform's language model manager): the pre-compile contexts as the obsolete table
 // element's constant evaluator (663) reads them through the older manager interface it holds.
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {

@@ -95,7 +95,7 @@ namespace PELTELOR.ElreVia.Core.Options
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-   // Needs "partial" on IIdentifierInfo and CompileAttributes in ../More40 and on IExpression6 in ../More27.
+   // Needs "partial" on IIdentifierInfo and CompileAttributes in ApplicationObjectHost.cs and on IExpression6 in TraceOnlineHost.cs.
    public partial interface IIdentifierInfo
    {
       /// <summary>The variable that the identifier names; null where it names no variable.</summary>

@@ -1,6 +1,6 @@
 // Stand-in for the IDE platform's types that the POU object (part 377) uses and that no part declares:
 // the host that loads the plug-in parts is not rebuilt, it hands in their implementations. Called members only.
-// The method-object contracts (part 584, not built) wait here as More65's IPOUMethodObject does.
+// The method-object contracts (part 584, not built) wait here as IPOUMethodObject (ObjectKindInterfaces.cs) does.
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Components;

@@ -264,7 +264,7 @@ namespace PELTELOR.ElreVia.VarDeclObject
 {
    /// <summary>
    /// The declaration part of a programming object, embedded in it. Declared here beside the POU
-   /// object interface that hands it out (More65); part 198 holds its text form and its class.
+   /// object interface that hands it out (PELTELOR/ElreVia/POUObject/ObjectKindInterfaces.cs); part 198 holds its text form and its class.
    /// </summary>
    [ReleasedInterface]
    public interface IVarDeclObject : IEmbeddedObject, PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelSnippetProvider

@@ -1,4 +1,4 @@
-// Stand-in for the host pieces the visual element repository (665) names and the platform stand-in lacked (vrep3):
+// Stand-in for the host pieces the visual element repository (665) names and the platform stand-in lacked:
 // the language model manager's members it calls (held by the host's services), an expression's messages, the message
 // service's online help topic, a signature whose object guid the repository sets, an image pool whose items keep an
 // order, the progress control's lengthy operation, the platform's base generic interface extension provider (the

@@ -1,4 +1,4 @@
-// Stand-in for the IDE platform (the host, not rebuilt), kn6: what the visual manager (666) and its download name of the
+// Stand-in for the IDE platform (the host, not rebuilt): what the visual manager (666) and its download name of the
 // host and no part holds: the error a file reference gives when its file cannot be read; the compile attribute of the
 // exit code called within the global init/exit slot; the builder's WHILE statement (the host's own interface, since the
 // stand-in's builders gain no members); the removal of an object's language model with the flag of another version; and

@@ -1,4 +1,4 @@
-// Stand-in for the IDE platform (the host, not rebuilt), kn2: the language model pieces the visual object's code
+// Stand-in for the IDE platform (the host, not rebuilt): the language model pieces the visual object's code
 // generators (666) call in forms the other host pieces do not give: a variable reference and a pragma operator are
 // expressions; the builder's declarations of an instance with its FB_init assignments, of a structure and of a
 // variable at a direct address, a repeated array initialization, a compiler define's reference, the hasattribute

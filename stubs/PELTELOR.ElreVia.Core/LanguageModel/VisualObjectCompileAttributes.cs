@@ -1,8 +1,8 @@
-// Stand-in for the IDE platform (the host, not rebuilt), vob8: the compile attributes the visual object's code generators
+// Stand-in for the IDE platform (the host, not rebuilt): the compile attributes the visual object's code generators
 // (666) set on the code they generate: the methods that use instance lazies, the constant blob-initialized variables
 // (with online change support), the access to VAR_IN_OUT of an outer instance, the initialization on online change,
 // the checks of implicit code, of the implemented interfaces and of the super global; and the language model builder's
-// statement and expression forms those generators call (handed on to the builder interfaces that hold them, as More_vob5
+// statement and expression forms those generators call (handed on to the builder interfaces that hold them, as TargetConstraintImageRestrictions.cs
 // does; a has-compatible-type check as the host's own interface, since the stand-in's ILanguageModelBuilder3 gains no
 // members).
 namespace PELTELOR.ElreVia.Core.LanguageModel

@@ -1,4 +1,4 @@
-// Stand-in for the IDE platform (the host, not rebuilt), vob5: its image pool: the restrictions of the target that a plug-in
+// Stand-in for the IDE platform (the host, not rebuilt): its image pool: the restrictions of the target that a plug-in
 // offers the image pool for the images it holds (colours, file formats), as the visual object's
 // ImagePoolTargetConstraintImageRestrictionsProvider implements them (the host asks them; no part does); and the
 // compile attribute the visual object's textual generator writes; the language model builder's members the visual

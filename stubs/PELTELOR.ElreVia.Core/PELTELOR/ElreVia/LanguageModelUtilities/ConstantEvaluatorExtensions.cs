@@ -1,5 +1,5 @@
 // Stand-in for host members (the platform's language model utilities) that 663's trace appearance dialog calls in the
-// form of another version (tr2).
+// form of another version.
 namespace PELTELOR.ElreVia.LanguageModelUtilities
 {
    public static class ConstantEvaluatorExtensions_tr2

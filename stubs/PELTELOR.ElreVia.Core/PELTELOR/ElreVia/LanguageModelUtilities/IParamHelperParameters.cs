@@ -1,4 +1,4 @@
-// Stand-in for the IDE platform (the host, not rebuilt), tr1: the parameter helper's look-ups that the trace
+// Stand-in for the IDE platform (the host, not rebuilt): the parameter helper's look-ups that the trace
 // configuration dialogs (663's record and variable settings) ask for: whether a parameter location exists and its
 // type. A helper of this version implements IParamHelperParameters; the extensions hand the call on to it.
 namespace PELTELOR.ElreVia.LanguageModelUtilities

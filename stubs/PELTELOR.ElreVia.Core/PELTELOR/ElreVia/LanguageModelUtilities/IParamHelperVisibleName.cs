@@ -1,4 +1,4 @@
-// Stand-in for the IDE platform (the host, not rebuilt), kn1: the display path of a parameter location, which the
+// Stand-in for the IDE platform (the host, not rebuilt): the display path of a parameter location, which the
 // host's parameter helper gives (the trace element's code generation of the visual object (666), the trace element's
 // editors (663) and the trace call (670) show a parameter location by it). A helper of this version implements
 // IParamHelperVisibleName; the extension hands the call on to it.

@@ -1,4 +1,4 @@
-// Stand-in for the IDE platform (the host, not rebuilt), kn4: the precompile utilities' type look-ups that the visual
+// Stand-in for the IDE platform (the host, not rebuilt): the precompile utilities' type look-ups that the visual
 // object's (666) frame configuration checker calls (a compiled type by its name, a type's signature in an evaluation
 // context, whether a compiled type is primitive). The stand-in's utilities give them where they hold the interface.
 

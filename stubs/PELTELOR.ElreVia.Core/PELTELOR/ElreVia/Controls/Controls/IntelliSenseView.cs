@@ -1,4 +1,4 @@
-// Stand-ins for the IDE platform (vel5): the intellisense pop-up the text editors open under the caret (a plain WinForms
+// Stand-ins for the IDE platform: the intellisense pop-up the text editors open under the caret (a plain WinForms
 // list in a drop-down), and the precompile utilities' library look-up by namespace; only the members the visual element model calls.
 // Also: the precompile service's search of signatures by name (handed on to the language model manager) and the constant
 // evaluator that names the owning signature (contract only).

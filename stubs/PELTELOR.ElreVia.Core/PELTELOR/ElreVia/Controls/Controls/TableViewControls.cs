@@ -1,4 +1,4 @@
-// Stand-in for the platform's table grid (TableView, its columns and cells; the column header is More_059's) and its numeric
+// Stand-in for the platform's table grid (TableView, its columns and cells; the column header is the device communication stand-in's) and its numeric
 // text box, as the EtherCAT plug-in's connector pages use them; no part holds them. Plain WinForms.
 using System;
 using System.Collections.Generic;
