@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		// The visual object's client checks read an HMI client's target visualization under this name (alias: the HMI
 		// client runs the visualization on its device as a target client does).
 		hmiTarget = HMI,
-		// Variants the visual object tests and no producer of the first commit sets (r2b): the matrix display, a visual
+		// Variants the visual object tests and no producer of the first commit sets: the matrix display, a visual
 		// manager without visualization tree, and a manager's overlay and normal display. No file gives their numbers:
 		// bits no member uses.
 		Matrix = 256, NOT_USE_VISUTREE = 512, eDisplayVariant_Overlay = 1024, eDisplayVariant_Normal = 2048

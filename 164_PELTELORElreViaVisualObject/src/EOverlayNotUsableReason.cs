@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		/// <exclude />
 		[PELTELOR.ElreVia.Core.Components.ReleasedEnumMember]
 		VisuProfileVersion,
-		// The visual object's names (of another version) for the same reasons (kn6).
+		// The visual object's names (of another version) for the same reasons.
 		TargetDoesntSupportIt = TargetSupport,
 		NoTargetvisus = NoTargetsPresent,
 		VisuElemBaseToOld = CompilerVersion,

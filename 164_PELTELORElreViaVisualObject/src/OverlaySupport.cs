@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.VisualObject
         /// </summary>
         [ReleasedEnumMember]
         Disabled = 2,
-        // The visual manager's merger and event watcher name them so (another version's names, kn6).
+        // The visual manager's merger and event watcher name them so (another version's names).
         Enable = Enabled, Overlay = Enabled,
         Disable = Disabled, NoOverlay = Disabled
 

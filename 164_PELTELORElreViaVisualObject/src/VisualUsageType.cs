@@ -37,13 +37,13 @@ namespace PELTELOR.ElreVia.VisualObject
         KeyboardDialog = 8,
         ContainerBlock = 9,
         None = 10,
-        // Names of other versions the visual object reads (kn6): a plain visualization (the usage of an object without
+        // Names of other versions the visual object reads: a plain visualization (the usage of an object without
         // visual property), a dialog, and the login visualization.
         FRAME = Visualization, WholeVisu = Visualization, Managed = Visualization, Image = Visualization,
         NoUsage = Visualization, Normal = Visualization,
         VisuDialogType = Dialog, SelfContainedDialog = Dialog, DialogBackground = Dialog,
         VisualUsageLoginVisu = Login, VisualizationIsLogin = Login, LoginView = Login,
-        // Usages the visual object names and no value above means (r2b): a compiled prototype (its code generator builds
+        // Usages the visual object names and no value above means: a compiled prototype (its code generator builds
         // it as a visualization), a schedule page (shown only with the embedded runtime) and a stand-alone visualization
         // (the library dialogs). No file gives their numbers: the next free values.
         CompiledPrototype = 11,

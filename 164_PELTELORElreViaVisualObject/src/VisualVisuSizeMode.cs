@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.VisualObject
         AutoWithoutBackgroundImage = AutoDetect,
         // The visual editor's (661) name of the size given by the visualization manager's settings.
         FromVisuManager = 3,
-        // The size manager and the documentation name them so (kn6): a constant size, the background image's size, and
+        // The size manager and the documentation name them so: a constant size, the background image's size, and
         // the automatic modes (the default one takes the background image in).
         Fixed = Specified, SetToConstValue = Specified, UseBackgroundImageSize = AutoDetectWithBgImage,
         Automatic = AutoDetect, Default = AutoDetectWithBgImage,

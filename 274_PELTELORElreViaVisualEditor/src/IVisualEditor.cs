@@ -261,7 +261,7 @@ namespace PELTELOR.ElreVia.VisualEditor
     /// Asked by the visual object's web visualization file protection (666) when it paints a visualization for its
     /// images: the login elements, the digital set points and the digital manipulation elements are painted visible.
     /// The offline renderer (661) reads none of them and no flag above means the same; no file gives their numbers:
-    /// bits no member uses (r2b).
+    /// bits no member uses.
     /// </summary>
     LoginElementsVisible = 8,
     /// <summary>See <see cref="LoginElementsVisible"/>.</summary>

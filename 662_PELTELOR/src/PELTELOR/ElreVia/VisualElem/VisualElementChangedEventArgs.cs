@@ -719,7 +719,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// <summary>Adjusted by application</summary>
 		[ReleasedEnumMember]
 		Fixed,
-		/// <summary>The trace appearance dialog's names (663, tr2): the fixed length and its range from 0, fixed min/max, the full (automatic) scale</summary>
+		/// <summary>The trace appearance dialog's names (663): the fixed length and its range from 0, fixed min/max, the full (automatic) scale</summary>
 		FixedSize = FixedLength, Range = FixedLength, MinMax = Fixed, Full = Auto,
 		/// <summary>The trace element's axis settings' name (663)</summary>
 		Automatic = Auto,
@@ -792,7 +792,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		Directly = Line,
 		/// <summary>The trace variable's (670) default: no area</summary>
 		eCTypeOff = Line,
-		/// <summary>The trace variable's impulse curve (663's variable settings, tr1): no file gives its number, the next free value</summary>
+		/// <summary>The trace variable's impulse curve (663's variable settings): no file gives its number, the next free value</summary>
 		Impulse = 2,
 	}
 
@@ -815,7 +815,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		[ReleasedEnumMember]
 		FromStyle
 		,
-		/// <summary>The trace appearance dialog's names (663, tr2): the chosen (style) colour, white (none drawn)</summary>
+		/// <summary>The trace appearance dialog's names (663): the chosen (style) colour, white (none drawn)</summary>
 		StyleColor = DrawBackground, White = NoBackground,
 		/// <summary>The trace element's diagram settings' names (663): not set yet, a plain colour, none, the style's</summary>
 		Unknown = Undefined,
@@ -901,10 +901,10 @@ namespace PELTELOR.ElreVia.VisualElem
 		MeasureSlowdownFactor = TrendMeasureSlowdownFactor,
 		/// <summary>The colour column of the trend's variable display settings (the visual object names it; no position of the first commit)</summary>
 		VariableColor = 13300,
-		/// <summary>The end of the positions (one past the last), which the visual object's variable checker compares with
-		/// (r2b). No file gives its number: the next free value, which no position above takes.</summary>
+		/// <summary>The end of the positions (one past the last), which the visual object's variable checker compares with.
+		/// No file gives its number: the next free value, which no position above takes.</summary>
 		eEP_End = 11,
-		/// <summary>The trace configuration dialog's names (663, tr1): the packet's variable, its record condition and trigger,
+		/// <summary>The trace configuration dialog's names (663): the packet's variable, its record condition and trigger,
 		/// the trend's slowdown factor, a variable's own record condition, and the position calculator's variable positions</summary>
 		TraceVariable = Variable, TraceRecordCondition = RecordCondition, TrendRecordIdentifier = TrendMeasureSlowdownFactor,
 		FENVAVELAdditionalBasePosition = RecordCondition, TraceVariableConfiguration = Variable, VariableTrigger = VariableRecordCondition,
@@ -948,7 +948,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		Standard = DrawBackground,
 		/// <summary>The trace variable's (670) default: a solid fill</summary>
 		eFtSolid = DrawBackground,
-		/// <summary>The trace variable's fill of one colour (663's variable settings, tr1)</summary>
+		/// <summary>The trace variable's fill of one colour (663's variable settings)</summary>
 		Color = DrawBackground
 	}
 
@@ -959,7 +959,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	public enum EGraphType
 	{
 		/// <summary>Neither drawn nor recorded: the trace copy's (663) mark of the variables of a trace object converted
-		/// for a runtime trace. No file gives its number: one outside the graph kinds (tr3).</summary>
+		/// for a runtime trace. No file gives its number: one outside the graph kinds.</summary>
 		EGT_SkipGraphAndRecord = 255,
 		/// <summary>No graph or points</summary>
 		[ReleasedEnumMember]
@@ -1022,7 +1022,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		DiscretMeasureValue = Point,
 		/// <summary>Name of the trace variable (663): the default graph of a variable, a line through its points</summary>
 		Value = LineWithPoints,
-		/// <summary>The trace variable settings' names (663, tr1), as Trace.Common.Utils splits them into line and point kind</summary>
+		/// <summary>The trace variable settings' names (663), as Trace.Common.Utils splits them into line and point kind</summary>
 		Dot = Point, Line = Lines, LineAndDot = LineWithPoints, LineAndCross = LinesWithCrosses,
 		LineAndBigCircle = LinesWithBigCircle, LineAndSmallCircle = LinesWithSmallCircle, StepAndDot = StepWithPoints,
 		StepAndCross = StepWithCrosses, StepAndBigCircle = StepWithBigCircle, StepAndSmallCircle = StepWithSmallCircle,
@@ -1132,7 +1132,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// </summary>
 		[ReleasedEnumMember]
 		Trace = 0,
-		// The trace configuration dialog's names (663, tr1): the trace element's consumer and the trend's
+		// The trace configuration dialog's names (663): the trace element's consumer and the trend's
 		CPC_TRACE = Trace, TraceMgrPacketConsumer_Trace = Trace, TraceConsumer = Trace, ObjTrace = Trace,
 		CPC_TREND = TrendRecording, TraceMgrPacketConsumer_Trend = TrendRecording, TrendChartElement = TrendRecording,
 		TrendViewer = TrendRecording, XYChartObject = TrendRecording,
@@ -1141,7 +1141,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		/// </summary>
 		[ReleasedEnumMember]
 		TrendRecording = 1,
-		/// <summary>The trace appearance dialog's names (663, tr2): the default (trace) consumer, the trend's, the NC's (no caller of this version sets it)</summary>
+		/// <summary>The trace appearance dialog's names (663): the default (trace) consumer, the trend's, the NC's (no caller of this version sets it)</summary>
 		Defaut = Trace, Trend = TrendRecording, NC = 15500,
 		/// <summary>
 		/// Visualization consumer of the data (the trend recording editor's view)

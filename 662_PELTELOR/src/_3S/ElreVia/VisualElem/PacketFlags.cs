@@ -71,13 +71,13 @@ namespace PELTELOR.ElreVia.VisualElem
         // The trend call's (670) name of the microsecond timestamps.
         ResolutionMicrosecond = Timestamp_US,
 
-        // The trace configuration dialog's names (663, tr1): record condition, autostart, time resolution.
+        // The trace configuration dialog's names (663): record condition, autostart, time resolution.
         COND_AQUISITION = Condition,
         HAS_AUTOSTART = Autostart,
         MILLIS = Timestamp_MS,
         MICROS = Timestamp_US,
 
-        // The trace exporter's flags (663, tr1): no file gives their number (bits of their own).
+        // The trace exporter's flags (663): no file gives their number (bits of their own).
         Kept = 0x00000100,
         NoBufferOverflow = 0x00000200,
     }

@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.VisualElem
 		Negative = 2,
 		[ReleasedEnumMember]
 		Both = 3,
-		// The trace configuration dialog's names (663, tr1).
+		// The trace configuration dialog's names (663).
 		NoEdge = None,
 		RisingEdge = Positive,
 	}

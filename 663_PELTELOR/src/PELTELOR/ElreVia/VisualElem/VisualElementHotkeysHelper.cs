@@ -1,4 +1,4 @@
-// Written from its callers (GenericVisualElem, vel6): the element's keyboard usage rows in the property view, built from
+// Written from its callers (GenericVisualElem): the element's keyboard usage rows in the property view, built from
 // the visualization's hotkeys configuration (164's IHotkeysConfiguration), and a change of one of them handed to the
 // visual editor as a hotkey configuration change of the element (which updates the configuration).
 using System.Collections;

@@ -202,7 +202,7 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
       Light = 0x0200, Medium = 0x0400, Black = 0x0800, CrossedOut = Strikeout,
       Inverted = 0x1000, FlashInverted = 0x2000, FlashHidden = 0x4000,
       // The additional font styles the visual object (666) carries into the runtime's font style: abbreviated text and the
-      // top and bottom clipping of a text. No file gives their numbers: bits no member uses (r2b). The runtime's style is a
+      // top and bottom clipping of a text. No file gives their numbers: bits no member uses. The runtime's style is a
       // ushort, so Utilities.ConvertFontStyle keeps only the first of them there.
       AbbreviatedText = 0x8000, TopClipping = 0x10000, BottomClipping = 0x20000
    }

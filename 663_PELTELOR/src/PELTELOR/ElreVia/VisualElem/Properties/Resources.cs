@@ -1,4 +1,4 @@
-// Written from its callers (vel13): the element model's images that the XY chart configuration dialog's context menu
+// Written from its callers: the element model's images that the XY chart configuration dialog's context menu
 // shows (add, delete, move up, move down). No part holds the images: each is a blank placeholder.
 using System.Drawing;
 

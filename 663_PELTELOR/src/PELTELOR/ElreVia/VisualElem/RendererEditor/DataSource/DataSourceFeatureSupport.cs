@@ -1,4 +1,4 @@
-// Written from its caller (the data source editor, vel6): the data source component's features (trend, trace, alarms)
+// Written from its caller (the data source editor): the data source component's features (trend, trace, alarms)
 // asked of a data source's provider settings, whose own feature check names the provider's features.
 using PELTELOR.ElreVia.DataSourcesObject;
 using PELTELOR.ElreVia.DataSourcesObject.Provider;

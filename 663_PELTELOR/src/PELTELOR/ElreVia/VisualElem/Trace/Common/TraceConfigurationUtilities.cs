@@ -1,4 +1,4 @@
-// Written from its callers (tr2): the trace dialogs' time, value and colour helpers (ITraceConfigurationUtilities2),
+// Written from its callers: the trace dialogs' time, value and colour helpers (ITraceConfigurationUtilities2),
 // which APEnvironment.TraceConfigurationUtilities hands out and no part implemented. Times are texts of one IEC time
 // unit ("2.5ms"), as the dialogs' axis editors show them and read them back (ParseDuration: "number(time unit)").
 using System;

@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 namespace PELTELOR.ElreVia.VisualElem.Trace.Common
 {
     /// <summary>
-    /// Written from their callers (the record and variable settings of the trace configuration dialog, tr1): the trace
+    /// Written from their callers (the record and variable settings of the trace configuration dialog): the trace
     /// configuration utilities' buffer duration and the conversions of a variable's warning limits, in the call forms
     /// those callers use, over the utilities' own IEC number parsing.
     /// </summary>

@@ -62,7 +62,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Record
 
         /// <summary>
         /// Written from its callers (the trace configuration editor and the trend's record controller, which pass these
-        /// arguments on, tr1): keeps the view, the consumer and the trend storage, builds the input assistant categories
+        /// arguments on): keeps the view, the consumer and the trend storage, builds the input assistant categories
         /// of the trigger variable (variables of the primitive types, or parameters) and of the record condition, and
         /// follows the project's tasks (the destructor detaches again).
         /// </summary>

@@ -977,7 +977,7 @@ namespace PELTELOR.ElreVia.VisualElem.Trace.Variable
         }
 
         /// <summary>
-        /// Written from its caller (the trace configuration editor, tr1): keeps the view, the consumer and the packet
+        /// Written from its caller (the trace configuration editor): keeps the view, the consumer and the packet
         /// (whose trend axes a trend's variable reads), the visualization's style colours and the global text list of the
         /// application (the variable's description), builds the input assistant categories of the variable (variables of
         /// the primitive types, or parameters); each trend warning is asked once per controller.
