@@ -103,7 +103,7 @@ namespace TD.SandBar
       }
 
       /// <summary>Raised before the item's sub-items are shown (the trace configuration editor's (663) context menu
-      /// enables its entries then, tr1).</summary>
+      /// enables its entries then).</summary>
       public event MenuItemBase.BeforePopupEventHandler BeforePopup;
 
       /// <summary>
@@ -230,7 +230,7 @@ namespace TD.SandBar
          None,
          MinimizeAndClose,
          All,
-         // The trace configuration editor's (663) name of no buttons (tr1).
+         // The trace configuration editor's (663) name of no buttons.
          Never = None
       }
 
