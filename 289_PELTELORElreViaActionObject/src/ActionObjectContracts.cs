@@ -1,5 +1,5 @@
 // The action object's own contracts that its files and its callers (370) use and no part declares.
-// IActionObject itself stays in the host stand-in (More65), where the navigator control already finds it.
+// IActionObject itself stays in the host stand-in (ObjectKindInterfaces.cs), where the navigator control already finds it.
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ImplementationObject;
