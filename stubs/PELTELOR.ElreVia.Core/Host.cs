@@ -136,7 +136,7 @@ namespace PELTELOR.ElreVia.Core.Messages
       Mesg = Text,
       // The severity of the safety device's application messages (641).
       Application = 7400,
-      // Named by the visual element repository (665) (vrep3).
+      // Named by the visual element repository (665).
       Info = Information,
    }
 }

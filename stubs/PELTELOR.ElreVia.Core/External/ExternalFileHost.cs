@@ -18,10 +18,10 @@ namespace PELTELOR.ElreVia.Core.External
       Prompt,
       // Read by the data sources object (299).
       AutoUpdateOn = Auto,
-      // Named by the visual element repository (665) (vrep3).
+      // Named by the visual element repository (665).
       Never = Nothing,
       // The visual object's (666) style image pool adds its images so: the file is always written to disk. No file gives
-      // its number: the next free value (r2b).
+      // its number: the next free value.
       AlwaysWriteToDisk = 3,
    }
 

@@ -164,9 +164,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Fields = 9902,
       // The element model's intellisense (663): identifiers and function block instances (bits of their own).
       FindIdents = 0x4000000, FindFbInstances = 0x8000000,
-      // The visual object's native elements (666): a structure's members (the fields), with their variable information, each once (values of kn7's range).
+      // The visual object's native elements (666): a structure's members (the fields), with their variable information, each once (values of their own).
       Varlist = Fields, Withvarinfo = 13601, NoDuplicates = 13602,
-      // The XY chart's curve page (663): a structure's methods, actions and properties too (values of vel13's range).
+      // The XY chart's curve page (663): a structure's methods, actions and properties too (values of their own).
       IncludeIecMethods = 14800, IncludeIecActions = 14801, IncludeLocalProperties = 14802
    }
 

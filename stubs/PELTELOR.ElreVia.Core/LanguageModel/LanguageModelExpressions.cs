@@ -713,7 +713,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the visual editor's frame parameters (661): the kinds of a visualization's interface variable that
       // configure its symbol or choose its editor.
       eVisuFbSymbolConfiguration = 11000, eVisuFbEditor = 11001,
-      // Names the visual element repository (665) uses (vrep3); VarInput, VarInOut and Const as above.
+      // Names the visual element repository (665) uses; VarInput, VarInOut and Const as above.
       VAR_INPUT = VariablesInput,
       VAR_IN_OUT = VariablesInput_Output,
       VAR_OUTPUT = VariablesOutput,
@@ -727,11 +727,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // The element model's variable input assistant item (663) and the visual object's code generators (666): InOut is the
       // input section (666 declares FB_Init's bInitRetains and bInCopyCode and a method's parameters under it), VarOutput the output one.
       InOut = VariablesInput, VarOutput = VariablesOutput,
-      // The visual object's code generators (666, vob5): the sections of a declaration (VarInfo.GetVarTypeString); Var_Input is
+      // The visual object's code generators (666): the sections of a declaration (VarInfo.GetVarTypeString); Var_Input is
       // a method's VAR_INPUT (the IVisualisation methods template's parameters), Temporary a VAR_TEMP, VarLocal a VAR.
       VarInst = VAR, VarLocal = VAR, VarOut = VariablesOutput, VarGlobal = VAR_GLOBAL, VarTemp = 11800, VarStat = 11801, Temporary = VarTemp,
       Var_Input = VariablesInput, Var_In_Out = VariablesInput_Output, Var_Output = VariablesOutput,
-      // The visual object's (666, kn3) scanner tokens, pragma and internal operators that no member above stands for: the DEFINED
+      // The visual object's (666) scanner tokens, pragma and internal operators that no member above stands for: the DEFINED
       // pragma operator, the compiler's internal evaluation, type index and bit offset operators, the scanner's other tokens.
       Defined = 13200, D_Eval = 13201, D_GetVarTypeIndex = 13202, D_StoreBitOffset = 13203, STPlusPlus = 13204, STEqv = 13205,
       STIs = 13206, STIs0 = 13207, ActionQUALIFIER_end = 13208, STPointStar = 13209, SystemValue = 13210, CommentedOutLongComment = 13211,

@@ -554,7 +554,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       PARENT_COMMANDS = 1L << 60,
       // Read by the alarm editors (018): keywords and comment variables are not shown (a bit of its own)
       ShowNoKeywordsOrCommentVariables = 1L << 61,
-      // Read by the trace dialogs (663, tr2): instances of high-level function blocks are not shown (a bit of its own)
+      // Read by the trace dialogs (663): instances of high-level function blocks are not shown (a bit of its own)
       HightLevelFblInst = 1L << 59
    }
 

@@ -102,7 +102,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       InitOnly, StrongTypedVariable,
       // Read by the unit conversion object (659).
       Var = Local, VarInOut = Inout, VarOutput = Output,
-      // Read by the visual object's code generators (666, vob5).
+      // Read by the visual object's code generators (666).
       VarStat = Static, Const = Constant,
       // Read by the PLCopenXML plug-in (370): the scopes and kinds of a variable list.
       Persistent, PersistentRetain, Access, GlobalToLocal, Final, Default, Disappeared,
@@ -125,7 +125,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       // Read by the visual element model's input assistant categories (663): the declaration kinds of its variables.
       DECLARATION_INPUT = Input, DECLARATION_OUTPUT = Output, DECLARATION_IN_OUT = Inout, DECLARATION_STATIC = Static,
       DECLARATION_TEMP = Temp, DESCRIBES_ENUM_VALUE = 10850,
-      // Read by the trace dialogs (663, tr2): a variable whose identifier is written in unicode.
+      // Read by the trace dialogs (663): a variable whose identifier is written in unicode.
       Unicode = 15500,
       // Read by the static analysis (649).
       Reserved = 210, PartialRef, ImplicitInit, HideVariable, SemTemp = Temp, local = Local,
@@ -175,19 +175,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       bPersistent = Persistent,
       select_func = 7501,
       Extensible = 7502,
-      // The visual editor's input assistant (661, ed5) rejects a variable that is an assignment target.
+      // The visual editor's input assistant (661) rejects a variable that is an assignment target.
       AssignmentTarget = 15400,
       // Read by the trend recording objects (657).
       PRIVATE = Private, CONSTANT = Constant, ANY_INPUT = Input, ANY_OUTPUT = Output,
       // Read by the alarm editors (018): a latch variable (a value of its own) and a local internal variable.
       LATCH = 9850, InternalLocal = VARFLAG_INTERNAL,
-      // Named by the visual element repository (665) (vrep3).
+      // Named by the visual element repository (665).
       NonVolatile = 10950,
       // The element model's attached element editor (663) skips property variables under this name (alias).
       CategoryProperty = PROPERTY_VARIABLE,
-      // A variable of the canonical data name (663's XY chart dialog, vel11).
+      // A variable of the canonical data name (663's XY chart dialog).
       CANONICAL_DATA_NAME = 12900,
-      // Read by the visual object (666): its documentation's persistent and access scopes, and a forward-declared variable (kn2).
+      // Read by the visual object (666): its documentation's persistent and access scopes, and a forward-declared variable.
       RetainPersist = PersistentRetain, Hold = Persistent, IsInterfaceVariable = Access, ForwardDeclared = 13100
    }
 
@@ -295,11 +295,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       HasConstructor = 11200, FlEnumDGVar = 11201,
       // Read by the visual element model's type nodes (663): an enumeration, a basic data type.
       VotedEnum = enumeration, BasicType = 10850,
-      // A structure marked for output (665's element interface signature wrapper) (vrep3).
+      // A structure marked for output (665's element interface signature wrapper).
       Output = 10950,
-      // A function block's signature (663's XY chart dialog, vel11).
+      // A function block's signature (663's XY chart dialog).
       FUNBLOCK = 12900,
-      // A structure marked as an XY chart curve (663's XY chart curve page, vel13).
+      // A structure marked as an XY chart curve (663's XY chart curve page).
       Curve = 14800,
       // The signature flags the visual object (666) writes into its generated POUs and reads: generated (an alias), and bits of their own within 13600-13699
       // (forced download, no change of the interface logic, full link, super-global, a code contract entity).

@@ -137,7 +137,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       Undefined = T_UNKNOWN, Function = 9900,
       // The element model's hierarchical properties type tree (663): a structure, as STRUCT.
       t_structure = Userdef,
-      // The visual manager (666) reads a structure under this name, as STRUCT (kn2).
+      // The visual manager (666) reads a structure under this name, as STRUCT.
       Structure = Userdef,
       // The names the online manager (481) reads.
       TC_STRING = T_STRING, TC_WSTRING = T_WSTRING, TC_NONE = T_UNKNOWN, None = T_UNKNOWN, none = T_UNKNOWN, PT_None = T_UNKNOWN, UserDef = Userdef,
@@ -217,7 +217,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       TC_REAL = T_REAL, TC_LREAL = T_LREAL, TC_TIME = T_TIME, TC_LTIME = LTIME, TC_DATE = T_DATE, TC_TIME_OF_DAY = TimeOfDay, TC_DATE_AND_TIME = DT, TC_LDATE = LDate, TC_LTIME_OF_DAY = LTimeOfDay, TC_LDATE_AND_TIME = LDateAndTime,
       CLASS_BOOL = T_BOOL, CLASS_BYTE = T_BYTE, CLASS_WORD = T_WORD, CLASS_DWORD = T_DWORD, CLASS_LWORD = T_LWORD, CLASS_SINT = T_SINT, CLASS_INT = T_INT, CLASS_DINT = T_DINT, CLASS_LINT = T_LINT, CLASS_USINT = T_USINT, CLASS_UINT = T_UINT, CLASS_UDINT = T_UDINT, CLASS_ULINT = T_ULINT,
       CLASS_REAL = T_REAL, CLASS_LREAL = T_LREAL, CLASS_STRING = T_STRING, CLASS_WSTRING = T_WSTRING, CLASS_TIME = T_TIME, CLASS_TIME_T = LTIME, CLASS_DATE = T_DATE, CLASS_DATE_T = LDate, CLASS_TOD = TimeOfDay, CLASS_TOD_T = LTimeOfDay, CLASS_DT = DT, CLASS_DT_T = LDateAndTime,
-      // Names the visual element repository (665) uses (vrep3).
+      // Names the visual element repository (665) uses.
       TYPECLASS_DWORD = T_DWORD,
       TYPECLASS_INT = T_INT,
       TYPECLASS_ARRAY = T_ARRAY,
@@ -229,7 +229,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       ANY_GENERIC = Any,
       // and the string classes its input box control tells apart (the long strings have no class above).
       Stringtype = T_STRING, WStringtype = T_WSTRING, LStringtype = 12550, LWStringtype = 12551,
-      // A bit address, which the trace dialogs (663) count as boolean (tr1).
+      // A bit address, which the trace dialogs (663) count as boolean.
       BitAdr = 15450
    }
 }

@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       extension(ILiteralValue literal)
       {
-         // Whether the integer literal's value fits (the visual object's native element types (666) read the result; kn7).
+         // Whether the integer literal's value fits (the visual object's native element types (666) read the result).
          public bool GetSignedLong(out long value)
          {
             if (literal.KindOf == KindOfLiteral.UnsignedLong)

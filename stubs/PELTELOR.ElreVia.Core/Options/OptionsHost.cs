@@ -89,11 +89,11 @@ namespace PELTELOR.ElreVia.Core.Options
       HKLocalMachine = HKLM,
       // The user's own data, where the alarm storage export (018) keeps its settings.
       UserData = User,
-      // Named by the visual element repository (665) (vrep3).
+      // Named by the visual element repository (665).
       CU = HKCU,
       None = 10950,
       DOCUMENTS_AND_SETTINGS = 10951,
-      // The project settings, where the visual element repository's (665) profile properties page stands (alm2).
+      // The project settings, where the visual element repository's (665) profile properties page stands.
       Project_Settings = Project,
    }
 

@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.ImagePool
       // Named by the paint commands (667): the exact size, and the size with the image's aspect ratio.
       Discrete = 4802,
       Isotropic = 4803,
-      // Named by the visual element repository (665) (vrep3).
+      // Named by the visual element repository (665).
       Antialias = 10950,
    }
 }

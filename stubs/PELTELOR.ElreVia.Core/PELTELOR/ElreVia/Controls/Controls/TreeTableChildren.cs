@@ -88,7 +88,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
         TotalCell = Entire, InplaceEditAnchor = Edit, CellContent = Content, AfterImage = Label,
         // Named by the remote alarms editor (018): the place an edit control opens at, the tree's plus/minus sign.
         EditControl = Edit, PlusMinus = 10500,
-        // The cell's additional data area (665's element model) (vrep3).
+        // The cell's additional data area (665's element model).
         AdditionalData = 10950,
     }
 
