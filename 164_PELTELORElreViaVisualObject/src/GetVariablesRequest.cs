@@ -63,7 +63,7 @@ namespace PELTELOR.ElreVia.VisualObject
 		// The visual object's other requests: a dialog's declaration and the light target visualization's dialog interface read in-outs as inputs (the dialog kind),
 		// a visualization's own interface and the placeholder replacement's interface variables as declared.
 		Declaration = ForDialog, IO_Dialog = ForDialog, IO_Local = AsDeclaredInVisuFb, DropOmittedSupportedVars = AsDeclaredInVisuFb,
-		// Kinds the interface helper only compares with, or that no parse follows (numbers of kn7's range).
+		// Kinds the interface helper only compares with, or that no parse follows (numbers of their own).
 		UIElements = 13600, VA_AUTODECL = 13601,
 		// The element model's local variables provider (663) asks for the interface as the editor currently holds it (a modifier bit).
 		PreferCurrentEditorContent = 0x400,
