@@ -1,5 +1,5 @@
 // Written for the build: the X832 half of the page's terminal display, which no part holds. It is the twin of
-// SetTerminalX831IO (SafetyDiagnosisControl.2.cs) for the second safe input: 0x2118:2/18/19/47/63 in place of
+// SetTerminalX831IO (SafetyDiagnosisControl.X831.cs) for the second safe input: 0x2118:2/18/19/47/63 in place of
 // 0x2118:1/16/17/46/61, the InputTwo labels and the Input2 LEDs.
 using Lanrovel.Gui.ParameterToolbox;
 
