@@ -4,7 +4,7 @@
 // declared under (the communication rows into the panel of their bus), names each parameter field's
 // parameter after its field name (parameterControl_0x2540Sub1 shows I2540:1) and feeds it from
 // the page's monitor; the positions the designer gave them are lost. Also the section checks the
-// page runs and that are missing beside their siblings in MonitoringFunctionsControl.2.cs: a
+// page runs and that are missing beside their siblings in MonitoringFunctionsControl.Visibility.cs: a
 // section is collapsed when none of its status pictures is shown, hidden when none of its
 // parameter fields is, and a row's picture and labels are hidden with its parameter field.
 namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.Basic.MonitoringFunctions
