@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 using Soltano.Service.Contracts;
 using Xunit;
 
-namespace Adapters2.Tests
+namespace SoltanoAdapter.Tests
 {
    public class ServiceResultTests
    {

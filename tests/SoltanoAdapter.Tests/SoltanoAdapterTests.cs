@@ -14,7 +14,7 @@ using Soltano.Service.Contracts;
 using Xunit;
 using Client = Lanrovel.Adapters.Communication.SOLTANO.ServiceReference;
 
-namespace Adapters2.Tests
+namespace SoltanoAdapter.Tests
 {
     // The service side of ReadParameter, with Soltano.Service.Contracts' own data types.
     [ServiceContract(Name = "ISoltanoService")]
