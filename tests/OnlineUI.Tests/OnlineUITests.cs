@@ -2,7 +2,7 @@ using System;
 using PELTELOR.ElreVia.OnlineUI;
 using Xunit;
 
-namespace Platform3.Tests
+namespace OnlineUI.Tests
 {
     public class OnlineUITests
     {
