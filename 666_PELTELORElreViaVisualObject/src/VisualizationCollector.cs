@@ -1,4 +1,4 @@
-// Written from its callers and its interface (in no part): the visual manager's instantiation (VisualManagerObject.6),
+// Written from its callers and its interface (in no part): the visual manager's instantiation (VisualManagerObject.Instantiation),
 // the target visualization light's program (TargetVisuLightHelper), the data sources' call tree
 // (DatasourcesLanguageModelCommon) and the visual editor (661), which asks the host for IVisualizationCollector2 and
 // IVisualizationReferenceSearcher(2). It collects the visualizations an application instantiates: its own ones and the

@@ -1,5 +1,5 @@
 // Written from its callers (in no part): the visual manager's instantiation storage (UpdateEntries), the visual manager's
-// target visualization instantiation (VisualManagerObject.6) and the target visualization light's program
+// target visualization instantiation (VisualManagerObject.Instantiation) and the target visualization light's program
 // (TargetVisuLightHelper). It names the visualizations a visual manager can instantiate (those of its application, the
 // project's pool and the libraries the application references), the clients below the manager, and which visualizations
 // are active for a client, by the explicitly configured entries of the storage or else by each entry's default.
