@@ -4,7 +4,7 @@ namespace PELTELOR.ElreVia.VisualObject
 {
     /// <summary>
     /// The options that name the styles' utilities and the visual manager's background images (out
-    /// for now with APEnvironment.Visual.cs and VisualManagerObject.8.cs).
+    /// for now with APEnvironment.Visual.cs and VisualManagerObjectFactory.cs).
     /// </summary>
     internal partial class VisualOptionsWatcher
     {
