@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using Xunit;
 
-namespace Platform6.Tests
+namespace TargetSettings.Tests
 {
    public class TargetSettingsTests
    {
