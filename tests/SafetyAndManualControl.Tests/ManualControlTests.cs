@@ -10,9 +10,9 @@ using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.RotationIndi
 using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
-using static Modules1.Tests.ModulesSystem;
+using static SafetyAndManualControl.Tests.ModulesSystem;
 
-namespace Modules1.Tests
+namespace SafetyAndManualControl.Tests
 {
     /// <summary>
     /// The manual control engine. Its test functions carry WPF views, which do not load under

@@ -15,7 +15,7 @@ using Moq;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Modules1.Tests
+namespace SafetyAndManualControl.Tests
 {
     /// <summary>
     /// The engineering system as Initializer starts it, with the safety and manual control modules

@@ -14,9 +14,9 @@ using Lanrovel.Engineering.SafetyEditor.Contracts.Services;
 using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
-using static Modules1.Tests.ModulesSystem;
+using static SafetyAndManualControl.Tests.ModulesSystem;
 
-namespace Modules1.Tests
+namespace SafetyAndManualControl.Tests
 {
     public class SafetyTests
     {
@@ -196,7 +196,7 @@ namespace Modules1.Tests
         /// </summary>
         private static IDevice PackagedDevice(params (string Name, string DriveMode, string Version)[] parameterSets)
         {
-            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "Modules1.Tests", Guid.NewGuid().ToString("N")));
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "SafetyAndManualControl.Tests", Guid.NewGuid().ToString("N")));
             var device = NewDevice();
             Describe(device, "E84AVSC");
             var descriptionFile = new FileInfo(Path.Combine(folder.FullName, "device.ldp"));
