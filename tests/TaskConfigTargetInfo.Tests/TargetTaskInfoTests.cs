@@ -5,7 +5,7 @@ using Xunit;
 
 #pragma warning disable 618 // TargetTaskInfo is marked obsolete but still shipped
 
-namespace Platform5.Tests
+namespace TaskConfigTargetInfo.Tests
 {
     public class TargetTaskInfoTests
     {
