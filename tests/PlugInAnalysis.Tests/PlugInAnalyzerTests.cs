@@ -10,7 +10,7 @@ using Xunit;
 // This test assembly is itself the plug-in that the analyzer reads.
 [assembly: PlugInGuid("{3C0B2E51-8D7A-4F63-9E2C-51A4D1C07F18}")]
 
-namespace Platform12.Tests
+namespace PlugInAnalysis.Tests
 {
     public class PlugInAnalyzerTests
     {
@@ -30,7 +30,7 @@ namespace Platform12.Tests
 
             var plugIn = Assert.Single(bundle.PlugInComponents);
             Assert.Equal(new Guid("{3C0B2E51-8D7A-4F63-9E2C-51A4D1C07F18}"), plugIn.Guid);
-            Assert.StartsWith("Platform12.Tests,", plugIn.AssemblyName);
+            Assert.StartsWith("PlugInAnalysis.Tests,", plugIn.AssemblyName);
             // The nested class is reported once, under its nested name, with its interface.
             var type = Assert.Single(plugIn.TypeInfos);
             Assert.Equal(new Guid("{A5E2F6C1-0B3D-4A7E-8C19-6D2F4B8E9A01}"), type.TypeGuid);
