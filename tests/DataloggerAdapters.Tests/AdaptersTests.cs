@@ -3,7 +3,7 @@ using Lanrovel.Engineering.DataLogger.Contracts.Model;
 using Lanrovel.Engineering.DataLogger.Contracts.Model.DomainModel;
 using Xunit;
 
-namespace Datalogger2.Tests
+namespace DataloggerAdapters.Tests
 {
     public class AdaptersTests
     {
