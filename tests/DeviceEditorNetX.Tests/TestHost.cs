@@ -9,7 +9,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 
-namespace DeviceEditor2.Tests
+namespace DeviceEditorNetX.Tests
 {
    /// <summary>The host engine: no frame, no project switch in these tests.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
@@ -91,7 +91,7 @@ namespace DeviceEditor2.Tests
    }
 }
 
-namespace DeviceEditor2.Tests
+namespace DeviceEditorNetX.Tests
 {
    /// <summary>
    /// A task configuration object (in place of part 098's) that the netX editor's

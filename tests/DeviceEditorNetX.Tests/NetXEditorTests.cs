@@ -11,7 +11,7 @@ using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceObject;
 using Xunit;
 
-namespace DeviceEditor2.Tests
+namespace DeviceEditorNetX.Tests
 {
    public class NetXEditorTests
    {
