@@ -7,7 +7,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace Devices4.Tests
+namespace DeviceIxxxDiagnosisDialogs.Tests
 {
     public class IxxxResetErrorTests
     {
