@@ -16,7 +16,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace Devices5.Tests
+namespace DeviceI400.Tests
 {
     /// <summary>
     /// The i400 device application upload as the add-in's factory hands it out: the transfer reads the parameter set

@@ -17,7 +17,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace Devices5.Tests
+namespace DeviceI400.Tests
 {
     /// <summary>
     /// The i400 add-in as the add-in manager holds it, and the strategies its factory hands out.

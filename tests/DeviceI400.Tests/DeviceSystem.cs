@@ -10,7 +10,7 @@ using Moq;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Devices5.Tests
+namespace DeviceI400.Tests
 {
     /// <summary>
     /// The engineering system with the add-in manager, the i400 add-in registered with it; device
