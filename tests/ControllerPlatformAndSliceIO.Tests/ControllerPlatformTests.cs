@@ -14,7 +14,7 @@ using Lanrovel.Engineering.Device.ControllerPlatform.Implementations.ErrorManage
 using Lanrovel.Model.Device;
 using Xunit;
 
-namespace Modules2.Tests
+namespace ControllerPlatformAndSliceIO.Tests
 {
     [Collection("Engineering system")]
     public class ControllerPlatformTests

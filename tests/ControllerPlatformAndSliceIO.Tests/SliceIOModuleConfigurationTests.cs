@@ -8,7 +8,7 @@ using Lanrovel.Engineering.SliceIO.Contracts.Strategies;
 using Lanrovel.Model.Device;
 using Xunit;
 
-namespace Modules2.Tests
+namespace ControllerPlatformAndSliceIO.Tests
 {
     [Collection("Engineering system")]
     public class SliceIOModuleConfigurationTests

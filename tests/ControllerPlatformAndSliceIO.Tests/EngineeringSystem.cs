@@ -12,7 +12,7 @@ using Lanrovel.Engineering.Parameter.Contracts.Services;
 using Lanrovel.Implementations.SliceIO;
 using Xunit;
 
-namespace Modules2.Tests
+namespace ControllerPlatformAndSliceIO.Tests
 {
     /// <summary>
     /// The engineering system as Initializer starts it for these modules: ControllerPlatformModule and
