@@ -8,7 +8,7 @@ using Lanrovel.Engineering.Motor.Contracts.Model;
 using Moq;
 using Xunit;
 
-namespace Modules3.Tests
+namespace MotorAndDriveCommissioning.Tests
 {
     public class DriveCommissioningTests
     {

@@ -18,7 +18,7 @@ using Moq;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Modules3.Tests
+namespace MotorAndDriveCommissioning.Tests
 {
     /// <summary>
     /// The engineering system as Initializer.StartEngineeringSystem starts these parts: MotorModule and

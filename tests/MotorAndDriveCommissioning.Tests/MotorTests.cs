@@ -3,7 +3,7 @@ using System.Linq;
 using Lanrovel.Engineering.Motor.Contracts.Services;
 using Xunit;
 
-namespace Modules3.Tests
+namespace MotorAndDriveCommissioning.Tests
 {
     public class MotorTests
     {
