@@ -9,7 +9,7 @@ using Lanrovel.Engineering.Lpk.Manifest;
 using Moq;
 using Xunit;
 
-namespace Modules4.Tests
+namespace ErrorHintsParameterGuiAndPassword.Tests
 {
     /// <summary>
     /// The error hints service as the diagnosis pages use it: LoadErrorHints for the device, then

@@ -8,7 +8,7 @@ using Lanrovel.Gui.EditControls;
 using Moq;
 using Xunit;
 
-namespace Modules4.Tests
+namespace ErrorHintsParameterGuiAndPassword.Tests
 {
     /// <summary>
     /// The parameter GUI manager as the parameter list uses it: an editor for a bit-field parameter,

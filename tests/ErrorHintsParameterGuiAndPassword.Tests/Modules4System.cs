@@ -11,7 +11,7 @@ using Moq;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Modules4.Tests
+namespace ErrorHintsParameterGuiAndPassword.Tests
 {
     /// <summary>
     /// The engineering system as Initializer.StartEngineeringSystem starts these parts: their

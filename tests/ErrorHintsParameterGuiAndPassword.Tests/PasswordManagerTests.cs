@@ -6,7 +6,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace Modules4.Tests
+namespace ErrorHintsParameterGuiAndPassword.Tests
 {
     /// <summary>
     /// The password manager as the status view and the device strategies use it: each password
