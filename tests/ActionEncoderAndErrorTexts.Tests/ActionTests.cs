@@ -5,7 +5,7 @@ using Lanrovel.Engineering.Action.Contracts.Model;
 using Lanrovel.Engineering.Action.Contracts.Services;
 using Xunit;
 
-namespace Modules5.Tests
+namespace ActionEncoderAndErrorTexts.Tests
 {
     public class ActionTests
     {

@@ -7,7 +7,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace Modules5.Tests
+namespace ActionEncoderAndErrorTexts.Tests
 {
     public class ErrorTextExportTests
     {

@@ -1,7 +1,7 @@
 using Lanrovel.Engineering.ErrorTexts.Contracts.Services;
 using Xunit;
 
-namespace Modules5.Tests
+namespace ActionEncoderAndErrorTexts.Tests
 {
     public class ErrorTextTests
     {

@@ -15,7 +15,7 @@ using Moq;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Modules5.Tests
+namespace ActionEncoderAndErrorTexts.Tests
 {
     /// <summary>
     /// The engineering system as Initializer.StartEngineeringSystem starts these parts: the action,

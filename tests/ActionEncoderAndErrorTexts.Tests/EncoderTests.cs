@@ -6,7 +6,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace Modules5.Tests
+namespace ActionEncoderAndErrorTexts.Tests
 {
     public class EncoderTests
     {
