@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using ELREVIA.Engine;
-using Platform4.Tests;
+using EditCommands.Tests;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Options;
 using Xunit;

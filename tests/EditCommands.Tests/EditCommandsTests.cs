@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.EditCommands;
 using Xunit;
 
-namespace Platform4.Tests
+namespace EditCommands.Tests
 {
    public class EditCommandsTests
    {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 
-namespace Platform4.Tests
+namespace EditCommands.Tests
 {
    /// <summary>
    /// The host engine that the platform hands to its plug-ins: no frame (no main window), the
