@@ -1,7 +1,7 @@
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 
-namespace Engineering3.Tests
+namespace ProjectState.Tests
 {
     /// <summary>
     /// A service that a component takes as a [Dependency] but the tested job never calls: every

@@ -4,7 +4,7 @@ using Lanrovel.Implementations.ProjectManager;
 using Lanrovel.Model.ProjectManager;
 using Xunit;
 
-namespace Engineering3.Tests
+namespace ProjectState.Tests
 {
     [Collection("SystemManager")]
     public class ProjectManagerTests

@@ -12,7 +12,7 @@ using Lanrovel.Implementations.WriteAccessProtection;
 using Lanrovel.Model.Device;
 using Xunit;
 
-namespace Engineering3.Tests
+namespace ProjectState.Tests
 {
     [Collection("SystemManager")]
     public class WriteAccessProtectionTests

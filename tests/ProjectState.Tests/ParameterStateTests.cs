@@ -14,7 +14,7 @@ using Lanrovel.Implementations.ProjectManager;
 using Lanrovel.Model.Device;
 using Xunit;
 
-namespace Engineering3.Tests
+namespace ProjectState.Tests
 {
     [Collection("SystemManager")]
     public class ParameterStateTests

@@ -2,7 +2,7 @@ using System;
 using Lanrovel.Model.Communication;
 using Xunit;
 
-namespace Engineering3.Tests
+namespace ProjectState.Tests
 {
     public class ItemDataTypeTests
     {
