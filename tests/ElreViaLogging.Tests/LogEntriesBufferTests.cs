@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.Core.Logging;
 using PELTELOR.ElreVia.Logging;
 using Xunit;
 
-namespace Logging2.Tests
+namespace ElreViaLogging.Tests
 {
    public class LogEntriesBufferTests
    {

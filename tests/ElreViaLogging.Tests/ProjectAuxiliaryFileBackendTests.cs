@@ -12,7 +12,7 @@ using PELTELOR.ElreVia.UserManagement;
 using _3S.ElreVia.Logging;
 using Xunit;
 
-namespace Logging2.Tests
+namespace ElreViaLogging.Tests
 {
    /// <summary>The host's projects: the primary project is the one the test loaded.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
