@@ -13,7 +13,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace ParameterDialogs2.Tests
+namespace DeviceIxxxParameterDialogs.Tests
 {
     public class DefinesTests
     {

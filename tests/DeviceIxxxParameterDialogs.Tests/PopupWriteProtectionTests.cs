@@ -11,7 +11,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace ParameterDialogs2.Tests
+namespace DeviceIxxxParameterDialogs.Tests
 {
     /// <summary>
     /// The parameter popup base of 410: its parameter controls, also those inside panels, are

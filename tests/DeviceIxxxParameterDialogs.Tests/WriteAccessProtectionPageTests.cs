@@ -15,7 +15,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace ParameterDialogs2.Tests
+namespace DeviceIxxxParameterDialogs.Tests
 {
     /// <summary>
     /// The ixxx protection page hosted by the parameter dialog container: it shows the device's two

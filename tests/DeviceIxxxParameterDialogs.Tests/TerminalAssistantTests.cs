@@ -18,7 +18,7 @@ using Moq;
 using Xunit;
 using DigitalInputFlow = Lanrovel.Engineering.IoLink.Contracts.Model.NonIoLFlows.DigitalInput;
 
-namespace ParameterDialogs2.Tests
+namespace DeviceIxxxParameterDialogs.Tests
 {
     /// <summary>
     /// The terminal configuration assistant that the overview page opens, run for a device made for

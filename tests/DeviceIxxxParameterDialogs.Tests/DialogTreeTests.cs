@@ -21,7 +21,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace ParameterDialogs2.Tests
+namespace DeviceIxxxParameterDialogs.Tests
 {
     /// <summary>
     /// The ixxx dialog tree built for a device made for the test, and a page of it hosted by the

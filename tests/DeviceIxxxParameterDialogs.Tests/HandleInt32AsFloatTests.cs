@@ -5,7 +5,7 @@ using Lanrovel.Gui.Deviceixxx.ParameterDialogs.HandleInt32AsFloat;
 using Moq;
 using Xunit;
 
-namespace ParameterDialogs2.Tests
+namespace DeviceIxxxParameterDialogs.Tests
 {
     public class HandleInt32AsFloatTests
     {

@@ -10,7 +10,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace ParameterDialogs2.Tests
+namespace DeviceIxxxParameterDialogs.Tests
 {
     /// <summary>
     /// The fieldbus pages' mapping table and the digital input page's connection list, each read
