@@ -4,7 +4,7 @@ using PELTELOR.ElreVia._PlotLib;
 using _3S.ElreVia._PlotLib;
 using Xunit;
 
-namespace Platform2.Tests
+namespace PlatformLibraries.Tests
 {
    public class PlotLibTests
    {

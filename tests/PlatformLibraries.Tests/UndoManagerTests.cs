@@ -4,7 +4,7 @@ using System.Text;
 using PELTELOR.ElreVia.Core.Objects;
 using Xunit;
 
-namespace Platform2.Tests
+namespace PlatformLibraries.Tests
 {
    public class UndoManagerTests
    {

@@ -3,7 +3,7 @@ using PELTELOR.ElreVia.EdsFiles;
 using PELTELOR.ElreVia.EdsFiles.Extensions;
 using Xunit;
 
-namespace Platform2.Tests
+namespace PlatformLibraries.Tests
 {
    public class EdsFileTests
    {
@@ -18,7 +18,7 @@ namespace Platform2.Tests
       [Fact]
       public void AnEdsFileIsReadWithItsObjectsTypesAndAccess()
       {
-         string stPath = Path.Combine(Path.GetTempPath(), "Platform2Tests_" + Path.GetRandomFileName() + ".eds");
+         string stPath = Path.Combine(Path.GetTempPath(), "PlatformLibrariesTests_" + Path.GetRandomFileName() + ".eds");
          File.WriteAllText(stPath, Eds);
          try
          {
@@ -44,7 +44,7 @@ namespace Platform2.Tests
       [Fact]
       public void OnlyTheDefaultSdoServerIsNoMultipleSdoChannelSupport()
       {
-         string stPath = Path.Combine(Path.GetTempPath(), "Platform2Tests_" + Path.GetRandomFileName() + ".eds");
+         string stPath = Path.Combine(Path.GetTempPath(), "PlatformLibrariesTests_" + Path.GetRandomFileName() + ".eds");
          File.WriteAllText(stPath, Eds);
          try
          {
@@ -59,7 +59,7 @@ namespace Platform2.Tests
       [Fact]
       public void AFileWithoutDeviceInfoIsRefused()
       {
-         string stPath = Path.Combine(Path.GetTempPath(), "Platform2Tests_" + Path.GetRandomFileName() + ".eds");
+         string stPath = Path.Combine(Path.GetTempPath(), "PlatformLibrariesTests_" + Path.GetRandomFileName() + ".eds");
          File.WriteAllText(stPath, "[Other]\r\nA=1\r\n");
          try
          {

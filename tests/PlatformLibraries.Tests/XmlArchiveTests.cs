@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.XmlArchive;
 using Xunit;
 
-namespace Platform2.Tests
+namespace PlatformLibraries.Tests
 {
    [TypeGuid("{3C7E4B1A-52D6-4F0B-9A3E-7D21C5E8B904}")]
    public class ArchivedSetting : GenericObject2

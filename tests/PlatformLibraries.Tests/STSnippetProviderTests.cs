@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.STSnippetProvider;
 using PELTELOR.ElreVia.TextDocument;
 using Xunit;
 
-namespace Platform2.Tests
+namespace PlatformLibraries.Tests
 {
    public class STSnippetProviderTests
    {
