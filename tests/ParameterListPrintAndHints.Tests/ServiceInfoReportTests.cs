@@ -7,7 +7,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace Modules6.Tests
+namespace ParameterListPrintAndHints.Tests
 {
     /// <summary>
     /// The service information report of 432 on 386's report framework: each device's details

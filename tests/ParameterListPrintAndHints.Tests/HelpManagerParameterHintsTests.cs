@@ -11,7 +11,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace Modules6.Tests
+namespace ParameterListPrintAndHints.Tests
 {
     /// <summary>
     /// The parameter hints service as the parameter list uses it: on F1 ShowParameterHintHelp, on

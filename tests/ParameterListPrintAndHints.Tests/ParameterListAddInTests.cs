@@ -12,7 +12,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace Modules6.Tests
+namespace ParameterListPrintAndHints.Tests
 {
     /// <summary>
     /// The parameter list page as the add-in manager hands it out, and the parameter menus it shows.

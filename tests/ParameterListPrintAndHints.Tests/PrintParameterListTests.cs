@@ -18,7 +18,7 @@ using Lanrovel.Model.ProjectManager;
 using Moq;
 using Xunit;
 
-namespace Modules6.Tests
+namespace ParameterListPrintAndHints.Tests
 {
     /// <summary>
     /// The print dialog of the parameter list with an offline device: OK collects the parameters

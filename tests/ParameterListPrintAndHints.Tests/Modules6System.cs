@@ -12,7 +12,7 @@ using Moq;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Modules6.Tests
+namespace ParameterListPrintAndHints.Tests
 {
     /// <summary>
     /// The engineering system as Initializer.StartEngineeringSystem starts these parts: their

@@ -1,7 +1,7 @@
 using Lanrovel.Engineering.GuiSupport.Contracts.Services;
 using Xunit;
 
-namespace Modules6.Tests
+namespace ParameterListPrintAndHints.Tests
 {
     public class GuiSupportTests
     {
