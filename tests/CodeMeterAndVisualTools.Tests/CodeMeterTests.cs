@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.CodeMeter;
 using PELTELOR.ElreVia.Controls.Controls;
 using Xunit;
 
-namespace Platform9.Tests
+namespace CodeMeterAndVisualTools.Tests
 {
     public class CodeMeterTests
     {

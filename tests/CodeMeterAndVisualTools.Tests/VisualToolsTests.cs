@@ -9,7 +9,7 @@ using PELTELOR.ElreVia.VisualToolsUtilities.Interfaces;
 using PELTELOR.ElreVia.VisualToolsUtilities.Localization;
 using Xunit;
 
-namespace Platform9.Tests
+namespace CodeMeterAndVisualTools.Tests
 {
     public class VisualToolsTests
     {
