@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 using Xunit;
 
-namespace PlcDesigner2.Tests
+namespace PlcDesignerCommon.Tests
 {
    public class PlcDesignerCommonTests
    {
