@@ -6,7 +6,7 @@ using Lanrovel.PlcDesigner.ProjectInspection.Plugin;
 using Lanrovel.PlcDesigner.ProjectInspection.Plugin.Commands;
 using Xunit;
 
-namespace PlcDesigner4.Tests
+namespace ProjectInspectionPlugin.Tests
 {
    public class ProjectInspectionTests
    {
