@@ -2,7 +2,7 @@ using System;
 using PELTELOR.ElreVia.UserManagement;
 using Xunit;
 
-namespace Platform10.Tests
+namespace MainAndUserManagement.Tests
 {
     public class UserManagementTests
     {

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Main;
 using Xunit;
 
-namespace Platform10.Tests
+namespace MainAndUserManagement.Tests
 {
     public class BugReportTests
     {

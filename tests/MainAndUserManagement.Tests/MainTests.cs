@@ -8,14 +8,14 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Main;
 using Xunit;
 
-namespace Platform10.Tests
+namespace MainAndUserManagement.Tests
 {
     public class MainTests
     {
         [Fact]
         public void StartUpLeavesOutAPlugInWhoseCodeMeterLicenceIsMissing()
         {
-            string root = Path.Combine(Path.GetTempPath(), "Platform10-" + Guid.NewGuid().ToString("N"));
+            string root = Path.Combine(Path.GetTempPath(), "MainAndUserManagement-" + Guid.NewGuid().ToString("N"));
             string plugIns = Path.Combine(root, "PlugIns");
             Directory.CreateDirectory(plugIns);
             // A plug-in protected by a CodeMeter licence: scheme, product codes, feature code, shop and activation links.
