@@ -6,7 +6,7 @@ using DescriptionDataFunctions.i900;
 using DorsaVo;
 using Xunit;
 
-namespace Devices3.Tests
+namespace DeviceDescriptionData.Tests
 {
     public class DescriptionDataFunctionsI900Tests
     {
@@ -31,7 +31,7 @@ namespace Devices3.Tests
         [Fact]
         public void LxdIsEnrichedWithTheTidsOfItsMappingFile()
         {
-            var directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "Devices3.Tests.Tid." + Guid.NewGuid().ToString("N")));
+            var directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "DeviceDescriptionData.Tests.Tid." + Guid.NewGuid().ToString("N")));
             try
             {
                 File.WriteAllText(Path.Combine(directory.FullName, "mapping.xml"), TidMapping);

@@ -12,7 +12,7 @@ using Lanrovel.Model.Device;
 using Lanrovel.StrategyLibrary.Device8400.Logbook;
 using Xunit;
 
-namespace Devices3.Tests
+namespace DeviceDescriptionData.Tests
 {
     public class Device8400LogbookTests
     {
