@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using Xunit;
 
-namespace Programs2.Tests
+namespace RepTool.Tests
 {
     public class RepToolTests
     {
@@ -12,11 +12,11 @@ namespace Programs2.Tests
         {
             // The tool as installed for the try: its exe and dlls with an empty profile beside them.
             string bin = Path.GetDirectoryName(typeof(RepToolTests).Assembly.Location);
-            string folder = Path.Combine(Path.GetTempPath(), "Programs2.Tests", Path.GetRandomFileName());
+            string folder = Path.Combine(Path.GetTempPath(), "RepTool.Tests", Path.GetRandomFileName());
             Directory.CreateDirectory(Path.Combine(folder, "Profiles"));
             File.Copy(Path.Combine(bin, "RepTool.exe"), Path.Combine(folder, "RepTool.exe"));
             foreach (string dll in Directory.GetFiles(bin, "*.dll"))
-                if (!Path.GetFileName(dll).StartsWith("xunit", StringComparison.OrdinalIgnoreCase) && !Path.GetFileName(dll).StartsWith("Programs2", StringComparison.OrdinalIgnoreCase))
+                if (!Path.GetFileName(dll).StartsWith("xunit", StringComparison.OrdinalIgnoreCase) && !Path.GetFileName(dll).StartsWith("RepTool", StringComparison.OrdinalIgnoreCase))
                     File.Copy(dll, Path.Combine(folder, Path.GetFileName(dll)));
             File.WriteAllText(Path.Combine(folder, "Profiles", "Std.profile"), "<Profile />");
             File.WriteAllLines(Path.Combine(folder, "devices.txt"), new[] { "; devices of the build", "Vendor/Drive/1.0.0.0", "Vendor/Drive/1.10.0.0", "", "Other/IO/2.0.0.0", "Vendor/Drive/1.2.0.0" });
