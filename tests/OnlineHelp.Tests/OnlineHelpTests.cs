@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.OnlineHelp;
 using Xunit;
 
-namespace OnlineHelp2.Tests
+namespace OnlineHelp.Tests
 {
    public class OnlineHelpTests
    {
@@ -17,7 +17,7 @@ namespace OnlineHelp2.Tests
       [Fact]
       public void StartMergesAnInstalledHelpExtensionIntoTheOfflineHelp()
       {
-         string stRoot = Path.Combine(Path.GetTempPath(), "OnlineHelp2Tests" + Guid.NewGuid().ToString("N"));
+         string stRoot = Path.Combine(Path.GetTempPath(), "OnlineHelpTests" + Guid.NewGuid().ToString("N"));
          string stJs = Path.Combine(stRoot, "Repository", "Offline Help", "en", "js");
          Directory.CreateDirectory(stJs);
          Directory.CreateDirectory(Path.Combine(stRoot, "Settings"));
@@ -44,7 +44,7 @@ namespace OnlineHelp2.Tests
       [Fact]
       public void AWildcardAnchorPassesOverTocItemsWithoutUrl()
       {
-         string stRepository = Path.Combine(Path.GetTempPath(), "OnlineHelp2Tests" + Guid.NewGuid().ToString("N"));
+         string stRepository = Path.Combine(Path.GetTempPath(), "OnlineHelpTests" + Guid.NewGuid().ToString("N"));
          string stJs = Path.Combine(stRepository, "en", "js");
          Directory.CreateDirectory(stJs);
          File.WriteAllText(Path.Combine(stJs, "toc.js"), "var toc =\n[{\"text\":\"Group\"},{\"url\":\"index.html\",\"text\":\"Home\"}]\n;");

@@ -5,7 +5,7 @@ using ELREVIA.Engine;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 
-namespace OnlineHelp2.Tests
+namespace OnlineHelp.Tests
 {
    /// <summary>The host engine: the installation's customization values from the tests.</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
@@ -42,7 +42,7 @@ namespace OnlineHelp2.Tests
    [SystemInterface("ELREVIA.Engine.ISandboxService")]
    public class TestSandboxService : ISandboxService
    {
-      public string CommonAppDataPath => Path.Combine(Path.GetTempPath(), "OnlineHelp2Tests");
+      public string CommonAppDataPath => Path.Combine(Path.GetTempPath(), "OnlineHelpTests");
       public bool IsSandbox => false;
    }
 }
