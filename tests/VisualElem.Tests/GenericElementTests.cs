@@ -95,7 +95,7 @@ namespace VisualElem.Tests
       public const string CreatorLampTypeName = "VisuFbElemLamp";
       public readonly VisualElementIdentification Lamp;
       public readonly int ProjectHandle;
-      private readonly string _root = Path.Combine(Path.GetTempPath(), "vel7-" + Guid.NewGuid().ToString("N"));
+      private readonly string _root = Path.Combine(Path.GetTempPath(), "visualelem-" + Guid.NewGuid().ToString("N"));
 
       public InstalledElementsFixture()
       {

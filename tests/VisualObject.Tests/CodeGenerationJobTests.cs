@@ -115,7 +115,7 @@ namespace VisualObject.Tests
       [Fact]
       public void AManagerAllowingMoreClientsThanTheDevicesLimitGetsTheLimitErrorInItsCode()
       {
-         var device = Mock.Of<PELTELOR.ElreVia.Core.Device.IDeviceIdentification>(d => d.Type == 4096 && d.Id == "kt2 limit" && d.Version == "1.0.0.0");
+         var device = Mock.Of<PELTELOR.ElreVia.Core.Device.IDeviceIdentification>(d => d.Type == 4096 && d.Id == "client limit" && d.Version == "1.0.0.0");
          var settings = new Mock<PELTELOR.ElreVia.Core.TargetSettings.ITargetSettings> { DefaultValue = DefaultValue.Mock };
          settings.Setup(ts => ts.GetIntValue("visualization\\targetsupport\\maximum_number_of_visualization_clients_limit", It.IsAny<int>())).Returns(2);
          var settingsList = (PELTELOR.ElreVia.Core.TargetSettings.TargetSettingsList)ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.TargetSettings.ITargetSettingsManager>().Settings;

@@ -189,10 +189,10 @@ namespace VisualObject.Tests
       [Fact]
       public void TheCollectorFollowsFramesAndInputActionsFromTheStartVisualization()
       {
-         Guid gdStart = AddVisualization("Kt3Start", Frame("Kt3Frame"));
-         Guid gdFrame = AddVisualization("Kt3Frame", Opening("Kt3Opened"));
-         Guid gdOpened = AddVisualization("Kt3Opened", Frame("Kt3Start"));
-         AddVisualization("Kt3Alone");
+         Guid gdStart = AddVisualization("VisuStart", Frame("VisuFrame"));
+         Guid gdFrame = AddVisualization("VisuFrame", Opening("VisuOpened"));
+         Guid gdOpened = AddVisualization("VisuOpened", Frame("VisuStart"));
+         AddVisualization("VisuAlone");
          var searcher = Assert.IsAssignableFrom<IVisualizationReferenceSearcher2>(new EditorBag().VisualizationCollector2Provider.Create());
 
          IVisualObjectId[] referenced = searcher.GetReferencedVisualizations(_project.ProjectHandle, Guid.Empty, _project.ProjectHandle, gdStart, true);
@@ -208,10 +208,10 @@ namespace VisualObject.Tests
       [Fact]
       public void TheFrameReferencesAreCollectedApartFromTheInputActions()
       {
-         Guid gdStart = AddVisualization("Kt3Main", Frame("Kt3Inner"), Opening("Kt3Popup"));
-         Guid gdInner = AddVisualization("Kt3Inner", Frame("Kt3Innermost"));
-         Guid gdInnermost = AddVisualization("Kt3Innermost");
-         Guid gdPopup = AddVisualization("Kt3Popup");
+         Guid gdStart = AddVisualization("VisuMain", Frame("VisuInner"), Opening("VisuPopup"));
+         Guid gdInner = AddVisualization("VisuInner", Frame("VisuInnermost"));
+         Guid gdInnermost = AddVisualization("VisuInnermost");
+         Guid gdPopup = AddVisualization("VisuPopup");
 
          var collector = new VisualizationCollector(_project.ProjectHandle, Guid.Empty, _project.ProjectHandle, gdStart);
 
@@ -247,8 +247,8 @@ namespace VisualObject.Tests
             independent.As<IVisualizationClientObject>().SetupGet(c => c.RequiresDownloadedVisualization).Returns(false);
             independent.As<IVisualizationClientObject>().SetupGet(c => c.MetaObject).Returns(Mock.Of<IMetaObject>(m => m.ObjectGuid == gdIndependent));
             objectMgr.AddObject(nProject, gdManager, gdIndependent, independent.Object, "Independent", -1);
-            Guid gdAppVisu = objectMgr.AddObject(nProject, gdApp, Guid.NewGuid(), NewVisualization(), "Kt3AppVisu", -1);
-            Guid gdPoolVisu = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), NewVisualization(), "Kt3PoolVisu", -1);
+            Guid gdAppVisu = objectMgr.AddObject(nProject, gdApp, Guid.NewGuid(), NewVisualization(), "VisuAppVisu", -1);
+            Guid gdPoolVisu = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), NewVisualization(), "VisuPoolVisu", -1);
 
             var instantiation = new VisualizationInstantiation(nProject, gdManager);
             IVisualizationClientInstantiationStorage storage = ((VisualManagerObject)objectMgr.GetObjectToRead(nProject, gdManager).Object).CreateVisualizationInstantiationStorage();
@@ -286,11 +286,11 @@ namespace VisualObject.Tests
          try
          {
             Guid gdApp = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), new FolderObject(), "Application", -1);
-            Guid gdMain = objectMgr.AddObject(nProject, gdApp, Guid.NewGuid(), NewVisualization(Frame("Kt3PoolShown"), Opening("Kt3Dialog")), "Kt3Main", -1);
-            Guid gdDialog = objectMgr.AddObject(nProject, gdApp, Guid.NewGuid(), NewVisualization(), "Kt3Dialog", -1);
+            Guid gdMain = objectMgr.AddObject(nProject, gdApp, Guid.NewGuid(), NewVisualization(Frame("VisuPoolShown"), Opening("VisuDialog")), "VisuMain", -1);
+            Guid gdDialog = objectMgr.AddObject(nProject, gdApp, Guid.NewGuid(), NewVisualization(), "VisuDialog", -1);
             objectMgr.GetObjectToRead(nProject, gdDialog).AddProperty(new VisualProperty { UsageType = VisualUsageType.Dialog });
-            Guid gdPoolShown = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), NewVisualization(), "Kt3PoolShown", -1);
-            Guid gdPoolUnused = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), NewVisualization(), "Kt3PoolUnused", -1);
+            Guid gdPoolShown = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), NewVisualization(), "VisuPoolShown", -1);
+            Guid gdPoolUnused = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), NewVisualization(), "VisuPoolUnused", -1);
 
             var collector = new VisualizationCollector(nProject, gdApp, true);
 
@@ -332,7 +332,7 @@ namespace VisualObject.Tests
       public const string Collection = "Visual manager project";
       public const string LampTypeName = "VisuManagerTestLamp";
       public readonly int ProjectHandle;
-      private readonly string _root = Path.Combine(Path.GetTempPath(), "kt3-" + Guid.NewGuid().ToString("N"));
+      private readonly string _root = Path.Combine(Path.GetTempPath(), "visualmanager-" + Guid.NewGuid().ToString("N"));
 
       public VisualManagerProjectFixture()
       {

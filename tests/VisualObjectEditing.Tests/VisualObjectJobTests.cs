@@ -136,7 +136,7 @@ namespace VisualObject.Tests
       public const string RectangleTypeName = "VisuObjTestRectangle";
       public const string FrameTypeName = "VisuObjTestFrame";
       public readonly int ProjectHandle;
-      private readonly string _root = Path.Combine(Path.GetTempPath(), "kt1-" + Guid.NewGuid().ToString("N"));
+      private readonly string _root = Path.Combine(Path.GetTempPath(), "visualobject-" + Guid.NewGuid().ToString("N"));
 
       public VisualizationProjectFixture()
       {
