@@ -44,7 +44,7 @@ namespace OEMcustomization.Tests
          var project = new Mock<IProject>();
          project.SetupGet(p => p.Handle).Returns(nProjectHandle);
          project.SetupProperty(p => p.ActiveApplication);
-         PlcDesigner5.Tests.TestProjectManager.Primary = project.Object;
+         OpcUaMappingSymbolConfiguration.Tests.TestProjectManager.Primary = project.Object;
          return project;
       }
 

@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.DeviceObject;
 using PlcDesigner.OpcUaMappingEditor.PlugIn.SymbolConfiguration;
 using Xunit;
 
-namespace PlcDesigner5.Tests
+namespace OpcUaMappingSymbolConfiguration.Tests
 {
    public class SymbolConfigurationTests
    {

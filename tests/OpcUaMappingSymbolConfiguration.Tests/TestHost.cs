@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
 
-namespace PlcDesigner5.Tests
+namespace OpcUaMappingSymbolConfiguration.Tests
 {
    /// <summary>The host engine (its projects are the TestProjectManager).</summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IEngine5")]
