@@ -3,7 +3,7 @@ namespace PELTELOR.ElreVia.VisualElem
 	/// <summary>
 	/// The text list filter in the form the visual object's properties control (666) sets it for its toolbox category box.
 	/// </summary>
-	public static class InputAssistantTextListEditor_r2b
+	public static class InputAssistantTextListEditorExtensions
 	{
 		/// <summary>
 		/// Sets the text list filter: the text lists of referenced libraries as <paramref name="bLibsIncluded"/> says,
