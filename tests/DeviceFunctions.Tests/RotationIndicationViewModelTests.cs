@@ -5,7 +5,7 @@ using Lanrovel.Engineering.ManualDeviceControl.Main.Services.Contracts;
 using Lanrovel.Engineering.ManualDeviceControl.Main.Services.EventArguments;
 using Xunit;
 
-namespace Devices2.Tests
+namespace DeviceFunctions.Tests
 {
     public class RotationIndicationViewModelTests
     {

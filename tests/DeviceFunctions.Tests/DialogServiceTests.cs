@@ -3,7 +3,7 @@ using Lanrovel.Engineering.WpfDialogService.Contracts.Services;
 using Lanrovel.Implementations.WpfDialogService;
 using Xunit;
 
-namespace Devices2.Tests
+namespace DeviceFunctions.Tests
 {
     public class DialogServiceTests
     {

@@ -7,7 +7,7 @@ using Lanrovel.Engineering.ManualDeviceControl.Main.Services.Movement;
 using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts;
 using Xunit;
 
-namespace Devices2.Tests
+namespace DeviceFunctions.Tests
 {
     public class ManualDeviceFunctionTests
     {

@@ -16,7 +16,7 @@ using Lanrovel.Gui.Information.WarningSections;
 using Lanrovel.Model.Device;
 using Xunit;
 
-namespace Devices2.Tests
+namespace DeviceFunctions.Tests
 {
     public class DeviceStrategyTests
     {

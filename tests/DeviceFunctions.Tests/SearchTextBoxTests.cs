@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using Lanrovel.GuiToolbox.EditControls.Search;
 using Xunit;
 
-namespace Devices2.Tests
+namespace DeviceFunctions.Tests
 {
     public class SearchTextBoxTests
     {

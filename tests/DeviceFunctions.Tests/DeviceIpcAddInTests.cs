@@ -12,7 +12,7 @@ using Lanrovel.Model.Device;
 using Lanrovel.Model.Device.Identification;
 using Xunit;
 
-namespace Devices2.Tests
+namespace DeviceFunctions.Tests
 {
     public class DeviceIpcAddInTests
     {

@@ -8,7 +8,7 @@ using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts;
 using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.Setpoint;
 using Xunit;
 
-namespace Devices2.Tests
+namespace DeviceFunctions.Tests
 {
     public class SetpointViewModelTests
     {

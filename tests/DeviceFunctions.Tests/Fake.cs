@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Devices2.Tests
+namespace DeviceFunctions.Tests
 {
     /// <summary>
     /// A service or model object of the program that the tested job calls through its interface:

@@ -5,7 +5,7 @@ using Lanrovel.Engineering.Settings.Contracts.Service;
 using Lanrovel.Engineering.Settings.Implementations;
 using Xunit;
 
-namespace Devices2.Tests
+namespace DeviceFunctions.Tests
 {
     public class CustomSettingsTests
     {

@@ -6,7 +6,7 @@ using Lanrovel.Engineering.ManualDeviceControl.Main.Services.EventArguments;
 using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.ReversingDrive;
 using Xunit;
 
-namespace Devices2.Tests
+namespace DeviceFunctions.Tests
 {
     public class ReversingDriveViewModelTests
     {
