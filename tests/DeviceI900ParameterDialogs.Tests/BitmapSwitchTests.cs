@@ -11,7 +11,7 @@ using Lanrovel.ParameterDialogs.Devicei900.Common;
 using Moq;
 using Xunit;
 
-namespace ParameterDialogs3.Tests
+namespace DeviceI900ParameterDialogs.Tests
 {
     /// <summary>A form that only holds panels, as the pages hand them to a bitmap switch.</summary>
     public class PanelsForm : Form

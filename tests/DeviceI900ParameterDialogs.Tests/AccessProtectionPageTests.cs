@@ -14,7 +14,7 @@ using Lanrovel.ParameterDialogs.Devicei900.Basic.AccessProtection;
 using Moq;
 using Xunit;
 
-namespace ParameterDialogs3.Tests
+namespace DeviceI900ParameterDialogs.Tests
 {
     /// <summary>
     /// The i900 access protection page hosted by the parameter dialog container: it shows the

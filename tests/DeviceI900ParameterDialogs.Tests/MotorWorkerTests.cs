@@ -14,7 +14,7 @@ using Moq;
 using UseCaseResult = Lanrovel.ParameterDialogs.Devicei900.Basic.Motor.UseCaseResult;
 using Xunit;
 
-namespace ParameterDialogs3.Tests
+namespace DeviceI900ParameterDialogs.Tests
 {
     /// <summary>
     /// The i900 motor commissioning worker as its report form runs it: the motor commissioning

@@ -18,7 +18,7 @@ using Moq;
 using MotorBrakeControl = Lanrovel.ParameterDialogs.Devicei900.Basic.MotorBrake.MotorBrakeControl;
 using Xunit;
 
-namespace ParameterDialogs3.Tests
+namespace DeviceI900ParameterDialogs.Tests
 {
     /// <summary>
     /// i900 settings pages in the parameter dialog container, under the ids and titles the dialog tree gives them:

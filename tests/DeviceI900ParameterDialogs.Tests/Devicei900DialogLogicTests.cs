@@ -10,7 +10,7 @@ using Lanrovel.ParameterDialogs.Devicei900.Optimizing;
 using Moq;
 using Xunit;
 
-namespace ParameterDialogs3.Tests
+namespace DeviceI900ParameterDialogs.Tests
 {
     public class Devicei900DialogLogicTests
     {

@@ -8,7 +8,7 @@ using Lanrovel.Model.Device;
 using Moq;
 using Xunit;
 
-namespace ParameterDialogs3.Tests
+namespace DeviceI900ParameterDialogs.Tests
 {
     /// <summary>
     /// The i900 speed profiles page of the technology application (a page of the dialog tree), initialised for a device
