@@ -9,7 +9,7 @@ using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceObject;
 using Xunit;
 
-namespace PlcDesigner6.Tests
+namespace BackPlaneBusPlugin.Tests
 {
    public class BackPlaneBusTests
    {
