@@ -10,7 +10,7 @@ using Lanrovel.PlcDesigner.Firmware.Plugin.FileHandler;
 using PELTELOR.ElreVia.Core.Components;
 using Xunit;
 
-namespace PlcDesigner7.Tests
+namespace FirmwarePlugin.Tests
 {
    public class FirmwarePluginTests
    {
