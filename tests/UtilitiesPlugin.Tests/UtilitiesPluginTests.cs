@@ -11,7 +11,7 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.TaskConfig;
 using Xunit;
 
-namespace PlcDesigner8.Tests
+namespace UtilitiesPlugin.Tests
 {
    public class UtilitiesPluginTests
    {
