@@ -14,15 +14,15 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 		private bool GenerateFPUOp(IOperatorExpression op, int[] anNestingDepths, TypeClass tcOperator)
 		{
 			this.Assert(this.Adapter.IsReal(op.Operands[0].Type.DeRefType.Class), "Real type expected");
-			int num = op.Operands.Length;
+			int nOperands = op.Operands.Length;
 			Operator code = op.Code;
 			if (code != Operator.Move && code != Operator.Abs && code != Operator.Sqrt && code != Operator.Negation)
 			{
 				if (code == Operator.Add || code == Operator.Mul || code == Operator.BinaryPlus || code == Operator.BinaryMinus || code == Operator.Multiplication || code == Operator.Division || code == Operator.BinaryPlus_ZeroSafe || code == Operator.BinaryMinus_ZeroSafe || code == Operator.Multiplication_ZeroSafe || code == Operator.Division_ZeroSafe)
 				{
-					this.Assert(num == 2, "2 operands expected");
-					bool flag = false;
-					// The operand with the greater nesting depth is generated first. The flag
+					this.Assert(nOperands == 2, "2 operands expected");
+					bool bReverse = false;
+					// The operand with the greater nesting depth is generated first. bReverse
 					// tells CodeFPUOp that the operands arrived in reverse order, so that Sub and
 					// Div still compute operand 0 op operand 1. Equal depths keep source order.
 					if (anNestingDepths[0] >= anNestingDepths[1])
@@ -42,9 +42,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 						this.PushAttributes();
 						this.Adapter.Generate(op.Operands[0]);
 						this.PopAttributes();
-						flag = true;
+						bReverse = true;
 					}
-					this.m_cpu.CodeFPUOp(op.Code, flag);
+					this.m_cpu.CodeFPUOp(op.Code, bReverse);
 					return true;
 				}
 				// MulAdd is emitted as a separate Mul followed by an Add, giving operand0*operand1
@@ -69,28 +69,28 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 					this.Assert(false, "Unsupported real operation");
 					return false;
 				}
-				this.Assert(num == 2, "2 operands expected");
-				bool flag2 = this.TopOfStack.OptimizeJump;
-				Operator operator2 = op.Code;
+				this.Assert(nOperands == 2, "2 operands expected");
+				bool optimizeJump = this.TopOfStack.OptimizeJump;
+				Operator opCondition = op.Code;
 				// If this is true, operand 0 is generated first and the relational operator is
 				// mirrored to match. Otherwise operand 1 goes first and the operator is kept.
-				bool flag3 = anNestingDepths[0] > anNestingDepths[1];
+				bool bMirrorOperator = anNestingDepths[0] > anNestingDepths[1];
 				// From V35700 on, the operator decides the order, not the nesting depth. Less and
 				// LessOrEqual always take the mirrored path, and More and MoreOrEqual never do.
 				// Equation and Inequation still follow the depth.
 				if (this.bVersionGreaterEqualV35700)
 				{
-					Operator code2 = op.Code;
-					if (code2 == Operator.RelationalLess || code2 == Operator.RelationalLess_ZeroSafe || code2 == Operator.RelationalLessOrEqual || code2 == Operator.RelationalLessOrEqual_ZeroSafe)
+					Operator codeRelation = op.Code;
+					if (codeRelation == Operator.RelationalLess || codeRelation == Operator.RelationalLess_ZeroSafe || codeRelation == Operator.RelationalLessOrEqual || codeRelation == Operator.RelationalLessOrEqual_ZeroSafe)
 					{
-						flag3 = true;
+						bMirrorOperator = true;
 					}
-					else if (code2 == Operator.RelationalMore || code2 == Operator.RelationalMore_ZeroSafe || code2 == Operator.RelationalMoreOrEqual || code2 == Operator.RelationalMoreOrEqual_ZeroSafe)
+					else if (codeRelation == Operator.RelationalMore || codeRelation == Operator.RelationalMore_ZeroSafe || codeRelation == Operator.RelationalMoreOrEqual || codeRelation == Operator.RelationalMoreOrEqual_ZeroSafe)
 					{
-						flag3 = false;
+						bMirrorOperator = false;
 					}
 				}
-				if (flag3)
+				if (bMirrorOperator)
 				{
 					this.PushAttributes();
 					this.Adapter.Generate(op.Operands[0]);
@@ -104,19 +104,19 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 					{
 						case Operator.RelationalLess:
 						case Operator.RelationalLess_ZeroSafe:
-							operator2 = Operator.RelationalMore;
+							opCondition = Operator.RelationalMore;
 							break;
 						case Operator.RelationalLessOrEqual:
 						case Operator.RelationalLessOrEqual_ZeroSafe:
-							operator2 = Operator.RelationalMoreOrEqual;
+							opCondition = Operator.RelationalMoreOrEqual;
 							break;
 						case Operator.RelationalMore:
 						case Operator.RelationalMore_ZeroSafe:
-							operator2 = Operator.RelationalLess;
+							opCondition = Operator.RelationalLess;
 							break;
 						case Operator.RelationalMoreOrEqual:
 						case Operator.RelationalMoreOrEqual_ZeroSafe:
-							operator2 = Operator.RelationalLessOrEqual;
+							opCondition = Operator.RelationalLessOrEqual;
 							break;
 					}
 				}
@@ -131,17 +131,17 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 				}
 				// A fused compare-and-jump is used only before V35700. From V35700 on, the result
 				// is always materialised with setcc, even when a jump was requested.
-				if (flag2 && !this.bVersionGreaterEqualV35700)
+				if (optimizeJump && !this.bVersionGreaterEqualV35700)
 				{
 					this.Assert(this.TopOfStack.Label != null, "Label not known");
 					if (this.TopOfStack.JumpIfFalse)
 					{
 						// With JumpIfFalse the condition is inverted so that the jump goes to the
 						// label when the comparison fails.
-						operator2 = this.Adapter.NegateCondition(operator2);
+						opCondition = this.Adapter.NegateCondition(opCondition);
 					}
 					this.m_cpu.CodeFPUOp(op.Code, false);
-					this.m_cpu.CodeJump(operator2, false, this.TopOfStack.Label);
+					this.m_cpu.CodeJump(opCondition, false, this.TopOfStack.Label);
 					// Clearing Label marks the pending jump as consumed. The comparison leaves no
 					// value in a register.
 					this.TopOfStack.Register = null;
@@ -151,13 +151,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 				{
 					this.m_cpu.CodeFPUOp(op.Code, false);
 					Register register = this.m_cpu.AllocateRegister();
-					Condition condition = this.m_cpu.TranslateCondition(operator2, false);
+					Condition condition = this.m_cpu.TranslateCondition(opCondition, false);
 					this.m_cpu.CodeSetcc(condition, register, this.bVersionGreaterEqualV35700);
 					this.TopOfStack.Register = register;
 				}
 				return true;
 			}
-			this.Assert(num == 1, "Only 1 operand expected");
+			this.Assert(nOperands == 1, "Only 1 operand expected");
 			this.PushAttributes();
 			this.Adapter.Generate(op.Operands[0]);
 			this.PopAttributes();
@@ -191,26 +191,26 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 				return false;
 			}
 			this.Adapter.IsLInteger(typeClass);
-			bool flag = this.Adapter.IsReal(typeClass);
-			IExpression value = null;
-			bool flag2 = false;
-			// Operand 1 in fixed memory is preferred. flag2 is set only when operand 0 is the
+			bool bRealOperator = this.Adapter.IsReal(typeClass);
+			IExpression exprOperand = null;
+			bool bReverse = false;
+			// Operand 1 in fixed memory is preferred. bReverse is set only when operand 0 is the
 			// memory operand, that is, when memory is on the left.
 			IDataLocation dataLocation = op.Operands[1].DataLocation(this.Scope);
 			if (dataLocation != null && !dataLocation.IsRelativ)
 			{
-				value = op.Operands[0];
+				exprOperand = op.Operands[0];
 			}
-			if (value == null)
+			if (exprOperand == null)
 			{
 				dataLocation = op.Operands[0].DataLocation(this.Scope);
 				if (dataLocation != null && !dataLocation.IsRelativ)
 				{
-					value = op.Operands[1];
-					flag2 = true;
+					exprOperand = op.Operands[1];
+					bReverse = true;
 				}
 			}
-			if (value == null)
+			if (exprOperand == null)
 			{
 				return false;
 			}
@@ -218,23 +218,23 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 			{
 				case Operator.BinaryMinus:
 				case Operator.BinaryMinus_ZeroSafe:
-					if (flag)
+					if (bRealOperator)
 					{
 						this.PushAttributes();
-						this.Adapter.Generate(value);
+						this.Adapter.Generate(exprOperand);
 						this.PopAttributes();
-						this.m_cpu.CodeRegMemOp(op.Code, typeClass, null, dataLocation.Area, dataLocation.Offset, flag2);
+						this.m_cpu.CodeRegMemOp(op.Code, typeClass, null, dataLocation.Area, dataLocation.Offset, bReverse);
 						this.TopOfStack.Register = null;
 						return true;
 					}
 					// Integer subtraction is not commutative. Only register minus memory is
 					// emitted here, so memory minus register is refused.
-					if (flag2)
+					if (bReverse)
 					{
 						return false;
 					}
 					this.PushAttributes();
-					this.Adapter.Generate(value);
+					this.Adapter.Generate(exprOperand);
 					Register register = this.TopOfStack.Register;
 					this.PopAttributes();
 					TypeClass tc = typeClass;
@@ -248,10 +248,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 					return true;
 				case Operator.Multiplication:
 				case Operator.Multiplication_ZeroSafe:
-					if (flag)
+					if (bRealOperator)
 					{
 						this.PushAttributes();
-						this.Adapter.Generate(value);
+						this.Adapter.Generate(exprOperand);
 						this.PopAttributes();
 						this.m_cpu.CodeRegMemOp(op.Code, typeClass, null, dataLocation.Area, dataLocation.Offset, false);
 						this.TopOfStack.Register = null;
@@ -260,12 +260,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 					return false;
 				case Operator.Division:
 				case Operator.Division_ZeroSafe:
-					if (flag)
+					if (bRealOperator)
 					{
 						this.PushAttributes();
-						this.Adapter.Generate(value);
+						this.Adapter.Generate(exprOperand);
 						this.PopAttributes();
-						this.m_cpu.CodeRegMemOp(op.Code, typeClass, null, dataLocation.Area, dataLocation.Offset, flag2);
+						this.m_cpu.CodeRegMemOp(op.Code, typeClass, null, dataLocation.Area, dataLocation.Offset, bReverse);
 						this.TopOfStack.Register = null;
 						return true;
 					}
@@ -292,17 +292,17 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 				case Operator.BooleanXor:
 				case Operator.BinaryPlus_ZeroSafe:
 					this.PushAttributes();
-					this.Adapter.Generate(value);
-					Register register2 = this.TopOfStack.Register;
+					this.Adapter.Generate(exprOperand);
+					Register registerOperand = this.TopOfStack.Register;
 					this.PopAttributes();
-					if (flag)
+					if (bRealOperator)
 					{
 						// A real value is expected on the floating-point side, so no general
 						// register should have been returned.
-						this.Assert(register2 == null, "Invalid operator");
+						this.Assert(registerOperand == null, "Invalid operator");
 					}
-					this.m_cpu.CodeRegMemOp(op.Code, typeClass, register2, dataLocation.Area, dataLocation.Offset, false);
-					this.TopOfStack.Register = register2;
+					this.m_cpu.CodeRegMemOp(op.Code, typeClass, registerOperand, dataLocation.Area, dataLocation.Offset, false);
+					this.TopOfStack.Register = registerOperand;
 					return true;
 				default:
 					return false;
@@ -316,31 +316,31 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 			// Signedness chooses the jump or setcc condition. Reals are treated as unsigned here.
 			bool bSigned = this.Adapter.IsSigned(typeClass) && !this.Adapter.IsReal(typeClass);
 			this.PushAttributes();
-			this.Adapter.Generate(value);
-			Register register3 = this.TopOfStack.Register;
+			this.Adapter.Generate(exprOperand);
+			Register registerCompared = this.TopOfStack.Register;
 			this.PopAttributes();
-			Operator operator2 = op.Code;
+			Operator opCondition = op.Code;
 			// With memory on the left, the operator is mirrored because the emitted code compares
 			// the register with memory. For example, mem >= x becomes x <= mem.
-			if (flag2)
+			if (bReverse)
 			{
 				switch (op.Code)
 				{
 					case Operator.RelationalMoreOrEqual:
 					case Operator.RelationalMoreOrEqual_ZeroSafe:
-						operator2 = Operator.RelationalLessOrEqual;
+						opCondition = Operator.RelationalLessOrEqual;
 						break;
 					case Operator.RelationalLessOrEqual:
 					case Operator.RelationalLessOrEqual_ZeroSafe:
-						operator2 = Operator.RelationalMoreOrEqual;
+						opCondition = Operator.RelationalMoreOrEqual;
 						break;
 					case Operator.RelationalMore:
 					case Operator.RelationalMore_ZeroSafe:
-						operator2 = Operator.RelationalLess;
+						opCondition = Operator.RelationalLess;
 						break;
 					case Operator.RelationalLess:
 					case Operator.RelationalLess_ZeroSafe:
-						operator2 = Operator.RelationalMore;
+						opCondition = Operator.RelationalMore;
 						break;
 				}
 			}
@@ -349,36 +349,36 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 				this.Assert(this.TopOfStack.Label != null, "Label not known");
 				if (this.TopOfStack.JumpIfFalse)
 				{
-					operator2 = this.Adapter.NegateCondition(operator2);
+					opCondition = this.Adapter.NegateCondition(opCondition);
 				}
-				this.m_cpu.CodeRegMemOp(operator2, typeClass, register3, dataLocation.Area, dataLocation.Offset, false);
-				this.m_cpu.CodeJump(operator2, bSigned, this.TopOfStack.Label);
+				this.m_cpu.CodeRegMemOp(opCondition, typeClass, registerCompared, dataLocation.Area, dataLocation.Offset, false);
+				this.m_cpu.CodeJump(opCondition, bSigned, this.TopOfStack.Label);
 				this.TopOfStack.Register = null;
 				this.TopOfStack.Label = null;
 				// An integer operand register is released once the jump has consumed it. A real
 				// operand never occupied a general register.
 				if (!this.Adapter.IsReal(typeClass))
 				{
-					this.m_cpu.DeallocateRegister(register3);
+					this.m_cpu.DeallocateRegister(registerCompared);
 				}
 				else
 				{
-					this.Assert(register3 == null, "Invalid register usage");
+					this.Assert(registerCompared == null, "Invalid register usage");
 				}
 			}
 			else
 			{
-				this.m_cpu.CodeRegMemOp(op.Code, typeClass, register3, dataLocation.Area, dataLocation.Offset, false);
-				Condition condition = this.m_cpu.TranslateCondition(operator2, bSigned);
+				this.m_cpu.CodeRegMemOp(op.Code, typeClass, registerCompared, dataLocation.Area, dataLocation.Offset, false);
+				Condition condition = this.m_cpu.TranslateCondition(opCondition, bSigned);
 				// A real comparison has no operand register to reuse, so a new register is
 				// allocated to receive the setcc result.
 				if (this.Adapter.IsReal(typeClass))
 				{
-					this.Assert(register3 == null, "Invalid register usage");
-					register3 = this.m_cpu.AllocateRegister();
+					this.Assert(registerCompared == null, "Invalid register usage");
+					registerCompared = this.m_cpu.AllocateRegister();
 				}
-				this.m_cpu.CodeSetcc(condition, register3);
-				this.TopOfStack.Register = register3;
+				this.m_cpu.CodeSetcc(condition, registerCompared);
+				this.TopOfStack.Register = registerCompared;
 			}
 			return true;
 		}
@@ -405,8 +405,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 				case Operator.BinaryMinus:
 				case Operator.BinaryMinus_ZeroSafe:
 				{
-					uint num;
-					if (op.Operands[1].IsLiteral && this.GetLiteral(op.Operands[1].Literal(this.m_scope), typeClass, out num))
+					uint uiLiteral;
+					if (op.Operands[1].IsLiteral && this.GetLiteral(op.Operands[1].Literal(this.m_scope), typeClass, out uiLiteral))
 					{
 						this.PushAttributes();
 						this.Adapter.Generate(op.Operands[0]);
@@ -418,7 +418,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 						{
 							this.m_cpu.CodeExtendRegister(typeClass, register);
 						}
-						this.m_cpu.CodeOperatorConst(op.Code, typeClass, register, num);
+						this.m_cpu.CodeOperatorConst(op.Code, typeClass, register, uiLiteral);
 						this.TopOfStack.Register = register;
 						return true;
 					}
@@ -435,25 +435,25 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 				case Operator.BooleanXor:
 				case Operator.BinaryPlus_ZeroSafe:
 				{
-					uint num2;
-					if (op.Operands[0].IsLiteral && this.GetLiteral(op.Operands[0].Literal(this.m_scope), typeClass, out num2))
+					uint uiLiteral;
+					if (op.Operands[0].IsLiteral && this.GetLiteral(op.Operands[0].Literal(this.m_scope), typeClass, out uiLiteral))
 					{
 						this.PushAttributes();
 						this.Adapter.Generate(op.Operands[1]);
-						Register register2 = this.TopOfStack.Register;
+						Register register = this.TopOfStack.Register;
 						this.PopAttributes();
-						this.m_cpu.CodeOperatorConst(op.Code, typeClass, register2, num2);
-						this.TopOfStack.Register = register2;
+						this.m_cpu.CodeOperatorConst(op.Code, typeClass, register, uiLiteral);
+						this.TopOfStack.Register = register;
 						return true;
 					}
-					if (op.Operands[1].IsLiteral && this.GetLiteral(op.Operands[1].Literal(this.m_scope), typeClass, out num2))
+					if (op.Operands[1].IsLiteral && this.GetLiteral(op.Operands[1].Literal(this.m_scope), typeClass, out uiLiteral))
 					{
 						this.PushAttributes();
 						this.Adapter.Generate(op.Operands[0]);
-						Register register3 = this.TopOfStack.Register;
+						Register register = this.TopOfStack.Register;
 						this.PopAttributes();
-						this.m_cpu.CodeOperatorConst(op.Code, typeClass, register3, num2);
-						this.TopOfStack.Register = register3;
+						this.m_cpu.CodeOperatorConst(op.Code, typeClass, register, uiLiteral);
+						this.TopOfStack.Register = register;
 						return true;
 					}
 					break;
@@ -472,53 +472,53 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 				case Operator.RelationalInequation_ZeroSafe:
 				{
 					bool optimizeJump = this.TopOfStack.OptimizeJump;
-					uint num3 = 0u;
+					uint uiLiteral = 0u;
 					bool bSigned = false;
-					bool flag = false;
-					Register register4 = null;
-					// A literal on the left is generated as register versus constant. flag records
-					// that the operator must be mirrored, for example 5 < x becomes x > 5.
-					if (op.Operands[0].IsLiteral && this.GetLiteral(op.Operands[0].Literal(this.m_scope), typeClass, out num3))
+					bool bMirrorOperator = false;
+					Register register = null;
+					// A literal on the left is generated as register versus constant. bMirrorOperator
+					// records that the operator must be mirrored, for example 5 < x becomes x > 5.
+					if (op.Operands[0].IsLiteral && this.GetLiteral(op.Operands[0].Literal(this.m_scope), typeClass, out uiLiteral))
 					{
 						this.PushAttributes();
 						this.Adapter.Generate(op.Operands[1]);
-						register4 = this.TopOfStack.Register;
+						register = this.TopOfStack.Register;
 						this.PopAttributes();
 						bSigned = this.Adapter.IsSigned(typeClass);
-						flag = true;
+						bMirrorOperator = true;
 					}
 					else
 					{
-						if (!op.Operands[1].IsLiteral || !this.GetLiteral(op.Operands[1].Literal(this.m_scope), typeClass, out num3))
+						if (!op.Operands[1].IsLiteral || !this.GetLiteral(op.Operands[1].Literal(this.m_scope), typeClass, out uiLiteral))
 						{
 							return false;
 						}
 						this.PushAttributes();
 						this.Adapter.Generate(op.Operands[0]);
-						register4 = this.TopOfStack.Register;
+						register = this.TopOfStack.Register;
 						this.PopAttributes();
 						bSigned = this.Adapter.IsSigned(typeClass);
 					}
-					Operator operator2 = op.Code;
-					if (flag)
+					Operator opCondition = op.Code;
+					if (bMirrorOperator)
 					{
 						switch (op.Code)
 						{
 							case Operator.RelationalMoreOrEqual:
 							case Operator.RelationalMoreOrEqual_ZeroSafe:
-								operator2 = Operator.RelationalLessOrEqual;
+								opCondition = Operator.RelationalLessOrEqual;
 								break;
 							case Operator.RelationalLessOrEqual:
 							case Operator.RelationalLessOrEqual_ZeroSafe:
-								operator2 = Operator.RelationalMoreOrEqual;
+								opCondition = Operator.RelationalMoreOrEqual;
 								break;
 							case Operator.RelationalMore:
 							case Operator.RelationalMore_ZeroSafe:
-								operator2 = Operator.RelationalLess;
+								opCondition = Operator.RelationalLess;
 								break;
 							case Operator.RelationalLess:
 							case Operator.RelationalLess_ZeroSafe:
-								operator2 = Operator.RelationalMore;
+								opCondition = Operator.RelationalMore;
 								break;
 						}
 					}
@@ -527,24 +527,24 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 						this.Assert(this.TopOfStack.Label != null, "Label not known");
 						if (this.TopOfStack.JumpIfFalse)
 						{
-							operator2 = this.Adapter.NegateCondition(operator2);
+							opCondition = this.Adapter.NegateCondition(opCondition);
 						}
-						this.m_cpu.CodeJump(operator2, typeClass, register4, num3, this.TopOfStack.Label);
+						this.m_cpu.CodeJump(opCondition, typeClass, register, uiLiteral, this.TopOfStack.Label);
 						this.TopOfStack.Register = null;
 						this.TopOfStack.Label = null;
 						// The compared register is released after the fused jump, because no value
 						// result remains.
-						this.m_cpu.DeallocateRegister(register4);
+						this.m_cpu.DeallocateRegister(register);
 					}
 					else
 					{
 						// The comparison is emitted with the original op.Code. Only the condition
 						// for setcc uses the mirrored operator, and the setcc result overwrites
 						// the operand register.
-						this.m_cpu.CodeOperatorConst(op.Code, typeClass, register4, num3);
-						Condition condition = this.m_cpu.TranslateCondition(operator2, bSigned);
-						this.m_cpu.CodeSetcc(condition, register4);
-						this.TopOfStack.Register = register4;
+						this.m_cpu.CodeOperatorConst(op.Code, typeClass, register, uiLiteral);
+						Condition condition = this.m_cpu.TranslateCondition(opCondition, bSigned);
+						this.m_cpu.CodeSetcc(condition, register);
+						this.TopOfStack.Register = register;
 					}
 					return true;
 				}
