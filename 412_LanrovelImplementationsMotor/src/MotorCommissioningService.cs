@@ -2158,11 +2158,11 @@ namespace Lanrovel.Implementations.Motor
             {
                 // true adds the catalogue marker value to the cache before the monitoring inputs
                 // are resolved.
-                IResult<IList<IParameterValue>> result2 = this.ExecuteStep_InitializeMonitoringSettings(
+                IResult<IList<IParameterValue>> monitoringResult = this.ExecuteStep_InitializeMonitoringSettings(
                     serviceData, report, false, motorDescription, monitoringUserInput, true);
-                if ((null != result2) && !result2.HasError)
+                if ((null != monitoringResult) && !monitoringResult.HasError)
                 {
-                    returnedValues.AddRange(result2.ResultObject);
+                    returnedValues.AddRange(monitoringResult.ResultObject);
                 }
             }
 
@@ -2176,10 +2176,10 @@ namespace Lanrovel.Implementations.Motor
                     // but it chooses its own parameter manager.
                     IResult<IList<IParameterValue>> parameterizationStepResult =
                         step.Execute(report,
-                                     (parameterManager, parameterValueList, report1) =>
+                                     (parameterManager, parameterValueList, stepReport) =>
                                      {
                                         return WriteParameterValues(
-                                             serviceData.Device, parameterValueList, parameterManager, report1);
+                                             serviceData.Device, parameterValueList, parameterManager, stepReport);
                                      },
                                      serviceData.AlreadyKnownParameterValues, false);
 
