@@ -9,13 +9,13 @@ namespace ActionEncoderAndErrorTexts.Tests
 {
     public class ActionTests
     {
-        private readonly IActionManager manager = Modules5System.Get<IActionManager>();
+        private readonly IActionManager manager = ModulesSystem.Get<IActionManager>();
 
         [Fact]
         public void ActionRunsOrIsRefusedByTheManagersExecutionLevel()
         {
             var runs = new List<string>();
-            var view = Modules5System.Get<IActionFactory>().CreateGenericAction("View" + Guid.NewGuid(), "View", true, true, (object)null, ActionExecutionLevel.AlwaysExecutable, a => runs.Add("view"));
+            var view = ModulesSystem.Get<IActionFactory>().CreateGenericAction("View" + Guid.NewGuid(), "View", true, true, (object)null, ActionExecutionLevel.AlwaysExecutable, a => runs.Add("view"));
             var edit = manager.CreateGenericAction("Edit" + Guid.NewGuid(), "Edit", true, true, null, ActionExecutionLevel.NotExecutableInViewOnlyMode, a => runs.Add("edit"));
             view.Shortcut = Shortcut.F5;
             edit.Shortcut = Shortcut.F6;

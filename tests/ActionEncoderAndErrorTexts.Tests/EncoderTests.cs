@@ -13,7 +13,7 @@ namespace ActionEncoderAndErrorTexts.Tests
         [Fact]
         public void EncoderIsFoundAmongTheInstalledDescriptions()
         {
-            var found = Modules5System.Get<IDriveCommissioningDataService>().SearchEncoder("ECN13");
+            var found = ModulesSystem.Get<IDriveCommissioningDataService>().SearchEncoder("ECN13");
 
             var encoder = Assert.Single(found);
             Assert.Equal("ECN1313", encoder.EncoderId);
@@ -24,13 +24,13 @@ namespace ActionEncoderAndErrorTexts.Tests
             Assert.Equal(0, encoder.AbsoluteRevolutions);
             Assert.Equal(EncoderMovement.Rotative, encoder.Movement);
             Assert.Equal("ECN1313.ldp", encoder.DescriptionFileName);
-            Assert.Empty(Modules5System.Get<IDriveCommissioningDataService>().SearchEncoder("AB"));
+            Assert.Empty(ModulesSystem.Get<IDriveCommissioningDataService>().SearchEncoder("AB"));
         }
 
         [Fact]
         public void SelectableEncodersComeFromTheDevicesStrategyOrAnErrorWithout()
         {
-            var service = Modules5System.Get<IFeedbackCommissioningService>();
+            var service = ModulesSystem.Get<IFeedbackCommissioningService>();
             var device = new Mock<IDevice>().Object;
             var withoutStrategy = service.GetSelectableEncoders(device, null);
             Assert.True(withoutStrategy.HasError);
@@ -42,7 +42,7 @@ namespace ActionEncoderAndErrorTexts.Tests
             strategy.Setup(s => s.GetSelectableEncoders(device, null, It.IsAny<Lanrovel.Engineering.ReadOnlyCollection<IEncoderDescription>>()))
                 .Returns((IDevice d, IFeedbackConfigurationData c, Lanrovel.Engineering.ReadOnlyCollection<IEncoderDescription> all) =>
                     new Lanrovel.Engineering.Result<Lanrovel.Engineering.ReadOnlyCollection<IEncoderDescription>>(all));
-            Modules5System.DeviceStrategyManager.Setup(m => m.GetStrategy<IEncoderCommissioning>(device)).Returns(strategy.Object);
+            ModulesSystem.DeviceStrategyManager.Setup(m => m.GetStrategy<IEncoderCommissioning>(device)).Returns(strategy.Object);
 
             var selectable = service.GetSelectableEncoders(device, null);
 

@@ -23,13 +23,13 @@ namespace ActionEncoderAndErrorTexts.Tests
             {
                 { "0x603F:000", new List<ErrorTextData> { new ErrorTextData("8961", "0x2301", "Überstrom", "Overcurrent; motor", "Surintensité") } },
             });
-            Modules5System.RegisterFunctionStrategy(drive, extension.Object);
+            ModulesSystem.RegisterFunctionStrategy(drive, extension.Object);
             var unsupported = Device("Drive 2");
             var refusing = new Mock<IExportErrorTextFunctionExtension>();
-            Modules5System.RegisterFunctionStrategy(unsupported, refusing.Object);
+            ModulesSystem.RegisterFunctionStrategy(unsupported, refusing.Object);
             try
             {
-                Assert.True(Modules5System.Get<IExportProvider>().WriteExportErrorFile(new[] { Device("No add-in"), unsupported, drive }));
+                Assert.True(ModulesSystem.Get<IExportProvider>().WriteExportErrorFile(new[] { Device("No add-in"), unsupported, drive }));
 
                 Assert.Equal(new[]
                 {
@@ -48,7 +48,7 @@ namespace ActionEncoderAndErrorTexts.Tests
         public void NoFileIsWrittenWhenNoDeviceHasErrorTexts()
         {
             if (File.Exists(ExportFile)) File.Delete(ExportFile);
-            Assert.False(Modules5System.Get<IExportProvider>().WriteExportErrorFile(new[] { Device("Without add-in") }));
+            Assert.False(ModulesSystem.Get<IExportProvider>().WriteExportErrorFile(new[] { Device("Without add-in") }));
             Assert.False(File.Exists(ExportFile));
         }
 

@@ -5,7 +5,7 @@ namespace ActionEncoderAndErrorTexts.Tests
 {
     public class ErrorTextTests
     {
-        private readonly IErrorTextManager manager = Modules5System.Get<IErrorTextManager>();
+        private readonly IErrorTextManager manager = ModulesSystem.Get<IErrorTextManager>();
 
         [Fact]
         public void ErrorTextIsReadForADeviceErrorCode()

@@ -17,7 +17,7 @@ namespace ErrorHintsParameterGuiAndPassword.Tests
     /// </summary>
     public class HelpManagerErrorHintsTests
     {
-        private static readonly string Folder = Path.Combine(Path.GetTempPath(), "Modules4.ErrorHints." + Guid.NewGuid().ToString("N"));
+        private static readonly string Folder = Path.Combine(Path.GetTempPath(), "ErrorHints." + Guid.NewGuid().ToString("N"));
 
         static HelpManagerErrorHintsTests()
         {
@@ -37,7 +37,7 @@ namespace ErrorHintsParameterGuiAndPassword.Tests
                 },
                 [otherHelpPackage] = new[] { Write("other.xml", "en-US", "E84AVS*", 30, "Not an error hint") },
             };
-            Modules4System.ModuleRepositoryAccess
+            ModulesSystem.ModuleRepositoryAccess
                 .Setup(m => m.GetModules(".xml", "Help", It.IsAny<Func<PackageManifest, bool>>()))
                 .Returns((string name, string content, Func<PackageManifest, bool> filter) =>
                     new ReadOnlyCollection<FileInfo>(files.Where(p => filter(p.Key)).SelectMany(p => p.Value)));
@@ -60,8 +60,8 @@ namespace ErrorHintsParameterGuiAndPassword.Tests
             var language = CultureSettings.Language;
             try
             {
-                var errorHints = Modules4System.Get<IHelpManagerErrorHints>();
-                var device = Modules4System.Device("hints-1", "E84AVSCE1234");
+                var errorHints = ModulesSystem.Get<IHelpManagerErrorHints>();
+                var device = ModulesSystem.Device("hints-1", "E84AVSCE1234");
 
                 CultureSettings.Language = new CultureInfo("de-DE");
                 errorHints.LoadErrorHints(device);
@@ -83,9 +83,9 @@ namespace ErrorHintsParameterGuiAndPassword.Tests
         [Fact]
         public void GetErrorHintData_IsNullForOtherTypesPackagesUnknownNumbersAndDevicesNotLoaded()
         {
-            var errorHints = Modules4System.Get<IHelpManagerErrorHints>();
-            var device = Modules4System.Device("hints-2", "E84AVSCE1234");
-            var other = Modules4System.Device("hints-3", "E94AMHE");
+            var errorHints = ModulesSystem.Get<IHelpManagerErrorHints>();
+            var device = ModulesSystem.Device("hints-2", "E84AVSCE1234");
+            var other = ModulesSystem.Device("hints-3", "E94AMHE");
             errorHints.LoadErrorHints(device);
             errorHints.LoadErrorHints(other);
 
@@ -93,7 +93,7 @@ namespace ErrorHintsParameterGuiAndPassword.Tests
             Assert.Null(errorHints.GetErrorHintData(device, 30));
             Assert.Null(errorHints.GetErrorHintData(device, 99));
             Assert.Null(errorHints.GetErrorHintData(other, 10));
-            Assert.Null(errorHints.GetErrorHintData(Modules4System.Device("hints-4", "E84AVSCE1234"), 10));
+            Assert.Null(errorHints.GetErrorHintData(ModulesSystem.Device("hints-4", "E84AVSCE1234"), 10));
             Assert.Throws<ArgumentNullException>(() => errorHints.LoadErrorHints(null));
         }
     }

@@ -41,10 +41,10 @@ namespace ErrorHintsParameterGuiAndPassword.Tests
             var value = new Mock<IParameterValue>();
             value.Setup(v => v.Value).Returns(0x85);
             var written = new Mock<IParameterValue>().Object;
-            Modules4System.ParameterManager.Setup(m => m.CreateParameterValue(parameter, 0x87, 0x87)).Returns(written);
+            ModulesSystem.ParameterManager.Setup(m => m.CreateParameterValue(parameter, 0x87, 0x87)).Returns(written);
             var notification = new Mock<IParameterResultNotification>().Object;
 
-            var editor = Modules4System.Get<IParameterGuiManager>().GetParameterEditor(parameter);
+            var editor = ModulesSystem.Get<IParameterGuiManager>().GetParameterEditor(parameter);
 
             var form = Assert.IsType<BitListForm>(editor);
             editor.Initialize(parameter, value.Object);
@@ -64,13 +64,13 @@ namespace ErrorHintsParameterGuiAndPassword.Tests
                 form.Close();
             }
 
-            Modules4System.ParameterManager.Verify(m => m.StartWrite(notification, written), Times.Once);
+            ModulesSystem.ParameterManager.Verify(m => m.StartWrite(notification, written), Times.Once);
         }
 
         [Fact]
         public void GetParameterEditor_OnlyBitFieldsGetAnEditor()
         {
-            var guiManager = Modules4System.Get<IParameterGuiManager>();
+            var guiManager = ModulesSystem.Get<IParameterGuiManager>();
 
             Assert.Null(guiManager.GetParameterEditor(Parameter(new Mock<IStringOption>().Object)));
             Assert.Null(guiManager.GetParameterEditor(Parameter(null)));

@@ -18,13 +18,13 @@ namespace ErrorHintsParameterGuiAndPassword.Tests
         [Fact]
         public void PasswordCalls_AreAnsweredByTheDevicesPasswordStrategy()
         {
-            var device = Modules4System.Device("password-1");
+            var device = ModulesSystem.Device("password-1");
             var strategy = new Mock<IPasswordStrategy>();
             strategy.Setup(s => s.HasPasswordFunctionality).Returns(true);
             var refused = new ProtectionStateResult(ProtectionState.Permanent, 3);
             strategy.Setup(s => s.DeactivateProtection("wrong")).Returns(refused);
-            Modules4System.DeviceStrategyManager.Setup(m => m.GetStrategy<IPasswordStrategy>(device)).Returns(strategy.Object);
-            var passwordManager = Modules4System.Get<IPasswordManager>();
+            ModulesSystem.DeviceStrategyManager.Setup(m => m.GetStrategy<IPasswordStrategy>(device)).Returns(strategy.Object);
+            var passwordManager = ModulesSystem.Get<IPasswordManager>();
 
             Assert.True(passwordManager.HasPasswordFunctionality(device));
             Assert.False(passwordManager.CheckPassword(device, "wrong"));
@@ -35,8 +35,8 @@ namespace ErrorHintsParameterGuiAndPassword.Tests
         [Fact]
         public void WithoutStrategy_ChecksFailAndChangesReturnAnError()
         {
-            var device = Modules4System.Device("password-2");
-            var passwordManager = Modules4System.Get<IPasswordManager>();
+            var device = ModulesSystem.Device("password-2");
+            var passwordManager = ModulesSystem.Get<IPasswordManager>();
 
             Assert.False(passwordManager.HasPasswordFunctionality(device));
             Assert.False(passwordManager.CheckPassword(device, "any"));
@@ -49,8 +49,8 @@ namespace ErrorHintsParameterGuiAndPassword.Tests
         [Fact]
         public void NotifyProtectionStateChanged_SetsTheStateAndTellsTheSubscribers()
         {
-            var device = Modules4System.Device("password-3");
-            var passwordManager = Modules4System.Get<IPasswordManager>();
+            var device = ModulesSystem.Device("password-3");
+            var passwordManager = ModulesSystem.Get<IPasswordManager>();
             bool? protectedWhenNotified = null;
             EventHandler<ProtectionStateEventArgs> handler = (sender, e) =>
             {

@@ -12,20 +12,20 @@ namespace MotorAndDriveCommissioning.Tests
 {
     public class DriveCommissioningTests
     {
-        private static IDriveCommissioningDataService Service => Modules3System.Get<IDriveCommissioningDataService>();
+        private static IDriveCommissioningDataService Service => ModulesSystem.Get<IDriveCommissioningDataService>();
 
         [Fact]
         public void DcdOperatingPointFindsTheMotorInTheMotorCatalogue()
         {
-            Assert.Equal(3, Modules3System.ManufacturerIndex.Entries.Count);
-            var dcd = Service.Read(Modules3System.WriteDcd("1.0",
+            Assert.Equal(3, ModulesSystem.ManufacturerIndex.Entries.Count);
+            var dcd = Service.Read(ModulesSystem.WriteDcd("1.0",
                 "<Motor><OperatingPoint Voltage=\"400\" Frequency=\"50\" C86Code=\"4711\" CircuitConfiguration=\"D\"/></Motor>"));
 
             // Same code, voltage and frequency: only the motor wired in delta ("Dreieck") fits.
             Assert.Equal(new[] { "m-delta" }, Service.SearchMotor(dcd).Select(e => e.Id));
 
             // Without the C86 code the catalogue cannot be searched.
-            var withoutCode = Service.Read(Modules3System.WriteDcd("1.0",
+            var withoutCode = Service.Read(ModulesSystem.WriteDcd("1.0",
                 "<Motor><OperatingPoint Voltage=\"400\" Frequency=\"50\" CircuitConfiguration=\"D\"/></Motor>"));
             Assert.Null(Service.SearchMotor(withoutCode));
         }
@@ -33,9 +33,9 @@ namespace MotorAndDriveCommissioning.Tests
         [Fact]
         public void OnlyFormatOneDotZeroIsSupportedAndAnUnreadableFileCannotBeTold()
         {
-            Assert.True(Service.FormatSupported(Modules3System.WriteDcd("1.0", "")));
-            Assert.False(Service.FormatSupported(Modules3System.WriteDcd("1.0.0", "")));
-            var garbage = Path.Combine(Modules3System.InstallationFolder.FullName, "garbage.dcd");
+            Assert.True(Service.FormatSupported(ModulesSystem.WriteDcd("1.0", "")));
+            Assert.False(Service.FormatSupported(ModulesSystem.WriteDcd("1.0.0", "")));
+            var garbage = Path.Combine(ModulesSystem.InstallationFolder.FullName, "garbage.dcd");
             File.WriteAllText(garbage, "not xml");
             Assert.Null(Service.FormatSupported(garbage));
             Assert.Throws<ArgumentNullException>(() => Service.Read(""));
@@ -44,35 +44,35 @@ namespace MotorAndDriveCommissioning.Tests
         [Fact]
         public void ImportNeedsTheCustomizationAndADeviceFamilyWhoseTypeMatchesTheDcd()
         {
-            var i950 = Modules3System.Device("1900A1");
-            var unknown = Modules3System.Device("XYZ");
-            var dcd = Service.Read(Modules3System.WriteDcd("1.0", "<Inverter><Type EncodedTypePattern=\"1900\"/></Inverter>"));
+            var i950 = ModulesSystem.Device("1900A1");
+            var unknown = ModulesSystem.Device("XYZ");
+            var dcd = Service.Read(ModulesSystem.WriteDcd("1.0", "<Inverter><Type EncodedTypePattern=\"1900\"/></Inverter>"));
 
-            Modules3System.Customization.Setup(c => c.EasyStarter.IsDcdImportSupported).Returns(false);
+            ModulesSystem.Customization.Setup(c => c.EasyStarter.IsDcdImportSupported).Returns(false);
             Assert.False(Service.ImportSupported(i950));
-            Modules3System.Customization.Setup(c => c.EasyStarter.IsDcdImportSupported).Returns(true);
+            ModulesSystem.Customization.Setup(c => c.EasyStarter.IsDcdImportSupported).Returns(true);
             Assert.True(Service.ImportSupported(i950));
             Assert.False(Service.ImportSupported(unknown));
 
             Assert.True(Service.IsCompatible(i950, dcd));
-            Assert.False(Service.IsCompatible(Modules3System.Device("69075001"), dcd));
+            Assert.False(Service.IsCompatible(ModulesSystem.Device("69075001"), dcd));
         }
 
         [Fact]
         public void ImportIsRefusedOfflineAndAllowedWithoutADefinedConnectionState()
         {
-            var i750 = Modules3System.Device("69075003");
+            var i750 = ModulesSystem.Device("69075003");
 
-            Modules3System.ConnectionManager.Setup(m => m.GetConnectionState(i750)).Returns(ConnectionState.Offline);
+            ModulesSystem.ConnectionManager.Setup(m => m.GetConnectionState(i750)).Returns(ConnectionState.Offline);
             var offline = Service.DeviceStatusAllowsImport(i750);
             Assert.False(offline.ResultObject);
             Assert.Equal("Connection is needed to apply the data.", offline.ErrorObject);
 
-            Modules3System.ConnectionManager.Setup(m => m.GetConnectionState(i750)).Returns(ConnectionState.NotDefined);
+            ModulesSystem.ConnectionManager.Setup(m => m.GetConnectionState(i750)).Returns(ConnectionState.NotDefined);
             Assert.True(Service.DeviceStatusAllowsImport(i750).ResultObject);
 
             // A device of no known family gets no strategy and a reason instead of null.
-            var unknown = Service.DeviceStatusAllowsImport(Modules3System.Device("XYZ"));
+            var unknown = Service.DeviceStatusAllowsImport(ModulesSystem.Device("XYZ"));
             Assert.False(unknown.ResultObject);
             Assert.NotNull(unknown.ErrorObject);
         }
@@ -80,14 +80,14 @@ namespace MotorAndDriveCommissioning.Tests
         [Fact]
         public void AnImportThatFailsPartwayEndsWithErrors()
         {
-            var i950 = Modules3System.Device("1900A1");
-            var dcd = Service.Read(Modules3System.WriteDcd("1.0", "<Inverter><Type EncodedTypePattern=\"1900\"/></Inverter><Supply Voltage=\"400\"/>"));
+            var i950 = ModulesSystem.Device("1900A1");
+            var dcd = Service.Read(ModulesSystem.WriteDcd("1.0", "<Inverter><Type EncodedTypePattern=\"1900\"/></Inverter><Supply Voltage=\"400\"/>"));
             var result = UseCaseResult.Unknown;
             var report = new Mock<IRtfReport>();
             report.Setup(r => r.UseCaseResult).Returns(() => result);
             report.Setup(r => r.SetUseCaseResult(It.IsAny<UseCaseResult>())).Callback<UseCaseResult>(r => result = r);
 
-            Service.Import(i950, dcd, Modules3System.ManufacturerIndex.Entries.First(), new ImportOptions(false), report.Object);
+            Service.Import(i950, dcd, ModulesSystem.ManufacturerIndex.Entries.First(), new ImportOptions(false), report.Object);
 
             Assert.Equal(UseCaseResult.Error, result);
         }

@@ -10,10 +10,10 @@ namespace MotorAndDriveCommissioning.Tests
         [Fact]
         public void StaleUserIndexIsRebuiltFromTheInstalledPackagesAndSavedWithTheRepositoryHash()
         {
-            var repositoryHash = Modules3System.SetContentHash("UserMotorDescription", "installed-2");
-            var file = Modules3System.WriteIndex("UserMotorDescriptionIndex", "UserMotorDescription", "stale",
-                Modules3System.Entry("user-1", 0, "RatedVoltage", "230"));
-            var manager = Modules3System.Get<IMotorDescriptionManager>();
+            var repositoryHash = ModulesSystem.SetContentHash("UserMotorDescription", "installed-2");
+            var file = ModulesSystem.WriteIndex("UserMotorDescriptionIndex", "UserMotorDescription", "stale",
+                ModulesSystem.Entry("user-1", 0, "RatedVoltage", "230"));
+            var manager = ModulesSystem.Get<IMotorDescriptionManager>();
 
             manager.LoadUserDescriptionIndex();
 
@@ -27,8 +27,8 @@ namespace MotorAndDriveCommissioning.Tests
         [Fact]
         public void SelectableMotorOffersTheThermalSensorsTheCatalogueAllows()
         {
-            var index = Modules3System.ManufacturerIndex;
-            var service = Modules3System.Get<IMotorThermalSensorCommissioningService>();
+            var index = ModulesSystem.ManufacturerIndex;
+            var service = ModulesSystem.Get<IMotorThermalSensorCommissioningService>();
 
             // KTY83-110 without an old sensor: PT1000 may replace it, and Kennung N allows no sensor.
             var kty = service.CreateSelectableMotor(index.Entries.Single(e => e.Id == "m-delta"));

@@ -12,7 +12,7 @@ namespace ParameterListPrintAndHints.Tests
         [Fact]
         public void IsTestLicenseActive_IsFalseWithoutARegisteredTrial()
         {
-            Assert.False(Modules6System.Get<IGuiSupport>().IsTestLicenseActive);
+            Assert.False(ModulesSystem.Get<IGuiSupport>().IsTestLicenseActive);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace ParameterListPrintAndHints.Tests
     /// </summary>
     public class HelpManagerParameterHintsTests
     {
-        private static readonly string Folder = Path.Combine(Path.GetTempPath(), "Modules6.ParameterHints." + Guid.NewGuid().ToString("N"));
+        private static readonly string Folder = Path.Combine(Path.GetTempPath(), "ParameterHints." + Guid.NewGuid().ToString("N"));
 
         static HelpManagerParameterHintsTests()
         {
@@ -37,7 +37,7 @@ namespace ParameterListPrintAndHints.Tests
                 [Package("ParameterHints", "8400")] = new[] { Write("8400_en.xml", "ParameterHints", "FileIdentification", "8400", "en-US", "<Hint Id=\"C00012:000\">8400 hint</Hint>") },
                 [Package("ErrorHints", "9400")] = new[] { Write("errors.xml", "ParameterHints", "FileIdentification", "9400", "en-US", "<Hint Id=\"C00012:000\">Not a parameter hint</Hint>") },
             };
-            Modules6System.ModuleRepositoryAccess
+            ModulesSystem.ModuleRepositoryAccess
                 .Setup(m => m.GetModules(".xml", "Help", It.IsAny<Func<PackageManifest, bool>>()))
                 .Returns((string name, string content, Func<PackageManifest, bool> filter) =>
                     new ReadOnlyCollection<FileInfo>(files.Where(p => filter(p.Key)).SelectMany(p => p.Value)));
@@ -65,14 +65,14 @@ namespace ParameterListPrintAndHints.Tests
             var parameter = new Mock<IParameter>();
             parameter.Setup(p => p.Id).Returns(id);
             var device = new Mock<IDevice>();
-            Modules6System.ParameterManager.Setup(m => m.GetDevice(parameter.Object)).Returns(device.Object);
-            Modules6System.DescriptionManager.Setup(m => m.GetDescription(device.Object).Identity.EncodedType).Returns(encodedType);
+            ModulesSystem.ParameterManager.Setup(m => m.GetDevice(parameter.Object)).Returns(device.Object);
+            ModulesSystem.DescriptionManager.Setup(m => m.GetDescription(device.Object).Identity.EncodedType).Returns(encodedType);
             if (slotOffset.HasValue)
             {
                 var module = new Mock<IDeviceModule>();
-                Modules6System.ParameterManager.Setup(m => m.GetDeviceModule(parameter.Object)).Returns(module.Object);
-                Modules6System.DescriptionManager.Setup(m => m.GetDescription(module.Object).Identity.EncodedType).Returns(encodedType);
-                Modules6System.DeviceModuleManager.Setup(m => m.GetSlot(module.Object).Offset).Returns(slotOffset.Value);
+                ModulesSystem.ParameterManager.Setup(m => m.GetDeviceModule(parameter.Object)).Returns(module.Object);
+                ModulesSystem.DescriptionManager.Setup(m => m.GetDescription(module.Object).Identity.EncodedType).Returns(encodedType);
+                ModulesSystem.DeviceModuleManager.Setup(m => m.GetSlot(module.Object).Offset).Returns(slotOffset.Value);
             }
 
             return parameter.Object;
@@ -81,7 +81,7 @@ namespace ParameterListPrintAndHints.Tests
         [Fact]
         public void ShowUpdateAndClose_RaiseTheHintEventsWithTheParametersHint()
         {
-            var hints = Modules6System.Get<IHelpManagerParameterHints>();
+            var hints = ModulesSystem.Get<IHelpManagerParameterHints>();
             var parameter = Parameter(new CodeId(11), "E94AMHE0074");
             var shown = new List<HelpParmeterEventArgs>();
             var updated = new List<HelpParmeterEventArgs>();
@@ -106,7 +106,7 @@ namespace ParameterListPrintAndHints.Tests
         [Fact]
         public void GetText_TakesTheHelpLanguageTheDeviceTypeAndTheModuleOffsetIntoAccount()
         {
-            var hints = Modules6System.Get<IHelpManagerParameterHints>();
+            var hints = ModulesSystem.Get<IHelpManagerParameterHints>();
             var language = CultureSettings.Language;
             try
             {
@@ -137,7 +137,7 @@ namespace ParameterListPrintAndHints.Tests
         [Fact]
         public void GetText_IsNullForUnknownProductLinesAndParametersWithoutDevice()
         {
-            var hints = Modules6System.Get<IHelpManagerParameterHints>();
+            var hints = ModulesSystem.Get<IHelpManagerParameterHints>();
             Assert.Null(hints.GetText(Parameter(new CodeId(11), "X99UNKNOWN")));
             Assert.Null(hints.GetText(new Mock<IParameter>().Object));
             Assert.Throws<ArgumentNullException>(() => hints.GetText(null));

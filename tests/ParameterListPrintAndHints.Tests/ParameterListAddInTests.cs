@@ -23,7 +23,7 @@ namespace ParameterListPrintAndHints.Tests
 
         static ParameterListAddInTests()
         {
-            Modules6System.Get<IAddInManager>();
+            ModulesSystem.Get<IAddInManager>();
             Lanrovel.Engineering.SystemManager.RegisterInstance(ParameterMenu.Object);
         }
 
@@ -41,7 +41,7 @@ namespace ParameterListPrintAndHints.Tests
             var withMenu = Mock.Of<IDevice>();
             var withoutMenu = Mock.Of<IDevice>();
             ParameterMenu.Setup(m => m.GetParameterMenu(withMenu)).Returns(Menu("Drive", Menu("Motor")));
-            var addInManager = Modules6System.Get<IAddInManager>();
+            var addInManager = ModulesSystem.Get<IAddInManager>();
 
             IAddInControlDescription description = addInManager.GetAddInControlDescriptions(withMenu).Single();
 
@@ -107,7 +107,7 @@ namespace ParameterListPrintAndHints.Tests
         {
             var device = Mock.Of<IDevice>();
             ParameterMenu.Setup(m => m.GetParameterMenu(device)).Returns(Menu("Drive"));
-            IAddInControlDescription description = Modules6System.Get<IAddInManager>().GetAddInControlDescriptions(device).Single();
+            IAddInControlDescription description = ModulesSystem.Get<IAddInManager>().GetAddInControlDescriptions(device).Single();
 
             IAddInControl control = null;
             Exception exception = Record.Exception(() => control = description.AddIn.GetControl(description, device));

@@ -31,7 +31,7 @@ namespace ParameterListPrintAndHints.Tests
 
         static PrintParameterListTests()
         {
-            Modules6System.Get<IParameterManager>();
+            ModulesSystem.Get<IParameterManager>();
             SystemManager.RegisterInstance(Mock.Of<IDeviceManager>(m => m.Devices == new ReadOnlyCollection<IDevice>(new[] { Device }) && m.GetDeviceName(Device) == "Axis 1"));
             SystemManager.RegisterInstance(Mock.Of<INavigator>(n => n.SelectedElements == new ReadOnlyCollection<IProjectElement>(new IProjectElement[] { Device })));
             SystemManager.RegisterInstance(Mock.Of<IConnectionManager>(c => c.GetConnectionState(Device) == ConnectionState.Offline));
@@ -42,8 +42,8 @@ namespace ParameterListPrintAndHints.Tests
         {
             var parameters = Enumerable.Range(1, parameterCount).Select(code => Mock.Of<ICodeParameter>(p => p.Id == new CodeId(code, 0) && p.DisplayName == "Parameter " + code && p.Unit == "rpm")).ToList<IParameter>();
             var results = parameters.Select(p => Mock.Of<IParameterResult>(r => r.Parameter == p && r.ParameterValue == Mock.Of<IParameterValue>(v => v.Parameter == p && v.ValueText == "1500"))).ToList();
-            Modules6System.ParameterManager.Setup(m => m.GetParameters(Device)).Returns(new ReadOnlyCollection<IParameter>(parameters));
-            Modules6System.ParameterManager.Setup(m => m.Read(It.IsAny<IEnumerable<IParameter>>(), ParameterValueDataSource.Online)).Returns(new ReadOnlyCollection<IParameterResult>(results));
+            ModulesSystem.ParameterManager.Setup(m => m.GetParameters(Device)).Returns(new ReadOnlyCollection<IParameter>(parameters));
+            ModulesSystem.ParameterManager.Setup(m => m.Read(It.IsAny<IEnumerable<IParameter>>(), ParameterValueDataSource.Online)).Returns(new ReadOnlyCollection<IParameterResult>(results));
 
             using (var dialog = new PrintParameterListDialog(parameters, false) { Device = Device, ShowAddressAndDisplayCode = showAddressAndDisplayCode })
             {

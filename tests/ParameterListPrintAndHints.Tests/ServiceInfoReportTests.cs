@@ -17,7 +17,7 @@ namespace ParameterListPrintAndHints.Tests
     {
         static ServiceInfoReportTests()
         {
-            Modules6System.Get<IParameterManager>();
+            ModulesSystem.Get<IParameterManager>();
         }
 
         private static int Print(ServiceInfoDocument document)

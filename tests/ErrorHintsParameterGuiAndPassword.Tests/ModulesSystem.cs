@@ -18,14 +18,14 @@ namespace ErrorHintsParameterGuiAndPassword.Tests
     /// modules added to the SystemManager. The device strategy, description, module repository
     /// and parameter managers are not in this build's reach here: Moq doubles stand in for them.
     /// </summary>
-    internal static class Modules4System
+    internal static class ModulesSystem
     {
         public static readonly Mock<IDeviceStrategyManager> DeviceStrategyManager = new Mock<IDeviceStrategyManager>();
         public static readonly Mock<IDescriptionManager> DescriptionManager = new Mock<IDescriptionManager>();
         public static readonly Mock<IModuleRepositoryAccess> ModuleRepositoryAccess = new Mock<IModuleRepositoryAccess>();
         public static readonly Mock<IParameterManager> ParameterManager = new Mock<IParameterManager>();
 
-        static Modules4System()
+        static ModulesSystem()
         {
             SystemManager.Initialize()
                 .Add(new HelpManagerErrorHintsModule())

@@ -26,10 +26,10 @@ namespace MotorAndDriveCommissioning.Tests
     /// customization and connection managers are other parts: Moq doubles stand in for them. The
     /// global installation folder (where the motor indexes are kept) is a fresh temporary folder.
     /// </summary>
-    internal static class Modules3System
+    internal static class ModulesSystem
     {
         public static readonly DirectoryInfo InstallationFolder =
-            Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "Modules3." + Path.GetRandomFileName()));
+            Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "MotorAndDriveCommissioning." + Path.GetRandomFileName()));
         public static readonly Mock<IModuleRepository> ModuleRepository = new Mock<IModuleRepository>();
         public static readonly Mock<IModuleRepositoryAccess> ModuleRepositoryAccess = new Mock<IModuleRepositoryAccess>();
         public static readonly Mock<IHashValueList> ContentHashList = new Mock<IHashValueList>();
@@ -37,7 +37,7 @@ namespace MotorAndDriveCommissioning.Tests
         public static readonly Mock<ICustomization> Customization = new Mock<ICustomization> { DefaultValue = DefaultValue.Mock };
         public static readonly Mock<IConnectionManager> ConnectionManager = new Mock<IConnectionManager>();
 
-        static Modules3System()
+        static ModulesSystem()
         {
             SystemManager.Initialize()
                 .Add(new MotorModule())

@@ -21,14 +21,14 @@ namespace ParameterListPrintAndHints.Tests
     /// here: Moq doubles stand in for them. The add-in manager gets the parameter list add-in as
     /// Initializer.RegisterAddIns hands it over.
     /// </summary>
-    internal static class Modules6System
+    internal static class ModulesSystem
     {
         public static readonly Mock<IParameterManager> ParameterManager = new Mock<IParameterManager>();
         public static readonly Mock<IDescriptionManager> DescriptionManager = new Mock<IDescriptionManager>();
         public static readonly Mock<IDeviceModuleManager> DeviceModuleManager = new Mock<IDeviceModuleManager>();
         public static readonly Mock<IModuleRepositoryAccess> ModuleRepositoryAccess = new Mock<IModuleRepositoryAccess>();
 
-        static Modules6System()
+        static ModulesSystem()
         {
             SystemManager.Initialize()
                 .Add(new EasyLicenseModule())

@@ -24,10 +24,10 @@ namespace ActionEncoderAndErrorTexts.Tests
     /// strategy manager are other parts: Moq doubles stand in for them. One package of content
     /// "EncoderDescription" is installed, holding an encoder description LDP.
     /// </summary>
-    internal static class Modules5System
+    internal static class ModulesSystem
     {
         public static readonly DirectoryInfo Folder =
-            Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "Modules5." + Path.GetRandomFileName()));
+            Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ActionEncoderAndErrorTexts." + Path.GetRandomFileName()));
         public static readonly Mock<IModuleRepository> ModuleRepository = new Mock<IModuleRepository>();
         public static readonly Mock<IModuleRepositoryAccess> ModuleRepositoryAccess = new Mock<IModuleRepositoryAccess>();
         public static readonly Mock<IDeviceStrategyManager> DeviceStrategyManager = new Mock<IDeviceStrategyManager>();
@@ -38,7 +38,7 @@ namespace ActionEncoderAndErrorTexts.Tests
             "<DataItem Name=\"Hiperface Type ID\" Value=\"0x22\"/><DataItem Name=\"Supply voltage\" Value=\"5.5\"/>" +
             "</Encoder></DorsaVo>";
 
-        static Modules5System()
+        static ModulesSystem()
         {
             SystemManager.Initialize()
                 .Add(new ActionModule())
