@@ -79,10 +79,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       registermanager.R_RDX = registermanager.AddGPRegister(Registername.RDX);
       registermanager.R_RCX = registermanager.AddGPRegister(Registername.RCX);
       registermanager.R_RDI = registermanager.AddGPRegister(Registername.RDI);
-      Register register = registermanager.R_RCX;
+      Register regFirstParam = registermanager.R_RCX;
       if (this.m_bSystemVCallingConvention)
-        register = registermanager.R_RDI;
-      registermanager.R_FIRST_PARAM = register;
+        regFirstParam = registermanager.R_RDI;
+      registermanager.R_FIRST_PARAM = regFirstParam;
       registermanager.AddGPRegister(Registername.R12);
       registermanager.AddGPRegister(Registername.R13);
       registermanager.AddGPRegister(Registername.R14);
@@ -92,13 +92,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       registermanager.AddGPRegister(Registername.R10);
       if (this.bSSE2)
       {
-        int num = this.m_codeGen.bVersionGreaterEqualV35720 ? 16 : 6;
-        for (int index = 0; index < num; ++index)
+        int nXMMRegisters = this.m_codeGen.bVersionGreaterEqualV35720 ? 16 : 6;
+        for (int index = 0; index < nXMMRegisters; ++index)
         {
-          Register register1 = registermanager.AddXMMRegister((byte) index, RegisterType.SCALAR_XMM);
-          Register register2 = registermanager.AddXMMRegister((byte) index, RegisterType.VECTOR_XMM);
-          register1.SetAliases(new Register[1] { register2 });
-          register2.SetAliases(new Register[1] { register1 });
+          Register regScalar = registermanager.AddXMMRegister((byte) index, RegisterType.SCALAR_XMM);
+          Register regVector = registermanager.AddXMMRegister((byte) index, RegisterType.VECTOR_XMM);
+          regScalar.SetAliases(new Register[1] { regVector });
+          regVector.SetAliases(new Register[1] { regScalar });
         }
         registermanager.R_XMM_RETURNVALUE = registermanager.GetXMMRegister((byte) 0, RegisterType.SCALAR_XMM);
       }
@@ -106,10 +106,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       {
         for (int index = 0; index < 16; ++index)
         {
-          Register register3 = registermanager.AddXMMRegister((byte) index, RegisterType.SCALAR_XMM);
-          Register register4 = registermanager.AddXMMRegister((byte) index, RegisterType.VECTOR_YMM);
-          register3.SetAliases(new Register[1] { register4 });
-          register4.SetAliases(new Register[1] { register3 });
+          Register regScalar = registermanager.AddXMMRegister((byte) index, RegisterType.SCALAR_XMM);
+          Register regVector = registermanager.AddXMMRegister((byte) index, RegisterType.VECTOR_YMM);
+          regScalar.SetAliases(new Register[1] { regVector });
+          regVector.SetAliases(new Register[1] { regScalar });
         }
         registermanager.R_XMM_RETURNVALUE = registermanager.GetXMMRegister((byte) 0, RegisterType.SCALAR_XMM);
       }
@@ -147,8 +147,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_nFPUEntries = 0;
       this.m_nInstancePointerOffset = 0;
       int nDisplacement = 8;
-      bool flag = this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 10, (ushort) 60) && !this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 11, (ushort) 0) || this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 11, (ushort) 10);
-      if (flag)
+      bool bPushFrameFirst = this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 10, (ushort) 60) && !this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 11, (ushort) 0) || this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 11, (ushort) 10);
+      if (bPushFrameFirst)
       {
         this.CodePush(this.R_FP);
         this.CodeMove(this.R_SP, this.R_FP, TypeClass.LWord);
@@ -163,17 +163,17 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           if (this.m_alSortedVariables == null)
             this.m_alSortedVariables = new SortedList<int, IVariable>();
           this.m_alSortedVariables.Clear();
-          foreach (IVariable allInput in signature.AllInputs)
-            this.m_alSortedVariables.Add(allInput.DataLocation.Offset, allInput);
+          foreach (IVariable input in signature.AllInputs)
+            this.m_alSortedVariables.Add(input.DataLocation.Offset, input);
           // At most four register parameters are spilled (indices 0 to 3). For an empty input list
           // the bound is -1 and the loop does not run.
           for (int index = 0; index <= (this.m_alSortedVariables.Count > 4 ? 3 : this.m_alSortedVariables.Count - 1); ++index)
           {
-            IVariable alSortedVariable = this.m_alSortedVariables.Values[index];
+            IVariable variable = this.m_alSortedVariables.Values[index];
             // References and user-defined types travel as pointers, so they are stored as 8-byte
             // pointers regardless of their element type.
-            TypeClass type = alSortedVariable.CompiledType.DeRefType.Class;
-            if (alSortedVariable.CompiledType.Class == TypeClass.Reference)
+            TypeClass type = variable.CompiledType.DeRefType.Class;
+            if (variable.CompiledType.Class == TypeClass.Reference)
               type = TypeClass.Pointer;
             else if (type == TypeClass.Userdef)
               type = TypeClass.Pointer;
@@ -184,7 +184,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           }
         }
       }
-      if (!flag)
+      if (!bPushFrameFirst)
       {
         this.CodePush(this.R_FP);
         this.CodeMove(this.R_SP, this.R_FP, TypeClass.LWord);
@@ -249,12 +249,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.GetUsedRegisters(this.m_alRegsTemp, bSystem, true);
       foreach (Register register in this.m_alRegsTemp)
         this.m_mieProlog.Add(this.MakePush(register));
-      uint uiCurrentOffset1 = this.m_code.uiCurrentOffset;
-      int num1 = 0;
+      uint uiCurrentOffset = this.m_code.uiCurrentOffset;
+      int nPopsSize = 0;
       // Pops go in reverse push order. Their byte size is summed to decide how much padding the
       // return sequence needs.
       for (int index = this.m_alRegsTemp.Count - 1; index >= 0; --index)
-        num1 += (int) this.CodePop(this.m_alRegsTemp[index]).CodeSize;
+        nPopsSize += (int) this.CodePop(this.m_alRegsTemp[index]).CodeSize;
       if (signature != null && this.m_codeGen.CPPCompatible(signature) && signature.Outputs.Length != 0)
       {
         IVariable output = signature.Outputs[0];
@@ -279,19 +279,18 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         this.CodeFreeStack(nStackSize);
       // From V35800 on, the stretch from the pops up to leave is padded to at least _nBPLENGTH
       // bytes so a breakpoint on it cannot spill into leave/ret.
-      int num2 = (int) (this.m_code.uiCurrentOffset - uiCurrentOffset1);
-      if (num2 < this._nBPLENGTH && this.m_codeGen.bVersionGreaterEqualV35800)
-        this.AppendNops(this._nBPLENGTH - num2);
-      int num3 = num1 + (int) this.CodeLeave().CodeSize;
-      int num4 = num3 + (int) this.CodeRet().CodeSize;
+      int nBytesBeforeLeave = (int) (this.m_code.uiCurrentOffset - uiCurrentOffset);
+      if (nBytesBeforeLeave < this._nBPLENGTH && this.m_codeGen.bVersionGreaterEqualV35800)
+        this.AppendNops(this._nBPLENGTH - nBytesBeforeLeave);
+      int nEpilogSize = nPopsSize + (int) this.CodeLeave().CodeSize + (int) this.CodeRet().CodeSize;
       // Older versions pad the tail until pops+leave+ret reach two breakpoint lengths. Example: 2
       // pops (1 byte each) + leave (1) + ret (1) = 4, so 10 - 4 = 6 nops. V35800 and later always
       // add _nBPLENGTH - 2 = 3 bytes.
-      int num5 = 2 * this._nBPLENGTH - num4;
+      int nRemainingLength = 2 * this._nBPLENGTH - nEpilogSize;
       if (this.m_codeGen.bVersionGreaterEqualV35800)
-        num5 = this._nBPLENGTH - 2;
-      if (num5 > 0)
-        this.AppendNops(num5);
+        nRemainingLength = this._nBPLENGTH - 2;
+      if (nRemainingLength > 0)
+        this.AppendNops(nRemainingLength);
       // Any register still allocated, or any unbalanced push or pop or stack request, is reported
       // here as an internal error.
       this.CheckRegisterManager();
@@ -336,10 +335,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         alRegsToPush.Add(this.R_GP_FIX);
       if (bSystem && this.IsCalleeSavedRegister(this.R_GP_FLOATING))
         alRegsToPush.Add(this.R_GP_FLOATING);
-      bool flag = false;
+      bool bEvenCount = false;
       if (this.m_alRegsTemp.Count % 2 == 0)
-        flag = true;
-      if (bAligned && !flag || !bAligned & flag)
+        bEvenCount = true;
+      if (bAligned && !bEvenCount || !bAligned & bEvenCount)
         alRegsToPush.Add(this.R_RAX);
     }
 
@@ -365,19 +364,19 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       if (bFPU)
         this.Assert(condition != Condition.LT_UNSIGNED && condition != Condition.LE_UNSIGNED, "Invalid condition");
-      bool flag = bFPU && (condition == Condition.EQ || condition == Condition.NE);
+      bool bFPUEqual = bFPU && (condition == Condition.EQ || condition == Condition.NE);
       string stLabel = string.Empty;
-      if (flag)
+      if (bFPUEqual)
       {
-        string str = this.Adapter.MakeUniqueLabel("Setcc");
-        this.CodeJump(Condition.NP, str);
+        string stLabelSetcc = this.Adapter.MakeUniqueLabel("Setcc");
+        this.CodeJump(Condition.NP, stLabelSetcc);
         if (condition == Condition.NE)
           this.CodeLoadConstant(1UL, RegDest, TypeClass.DWord);
         else
           this.CodeLoadConstant(0UL, RegDest, TypeClass.DWord);
         stLabel = this.Adapter.MakeUniqueLabel("End");
         this.CodeJump(stLabel);
-        this.DefineLabel(str);
+        this.DefineLabel(stLabelSetcc);
       }
       this.m_ib.Init();
       // Without a REX prefix, byte encodings 4 to 7 mean AH/CH/DH/BH. An empty REX (0x40) selects
@@ -394,7 +393,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       });
       this.Code(this.m_ib);
       this.CodeOperatorConst(Operator.BIT_AND, TypeClass.DWord, RegDest, 1U);
-      if (!flag)
+      if (!bFPUEqual)
         return;
       this.DefineLabel(stLabel);
     }
@@ -411,10 +410,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     public void CodeLoadConstant(ulong ul, Register RegDest, TypeClass tc)
     {
-      bool flag = this.Adapter.IsLInteger(tc);
+      bool bClearUpper = this.Adapter.IsLInteger(tc);
       if (ul == 0UL)
       {
-        this.CodeClearRegister(RegDest, flag);
+        this.CodeClearRegister(RegDest, bClearUpper);
       }
       else
       {
@@ -422,7 +421,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         // loading 200 into a register holding 0x1234 would otherwise give 0x12C8.
         if (ul <= (ulong) byte.MaxValue)
         {
-          this.CodeClearRegister(RegDest, flag);
+          this.CodeClearRegister(RegDest, bClearUpper);
           this.m_ib.Init();
           if (RegDest.NeedsREX)
             this.m_ib.AddByte(CPUx86_64.byREXB_rm);
@@ -439,7 +438,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         {
           // mov r32, imm32 already clears bits 32 to 63; the extra xor for 64-bit types only
           // repeats that.
-          if (flag)
+          if (bClearUpper)
             this.CodeClearRegister(RegDest, true);
           this.m_ib.Init();
           if (RegDest.NeedsREX)
@@ -450,13 +449,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         }
         else
         {
-          byte b = CPUx86_64.byREXW_OperandSize;
+          byte byREX = CPUx86_64.byREXW_OperandSize;
           if (RegDest.NeedsREX)
-            b |= CPUx86_64.byREXB_rm;
+            byREX |= CPUx86_64.byREXB_rm;
           this.m_ib.Init();
           this.m_ib.AddBytes(new byte[2]
           {
-            b,
+            byREX,
             (byte) (184U | (uint) RegDest.Num)
           });
           this.m_ib.AddULong(ul);
@@ -475,25 +474,25 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       if (this.bAVX | this.bSSE2)
       {
-        TypeClass tc1;
+        TypeClass tcPattern;
         if (tc == TypeClass.LReal)
         {
           this.m_int64Union.m_double = d;
-          tc1 = TypeClass.LWord;
+          tcPattern = TypeClass.LWord;
         }
         else
         {
-          float num = (float) d;
-          this.m_int64Union.m_float = num;
-          this.m_int64Union.m_float1 = num;
-          tc1 = TypeClass.Word;
+          float fValue = (float) d;
+          this.m_int64Union.m_float = fValue;
+          this.m_int64Union.m_float1 = fValue;
+          tcPattern = TypeClass.Word;
         }
         if (this.bAVX)
         {
           Register reg = this.AllocateRegister();
           if (tc == TypeClass.Real)
             this.m_int64Union.m_int1 = 0;
-          this.CodeLoadConstant(this.m_int64Union.m_ulong, reg, tc1);
+          this.CodeLoadConstant(this.m_int64Union.m_ulong, reg, tcPattern);
           this.CodeAVXVMovGPReg(tc, RegDest, reg);
           this.DeallocateRegister(reg);
         }
@@ -533,9 +532,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           }
           else
           {
-            float num = (float) d;
-            this.m_int64Union.m_float = num;
-            this.m_int64Union.m_float1 = num;
+            float fValue = (float) d;
+            this.m_int64Union.m_float = fValue;
+            this.m_int64Union.m_float1 = fValue;
           }
           Register reg = this.AllocateRegister();
           this.CodeLoadConstant(this.m_int64Union.m_ulong, reg, TypeClass.LWord);
@@ -584,29 +583,29 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       int nScale,
       TypeClass tc)
     {
-      byte num = 0;
+      byte byOpCode = 0;
       int typeSize = this.Adapter.GetTypeSize(tc);
-      bool flag = typeSize == 8;
+      bool b64BitOperand = typeSize == 8;
       this.m_ib.Init();
       switch (typeSize)
       {
         case 1:
-          num = (byte) 198;
+          byOpCode = (byte) 198;
           break;
         case 2:
           this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
-          num = (byte) 199;
+          byOpCode = (byte) 199;
           break;
         case 4:
-          num = (byte) 199;
+          byOpCode = (byte) 199;
           break;
         default:
           this.Assert(false, "Type size illegal at this position");
           break;
       }
-      if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, (byte) 0, nScale, flag, new byte[1]
+      if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, (byte) 0, nScale, b64BitOperand, new byte[1]
       {
-        num
+        byOpCode
       }))
         this.Assert(false, "");
       if (typeSize == 1)
@@ -647,54 +646,54 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register RegDest,
       int nScale = 1)
     {
-      bool flag1 = this.Adapter.IsReal(tc);
-      if (flag1 && this.bSSE2)
+      bool bReal = this.Adapter.IsReal(tc);
+      if (bReal && this.bSSE2)
       {
         this.CodeLoadSSE(tc, RegBase, RegIndex, nOffset, RegDest, nScale);
       }
       else
       {
-        if (flag1 && this.bAVX)
+        if (bReal && this.bAVX)
         {
           this.CodeAVXLoad(tc, RegBase, RegIndex, nOffset, RegDest, nScale);
           return;
         }
-        this.Assert(!flag1, "Invalid real type");
-        bool flag2 = this.Adapter.IsSigned(tc);
+        this.Assert(!bReal, "Invalid real type");
+        bool bSigned = this.Adapter.IsSigned(tc);
         int typeSize = this.Adapter.GetTypeSize(tc);
-        bool flag3 = false;
-        bool flag4 = false;
-        byte num = 0;
+        bool b16BitOpCode = false;
+        bool b64BitOperand = false;
+        byte byOpCode = 0;
         switch (typeSize)
         {
           case 1:
-            flag3 = true;
-            flag4 = false;
-            num = flag2 ? (byte) 190 : (byte) 182;
+            b16BitOpCode = true;
+            b64BitOperand = false;
+            byOpCode = bSigned ? (byte) 190 : (byte) 182;
             break;
           case 2:
-            flag3 = true;
-            flag4 = false;
-            num = flag2 ? (byte) 191 : (byte) 183;
+            b16BitOpCode = true;
+            b64BitOperand = false;
+            byOpCode = bSigned ? (byte) 191 : (byte) 183;
             break;
           case 4:
-            flag3 = false;
-            flag4 = false;
-            num = (byte) 139;
+            b16BitOpCode = false;
+            b64BitOperand = false;
+            byOpCode = (byte) 139;
             break;
           case 8:
-            flag3 = false;
-            flag4 = true;
-            num = (byte) 139;
+            b16BitOpCode = false;
+            b64BitOperand = true;
+            byOpCode = (byte) 139;
             break;
           default:
             this.Assert(false, "Illegal type size");
             break;
         }
         this.m_ib.Init();
-        if (!this.m_ib.AddModRegRm(flag3, RegBase, RegIndex, nOffset, RegDest.NeedsREX, RegDest.Num, nScale, flag4, new byte[1]
+        if (!this.m_ib.AddModRegRm(b16BitOpCode, RegBase, RegIndex, nOffset, RegDest.NeedsREX, RegDest.Num, nScale, b64BitOperand, new byte[1]
         {
-          num
+          byOpCode
         }))
           this.Assert(false, "");
         this.Code(this.m_ib);
@@ -713,27 +712,27 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register RegSrc,
       int nScale = 1)
     {
-      bool flag1 = this.Adapter.IsReal(tc);
-      if (flag1 && this.bSSE2)
+      bool bReal = this.Adapter.IsReal(tc);
+      if (bReal && this.bSSE2)
       {
         this.CodeStoreSSE(tc, RegBase, RegIndex, nOffset, RegSrc, nScale);
       }
       else
       {
-        if (flag1 && this.bAVX)
+        if (bReal && this.bAVX)
         {
           this.CodeAVXStore(tc, RegBase, RegIndex, nOffset, RegSrc, nScale);
           return;
         }
-        this.Assert(!flag1, "Invalid real type");
-        byte num = 0;
+        this.Assert(!bReal, "Invalid real type");
+        byte byOpCode = 0;
         int typeSize = this.Adapter.GetTypeSize(tc);
-        bool flag2 = typeSize == 8;
+        bool b64BitOperand = typeSize == 8;
         this.m_ib.Init();
         switch (typeSize)
         {
           case 1:
-            num = (byte) 136;
+            byOpCode = (byte) 136;
             if (RegSrc.NeedsREXForByteAccess)
             {
               this.m_ib.AddByte((byte) 64);
@@ -742,19 +741,19 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             break;
           case 2:
             this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
-            num = (byte) 137;
+            byOpCode = (byte) 137;
             break;
           case 4:
           case 8:
-            num = (byte) 137;
+            byOpCode = (byte) 137;
             break;
           default:
             this.Assert(false, "Type size illegal at this position");
             break;
         }
-        if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, RegSrc.NeedsREX, RegSrc.Num, nScale, flag2, new byte[1]
+        if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, RegSrc.NeedsREX, RegSrc.Num, nScale, b64BitOperand, new byte[1]
         {
-          num
+          byOpCode
         }))
           this.Assert(false, "");
         this.Code(this.m_ib);
@@ -774,11 +773,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.Assert(this.Adapter.IsReal(tc), "Real type exprected");
       this.IncrementFPUEntries();
-      byte num = tc == TypeClass.LReal ? (byte) 221 : (byte) 217;
+      byte byOpCode = tc == TypeClass.LReal ? (byte) 221 : (byte) 217;
       this.m_ib.Init();
       if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, (byte) 0, nScale, false, new byte[1]
       {
-        num
+        byOpCode
       }))
         this.Assert(false, "");
       this.Code(this.m_ib);
@@ -797,17 +796,17 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       bool bLast)
     {
       this.Assert(this.Adapter.IsReal(tc), "Real type exprected");
-      byte num1 = tc == TypeClass.LReal ? (byte) 221 : (byte) 217;
-      byte num2 = 2;
+      byte byOpCode = tc == TypeClass.LReal ? (byte) 221 : (byte) 217;
+      byte byRegOperand = 2;
       if (bLast)
       {
         this.DecrementFPUEntries();
-        num2 = (byte) 3;
+        byRegOperand = (byte) 3;
       }
       this.m_ib.Init();
-      if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, num2, nScale, false, new byte[1]
+      if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, byRegOperand, nScale, false, new byte[1]
       {
-        num1
+        byOpCode
       }))
         this.Assert(false, "");
       this.Code(this.m_ib);
@@ -822,11 +821,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       int nScale)
     {
       this.Assert(RegDest.IsXMMReg && this.Adapter.IsReal(tc), "XMM register expected");
-      byte num = byte.MaxValue;
+      byte byPrefix = byte.MaxValue;
       if (tc == TypeClass.Real)
-        num = (byte) 243;
+        byPrefix = (byte) 243;
       else if (tc == TypeClass.LReal)
-        num = (byte) 242;
+        byPrefix = (byte) 242;
       else
         this.Assert(false, "Real type exprected");
       this.m_ib.Init();
@@ -835,7 +834,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       // that need no REX encode the same either way.
       if (this.m_codeGen.bVersionGreaterEqualV35400)
       {
-        this.m_ib.AddByte(num);
+        this.m_ib.AddByte(byPrefix);
         if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, RegDest.Num, nScale, false, new byte[2]
         {
           (byte) 15,
@@ -845,7 +844,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       }
       else if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, RegDest.Num, nScale, false, new byte[3]
       {
-        num,
+        byPrefix,
         (byte) 15,
         (byte) 16
       }))
@@ -862,17 +861,17 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       int nScale)
     {
       this.Assert(RegSrc.IsXMMReg && this.Adapter.IsReal(tc), "XMM register expected");
-      byte num = byte.MaxValue;
+      byte byPrefix = byte.MaxValue;
       if (tc == TypeClass.Real)
-        num = (byte) 243;
+        byPrefix = (byte) 243;
       else if (tc == TypeClass.LReal)
-        num = (byte) 242;
+        byPrefix = (byte) 242;
       else
         this.Assert(false, "Real type exprected");
       this.m_ib.Init();
       if (this.m_codeGen.bVersionGreaterEqualV35400)
       {
-        this.m_ib.AddByte(num);
+        this.m_ib.AddByte(byPrefix);
         if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, RegSrc.Num, nScale, false, new byte[2]
         {
           (byte) 15,
@@ -882,7 +881,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       }
       else if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, RegSrc.Num, nScale, false, new byte[3]
       {
-        num,
+        byPrefix,
         (byte) 15,
         (byte) 17
       }))
@@ -1092,9 +1091,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       int zeroMask)
     {
       this.m_ib.Init();
-      int num = srcIndex << 6 | dstIndex << 4 | zeroMask;
+      int nControl = srcIndex << 6 | dstIndex << 4 | zeroMask;
       this.m_ib.AddVEXEncodedNoMem(3, (byte) 0, src1, (byte) 0, (byte) 1, (byte) 33, dest, src2);
-      this.m_ib.AddByte((byte) num);
+      this.m_ib.AddByte((byte) nControl);
       this.Code(this.m_ib);
     }
 
@@ -1276,13 +1275,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public void CodeSSE2VecMov(Register RegDest, Register RegSrc)
     {
       this.m_ib.Init();
-      byte num = 0;
+      byte byREX = 0;
       if (RegDest.NeedsREX)
-        num |= CPUx86_64.byREXR_reg;
+        byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
-        num |= CPUx86_64.byREXB_rm;
-      if ((uint) num > 0U)
-        this.m_ib.AddByte(num);
+        byREX |= CPUx86_64.byREXB_rm;
+      if ((uint) byREX > 0U)
+        this.m_ib.AddByte(byREX);
       this.m_ib.AddByte((byte) 15);
       this.m_ib.AddByte((byte) 40);
       this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
@@ -1305,10 +1304,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       // forms.
       if (basetc == TypeClass.LReal)
         this.m_ib.AddByte((byte) 102);
-      byte num = aligned ? (byte) 40 : (byte) 16;
+      byte byOpCode = aligned ? (byte) 40 : (byte) 16;
       if (!this.m_ib.AddModRegRm(true, RegBase, RegIndex, nOffset, RegDest.NeedsREX, RegDest.NumMod8, nScale, false, new byte[1]
       {
-        num
+        byOpCode
       }))
         this.Assert(false, "");
       this.Code(this.m_ib);
@@ -1328,10 +1327,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       if (basetc == TypeClass.LReal)
         this.m_ib.AddByte((byte) 102);
-      byte num = aligned ? (byte) 41 : (byte) 17;
+      byte byOpCode = aligned ? (byte) 41 : (byte) 17;
       if (!this.m_ib.AddModRegRm(true, RegBase, RegIndex, nOffset, RegSrc.NeedsREX, RegSrc.NumMod8, nScale, false, new byte[1]
       {
-        num
+        byOpCode
       }))
         this.Assert(false, "");
       this.Code(this.m_ib);
@@ -1347,26 +1346,26 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       if (basetc == TypeClass.LReal)
         this.m_ib.AddByte((byte) 102);
-      byte num = 0;
+      byte byOpCode = 0;
       switch (op)
       {
         case Operator.VECTOR_ADD:
-          num = (byte) 88;
+          byOpCode = (byte) 88;
           break;
         case Operator.VECTOR_MUL:
-          num = (byte) 89;
+          byOpCode = (byte) 89;
           break;
         case Operator.VECTOR_SUB:
-          num = (byte) 92;
+          byOpCode = (byte) 92;
           break;
         case Operator.VECTOR_MIN:
-          num = (byte) 93;
+          byOpCode = (byte) 93;
           break;
         case Operator.VECTOR_DIV:
-          num = (byte) 94;
+          byOpCode = (byte) 94;
           break;
         case Operator.VECTOR_MAX:
-          num = (byte) 95;
+          byOpCode = (byte) 95;
           break;
         default:
           this.Assert(false, "Invalid SSE2 operation");
@@ -1375,7 +1374,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register globalDataPointer = this.GetGlobalDataPointer((int) usArea);
       this.m_ib.AddModRegRm(true, globalDataPointer, (Register) null, nOffset, RegDest.NeedsREX, RegDest.NumMod8, -1, false, new byte[1]
       {
-        num
+        byOpCode
       });
       this.Code(this.m_ib);
     }
@@ -1385,40 +1384,40 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       if (basetc == TypeClass.LReal)
         this.m_ib.AddByte((byte) 102);
-      byte num = 0;
+      byte byREX = 0;
       if (RegDest.NeedsREX)
-        num |= CPUx86_64.byREXR_reg;
+        byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
-        num |= CPUx86_64.byREXB_rm;
-      if ((uint) num > 0U)
-        this.m_ib.AddByte(num);
-      byte b = 0;
+        byREX |= CPUx86_64.byREXB_rm;
+      if ((uint) byREX > 0U)
+        this.m_ib.AddByte(byREX);
+      byte byOpCode = 0;
       switch (op)
       {
         case Operator.VECTOR_ADD:
-          b = (byte) 88;
+          byOpCode = (byte) 88;
           break;
         case Operator.VECTOR_MUL:
-          b = (byte) 89;
+          byOpCode = (byte) 89;
           break;
         case Operator.VECTOR_SUB:
-          b = (byte) 92;
+          byOpCode = (byte) 92;
           break;
         case Operator.VECTOR_MIN:
-          b = (byte) 93;
+          byOpCode = (byte) 93;
           break;
         case Operator.VECTOR_DIV:
-          b = (byte) 94;
+          byOpCode = (byte) 94;
           break;
         case Operator.VECTOR_MAX:
-          b = (byte) 95;
+          byOpCode = (byte) 95;
           break;
         default:
           this.Assert(false, "Invalid SSE2 operation");
           break;
       }
       this.m_ib.AddByte((byte) 15);
-      this.m_ib.AddByte(b);
+      this.m_ib.AddByte(byOpCode);
       this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
       this.Code(this.m_ib);
     }
@@ -1428,20 +1427,20 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       if (basetc == TypeClass.LReal)
         this.m_ib.AddByte((byte) 102);
-      byte num = 0;
+      byte byREX = 0;
       if (RegDest.NeedsREX)
-        num |= CPUx86_64.byREXR_reg;
+        byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
-        num |= CPUx86_64.byREXB_rm;
-      if ((uint) num > 0U)
-        this.m_ib.AddByte(num);
-      byte b = 0;
+        byREX |= CPUx86_64.byREXB_rm;
+      if ((uint) byREX > 0U)
+        this.m_ib.AddByte(byREX);
+      byte byOpCode = 0;
       if (op == Operator.VECTOR_SQRT)
-        b = (byte) 81;
+        byOpCode = (byte) 81;
       else
         this.Assert(false, "Invalid SSE2 operation");
       this.m_ib.AddByte((byte) 15);
-      this.m_ib.AddByte(b);
+      this.m_ib.AddByte(byOpCode);
       this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
       this.Code(this.m_ib);
     }
@@ -1449,13 +1448,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public void CodeSSE2VecXOR(Register RegDest, Register RegSrc)
     {
       this.m_ib.Init();
-      byte num = 0;
+      byte byREX = 0;
       if (RegDest.NeedsREX)
-        num |= CPUx86_64.byREXR_reg;
+        byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
-        num |= CPUx86_64.byREXB_rm;
-      if ((uint) num > 0U)
-        this.m_ib.AddByte(num);
+        byREX |= CPUx86_64.byREXB_rm;
+      if ((uint) byREX > 0U)
+        this.m_ib.AddByte(byREX);
       this.m_ib.AddByte((byte) 15);
       this.m_ib.AddByte((byte) 87);
       this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
@@ -1465,13 +1464,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public void CodeSSE2VecMOVHLPS(Register RegDest, Register RegSrc)
     {
       this.m_ib.Init();
-      byte num = 0;
+      byte byREX = 0;
       if (RegDest.NeedsREX)
-        num |= CPUx86_64.byREXR_reg;
+        byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
-        num |= CPUx86_64.byREXB_rm;
-      if ((uint) num > 0U)
-        this.m_ib.AddByte(num);
+        byREX |= CPUx86_64.byREXB_rm;
+      if ((uint) byREX > 0U)
+        this.m_ib.AddByte(byREX);
       this.m_ib.AddByte((byte) 15);
       this.m_ib.AddByte((byte) 18);
       this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
@@ -1481,13 +1480,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public void CodeSSE2VecMOVLHPS(Register RegDest, Register RegSrc)
     {
       this.m_ib.Init();
-      byte num = 0;
+      byte byREX = 0;
       if (RegDest.NeedsREX)
-        num |= CPUx86_64.byREXR_reg;
+        byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
-        num |= CPUx86_64.byREXB_rm;
-      if ((uint) num > 0U)
-        this.m_ib.AddByte(num);
+        byREX |= CPUx86_64.byREXB_rm;
+      if ((uint) byREX > 0U)
+        this.m_ib.AddByte(byREX);
       this.m_ib.AddByte((byte) 15);
       this.m_ib.AddByte((byte) 22);
       this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
@@ -1503,13 +1502,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       if (basetc == TypeClass.LReal)
         this.m_ib.AddByte((byte) 102);
-      byte num = 0;
+      byte byREX = 0;
       if (RegDest.NeedsREX)
-        num |= CPUx86_64.byREXR_reg;
+        byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
-        num |= CPUx86_64.byREXB_rm;
-      if ((uint) num > 0U)
-        this.m_ib.AddByte(num);
+        byREX |= CPUx86_64.byREXB_rm;
+      if ((uint) byREX > 0U)
+        this.m_ib.AddByte(byREX);
       this.m_ib.AddByte((byte) 15);
       this.m_ib.AddByte((byte) 198);
       this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
@@ -1522,13 +1521,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       if (tc == TypeClass.LReal)
         this.m_ib.AddByte((byte) 102);
-      byte num = 0;
+      byte byREX = 0;
       if (RegDst.NeedsREX)
-        num |= CPUx86_64.byREXR_reg;
+        byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
-        num |= CPUx86_64.byREXB_rm;
-      if ((uint) num > 0U)
-        this.m_ib.AddByte(num);
+        byREX |= CPUx86_64.byREXB_rm;
+      if ((uint) byREX > 0U)
+        this.m_ib.AddByte(byREX);
       this.m_ib.AddByte((byte) 15);
       this.m_ib.AddByte(low ? (byte) 20 : (byte) 21);
       this.m_ib.AddByte((byte) (192U | ((uint) RegDst.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
@@ -1776,19 +1775,19 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public void CodeJumpTable(Register RegSwitch, JumpTable jt)
     {
       TypeClass typeClass = jt.TypeClass;
-      string str1 = this.Adapter.MakeUniqueLabel("END_JT");
-      Register reg1 = RegSwitch;
-      Register reg2 = this.AllocateRegister();
+      string stLabelEnd = this.Adapter.MakeUniqueLabel("END_JT");
+      Register regIndex = RegSwitch;
+      Register regTable = this.AllocateRegister();
       if (jt.Start != 0U)
       {
-        reg1 = this.AllocateRegister();
-        this.CodeMove(RegSwitch, reg1, typeClass);
-        this.CodeOperatorConst(Operator.SUB, typeClass, reg1, jt.Start);
+        regIndex = this.AllocateRegister();
+        this.CodeMove(RegSwitch, regIndex, typeClass);
+        this.CodeOperatorConst(Operator.SUB, typeClass, regIndex, jt.Start);
       }
       TypeClass Basetc = TypeClass.DWord;
       if (this.Adapter.IsLInteger(typeClass))
         Basetc = TypeClass.LWord;
-      this.CodeJump(Operator.GT, Basetc, reg1, jt.Length - 1U, str1);
+      this.CodeJump(Operator.GT, Basetc, regIndex, jt.Length - 1U, stLabelEnd);
       this.m_ib.Init();
       this.m_ib.AddByte((byte) 232);
       this.m_ib.AddUInt(jt.CodeSize);
@@ -1796,23 +1795,23 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.RecordCodeGenStack(8);
       this.AppendEntry((ICompiledCodeEntry) jt);
       jt.UseLabels(this.m_code);
-      this.CodePop(reg2);
-      Register reg3 = this.AllocateRegister();
+      this.CodePop(regTable);
+      Register regEntry = this.AllocateRegister();
       // Each entry is 4 bytes (scale 4) and holds an offset relative to the table start.
-      this.CodeLoad(TypeClass.DWord, reg2, reg1, 0, reg3, 4);
-      this.CodeOperator(Operator.ADD, TypeClass.LWord, reg2, reg3);
-      this.DeallocateRegister(reg3);
+      this.CodeLoad(TypeClass.DWord, regTable, regIndex, 0, regEntry, 4);
+      this.CodeOperator(Operator.ADD, TypeClass.LWord, regTable, regEntry);
+      this.DeallocateRegister(regEntry);
       this.m_ib.Init();
-      if (reg2.NeedsREX)
+      if (regTable.NeedsREX)
         this.m_ib.AddByte(CPUx86_64.byREXB_rm);
       this.m_ib.AddByte((byte) 255);
-      this.m_ib.AddByte((byte) (224U | (uint) reg2.Num));
+      this.m_ib.AddByte((byte) (224U | (uint) regTable.Num));
       this.Code(this.m_ib);
-      this.DefineLabel(str1);
-      this.DeallocateRegister(reg2);
-      if (reg1 == RegSwitch)
+      this.DefineLabel(stLabelEnd);
+      this.DeallocateRegister(regTable);
+      if (regIndex == RegSwitch)
         return;
-      this.DeallocateRegister(reg1);
+      this.DeallocateRegister(regIndex);
     }
 
     /// <summary>
@@ -1821,16 +1820,16 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     public void CodeCompareConst(Register Reg, TypeClass tc, uint ui)
     {
-      byte num = 0;
+      byte byREX = 0;
       if (this.Adapter.IsLInteger(tc))
-        num = CPUx86_64.byREXW_OperandSize;
+        byREX = CPUx86_64.byREXW_OperandSize;
       if (Reg.NeedsREX)
-        num |= CPUx86_64.byREXB_rm;
+        byREX |= CPUx86_64.byREXB_rm;
       this.m_ib.Init();
-      if ((uint) num > 0U)
-        this.m_ib.AddByte(num);
-      bool flag = Reg.Name == Registername.RAX;
-      if (CPUx86_64.FitsIn8BitsSigned(ui) || !flag)
+      if ((uint) byREX > 0U)
+        this.m_ib.AddByte(byREX);
+      bool bRAX = Reg.Name == Registername.RAX;
+      if (CPUx86_64.FitsIn8BitsSigned(ui) || !bRAX)
       {
         if (CPUx86_64.FitsIn8BitsSigned(ui))
           this.m_ib.AddByte((byte) 131);
@@ -1865,21 +1864,21 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         else
         {
           this.Assert(op == Operator.NONE, "Invalid operator");
-          byte num = 0;
+          byte byREX = 0;
           if (this.Adapter.IsLInteger(tc))
-            num = CPUx86_64.byREXW_OperandSize;
+            byREX = CPUx86_64.byREXW_OperandSize;
           if (Reg1.NeedsREX)
-            num |= CPUx86_64.byREXR_reg;
+            byREX |= CPUx86_64.byREXR_reg;
           if (Reg2.NeedsREX)
-            num |= CPUx86_64.byREXB_rm;
+            byREX |= CPUx86_64.byREXB_rm;
           this.m_ib.Init();
-          if ((uint) num > 0U)
-            this.m_ib.AddByte(num);
-          byte num2 = (byte) ((uint) (byte) ((uint) Reg1.Num << 3) | (uint) Reg2.Num);
+          if ((uint) byREX > 0U)
+            this.m_ib.AddByte(byREX);
+          byte byRegRm = (byte) ((uint) (byte) ((uint) Reg1.Num << 3) | (uint) Reg2.Num);
           this.m_ib.AddBytes(new byte[2]
           {
             (byte) 59,
-            (byte) (192U + (uint) num2)
+            (byte) (192U + (uint) byRegRm)
           });
           this.Code(this.m_ib);
         }
@@ -1893,7 +1892,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     private void CodeCompareRegsSSE(Operator op, Register Reg1, Register Reg2, TypeClass tc)
     {
       this.Assert(this.Adapter.IsReal(tc) && Reg2.IsXMMReg, "Invalid register usage");
-      bool flag = false;
+      bool bEquality = false;
       if (this.m_codeGen.bVersionGreaterEqualV35700)
       {
         this.Assert((int) op != (int) Operator.NONE, "Invalid operator");
@@ -1903,22 +1902,22 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           case Operator.NE:
           case Operator.EQ_ARG:
           case Operator.NE_ARG:
-            flag = true;
+            bEquality = true;
             break;
         }
       }
-      byte num = (byte) (192U | (uint) Reg1.Num << 3 | (uint) Reg2.Num);
+      byte byModRM = (byte) (192U | (uint) Reg1.Num << 3 | (uint) Reg2.Num);
       if (tc == TypeClass.Real)
       {
-        if (flag)
-          this.Code((byte) 15, (byte) 46, num);
+        if (bEquality)
+          this.Code((byte) 15, (byte) 46, byModRM);
         else
-          this.Code((byte) 15, (byte) 47, num);
+          this.Code((byte) 15, (byte) 47, byModRM);
       }
-      else if (flag)
-        this.Code((byte) 102, (byte) 15, (byte) 46, num);
+      else if (bEquality)
+        this.Code((byte) 102, (byte) 15, (byte) 46, byModRM);
       else
-        this.Code((byte) 102, (byte) 15, (byte) 47, num);
+        this.Code((byte) 102, (byte) 15, (byte) 47, byModRM);
     }
 
     private void CodeCompareRegsAVX(Operator op, Register Reg1, Register Reg2, TypeClass tc)
@@ -1927,19 +1926,19 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.Assert((int) op != (int) Operator.NONE, "Invalid operator");
       this.Assert(this.Adapter.IsReal(tc), "AVX needs real operands");
       this.Assert(Reg1.IsXMMReg && Reg2.IsXMMReg, "Can't AVX compare non XMM registers");
-      bool flag = false;
+      bool bEquality = false;
       switch (op)
       {
         case Operator.EQ:
         case Operator.NE:
         case Operator.EQ_ARG:
         case Operator.NE_ARG:
-          flag = true;
+          bEquality = true;
           break;
       }
       this.m_ib.Init();
       byte pp = (byte) (tc == TypeClass.Real ? 0 : 1);
-      byte opcodeByte = flag ? (byte) 46 : (byte) 47;
+      byte opcodeByte = bEquality ? (byte) 46 : (byte) 47;
       this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, (Register) null, (byte) 0, pp, opcodeByte, Reg1, Reg2);
       this.Code(this.m_ib);
     }
@@ -1959,24 +1958,24 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Access.SETRESET:
         case Access.SET:
         case Access.RESET:
-          string str = this.Adapter.MakeUniqueLabel("SR_END");
+          string stLabelEnd = this.Adapter.MakeUniqueLabel("SR_END");
           this.CodeOperator(Operator.BIT_OR, TypeClass.DWord, RegSrc, RegSrc);
-          this.CodeJump(Operator.EQ, false, str);
+          this.CodeJump(Operator.EQ, false, stLabelEnd);
           switch (access)
           {
             case Access.SET:
               this.CodeWriteBit(RegDest, (byte) nBitNr, true);
-              this.DefineLabel(str);
+              this.DefineLabel(stLabelEnd);
               break;
             case Access.RESET:
               this.CodeWriteBit(RegDest, (byte) nBitNr, false);
-              this.DefineLabel(str);
+              this.DefineLabel(stLabelEnd);
               break;
             case Access.SETRESET:
               this.CodeWriteBit(RegDest, (byte) nBitNr, true);
               string label = this.Adapter.MakeUniqueLabel("WRITE_END");
               this.CodeJump(label);
-              this.DefineLabel(str);
+              this.DefineLabel(stLabelEnd);
               this.CodeWriteBit(RegDest, (byte) nBitNr, false);
               this.DefineLabel(label);
               break;
@@ -2103,10 +2102,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public void CodeCall(Register RegCallTarget, bool bExternal, bool bGenerateExceptionInfo)
     {
       Register MergeTargetRegister = (Register) null;
-      bool flag = false;
+      bool bFirstParamPushed = false;
       uint nAdjustStack = 32;
-      int num1 = 0;
-      int num2 = 0;
+      int nPushes = 0;
+      int nExceptionInfoSize = 0;
       if (bExternal)
       {
         // If the call target sits in the first-parameter register, it is moved elsewhere before
@@ -2124,9 +2123,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           this.CodeMove(this.R_FIRST_PARAM, reg, TypeClass.LWord);
           this.CodeMove(this.R_SP, this.R_FIRST_PARAM, TypeClass.LWord);
           this.CodePush(reg);
-          ++num1;
+          ++nPushes;
           this.DeallocateRegister(reg);
-          flag = true;
+          bFirstParamPushed = true;
         }
         else
         {
@@ -2146,9 +2145,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           this.m_alRegsTemp.Add(this.R_GP_FIX);
         if (!this.IsCalleeSavedRegister(this.R_IP))
           this.m_alRegsTemp.Add(this.R_IP);
-        foreach (Register re in this.m_alRegsTemp)
-          this.CodePush(re);
-        num1 += this.m_alRegsTemp.Count;
+        foreach (Register reg in this.m_alRegsTemp)
+          this.CodePush(reg);
+        nPushes += this.m_alRegsTemp.Count;
         if (bGenerateExceptionInfo)
         {
           if (this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 12, (ushort) 0))
@@ -2160,8 +2159,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             this.CodePush(reg);
             this.CodeLoadConstant(0UL, reg, TypeClass.LWord);
             this.DeallocateRegister(reg);
-            num1 += 2;
-            num2 = 16;
+            nPushes += 2;
+            nExceptionInfoSize = 16;
             this.R_FIRST_PARAM.Deallocate();
           }
           else
@@ -2169,13 +2168,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             this.CodePush(this.R_FP);
             this.CodeLoadConstant(CodegeneratorConstants.STACKMARKER64, this.R_FP, TypeClass.LWord);
             this.CodePush(this.R_FP);
-            num1 += 2;
+            nPushes += 2;
             this.CodeLoadConstant(0UL, this.R_FP, TypeClass.LWord);
-            num2 = 8;
+            nExceptionInfoSize = 8;
           }
         }
         // Only an odd count of 8-byte pushes needs the extra 8 bytes to restore 16-byte alignment.
-        if (num1 > 0 && num1 % 2 != 0)
+        if (nPushes > 0 && nPushes % 2 != 0)
           nAdjustStack += 8U;
         this.CodeOperatorConst(Operator.SUB, TypeClass.LWord, this.R_SP, nAdjustStack);
       }
@@ -2186,18 +2185,18 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         this.InvalidateFloatingArea();
       if (bExternal)
       {
-        uint Reg = nAdjustStack;
+        uint uiFreeStack = nAdjustStack;
         if (bGenerateExceptionInfo)
         {
-          Reg += (uint) num2;
-          this.RecordCodeGenStack(-num2);
+          uiFreeStack += (uint) nExceptionInfoSize;
+          this.RecordCodeGenStack(-nExceptionInfoSize);
         }
-        this.CodeOperatorConst(Operator.ADD, TypeClass.LWord, this.R_SP, Reg);
+        this.CodeOperatorConst(Operator.ADD, TypeClass.LWord, this.R_SP, uiFreeStack);
         if (bGenerateExceptionInfo && !this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 12, (ushort) 0))
           this.CodePop(this.R_FP);
         for (int index = this.m_alRegsTemp.Count - 1; index >= 0; --index)
           this.CodePop(this.m_alRegsTemp[index]);
-        if (flag)
+        if (bFirstParamPushed)
           this.CodePop(this.R_FIRST_PARAM);
       }
       if (MergeTargetRegister == null)
@@ -2209,12 +2208,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.InvalidateFloatingArea();
       this.m_ib.Init();
-      byte num = CPUx86_64.byREXW_OperandSize;
+      byte byREX = CPUx86_64.byREXW_OperandSize;
       if (RegCallTarget.NeedsREX)
-        num |= CPUx86_64.byREXB_rm;
+        byREX |= CPUx86_64.byREXB_rm;
       this.m_ib.AddBytes(new byte[3]
       {
-        num,
+        byREX,
         byte.MaxValue,
         (byte) (208U | (uint) RegCallTarget.Num)
       });
@@ -2246,15 +2245,15 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       if (iSizeStackFrame == 0)
         return;
-      uint num = 8192;
+      uint uiPageSize = 8192;
       if (this.m_codeGen.bVersionGreaterEqualV35500)
-        num = 4096U;
+        uiPageSize = 4096U;
       // The page size is 4096 from V35500 on and 8192 before. Example with 4096: a 10000-byte
       // frame probes at 4096 and 8192, then the remaining 1808 bytes are touched after the loop.
-      if ((long) iSizeStackFrame >= (long) num && this.m_bWindowsStackAllocation)
+      if ((long) iSizeStackFrame >= (long) uiPageSize && this.m_bWindowsStackAllocation)
       {
         int nDisplacement = 0;
-        bool flag1 = false;
+        bool bRAXPushed = false;
         // RAX and RCX are scratch for the probe loop. From V35700 on they are always saved,
         // because the register manager's usage count may not reflect values live across the
         // prolog. nDisplacement counts the pushes so RCX starts from the stack pointer as it was
@@ -2263,28 +2262,28 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         {
           this.CodePush(this.R_RAX);
           nDisplacement += 8;
-          flag1 = true;
+          bRAXPushed = true;
         }
-        bool flag2 = false;
+        bool bRCXPushed = false;
         if (this.R_RCX.Usage > 0 || this.m_codeGen.bVersionGreaterEqualV35700)
         {
           this.CodePush(this.R_RCX);
           nDisplacement += 8;
-          flag2 = true;
+          bRCXPushed = true;
         }
         this.CodeLoadConstant((ulong) iSizeStackFrame, this.R_RAX, TypeClass.LInt);
-        this.CodeCompareConst(this.R_RAX, TypeClass.LWord, num);
+        this.CodeCompareConst(this.R_RAX, TypeClass.LWord, uiPageSize);
         this.CodeLoadAddress(this.R_SP, (Register) null, nDisplacement, this.R_RCX, -1);
-        string stLabel1 = this.Adapter.MakeUniqueLabel("__stackallocStart__");
-        string stLabel2 = this.Adapter.MakeUniqueLabel("__stackallocEnd__");
-        this.CodeJump(Operator.LT, false, stLabel2);
-        this.DefineLabel(stLabel1);
-        this.CodeOperatorConst(Operator.SUB, TypeClass.LInt, this.R_RCX, num);
-        this.CodeOperatorConst(Operator.SUB, TypeClass.LInt, this.R_RAX, num);
+        string stLabelStart = this.Adapter.MakeUniqueLabel("__stackallocStart__");
+        string stLabelEnd = this.Adapter.MakeUniqueLabel("__stackallocEnd__");
+        this.CodeJump(Operator.LT, false, stLabelEnd);
+        this.DefineLabel(stLabelStart);
+        this.CodeOperatorConst(Operator.SUB, TypeClass.LInt, this.R_RCX, uiPageSize);
+        this.CodeOperatorConst(Operator.SUB, TypeClass.LInt, this.R_RAX, uiPageSize);
         this.Code((byte) 133, (byte) 1);
-        this.CodeCompareConst(this.R_RAX, TypeClass.LInt, num);
-        this.CodeJump(Operator.GE, false, stLabel1);
-        this.DefineLabel(stLabel2);
+        this.CodeCompareConst(this.R_RAX, TypeClass.LInt, uiPageSize);
+        this.CodeJump(Operator.GE, false, stLabelStart);
+        this.DefineLabel(stLabelEnd);
         // RCX becomes the new stack top: old rsp minus the pages already stepped, minus the
         // remainder left in RAX. RAX keeps the old rsp so the saved RAX/RCX can be reloaded after
         // rsp moves. Reload RCX first, because RAX is the base for both loads.
@@ -2292,9 +2291,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         this.CodeMove(this.R_SP, this.R_RAX, TypeClass.LWord);
         this.Code((byte) 133, (byte) 1);
         this.CodeMove(this.R_RCX, this.R_SP, TypeClass.LWord);
-        if (flag2)
+        if (bRCXPushed)
           this.CodeLoad(TypeClass.LWord, this.R_RAX, (Register) null, 0, this.R_RCX, -1);
-        if (flag1)
+        if (bRAXPushed)
           this.CodeLoad(TypeClass.LWord, this.R_RAX, (Register) null, 8, this.R_RAX, -1);
         // The pushes are undone by moving rsp rather than by pops, so the code-generator stack
         // record is reduced by hand.
@@ -2422,15 +2421,15 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 
     public void CodeOperator(Operator op, TypeClass tc, Register RegDest, Register Reg1)
     {
-      bool flag1 = this.Adapter.IsLInteger(tc);
-      bool flag2 = this.Adapter.IsSigned(tc);
+      bool bLInteger = this.Adapter.IsLInteger(tc);
+      bool bSigned = this.Adapter.IsSigned(tc);
       switch (op)
       {
         // Atomically sets bit 0 of the 16-bit word at RegDest (lock bts) and returns its previous
         // value. adc reg, 0 turns the carry into 0/1 in the cleared register.
         case Operator.__TESTANDSET:
-          Register reg1 = this.AllocateRegister();
-          this.CodeClearRegister(reg1, false);
+          Register regReturn = this.AllocateRegister();
+          this.CodeClearRegister(regReturn, false);
           this.m_ib.Init();
           this.m_ib.AddBytes(new byte[2]
           {
@@ -2443,21 +2442,21 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           });
           this.m_ib.AddByte((byte) 0);
           this.Code(this.m_ib);
-          byte num = 0;
-          if (reg1.NeedsREX)
-            num = CPUx86_64.byREXB_rm;
+          byte byREXReturn = 0;
+          if (regReturn.NeedsREX)
+            byREXReturn = CPUx86_64.byREXB_rm;
           this.m_ib.Init();
-          if ((uint) num > 0U)
-            this.m_ib.AddByte(num);
+          if ((uint) byREXReturn > 0U)
+            this.m_ib.AddByte(byREXReturn);
           this.m_ib.AddBytes(new byte[3]
           {
             (byte) 131,
-            (byte) (208U + (uint) reg1.Num),
+            (byte) (208U + (uint) regReturn.Num),
             (byte) 0
           });
           this.Code(this.m_ib);
-          this.CodeMove(reg1, RegDest, TypeClass.DWord);
-          this.DeallocateRegister(reg1);
+          this.CodeMove(regReturn, RegDest, TypeClass.DWord);
+          this.DeallocateRegister(regReturn);
           break;
         // lock xadd on a 32-bit value: memory receives the sum and Reg1 receives the old value.
         case Operator.__XADD:
@@ -2481,17 +2480,17 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.XOR_ASSIGN:
         case Operator.ADD_ASSIGN:
         case Operator.SUB_ASSIGN:
-          byte num1 = (byte) ((uint) (byte) ((uint) RegDest.Num << 3) | (uint) Reg1.Num);
-          byte num2 = 0;
-          if (flag1)
-            num2 = CPUx86_64.byREXW_OperandSize;
+          byte byRegRm = (byte) ((uint) (byte) ((uint) RegDest.Num << 3) | (uint) Reg1.Num);
+          byte byREX = 0;
+          if (bLInteger)
+            byREX = CPUx86_64.byREXW_OperandSize;
           if (RegDest.NeedsREX)
-            num2 |= CPUx86_64.byREXR_reg;
+            byREX |= CPUx86_64.byREXR_reg;
           if (Reg1.NeedsREX)
-            num2 |= CPUx86_64.byREXB_rm;
+            byREX |= CPUx86_64.byREXB_rm;
           this.m_ib.Init();
-          if ((uint) num2 > 0U)
-            this.m_ib.AddByte(num2);
+          if ((uint) byREX > 0U)
+            this.m_ib.AddByte(byREX);
           switch (op)
           {
             case Operator.ADD:
@@ -2499,7 +2498,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
               this.m_ib.AddBytes(new byte[2]
               {
                 (byte) 3,
-                (byte) (192U + (uint) num1)
+                (byte) (192U + (uint) byRegRm)
               });
               this.Code(this.m_ib);
               break;
@@ -2508,7 +2507,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
               this.m_ib.AddBytes(new byte[2]
               {
                 (byte) 43,
-                (byte) (192U + (uint) num1)
+                (byte) (192U + (uint) byRegRm)
               });
               this.Code(this.m_ib);
               break;
@@ -2517,7 +2516,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
               this.m_ib.AddBytes(new byte[2]
               {
                 (byte) 35,
-                (byte) (192U + (uint) num1)
+                (byte) (192U + (uint) byRegRm)
               });
               this.Code(this.m_ib);
               break;
@@ -2526,7 +2525,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
               this.m_ib.AddBytes(new byte[2]
               {
                 (byte) 11,
-                (byte) (192U + (uint) num1)
+                (byte) (192U + (uint) byRegRm)
               });
               this.Code(this.m_ib);
               break;
@@ -2535,7 +2534,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
               this.m_ib.AddBytes(new byte[2]
               {
                 (byte) 51,
-                (byte) (192U + (uint) num1)
+                (byte) (192U + (uint) byRegRm)
               });
               this.Code(this.m_ib);
               break;
@@ -2549,27 +2548,27 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.MUL:
         case Operator.MUL_ASSIGN:
           this.Assert(RegDest.Name == Registername.RAX, "Invalid register usage");
-          bool flag3 = false;
+          bool bUsedRDX = false;
           if (Reg1 != this.R_RDX)
           {
             this.R_RDX.Use();
-            flag3 = true;
+            bUsedRDX = true;
           }
-          byte num3 = 0;
-          if (flag1)
-            num3 = CPUx86_64.byREXW_OperandSize;
+          byte byREXMul = 0;
+          if (bLInteger)
+            byREXMul = CPUx86_64.byREXW_OperandSize;
           if (Reg1.NeedsREX)
-            num3 |= CPUx86_64.byREXB_rm;
+            byREXMul |= CPUx86_64.byREXB_rm;
           this.m_ib.Init();
-          if ((uint) num3 > 0U)
-            this.m_ib.AddByte(num3);
+          if ((uint) byREXMul > 0U)
+            this.m_ib.AddByte(byREXMul);
           this.m_ib.AddByte((byte) 247);
-          if (flag2)
+          if (bSigned)
             this.m_ib.AddByte((byte) (232U | (uint) Reg1.Num));
           else
             this.m_ib.AddByte((byte) (224U | (uint) Reg1.Num));
           this.Code(this.m_ib);
-          if (flag3)
+          if (bUsedRDX)
             this.R_RDX.Free();
           break;
         // div/idiv take the dividend in RDX:RAX. For signed division cdq/cqo sign-extends; for
@@ -2580,33 +2579,33 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.DIV_ASSIGN:
           this.Assert(RegDest.Name == Registername.RAX, "Invalid register usage");
           this.Assert(Reg1.Name != Registername.RDX, "Invalid register usage");
-          string stLabel1 = (string) null;
-          string stLabel2 = (string) null;
+          string stLabelMod = (string) null;
+          string stLabelModEnd = (string) null;
           if (op == Operator.MOD)
           {
-            stLabel1 = this.Adapter.MakeUniqueLabel("__MOD_LABEL_");
-            this.CodeJump(Operator.NE, tc, Reg1, 0U, stLabel1);
-            this.CodeClearRegister(RegDest, flag1);
-            stLabel2 = this.Adapter.MakeUniqueLabel("__MOD_LABEL_END");
-            this.CodeJump(stLabel2);
-            this.DefineLabel(stLabel1);
+            stLabelMod = this.Adapter.MakeUniqueLabel("__MOD_LABEL_");
+            this.CodeJump(Operator.NE, tc, Reg1, 0U, stLabelMod);
+            this.CodeClearRegister(RegDest, bLInteger);
+            stLabelModEnd = this.Adapter.MakeUniqueLabel("__MOD_LABEL_END");
+            this.CodeJump(stLabelModEnd);
+            this.DefineLabel(stLabelMod);
           }
           this.R_RDX.Use();
-          byte num4 = 0;
-          if (flag1)
-            num4 = CPUx86_64.byREXW_OperandSize;
+          byte byREXDiv = 0;
+          if (bLInteger)
+            byREXDiv = CPUx86_64.byREXW_OperandSize;
           if (Reg1.NeedsREX)
-            num4 |= CPUx86_64.byREXB_rm;
-          if (flag2)
+            byREXDiv |= CPUx86_64.byREXB_rm;
+          if (bSigned)
           {
             this.m_ib.Init();
-            if (flag1)
+            if (bLInteger)
               this.m_ib.AddByte(CPUx86_64.byREXW_OperandSize);
             this.m_ib.AddByte((byte) 153);
             this.Code(this.m_ib);
             this.m_ib.Init();
-            if ((uint) num4 > 0U)
-              this.m_ib.AddByte(num4);
+            if ((uint) byREXDiv > 0U)
+              this.m_ib.AddByte(byREXDiv);
             this.m_ib.AddBytes(new byte[2]
             {
               (byte) 247,
@@ -2616,10 +2615,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           }
           else
           {
-            this.CodeClearRegister(this.R_RDX, flag1);
+            this.CodeClearRegister(this.R_RDX, bLInteger);
             this.m_ib.Init();
-            if ((uint) num4 > 0U)
-              this.m_ib.AddByte(num4);
+            if ((uint) byREXDiv > 0U)
+              this.m_ib.AddByte(byREXDiv);
             this.m_ib.AddBytes(new byte[2]
             {
               (byte) 247,
@@ -2635,7 +2634,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           this.R_RDX.Free();
           if (op != Operator.MOD)
             break;
-          this.DefineLabel(stLabel2);
+          this.DefineLabel(stLabelModEnd);
           break;
         case Operator.EQ:
         case Operator.NE:
@@ -2671,23 +2670,23 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           }
           else
             this.CodeCompareRegs(Operator.NONE, RegDest, Reg1, tc);
-          string stLabel3 = this.Adapter.MakeUniqueLabel("__MinMax");
+          string stLabelMinMaxEnd = this.Adapter.MakeUniqueLabel("__MinMax");
           if (op == Operator.MIN)
-            this.CodeJump(Operator.LT, flag2, stLabel3);
+            this.CodeJump(Operator.LT, bSigned, stLabelMinMaxEnd);
           else
-            this.CodeJump(Operator.GE, flag2, stLabel3);
+            this.CodeJump(Operator.GE, bSigned, stLabelMinMaxEnd);
           this.CodeMove(Reg1, RegDest, TypeClass.Pointer);
-          this.DefineLabel(stLabel3);
+          this.DefineLabel(stLabelMinMaxEnd);
           break;
         case Operator.NOT:
-          byte num5 = 0;
-          if (flag1)
-            num5 = CPUx86_64.byREXW_OperandSize;
+          byte byREXNot = 0;
+          if (bLInteger)
+            byREXNot = CPUx86_64.byREXW_OperandSize;
           if (RegDest.NeedsREX)
-            num5 |= CPUx86_64.byREXB_rm;
+            byREXNot |= CPUx86_64.byREXB_rm;
           this.m_ib.Init();
-          if ((uint) num5 > 0U)
-            this.m_ib.AddByte(num5);
+          if ((uint) byREXNot > 0U)
+            this.m_ib.AddByte(byREXNot);
           this.m_ib.AddBytes(new byte[2]
           {
             (byte) 247,
@@ -2698,24 +2697,24 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         // Negating the most negative value leaves it unchanged, as two's complement negation does.
         case Operator.ABS:
           this.CodeCompareConst(RegDest, tc, 0U);
-          string stLabel4 = this.Adapter.MakeUniqueLabel("__Abs");
-          this.CodeJump(Operator.GE, flag2, stLabel4);
-          this.CodeNegateRegister(RegDest, flag1);
-          this.DefineLabel(stLabel4);
+          string stLabelPositive = this.Adapter.MakeUniqueLabel("__Abs");
+          this.CodeJump(Operator.GE, bSigned, stLabelPositive);
+          this.CodeNegateRegister(RegDest, bLInteger);
+          this.DefineLabel(stLabelPositive);
           break;
         // The shift count must be in CL. After SHL on a signed type the register is sign-extended
         // again from the type width, so narrow signed values keep a correct upper part.
         case Operator.SHL:
         case Operator.SHR:
           this.Assert(Reg1.Name == Registername.RCX, "Invalid operand register");
-          byte num6 = 0;
-          if (flag1)
-            num6 = CPUx86_64.byREXW_OperandSize;
+          byte byREXShift = 0;
+          if (bLInteger)
+            byREXShift = CPUx86_64.byREXW_OperandSize;
           if (RegDest.NeedsREX)
-            num6 |= CPUx86_64.byREXB_rm;
+            byREXShift |= CPUx86_64.byREXB_rm;
           this.m_ib.Init();
-          if ((uint) num6 > 0U)
-            this.m_ib.AddByte(num6);
+          if ((uint) byREXShift > 0U)
+            this.m_ib.AddByte(byREXShift);
           this.m_ib.AddByte((byte) 211);
           if (op == Operator.SHR)
           {
@@ -2743,43 +2742,43 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.ROL:
         case Operator.ROR:
           this.Assert(Reg1.Name == Registername.RCX, "Invalid operand register");
-          bool flag4 = false;
-          Register reg2 = RegDest;
+          bool bUsedRDI = false;
+          Register regRotate = RegDest;
           if (RegDest.NeedsREX)
           {
             this.R_RDI.Use();
             this.CodeMove(RegDest, this.R_RDI, tc);
-            flag4 = true;
-            reg2 = this.R_RDI;
+            bUsedRDI = true;
+            regRotate = this.R_RDI;
           }
           int typeSize = this.Adapter.GetTypeSize(tc);
-          bool flag5 = false;
+          bool bWordPrefixRotate = false;
           if (typeSize == 2)
-            flag5 = true;
-          byte num7 = 211;
+            bWordPrefixRotate = true;
+          byte byOpCodeRotate = 211;
           if (typeSize == 1)
-            num7 = (byte) 210;
+            byOpCodeRotate = (byte) 210;
           this.m_ib.Init();
-          if (flag5)
+          if (bWordPrefixRotate)
             this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
-          byte num8 = 0;
-          if (flag1)
-            num8 = CPUx86_64.byREXW_OperandSize;
-          if (typeSize == 1 && reg2.NeedsREXForByteAccess)
-            num8 |= (byte) 64;
+          byte byREXRotate = 0;
+          if (bLInteger)
+            byREXRotate = CPUx86_64.byREXW_OperandSize;
+          if (typeSize == 1 && regRotate.NeedsREXForByteAccess)
+            byREXRotate |= (byte) 64;
           if (RegDest.NeedsREX)
-            num8 |= CPUx86_64.byREXR_reg;
-          if ((uint) num8 > 0U)
-            this.m_ib.AddByte(num8);
-          this.m_ib.AddByte(num7);
+            byREXRotate |= CPUx86_64.byREXR_reg;
+          if ((uint) byREXRotate > 0U)
+            this.m_ib.AddByte(byREXRotate);
+          this.m_ib.AddByte(byOpCodeRotate);
           if (op == Operator.ROR)
-            this.m_ib.AddByte((byte) (200U | (uint) reg2.Num));
+            this.m_ib.AddByte((byte) (200U | (uint) regRotate.Num));
           else if (op == Operator.ROL)
-            this.m_ib.AddByte((byte) (192U | (uint) reg2.Num));
+            this.m_ib.AddByte((byte) (192U | (uint) regRotate.Num));
           else
             this.Assert(false, "");
           this.Code(this.m_ib);
-          if (flag4)
+          if (bUsedRDI)
           {
             this.CodeMove(this.R_RDI, RegDest, tc);
             this.R_RDI.Free();
@@ -2804,13 +2803,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       Register Reg,
       uint ui)
     {
-      bool flag1 = Reg.Name == Registername.RAX;
-      bool flag2 = this.Adapter.IsLInteger(tcOperand);
-      byte num = 0;
-      if (flag2)
-        num = CPUx86_64.byREXW_OperandSize;
+      bool bRAX = Reg.Name == Registername.RAX;
+      bool bLInteger = this.Adapter.IsLInteger(tcOperand);
+      byte byREX = 0;
+      if (bLInteger)
+        byREX = CPUx86_64.byREXW_OperandSize;
       if (Reg.NeedsREX)
-        num |= CPUx86_64.byREXB_rm;
+        byREX |= CPUx86_64.byREXB_rm;
       switch (op)
       {
         case Operator.ADD:
@@ -2834,50 +2833,50 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           else if (op == Operator.ADD_ASSIGN)
             op = Operator.ADD;
           this.m_ib.Init();
-          if ((uint) num > 0U)
-            this.m_ib.AddByte(num);
-          bool flag3 = CPUx86_64.FitsIn8BitsSigned(ui);
-          if (flag3 || !flag1)
+          if ((uint) byREX > 0U)
+            this.m_ib.AddByte(byREX);
+          bool bFitsIn8Bits = CPUx86_64.FitsIn8BitsSigned(ui);
+          if (bFitsIn8Bits || !bRAX)
           {
-            if (flag3)
+            if (bFitsIn8Bits)
               this.m_ib.AddByte((byte) 131);
             else
               this.m_ib.AddByte((byte) 129);
-            byte num3 = 0;
+            byte byModRM = 0;
             if (op == Operator.BIT_AND)
-              num3 = (byte) (224U | (uint) Reg.Num);
+              byModRM = (byte) (224U | (uint) Reg.Num);
             else if (op == Operator.BIT_OR)
-              num3 = (byte) (200U | (uint) Reg.Num);
+              byModRM = (byte) (200U | (uint) Reg.Num);
             else if (op == Operator.XOR)
-              num3 = (byte) (240U | (uint) Reg.Num);
+              byModRM = (byte) (240U | (uint) Reg.Num);
             else if (op == Operator.SUB)
-              num3 = (byte) (232U | (uint) Reg.Num);
+              byModRM = (byte) (232U | (uint) Reg.Num);
             else if (op == Operator.ADD)
-              num3 = (byte) (192U | (uint) Reg.Num);
+              byModRM = (byte) (192U | (uint) Reg.Num);
             else
               this.Assert(false, "");
-            this.m_ib.AddByte(num3);
-            if (flag3)
+            this.m_ib.AddByte(byModRM);
+            if (bFitsIn8Bits)
               this.m_ib.AddByte((byte) ui);
             else
               this.m_ib.AddUInt(ui);
           }
           else
           {
-            byte num4 = 0;
+            byte byOpCode = 0;
             if (op == Operator.BIT_AND)
-              num4 = (byte) 37;
+              byOpCode = (byte) 37;
             else if (op == Operator.BIT_OR)
-              num4 = (byte) 13;
+              byOpCode = (byte) 13;
             else if (op == Operator.XOR)
-              num4 = (byte) 53;
+              byOpCode = (byte) 53;
             else if (op == Operator.SUB)
-              num4 = (byte) 45;
+              byOpCode = (byte) 45;
             else if (op == Operator.ADD)
-              num4 = (byte) 5;
+              byOpCode = (byte) 5;
             else
               this.Assert(false, "");
-            this.m_ib.AddByte(num4);
+            this.m_ib.AddByte(byOpCode);
             this.m_ib.AddUInt(ui);
           }
           this.Code(this.m_ib);
@@ -2898,8 +2897,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           break;
         case Operator.SHL:
           this.m_ib.Init();
-          if ((uint) num > 0U)
-            this.m_ib.AddByte(num);
+          if ((uint) byREX > 0U)
+            this.m_ib.AddByte(byREX);
           // A shift by 1 has its own shorter encoding without an immediate byte.
           if (ui == 1U)
             this.m_ib.AddBytes(new byte[2]
@@ -2921,8 +2920,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           break;
         case Operator.SHR:
           this.m_ib.Init();
-          if ((uint) num > 0U)
-            this.m_ib.AddByte(num);
+          if ((uint) byREX > 0U)
+            this.m_ib.AddByte(byREX);
           if (this.Adapter.IsSigned(tcOperand))
           {
             if (ui == 1U)
@@ -2957,44 +2956,44 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         // As in the register form, narrow rotates use the byte or word encoding, and signed
         // results are re-extended afterwards.
         case Operator.ROL:
-          int typeSize1 = this.Adapter.GetTypeSize(tcOperand);
-          bool flag4 = false;
-          if (typeSize1 == 2)
-            flag4 = true;
-          byte num5 = (byte) (192U | (uint) Reg.Num);
+          int typeSizeRol = this.Adapter.GetTypeSize(tcOperand);
+          bool bWordPrefixRol = false;
+          if (typeSizeRol == 2)
+            bWordPrefixRol = true;
+          byte byModRMRol = (byte) (192U | (uint) Reg.Num);
           this.m_ib.Init();
           if (ui == 1U)
           {
-            byte num6 = 209;
-            if (typeSize1 == 1)
-              num6 = (byte) 208;
-            if (flag4)
+            byte byOpCode = 209;
+            if (typeSizeRol == 1)
+              byOpCode = (byte) 208;
+            if (bWordPrefixRol)
               this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
             else if (Reg.NeedsREXForByteAccess)
-              num |= (byte) 64;
-            if ((uint) num > 0U)
-              this.m_ib.AddByte(num);
+              byREX |= (byte) 64;
+            if ((uint) byREX > 0U)
+              this.m_ib.AddByte(byREX);
             this.m_ib.AddBytes(new byte[2]
             {
-              num6,
-              num5
+              byOpCode,
+              byModRMRol
             });
           }
           else
           {
-            byte num7 = 193;
-            if (typeSize1 == 1)
-              num7 = (byte) 192;
-            if (flag4)
+            byte byOpCode = 193;
+            if (typeSizeRol == 1)
+              byOpCode = (byte) 192;
+            if (bWordPrefixRol)
               this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
             else if (Reg.NeedsREXForByteAccess)
-              num |= (byte) 64;
-            if ((uint) num > 0U)
-              this.m_ib.AddByte(num);
+              byREX |= (byte) 64;
+            if ((uint) byREX > 0U)
+              this.m_ib.AddByte(byREX);
             this.m_ib.AddBytes(new byte[3]
             {
-              num7,
-              num5,
+              byOpCode,
+              byModRMRol,
               (byte) ui
             });
           }
@@ -3004,44 +3003,44 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           this.CodeExtend(Reg, tcOperand, true);
           break;
         case Operator.ROR:
-          int typeSize2 = this.Adapter.GetTypeSize(tcOperand);
-          bool flag5 = false;
-          if (typeSize2 == 2)
-            flag5 = true;
-          byte num8 = (byte) (200U | (uint) Reg.Num);
+          int typeSizeRor = this.Adapter.GetTypeSize(tcOperand);
+          bool bWordPrefixRor = false;
+          if (typeSizeRor == 2)
+            bWordPrefixRor = true;
+          byte byModRMRor = (byte) (200U | (uint) Reg.Num);
           this.m_ib.Init();
           if (ui == 1U)
           {
-            byte num9 = 209;
-            if (typeSize2 == 1)
-              num9 = (byte) 208;
-            if (flag5)
+            byte byOpCode = 209;
+            if (typeSizeRor == 1)
+              byOpCode = (byte) 208;
+            if (bWordPrefixRor)
               this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
             else if (Reg.NeedsREXForByteAccess)
-              num |= (byte) 64;
-            if ((uint) num > 0U)
-              this.m_ib.AddByte(num);
+              byREX |= (byte) 64;
+            if ((uint) byREX > 0U)
+              this.m_ib.AddByte(byREX);
             this.m_ib.AddBytes(new byte[2]
             {
-              num9,
-              num8
+              byOpCode,
+              byModRMRor
             });
           }
           else
           {
-            byte num10 = 193;
-            if (typeSize2 == 1)
-              num10 = (byte) 192;
-            if (flag5)
+            byte byOpCode = 193;
+            if (typeSizeRor == 1)
+              byOpCode = (byte) 192;
+            if (bWordPrefixRor)
               this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
             else if (Reg.NeedsREXForByteAccess)
-              num |= (byte) 64;
-            if ((uint) num > 0U)
-              this.m_ib.AddByte(num);
+              byREX |= (byte) 64;
+            if ((uint) byREX > 0U)
+              this.m_ib.AddByte(byREX);
             this.m_ib.AddBytes(new byte[3]
             {
-              num10,
-              num8,
+              byOpCode,
+              byModRMRor,
               (byte) ui
             });
           }
@@ -3070,63 +3069,63 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       bool bReverse = false)
     {
       this.Assert(this.Adapter.GetTypeSize(tc) >= 4, "Invalid operand size");
-      bool flag1 = false;
-      bool flag2 = this.Adapter.IsLInteger(tc);
+      bool bFPUCompare = false;
+      bool bLInteger = this.Adapter.IsLInteger(tc);
       bool bReal = this.Adapter.IsReal(tc);
       if (bReal)
         this.Assert(RegDest == null, "Invalid register usage");
-      byte num1 = 0;
-      if (flag2)
-        num1 = CPUx86_64.byREXW_OperandSize;
+      byte byREX = 0;
+      if (bLInteger)
+        byREX = CPUx86_64.byREXW_OperandSize;
       if (!bReal && RegDest.NeedsREX)
-        num1 |= CPUx86_64.byREXR_reg;
-      byte num2 = 0;
+        byREX |= CPUx86_64.byREXR_reg;
+      byte byRegOperand = 0;
       if (!bReal)
-        num2 = RegDest.Num;
-      byte num3 = 0;
+        byRegOperand = RegDest.Num;
+      byte byOpCode = 0;
       switch (op)
       {
         case Operator.ADD:
         case Operator.ADD_ASSIGN:
           if (tc == TypeClass.Real)
           {
-            num3 = (byte) 216;
-            num2 = (byte) 0;
+            byOpCode = (byte) 216;
+            byRegOperand = (byte) 0;
           }
           else if (tc == TypeClass.LReal)
           {
-            num3 = (byte) 220;
-            num2 = (byte) 0;
+            byOpCode = (byte) 220;
+            byRegOperand = (byte) 0;
           }
           else
-            num3 = (byte) 3;
+            byOpCode = (byte) 3;
           break;
         case Operator.SUB:
         case Operator.SUB_ASSIGN:
           if (tc == TypeClass.Real)
           {
-            num3 = (byte) 216;
-            num2 = !bReverse ? (byte) 4 : (byte) 5;
+            byOpCode = (byte) 216;
+            byRegOperand = !bReverse ? (byte) 4 : (byte) 5;
           }
           else if (tc == TypeClass.LReal)
           {
-            num3 = (byte) 220;
-            num2 = !bReverse ? (byte) 4 : (byte) 5;
+            byOpCode = (byte) 220;
+            byRegOperand = !bReverse ? (byte) 4 : (byte) 5;
           }
           else
-            num3 = (byte) 43;
+            byOpCode = (byte) 43;
           break;
         case Operator.MUL:
         case Operator.MUL_ASSIGN:
           if (tc == TypeClass.Real)
           {
-            num3 = (byte) 216;
-            num2 = (byte) 1;
+            byOpCode = (byte) 216;
+            byRegOperand = (byte) 1;
           }
           else if (tc == TypeClass.LReal)
           {
-            num3 = (byte) 220;
-            num2 = (byte) 1;
+            byOpCode = (byte) 220;
+            byRegOperand = (byte) 1;
           }
           else
             this.Assert(false, "Invalid memory operation");
@@ -3135,28 +3134,28 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.DIV_ASSIGN:
           if (tc == TypeClass.Real)
           {
-            num3 = (byte) 216;
-            num2 = !bReverse ? (byte) 6 : (byte) 7;
+            byOpCode = (byte) 216;
+            byRegOperand = !bReverse ? (byte) 6 : (byte) 7;
           }
           else if (tc == TypeClass.LReal)
           {
-            num3 = (byte) 220;
-            num2 = !bReverse ? (byte) 6 : (byte) 7;
+            byOpCode = (byte) 220;
+            byRegOperand = !bReverse ? (byte) 6 : (byte) 7;
           }
           else
             this.Assert(false, "Invalid memory operation");
           break;
         case Operator.BIT_AND:
         case Operator.BIT_AND_ASSIGN:
-          num3 = (byte) 35;
+          byOpCode = (byte) 35;
           break;
         case Operator.BIT_OR:
         case Operator.BIT_OR_ASSIGN:
-          num3 = (byte) 11;
+          byOpCode = (byte) 11;
           break;
         case Operator.XOR:
         case Operator.XOR_ASSIGN:
-          num3 = (byte) 51;
+          byOpCode = (byte) 51;
           break;
         case Operator.EQ:
         case Operator.NE:
@@ -3175,21 +3174,21 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           if (tc == TypeClass.Real)
           {
             this.Assert(!this.m_codeGen.bVersionGreaterEqualV35700, "Invalid operation");
-            num3 = (byte) 216;
-            num2 = (byte) 3;
+            byOpCode = (byte) 216;
+            byRegOperand = (byte) 3;
             this.DecrementFPUEntries();
-            flag1 = true;
+            bFPUCompare = true;
           }
           else if (tc == TypeClass.LReal)
           {
             this.Assert(!this.m_codeGen.bVersionGreaterEqualV35700, "Invalid operation");
-            num3 = (byte) 220;
-            num2 = (byte) 3;
+            byOpCode = (byte) 220;
+            byRegOperand = (byte) 3;
             this.DecrementFPUEntries();
-            flag1 = true;
+            bFPUCompare = true;
           }
           else
-            num3 = (byte) 59;
+            byOpCode = (byte) 59;
           break;
         default:
           this.Assert(false, "Invalid operand");
@@ -3200,12 +3199,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         bREXR = RegDest.NeedsREX;
       Register globalDataPointer = this.GetGlobalDataPointer((int) usArea);
       this.m_ib.Init();
-      this.m_ib.AddModRegRm(false, globalDataPointer, (Register) null, nOffset, bREXR, num2, -1, flag2, new byte[1]
+      this.m_ib.AddModRegRm(false, globalDataPointer, (Register) null, nOffset, bREXR, byRegOperand, -1, bLInteger, new byte[1]
       {
-        num3
+        byOpCode
       });
       this.Code(this.m_ib);
-      if (!flag1)
+      if (!bFPUCompare)
         return;
       if (this.R_RAX.Used)
         this.CodePush(this.R_RAX);
@@ -3334,71 +3333,71 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.Assert(RegDest.IsXMMReg, "Invalid register usage");
       if (Reg1 != null)
         this.Assert(Reg1.IsXMMReg, "Invalid register usage");
-      bool flag = tc == TypeClass.Real;
-      byte num = 0;
+      bool bSingle = tc == TypeClass.Real;
+      byte byModRM = 0;
       if (Reg1 != null)
-        num = (byte) (192U | (uint) RegDest.Num << 3 | (uint) Reg1.Num);
+        byModRM = (byte) (192U | (uint) RegDest.Num << 3 | (uint) Reg1.Num);
       switch (op)
       {
         case Operator.ADD:
         case Operator.ADD_ASSIGN:
-          if (flag)
+          if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 88, num);
+            this.Code((byte) 243, (byte) 15, (byte) 88, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 88, num);
+          this.Code((byte) 242, (byte) 15, (byte) 88, byModRM);
           break;
         case Operator.SUB:
         case Operator.SUB_ASSIGN:
-          if (flag)
+          if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 92, num);
+            this.Code((byte) 243, (byte) 15, (byte) 92, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 92, num);
+          this.Code((byte) 242, (byte) 15, (byte) 92, byModRM);
           break;
         case Operator.MUL:
         case Operator.MUL_ASSIGN:
-          if (flag)
+          if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 89, num);
+            this.Code((byte) 243, (byte) 15, (byte) 89, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 89, num);
+          this.Code((byte) 242, (byte) 15, (byte) 89, byModRM);
           break;
         case Operator.DIV:
         case Operator.DIV_ASSIGN:
-          if (flag)
+          if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 94, num);
+            this.Code((byte) 243, (byte) 15, (byte) 94, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 94, num);
+          this.Code((byte) 242, (byte) 15, (byte) 94, byModRM);
           break;
         case Operator.MAX:
-          if (flag)
+          if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 95, num);
+            this.Code((byte) 243, (byte) 15, (byte) 95, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 95, num);
+          this.Code((byte) 242, (byte) 15, (byte) 95, byModRM);
           break;
         case Operator.MIN:
-          if (flag)
+          if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 93, num);
+            this.Code((byte) 243, (byte) 15, (byte) 93, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 93, num);
+          this.Code((byte) 242, (byte) 15, (byte) 93, byModRM);
           break;
         case Operator.SQRT:
-          if (flag)
+          if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 81, num);
+            this.Code((byte) 243, (byte) 15, (byte) 81, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 81, num);
+          this.Code((byte) 242, (byte) 15, (byte) 81, byModRM);
           break;
         case Operator.EQ:
         case Operator.NE:
@@ -3439,50 +3438,50 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.Assert(this.Adapter.IsReal(tc), "Invalid SSE2 operation");
       this.Assert(RegDest.IsXMMReg, "Invalid register usage");
-      bool flag = tc == TypeClass.Real;
-      byte num1 = 0;
-      byte num2 = 0;
-      byte num3 = 0;
+      bool bSingle = tc == TypeClass.Real;
+      byte byPrefix = 0;
+      byte byEscape = 0;
+      byte byOpCode = 0;
       switch (op)
       {
         case Operator.ADD:
         case Operator.ADD_ASSIGN:
-          num1 = !flag ? (byte) 242 : (byte) 243;
-          num2 = (byte) 15;
-          num3 = (byte) 88;
+          byPrefix = !bSingle ? (byte) 242 : (byte) 243;
+          byEscape = (byte) 15;
+          byOpCode = (byte) 88;
           break;
         case Operator.SUB:
         case Operator.SUB_ASSIGN:
-          num1 = !flag ? (byte) 242 : (byte) 243;
-          num2 = (byte) 15;
-          num3 = (byte) 92;
+          byPrefix = !bSingle ? (byte) 242 : (byte) 243;
+          byEscape = (byte) 15;
+          byOpCode = (byte) 92;
           break;
         case Operator.MUL:
         case Operator.MUL_ASSIGN:
-          num1 = !flag ? (byte) 242 : (byte) 243;
-          num2 = (byte) 15;
-          num3 = (byte) 89;
+          byPrefix = !bSingle ? (byte) 242 : (byte) 243;
+          byEscape = (byte) 15;
+          byOpCode = (byte) 89;
           break;
         case Operator.DIV:
         case Operator.DIV_ASSIGN:
-          num1 = !flag ? (byte) 242 : (byte) 243;
-          num2 = (byte) 15;
-          num3 = (byte) 94;
+          byPrefix = !bSingle ? (byte) 242 : (byte) 243;
+          byEscape = (byte) 15;
+          byOpCode = (byte) 94;
           break;
         case Operator.MAX:
-          num1 = !flag ? (byte) 242 : (byte) 243;
-          num2 = (byte) 15;
-          num3 = (byte) 95;
+          byPrefix = !bSingle ? (byte) 242 : (byte) 243;
+          byEscape = (byte) 15;
+          byOpCode = (byte) 95;
           break;
         case Operator.MIN:
-          num1 = !flag ? (byte) 242 : (byte) 243;
-          num2 = (byte) 15;
-          num3 = (byte) 93;
+          byPrefix = !bSingle ? (byte) 242 : (byte) 243;
+          byEscape = (byte) 15;
+          byOpCode = (byte) 93;
           break;
         case Operator.SQRT:
-          num1 = !flag ? (byte) 242 : (byte) 243;
-          num2 = (byte) 15;
-          num3 = (byte) 81;
+          byPrefix = !bSingle ? (byte) 242 : (byte) 243;
+          byEscape = (byte) 15;
+          byOpCode = (byte) 81;
           break;
         case Operator.EQ:
         case Operator.NE:
@@ -3496,9 +3495,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.GE_ARG:
         case Operator.EQ_ARG:
         case Operator.NE_ARG:
-          Register globalDataPointer1 = this.GetGlobalDataPointer((int) usArea);
+          Register regArea = this.GetGlobalDataPointer((int) usArea);
           this.m_ib.Init();
-          bool flag1 = false;
+          bool bUnordered = false;
           if (this.m_codeGen.bVersionGreaterEqualV35700)
           {
             switch (op)
@@ -3507,20 +3506,20 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
               case Operator.NE:
               case Operator.EQ_ARG:
               case Operator.NE_ARG:
-                flag1 = true;
+                bUnordered = true;
                 break;
             }
           }
-          if (flag)
+          if (bSingle)
           {
-            if (flag1)
-              this.m_ib.AddModRegRm(false, globalDataPointer1, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[2]
+            if (bUnordered)
+              this.m_ib.AddModRegRm(false, regArea, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[2]
               {
                 (byte) 15,
                 (byte) 46
               });
             else
-              this.m_ib.AddModRegRm(false, globalDataPointer1, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[2]
+              this.m_ib.AddModRegRm(false, regArea, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[2]
               {
                 (byte) 15,
                 (byte) 47
@@ -3528,15 +3527,15 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             this.Code(this.m_ib);
             return;
           }
-          if (flag1)
-            this.m_ib.AddModRegRm(false, globalDataPointer1, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[3]
+          if (bUnordered)
+            this.m_ib.AddModRegRm(false, regArea, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[3]
             {
               (byte) 102,
               (byte) 15,
               (byte) 46
             });
           else
-            this.m_ib.AddModRegRm(false, globalDataPointer1, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[3]
+            this.m_ib.AddModRegRm(false, regArea, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[3]
             {
               (byte) 102,
               (byte) 15,
@@ -3548,23 +3547,23 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           this.Assert(false, "Invalid SSE operation");
           break;
       }
-      Register globalDataPointer2 = this.GetGlobalDataPointer((int) usArea);
+      Register globalDataPointer = this.GetGlobalDataPointer((int) usArea);
       this.m_ib.Init();
       if (this.m_codeGen.bVersionGreaterEqualV35400)
       {
-        this.m_ib.AddByte(num1);
-        this.m_ib.AddModRegRm(false, globalDataPointer2, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[2]
+        this.m_ib.AddByte(byPrefix);
+        this.m_ib.AddModRegRm(false, globalDataPointer, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[2]
         {
-          num2,
-          num3
+          byEscape,
+          byOpCode
         });
       }
       else
-        this.m_ib.AddModRegRm(false, globalDataPointer2, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[3]
+        this.m_ib.AddModRegRm(false, globalDataPointer, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[3]
         {
-          num1,
-          num2,
-          num3
+          byPrefix,
+          byEscape,
+          byOpCode
         });
       this.Code(this.m_ib);
     }
@@ -3706,11 +3705,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     public Register CodeConvert(Register Reg, TypeClass tcFrom, TypeClass tcTo, bool bImplicit = false)
     {
-      bool bReal1 = this.Adapter.IsReal(tcFrom);
-      bool bReal2 = this.Adapter.IsReal(tcTo);
-      if ((bReal1 | bReal2) && this.bSSE2)
+      bool bRealFrom = this.Adapter.IsReal(tcFrom);
+      bool bRealTo = this.Adapter.IsReal(tcTo);
+      if ((bRealFrom | bRealTo) && this.bSSE2)
         return this.CodeConvertSSE2(Reg, tcFrom, tcTo);
-      if ((bReal1 | bReal2) && this.bAVX)
+      if ((bRealFrom | bRealTo) && this.bAVX)
         return this.CodeConvertAVX(Reg, tcFrom, tcTo);
       if (this.m_codeGen.bVersionGreaterEqualV35800)
       {
@@ -3719,26 +3718,26 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       }
       else if (tcFrom == tcTo)
         return Reg;
-      if (bReal1 & bReal2)
+      if (bRealFrom & bRealTo)
         return Reg;
-      if (bReal1 || bReal2)
+      if (bRealFrom || bRealTo)
       {
         this.Assert(false, "Invalid conversion");
         return Reg;
       }
       if (tcFrom == TypeClass.Bool && tcTo == TypeClass.Bit || tcFrom == TypeClass.Bit && tcTo == TypeClass.Bool)
         return Reg;
-      bool bLInt1 = this.Adapter.IsLInteger(tcFrom);
-      bool bLInt2 = this.Adapter.IsLInteger(tcTo);
-      if (bLInt1 & bLInt2)
+      bool bLIntegerFrom = this.Adapter.IsLInteger(tcFrom);
+      bool bLIntegerTo = this.Adapter.IsLInteger(tcTo);
+      if (bLIntegerFrom & bLIntegerTo)
         return Reg;
       // Implicit conversions between narrow types are left alone. From V35600 on, widening to
       // 64-bit goes through DINT or DWORD first, so the upper half is sign- or zero-extended.
       if (bImplicit)
       {
-        if (!bLInt1 && !bLInt2)
+        if (!bLIntegerFrom && !bLIntegerTo)
           return Reg;
-        if (!bLInt1 & bLInt2 && this.m_codeGen.bVersionGreaterEqualV35600)
+        if (!bLIntegerFrom & bLIntegerTo && this.m_codeGen.bVersionGreaterEqualV35600)
         {
           if (this.Adapter.IsSigned(tcFrom))
             return this.CodeConvert(Reg, TypeClass.DInt, tcTo, false);
@@ -3750,19 +3749,19 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         // Converting to BOOL/BIT tests the whole value and sets 1 for non-zero and 0 otherwise.
         case TypeClass.Bool:
         case TypeClass.Bit:
-          byte num = 0;
-          if (bLInt1)
-            num = CPUx86_64.byREXW_OperandSize;
+          byte byREX = 0;
+          if (bLIntegerFrom)
+            byREX = CPUx86_64.byREXW_OperandSize;
           if (Reg.NeedsREX)
-            num |= (byte) ((uint) CPUx86_64.byREXB_rm | (uint) CPUx86_64.byREXR_reg);
+            byREX |= (byte) ((uint) CPUx86_64.byREXB_rm | (uint) CPUx86_64.byREXR_reg);
           this.m_ib.Init();
-          if ((uint) num > 0U)
-            this.m_ib.AddByte(num);
-          byte num1 = (byte) ((uint) (byte) ((uint) Reg.Num << 3) | (uint) Reg.Num);
+          if ((uint) byREX > 0U)
+            this.m_ib.AddByte(byREX);
+          byte byRegRm = (byte) ((uint) (byte) ((uint) Reg.Num << 3) | (uint) Reg.Num);
           this.m_ib.AddBytes(new byte[2]
           {
             (byte) 133,
-            (byte) (192U | (uint) num1)
+            (byte) (192U | (uint) byRegRm)
           });
           this.Code(this.m_ib);
           this.CodeSetcc(Condition.NE, Reg);
@@ -3793,26 +3792,26 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           }
           else
           {
-            int typeSize1 = this.Adapter.GetTypeSize(tcFrom);
-            int typeSize2 = this.Adapter.GetTypeSize(tcTo);
-            bool flag1 = this.Adapter.IsSigned(tcFrom);
-            bool flag2 = this.Adapter.IsSigned(tcTo);
+            int typeSizeFrom = this.Adapter.GetTypeSize(tcFrom);
+            int typeSizeTo = this.Adapter.GetTypeSize(tcTo);
+            bool bSignedFrom = this.Adapter.IsSigned(tcFrom);
+            bool bSignedTo = this.Adapter.IsSigned(tcTo);
             // When widening, a signed source is sign-extended from its own width; an unsigned
             // target is then zero-extended from its width. Narrowing or same size extends from the
             // target width, truncating the value.
-            if (typeSize1 < typeSize2)
+            if (typeSizeFrom < typeSizeTo)
             {
-              if (flag1)
+              if (bSignedFrom)
               {
                 this.CodeExtend(Reg, tcFrom, true);
-                if (!flag2)
+                if (!bSignedTo)
                   this.CodeExtend(Reg, tcTo, false);
               }
               else
                 this.CodeExtend(Reg, tcFrom, false);
             }
             else
-              this.CodeExtend(Reg, tcTo, flag2);
+              this.CodeExtend(Reg, tcTo, bSignedTo);
           }
           break;
         default:
@@ -3833,11 +3832,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           case TypeClass.Real:
           case TypeClass.LReal:
             this.Assert(Reg.IsXMMReg, "Invalid register usage");
-            byte num1 = (byte) (192U | (uint) Reg.Num << 3 | (uint) Reg.Num);
+            byte byModRM = (byte) (192U | (uint) Reg.Num << 3 | (uint) Reg.Num);
             if (tcTo == TypeClass.LReal)
-              this.Code((byte) 243, (byte) 15, (byte) 90, num1);
+              this.Code((byte) 243, (byte) 15, (byte) 90, byModRM);
             else if (tcTo == TypeClass.Real)
-              this.Code((byte) 242, (byte) 15, (byte) 90, num1);
+              this.Code((byte) 242, (byte) 15, (byte) 90, byModRM);
             else
               this.Assert(false, "Invalid SSE2 conversion!");
             return Reg;
@@ -3861,18 +3860,18 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             // Only signed integers can be converted to real here. The assert excludes unsigned
             // sources.
             this.Assert(this.Adapter.IsSigned(tcFrom), "Invalid SSE2 conversion!");
-            byte num2 = 0;
+            byte byREX = 0;
             if (this.Adapter.IsLInteger(tcFrom))
-              num2 = CPUx86_64.byREXW_OperandSize;
+              byREX = CPUx86_64.byREXW_OperandSize;
             if (Reg.NeedsREX)
-              num2 |= CPUx86_64.byREXB_rm;
+              byREX |= CPUx86_64.byREXB_rm;
             this.m_ib.Init();
             // From V35700 on the F2/F3 prefix precedes REX as required; before that REX was
             // emitted first.
-            if (!this.m_codeGen.bVersionGreaterEqualV35700 && (uint) num2 > 0U)
-              this.m_ib.AddByte(num2);
-            Register reg = this.AllocateRegister(RegisterType.SCALAR_XMM);
-            byte num3 = (byte) (192 + Reg.Num | reg.Num << 3);
+            if (!this.m_codeGen.bVersionGreaterEqualV35700 && (uint) byREX > 0U)
+              this.m_ib.AddByte(byREX);
+            Register regXMM = this.AllocateRegister(RegisterType.SCALAR_XMM);
+            byte byModRMConvert = (byte) (192 + Reg.Num | regXMM.Num << 3);
             if (tcTo == TypeClass.Real)
             {
               if (this.Adapter.IsSigned(tcFrom))
@@ -3880,13 +3879,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
                 if (this.m_codeGen.bVersionGreaterEqualV35700)
                 {
                   this.m_ib.AddByte((byte) 243);
-                  if ((uint) num2 > 0U)
-                    this.m_ib.AddByte(num2);
+                  if ((uint) byREX > 0U)
+                    this.m_ib.AddByte(byREX);
                   this.m_ib.AddBytes(new byte[3]
                   {
                     (byte) 15,
                     (byte) 42,
-                    num3
+                    byModRMConvert
                   });
                 }
                 else
@@ -3895,7 +3894,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
                     (byte) 243,
                     (byte) 15,
                     (byte) 42,
-                    num3
+                    byModRMConvert
                   });
               }
               else
@@ -3908,13 +3907,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
                 if (this.m_codeGen.bVersionGreaterEqualV35700)
                 {
                   this.m_ib.AddByte((byte) 242);
-                  if ((uint) num2 > 0U)
-                    this.m_ib.AddByte(num2);
+                  if ((uint) byREX > 0U)
+                    this.m_ib.AddByte(byREX);
                   this.m_ib.AddBytes(new byte[3]
                   {
                     (byte) 15,
                     (byte) 42,
-                    num3
+                    byModRMConvert
                   });
                 }
                 else
@@ -3923,7 +3922,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
                     (byte) 242,
                     (byte) 15,
                     (byte) 42,
-                    num3
+                    byModRMConvert
                   });
               }
               else
@@ -3933,7 +3932,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
               this.Assert(false, "Invalid SSE2 conversion!");
             this.Code(this.m_ib);
             this.DeallocateRegister(Reg);
-            return reg;
+            return regXMM;
           default:
             this.Assert(false, "Invalid SSE2 conversion!");
             return Reg;
@@ -3982,22 +3981,22 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           case TypeClass.Reference:
           case TypeClass.Enum:
             this.Assert(this.Adapter.IsSigned(tcFrom), "Invalid AVX conversion!");
-            byte num = 0;
+            byte byREXW = 0;
             if (this.Adapter.IsLInteger(tcFrom))
-              num = (byte) 1;
+              byREXW = (byte) 1;
             this.m_ib.Init();
-            Register reg = this.AllocateRegister(RegisterType.SCALAR_XMM);
+            Register regXMM = this.AllocateRegister(RegisterType.SCALAR_XMM);
             if (tcTo == TypeClass.Real)
             {
               if (this.Adapter.IsSigned(tcFrom))
-                this.m_ib.AddVEXEncodedNoMem(1, num, reg, (byte) 0, (byte) 2, (byte) 42, reg, Reg);
+                this.m_ib.AddVEXEncodedNoMem(1, byREXW, regXMM, (byte) 0, (byte) 2, (byte) 42, regXMM, Reg);
               else
                 this.Assert(false, "Invalid AVX conversion!");
             }
             else if (tcTo == TypeClass.LReal)
             {
               if (this.Adapter.IsSigned(tcFrom))
-                this.m_ib.AddVEXEncodedNoMem(1, num, reg, (byte) 0, (byte) 3, (byte) 42, reg, Reg);
+                this.m_ib.AddVEXEncodedNoMem(1, byREXW, regXMM, (byte) 0, (byte) 3, (byte) 42, regXMM, Reg);
               else
                 this.Assert(false, "Invalid AVX conversion!");
             }
@@ -4005,7 +4004,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
               this.Assert(false, "Invalid AVX conversion!");
             this.Code(this.m_ib);
             this.DeallocateRegister(Reg);
-            return reg;
+            return regXMM;
           default:
             this.Assert(false, "Invalid AVX conversion!");
             return Reg;
@@ -4024,30 +4023,30 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         return;
       if (this.m_codeGen.bVersionGreaterEqualV35100 && !this.Adapter.IsScalar(tc))
         tc = TypeClass.Pointer;
-      bool flag = this.Adapter.IsReal(tc);
-      if (flag && this.bSSE2)
+      bool bReal = this.Adapter.IsReal(tc);
+      if (bReal && this.bSSE2)
       {
         this.CodeMoveSSE2(RegSrc, RegDest, tc);
       }
       else
       {
-        if (flag && this.bAVX)
+        if (bReal && this.bAVX)
         {
           this.CodeAVXMove(RegSrc, RegDest, tc);
           return;
         }
-        byte num = 0;
+        byte byREX = 0;
         if (this.Adapter.IsLInteger(tc))
-          num = CPUx86_64.byREXW_OperandSize;
+          byREX = CPUx86_64.byREXW_OperandSize;
         if (RegDest.NeedsREX & RegSrc.NeedsREX)
-          num = (byte) ((uint) num | (uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
+          byREX = (byte) ((uint) byREX | (uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
         else if (RegDest.NeedsREX)
-          num |= CPUx86_64.byREXR_reg;
+          byREX |= CPUx86_64.byREXR_reg;
         else if (RegSrc.NeedsREX)
-          num |= CPUx86_64.byREXB_rm;
+          byREX |= CPUx86_64.byREXB_rm;
         this.m_ib.Init();
-        if ((uint) num > 0U)
-          this.m_ib.AddByte(num);
+        if ((uint) byREX > 0U)
+          this.m_ib.AddByte(byREX);
         this.m_ib.AddByte((byte) 139);
         this.m_ib.AddByte((byte) (192 + (byte) ((uint) RegDest.Num << 3) + RegSrc.Num));
         this.Code(this.m_ib);
@@ -4057,11 +4056,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public void CodeMoveSSE2(Register RegSrc, Register RegDest, TypeClass tc)
     {
       this.Assert(this.bSSE2 && RegSrc.IsXMMReg && RegDest.IsXMMReg, "Invalid register usage");
-      byte num = (byte) (192U | (uint) RegDest.Num << 3 | (uint) RegSrc.Num);
+      byte byModRM = (byte) (192U | (uint) RegDest.Num << 3 | (uint) RegSrc.Num);
       if (tc == TypeClass.Real)
-        this.Code((byte) 243, (byte) 15, (byte) 16, num);
+        this.Code((byte) 243, (byte) 15, (byte) 16, byModRM);
       else if (tc == TypeClass.LReal)
-        this.Code((byte) 242, (byte) 15, (byte) 16, num);
+        this.Code((byte) 242, (byte) 15, (byte) 16, byModRM);
     }
 
     public void CodePush(Register Reg)
@@ -4086,41 +4085,41 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     public void CodePushAllUsedRegisters()
     {
-      int num1 = 0;
+      int nXMMStackSize = 0;
       foreach (Register xmmRegister in this.RegMan.XMMRegisters)
       {
         if (xmmRegister.Used)
         {
           if (xmmRegister.Type == RegisterType.SCALAR_XMM)
-            num1 += 8;
+            nXMMStackSize += 8;
           else if (xmmRegister.Type == RegisterType.VECTOR_XMM)
-            num1 += 16;
+            nXMMStackSize += 16;
           else if (xmmRegister.Type == RegisterType.VECTOR_YMM)
-            num1 += 32;
+            nXMMStackSize += 32;
         }
       }
-      if (num1 > 0)
+      if (nXMMStackSize > 0)
       {
-        this.CodeAllocateStack(num1);
-        int Displacement = 0;
+        this.CodeAllocateStack(nXMMStackSize);
+        int nDisplacement = 0;
         foreach (Register xmmRegister in this.RegMan.XMMRegisters)
         {
           if (xmmRegister.Used)
           {
             if (xmmRegister.Type == RegisterType.SCALAR_XMM)
             {
-              this.CodeStore(TypeClass.LReal, this.StackPointer, (Register) null, Displacement, xmmRegister, -1);
-              Displacement += 8;
+              this.CodeStore(TypeClass.LReal, this.StackPointer, (Register) null, nDisplacement, xmmRegister, -1);
+              nDisplacement += 8;
             }
             else if (xmmRegister.Type == RegisterType.VECTOR_XMM)
             {
-              this.CodeSSE2VecStore(TypeClass.LReal, this.StackPointer, (Register) null, Displacement, xmmRegister, -1, false);
-              Displacement += 16;
+              this.CodeSSE2VecStore(TypeClass.LReal, this.StackPointer, (Register) null, nDisplacement, xmmRegister, -1, false);
+              nDisplacement += 16;
             }
             else if (xmmRegister.Type == RegisterType.VECTOR_YMM)
             {
-              this.CodeAVXVecStore(TypeClass.LReal, this.StackPointer, (Register) null, Displacement, xmmRegister, -1, false);
-              Displacement += 32;
+              this.CodeAVXVecStore(TypeClass.LReal, this.StackPointer, (Register) null, nDisplacement, xmmRegister, -1, false);
+              nDisplacement += 32;
             }
           }
         }
@@ -4139,8 +4138,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         this.m_alRegsTemp.Add(this.R_IP);
       if (this.m_alRegsTemp.Count <= 0)
         return;
-      foreach (Register re in this.m_alRegsTemp)
-        this.CodePush(re);
+      foreach (Register reg in this.m_alRegsTemp)
+        this.CodePush(reg);
       if (this.m_alRegsTemp.Count % 2 == 0)
         return;
       this.CodePush(this.m_alRegsTemp[this.m_alRegsTemp.Count - 1]);
@@ -4166,48 +4165,48 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         // The padding push came last, so it is popped first.
         if (this.m_alRegsTemp.Count % 2 != 0)
           this.CodePop(this.m_alRegsTemp[0]);
-        foreach (Register re in this.m_alRegsTemp)
-          this.CodePop(re);
+        foreach (Register reg in this.m_alRegsTemp)
+          this.CodePop(reg);
       }
-      int num1 = 0;
+      int nXMMStackSize = 0;
       foreach (Register xmmRegister in this.RegMan.XMMRegisters)
       {
         if (xmmRegister.Used)
         {
           if (xmmRegister.Type == RegisterType.SCALAR_XMM)
-            num1 += 8;
+            nXMMStackSize += 8;
           else if (xmmRegister.Type == RegisterType.VECTOR_XMM)
-            num1 += 16;
+            nXMMStackSize += 16;
           else if (xmmRegister.Type == RegisterType.VECTOR_YMM)
-            num1 += 32;
+            nXMMStackSize += 32;
         }
       }
-      if (num1 <= 0)
+      if (nXMMStackSize <= 0)
         return;
       // Reload offsets count up from 0, matching the store offsets.
-      int Displacement = 0;
+      int nDisplacement = 0;
       foreach (Register xmmRegister in this.RegMan.XMMRegisters)
       {
         if (xmmRegister.Used)
         {
           if (xmmRegister.Type == RegisterType.SCALAR_XMM)
           {
-            this.CodeLoad(TypeClass.LReal, this.StackPointer, (Register) null, Displacement, xmmRegister, -1);
-            Displacement += 8;
+            this.CodeLoad(TypeClass.LReal, this.StackPointer, (Register) null, nDisplacement, xmmRegister, -1);
+            nDisplacement += 8;
           }
           else if (xmmRegister.Type == RegisterType.VECTOR_XMM)
           {
-            this.CodeSSE2VecLoad(TypeClass.LReal, this.StackPointer, (Register) null, Displacement, xmmRegister, -1, false);
-            Displacement += 16;
+            this.CodeSSE2VecLoad(TypeClass.LReal, this.StackPointer, (Register) null, nDisplacement, xmmRegister, -1, false);
+            nDisplacement += 16;
           }
           else if (xmmRegister.Type == RegisterType.VECTOR_YMM)
           {
-            this.CodeAVXVecLoad(TypeClass.LReal, this.StackPointer, (Register) null, Displacement, xmmRegister, -1, false);
-            Displacement += 32;
+            this.CodeAVXVecLoad(TypeClass.LReal, this.StackPointer, (Register) null, nDisplacement, xmmRegister, -1, false);
+            nDisplacement += 32;
           }
         }
       }
-      this.CodeFreeStack(num1);
+      this.CodeFreeStack(nXMMStackSize);
     }
 
     /// <summary>
@@ -4372,17 +4371,17 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       int typeSize = this.Adapter.GetTypeSize(tcFrom);
       if (typeSize >= 8)
         return;
-      byte num1 = (byte) ((byte) ((uint) Reg.Num << 3) | (uint) Reg.Num);
+      byte byRegRm = (byte) ((byte) ((uint) Reg.Num << 3) | (uint) Reg.Num);
       switch (typeSize)
       {
         case 1:
         case 2:
-          byte num2 = CPUx86_64.byREXW_OperandSize;
+          byte byREX = CPUx86_64.byREXW_OperandSize;
           if (Reg.NeedsREX)
-            num2 = (byte) ((uint) num2 | (uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
+            byREX = (byte) ((uint) byREX | (uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
           this.m_ib.Init();
-          if ((uint) num2 > 0U)
-            this.m_ib.AddByte(num2);
+          if ((uint) byREX > 0U)
+            this.m_ib.AddByte(byREX);
           this.m_ib.AddByte((byte) 15);
           if (bSignExtend)
           {
@@ -4399,36 +4398,36 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             this.m_ib.AddByte((byte) 183);
           else
             this.Assert(false, "");
-          this.m_ib.AddByte((byte) (192U | (uint) num1));
+          this.m_ib.AddByte((byte) (192U | (uint) byRegRm));
           this.Code(this.m_ib);
           break;
         case 4:
-          byte num3;
+          byte byREXSignExtend;
           if (bSignExtend)
           {
-            num3 = CPUx86_64.byREXW_OperandSize;
+            byREXSignExtend = CPUx86_64.byREXW_OperandSize;
             if (Reg.NeedsREX)
-              num3 = (byte) ((uint) num3 | (uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
+              byREXSignExtend = (byte) ((uint) byREXSignExtend | (uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
             this.m_ib.Init();
             this.m_ib.AddBytes(new byte[3]
             {
-              num3,
+              byREXSignExtend,
               (byte) 99,
-              (byte) (192U | (uint) num1)
+              (byte) (192U | (uint) byRegRm)
             });
             this.Code(this.m_ib);
             break;
           }
-          byte num4 = 0;
+          byte byREXZeroExtend = 0;
           if (Reg.NeedsREX)
-            num4 = (byte) ((uint) num4 | (uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
+            byREXZeroExtend = (byte) ((uint) byREXZeroExtend | (uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
           this.m_ib.Init();
-          if ((uint) num4 > 0U)
-            this.m_ib.AddByte(num4);
+          if ((uint) byREXZeroExtend > 0U)
+            this.m_ib.AddByte(byREXZeroExtend);
           this.m_ib.AddBytes(new byte[2]
           {
             (byte) 139,
-            (byte) (192U | (uint) num1)
+            (byte) (192U | (uint) byRegRm)
           });
           this.Code(this.m_ib);
           break;
@@ -4512,16 +4511,16 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     public void DeallocatePartners(Register Reg)
     {
-      Register register1 = Reg;
+      Register regOwner = Reg;
       Reg = Reg.PartnerReg;
-      Register register2;
-      for (; Reg != null; Reg = register2)
+      Register regNext;
+      for (; Reg != null; Reg = regNext)
       {
-        register2 = Reg.PartnerReg;
+        regNext = Reg.PartnerReg;
         Reg.PartnerReg = (Register) null;
         this.DeallocateRegister(Reg);
       }
-      register1.PartnerReg = (Register) null;
+      regOwner.PartnerReg = (Register) null;
     }
 
     public void DeallocateRegisterAndPartners(Register Reg)
@@ -4571,13 +4570,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     private void InitGlobalDataPointer(Register reg, int nArea)
     {
-      byte num = CPUx86_64.byREXW_OperandSize;
+      byte byREX = CPUx86_64.byREXW_OperandSize;
       if (reg.NeedsREX)
-        num |= CPUx86_64.byREXB_rm;
+        byREX |= CPUx86_64.byREXB_rm;
       this.m_ib.Init();
       this.m_ib.AddBytes(new byte[2]
       {
-        num,
+        byREX,
         (byte) (184U | (uint) reg.Num)
       });
       this.m_ib.AddULong(0UL);
@@ -4662,18 +4661,18 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     public byte[] MakeJump(Condition condition, int nDistance, bool bUseLongJump)
     {
-      bool flag = false;
+      bool bShortJump = false;
       if (!bUseLongJump)
-        flag = CPUx86_64.FitsIn8BitsSigned((uint) nDistance);
+        bShortJump = CPUx86_64.FitsIn8BitsSigned((uint) nDistance);
       this.m_ib.Init();
       if (condition == Condition.ALWAYS)
       {
-        if (flag)
+        if (bShortJump)
           this.m_ib.AddByte((byte) 235);
         else
           this.m_ib.AddByte((byte) 233);
       }
-      else if (flag)
+      else if (bShortJump)
         this.m_ib.AddByte((byte) (112U | (uint) condition));
       else
         this.m_ib.AddBytes(new byte[2]
@@ -4681,7 +4680,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           (byte) 15,
           (byte) (128U | (uint) condition)
         });
-      if (flag)
+      if (bShortJump)
         this.m_ib.AddByte((byte) nDistance);
       else
         this.m_ib.AddUInt((uint) nDistance);
@@ -4705,14 +4704,14 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 
     public void CodeClearRegister(Register Reg, bool b64Bit)
     {
-      byte num = 0;
+      byte byREX = 0;
       if (Reg.NeedsREX)
-        num = (byte) ((uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
+        byREX = (byte) ((uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
       if (b64Bit)
-        num |= CPUx86_64.byREXW_OperandSize;
+        byREX |= CPUx86_64.byREXW_OperandSize;
       this.m_ib.Init();
-      if ((uint) num > 0U)
-        this.m_ib.AddByte(num);
+      if ((uint) byREX > 0U)
+        this.m_ib.AddByte(byREX);
       this.m_ib.AddByte((byte) 51);
       this.m_ib.AddByte((byte) (192 + (byte) ((int) (byte) ((uint) Reg.Num << 3) + (int) Reg.Num)));
       this.Code(this.m_ib);
@@ -4722,58 +4721,58 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       if (Reg1 == Reg2)
         return;
-      byte num1 = 0;
+      byte byREX = 0;
       if (b64Bit)
-        num1 = CPUx86_64.byREXW_OperandSize;
-      byte num2 = 0;
-      byte num3 = 0;
+        byREX = CPUx86_64.byREXW_OperandSize;
+      byte byOpCode = 0;
+      byte byModRM = 0;
       if (Reg1.Name == Registername.RAX)
       {
         if (Reg2.NeedsREX)
-          num1 |= CPUx86_64.byREXB_rm;
-        num2 = (byte) (144U + (uint) Reg2.Num);
+          byREX |= CPUx86_64.byREXB_rm;
+        byOpCode = (byte) (144U + (uint) Reg2.Num);
       }
       else if (Reg2.Name == Registername.RAX)
       {
         if (Reg1.NeedsREX)
-          num1 |= CPUx86_64.byREXB_rm;
-        num2 = (byte) (144U + (uint) Reg1.Num);
+          byREX |= CPUx86_64.byREXB_rm;
+        byOpCode = (byte) (144U + (uint) Reg1.Num);
       }
       else
       {
         if (Reg1.NeedsREX)
-          num1 |= CPUx86_64.byREXR_reg;
+          byREX |= CPUx86_64.byREXR_reg;
         if (Reg2.NeedsREX)
-          num1 |= CPUx86_64.byREXB_rm;
-        num2 = (byte) 135;
-        num3 = (byte) (192 + (byte) ((uint) Reg1.Num << 3) + Reg2.Num);
+          byREX |= CPUx86_64.byREXB_rm;
+        byOpCode = (byte) 135;
+        byModRM = (byte) (192 + (byte) ((uint) Reg1.Num << 3) + Reg2.Num);
       }
       this.m_ib.Init();
-      if ((uint) num1 > 0U)
-        this.m_ib.AddByte(num1);
-      this.m_ib.AddByte(num2);
-      if ((uint) num3 > 0U)
-        this.m_ib.AddByte(num3);
+      if ((uint) byREX > 0U)
+        this.m_ib.AddByte(byREX);
+      this.m_ib.AddByte(byOpCode);
+      if ((uint) byModRM > 0U)
+        this.m_ib.AddByte(byModRM);
       this.Code(this.m_ib);
     }
 
     public void CodeStringCompare(Register RegDest, Register RegSource, TypeClass tc)
     {
-      TypeClass tc1;
+      TypeClass tcChar;
       if (tc == TypeClass.String)
-        tc1 = TypeClass.Byte;
+        tcChar = TypeClass.Byte;
       else if (tc == TypeClass.WString)
-        tc1 = TypeClass.Word;
+        tcChar = TypeClass.Word;
       else
       {
         this.Assert(false, "Invalid string compare");
         return;
       }
       Register reg = this.AllocateRegister();
-      string str1 = this.Adapter.MakeUniqueLabel("__StrCmp_Start");
+      string stLabelStart = this.Adapter.MakeUniqueLabel("__StrCmp_Start");
       string stLabel = this.Adapter.MakeUniqueLabel("__StrCmp_End");
-      this.DefineLabel(str1);
-      this.CodeLoad(tc1, RegDest, (Register) null, 0, reg, -1);
+      this.DefineLabel(stLabelStart);
+      this.CodeLoad(tcChar, RegDest, (Register) null, 0, reg, -1);
       this.m_ib.Init();
       if (tc == TypeClass.String)
       {
@@ -4794,27 +4793,27 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       }
       this.Code(this.m_ib);
       this.CodeJump(Operator.NE, false, stLabel);
-      uint Src = 1;
+      uint uiCharSize = 1;
       if (tc == TypeClass.WString)
-        Src = 2U;
-      this.CodeOperatorConst(Operator.ADD, TypeClass.LWord, RegDest, Src);
-      this.CodeOperatorConst(Operator.ADD, TypeClass.LWord, RegSource, Src);
+        uiCharSize = 2U;
+      this.CodeOperatorConst(Operator.ADD, TypeClass.LWord, RegDest, uiCharSize);
+      this.CodeOperatorConst(Operator.ADD, TypeClass.LWord, RegSource, uiCharSize);
       this.CodeOperator(Operator.BIT_OR, TypeClass.DWord, reg, reg);
-      this.CodeJump(Operator.NE, false, str1);
+      this.CodeJump(Operator.NE, false, stLabelStart);
       this.DefineLabel(stLabel);
       this.DeallocateRegister(reg);
     }
 
     private void CodeNegateRegister(Register Reg, bool b64Bit)
     {
-      byte num = 0;
+      byte byREX = 0;
       if (b64Bit)
-        num = CPUx86_64.byREXW_OperandSize;
+        byREX = CPUx86_64.byREXW_OperandSize;
       if (Reg.NeedsREX)
-        num |= CPUx86_64.byREXB_rm;
+        byREX |= CPUx86_64.byREXB_rm;
       this.m_ib.Init();
-      if ((uint) num > 0U)
-        this.m_ib.AddByte(num);
+      if ((uint) byREX > 0U)
+        this.m_ib.AddByte(byREX);
       this.m_ib.AddBytes(new byte[2]
       {
         (byte) 247,
@@ -4849,8 +4848,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     private void AppendEntry(ICompiledCodeEntry cceNew)
     {
-      bool flag = cceNew.IsInstruction();
-      if (flag && this.m_nStackToAllocate > 0)
+      bool bInstruction = cceNew.IsInstruction();
+      if (bInstruction && this.m_nStackToAllocate > 0)
       {
         int iSizeStackFrame = this.m_nStackToAllocate;
         this.m_nStackToAllocate = 0;
@@ -4860,20 +4859,20 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       // padded up to _nBPLENGTH bytes. This keeps two breakpoint sites from overlapping. The
       // assert allows only 1 to 3 padding bytes: with _nBPLENGTH = 5, a 2-byte instruction needs 3
       // bytes of padding.
-      if (flag && (this.m_bpPendingBreakpoint != null && this.m_nOffsetLastBreakpoint > 0 || cceNew.IsBranch()))
+      if (bInstruction && (this.m_bpPendingBreakpoint != null && this.m_nOffsetLastBreakpoint > 0 || cceNew.IsBranch()))
       {
         int nSize = (int) this.m_code.uiCurrentOffset - this.m_nOffsetLastBreakpoint;
         if (nSize < this._nBPLENGTH)
         {
-          int num = this._nBPLENGTH - nSize;
-          this.Assert(num > 0 && num < 4, "Invalid Nops");
-          this.AppendNops(num);
+          int nNops = this._nBPLENGTH - nSize;
+          this.Assert(nNops > 0 && nNops < 4, "Invalid Nops");
+          this.AppendNops(nNops);
         }
       }
       // A pending breakpoint attaches to the next real instruction only; non-instruction entries
       // such as string constants or jump tables pass it on. Its offset is recorded for the padding
       // check above.
-      if (this.m_bpPendingBreakpoint != null & flag)
+      if (this.m_bpPendingBreakpoint != null & bInstruction)
       {
         cceNew.Breakpoint = (IBreakpoint) this.m_bpPendingBreakpoint;
         this.m_bpPendingBreakpoint = (IBreakpoint2) null;
@@ -4952,8 +4951,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     public bool FitsIn32BitsSignedUL(ulong ul)
     {
-      ulong num = ul & 18446744071562067968UL;
-      if (num == 18446744071562067968UL || (long) num == 0L)
+      ulong ulHighBits = ul & 18446744071562067968UL;
+      if (ulHighBits == 18446744071562067968UL || (long) ulHighBits == 0L)
         return true;
       return false;
     }
@@ -4963,8 +4962,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     public static bool FitsIn8BitsSigned(uint ui)
     {
-      uint num = ui & 4294967168U;
-      if ((int) num == -128 || num == 0U)
+      uint uiHighBits = ui & 4294967168U;
+      if ((int) uiHighBits == -128 || uiHighBits == 0U)
         return true;
       return false;
     }
