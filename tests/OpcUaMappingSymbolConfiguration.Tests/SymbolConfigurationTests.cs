@@ -21,7 +21,7 @@ namespace OpcUaMappingSymbolConfiguration.Tests
       {
          ComponentManager.Singleton.CreateSystemInstances();
          var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-         string folder = Path.Combine(Path.GetTempPath(), "PD5Tests" + Guid.NewGuid().ToString("N"));
+         string folder = Path.Combine(Path.GetTempPath(), "OpcUaMappingTests" + Guid.NewGuid().ToString("N"));
          Directory.CreateDirectory(folder);
          TestProjectManager.Primary = Mock.Of<IProject>(p => p.Path == Path.Combine(folder, "Plant.project"));
 

@@ -116,7 +116,7 @@ namespace OpcUaMappingSymbolConfiguration.Tests
    [SystemInterface("ELREVIA.Engine.ISandboxService")]
    public class TestSandboxService : ISandboxService
    {
-      public static readonly string Folder = Path.Combine(Path.GetTempPath(), "PD5Sandbox" + Guid.NewGuid().ToString("N"));
+      public static readonly string Folder = Path.Combine(Path.GetTempPath(), "OpcUaMappingSandbox" + Guid.NewGuid().ToString("N"));
       public string CommonAppDataPath => Folder;
       public bool IsSandbox => false;
    }
