@@ -36,7 +36,7 @@ namespace DorsaVo.Compare
             // which build produced it.
             var versionInfo = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
             report(@"Comparison started on {0} at {1} UTC", Environment.MachineName, DateTime.UtcNow);
-            report(@"{0} - V{1}", (object)Path.GetFileName(versionInfo.FileName), (object)versionInfo.FileVersion);
+            report(@"{0} - V{1}", Path.GetFileName(versionInfo.FileName), versionInfo.FileVersion);
             report(string.Empty);
             // The non-short-circuit '&' evaluates both operands. That does no harm here because
             // both are plain null tests; the three checks together cover every case in which at
@@ -86,7 +86,7 @@ namespace DorsaVo.Compare
                 {
                     // Only device documents can be compared. Any other document type ends up in
                     // the catch below and gives -1, the same as any other error.
-                    throw new Exception(string.Format("Comparison of LXD document type {0} is not implemented yet.", (object)lxd1.DocumentType));
+                    throw new Exception(string.Format("Comparison of LXD document type {0} is not implemented yet.", lxd1.DocumentType));
                 }
 
                 // The count is never negative at this point, so exactly one of the two summary
@@ -178,12 +178,12 @@ namespace DorsaVo.Compare
 
                     if (lxd2ObjectMonitor == null)
                     {
-                        report(@"Removed: Monitor for object 0x{0:X4}:{1}", (object)lxdObjectMonitor.Index, (object)lxdObjectMonitor.SubIndex);
+                        report(@"Removed: Monitor for object 0x{0:X4}:{1}", lxdObjectMonitor.Index, lxdObjectMonitor.SubIndex);
                         differencesCount++;
                     }
                     else if (lxd1.Device.MonitorWindowsConfiguration.IndexOfChild(lxdObjectMonitor) != lxd2.Device.MonitorWindowsConfiguration.IndexOfChild(lxd2ObjectMonitor))
                     {
-                        report(@"Modified: Index of monitor for object 0x{0:X4}:{1} changed: {2} vs. {3}", (object)lxdObjectMonitor.Index, (object)lxdObjectMonitor.SubIndex, (object)lxd1.Device.MonitorWindowsConfiguration.IndexOfChild(lxdObjectMonitor), (object)lxd2.Device.MonitorWindowsConfiguration.IndexOfChild(lxd2ObjectMonitor));
+                        report(@"Modified: Index of monitor for object 0x{0:X4}:{1} changed: {2} vs. {3}", lxdObjectMonitor.Index, lxdObjectMonitor.SubIndex, lxd1.Device.MonitorWindowsConfiguration.IndexOfChild(lxdObjectMonitor), lxd2.Device.MonitorWindowsConfiguration.IndexOfChild(lxd2ObjectMonitor));
                         differencesCount++;
                     }
                 }
@@ -205,7 +205,7 @@ namespace DorsaVo.Compare
 
                     if (lxdObjectMonitor == null)
                     {
-                        report(@"Added: Monitor for object 0x{0:X4}:{1}", (object)objectMonitor.Index, (object)objectMonitor.SubIndex);
+                        report(@"Added: Monitor for object 0x{0:X4}:{1}", objectMonitor.Index, objectMonitor.SubIndex);
                         differencesCount++;
                     }
                 }
@@ -252,7 +252,7 @@ namespace DorsaVo.Compare
 
                     if (lxd2Strategy == null)
                     {
-                        report(@"Removed: Strategy ""{0}""", (object)lxdStrategy.Name);
+                        report(@"Removed: Strategy ""{0}""", lxdStrategy.Name);
                         differencesCount++;
                     }
                     else
@@ -278,7 +278,7 @@ namespace DorsaVo.Compare
 
                     if (lxd2Strategy == null)
                     {
-                        report(@"Added: Strategy ""{0}""", (object)lxdStrategy.Name);
+                        report(@"Added: Strategy ""{0}""", lxdStrategy.Name);
                         differencesCount++;
                     }
                 }
@@ -294,38 +294,38 @@ namespace DorsaVo.Compare
         private static int CompareStrategy(LXDStrategy lxd1Strategy, LXDStrategy lxd2Strategy, Report report)
         {
             var differencesCount = 0;
-            foreach (var str in lxd1Strategy.ImplementationNames)
+            foreach (var name in lxd1Strategy.ImplementationNames)
             {
                 string implementationName = null;
-                foreach (var str2 in lxd2Strategy.ImplementationNames)
+                foreach (var otherName in lxd2Strategy.ImplementationNames)
                 {
-                    if (str2.Equals(str))
+                    if (otherName.Equals(name))
                     {
-                        implementationName = str2;
+                        implementationName = otherName;
                         break;
                     }
                 }
 
                 if (implementationName == null)
                 {
-                    report(@"Removed: Strategy implementation ""{0}"" for strategy ""{1}""", str, lxd1Strategy.Name);
+                    report(@"Removed: Strategy implementation ""{0}"" for strategy ""{1}""", name, lxd1Strategy.Name);
                     differencesCount++;
                 }
-                else if (lxd1Strategy.ImplementationNames.IndexOf(str) != lxd2Strategy.ImplementationNames.IndexOf(implementationName))
+                else if (lxd1Strategy.ImplementationNames.IndexOf(name) != lxd2Strategy.ImplementationNames.IndexOf(implementationName))
                 {
-                    report(@"Modified: Index of implementation ""{0}"" for strategy ""{1}"" changed: {2} vs. {3}", str, lxd1Strategy.Name, (object)lxd1Strategy.ImplementationNames.IndexOf(str), (object)lxd2Strategy.ImplementationNames.IndexOf(implementationName));
+                    report(@"Modified: Index of implementation ""{0}"" for strategy ""{1}"" changed: {2} vs. {3}", name, lxd1Strategy.Name, lxd1Strategy.ImplementationNames.IndexOf(name), lxd2Strategy.ImplementationNames.IndexOf(implementationName));
                     differencesCount++;
                 }
             }
 
-            foreach (var str in lxd2Strategy.ImplementationNames)
+            foreach (var name in lxd2Strategy.ImplementationNames)
             {
                 string implementationName = null;
-                foreach (var str2 in lxd1Strategy.ImplementationNames)
+                foreach (var otherName in lxd1Strategy.ImplementationNames)
                 {
-                    if (str2.Equals(str))
+                    if (otherName.Equals(name))
                     {
-                        implementationName = str2;
+                        implementationName = otherName;
                         break;
                     }
                 }
@@ -334,7 +334,7 @@ namespace DorsaVo.Compare
                 {
                     // The strategy name is taken from lxd1Strategy. That is correct because both
                     // strategies were paired by equal names.
-                    report(@"Added: Strategy implementation ""{0}"" for strategy ""{1}""", str, lxd1Strategy.Name);
+                    report(@"Added: Strategy implementation ""{0}"" for strategy ""{1}""", name, lxd1Strategy.Name);
                     differencesCount++;
                 }
             }
@@ -348,9 +348,9 @@ namespace DorsaVo.Compare
         /// </summary>
         private static void CompareLxdDocumentType(LXD lxd1, LXD lxd2)
         {
-            if (!lxd1.DocumentType.Equals((object)lxd2.DocumentType))
+            if (!lxd1.DocumentType.Equals(lxd2.DocumentType))
             {
-                throw new Exception(string.Format("Document types of lxd1 ({0}) and lxd2 ({1}) differs from each other.", (object)lxd1.DocumentType, (object)lxd2.DocumentType));
+                throw new Exception(string.Format("Document types of lxd1 ({0}) and lxd2 ({1}) differs from each other.", lxd1.DocumentType, lxd2.DocumentType));
             }
         }
 
@@ -364,20 +364,20 @@ namespace DorsaVo.Compare
             // reports no content details.
             if (lxd.FileInfo != null)
             {
-                report("File name: {0}", (object)lxd.FileInfo.FullName);
-                report("File size: {0}", (object)lxd.FileInfo.Length);
-                report("File creation time UTC: {0}", (object)lxd.FileInfo.CreationTimeUtc);
-                report("Last modification time UTC: {0}", (object)lxd.FileInfo.LastWriteTimeUtc);
+                report("File name: {0}", lxd.FileInfo.FullName);
+                report("File size: {0}", lxd.FileInfo.Length);
+                report("File creation time UTC: {0}", lxd.FileInfo.CreationTimeUtc);
+                report("Last modification time UTC: {0}", lxd.FileInfo.LastWriteTimeUtc);
                 report("LXD content:");
-                report("\tDocument version: {0}", (object)lxd.DescriptionInformation.DocumentVersion);
-                report("\tProductInfoText: {0}", (object)lxd.Device.Identity.ProductInfoText);
-                report("\tProductName: {0}", (object)lxd.Device.Identity.ProductName);
-                report("\tProductRevision: {0}", (object)lxd.Device.Identity.ProductRevision);
+                report("\tDocument version: {0}", lxd.DescriptionInformation.DocumentVersion);
+                report("\tProductInfoText: {0}", lxd.Device.Identity.ProductInfoText);
+                report("\tProductName: {0}", lxd.Device.Identity.ProductName);
+                report("\tProductRevision: {0}", lxd.Device.Identity.ProductRevision);
             }
             else if (!string.IsNullOrEmpty(lxd.FileName))
             {
                 report("lxd.FileInfo is null or empty.");
-                report("File name as given in LXD model: {0}", (object)lxd.FileName);
+                report("File name as given in LXD model: {0}", lxd.FileName);
             }
             else
             {
@@ -405,7 +405,7 @@ namespace DorsaVo.Compare
                 var lxd2Object = lxd2.Device.ObjectList.GetObject(lxdObject.Index);
                 if (lxd2Object == null)
                 {
-                    report(@"Removed: Object 0x{0} ""{1}""", (object)lxdObject.Index.ToString("X4"), (object)lxdObject.Name);
+                    report(@"Removed: Object 0x{0} ""{1}""", lxdObject.Index.ToString("X4"), lxdObject.Name);
                     differencesCount++;
                 }
                 else
@@ -417,13 +417,13 @@ namespace DorsaVo.Compare
                     {
                         if (lxd2Object.IsArrayObject)
                         {
-                            report(@"Modified: Structure of object 0x{0} changed from Simple to Array", (object)lxdObject.Index.ToString("X4"));
+                            report(@"Modified: Structure of object 0x{0} changed from Simple to Array", lxdObject.Index.ToString("X4"));
                             differencesCount++;
                             continue;
                         }
                         else if (lxd2Object.IsRecordObject)
                         {
-                            report(@"Modified: Structure of object 0x{0} changed from Simple to Record", (object)lxdObject.Index.ToString("X4"));
+                            report(@"Modified: Structure of object 0x{0} changed from Simple to Record", lxdObject.Index.ToString("X4"));
                             differencesCount++;
                             continue;
                         }
@@ -437,13 +437,13 @@ namespace DorsaVo.Compare
                     {
                         if (lxd2Object.IsSimpleObject)
                         {
-                            report(@"Modified: Structure of object 0x{0} changed from Array to Simple", (object)lxdObject.Index.ToString("X4"));
+                            report(@"Modified: Structure of object 0x{0} changed from Array to Simple", lxdObject.Index.ToString("X4"));
                             differencesCount++;
                             continue;
                         }
                         else if (lxd2Object.IsRecordObject)
                         {
-                            report(@"Modified: Structure of object 0x{0} changed from Array to Record", (object)lxdObject.Index.ToString("X4"));
+                            report(@"Modified: Structure of object 0x{0} changed from Array to Record", lxdObject.Index.ToString("X4"));
                             differencesCount++;
                             continue;
                         }
@@ -459,12 +459,12 @@ namespace DorsaVo.Compare
                     {
                         if (lxd2Object.IsSimpleObject)
                         {
-                            report(@"Modified: Structure of object 0x{0} changed from Record to Simple", (object)lxdObject.Index.ToString("X4"));
+                            report(@"Modified: Structure of object 0x{0} changed from Record to Simple", lxdObject.Index.ToString("X4"));
                             differencesCount++;
                         }
                         else if (lxd2Object.IsArrayObject)
                         {
-                            report(@"Modified: Structure of object 0x{0} changed from Record to Array", (object)lxdObject.Index.ToString("X4"));
+                            report(@"Modified: Structure of object 0x{0} changed from Record to Array", lxdObject.Index.ToString("X4"));
                             differencesCount++;
                         }
                         else
@@ -482,7 +482,7 @@ namespace DorsaVo.Compare
                 var lxdObject = lxd1.Device.ObjectList.GetObject(lxd2Object.Index);
                 if (lxdObject == null)
                 {
-                    report(@"Added: Object 0x{0} ""{1}""", (object)lxd2Object.Index.ToString("X4"), (object)lxd2Object.Name);
+                    report(@"Added: Object 0x{0} ""{1}""", lxd2Object.Index.ToString("X4"), lxd2Object.Name);
                     differencesCount++;
                 }
             }
@@ -524,13 +524,13 @@ namespace DorsaVo.Compare
             var lxd2Attributes = LXDServiceProvider.ResolveTemplateElement<LXDObjectAttributes>(lxd2ObjectElementsGroup);
             if (lxd1Attributes == null && lxd2Attributes != null)
             {
-                report(@"Added: Attributes in object {0}", (object)addressAndName);
+                report(@"Added: Attributes in object {0}", addressAndName);
                 differencesCount++;
             }
 
             if (lxd1Attributes != null && lxd2Attributes == null)
             {
-                report(@"Removed: Attributes in object {0}", (object)addressAndName);
+                report(@"Removed: Attributes in object {0}", addressAndName);
                 differencesCount++;
             }
 
@@ -542,7 +542,7 @@ namespace DorsaVo.Compare
             var accessRead2 = lxd2Attributes.HasAccessRead && lxd2Attributes.AccessRead;
             if (accessRead1 != accessRead2)
             {
-                report(@"Modified: AccessRead attribute in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)accessRead1, (object)accessRead2);
+                report(@"Modified: AccessRead attribute in object {0}: ""{1}"" vs. ""{2}""", addressAndName, accessRead1, accessRead2);
                 differencesCount++;
             }
 
@@ -550,7 +550,7 @@ namespace DorsaVo.Compare
             var accessWrite2 = lxd2Attributes.HasAccessWrite && lxd2Attributes.AccessWrite;
             if (accessWrite1 != accessWrite2)
             {
-                report(@"Modified: AccessWrite attribute in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)accessWrite1, (object)accessWrite2);
+                report(@"Modified: AccessWrite attribute in object {0}: ""{1}"" vs. ""{2}""", addressAndName, accessWrite1, accessWrite2);
                 differencesCount++;
             }
 
@@ -558,7 +558,7 @@ namespace DorsaVo.Compare
             var cinhDependend2 = lxd2Attributes.HasCinhDependend && lxd2Attributes.CinhDependend;
             if (cinhDependend1 != cinhDependend2)
             {
-                report(@"Modified: CinhDependend attribute in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)cinhDependend1, (object)cinhDependend2);
+                report(@"Modified: CinhDependend attribute in object {0}: ""{1}"" vs. ""{2}""", addressAndName, cinhDependend1, cinhDependend2);
                 differencesCount++;
             }
 
@@ -566,7 +566,7 @@ namespace DorsaVo.Compare
             var excludedFromDownload2 = lxd2Attributes.HasExcludeFromDownload && lxd2Attributes.ExcludeFromDownload;
             if (excludedFromDownload1 != excludedFromDownload2)
             {
-                report(@"Modified: ExcludeFromDownload attribute in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)excludedFromDownload1, (object)excludedFromDownload2);
+                report(@"Modified: ExcludeFromDownload attribute in object {0}: ""{1}"" vs. ""{2}""", addressAndName, excludedFromDownload1, excludedFromDownload2);
                 differencesCount++;
             }
 
@@ -574,7 +574,7 @@ namespace DorsaVo.Compare
             var invisible2 = lxd2Attributes.HasInvisible && lxd2Attributes.Invisible;
             if (invisible1 != invisible2)
             {
-                report(@"Modified: Invisible attribute in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)invisible1, (object)invisible2);
+                report(@"Modified: Invisible attribute in object {0}: ""{1}"" vs. ""{2}""", addressAndName, invisible1, invisible2);
                 differencesCount++;
             }
 
@@ -582,7 +582,7 @@ namespace DorsaVo.Compare
             var pdoMapping2 = lxd2Attributes.HasPDOMapping && lxd2Attributes.PDOMapping;
             if (pdoMapping1 != pdoMapping2)
             {
-                report(@"Modified: PDOMapping attribute in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)pdoMapping1, (object)pdoMapping2);
+                report(@"Modified: PDOMapping attribute in object {0}: ""{1}"" vs. ""{2}""", addressAndName, pdoMapping1, pdoMapping2);
                 differencesCount++;
             }
 
@@ -591,19 +591,19 @@ namespace DorsaVo.Compare
             // both are absent nothing is reported.
             if (lxd1Attributes.HasMappingRestrictions && lxd2Attributes.HasMappingRestrictions && !lxd1Attributes.MappingRestrictions.Equals(lxd2Attributes.MappingRestrictions))
             {
-                report(@"Modified: MappingRestrictions attribute in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)lxd1Attributes.MappingRestrictions, (object)lxd2Attributes.MappingRestrictions);
+                report(@"Modified: MappingRestrictions attribute in object {0}: ""{1}"" vs. ""{2}""", addressAndName, lxd1Attributes.MappingRestrictions, lxd2Attributes.MappingRestrictions);
                 differencesCount++;
             }
 
             if (lxd1Attributes.HasMappingRestrictions && !lxd2Attributes.HasMappingRestrictions)
             {
-                report(@"Modified: MappingRestrictions attribute in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)lxd1Attributes.MappingRestrictions, (object)"<missing attribute>");
+                report(@"Modified: MappingRestrictions attribute in object {0}: ""{1}"" vs. ""{2}""", addressAndName, lxd1Attributes.MappingRestrictions, "<missing attribute>");
                 differencesCount++;
             }
 
             if (!lxd1Attributes.HasMappingRestrictions && lxd2Attributes.HasMappingRestrictions)
             {
-                report(@"Modified: MappingRestrictions attribute in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)"<missing attribute>", (object)lxd2Attributes.MappingRestrictions);
+                report(@"Modified: MappingRestrictions attribute in object {0}: ""{1}"" vs. ""{2}""", addressAndName, "<missing attribute>", lxd2Attributes.MappingRestrictions);
                 differencesCount++;
             }
             }
@@ -622,13 +622,13 @@ namespace DorsaVo.Compare
             var lxd2BitTextList = LXDServiceProvider.ResolveTemplateElement<LXDBitTextList>(lxd2ObjectElementsGroup);
             if (lxd1BitTextList == null && lxd2BitTextList != null)
             {
-                report(@"Added: BitTextList in object {0}", (object)addressAndName);
+                report(@"Added: BitTextList in object {0}", addressAndName);
                 differencesCount++;
             }
 
             if (lxd1BitTextList != null && lxd2BitTextList == null)
             {
-                report(@"Removed: BitTextList in object {0}", (object)addressAndName);
+                report(@"Removed: BitTextList in object {0}", addressAndName);
                 differencesCount++;
             }
 
@@ -650,7 +650,7 @@ namespace DorsaVo.Compare
 
                     if (lxd2BitText == null)
                     {
-                        report(@"Removed: BitTextList.BitText in object {0}: ""{1} [BitPos={2}]""", (object)addressAndName, (object)lxdBitText.CDATA, (object)lxdBitText.BitPos);
+                        report(@"Removed: BitTextList.BitText in object {0}: ""{1} [BitPos={2}]""", addressAndName, lxdBitText.CDATA, lxdBitText.BitPos);
                         differencesCount++;
                     }
                 }
@@ -669,7 +669,7 @@ namespace DorsaVo.Compare
 
                     if (lxd2BitText == null)
                     {
-                        report(@"Added: BitTextList.BitText in object {0}: ""{1} [BitPos={2}]""", (object)addressAndName, (object)lxdBitText.CDATA, (object)lxdBitText.BitPos);
+                        report(@"Added: BitTextList.BitText in object {0}: ""{1} [BitPos={2}]""", addressAndName, lxdBitText.CDATA, lxdBitText.BitPos);
                         differencesCount++;
                     }
                 }
@@ -687,19 +687,19 @@ namespace DorsaVo.Compare
             var lxd2Unit = LXDServiceProvider.ResolveTemplateElement(lxd2ObjectElementsGroup, @"Unit");
             if (lxd1Unit == null && lxd2Unit != null)
             {
-                report(@"Added: Unit in object {0}: ""{1}""", (object)addressAndName, (object)lxd2Unit.CDATA);
+                report(@"Added: Unit in object {0}: ""{1}""", addressAndName, lxd2Unit.CDATA);
                 differencesCount++;
             }
 
             if (lxd1Unit != null && lxd2Unit == null)
             {
-                report(@"Removed: Unit in object {0}: ""{1}""", (object)addressAndName, (object)lxd1Unit.CDATA);
+                report(@"Removed: Unit in object {0}: ""{1}""", addressAndName, lxd1Unit.CDATA);
                 differencesCount++;
             }
 
             if (lxd1Unit != null && lxd2Unit != null && !lxd1Unit.CDATA.Equals(lxd2Unit.CDATA))
             {
-                report(@"Modified: Unit in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)lxd1Unit.CDATA, (object)lxd2Unit.CDATA);
+                report(@"Modified: Unit in object {0}: ""{1}"" vs. ""{2}""", addressAndName, lxd1Unit.CDATA, lxd2Unit.CDATA);
                 differencesCount++;
             }
 
@@ -716,13 +716,13 @@ namespace DorsaVo.Compare
             var lxd2Default = LXDServiceProvider.ResolveTemplateElement(lxd2ObjectElementsGroup, @"Default");
             if (lxd1Default == null && lxd2Default != null)
             {
-                report(@"Added: Default value in object {0}: ""{1}""", (object)addressAndName, (object)lxd2Default.GetAttributeValue(@"Value"));
+                report(@"Added: Default value in object {0}: ""{1}""", addressAndName, lxd2Default.GetAttributeValue(@"Value"));
                 differencesCount++;
             }
 
             if (lxd1Default != null && lxd2Default == null)
             {
-                report(@"Removed: Default value in object {0}: ""{1}""", (object)addressAndName, (object)lxd1Default.GetAttributeValue(@"Value"));
+                report(@"Removed: Default value in object {0}: ""{1}""", addressAndName, lxd1Default.GetAttributeValue(@"Value"));
                 differencesCount++;
             }
 
@@ -734,7 +734,7 @@ namespace DorsaVo.Compare
                 // different even when they mean the same number.
                 if (!lxd1DefaultValue.Equals(lxd2DefaultValue))
                 {
-                    report(@"Modified: Default value in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)lxd1DefaultValue, (object)lxd2DefaultValue);
+                    report(@"Modified: Default value in object {0}: ""{1}"" vs. ""{2}""", addressAndName, lxd1DefaultValue, lxd2DefaultValue);
                     differencesCount++;
                 }
             }
@@ -761,7 +761,7 @@ namespace DorsaVo.Compare
                 {
                     // Switching between Limits and SelectList counts as one difference; neither
                     // definition is compared in detail.
-                    report(@"Modified: Value range definition in object {0}: Limits vs. SelectList", (object)addressAndName);
+                    report(@"Modified: Value range definition in object {0}: Limits vs. SelectList", addressAndName);
                     differencesCount++;
                 }
                 else
@@ -770,11 +770,11 @@ namespace DorsaVo.Compare
                     // lxd1 defines it. Either way it counts as one difference.
                     if (lxd1Limits.Step == null)
                     {
-                        report(@"Removed: Limits in object {0}: LowLimit=""{1}"", HighLimit=""{2}""", (object)addressAndName, (object)lxd1Limits.LowLimit, (object)lxd1Limits.HighLimit);
+                        report(@"Removed: Limits in object {0}: LowLimit=""{1}"", HighLimit=""{2}""", addressAndName, lxd1Limits.LowLimit, lxd1Limits.HighLimit);
                     }
                     else
                     {
-                        report(@"Removed: Limits in object {0}: LowLimit=""{1}"", HighLimit=""{2}"", Step=""{3}""", (object)addressAndName, (object)lxd1Limits.LowLimit, (object)lxd1Limits.HighLimit, (object)lxd1Limits.Step);
+                        report(@"Removed: Limits in object {0}: LowLimit=""{1}"", HighLimit=""{2}"", Step=""{3}""", addressAndName, lxd1Limits.LowLimit, lxd1Limits.HighLimit, lxd1Limits.Step);
                     }
 
                     differencesCount++;
@@ -788,12 +788,12 @@ namespace DorsaVo.Compare
                 }
                 else if (lxd2Limits != null)
                 {
-                    report(@"Modified: Value range definition in object {0}: SelectList vs. Limits", (object)addressAndName);
+                    report(@"Modified: Value range definition in object {0}: SelectList vs. Limits", addressAndName);
                     differencesCount++;
                 }
                 else
                 {
-                    report(@"Removed: SelectList in object {0}", (object)addressAndName);
+                    report(@"Removed: SelectList in object {0}", addressAndName);
                     differencesCount++;
                 }
             }
@@ -803,11 +803,11 @@ namespace DorsaVo.Compare
                 {
                     if (lxd2Limits.Step == null)
                     {
-                        report(@"Added: Limits in object {0}: LowLimit=""{1}"", HighLimit=""{2}""", (object)addressAndName, (object)lxd2Limits.LowLimit, (object)lxd2Limits.HighLimit);
+                        report(@"Added: Limits in object {0}: LowLimit=""{1}"", HighLimit=""{2}""", addressAndName, lxd2Limits.LowLimit, lxd2Limits.HighLimit);
                     }
                     else
                     {
-                        report(@"Added: Limits in object {0}: LowLimit=""{1}"", HighLimit=""{2}"", Step=""{3}""", (object)addressAndName, (object)lxd2Limits.LowLimit, (object)lxd2Limits.HighLimit, (object)lxd2Limits.Step);
+                        report(@"Added: Limits in object {0}: LowLimit=""{1}"", HighLimit=""{2}"", Step=""{3}""", addressAndName, lxd2Limits.LowLimit, lxd2Limits.HighLimit, lxd2Limits.Step);
                     }
 
                     differencesCount++;
@@ -815,7 +815,7 @@ namespace DorsaVo.Compare
 
                 if (lxd2SelectList != null)
                 {
-                    report(@"Added: SelectList in object {0}", (object)addressAndName);
+                    report(@"Added: SelectList in object {0}", addressAndName);
                     differencesCount++;
                 }
             }
@@ -845,7 +845,7 @@ namespace DorsaVo.Compare
 
                 if (lxd2SelectText == null)
                 {
-                    report(@"Removed: SelectList.SelextText in object {0}: ""{1} [{2}]""", (object)addressAndName, (object)lxdSelectText.CDATA, (object)lxdSelectText.Value);
+                    report(@"Removed: SelectList.SelextText in object {0}: ""{1} [{2}]""", addressAndName, lxdSelectText.CDATA, lxdSelectText.Value);
                     differencesCount++;
                 }
             }
@@ -864,7 +864,7 @@ namespace DorsaVo.Compare
 
                 if (lxd2SelectText == null)
                 {
-                    report(@"Added: SelectList.SelextText in object {0}: ""{1} [{2}]""", (object)addressAndName, (object)lxdSelectText.CDATA, (object)lxdSelectText.Value);
+                    report(@"Added: SelectList.SelextText in object {0}: ""{1} [{2}]""", addressAndName, lxdSelectText.CDATA, lxdSelectText.Value);
                     differencesCount++;
                 }
             }
@@ -880,55 +880,55 @@ namespace DorsaVo.Compare
             // most one difference.
             if (string.IsNullOrEmpty(lxd1Limits.LowLimit) && !string.IsNullOrEmpty(lxd2Limits.LowLimit))
             {
-                report(@"Added: Limits.LowLimit in object {0}: ""{1}""", (object)addressAndName, (object)lxd2Limits.LowLimit);
+                report(@"Added: Limits.LowLimit in object {0}: ""{1}""", addressAndName, lxd2Limits.LowLimit);
                 differencesCount++;
             }
 
             if (!string.IsNullOrEmpty(lxd1Limits.LowLimit) && string.IsNullOrEmpty(lxd2Limits.LowLimit))
             {
-                report(@"Removed: Limits.LowLimit in object {0}: ""{1}""", (object)addressAndName, (object)lxd1Limits.LowLimit);
+                report(@"Removed: Limits.LowLimit in object {0}: ""{1}""", addressAndName, lxd1Limits.LowLimit);
                 differencesCount++;
             }
 
             if (!string.IsNullOrEmpty(lxd1Limits.LowLimit) && !string.IsNullOrEmpty(lxd2Limits.LowLimit) && !lxd1Limits.LowLimit.Equals(lxd2Limits.LowLimit))
             {
-                report(@"Modified: Limits.LowLimit in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)lxd1Limits.LowLimit, (object)lxd2Limits.LowLimit);
+                report(@"Modified: Limits.LowLimit in object {0}: ""{1}"" vs. ""{2}""", addressAndName, lxd1Limits.LowLimit, lxd2Limits.LowLimit);
                 differencesCount++;
             }
 
             if (string.IsNullOrEmpty(lxd1Limits.HighLimit) && !string.IsNullOrEmpty(lxd2Limits.HighLimit))
             {
-                report(@"Added: Limits.HighLimit in object {0}: ""{1}""", (object)addressAndName, (object)lxd2Limits.HighLimit);
+                report(@"Added: Limits.HighLimit in object {0}: ""{1}""", addressAndName, lxd2Limits.HighLimit);
                 differencesCount++;
             }
 
             if (!string.IsNullOrEmpty(lxd1Limits.HighLimit) && string.IsNullOrEmpty(lxd2Limits.HighLimit))
             {
-                report(@"Removed: Limits.HighLimit in object {0}: ""{1}""", (object)addressAndName, (object)lxd1Limits.HighLimit);
+                report(@"Removed: Limits.HighLimit in object {0}: ""{1}""", addressAndName, lxd1Limits.HighLimit);
                 differencesCount++;
             }
 
             if (!string.IsNullOrEmpty(lxd1Limits.HighLimit) && !string.IsNullOrEmpty(lxd2Limits.HighLimit) && !lxd1Limits.HighLimit.Equals(lxd2Limits.HighLimit))
             {
-                report(@"Modified: Limits.HighLimit in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)lxd1Limits.HighLimit, (object)lxd2Limits.HighLimit);
+                report(@"Modified: Limits.HighLimit in object {0}: ""{1}"" vs. ""{2}""", addressAndName, lxd1Limits.HighLimit, lxd2Limits.HighLimit);
                 differencesCount++;
             }
 
             if (string.IsNullOrEmpty(lxd1Limits.Step) && !string.IsNullOrEmpty(lxd2Limits.Step))
             {
-                report(@"Added: Limits.Step in object {0}: ""{1}""", (object)addressAndName, (object)lxd2Limits.Step);
+                report(@"Added: Limits.Step in object {0}: ""{1}""", addressAndName, lxd2Limits.Step);
                 differencesCount++;
             }
 
             if (!string.IsNullOrEmpty(lxd1Limits.Step) && string.IsNullOrEmpty(lxd2Limits.Step))
             {
-                report(@"Removed: Limits.Step in object {0}: ""{1}""", (object)addressAndName, (object)lxd1Limits.Step);
+                report(@"Removed: Limits.Step in object {0}: ""{1}""", addressAndName, lxd1Limits.Step);
                 differencesCount++;
             }
 
             if (!string.IsNullOrEmpty(lxd1Limits.Step) && !string.IsNullOrEmpty(lxd2Limits.Step) && !lxd1Limits.Step.Equals(lxd2Limits.Step))
             {
-                report(@"Modified: Limits.Step in object {0}: ""{1}"" vs. ""{2}""", (object)addressAndName, (object)lxd1Limits.Step, (object)lxd2Limits.Step);
+                report(@"Modified: Limits.Step in object {0}: ""{1}"" vs. ""{2}""", addressAndName, lxd1Limits.Step, lxd2Limits.Step);
                 differencesCount++;
             }
 
@@ -945,7 +945,7 @@ namespace DorsaVo.Compare
             // reports it and returns -1.
             if (!lxd1ParameterType.Value.Equals(lxd2ParameterType.Value))
             {
-                report(@"Modified: ParameterType in object {0}: {1} vs. {2}", (object)addressAndName, (object)lxd1ParameterType.Value, (object)lxd2ParameterType.Value);
+                report(@"Modified: ParameterType in object {0}: {1} vs. {2}", addressAndName, lxd1ParameterType.Value, lxd2ParameterType.Value);
                 differencesCount++;
             }
 
@@ -953,37 +953,37 @@ namespace DorsaVo.Compare
             // stands in for an absent side in the report line.
             if (string.IsNullOrEmpty(lxd1ParameterType.DisplayAttribute) && !string.IsNullOrEmpty(lxd2ParameterType.DisplayAttribute))
             {
-                report(@"Modified: ParameterType.DisplayAttribute in object {0}: {1} vs. {2}", (object)addressAndName, (object)@"NULL or empty", (object)lxd2ParameterType.DisplayAttribute);
+                report(@"Modified: ParameterType.DisplayAttribute in object {0}: {1} vs. {2}", addressAndName, @"NULL or empty", lxd2ParameterType.DisplayAttribute);
                 differencesCount++;
             }
 
             if (!string.IsNullOrEmpty(lxd1ParameterType.DisplayAttribute) && string.IsNullOrEmpty(lxd2ParameterType.DisplayAttribute))
             {
-                report(@"Modified: ParameterType.DisplayAttribute in object {0}: {1} vs. {2}", (object)addressAndName, (object)lxd1ParameterType.DisplayAttribute, (object)@"NULL or empty");
+                report(@"Modified: ParameterType.DisplayAttribute in object {0}: {1} vs. {2}", addressAndName, lxd1ParameterType.DisplayAttribute, @"NULL or empty");
                 differencesCount++;
             }
 
             if (!string.IsNullOrEmpty(lxd1ParameterType.DisplayAttribute) && !string.IsNullOrEmpty(lxd2ParameterType.DisplayAttribute) && !lxd1ParameterType.DisplayAttribute.Equals(lxd2ParameterType.DisplayAttribute))
             {
-                report(@"Modified: ParameterType.DisplayAttribute in object {0}: {1} vs. {2}", (object)addressAndName, (object)lxd1ParameterType.DisplayAttribute, (object)lxd2ParameterType.DisplayAttribute);
+                report(@"Modified: ParameterType.DisplayAttribute in object {0}: {1} vs. {2}", addressAndName, lxd1ParameterType.DisplayAttribute, lxd2ParameterType.DisplayAttribute);
                 differencesCount++;
             }
 
             if (string.IsNullOrEmpty(lxd1ParameterType.Display) && !string.IsNullOrEmpty(lxd2ParameterType.Display))
             {
-                report(@"Modified: ParameterType.Display in object {0}: {1} vs. {2}", (object)addressAndName, (object)@"NULL or empty", (object)lxd2ParameterType.Display);
+                report(@"Modified: ParameterType.Display in object {0}: {1} vs. {2}", addressAndName, @"NULL or empty", lxd2ParameterType.Display);
                 differencesCount++;
             }
 
             if (!string.IsNullOrEmpty(lxd1ParameterType.Display) && string.IsNullOrEmpty(lxd2ParameterType.Display))
             {
-                report(@"Modified: ParameterType.Display in object {0}: {1} vs. {2}", (object)addressAndName, (object)lxd1ParameterType.Display, (object)@"NULL or empty");
+                report(@"Modified: ParameterType.Display in object {0}: {1} vs. {2}", addressAndName, lxd1ParameterType.Display, @"NULL or empty");
                 differencesCount++;
             }
 
             if (!string.IsNullOrEmpty(lxd1ParameterType.Display) && !string.IsNullOrEmpty(lxd2ParameterType.Display) && !lxd1ParameterType.Display.Equals(lxd2ParameterType.Display))
             {
-                report(@"Modified: ParameterType.Display in object {0}: {1} vs. {2}", (object)addressAndName, (object)lxd1ParameterType.Display, (object)lxd2ParameterType.Display);
+                report(@"Modified: ParameterType.Display in object {0}: {1} vs. {2}", addressAndName, lxd1ParameterType.Display, lxd2ParameterType.Display);
                 differencesCount++;
             }
 
@@ -999,26 +999,26 @@ namespace DorsaVo.Compare
             // together with a changed length gives one difference, not two.
             if (!lxd1DataType.Value.Equals(lxd2DataType.Value))
             {
-                report(@"Modified: DataType in object {0}: {1} vs. {2}", (object)addressAndName, (object)lxd1DataType.Value, (object)lxd2DataType.Value);
+                report(@"Modified: DataType in object {0}: {1} vs. {2}", addressAndName, lxd1DataType.Value, lxd2DataType.Value);
                 differencesCount++;
             }
             else
             {
                 if (string.IsNullOrEmpty(lxd1DataType.ByteLength) && !string.IsNullOrEmpty(lxd2DataType.ByteLength))
                 {
-                    report(@"Modified: DatyType.ByteLength in object {0}: {1} vs. {2}", (object)addressAndName, (object)@"NULL or empty", (object)lxd2DataType.ByteLength);
+                    report(@"Modified: DatyType.ByteLength in object {0}: {1} vs. {2}", addressAndName, @"NULL or empty", lxd2DataType.ByteLength);
                     differencesCount++;
                 }
 
                 if (!string.IsNullOrEmpty(lxd1DataType.ByteLength) && string.IsNullOrEmpty(lxd2DataType.ByteLength))
                 {
-                    report(@"Modified: DatyType.ByteLength in object {0}: {1} vs. {2}", (object)addressAndName, (object)lxd1DataType.ByteLength, (object)@"NULL or empty");
+                    report(@"Modified: DatyType.ByteLength in object {0}: {1} vs. {2}", addressAndName, lxd1DataType.ByteLength, @"NULL or empty");
                     differencesCount++;
                 }
 
                 if (!string.IsNullOrEmpty(lxd1DataType.ByteLength) && !string.IsNullOrEmpty(lxd2DataType.ByteLength) && !lxd1DataType.ByteLength.Equals(lxd2DataType.ByteLength))
                 {
-                    report(@"Modified: DatyType.ByteLength in object {0}: {1} vs. {2}", (object)addressAndName, (object)lxd1DataType.ByteLength, (object)lxd2DataType.ByteLength);
+                    report(@"Modified: DatyType.ByteLength in object {0}: {1} vs. {2}", addressAndName, lxd1DataType.ByteLength, lxd2DataType.ByteLength);
                     differencesCount++;
                 }
             }
@@ -1032,56 +1032,56 @@ namespace DorsaVo.Compare
         /// </summary>
         private static int CompareRecordObject(LXDObject lxd1Object, LXDObject lxd2Object, Report report)
         {
-            var differencesCount1 = 0;
+            var differencesCount = 0;
             // Sub-object 0 is not in the SubObjects list and is handled only through
             // SubObjectZeroName. Null and non-null names give "Removed" or "Added", and the
             // "Modified" line shows only the new name.
-            var obj1 = lxd1Object.SubObjectRecord.SubObjectZeroName;
-            var obj2 = lxd2Object.SubObjectRecord.SubObjectZeroName;
-            if (obj1 != null && obj2 == null)
+            var lxd1ZeroName = lxd1Object.SubObjectRecord.SubObjectZeroName;
+            var lxd2ZeroName = lxd2Object.SubObjectRecord.SubObjectZeroName;
+            if (lxd1ZeroName != null && lxd2ZeroName == null)
             {
-                report(@"Removed: SubObject 0x{0:X4}:{1} ""{2}""", (object)lxd1Object.Index, 0, (object)obj1);
-                differencesCount1++;
+                report(@"Removed: SubObject 0x{0:X4}:{1} ""{2}""", lxd1Object.Index, 0, lxd1ZeroName);
+                differencesCount++;
             }
-            else if (obj1 == null && obj2 != null)
+            else if (lxd1ZeroName == null && lxd2ZeroName != null)
             {
-                report(@"Added: SubObject 0x{0:X4}:{1} ""{2}""", (object)lxd2Object.Index, (object)0, (object)obj2);
-                differencesCount1++;
+                report(@"Added: SubObject 0x{0:X4}:{1} ""{2}""", lxd2Object.Index, 0, lxd2ZeroName);
+                differencesCount++;
             }
-            else if (obj1 != null && obj2 != null && !obj1.Equals(obj2))
+            else if (lxd1ZeroName != null && lxd2ZeroName != null && !lxd1ZeroName.Equals(lxd2ZeroName))
             {
-                report(@"Modified: SubObject 0x{0:X4}:{1} ""{2}""", (object)lxd2Object.Index, (object)0, (object)obj2);
-                differencesCount1++;
+                report(@"Modified: SubObject 0x{0:X4}:{1} ""{2}""", lxd2Object.Index, 0, lxd2ZeroName);
+                differencesCount++;
             }
 
-            foreach (var subObject1 in lxd1Object.SubObjectRecord.SubObjects)
+            foreach (var subObject in lxd1Object.SubObjectRecord.SubObjects)
             {
                 // Record sub-objects are paired on SubIndex. Each pair is then compared property
                 // by property, just like a simple object.
-                var recordSubObject = lxd2Object.SubObjectRecord.GetRecordSubObject(subObject1.SubIndex);
+                var recordSubObject = lxd2Object.SubObjectRecord.GetRecordSubObject(subObject.SubIndex);
                 if (recordSubObject == null)
                 {
-                    report(@"Removed: SubObject 0x{0:X4}:{1} ""{2}""", (object)lxd1Object.Index, (object)subObject1.SubIndex, (object)subObject1.Name);
-                    differencesCount1++;
+                    report(@"Removed: SubObject 0x{0:X4}:{1} ""{2}""", lxd1Object.Index, subObject.SubIndex, subObject.Name);
+                    differencesCount++;
                 }
                 else
                 {
-                    differencesCount1 += CompareSingleRecordSubObject(lxd2Object, subObject1, recordSubObject, report);
+                    differencesCount += CompareSingleRecordSubObject(lxd2Object, subObject, recordSubObject, report);
                 }
             }
 
             // The second pass only reports sub-indices that exist in lxd2 alone.
-            foreach (var subObject1 in lxd2Object.SubObjectRecord.SubObjects)
+            foreach (var subObject in lxd2Object.SubObjectRecord.SubObjects)
             {
-                var recordSubObject = lxd1Object.SubObjectRecord.GetRecordSubObject(subObject1.SubIndex);
+                var recordSubObject = lxd1Object.SubObjectRecord.GetRecordSubObject(subObject.SubIndex);
                 if (recordSubObject == null)
                 {
-                    report(@"Added: SubObject 0x{0:X4}:{1} ""{2}""", (object)lxd2Object.Index, (object)subObject1.SubIndex, (object)subObject1.Name);
-                    differencesCount1++;
+                    report(@"Added: SubObject 0x{0:X4}:{1} ""{2}""", lxd2Object.Index, subObject.SubIndex, subObject.Name);
+                    differencesCount++;
                 }
             }
 
-            return differencesCount1;
+            return differencesCount;
         }
 
         private static int CompareSingleRecordSubObject(
@@ -1110,21 +1110,21 @@ namespace DorsaVo.Compare
         private static int CompareArrayObject(LXDObject lxd1Object, LXDObject lxd2Object, Report report)
         {
             var differencesCount = 0;
-            var obj1 = lxd1Object.SubObjectArray.SubObjectZeroName;
-            var obj2 = lxd2Object.SubObjectArray.SubObjectZeroName;
-            if (obj1 != null && obj2 == null)
+            var lxd1ZeroName = lxd1Object.SubObjectArray.SubObjectZeroName;
+            var lxd2ZeroName = lxd2Object.SubObjectArray.SubObjectZeroName;
+            if (lxd1ZeroName != null && lxd2ZeroName == null)
             {
-                report(@"Removed: SubObject 0x{0}:{1} ""{2}""", (object)lxd1Object.Index.ToString("X4"), (object)0, (object)obj1);
+                report(@"Removed: SubObject 0x{0}:{1} ""{2}""", lxd1Object.Index.ToString("X4"), 0, lxd1ZeroName);
                 differencesCount++;
             }
-            else if (obj1 == null && obj2 != null)
+            else if (lxd1ZeroName == null && lxd2ZeroName != null)
             {
-                report(@"Added: SubObject 0x{0}:{1} ""{2}""", (object)lxd2Object.Index.ToString("X4"), (object)0, (object)obj2);
+                report(@"Added: SubObject 0x{0}:{1} ""{2}""", lxd2Object.Index.ToString("X4"), 0, lxd2ZeroName);
                 differencesCount++;
             }
-            else if (obj1 != null && obj2 != null && !obj1.Equals(obj2))
+            else if (lxd1ZeroName != null && lxd2ZeroName != null && !lxd1ZeroName.Equals(lxd2ZeroName))
             {
-                report(@"Modified: SubObject 0x{0}:{1} ""{2}""", (object)lxd2Object.Index.ToString("X4"), (object)0, (object)obj2);
+                report(@"Modified: SubObject 0x{0}:{1} ""{2}""", lxd2Object.Index.ToString("X4"), 0, lxd2ZeroName);
                 differencesCount++;
             }
 
@@ -1142,32 +1142,32 @@ namespace DorsaVo.Compare
             // reported in the loops below, so growing an array by two gives three differences.
             if (lxd1Object.SubObjectArray.Count != lxd2Object.SubObjectArray.Count)
             {
-                report(@"Modified: Count of sub objects in object array 0x{0:X4}: {1} vs. {2}", (object)lxd1Object.Index, (object)lxd1Object.SubObjectArray.Count, (object)lxd2Object.SubObjectArray.Count);
+                report(@"Modified: Count of sub objects in object array 0x{0:X4}: {1} vs. {2}", lxd1Object.Index, lxd1Object.SubObjectArray.Count, lxd2Object.SubObjectArray.Count);
                 differencesCount++;
             }
 
-            foreach (var subObject1 in lxd1Object.SubObjectArray.SubObjects)
+            foreach (var subObject in lxd1Object.SubObjectArray.SubObjects)
             {
                 // Array sub-objects are paired on SubIndex. Only their DefaultValue is compared,
                 // not their CDATA text.
-                var arraySubObject = lxd2Object.SubObjectArray.GetArraySubObject(subObject1.SubIndex);
+                var arraySubObject = lxd2Object.SubObjectArray.GetArraySubObject(subObject.SubIndex);
                 if (arraySubObject == null)
                 {
-                    report(@"Removed: SubObject 0x{0:X4}:{1} ""{2}""", (object)lxd1Object.Index, (object)subObject1.SubIndex, (object)subObject1.CDATA);
+                    report(@"Removed: SubObject 0x{0:X4}:{1} ""{2}""", lxd1Object.Index, subObject.SubIndex, subObject.CDATA);
                     differencesCount++;
                 }
                 else
                 {
-                    differencesCount += CompareSingleArraySubObject(lxd2Object, subObject1, arraySubObject, report);
+                    differencesCount += CompareSingleArraySubObject(lxd2Object, subObject, arraySubObject, report);
                 }
             }
 
-            foreach (var subObject1 in lxd2Object.SubObjectArray.SubObjects)
+            foreach (var subObject in lxd2Object.SubObjectArray.SubObjects)
             {
-                var arraySubObject = lxd1Object.SubObjectArray.GetArraySubObject(subObject1.SubIndex);
+                var arraySubObject = lxd1Object.SubObjectArray.GetArraySubObject(subObject.SubIndex);
                 if (arraySubObject == null)
                 {
-                    report(@"Added: SubObject 0x{0}:{1} ""{2}""", (object)lxd2Object.Index.ToString("X4"), (object)subObject1.SubIndex, (object)subObject1.CDATA);
+                    report(@"Added: SubObject 0x{0}:{1} ""{2}""", lxd2Object.Index.ToString("X4"), subObject.SubIndex, subObject.CDATA);
                     differencesCount++;
                 }
             }
@@ -1190,19 +1190,19 @@ namespace DorsaVo.Compare
             // other, so each sub-object adds at most one difference.
             if (string.IsNullOrEmpty(lxd1SubObject.DefaultValue) && !string.IsNullOrEmpty(lxd2SubObject.DefaultValue))
             {
-                report(@"Added: DefaultValue for object 0x{0:X4}:{1} ""{2}""", (object)lxd2Object.Index, (object)lxd2SubObject.SubIndex, (object)lxd2SubObject.CDATA);
+                report(@"Added: DefaultValue for object 0x{0:X4}:{1} ""{2}""", lxd2Object.Index, lxd2SubObject.SubIndex, lxd2SubObject.CDATA);
                 differencesCount++;
             }
 
             if (!string.IsNullOrEmpty(lxd1SubObject.DefaultValue) && string.IsNullOrEmpty(lxd2SubObject.DefaultValue))
             {
-                report(@"Removed: DefaultValue for object 0x{0:X4}:{1} ""{2}""", (object)lxd2Object.Index, (object)lxd2SubObject.SubIndex, (object)lxd2SubObject.CDATA);
+                report(@"Removed: DefaultValue for object 0x{0:X4}:{1} ""{2}""", lxd2Object.Index, lxd2SubObject.SubIndex, lxd2SubObject.CDATA);
                 differencesCount++;
             }
 
             if (!string.IsNullOrEmpty(lxd1SubObject.DefaultValue) && !string.IsNullOrEmpty(lxd2SubObject.DefaultValue) && !lxd1SubObject.DefaultValue.Equals(lxd2SubObject.DefaultValue))
             {
-                report(@"Modified: DefaultValue for object 0x{0:X4}:{1} ""{2}"": {3} vs. {4}", (object)lxd2Object.Index, (object)lxd2SubObject.SubIndex, (object)lxd2SubObject.CDATA, (object)lxd1SubObject.DefaultValue, (object)lxd2SubObject.DefaultValue);
+                report(@"Modified: DefaultValue for object 0x{0:X4}:{1} ""{2}"": {3} vs. {4}", lxd2Object.Index, lxd2SubObject.SubIndex, lxd2SubObject.CDATA, lxd1SubObject.DefaultValue, lxd2SubObject.DefaultValue);
                 differencesCount++;
             }
 
