@@ -203,56 +203,56 @@ namespace PELTELOR.ElreVia.TaskEditor
 			IMetaObject tasksleft = APEnvironment.ObjectMgr.GetObjectToRead(nProjLeft, gdObjLeft);
 			Debug.Assert(tasksleft != null);
 
-			var obj1 = tasksleft.Object as ITaskObject5;
-			Debug.Assert(obj1 != null);
+			var taskObject = tasksleft.Object as ITaskObject5;
+			Debug.Assert(taskObject != null);
 
-			var result = new DiffNodeLabel(obj1.Name);
+			var result = new DiffNodeLabel(taskObject.Name);
 
-			result.AddChild(CreateSetting(Strings.DiffTaskGuid, obj1.TaskGuid, false, null, null));
+			result.AddChild(CreateSetting(Strings.DiffTaskGuid, taskObject.TaskGuid, false, null, null));
 
-			result.AddChild(CreateSetting(Strings.DiffType, obj1.KindOf, true,
+			result.AddChild(CreateSetting(Strings.DiffType, taskObject.KindOf, true,
 				(o, v) => ((ITaskObject)o).KindOf = (KindOfTask)v, o => Common.KindofTaskToString((KindOfTask)o)));
-			result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffPriority, "Priority", obj1.Priority));
-			result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffUnit, "IntervalUnit", obj1.IntervalUnit));
-			result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffInterval, "Interval", obj1.Interval));
+			result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffPriority, "Priority", taskObject.Priority));
+			result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffUnit, "IntervalUnit", taskObject.IntervalUnit));
+			result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffInterval, "Interval", taskObject.Interval));
 			// A negative Core is shown as a TaskGroupType value and a non-negative one as a plain
 			// number. Both write to the same "Core" property.
-			if (obj1.Core < 0)
-				result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffCore, "Core", (TaskGroupType)obj1.Core));
+			if (taskObject.Core < 0)
+				result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffCore, "Core", (TaskGroupType)taskObject.Core));
 			else
-				result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffCore, "Core", obj1.Core));
-			result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffTaskGroup, "TaskGroup", obj1.TaskGroup));
+				result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffCore, "Core", taskObject.Core));
+			result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffTaskGroup, "TaskGroup", taskObject.TaskGroup));
 			var watchdog = new DiffNodeLabel(Strings.DiffWatchdog);
 			// With no watchdog the label node has no children, so any watchdog settings on the
 			// other side appear only on that side.
-			if (obj1.Watchdog != null)
+			if (taskObject.Watchdog != null)
 			{
-				watchdog.AddChild(CreateSetting(Strings.DiffEnabled, obj1.Watchdog.Enabled, true, (o, v) =>
+				watchdog.AddChild(CreateSetting(Strings.DiffEnabled, taskObject.Watchdog.Enabled, true, (o, v) =>
 				{
-					var object1 = o as ITaskObject;
-					object1.Watchdog.Enabled = (bool)v;
+					var editedTask = o as ITaskObject;
+					editedTask.Watchdog.Enabled = (bool)v;
 					// Turning the watchdog off also clears time, unit and sensitivity in the
 					// edited object.
-					if (!object1.Watchdog.Enabled)
+					if (!editedTask.Watchdog.Enabled)
 					{
-						object1.Watchdog.Time = "";
-						object1.Watchdog.TimeUnit = "";
-						object1.Watchdog.Sensitivity = "";
+						editedTask.Watchdog.Time = "";
+						editedTask.Watchdog.TimeUnit = "";
+						editedTask.Watchdog.Sensitivity = "";
 					}
 				}, o => o.ToString()));
-				watchdog.AddChild(CreatePropertySetting(Strings.DiffWatchdogTime, "Watchdog.Time", obj1.Watchdog.Time, true));
-				watchdog.AddChild(CreatePropertySetting(Strings.DiffWatchdogTimeUnit, "Watchdog.TimeUnit", obj1.Watchdog.TimeUnit, true));
-				watchdog.AddChild(CreatePropertySetting(Strings.DiffWatchdogSensitivity, "Watchdog.Sensitivity", obj1.Watchdog.Sensitivity, true));
+				watchdog.AddChild(CreatePropertySetting(Strings.DiffWatchdogTime, "Watchdog.Time", taskObject.Watchdog.Time, true));
+				watchdog.AddChild(CreatePropertySetting(Strings.DiffWatchdogTimeUnit, "Watchdog.TimeUnit", taskObject.Watchdog.TimeUnit, true));
+				watchdog.AddChild(CreatePropertySetting(Strings.DiffWatchdogSensitivity, "Watchdog.Sensitivity", taskObject.Watchdog.Sensitivity, true));
 			}
 			result.AddChild(watchdog);
-			result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffTaskTypeEvent, "Event", obj1.Event));
-			result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffTaskTypeExternal, "ExternalEvent", obj1.ExternalEvent));
+			result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffTaskTypeEvent, "Event", taskObject.Event));
+			result.AddChild(CreateSettingWithModifyableProperty(Strings.DiffTaskTypeExternal, "ExternalEvent", taskObject.ExternalEvent));
 			
-			result.AddChild(CreatePOUListNode(obj1));
+			result.AddChild(CreatePOUListNode(taskObject));
 
 			// One list node is added for each ParameterType value, in the enum's declared order.
 			foreach (ParameterType paramType in Enum.GetValues(typeof(ParameterType)))
-				result.AddChild(CreateParameterList(obj1, paramType));
+				result.AddChild(CreateParameterList(taskObject, paramType));
 
 			return result;
 		}
