@@ -72,8 +72,8 @@ public class IolParameterListEntryValue
       Lanrovel.Engineering.IoLink.Contracts.Model.IoLinkParameterAddress address = this.ParameterListEntry?.Address;
       // Only index 0 gets special decoding. Its subindices are matched by number alone, so the
       // same subindex under any other index is shown as a plain number.
-      if (address == null || address.Index != (ushort) 0)
-        return (string) null;
+      if (address == null || address.Index != 0)
+        return null;
       switch (address.SubIndex)
       {
         case 2:
@@ -86,7 +86,7 @@ public class IolParameterListEntryValue
         case 7:
           return this.GetValueTextProcessDataOut();
         default:
-          return (string) null;
+          return null;
       }
     }
 
@@ -99,26 +99,25 @@ public class IolParameterListEntryValue
     {
       try
       {
-        ulong num1 = System.Convert.ToUInt64(this.ParameterValue.GetValue());
-        ulong num2 = num1 & (ulong) (byte) 192;
-        ulong num3 = num2 >> 6;
-        ulong num4 = num1 & (ulong) (byte) 63;
-        double num5;
-        if (num3 == 0UL)
-          num5 = (double) num4 * 0.1;
-        else if (1UL == num3)
-          num5 = 6.4 + (double) num4 * 0.4;
-        else if (2UL == num3)
-          num5 = 32.0 + (double) num4 * 1.6;
+        ulong rawValue = System.Convert.ToUInt64(this.ParameterValue.GetValue());
+        ulong baseCode = (rawValue & 192) >> 6;
+        ulong multiplier = rawValue & 63;
+        double cycleTime;
+        if (baseCode == 0UL)
+          cycleTime = multiplier * 0.1;
+        else if (1UL == baseCode)
+          cycleTime = 6.4 + multiplier * 0.4;
+        else if (2UL == baseCode)
+          cycleTime = 32.0 + multiplier * 1.6;
         else
-          return (string) null;
+          return null;
         // The result is formatted with the regional culture, so the decimal separator follows the
         // user's settings.
-        return num5.ToString((IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+        return cycleTime.ToString(Lanrovel.Engineering.CultureSettings.RegionalSettings);
       }
       catch
       {
-        return (string) null;
+        return null;
       }
     }
 
@@ -131,15 +130,14 @@ public class IolParameterListEntryValue
     {
       try
       {
-        ulong num1 = System.Convert.ToUInt64(this.ParameterValue.GetValue());
-        ulong num2 = num1 & (ulong) (byte) 240;
-        ulong num3 = num2 >> 4;
-        ulong num4 = num1 & (ulong) (byte) 15;
-        return string.Format("V{0:D}.{1:D}", (object) num3, (object) num4);
+        ulong rawValue = System.Convert.ToUInt64(this.ParameterValue.GetValue());
+        ulong major = (rawValue & 240) >> 4;
+        ulong minor = rawValue & 15;
+        return string.Format("V{0:D}.{1:D}", major, minor);
       }
       catch
       {
-        return (string) null;
+        return null;
       }
     }
 
@@ -153,56 +151,55 @@ public class IolParameterListEntryValue
     {
       try
       {
-        ulong num1 = System.Convert.ToUInt64(this.ParameterValue.GetValue());
-        ulong num2 = num1 & (ulong) (byte) 128;
-        ulong num3 = num2 >> 7;
-        ulong num4 = (num1 & (ulong) (byte) 64) >> 6;
-        ulong num5 = num1 & (ulong) (byte) 31;
+        ulong rawValue = System.Convert.ToUInt64(this.ParameterValue.GetValue());
+        ulong unitBit = (rawValue & 128) >> 7;
+        ulong sioBit = (rawValue & 64) >> 6;
+        ulong length = rawValue & 31;
         // The SIO text leads every non-null result, so any change to the wording must keep the ",
         // " separator that follows it.
-        string str = num4 != 1UL ? Resources.SioModeNotSupported : Resources.SioModeSupported;
-        string input;
-        if (num3 == 0UL)
+        string sioText = sioBit != 1UL ? Resources.SioModeNotSupported : Resources.SioModeSupported;
+        string valueText;
+        if (unitBit == 0UL)
         {
-          if (num5 == 0UL)
-            input = str + ", " + Resources.NoProcessData;
-          else if (1UL == num5)
-            input = str + ", " + num5.ToString((IFormatProvider) System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceBitProcessDataStructuredInBits;
-          else if (15UL >= num5)
-            input = str + ", " + num5.ToString((IFormatProvider) System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceBitProcessDataStructuredInBits;
-          else if (16UL == num5)
-            input = str + ", " + num5.ToString((IFormatProvider) System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceBitProcessDataStructuredInBits;
+          if (length == 0UL)
+            valueText = sioText + ", " + Resources.NoProcessData;
+          else if (1UL == length)
+            valueText = sioText + ", " + length.ToString(System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceBitProcessDataStructuredInBits;
+          else if (15UL >= length)
+            valueText = sioText + ", " + length.ToString(System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceBitProcessDataStructuredInBits;
+          else if (16UL == length)
+            valueText = sioText + ", " + length.ToString(System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceBitProcessDataStructuredInBits;
           else
-            input = (string) null;
+            valueText = null;
         }
-        else if (num5 == 0UL)
-          input = (string) null;
-        else if (1UL == num5)
-          input = (string) null;
-        else if (2UL == num5)
+        else if (length == 0UL)
+          valueText = null;
+        else if (1UL == length)
+          valueText = null;
+        else if (2UL == length)
         {
           // The stored length is one less than the octet count, so the count is incremented before
           // it is printed.
-          ++num5;
-          input = str + ", " + num5.ToString((IFormatProvider) System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceOctetsProcessDataStructuredInOctets;
+          ++length;
+          valueText = sioText + ", " + length.ToString(System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceOctetsProcessDataStructuredInOctets;
         }
-        else if (30UL >= num5)
+        else if (30UL >= length)
         {
-          ++num5;
-          input = str + ", " + num5.ToString((IFormatProvider) System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceOctetsProcessDataStructuredInOctets;
+          ++length;
+          valueText = sioText + ", " + length.ToString(System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceOctetsProcessDataStructuredInOctets;
         }
-        else if (31UL == num5)
+        else if (31UL == length)
         {
-          ++num5;
-          input = str + ", " + num5.ToString((IFormatProvider) System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceOctetsProcessDataStructuredInOctets;
+          ++length;
+          valueText = sioText + ", " + length.ToString(System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceOctetsProcessDataStructuredInOctets;
         }
         else
-          input = (string) null;
-        return input;
+          valueText = null;
+        return valueText;
       }
       catch
       {
-        return (string) null;
+        return null;
       }
     }
 
@@ -215,52 +212,51 @@ public class IolParameterListEntryValue
     {
       try
       {
-        ulong num1 = System.Convert.ToUInt64(this.ParameterValue.GetValue());
-        ulong num2 = num1 & (ulong) (byte) 128;
-        ulong num3 = num2 >> 7;
-        ulong num4 = num1 & (ulong) (byte) 31;
-        string input;
-        if (num3 == 0UL)
+        ulong rawValue = System.Convert.ToUInt64(this.ParameterValue.GetValue());
+        ulong unitBit = (rawValue & 128) >> 7;
+        ulong length = rawValue & 31;
+        string valueText;
+        if (unitBit == 0UL)
         {
-          if (num4 == 0UL)
-            input = Resources.NoProcessData;
-          else if (1UL == num4)
-            input = num4.ToString((IFormatProvider) System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceBitProcessDataStructuredInBits;
-          else if (15UL >= num4)
-            input = num4.ToString((IFormatProvider) System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceBitProcessDataStructuredInBits;
-          else if (16UL == num4)
-            input = num4.ToString((IFormatProvider) System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceBitProcessDataStructuredInBits;
+          if (length == 0UL)
+            valueText = Resources.NoProcessData;
+          else if (1UL == length)
+            valueText = length.ToString(System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceBitProcessDataStructuredInBits;
+          else if (15UL >= length)
+            valueText = length.ToString(System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceBitProcessDataStructuredInBits;
+          else if (16UL == length)
+            valueText = length.ToString(System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceBitProcessDataStructuredInBits;
           else
-            input = (string) null;
+            valueText = null;
         }
-        else if (num4 == 0UL)
-          input = (string) null;
-        else if (1UL == num4)
-          input = (string) null;
-        else if (2UL == num4)
+        else if (length == 0UL)
+          valueText = null;
+        else if (1UL == length)
+          valueText = null;
+        else if (2UL == length)
         {
           // The stored length is one less than the octet count, so the count is incremented before
           // it is printed.
-          ++num4;
-          input = num4.ToString((IFormatProvider) System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceOctetsProcessDataStructuredInOctets;
+          ++length;
+          valueText = length.ToString(System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceOctetsProcessDataStructuredInOctets;
         }
-        else if (30UL >= num4)
+        else if (30UL >= length)
         {
-          ++num4;
-          input = num4.ToString((IFormatProvider) System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceOctetsProcessDataStructuredInOctets;
+          ++length;
+          valueText = length.ToString(System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceOctetsProcessDataStructuredInOctets;
         }
-        else if (31UL == num4)
+        else if (31UL == length)
         {
-          ++num4;
-          input = num4.ToString((IFormatProvider) System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceOctetsProcessDataStructuredInOctets;
+          ++length;
+          valueText = length.ToString(System.Globalization.CultureInfo.InvariantCulture) + Resources.EmptySpaceOctetsProcessDataStructuredInOctets;
         }
         else
-          input = (string) null;
-        return input;
+          valueText = null;
+        return valueText;
       }
       catch
       {
-        return (string) null;
+        return null;
       }
     }
 
@@ -270,28 +266,27 @@ public class IolParameterListEntryValue
     /// </summary>
     private string GetValueTextBoolean()
     {
-      object obj = this.ParameterValue.GetValue();
-      if (!(obj is bool flag))
-        return (string) null;
+      object value = this.ParameterValue.GetValue();
+      if (!(value is bool boolValue))
+        return null;
       if (this.ParameterValue.Name != null)
-        return this.ParameterValue.Name + " [" + (flag ? Resources.True : Resources.False) + "]";
-      string pureValueText = flag ? Resources.True : Resources.False;
-      return this.AddValueName(pureValueText);
+        return this.ParameterValue.Name + " [" + (boolValue ? Resources.True : Resources.False) + "]";
+      return this.AddValueName(boolValue ? Resources.True : Resources.False);
     }
 
     private string GetValueTextUInteger()
     {
       try
       {
-        ulong isVal = System.Convert.ToUInt64(this.ParameterValue.GetValue());
-        string pureValueText = (string) null;
+        ulong rawValue = System.Convert.ToUInt64(this.ParameterValue.GetValue());
+        string pureValueText = null;
         switch (this.ParameterListEntry.DisplayFormat)
         {
           case Lanrovel.Engineering.IoLink.Contracts.Model.Menu.DisplayFormat.Hexadecimal:
             // The hex width follows the bit length: up to 8 bits gives 2 digits, up to 16 gives 4,
             // up to 32 gives 8, and anything longer is unpadded. For example, 10 with a bit length
             // of 8 is shown as "0Ah".
-            pureValueText = this.ParameterListEntry.BitLength > (byte) 8 ? (this.ParameterListEntry.BitLength > (byte) 16 ? (this.ParameterListEntry.BitLength > (byte) 32 ? isVal.ToString("X") : isVal.ToString("X8")) : isVal.ToString("X4")) : isVal.ToString("X2");
+            pureValueText = this.ParameterListEntry.BitLength > 8 ? (this.ParameterListEntry.BitLength > 16 ? (this.ParameterListEntry.BitLength > 32 ? rawValue.ToString("X") : rawValue.ToString("X8")) : rawValue.ToString("X4")) : rawValue.ToString("X2");
             pureValueText += "h";
             break;
           case Lanrovel.Engineering.IoLink.Contracts.Model.Menu.DisplayFormat.FormattedValue:
@@ -300,56 +295,56 @@ public class IolParameterListEntryValue
             // The separator here is always "." whatever the regional culture.
             if (this.ParameterListEntry.GradientText == null && this.ParameterListEntry.OffsetText == null)
             {
-              pureValueText = isVal.ToString((IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+              pureValueText = rawValue.ToString(Lanrovel.Engineering.CultureSettings.RegionalSettings);
               if (this.ParameterListEntry.Decimals.HasValue)
               {
                 int? decimals = this.ParameterListEntry.Decimals;
-                ref int? local = ref decimals;
-                if ((local.HasValue ? (local.GetValueOrDefault() > 0 ? 1 : 0) : 0) != 0)
+                ref int? decimalsRef = ref decimals;
+                if ((decimalsRef.HasValue ? (decimalsRef.GetValueOrDefault() > 0 ? 1 : 0) : 0) != 0)
                   pureValueText = pureValueText + "." + string.Empty.PadRight(this.ParameterListEntry.Decimals.Value, '0');
               }
               break;
             }
             // The scaled value is gradient times raw plus offset, and gradient is applied first.
             // For example, raw 1234 with gradient 0.01 and offset 0 gives 12.34.
-            double num1 = System.Convert.ToDouble(isVal);
-            double? nullable1;
+            double scaledValue = System.Convert.ToDouble(rawValue);
+            double? scaling;
             if (this.ParameterListEntry.Gradient.HasValue)
             {
-              nullable1 = this.ParameterListEntry.Gradient;
-              num1 *= nullable1.Value;
+              scaling = this.ParameterListEntry.Gradient;
+              scaledValue *= scaling.Value;
             }
             if (this.ParameterListEntry.Offset.HasValue)
             {
-              nullable1 = this.ParameterListEntry.Offset;
-              num1 += nullable1.Value;
+              scaling = this.ParameterListEntry.Offset;
+              scaledValue += scaling.Value;
             }
             if (this.ParameterListEntry.Decimals.HasValue)
             {
               int? decimals = this.ParameterListEntry.Decimals;
-              ref int? local1 = ref decimals;
-              if ((local1.HasValue ? (local1.GetValueOrDefault() > 0 ? 1 : 0) : 0) != 0)
+              ref int? decimalsRef = ref decimals;
+              if ((decimalsRef.HasValue ? (decimalsRef.GetValueOrDefault() > 0 ? 1 : 0) : 0) != 0)
               {
                 // This rounds to the requested number of Decimals, with halves rounded away from
                 // zero. For example, 12.34 with Decimals 1 gives 123.4, then 123, then 12.3, and
                 // it is printed as "12.3".
-                double num2 = num1 * System.Math.Pow(10.0, (double) this.ParameterListEntry.Decimals.Value);
-                double num3 = System.Math.Round(num2, MidpointRounding.AwayFromZero);
-                double num4 = num3 / System.Math.Pow(10.0, (double) this.ParameterListEntry.Decimals.Value);
-                string str1 = num4.ToString("G", (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+                double shiftedValue = scaledValue * System.Math.Pow(10.0, this.ParameterListEntry.Decimals.Value);
+                double roundedShiftedValue = System.Math.Round(shiftedValue, MidpointRounding.AwayFromZero);
+                double roundedValue = roundedShiftedValue / System.Math.Pow(10.0, this.ParameterListEntry.Decimals.Value);
+                string generalText = roundedValue.ToString("G", Lanrovel.Engineering.CultureSettings.RegionalSettings);
                 // When "G" produces exponent notation, only the mantissa is rounded and printed
                 // with fixed decimals, and the original exponent suffix is kept. For example,
                 // "1.5E+20" with Decimals 2 becomes "1.50E+20".
-                if (str1.ToUpperInvariant().Contains("E"))
+                if (generalText.ToUpperInvariant().Contains("E"))
                 {
-                  int length = str1.ToUpperInvariant().IndexOf("E", StringComparison.Ordinal);
-                  double Result;
-                  if (System.Double.TryParse(str1.Substring(0, length), NumberStyles.Float, (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings, out Result))
+                  int exponentIndex = generalText.ToUpperInvariant().IndexOf("E", StringComparison.Ordinal);
+                  double mantissa;
+                  if (System.Double.TryParse(generalText.Substring(0, exponentIndex), NumberStyles.Float, Lanrovel.Engineering.CultureSettings.RegionalSettings, out mantissa))
                   {
-                    double num5 = Result * System.Math.Pow(10.0, (double) this.ParameterListEntry.Decimals.Value);
-                    double num6 = System.Math.Round(num5, MidpointRounding.AwayFromZero);
-                    double num7 = num6 / System.Math.Pow(10.0, (double) this.ParameterListEntry.Decimals.Value);
-                    pureValueText = num7.ToString("F" + this.ParameterListEntry.Decimals.ToString(), (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings) + str1.Substring(length);
+                    double shiftedMantissa = mantissa * System.Math.Pow(10.0, this.ParameterListEntry.Decimals.Value);
+                    double roundedShiftedMantissa = System.Math.Round(shiftedMantissa, MidpointRounding.AwayFromZero);
+                    double roundedMantissa = roundedShiftedMantissa / System.Math.Pow(10.0, this.ParameterListEntry.Decimals.Value);
+                    pureValueText = roundedMantissa.ToString("F" + this.ParameterListEntry.Decimals.ToString(), Lanrovel.Engineering.CultureSettings.RegionalSettings) + generalText.Substring(exponentIndex);
                   }
                   // The text is still null here only if the mantissa could not be parsed, and in
                   // that case the unmodified "G" text is used.
@@ -357,16 +352,16 @@ public class IolParameterListEntryValue
                   {
                     break;
                   }
-                  pureValueText = str1;
+                  pureValueText = generalText;
                   break;
                 }
-                pureValueText = num4.ToString("F" + this.ParameterListEntry.Decimals.ToString(), (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+                pureValueText = roundedValue.ToString("F" + this.ParameterListEntry.Decimals.ToString(), Lanrovel.Engineering.CultureSettings.RegionalSettings);
                 break;
               }
             }
             // This path is reached when Decimals is absent, zero or negative, and it uses the
             // culture's default formatting with no rounding.
-            pureValueText = num1.ToString((IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+            pureValueText = scaledValue.ToString(Lanrovel.Engineering.CultureSettings.RegionalSettings);
             break;
           case Lanrovel.Engineering.IoLink.Contracts.Model.Menu.DisplayFormat.Auto:
           case Lanrovel.Engineering.IoLink.Contracts.Model.Menu.DisplayFormat.RawValue:
@@ -374,25 +369,25 @@ public class IolParameterListEntryValue
             // With scaling, the number of decimals comes from the text of the gradient and offset.
             if (this.ParameterListEntry.GradientText == null && this.ParameterListEntry.OffsetText == null)
             {
-              pureValueText = isVal.ToString((IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+              pureValueText = rawValue.ToString(Lanrovel.Engineering.CultureSettings.RegionalSettings);
               break;
             }
-            double num8 = System.Convert.ToDouble(isVal);
-            double? nullable2;
+            double autoScaledValue = System.Convert.ToDouble(rawValue);
+            double? autoScaling;
             if (this.ParameterListEntry.Gradient.HasValue)
             {
-              nullable2 = this.ParameterListEntry.Gradient;
-              num8 *= nullable2.Value;
+              autoScaling = this.ParameterListEntry.Gradient;
+              autoScaledValue *= autoScaling.Value;
             }
             if (this.ParameterListEntry.Offset.HasValue)
             {
-              nullable2 = this.ParameterListEntry.Offset;
-              num8 += nullable2.Value;
+              autoScaling = this.ParameterListEntry.Offset;
+              autoScaledValue += autoScaling.Value;
             }
             int displayDecimals = IolParameterListEntryValue.GetDecimals(this.ParameterListEntry);
             // More than 5 derived decimals switches to "G" to avoid long fixed output. For
             // example, a gradient of "0.001" gives 3 decimals, so 1234 is shown as "1.234".
-            pureValueText = 5 < displayDecimals ? num8.ToString("G", (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings) : num8.ToString("F" + displayDecimals.ToString(), (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+            pureValueText = 5 < displayDecimals ? autoScaledValue.ToString("G", Lanrovel.Engineering.CultureSettings.RegionalSettings) : autoScaledValue.ToString("F" + displayDecimals.ToString(), Lanrovel.Engineering.CultureSettings.RegionalSettings);
             break;
         }
         // The value name is added only to successfully formatted text. A DisplayFormat not handled
@@ -403,7 +398,7 @@ public class IolParameterListEntryValue
       }
       catch
       {
-        return (string) null;
+        return null;
       }
     }
 
@@ -411,14 +406,14 @@ public class IolParameterListEntryValue
     {
       try
       {
-        long isVal = System.Convert.ToInt64(this.ParameterValue.GetValue());
-        string pureValueText = (string) null;
+        long rawValue = System.Convert.ToInt64(this.ParameterValue.GetValue());
+        string pureValueText = null;
         switch (this.ParameterListEntry.DisplayFormat)
         {
           case Lanrovel.Engineering.IoLink.Contracts.Model.Menu.DisplayFormat.Hexadecimal:
             // This applies the same width rule as the unsigned version, to the signed 64-bit
             // value.
-            pureValueText = this.ParameterListEntry.BitLength > (byte) 8 ? (this.ParameterListEntry.BitLength > (byte) 16 ? (this.ParameterListEntry.BitLength > (byte) 32 ? isVal.ToString("X") : isVal.ToString("X8")) : isVal.ToString("X4")) : isVal.ToString("X2");
+            pureValueText = this.ParameterListEntry.BitLength > 8 ? (this.ParameterListEntry.BitLength > 16 ? (this.ParameterListEntry.BitLength > 32 ? rawValue.ToString("X") : rawValue.ToString("X8")) : rawValue.ToString("X4")) : rawValue.ToString("X2");
             pureValueText += "h";
             break;
           case Lanrovel.Engineering.IoLink.Contracts.Model.Menu.DisplayFormat.FormattedValue:
@@ -426,88 +421,88 @@ public class IolParameterListEntryValue
             // zeros appended for positive Decimals, regardless of culture.
             if (this.ParameterListEntry.GradientText == null && this.ParameterListEntry.OffsetText == null)
             {
-              pureValueText = isVal.ToString((IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+              pureValueText = rawValue.ToString(Lanrovel.Engineering.CultureSettings.RegionalSettings);
               if (this.ParameterListEntry.Decimals.HasValue)
               {
                 int? decimals = this.ParameterListEntry.Decimals;
-                ref int? local = ref decimals;
-                if ((local.HasValue ? (local.GetValueOrDefault() > 0 ? 1 : 0) : 0) != 0)
+                ref int? decimalsRef = ref decimals;
+                if ((decimalsRef.HasValue ? (decimalsRef.GetValueOrDefault() > 0 ? 1 : 0) : 0) != 0)
                   pureValueText = pureValueText + "." + string.Empty.PadRight(this.ParameterListEntry.Decimals.Value, '0');
               }
               break;
             }
             // The scaled value is gradient times raw plus offset, and gradient is applied first.
-            double num1 = System.Convert.ToDouble(isVal);
-            double? nullable1;
+            double scaledValue = System.Convert.ToDouble(rawValue);
+            double? scaling;
             if (this.ParameterListEntry.Gradient.HasValue)
             {
-              nullable1 = this.ParameterListEntry.Gradient;
-              num1 *= nullable1.Value;
+              scaling = this.ParameterListEntry.Gradient;
+              scaledValue *= scaling.Value;
             }
             if (this.ParameterListEntry.Offset.HasValue)
             {
-              nullable1 = this.ParameterListEntry.Offset;
-              num1 += nullable1.Value;
+              scaling = this.ParameterListEntry.Offset;
+              scaledValue += scaling.Value;
             }
             if (this.ParameterListEntry.Decimals.HasValue)
             {
               int? decimals = this.ParameterListEntry.Decimals;
-              ref int? local1 = ref decimals;
-              if ((local1.HasValue ? (local1.GetValueOrDefault() > 0 ? 1 : 0) : 0) != 0)
+              ref int? decimalsRef = ref decimals;
+              if ((decimalsRef.HasValue ? (decimalsRef.GetValueOrDefault() > 0 ? 1 : 0) : 0) != 0)
               {
                 // The value is rounded to Decimals with halves rounded away from zero, and an
                 // exponent result has only its mantissa reformatted, as in the unsigned case.
-                double num2 = num1 * System.Math.Pow(10.0, (double) this.ParameterListEntry.Decimals.Value);
-                double num3 = System.Math.Round(num2, MidpointRounding.AwayFromZero);
-                double num4 = num3 / System.Math.Pow(10.0, (double) this.ParameterListEntry.Decimals.Value);
-                string str1 = num4.ToString("G", (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
-                if (str1.ToUpperInvariant().Contains("E"))
+                double shiftedValue = scaledValue * System.Math.Pow(10.0, this.ParameterListEntry.Decimals.Value);
+                double roundedShiftedValue = System.Math.Round(shiftedValue, MidpointRounding.AwayFromZero);
+                double roundedValue = roundedShiftedValue / System.Math.Pow(10.0, this.ParameterListEntry.Decimals.Value);
+                string generalText = roundedValue.ToString("G", Lanrovel.Engineering.CultureSettings.RegionalSettings);
+                if (generalText.ToUpperInvariant().Contains("E"))
                 {
-                  int length = str1.ToUpperInvariant().IndexOf("E", StringComparison.Ordinal);
-                  double Result;
-                  if (System.Double.TryParse(str1.Substring(0, length), NumberStyles.Float, (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings, out Result))
+                  int exponentIndex = generalText.ToUpperInvariant().IndexOf("E", StringComparison.Ordinal);
+                  double mantissa;
+                  if (System.Double.TryParse(generalText.Substring(0, exponentIndex), NumberStyles.Float, Lanrovel.Engineering.CultureSettings.RegionalSettings, out mantissa))
                   {
-                    double num5 = Result * System.Math.Pow(10.0, (double) this.ParameterListEntry.Decimals.Value);
-                    double num6 = System.Math.Round(num5, MidpointRounding.AwayFromZero);
-                    double num7 = num6 / System.Math.Pow(10.0, (double) this.ParameterListEntry.Decimals.Value);
-                    pureValueText = num7.ToString("F" + this.ParameterListEntry.Decimals.ToString(), (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings) + str1.Substring(length);
+                    double shiftedMantissa = mantissa * System.Math.Pow(10.0, this.ParameterListEntry.Decimals.Value);
+                    double roundedShiftedMantissa = System.Math.Round(shiftedMantissa, MidpointRounding.AwayFromZero);
+                    double roundedMantissa = roundedShiftedMantissa / System.Math.Pow(10.0, this.ParameterListEntry.Decimals.Value);
+                    pureValueText = roundedMantissa.ToString("F" + this.ParameterListEntry.Decimals.ToString(), Lanrovel.Engineering.CultureSettings.RegionalSettings) + generalText.Substring(exponentIndex);
                   }
                   if (pureValueText != null)
                   {
                     break;
                   }
-                  pureValueText = str1;
+                  pureValueText = generalText;
                   break;
                 }
-                pureValueText = num4.ToString("F" + this.ParameterListEntry.Decimals.ToString(), (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+                pureValueText = roundedValue.ToString("F" + this.ParameterListEntry.Decimals.ToString(), Lanrovel.Engineering.CultureSettings.RegionalSettings);
                 break;
               }
             }
-            pureValueText = num1.ToString((IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+            pureValueText = scaledValue.ToString(Lanrovel.Engineering.CultureSettings.RegionalSettings);
             break;
           case Lanrovel.Engineering.IoLink.Contracts.Model.Menu.DisplayFormat.Auto:
           case Lanrovel.Engineering.IoLink.Contracts.Model.Menu.DisplayFormat.RawValue:
             if (this.ParameterListEntry.GradientText == null && this.ParameterListEntry.OffsetText == null)
             {
-              pureValueText = isVal.ToString((IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+              pureValueText = rawValue.ToString(Lanrovel.Engineering.CultureSettings.RegionalSettings);
               break;
             }
-            double num8 = System.Convert.ToDouble(isVal);
-            double? nullable2;
+            double autoScaledValue = System.Convert.ToDouble(rawValue);
+            double? autoScaling;
             if (this.ParameterListEntry.Gradient.HasValue)
             {
-              nullable2 = this.ParameterListEntry.Gradient;
-              num8 *= nullable2.Value;
+              autoScaling = this.ParameterListEntry.Gradient;
+              autoScaledValue *= autoScaling.Value;
             }
             if (this.ParameterListEntry.Offset.HasValue)
             {
-              nullable2 = this.ParameterListEntry.Offset;
-              num8 += nullable2.Value;
+              autoScaling = this.ParameterListEntry.Offset;
+              autoScaledValue += autoScaling.Value;
             }
             int displayDecimals = IolParameterListEntryValue.GetDecimals(this.ParameterListEntry);
             // More than 5 derived decimals falls back to "G", and otherwise fixed notation with
             // the derived count is used.
-            pureValueText = 5 < displayDecimals ? num8.ToString("G", (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings) : num8.ToString("F" + displayDecimals.ToString(), (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+            pureValueText = 5 < displayDecimals ? autoScaledValue.ToString("G", Lanrovel.Engineering.CultureSettings.RegionalSettings) : autoScaledValue.ToString("F" + displayDecimals.ToString(), Lanrovel.Engineering.CultureSettings.RegionalSettings);
             break;
         }
         if (pureValueText != null)
@@ -516,7 +511,7 @@ public class IolParameterListEntryValue
       }
       catch
       {
-        return (string) null;
+        return null;
       }
     }
 
@@ -529,78 +524,78 @@ public class IolParameterListEntryValue
     {
       try
       {
-        double num1 = System.Convert.ToDouble(this.ParameterValue.GetValue());
-        string pureValueText = (string) null;
+        double scaledValue = System.Convert.ToDouble(this.ParameterValue.GetValue());
+        string pureValueText = null;
         switch (this.ParameterListEntry.DisplayFormat)
         {
           case Lanrovel.Engineering.IoLink.Contracts.Model.Menu.DisplayFormat.FormattedValue:
-            double? nullable1;
+            double? scaling;
             if (this.ParameterListEntry.Gradient.HasValue)
             {
-              nullable1 = this.ParameterListEntry.Gradient;
-              num1 *= nullable1.Value;
+              scaling = this.ParameterListEntry.Gradient;
+              scaledValue *= scaling.Value;
             }
             if (this.ParameterListEntry.Offset.HasValue)
             {
-              nullable1 = this.ParameterListEntry.Offset;
-              num1 += nullable1.Value;
+              scaling = this.ParameterListEntry.Offset;
+              scaledValue += scaling.Value;
             }
             if (this.ParameterListEntry.Decimals.HasValue)
             {
               int? decimals = this.ParameterListEntry.Decimals;
-              ref int? local = ref decimals;
-              if ((local.HasValue ? (local.GetValueOrDefault() > 0 ? 1 : 0) : 0) != 0)
+              ref int? decimalsRef = ref decimals;
+              if ((decimalsRef.HasValue ? (decimalsRef.GetValueOrDefault() > 0 ? 1 : 0) : 0) != 0)
               {
-                double num2 = num1 * System.Math.Pow(10.0, (double) this.ParameterListEntry.Decimals.Value);
-                double num3 = System.Math.Round(num2, MidpointRounding.AwayFromZero);
-                double num4 = num3 / System.Math.Pow(10.0, (double) this.ParameterListEntry.Decimals.Value);
+                double shiftedValue = scaledValue * System.Math.Pow(10.0, this.ParameterListEntry.Decimals.Value);
+                double roundedShiftedValue = System.Math.Round(shiftedValue, MidpointRounding.AwayFromZero);
+                double roundedValue = roundedShiftedValue / System.Math.Pow(10.0, this.ParameterListEntry.Decimals.Value);
                 // The rounded value is converted to single before the "G" check, so exponent
                 // notation appears at float magnitudes rather than double ones.
-                float num5 = System.Convert.ToSingle(num4);
-                string str1 = num5.ToString("G", (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
-                if (str1.ToUpperInvariant().Contains("E"))
+                float roundedSingle = System.Convert.ToSingle(roundedValue);
+                string generalText = roundedSingle.ToString("G", Lanrovel.Engineering.CultureSettings.RegionalSettings);
+                if (generalText.ToUpperInvariant().Contains("E"))
                 {
-                  int length = str1.ToUpperInvariant().IndexOf("E", StringComparison.Ordinal);
-                  double Result;
-                  if (System.Double.TryParse(str1.Substring(0, length), NumberStyles.Float, (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings, out Result))
+                  int exponentIndex = generalText.ToUpperInvariant().IndexOf("E", StringComparison.Ordinal);
+                  double mantissa;
+                  if (System.Double.TryParse(generalText.Substring(0, exponentIndex), NumberStyles.Float, Lanrovel.Engineering.CultureSettings.RegionalSettings, out mantissa))
                   {
-                    double num6 = Result * System.Math.Pow(10.0, (double) this.ParameterListEntry.Decimals.Value);
-                    double num7 = System.Math.Round(num6, MidpointRounding.AwayFromZero);
-                    double num8 = num7 / System.Math.Pow(10.0, (double) this.ParameterListEntry.Decimals.Value);
-                    pureValueText = num8.ToString("F" + this.ParameterListEntry.Decimals.ToString(), (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings) + str1.Substring(length);
+                    double shiftedMantissa = mantissa * System.Math.Pow(10.0, this.ParameterListEntry.Decimals.Value);
+                    double roundedShiftedMantissa = System.Math.Round(shiftedMantissa, MidpointRounding.AwayFromZero);
+                    double roundedMantissa = roundedShiftedMantissa / System.Math.Pow(10.0, this.ParameterListEntry.Decimals.Value);
+                    pureValueText = roundedMantissa.ToString("F" + this.ParameterListEntry.Decimals.ToString(), Lanrovel.Engineering.CultureSettings.RegionalSettings) + generalText.Substring(exponentIndex);
                   }
                   if (pureValueText != null)
                   {
                     break;
                   }
-                  pureValueText = str1;
+                  pureValueText = generalText;
                   break;
                 }
-                pureValueText = num5.ToString("F" + this.ParameterListEntry.Decimals.ToString(), (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+                pureValueText = roundedSingle.ToString("F" + this.ParameterListEntry.Decimals.ToString(), Lanrovel.Engineering.CultureSettings.RegionalSettings);
                 break;
               }
             }
             // This path is reached when Decimals is absent or not positive, and the value is
             // printed as a float with the culture's default format.
-            pureValueText = System.Convert.ToSingle(num1).ToString((IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+            pureValueText = System.Convert.ToSingle(scaledValue).ToString(Lanrovel.Engineering.CultureSettings.RegionalSettings);
             break;
           case Lanrovel.Engineering.IoLink.Contracts.Model.Menu.DisplayFormat.Auto:
           case Lanrovel.Engineering.IoLink.Contracts.Model.Menu.DisplayFormat.RawValue:
-            double? nullable2;
+            double? autoScaling;
             if (this.ParameterListEntry.Gradient.HasValue)
             {
-              nullable2 = this.ParameterListEntry.Gradient;
-              num1 *= nullable2.Value;
+              autoScaling = this.ParameterListEntry.Gradient;
+              scaledValue *= autoScaling.Value;
             }
             if (this.ParameterListEntry.Offset.HasValue)
             {
-              nullable2 = this.ParameterListEntry.Offset;
-              num1 += nullable2.Value;
+              autoScaling = this.ParameterListEntry.Offset;
+              scaledValue += autoScaling.Value;
             }
             // Auto and RawValue apply gradient and offset but not Decimals, and always print the
             // float with "G".
-            float num9 = System.Convert.ToSingle(num1);
-            pureValueText = num9.ToString("G", (IFormatProvider) Lanrovel.Engineering.CultureSettings.RegionalSettings);
+            float scaledSingle = System.Convert.ToSingle(scaledValue);
+            pureValueText = scaledSingle.ToString("G", Lanrovel.Engineering.CultureSettings.RegionalSettings);
             break;
         }
         if (pureValueText != null)
@@ -609,7 +604,7 @@ public class IolParameterListEntryValue
       }
       catch
       {
-        return (string) null;
+        return null;
       }
     }
 
@@ -638,24 +633,24 @@ public class IolParameterListEntryValue
     /// <param name="parameterListEntry">Parameter list entry which contains gradient and offset.</param>
     internal static int GetDecimals(IolParameterListEntry parameterListEntry)
     {
-      int val1 = 0;
+      int displayDecimals = 0;
       if (parameterListEntry.GradientText != null)
       {
         // The decimal count is the number of characters after the separator of the description's
         // default culture, and the larger count of the gradient and offset text is used. For
         // example, a gradient of "0.125" and an offset of "2.5" give 3. Text without a separator
         // counts as 0.
-        int num = parameterListEntry.GradientText.IndexOf(Iodd.Abstractions.IoLinkDescriptionBase.DefaultCulture.NumberFormat.NumberDecimalSeparator, StringComparison.Ordinal);
-        if (0 <= num)
-          val1 = System.Math.Max(0, parameterListEntry.GradientText.Length - num - 1);
+        int separatorIndex = parameterListEntry.GradientText.IndexOf(Iodd.Abstractions.IoLinkDescriptionBase.DefaultCulture.NumberFormat.NumberDecimalSeparator, StringComparison.Ordinal);
+        if (0 <= separatorIndex)
+          displayDecimals = System.Math.Max(0, parameterListEntry.GradientText.Length - separatorIndex - 1);
       }
       if (parameterListEntry.OffsetText != null)
       {
-        int num = parameterListEntry.OffsetText.IndexOf(Iodd.Abstractions.IoLinkDescriptionBase.DefaultCulture.NumberFormat.NumberDecimalSeparator, StringComparison.Ordinal);
-        if (0 <= num)
-          val1 = System.Math.Max(val1, parameterListEntry.OffsetText.Length - num - 1);
+        int separatorIndex = parameterListEntry.OffsetText.IndexOf(Iodd.Abstractions.IoLinkDescriptionBase.DefaultCulture.NumberFormat.NumberDecimalSeparator, StringComparison.Ordinal);
+        if (0 <= separatorIndex)
+          displayDecimals = System.Math.Max(displayDecimals, parameterListEntry.OffsetText.Length - separatorIndex - 1);
       }
-      return val1;
+      return displayDecimals;
     }
     
     /// <summary>
