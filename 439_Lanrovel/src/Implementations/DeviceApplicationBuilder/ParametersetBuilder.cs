@@ -29,15 +29,15 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
             this.tracing.EnterService(new object[1] { (object)addressType });
             if (deviceApplication == null)
                 throw new ArgumentNullException(nameof(deviceApplication));
-            Model.DeviceApplication deviceApplication1 = deviceApplication as Model.DeviceApplication;
+            Model.DeviceApplication modelDeviceApplication = deviceApplication as Model.DeviceApplication;
             if (!(deviceApplication is Model.DeviceApplication))
                 throw new ArgumentException(Resources.ArgumentInvalidType, nameof(deviceApplication));
-            Model.Parameterset parameterset = new Model.Parameterset(deviceApplication1.Lda.CreateLDAXml(), addressType);
+            Model.Parameterset parameterset = new Model.Parameterset(modelDeviceApplication.Lda.CreateLDAXml(), addressType);
             this.tracing.LeaveService(new object[1]
             {
-                (object) parameterset
+                parameterset
             });
-            return (IParameterset)parameterset;
+            return parameterset;
         }
 
         public IParameterset CreateParameterset(AddressType addressType)
@@ -46,17 +46,17 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
             Model.Parameterset parameterset = new Model.Parameterset(LDAXml.Create(), addressType);
             this.tracing.LeaveService(new object[1]
             {
-                (object) parameterset
+                parameterset
             });
-            return (IParameterset)parameterset;
+            return parameterset;
         }
 
         public void AddDeviceIdentification(IParameterset parametersetFile, LXDDevice lxdDevice)
         {
             this.tracing.EnterService(new object[2]
             {
-                (object) parametersetFile,
-                (object) lxdDevice
+                parametersetFile,
+                lxdDevice
             });
             if (parametersetFile == null)
                 throw new ArgumentNullException(nameof(parametersetFile));
@@ -82,9 +82,9 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterService(new object[3]
             {
-                (object) parametersetFile,
-                (object) slotName,
-                (object) lxdDeviceModule
+                parametersetFile,
+                slotName,
+                lxdDeviceModule
             });
             if (parametersetFile == null)
                 throw new ArgumentNullException(nameof(parametersetFile));
@@ -115,9 +115,9 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterService(new object[3]
             {
-                (object) parametersetFile,
-                (object) encodedType,
-                (object) version
+                parametersetFile,
+                encodedType,
+                version
             });
             if (parametersetFile == null)
                 throw new ArgumentNullException(nameof(parametersetFile));
@@ -127,10 +127,10 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
             LDALanrovelSoftwareIdentification deviceIdentification = ParametersetBuilder.GetDeviceIdentification(parameterset);
             // When encodedType is empty or version is null, the identification element is still
             // created but left unchanged.
-            if (!string.IsNullOrEmpty(encodedType) && version != (Version)null)
+            if (!string.IsNullOrEmpty(encodedType) && version != null)
             {
                 deviceIdentification.EncodedType = encodedType;
-                deviceIdentification.Version = string.Format((IFormatProvider)CultureSettings.InvariantSettings, "{0:D2}.{1:D2}.{2:D2}.{3:D2}", (object)version.Major, (object)version.Minor, (object)version.Build, (object)version.Revision);
+                deviceIdentification.Version = string.Format(CultureSettings.InvariantSettings, "{0:D2}.{1:D2}.{2:D2}.{3:D2}", (object)version.Major, (object)version.Minor, (object)version.Build, (object)version.Revision);
             }
             this.tracing.LeaveService(Array.Empty<object>());
         }
@@ -143,10 +143,10 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterService(new object[4]
             {
-                (object) parametersetFile,
-                (object) slotName,
-                (object) encodedType,
-                (object) version
+                parametersetFile,
+                slotName,
+                encodedType,
+                version
             });
             if (parametersetFile == null)
                 throw new ArgumentNullException(nameof(parametersetFile));
@@ -155,11 +155,11 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
                 throw new ArgumentException(Resources.ArgumentInvalidType, nameof(parametersetFile));
             // Unlike the device overload, no module element is created when encodedType or version
             // is missing.
-            if (!string.IsNullOrEmpty(encodedType) && version != (Version)null)
+            if (!string.IsNullOrEmpty(encodedType) && version != null)
             {
                 LDALanrovelSoftwareIdentification deviceModuleIdentification = ParametersetBuilder.GetDeviceModuleIdentification(parameterset, slotName);
                 deviceModuleIdentification.EncodedType = encodedType;
-                deviceModuleIdentification.Version = string.Format((IFormatProvider)CultureSettings.InvariantSettings, "{0:D2}.{1:D2}.{2:D2}.{3:D2}", (object)version.Major, (object)version.Minor, (object)version.Build, (object)version.Revision);
+                deviceModuleIdentification.Version = string.Format(CultureSettings.InvariantSettings, "{0:D2}.{1:D2}.{2:D2}.{3:D2}", (object)version.Major, (object)version.Minor, (object)version.Build, (object)version.Revision);
             }
             this.tracing.LeaveService(Array.Empty<object>());
         }
@@ -172,10 +172,10 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterService(new object[4]
             {
-                (object) parametersetFile,
+                parametersetFile,
                 (object) address,
                 (object) subAddress,
-                (object) value
+                value
             });
             if (parametersetFile == null)
                 throw new ArgumentNullException(nameof(parametersetFile));
@@ -208,9 +208,9 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterService(new object[3]
             {
-                (object) parametersetFile,
-                (object) propertyName,
-                (object) propertyValue
+                parametersetFile,
+                propertyName,
+                propertyValue
             });
             if (parametersetFile == null)
                 throw new ArgumentNullException(nameof(parametersetFile));
@@ -233,13 +233,13 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
 
         public IEnumerable<ParameterValue> GetParameterValues(IParameterset parameterset)
         {
-            this.tracing.EnterService(new object[1] { (object)parameterset });
+            this.tracing.EnterService(new object[1] { parameterset });
             if (parameterset == null)
                 throw new ArgumentNullException(nameof(parameterset));
-            Model.Parameterset parameterset1 = parameterset as Model.Parameterset;
+            Model.Parameterset modelParameterset = parameterset as Model.Parameterset;
             if (!(parameterset is Model.Parameterset))
                 throw new ArgumentException(Resources.ArgumentInvalidType, nameof(parameterset));
-            LDAXml ldaXml = parameterset1.LDAXml;
+            LDAXml ldaXml = modelParameterset.LDAXml;
             List<ParameterValue> parameterValueList = new List<ParameterValue>();
             // The file's default value type is passed to each read, so entries without their own
             // type are decoded the same way.
@@ -247,15 +247,15 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
             {
                 LDAParameterValueBase.ParameterValueType defaultValueType = ldaXml.ParameterValues.GetDefaultValueType();
                 foreach (LDACodeValue codeValue in ldaXml.ParameterValues.CodeValues)
-                    parameterValueList.Add(BinaryLdaParameterValue.Read((LDAParameterValueBase)codeValue, defaultValueType));
+                    parameterValueList.Add(BinaryLdaParameterValue.Read(codeValue, defaultValueType));
                 foreach (LDAObjectValue objectValue in ldaXml.ParameterValues.ObjectValues)
-                    parameterValueList.Add(BinaryLdaParameterValue.Read((LDAParameterValueBase)objectValue, defaultValueType));
+                    parameterValueList.Add(BinaryLdaParameterValue.Read(objectValue, defaultValueType));
             }
             this.tracing.LeaveService(new object[1]
             {
-                (object) parameterValueList
+                parameterValueList
             });
-            return (IEnumerable<ParameterValue>)parameterValueList;
+            return parameterValueList;
         }
 
         public ParameterValue GetParameterValue(
@@ -270,7 +270,7 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
                 if (parameterValue.Address == address && parameterValue.SubAddress == subAddress)
                     return parameterValue;
             }
-            return (ParameterValue)null;
+            return null;
         }
 
         public void SetParameterValues(
@@ -279,8 +279,8 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterService(new object[2]
             {
-        (object) parametersetFile,
-        (object) parameterValues
+        parametersetFile,
+        parameterValues
             });
             if (parametersetFile == null)
                 throw new ArgumentNullException(nameof(parametersetFile));
@@ -304,8 +304,8 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterService(new object[2]
             {
-                (object) parametersetFile,
-                (object) parameterValues
+                parametersetFile,
+                parameterValues
             });
             if (parametersetFile == null)
                 throw new ArgumentNullException(nameof(parametersetFile));
@@ -329,8 +329,8 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterMethod(new object[2]
             {
-                (object) parameterset,
-                (object) parameterValues
+                parameterset,
+                parameterValues
             });
             LDAXml ldaXml = parameterset.LDAXml;
             if (ldaXml.ParameterValues == null)
@@ -347,15 +347,15 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterMethod(new object[2]
             {
-                (object) parameterset,
-                (object) parameterValues
+                parameterset,
+                parameterValues
             });
             LDAXml ldaXml = parameterset.LDAXml;
-            Dictionary<string, ParameterValue> dictionary1 = new Dictionary<string, ParameterValue>();
+            Dictionary<string, ParameterValue> parameterValuesById = new Dictionary<string, ParameterValue>();
             // Dictionary.Add throws ArgumentException when two incoming values share the same Id.
             foreach (ParameterValue parameterValue in parameterValues)
-                dictionary1.Add(parameterValue.Id, parameterValue);
-            Dictionary<ParameterValue, LDAParameterValueBase> dictionary2 = new Dictionary<ParameterValue, LDAParameterValueBase>();
+                parameterValuesById.Add(parameterValue.Id, parameterValue);
+            Dictionary<ParameterValue, LDAParameterValueBase> elementsToReplace = new Dictionary<ParameterValue, LDAParameterValueBase>();
             if (parameterset.AddressType == AddressType.Code)
             {
                 foreach (LDACodeValue codeValue in ldaXml.ParameterValues.CodeValues)
@@ -363,8 +363,8 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
                     // Keys are built with ParameterValue.CreateId so they match the Id of the
                     // incoming values.
                     string key = ParameterValue.CreateId(codeValue.Code, codeValue.SubCode);
-                    if (dictionary1.ContainsKey(key))
-                        dictionary2.Add(dictionary1[key], (LDAParameterValueBase)codeValue);
+                    if (parameterValuesById.ContainsKey(key))
+                        elementsToReplace.Add(parameterValuesById[key], codeValue);
                 }
             }
             else
@@ -372,15 +372,15 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
                 foreach (LDAObjectValue objectValue in ldaXml.ParameterValues.ObjectValues)
                 {
                     string key = ParameterValue.CreateId(objectValue.Index, objectValue.SubIndex);
-                    if (dictionary1.ContainsKey(key))
-                        dictionary2.Add(dictionary1[key], (LDAParameterValueBase)objectValue);
+                    if (parameterValuesById.ContainsKey(key))
+                        elementsToReplace.Add(parameterValuesById[key], objectValue);
                 }
             }
             // Replaced entries are removed and recreated, so they end up at the end of the values
             // section and do not keep their original position.
-            foreach (KeyValuePair<ParameterValue, LDAParameterValueBase> keyValuePair in dictionary2)
+            foreach (KeyValuePair<ParameterValue, LDAParameterValueBase> keyValuePair in elementsToReplace)
             {
-                ldaXml.ParameterValues.RemoveChild((LDAElement)keyValuePair.Value);
+                ldaXml.ParameterValues.RemoveChild(keyValuePair.Value);
                 BinaryLdaParameterValue.Create(ldaXml.ParameterValues, keyValuePair.Key, LDAParameterValueBase.ParameterValueType.Binary, parameterset.AddressType);
             }
             this.tracing.LeaveMethod(Array.Empty<object>());
@@ -390,8 +390,8 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterMethod(new object[2]
             {
-                (object) parameterset,
-                (object) parameterValues
+                parameterset,
+                parameterValues
             });
             // Every child is removed by index 0 until none remain, which clears the section
             // completely before it is rebuilt.
@@ -406,83 +406,83 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterService(new object[4]
             {
-                (object) parametersetFile,
+                parametersetFile,
                 (object) address,
                 (object) subAddress,
-                (object) parameterValue
+                parameterValue
             });
             if (parametersetFile == null)
                 throw new ArgumentNullException(nameof(parametersetFile));
             Model.Parameterset parameterset = parametersetFile as Model.Parameterset;
             if (!(parametersetFile is Model.Parameterset))
                 throw new ArgumentException(Resources.ArgumentInvalidType, nameof(parametersetFile));
-            object obj = parameterValue;
-            string str1 = (string)null;
-            string str2 = (string)null;
-            bool flag = false;
-            string str3 = (string)null;
+            object value = parameterValue;
+            string dataType = null;
+            string valueText = null;
+            bool isNull = false;
+            string cdata = null;
             // Numeric values are written as hex of their BitConverter bytes, in machine byte
             // order. On a little-endian machine, (ushort)0x1234 becomes "3412".
-            switch (obj)
+            switch (value)
             {
-                case bool flag1:
-                    str1 = LDAParameterValueBase.DataTypeBoolean;
+                case bool boolValue:
+                    dataType = LDAParameterValueBase.DataTypeBoolean;
                     // A boolean is stored as the single digit "0" or "1", not as two hex digits.
-                    str2 = "0";
-                    if (flag1)
+                    valueText = "0";
+                    if (boolValue)
                     {
-                        str2 = "1";
+                        valueText = "1";
                         break;
                     }
                     break;
-                case byte num1:
-                    str1 = LDAParameterValueBase.DataTypeByte;
-                    str2 = num1.ToString("X2", (IFormatProvider)CultureInfo.InvariantCulture);
+                case byte byteValue:
+                    dataType = LDAParameterValueBase.DataTypeByte;
+                    valueText = byteValue.ToString("X2", CultureInfo.InvariantCulture);
                     break;
-                case sbyte num2:
-                    str1 = LDAParameterValueBase.DataTypeSByte;
+                case sbyte sbyteValue:
+                    dataType = LDAParameterValueBase.DataTypeSByte;
                     // The value is formatted as a signed byte, so -1 gives "FF".
-                    str2 = num2.ToString("X2", (IFormatProvider)CultureInfo.InvariantCulture);
+                    valueText = sbyteValue.ToString("X2", CultureInfo.InvariantCulture);
                     break;
-                case ushort num3:
-                    byte[] bytes1 = BitConverter.GetBytes(num3);
-                    str1 = LDAParameterValueBase.DataTypeUInt16;
-                    str2 = ParametersetBuilder.GetString(bytes1);
+                case ushort ushortValue:
+                    byte[] ushortBytes = BitConverter.GetBytes(ushortValue);
+                    dataType = LDAParameterValueBase.DataTypeUInt16;
+                    valueText = ParametersetBuilder.GetString(ushortBytes);
                     break;
-                case short num4:
-                    byte[] bytes2 = BitConverter.GetBytes(num4);
-                    str1 = LDAParameterValueBase.DataTypeInt16;
-                    str2 = ParametersetBuilder.GetString(bytes2);
+                case short shortValue:
+                    byte[] shortBytes = BitConverter.GetBytes(shortValue);
+                    dataType = LDAParameterValueBase.DataTypeInt16;
+                    valueText = ParametersetBuilder.GetString(shortBytes);
                     break;
-                case uint num5:
-                    byte[] bytes3 = BitConverter.GetBytes(num5);
-                    str1 = LDAParameterValueBase.DataTypeUInt32;
-                    str2 = ParametersetBuilder.GetString(bytes3);
+                case uint uintValue:
+                    byte[] uintBytes = BitConverter.GetBytes(uintValue);
+                    dataType = LDAParameterValueBase.DataTypeUInt32;
+                    valueText = ParametersetBuilder.GetString(uintBytes);
                     break;
-                case int num6:
-                    byte[] bytes4 = BitConverter.GetBytes(num6);
-                    str1 = LDAParameterValueBase.DataTypeInt32;
-                    str2 = ParametersetBuilder.GetString(bytes4);
+                case int intValue:
+                    byte[] intBytes = BitConverter.GetBytes(intValue);
+                    dataType = LDAParameterValueBase.DataTypeInt32;
+                    valueText = ParametersetBuilder.GetString(intBytes);
                     break;
-                case ulong num7:
-                    byte[] bytes5 = BitConverter.GetBytes(num7);
-                    str1 = LDAParameterValueBase.DataTypeUInt64;
-                    str2 = ParametersetBuilder.GetString(bytes5);
+                case ulong ulongValue:
+                    byte[] ulongBytes = BitConverter.GetBytes(ulongValue);
+                    dataType = LDAParameterValueBase.DataTypeUInt64;
+                    valueText = ParametersetBuilder.GetString(ulongBytes);
                     break;
-                case long num8:
-                    byte[] bytes6 = BitConverter.GetBytes(num8);
-                    str1 = LDAParameterValueBase.DataTypeInt64;
-                    str2 = ParametersetBuilder.GetString(bytes6);
+                case long longValue:
+                    byte[] longBytes = BitConverter.GetBytes(longValue);
+                    dataType = LDAParameterValueBase.DataTypeInt64;
+                    valueText = ParametersetBuilder.GetString(longBytes);
                     break;
-                case float num9:
-                    byte[] bytes7 = BitConverter.GetBytes(num9);
-                    str1 = LDAParameterValueBase.DataTypeSingle;
-                    str2 = ParametersetBuilder.GetString(bytes7);
+                case float floatValue:
+                    byte[] floatBytes = BitConverter.GetBytes(floatValue);
+                    dataType = LDAParameterValueBase.DataTypeSingle;
+                    valueText = ParametersetBuilder.GetString(floatBytes);
                     break;
-                case double num10:
-                    byte[] bytes8 = BitConverter.GetBytes(num10);
-                    str1 = LDAParameterValueBase.DataTypeDouble;
-                    str2 = ParametersetBuilder.GetString(bytes8);
+                case double doubleValue:
+                    byte[] doubleBytes = BitConverter.GetBytes(doubleValue);
+                    dataType = LDAParameterValueBase.DataTypeDouble;
+                    valueText = ParametersetBuilder.GetString(doubleBytes);
                     break;
                 default:
                     // Once the boxed types above do not match, valueType decides the meaning. A
@@ -490,34 +490,34 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
                     // flag and leaves the text unset.
                     if (valueType == typeof(string))
                     {
-                        str1 = LDAParameterValueBase.DataTypeString;
-                        if (obj == null)
+                        dataType = LDAParameterValueBase.DataTypeString;
+                        if (value == null)
                         {
-                            flag = true;
+                            isNull = true;
                             break;
                         }
                         // Strings go into the CDATA section, not the hex text.
-                        str3 = obj as string;
+                        cdata = value as string;
                         break;
                     }
                     if (valueType == typeof(byte[]))
                     {
-                        str1 = LDAParameterValueBase.DataTypeArray;
-                        if (obj == null)
+                        dataType = LDAParameterValueBase.DataTypeArray;
+                        if (value == null)
                         {
-                            flag = true;
+                            isNull = true;
                             break;
                         }
-                        str2 = ParametersetBuilder.GetString((byte[])obj);
+                        valueText = ParametersetBuilder.GetString((byte[])value);
                         break;
                     }
-                    if (obj is DateTime)
+                    if (value is DateTime)
                     {
                         // The date is converted to a UTC file time first, so DateTime values of
                         // any Kind are stored on one absolute scale.
-                        byte[] bytes9 = BitConverter.GetBytes(((DateTime)obj).ToFileTimeUtc());
-                        str1 = LDAParameterValueBase.DataTypeDateTime;
-                        str2 = ParametersetBuilder.GetString(bytes9);
+                        byte[] dateTimeBytes = BitConverter.GetBytes(((DateTime)value).ToFileTimeUtc());
+                        dataType = LDAParameterValueBase.DataTypeDateTime;
+                        valueText = ParametersetBuilder.GetString(dateTimeBytes);
                         break;
                     }
                     // Any other value type, or null with any other valueType, fails here before
@@ -526,15 +526,15 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
             }
             // The data type is set only when a new element is created. An existing element keeps
             // its stored type even if the new value's type differs.
-            LDAParameterValueBase parameterValueElement = ParametersetBuilder.GetParameterValueElement(parameterset, address, subAddress, str1);
+            LDAParameterValueBase parameterValueElement = ParametersetBuilder.GetParameterValueElement(parameterset, address, subAddress, dataType);
             if (parameterValueElement != null)
             {
-                if (str2 != null)
-                    parameterValueElement.Text = str2;
-                if (flag)
+                if (valueText != null)
+                    parameterValueElement.Text = valueText;
+                if (isNull)
                     parameterValueElement.IsNull = true;
-                if (str3 != null)
-                    parameterValueElement.Cdata = str3;
+                if (cdata != null)
+                    parameterValueElement.Cdata = cdata;
             }
             this.tracing.LeaveService(Array.Empty<object>());
         }
@@ -544,25 +544,25 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
             LDADescription description = parameterset.LDAXml.Description;
             if (description == null)
                 description = parameterset.LDAXml.CreateChild<LDADescription>();
-            LDADescriptionDeviceModule descriptionDeviceModule1 = (LDADescriptionDeviceModule)null;
+            LDADescriptionDeviceModule descriptionDeviceModule = null;
             // Slot names are compared exactly, including case. A module entry with a null SlotName
             // throws here.
             foreach (LDADescriptionDeviceModule deviceModule in description.DeviceModules)
             {
                 if (deviceModule.SlotName.Equals(slotName))
                 {
-                    descriptionDeviceModule1 = deviceModule;
+                    descriptionDeviceModule = deviceModule;
                     break;
                 }
             }
-            if (descriptionDeviceModule1 == null)
+            if (descriptionDeviceModule == null)
             {
-                descriptionDeviceModule1 = description.CreateChild<LDADescriptionDeviceModule>();
-                descriptionDeviceModule1.SlotName = slotName;
+                descriptionDeviceModule = description.CreateChild<LDADescriptionDeviceModule>();
+                descriptionDeviceModule.SlotName = slotName;
             }
             // The module is created on first use, and its identification element is reused on
             // later calls.
-            return descriptionDeviceModule1.LanrovelSoftwareIdentification ?? descriptionDeviceModule1.CreateChild<LDALanrovelSoftwareIdentification>();
+            return descriptionDeviceModule.LanrovelSoftwareIdentification ?? descriptionDeviceModule.CreateChild<LDALanrovelSoftwareIdentification>();
         }
 
         private static LDALanrovelSoftwareIdentification GetDeviceIdentification(Model.Parameterset parameterset)
@@ -584,21 +584,21 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         /// </summary>
         private static void SetProperty(LDALanrovelSoftwareIdentification deviceSoftwareIdentification, string propertyName, string propertyValue)
         {
-            LDAProperty ldaProperty1 = (LDAProperty)null;
+            LDAProperty ldaProperty = null;
             foreach (LDAProperty property in deviceSoftwareIdentification.Properties)
             {
                 if (property.Name.Equals(propertyName))
                 {
-                    ldaProperty1 = property;
+                    ldaProperty = property;
                     break;
                 }
             }
-            if (ldaProperty1 == null)
+            if (ldaProperty == null)
             {
-                ldaProperty1 = deviceSoftwareIdentification.CreateChild<LDAProperty>();
-                ldaProperty1.Name = propertyName;
+                ldaProperty = deviceSoftwareIdentification.CreateChild<LDAProperty>();
+                ldaProperty.Name = propertyName;
             }
-            ldaProperty1.Value = propertyValue;
+            ldaProperty.Value = propertyValue;
         }
 
         /// <summary>
@@ -609,7 +609,7 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             StringBuilder stringBuilder = new StringBuilder();
             for (int index = 0; index < byteArray.Length; ++index)
-                stringBuilder.Append(byteArray[index].ToString("X2", (IFormatProvider)CultureInfo.InvariantCulture));
+                stringBuilder.Append(byteArray[index].ToString("X2", CultureInfo.InvariantCulture));
             return stringBuilder.ToString();
         }
 
@@ -625,7 +625,7 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
                 ldaParameterValues = parameterset.LDAXml.CreateChild<LDAParameterValues>();
                 ldaParameterValues.DefaultValueType = "Engineering";
             }
-            LDAParameterValueBase ldaParameterValueBase = (LDAParameterValueBase)null;
+            LDAParameterValueBase ldaParameterValueBase = null;
             // An address type that is neither Code nor Object returns null, and the caller then
             // writes nothing.
             if (parameterset.AddressType == AddressType.Code)
@@ -637,7 +637,7 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
                     ldaCodeValue.Code = address;
                     ldaCodeValue.SubCode = subaddress;
                     ldaCodeValue.DataType = dataType;
-                    ldaParameterValueBase = (LDAParameterValueBase)ldaCodeValue;
+                    ldaParameterValueBase = ldaCodeValue;
                 }
             }
             else if (parameterset.AddressType == AddressType.Object)
@@ -646,7 +646,7 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
                 {
                     if (objectValue.Index == address && objectValue.SubIndex == subaddress)
                     {
-                        ldaParameterValueBase = (LDAParameterValueBase)objectValue;
+                        ldaParameterValueBase = objectValue;
                         break;
                     }
                 }
@@ -656,7 +656,7 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
                     ldaObjectValue.Index = address;
                     ldaObjectValue.SubIndex = subaddress;
                     ldaObjectValue.DataType = dataType;
-                    ldaParameterValueBase = (LDAParameterValueBase)ldaObjectValue;
+                    ldaParameterValueBase = ldaObjectValue;
                 }
             }
             return ldaParameterValueBase;
@@ -709,11 +709,11 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterService(new object[5]
             {
-                (object) parametersetFile,
-                (object) slotName,
+                parametersetFile,
+                slotName,
                 (object) address,
                 (object) subAddress,
-                (object) value
+                value
             });
             if (parametersetFile == null)
                 throw new ArgumentNullException(nameof(parametersetFile));
@@ -745,9 +745,9 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterService(new object[3]
             {
-                (object) parametersetFile,
-                (object) propertyName,
-                (object) propertyValue
+                parametersetFile,
+                propertyName,
+                propertyValue
             });
             if (parametersetFile == null)
                 throw new ArgumentNullException(nameof(parametersetFile));
@@ -766,10 +766,10 @@ namespace Lanrovel.Implementations.DeviceApplicationBuilder
         {
             this.tracing.EnterService(new object[4]
             {
-                (object) parametersetFile,
-                (object) slotName,
-                (object) propertyName,
-                (object) propertyValue
+                parametersetFile,
+                slotName,
+                propertyName,
+                propertyValue
             });
             if (parametersetFile == null)
                 throw new ArgumentNullException(nameof(parametersetFile));
