@@ -491,12 +491,12 @@ namespace SelleVik.Mdxf
             lxdProductStringDeviceFamily.RID = "DeviceFamily";
             lxdProductStringDeviceFamily.CDATA = string.Empty;
 
-            if (motorIdentity.SelectSingleNode("MotorFamily") is XmlElement {InnerText: { } innerText1} &&
-                !string.IsNullOrEmpty(innerText1))
+            if (motorIdentity.SelectSingleNode("MotorFamily") is XmlElement {InnerText: { } motorFamily} &&
+                !string.IsNullOrEmpty(motorFamily))
             {
                 var lxdProductStringProductFamily = lxdMotorIdentity.CreateChild<LXDLocalizedElement>("ProductFamily");
                 lxdProductStringProductFamily.RID = "ProductFamily";
-                lxdProductStringProductFamily.CDATA = innerText1.Trim();
+                lxdProductStringProductFamily.CDATA = motorFamily.Trim();
             }
             else
             {
@@ -509,12 +509,12 @@ namespace SelleVik.Mdxf
             // EquivalentCircuit group throws here first.
             lxdProductStringProductInfoText.CDATA = GetKennung(mdxfXmlDocument);
 
-            if (motorIdentity.SelectSingleNode("MotorName") is XmlElement {InnerText: { } innerText2} &&
-                !string.IsNullOrEmpty(innerText2))
+            if (motorIdentity.SelectSingleNode("MotorName") is XmlElement {InnerText: { } motorName} &&
+                !string.IsNullOrEmpty(motorName))
             {
                 var lxdProductStringProductName = lxdMotorIdentity.CreateChild<LXDLocalizedElement>("ProductName");
                 lxdProductStringProductName.RID = "ProductName";
-                lxdProductStringProductName.CDATA = innerText2.Trim();
+                lxdProductStringProductName.CDATA = motorName.Trim();
             }
             else
             {
@@ -678,24 +678,24 @@ namespace SelleVik.Mdxf
                 throw new Exception(Definitions.GetFormattedString(MdxfResources.MissingElement, "PropertyGroup_EquivalentCircuit"));
             }
 
-            if (mdxfCommonData.SelectSingleNode("MotorType") is XmlElement {InnerText: { } innerText3} &&
-                !string.IsNullOrEmpty(innerText3))
+            if (mdxfCommonData.SelectSingleNode("MotorType") is XmlElement {InnerText: { } rawMotorType} &&
+                !string.IsNullOrEmpty(rawMotorType))
             {
-                mdxfMotorType = innerText3.Trim();
+                mdxfMotorType = rawMotorType.Trim();
             }
             else
             {
                 throw new Exception(Definitions.GetFormattedString(MdxfResources.MissingOrInvalidEntry, "MotorType"));
             }
 
-            if (mdxfEquivalentCircuit.SelectSingleNode("Circuit") is XmlElement {InnerText: { } innerText2} &&
-                !string.IsNullOrEmpty(innerText2))
+            if (mdxfEquivalentCircuit.SelectSingleNode("Circuit") is XmlElement {InnerText: { } circuit} &&
+                !string.IsNullOrEmpty(circuit))
             {
                 // After Trim, a value made only of whitespace becomes empty. In that case the
                 // motor is marked InComplete and no item is written, even though the check above
                 // saw non-empty text. Text that was empty from the start throws instead.
-                innerText2 = innerText2.Trim();
-                if (string.IsNullOrEmpty(innerText2))
+                circuit = circuit.Trim();
+                if (string.IsNullOrEmpty(circuit))
                 {
                     lxdMotor.InComplete = true;
                 }
@@ -703,7 +703,7 @@ namespace SelleVik.Mdxf
                 {
                     // Any circuit value other than "Star" is written as "Dreieck".
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameAllgemeineDaten, "Schaltung",
-                        innerText2.Equals("Star") ? "Stern" : "Dreieck", null);
+                        circuit.Equals("Star") ? "Stern" : "Dreieck", null);
                 }
             }
             else
@@ -711,18 +711,18 @@ namespace SelleVik.Mdxf
                 throw new Exception(Definitions.GetFormattedString(MdxfResources.MissingOrInvalidEntry, "Circuit"));
             }
 
-            if (mdxfCommonData.SelectSingleNode("RatedPower") is XmlElement {InnerText: { } innerText4} &&
-                !string.IsNullOrEmpty(innerText4))
+            if (mdxfCommonData.SelectSingleNode("RatedPower") is XmlElement {InnerText: { } ratedPower} &&
+                !string.IsNullOrEmpty(ratedPower))
             {
-                innerText4 = innerText4.Trim();
-                if (string.IsNullOrEmpty(innerText4))
+                ratedPower = ratedPower.Trim();
+                if (string.IsNullOrEmpty(ratedPower))
                 {
                     lxdMotor.InComplete = true;
                 }
                 else
                 {
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameAllgemeineDaten, "PN",
-                        CreateNumericValueWithDecimalDigits(innerText4, 2), "kW");
+                        CreateNumericValueWithDecimalDigits(ratedPower, 2), "kW");
                 }
             }
             else
@@ -730,18 +730,18 @@ namespace SelleVik.Mdxf
                 throw new Exception(Definitions.GetFormattedString(MdxfResources.MissingOrInvalidEntry, "RatedPower"));
             }
 
-            if (mdxfCommonData.SelectSingleNode("RatedSpeed") is XmlElement {InnerText: { } innerText5} &&
-                !string.IsNullOrEmpty(innerText5))
+            if (mdxfCommonData.SelectSingleNode("RatedSpeed") is XmlElement {InnerText: { } ratedSpeed} &&
+                !string.IsNullOrEmpty(ratedSpeed))
             {
-                innerText5 = innerText5.Trim();
-                if (string.IsNullOrEmpty(innerText5))
+                ratedSpeed = ratedSpeed.Trim();
+                if (string.IsNullOrEmpty(ratedSpeed))
                 {
                     lxdMotor.InComplete = true;
                 }
                 else
                 {
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameAllgemeineDaten, "nN",
-                        CreateNumericValueWithDecimalDigits(innerText5, 0), "rpm");
+                        CreateNumericValueWithDecimalDigits(ratedSpeed, 0), "rpm");
                 }
             }
             else
@@ -749,18 +749,18 @@ namespace SelleVik.Mdxf
                 throw new Exception(Definitions.GetFormattedString(MdxfResources.MissingOrInvalidEntry, "RatedSpeed"));
             }
 
-            if (mdxfCommonData.SelectSingleNode("RatedCurrent") is XmlElement {InnerText: { } innerText6} &&
-                !string.IsNullOrEmpty(innerText6))
+            if (mdxfCommonData.SelectSingleNode("RatedCurrent") is XmlElement {InnerText: { } ratedCurrent} &&
+                !string.IsNullOrEmpty(ratedCurrent))
             {
-                innerText6 = innerText6.Trim();
-                if (string.IsNullOrEmpty(innerText6))
+                ratedCurrent = ratedCurrent.Trim();
+                if (string.IsNullOrEmpty(ratedCurrent))
                 {
                     lxdMotor.InComplete = true;
                 }
                 else
                 {
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameAllgemeineDaten, "IN",
-                        CreateNumericValueWithDecimalDigits(innerText6, 3), "A");
+                        CreateNumericValueWithDecimalDigits(ratedCurrent, 3), "A");
                 }
             }
             else
@@ -769,18 +769,18 @@ namespace SelleVik.Mdxf
                     "RatedCurrent"));
             }
 
-            if (mdxfCommonData.SelectSingleNode("RatedFrequency") is XmlElement {InnerText: { } innerText7} &&
-                !string.IsNullOrEmpty(innerText7))
+            if (mdxfCommonData.SelectSingleNode("RatedFrequency") is XmlElement {InnerText: { } ratedFrequency} &&
+                !string.IsNullOrEmpty(ratedFrequency))
             {
-                innerText7 = innerText7.Trim();
-                if (string.IsNullOrEmpty(innerText7))
+                ratedFrequency = ratedFrequency.Trim();
+                if (string.IsNullOrEmpty(ratedFrequency))
                 {
                     lxdMotor.InComplete = true;
                 }
                 else
                 {
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameAllgemeineDaten, "fN",
-                        CreateNumericValueWithDecimalDigits(innerText7, 1), "Hz");
+                        CreateNumericValueWithDecimalDigits(ratedFrequency, 1), "Hz");
                 }
             }
             else
@@ -789,18 +789,18 @@ namespace SelleVik.Mdxf
                     "RatedFrequency"));
             }
 
-            if (mdxfCommonData.SelectSingleNode("RatedVoltage") is XmlElement {InnerText: { } innerText8} &&
-                !string.IsNullOrEmpty(innerText8))
+            if (mdxfCommonData.SelectSingleNode("RatedVoltage") is XmlElement {InnerText: { } ratedVoltage} &&
+                !string.IsNullOrEmpty(ratedVoltage))
             {
-                innerText8 = innerText8.Trim();
-                if (string.IsNullOrEmpty(innerText8))
+                ratedVoltage = ratedVoltage.Trim();
+                if (string.IsNullOrEmpty(ratedVoltage))
                 {
                     lxdMotor.InComplete = true;
                 }
                 else
                 {
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameAllgemeineDaten, "UN",
-                        CreateNumericValueWithDecimalDigits(innerText8, 0), "V");
+                        CreateNumericValueWithDecimalDigits(ratedVoltage, 0), "V");
                 }
             }
             else
@@ -808,18 +808,18 @@ namespace SelleVik.Mdxf
                 throw new Exception(Definitions.GetFormattedString(MdxfResources.MissingOrInvalidEntry, "RatedVoltage"));
             }
 
-            if (mdxfCommonData.SelectSingleNode("RatedCosinePhi") is XmlElement {InnerText: { } innerText9} &&
-                !string.IsNullOrEmpty(innerText9))
+            if (mdxfCommonData.SelectSingleNode("RatedCosinePhi") is XmlElement {InnerText: { } ratedCosinePhi} &&
+                !string.IsNullOrEmpty(ratedCosinePhi))
             {
-                innerText9 = innerText9.Trim();
-                if (string.IsNullOrEmpty(innerText9))
+                ratedCosinePhi = ratedCosinePhi.Trim();
+                if (string.IsNullOrEmpty(ratedCosinePhi))
                 {
                     lxdMotor.InComplete = true;
                 }
                 else
                 {
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameAllgemeineDaten, "cos phi",
-                        CreateNumericValueWithDecimalDigits(innerText9, 2), null);
+                        CreateNumericValueWithDecimalDigits(ratedCosinePhi, 2), null);
                 }
             }
             else
@@ -828,18 +828,18 @@ namespace SelleVik.Mdxf
                     "RatedCosinePhi"));
             }
 
-            if (mdxfCommonData.SelectSingleNode("UltimateMotorCurrent") is XmlElement {InnerText: { } innerText10} &&
-                !string.IsNullOrEmpty(innerText10))
+            if (mdxfCommonData.SelectSingleNode("UltimateMotorCurrent") is XmlElement {InnerText: { } ultimateMotorCurrent} &&
+                !string.IsNullOrEmpty(ultimateMotorCurrent))
             {
-                innerText10 = innerText10.Trim();
-                if (string.IsNullOrEmpty(innerText10))
+                ultimateMotorCurrent = ultimateMotorCurrent.Trim();
+                if (string.IsNullOrEmpty(ultimateMotorCurrent))
                 {
                     lxdMotor.InComplete = true;
                 }
                 else
                 {
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameAllgemeineDaten, "Imax",
-                        CreateNumericValueWithDecimalDigits(innerText10, 1), "A");
+                        CreateNumericValueWithDecimalDigits(ultimateMotorCurrent, 1), "A");
                 }
             }
             else
@@ -848,18 +848,18 @@ namespace SelleVik.Mdxf
                     "UltimateMotorCurrent"));
             }
 
-            if (mdxfCommonData.SelectSingleNode("UltimateMotorSpeed") is XmlElement {InnerText: { } innerText11} &&
-                !string.IsNullOrEmpty(innerText11))
+            if (mdxfCommonData.SelectSingleNode("UltimateMotorSpeed") is XmlElement {InnerText: { } ultimateMotorSpeed} &&
+                !string.IsNullOrEmpty(ultimateMotorSpeed))
             {
-                innerText11 = innerText11.Trim();
-                if (string.IsNullOrEmpty(innerText11))
+                ultimateMotorSpeed = ultimateMotorSpeed.Trim();
+                if (string.IsNullOrEmpty(ultimateMotorSpeed))
                 {
                     lxdMotor.InComplete = true;
                 }
                 else
                 {
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameAllgemeineDaten, "nmax",
-                        CreateNumericValueWithDecimalDigits(innerText11, 0), "rpm");
+                        CreateNumericValueWithDecimalDigits(ultimateMotorSpeed, 0), "rpm");
                 }
             }
             else
@@ -872,11 +872,11 @@ namespace SelleVik.Mdxf
 
             //MDXF 1.0: No "Impulsstrom"
 
-            if (mdxfCommonData.SelectSingleNode("MomentOfInertia") is XmlElement {InnerText: not null} innerText13 &&
-                !string.IsNullOrEmpty(innerText13.InnerText))
+            if (mdxfCommonData.SelectSingleNode("MomentOfInertia") is XmlElement {InnerText: not null} momentOfInertiaElement &&
+                !string.IsNullOrEmpty(momentOfInertiaElement.InnerText))
             {
                 CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameAllgemeineDaten, "J",
-                    CreateNumericValueWithDecimalDigits(innerText13.InnerText.Trim(), 2), "kgcm²");
+                    CreateNumericValueWithDecimalDigits(momentOfInertiaElement.InnerText.Trim(), 2), "kgcm²");
             }
         }
 
@@ -896,18 +896,18 @@ namespace SelleVik.Mdxf
                 throw new Exception(Definitions.GetFormattedString(MdxfResources.MissingElement, "PropertyGroup_EquivalentCircuit"));
             }
 
-            if (mdxfPropertyGroup.SelectSingleNode("StatorResistance") is XmlElement {InnerText: { } innerText4} &&
-                !string.IsNullOrEmpty(innerText4))
+            if (mdxfPropertyGroup.SelectSingleNode("StatorResistance") is XmlElement {InnerText: { } statorResistance} &&
+                !string.IsNullOrEmpty(statorResistance))
             {
-                innerText4 = innerText4.Trim();
-                if (string.IsNullOrEmpty(innerText4))
+                statorResistance = statorResistance.Trim();
+                if (string.IsNullOrEmpty(statorResistance))
                 {
                     lxdMotor.InComplete = true;
                 }
                 else
                 {
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameEinsträngigesErsatzschaltbild,
-                        "Rs (Strang)", CreateNumericValueWithDecimalDigits(innerText4, 4), "Ohm");
+                        "Rs (Strang)", CreateNumericValueWithDecimalDigits(statorResistance, 4), "Ohm");
                 }
             }
             else
@@ -916,17 +916,17 @@ namespace SelleVik.Mdxf
                     "StatorResistance"));
             }
 
-            string text1 = null;
-            if (mdxfPropertyGroup.SelectSingleNode("MutualInductance") is XmlElement {InnerText: { } innerText5} &&
-                !string.IsNullOrEmpty(innerText5))
+            string mutualInductance = null;
+            if (mdxfPropertyGroup.SelectSingleNode("MutualInductance") is XmlElement {InnerText: { } rawMutualInductance} &&
+                !string.IsNullOrEmpty(rawMutualInductance))
             {
-                text1 = innerText5.Trim();
+                mutualInductance = rawMutualInductance.Trim();
             }
 
             // MutualInductance, RotorResistance and MagnetisingCurrent are only required for the
             // two asynchronous motor types. For synchronous types, a missing value is silently
             // skipped.
-            if (string.IsNullOrEmpty(text1))
+            if (string.IsNullOrEmpty(mutualInductance))
             {
                 if (!string.IsNullOrEmpty(mdxfMotorType) && (mdxfMotorType.Equals("Asynchronous servo motor") ||
                                                              mdxfMotorType.Equals("Three-phase AC motor")))
@@ -937,19 +937,19 @@ namespace SelleVik.Mdxf
             else
             {
                 CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameEinsträngigesErsatzschaltbild, "Lh",
-                    CreateNumericValueWithDecimalDigits(text1, 1), "mH");
+                    CreateNumericValueWithDecimalDigits(mutualInductance, 1), "mH");
             }
 
             //2016-Dec-13: Editing of "LssAbsolut" is not possible, since its an instantaneous control request.
 
-            string text2 = null;
-            if (mdxfPropertyGroup.SelectSingleNode("RotorResistance") is XmlElement {InnerText: { } innerText6} &&
-                !string.IsNullOrEmpty(innerText6))
+            string rotorResistance = null;
+            if (mdxfPropertyGroup.SelectSingleNode("RotorResistance") is XmlElement {InnerText: { } rawRotorResistance} &&
+                !string.IsNullOrEmpty(rawRotorResistance))
             {
-                text2 = innerText6.Trim();
+                rotorResistance = rawRotorResistance.Trim();
             }
 
-            if (string.IsNullOrEmpty(text2))
+            if (string.IsNullOrEmpty(rotorResistance))
             {
                 if (!string.IsNullOrEmpty(mdxfMotorType) && (mdxfMotorType.Equals("Asynchronous servo motor") ||
                                                              mdxfMotorType.Equals("Three-phase AC motor")))
@@ -960,21 +960,21 @@ namespace SelleVik.Mdxf
             else
             {
                 CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameEinsträngigesErsatzschaltbild,
-                    "R2' (Strang)", CreateNumericValueWithDecimalDigits(text2, 4), "Ohm");
+                    "R2' (Strang)", CreateNumericValueWithDecimalDigits(rotorResistance, 4), "Ohm");
             }
 
-            if (mdxfPropertyGroup.SelectSingleNode("StatorLeakageInductance") is XmlElement {InnerText: { } innerText7} &&
-                !string.IsNullOrEmpty(innerText7))
+            if (mdxfPropertyGroup.SelectSingleNode("StatorLeakageInductance") is XmlElement {InnerText: { } statorLeakageInductance} &&
+                !string.IsNullOrEmpty(statorLeakageInductance))
             {
-                innerText7 = innerText7.Trim();
-                if (string.IsNullOrEmpty(innerText7))
+                statorLeakageInductance = statorLeakageInductance.Trim();
+                if (string.IsNullOrEmpty(statorLeakageInductance))
                 {
                     lxdMotor.InComplete = true;
                 }
                 else
                 {
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameEinsträngigesErsatzschaltbild,
-                        "L1s", CreateNumericValueWithDecimalDigits(innerText7, 3), "mH");
+                        "L1s", CreateNumericValueWithDecimalDigits(statorLeakageInductance, 3), "mH");
                 }
             }
             else
@@ -985,14 +985,14 @@ namespace SelleVik.Mdxf
 
             //2016-Dec-13: Editing of "L2sStrich" is not possible, since its an instantaneous control request.
 
-            string text3 = null;
-            if (mdxfPropertyGroup.SelectSingleNode("MagnetisingCurrent") is XmlElement {InnerText: { } innerText10} &&
-                !string.IsNullOrEmpty(innerText10))
+            string magnetisingCurrent = null;
+            if (mdxfPropertyGroup.SelectSingleNode("MagnetisingCurrent") is XmlElement {InnerText: { } rawMagnetisingCurrent} &&
+                !string.IsNullOrEmpty(rawMagnetisingCurrent))
             {
-                text3 = innerText10.Trim();
+                magnetisingCurrent = rawMagnetisingCurrent.Trim();
             }
 
-            if (string.IsNullOrEmpty(text3))
+            if (string.IsNullOrEmpty(magnetisingCurrent))
             {
                 if (!string.IsNullOrEmpty(mdxfMotorType) && (mdxfMotorType.Equals("Asynchronous servo motor") ||
                                                              mdxfMotorType.Equals("Three-phase AC motor")))
@@ -1003,35 +1003,35 @@ namespace SelleVik.Mdxf
             else
             {
                 CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameEinsträngigesErsatzschaltbild,
-                    "IµN (Strang)", CreateNumericValueWithDecimalDigits(text3, 2), "A");
+                    "IµN (Strang)", CreateNumericValueWithDecimalDigits(magnetisingCurrent, 2), "A");
             }
 
-            string text4 = null;
-            if (mdxfPropertyGroup.SelectSingleNode("LdAbsolut") is XmlElement {InnerText: { } innerText11} &&
-                !string.IsNullOrEmpty(innerText11))
+            string ldAbsolut = null;
+            if (mdxfPropertyGroup.SelectSingleNode("LdAbsolut") is XmlElement {InnerText: { } rawLdAbsolut} &&
+                !string.IsNullOrEmpty(rawLdAbsolut))
             {
-                text4 = innerText11.Trim();
+                ldAbsolut = rawLdAbsolut.Trim();
             }
 
             // Ld and Lq are optional for every motor type. They are not in the sort list, so they
             // end up after the sorted entries.
-            if (!string.IsNullOrEmpty(text4))
+            if (!string.IsNullOrEmpty(ldAbsolut))
             {
                 CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameEinsträngigesErsatzschaltbild,
-                    "Ld (absolut)", CreateNumericValueWithDecimalDigits(text4, 3), "mH");
+                    "Ld (absolut)", CreateNumericValueWithDecimalDigits(ldAbsolut, 3), "mH");
             }
 
-            string text5 = null;
-            if (mdxfPropertyGroup.SelectSingleNode("LqAbsolut") is XmlElement {InnerText: { } innerText12} &&
-                !string.IsNullOrEmpty(innerText12))
+            string lqAbsolut = null;
+            if (mdxfPropertyGroup.SelectSingleNode("LqAbsolut") is XmlElement {InnerText: { } rawLqAbsolut} &&
+                !string.IsNullOrEmpty(rawLqAbsolut))
             {
-                text5 = innerText12.Trim();
+                lqAbsolut = rawLqAbsolut.Trim();
             }
 
-            if (!string.IsNullOrEmpty(text5))
+            if (!string.IsNullOrEmpty(lqAbsolut))
             {
                 CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameEinsträngigesErsatzschaltbild,
-                    "Lq (absolut)", CreateNumericValueWithDecimalDigits(text5, 3), "mH");
+                    "Lq (absolut)", CreateNumericValueWithDecimalDigits(lqAbsolut, 3), "mH");
             }
         }
 
@@ -1070,13 +1070,13 @@ namespace SelleVik.Mdxf
             {
                 var mdxfElementName = string.Format("Saturation_Lh{0}", i);
 
-                if (mdxfPropertyGroup.SelectSingleNode(mdxfElementName) is XmlElement {InnerText: { } innerText6} &&
-                    !string.IsNullOrEmpty(innerText6))
+                if (mdxfPropertyGroup.SelectSingleNode(mdxfElementName) is XmlElement {InnerText: { } saturation} &&
+                    !string.IsNullOrEmpty(saturation))
                 {
                     var lxdItemName = string.Format("L{0}/Ln", i);
 
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameLhSättigungskennlinie, lxdItemName,
-                        innerText6.Trim(), "%");
+                        saturation.Trim(), "%");
                 }
             }
         }
@@ -1110,13 +1110,13 @@ namespace SelleVik.Mdxf
             {
                 var mdxfElementName = string.Format("Saturation_Lss{0}", i);
 
-                if (mdxfPropertyGroup.SelectSingleNode(mdxfElementName) is XmlElement {InnerText: { } innerText6} &&
-                    !string.IsNullOrEmpty(innerText6))
+                if (mdxfPropertyGroup.SelectSingleNode(mdxfElementName) is XmlElement {InnerText: { } saturation} &&
+                    !string.IsNullOrEmpty(saturation))
                 {
                     var lxdItemName = string.Format("L{0}/Ln", i);
 
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameLssSättigungskennlinie, lxdItemName,
-                        innerText6.Trim(), "%");
+                        saturation.Trim(), "%");
                 }
             }
         }
@@ -1143,24 +1143,24 @@ namespace SelleVik.Mdxf
             {
                 var mdxfElementName = string.Format("I2t_x{0}", i);
 
-                if (mdxfPropertyGroup.SelectSingleNode(mdxfElementName) is XmlElement {InnerText: { } innerText5} &&
-                    !string.IsNullOrEmpty(innerText5))
+                if (mdxfPropertyGroup.SelectSingleNode(mdxfElementName) is XmlElement {InnerText: { } xValue} &&
+                    !string.IsNullOrEmpty(xValue))
                 {
                     var lxdItemName = string.Format("n{0}/nn", i);
 
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameS1Kennlinie, lxdItemName,
-                        innerText5.Trim(), "%");
+                        xValue.Trim(), "%");
                 }
 
-                var mdxfElementName2 = string.Format("I2t_y{0}", i);
+                var mdxfYElementName = string.Format("I2t_y{0}", i);
 
-                if (mdxfPropertyGroup.SelectSingleNode(mdxfElementName2) is XmlElement {InnerText: { } innerText6} &&
-                    !string.IsNullOrEmpty(innerText6))
+                if (mdxfPropertyGroup.SelectSingleNode(mdxfYElementName) is XmlElement {InnerText: { } yValue} &&
+                    !string.IsNullOrEmpty(yValue))
                 {
                     var lxdItemName = string.Format("I{0}/In", i);
 
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameS1Kennlinie, lxdItemName,
-                        innerText6.Trim(), "%");
+                        yValue.Trim(), "%");
                 }
             }
         }
@@ -1184,10 +1184,10 @@ namespace SelleVik.Mdxf
 
             // The sensor type is written even when it is empty after trimming, and it is not
             // formatted as a number.
-            if (generalValues.SelectSingleNode("TemperatureSensorType") is XmlElement {InnerText: { } innerText1})
+            if (generalValues.SelectSingleNode("TemperatureSensorType") is XmlElement {InnerText: { } sensorType})
             {
                 CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameTemperatursensor, "Sensor",
-                    innerText1.Trim(), null);
+                    sensorType.Trim(), null);
             }
         }
 
@@ -1210,36 +1210,36 @@ namespace SelleVik.Mdxf
             // InComplete.
             if (generalValues.SelectSingleNode("I2t_InfluenceOfWinding") is not XmlElement
                 {
-                    InnerText: { } value1
+                    InnerText: { } rawInfluenceOfWinding
                 })
             {
                 throw new Exception(Definitions.GetFormattedString(MdxfResources.MissingElement, "I2t_InfluenceOfWinding"));
             }
 
-            var innerText = value1.Trim();
-            if (string.IsNullOrEmpty(innerText))
+            var influenceOfWinding = rawInfluenceOfWinding.Trim();
+            if (string.IsNullOrEmpty(influenceOfWinding))
             {
                 lxdMotor.InComplete = true;
             }
             else
             {
                 CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameThermischerMotorschutz, "Q1e/Qe",
-                    CreateNumericValueWithDecimalDigits(innerText, 0), "%");
+                    CreateNumericValueWithDecimalDigits(influenceOfWinding, 0), "%");
             }
 
             //Q2e/Qe: NOT USED.
 
-            if (generalValues.SelectSingleNode("I2t_ThermalTimeConstantWinding") is XmlElement {InnerText: { } value2})
+            if (generalValues.SelectSingleNode("I2t_ThermalTimeConstantWinding") is XmlElement {InnerText: { } rawThermalTimeConstantWinding})
             {
-                var innerText2 = value2.Trim();
-                if (string.IsNullOrEmpty(innerText2))
+                var thermalTimeConstantWinding = rawThermalTimeConstantWinding.Trim();
+                if (string.IsNullOrEmpty(thermalTimeConstantWinding))
                 {
                     lxdMotor.InComplete = true;
                 }
                 else
                 {
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameThermischerMotorschutz, "t1",
-                        CreateNumericValueWithDecimalDigits(innerText2, 1), "min");
+                        CreateNumericValueWithDecimalDigits(thermalTimeConstantWinding, 1), "min");
                 }
             }
             else
@@ -1248,10 +1248,10 @@ namespace SelleVik.Mdxf
                     MdxfResources.MissingElement, "I2t_ThermalTimeConstantWinding"));
             }
 
-            if (generalValues.SelectSingleNode("I2t_ThermalTimeConstantLaminations") is XmlElement {InnerText: { } value4})
+            if (generalValues.SelectSingleNode("I2t_ThermalTimeConstantLaminations") is XmlElement {InnerText: { } rawThermalTimeConstantLaminations})
             {
-                var innerText4 = value4.Trim();
-                if (string.IsNullOrEmpty(innerText4))
+                var thermalTimeConstantLaminations = rawThermalTimeConstantLaminations.Trim();
+                if (string.IsNullOrEmpty(thermalTimeConstantLaminations))
                 {
                     lxdMotor.InComplete = true;
                     // Returning here is the same as falling through, because t2 is the last entry
@@ -1259,7 +1259,7 @@ namespace SelleVik.Mdxf
                     return;
                 }
                 CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameThermischerMotorschutz, "t2",
-                    CreateNumericValueWithDecimalDigits(innerText4, 1), "min");
+                    CreateNumericValueWithDecimalDigits(thermalTimeConstantLaminations, 1), "min");
             }
             else
             {
@@ -1369,10 +1369,10 @@ namespace SelleVik.Mdxf
                 throw new Exception(Definitions.GetFormattedString(MdxfResources.MissingElement, "PropertyGroup_EquivalentCircuit"));
             }
 
-            if (mdxfEquivalentCircuitData.SelectSingleNode("EmfConstant") is XmlElement {InnerText: { } innerText4} &&
-                !string.IsNullOrEmpty(innerText4))
+            if (mdxfEquivalentCircuitData.SelectSingleNode("EmfConstant") is XmlElement {InnerText: { } rawEmfConstant} &&
+                !string.IsNullOrEmpty(rawEmfConstant))
             {
-                kell = innerText4.Trim();
+                kell = rawEmfConstant.Trim();
             }
             else
             {
@@ -1439,24 +1439,24 @@ namespace SelleVik.Mdxf
             {
                 var mdxfElementName = string.Format("MagnetCurrentCharacteristic_x{0}", i);
 
-                if (mdxfPropertyGroup.SelectSingleNode(mdxfElementName) is XmlElement {InnerText: { } innerText5} &&
-                    !string.IsNullOrEmpty(innerText5))
+                if (mdxfPropertyGroup.SelectSingleNode(mdxfElementName) is XmlElement {InnerText: { } xValue} &&
+                    !string.IsNullOrEmpty(xValue))
                 {
                     var lxdItemName = string.Format("I{0}/I0", i);
 
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameStromabhängigkeitKtFaktor,
-                        lxdItemName, innerText5.Trim(), "%");
+                        lxdItemName, xValue.Trim(), "%");
                 }
 
-                var mdxfElementName2 = string.Format("MagnetCurrentCharacteristic_y{0}", i);
+                var mdxfYElementName = string.Format("MagnetCurrentCharacteristic_y{0}", i);
 
-                if (mdxfPropertyGroup.SelectSingleNode(mdxfElementName2) is XmlElement { InnerText: { } innerText6 } &&
-                    !string.IsNullOrEmpty(innerText6))
+                if (mdxfPropertyGroup.SelectSingleNode(mdxfYElementName) is XmlElement { InnerText: { } yValue } &&
+                    !string.IsNullOrEmpty(yValue))
                 {
                     var lxdItemName = string.Format("kT{0}/kT0", i);
 
                     CreateLxdMotorDataItem(lxdMotor.MotorDataSet, LxdMdsPartitionNameStromabhängigkeitKtFaktor,
-                        lxdItemName, innerText6.Trim(), "%");
+                        lxdItemName, yValue.Trim(), "%");
                 }
             }
         }
