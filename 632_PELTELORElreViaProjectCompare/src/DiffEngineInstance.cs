@@ -38,12 +38,12 @@ namespace PELTELOR.ElreVia.ProjectCompare
 			_yVec = _fileVec[1].Undiscarded;
 			// Diagonals k = x - y run from minus the left count to plus the right count. The extra
 			// slots leave room for the k-1 and k+1 reads one step past either end.
-			int num = _fileVec[0].NondiscardedLines + _fileVec[1].NondiscardedLines + 3;
-			_fDiag = new int[num];
+			int nDiagLen = _fileVec[0].NondiscardedLines + _fileVec[1].NondiscardedLines + 3;
+			_fDiag = new int[nDiagLen];
 			// The offset maps diagonal k to an array index. With 3 left elements the offset is 4,
 			// so k = -4 lands at index 0.
 			_nFDiagOff = _fileVec[1].NondiscardedLines + 1;
-			_bDiag = new int[num];
+			_bDiag = new int[nDiagLen];
 			_nBDiagOff = _fileVec[1].NondiscardedLines + 1;
 			CompareSeq(0, _fileVec[0].NondiscardedLines, 0, _fileVec[1].NondiscardedLines);
 			// The diagonal arrays are only needed while CompareSeq runs.
@@ -62,23 +62,22 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		private Change BuildScript(bool[] changed0, int nLen0, bool[] changed1, int nLen1)
 		{
 			Change change = null;
-		    for ( int num = nLen0, num2 = nLen1; num >= 0 || num2 >= 0; num--, num2-- )
+		    for ( int nIndex0 = nLen0, nIndex1 = nLen1; nIndex0 >= 0 || nIndex1 >= 0; nIndex0--, nIndex1-- )
 			{
-				bool flag = changed0[num] || changed1[num2];
-				if ( flag )
+				if ( changed0[nIndex0] || changed1[nIndex1] )
 				{
-					int num3 = num;
-					int num4 = num2;
-					while ( changed0[num] )
+					int nEnd0 = nIndex0;
+					int nEnd1 = nIndex1;
+					while ( changed0[nIndex0] )
 					{
-						num--;
+						nIndex0--;
 					}
 
-					while ( changed1[num2] )
+					while ( changed1[nIndex1] )
 					{
-						num2--;
+						nIndex1--;
 					}
-					change = new Change(num, num2, num3 - num, num4 - num2, change);
+					change = new Change(nIndex0, nIndex1, nEnd0 - nIndex0, nEnd1 - nIndex1, change);
 				}
 			}
 			return change;
@@ -130,15 +129,15 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		        return;
 		    }
 
-		    // Splits at the middle snake. bDiag gives the x on diagonal num, and y = x - num. Each
+		    // Splits at the middle snake. bDiag gives the x on diagonal nDiag, and y = x - nDiag. Each
 		    // half is then solved on its own.
-		    int num = Diag(nXoff, nXlim, nYoff, nYlim);
+		    int nDiag = Diag(nXoff, nXlim, nYoff, nYlim);
 		    int nCost = _nCost;
-		    int prevProcessedSynchPoint = _fDiag[_nFDiagOff + num];
-		    int num2 = _bDiag[_nBDiagOff + num];
+		    int prevProcessedSynchPoint = _fDiag[_nFDiagOff + nDiag];
+		    int nXMid = _bDiag[_nBDiagOff + nDiag];
 		    System.Diagnostics.Debug.Assert(nCost != 1);
-		    CompareSeq(nXoff, num2, nYoff, num2 - num);
-		    CompareSeq(num2, nXlim, num2 - num, nYlim);
+		    CompareSeq(nXoff, nXMid, nYoff, nXMid - nDiag);
+		    CompareSeq(nXMid, nXlim, nXMid - nDiag, nYlim);
 		}
 
 		/// <summary>
@@ -152,193 +151,192 @@ namespace PELTELOR.ElreVia.ProjectCompare
 			int[] bDiag = _bDiag;
 			int[] xVec = _xVec;
 			int[] yVec = _yVec;
-			int num = nXoff - nYlim;
-			int num2 = nXlim - nYoff;
-			int num3 = nXoff - nYoff;
-			int num4 = nXlim - nYlim;
-			int num5 = num3;
-			int num6 = num3;
-			int num7 = num4;
-			int num8 = num4;
+			int nDMin = nXoff - nYlim;
+			int nDMax = nXlim - nYoff;
+			int nFMid = nXoff - nYoff;
+			int nBMid = nXlim - nYlim;
+			int nFMin = nFMid;
+			int nFMax = nFMid;
+			int nBMin = nBMid;
+			int nBMax = nBMid;
 			// When the gap between the start and end diagonals is odd, the paths can only meet
 			// after a forward step. When it is even, they meet after a backward step.
-			bool flag = ((num3 - num4) & 1) != 0;
-			fDiag[_nFDiagOff + num3] = nXoff;
-			bDiag[_nBDiagOff + num4] = nXlim;
-			int result = 1;
+			bool bOdd = ((nFMid - nBMid) & 1) != 0;
+			fDiag[_nFDiagOff + nFMid] = nXoff;
+			bDiag[_nBDiagOff + nBMid] = nXlim;
+			int nRound = 1;
 			while ( true )
 			{
-				bool flag2 = false;
-				if ( num5 > num )
+				bool bBigSnake = false;
+				if ( nFMin > nDMin )
 				{
 					// The -1 and int.MaxValue sentinels just outside the searched range keep the
 					// neighbour choice from picking them.
-					fDiag[_nFDiagOff + --num5 - 1] = -1;
+					fDiag[_nFDiagOff + --nFMin - 1] = -1;
 				}
 				else
 				{
-					num5++;
+					nFMin++;
 				}
-				if ( num6 < num2 )
+				if ( nFMax < nDMax )
 				{
-					fDiag[_nFDiagOff + ++num6 + 1] = -1;
+					fDiag[_nFDiagOff + ++nFMax + 1] = -1;
 				}
 				else
 				{
-					num6--;
+					nFMax--;
 				}
-				int num9 = num6;
-				while ( num9 >= num5 )
+				int nDiag = nFMax;
+				while ( nDiag >= nFMin )
 				{
-					int num10 = fDiag[_nFDiagOff + num9 - 1];
-					int num11 = fDiag[_nFDiagOff + num9 + 1];
-					int num13;
-					if ( num10 >= num11 )
+					int nXLow = fDiag[_nFDiagOff + nDiag - 1];
+					int nXHigh = fDiag[_nFDiagOff + nDiag + 1];
+					int nX;
+					if ( nXLow >= nXHigh )
 					{
-						int num12 = num10 + 1;
-						num13 = num12;
+						nX = nXLow + 1;
 					}
 					else
 					{
-						num13 = num11;
+						nX = nXHigh;
 					}
-					int num14 = num13;
-					int num15 = num13 - num9;
-					while ( num13 < nXlim && num15 < nYlim && xVec[num13] == yVec[num15] )
+					int nOldX = nX;
+					int nY = nX - nDiag;
+					while ( nX < nXlim && nY < nYlim && xVec[nX] == yVec[nY] )
 					{
-						num13++;
-						num15++;
+						nX++;
+						nY++;
 					}
 					// A snake longer than 20 makes this round eligible for the heuristic below.
-					if ( num13 - num14 > 20 )
+					if ( nX - nOldX > 20 )
 					{
-						flag2 = true;
+						bBigSnake = true;
 					}
-					fDiag[_nFDiagOff + num9] = num13;
-					if ( flag && num7 <= num9 && num9 <= num8 && bDiag[_nBDiagOff + num9] <= fDiag[_nFDiagOff + num9] )
+					fDiag[_nFDiagOff + nDiag] = nX;
+					if ( bOdd && nBMin <= nDiag && nDiag <= nBMax && bDiag[_nBDiagOff + nDiag] <= fDiag[_nFDiagOff + nDiag] )
 					{
-						_nCost = 2 * result - 1;
-						return num9;
+						_nCost = 2 * nRound - 1;
+						return nDiag;
 					}
-					num9 -= 2;
+					nDiag -= 2;
 				}
-				if ( num7 > num )
+				if ( nBMin > nDMin )
 				{
-					bDiag[_nBDiagOff + --num7 - 1] = int.MaxValue;
+					bDiag[_nBDiagOff + --nBMin - 1] = int.MaxValue;
 				}
 				else
 				{
-					num7++;
+					nBMin++;
 				}
-				if ( num8 < num2 )
+				if ( nBMax < nDMax )
 				{
-					bDiag[_nBDiagOff + ++num8 + 1] = int.MaxValue;
+					bDiag[_nBDiagOff + ++nBMax + 1] = int.MaxValue;
 				}
 				else
 				{
-					num8--;
+					nBMax--;
 				}
-				num9 = num8;
-				while ( num9 >= num7 )
+				nDiag = nBMax;
+				while ( nDiag >= nBMin )
 				{
-					int num16 = bDiag[_nBDiagOff + num9 - 1];
-					int num17 = bDiag[_nBDiagOff + num9 + 1];
-					int num19;
-					if ( num16 < num17 )
+					int nXLow = bDiag[_nBDiagOff + nDiag - 1];
+					int nXHigh = bDiag[_nBDiagOff + nDiag + 1];
+					int nX;
+					if ( nXLow < nXHigh )
 					{
-						num19 = num16;
+						nX = nXLow;
 					}
 					else
 					{
-						num19 = num17 - 1;
+						nX = nXHigh - 1;
 					}
-					int num18 = num19;
-					int num20 = num19 - num9;
-					while ( num19 > nXoff && num20 > nYoff && xVec[num19 - 1] == yVec[num20 - 1] )
+					int nOldX = nX;
+					int nY = nX - nDiag;
+					while ( nX > nXoff && nY > nYoff && xVec[nX - 1] == yVec[nY - 1] )
 					{
-						num19--;
-						num20--;
+						nX--;
+						nY--;
 					}
-					if ( num18 - num19 > 20 )
+					if ( nOldX - nX > 20 )
 					{
-						flag2 = true;
+						bBigSnake = true;
 					}
-					bDiag[_nBDiagOff + num9] = num19;
-					if ( !flag && num5 <= num9 && num9 <= num6 && bDiag[_nBDiagOff + num9] <= fDiag[_nFDiagOff + num9] )
+					bDiag[_nBDiagOff + nDiag] = nX;
+					if ( !bOdd && nFMin <= nDiag && nDiag <= nFMax && bDiag[_nBDiagOff + nDiag] <= fDiag[_nFDiagOff + nDiag] )
 					{
-						_nCost = 2 * result;
-						return num9;
+						_nCost = 2 * nRound;
+						return nDiag;
 					}
-					num9 -= 2;
+					nDiag -= 2;
 				}
 				// Only past 200 rounds, with a long snake and _bHeuristic set, does the search
 				// give up the optimum and return the best long diagonal found.
-				if ( result <= _snipLimitSteps || !flag2 || !_bHeuristic )
+				if ( nRound <= _snipLimitSteps || !bBigSnake || !_bHeuristic )
 				{
-					result++;
+					nRound++;
 					continue;
 				}
-				int num21 = 0;
-				int result2 = -1;
-				num9 = num6;
-				while ( num9 >= num5 )
+				int nBest = 0;
+				int nBestPos = -1;
+				nDiag = nFMax;
+				while ( nDiag >= nFMin )
 				{
-					int num22 = num9 - num3;
+					int nDrift = nDiag - nFMid;
 					// A candidate must be far ahead compared with its drift from the middle
 					// diagonal, and must end on at least 20 matching elements.
-					if ( (fDiag[_nFDiagOff + num9] - nXoff) * 2 - num22 > 12 * (result + Math.Abs(num22)) && fDiag[_nFDiagOff + num9] * 2 - num22 > num21 && fDiag[_nFDiagOff + num9] - nXoff > 20 && fDiag[_nFDiagOff + num9] - num9 - nYoff > 20 )
+					if ( (fDiag[_nFDiagOff + nDiag] - nXoff) * 2 - nDrift > 12 * (nRound + Math.Abs(nDrift)) && fDiag[_nFDiagOff + nDiag] * 2 - nDrift > nBest && fDiag[_nFDiagOff + nDiag] - nXoff > 20 && fDiag[_nFDiagOff + nDiag] - nDiag - nYoff > 20 )
 					{
 						int i;
 						for ( i = 1; i <= 20; i++ )
 						{
-							if ( _xVec[fDiag[_nFDiagOff + num9] - i] != _yVec[fDiag[_nFDiagOff + num9] - num9 - i] )
+							if ( _xVec[fDiag[_nFDiagOff + nDiag] - i] != _yVec[fDiag[_nFDiagOff + nDiag] - nDiag - i] )
 							{
 								break;
 							}
 						}
 						if ( i == 21 )
 						{
-							num21 = fDiag[_nFDiagOff + num9] * 2 - num22;
-							result2 = num9;
+							nBest = fDiag[_nFDiagOff + nDiag] * 2 - nDrift;
+							nBestPos = nDiag;
 						}
 					}
-					num9 -= 2;
+					nDiag -= 2;
 				}
-				if ( num21 > 0 )
+				if ( nBest > 0 )
 				{
-					_nCost = 2 * result - 1;
-					return result2;
+					_nCost = 2 * nRound - 1;
+					return nBestPos;
 				}
 
-				num21 = 0;
-				num9 = num8;
-				while ( num9 >= num7 )
+				nBest = 0;
+				nDiag = nBMax;
+				while ( nDiag >= nBMin )
 				{
-					int num23 = num9 - num4;
-					if ( (nXlim - bDiag[_nBDiagOff + num9]) * 2 + num23 > 12 * (result + Math.Abs(num23)) && (nXlim - bDiag[_nBDiagOff + num9]) * 2 + num23 > num21 && nXlim - bDiag[_nBDiagOff + num9] > 20 && nYlim - (bDiag[_nBDiagOff + num9] - num9) > 20 )
+					int nDrift = nDiag - nBMid;
+					if ( (nXlim - bDiag[_nBDiagOff + nDiag]) * 2 + nDrift > 12 * (nRound + Math.Abs(nDrift)) && (nXlim - bDiag[_nBDiagOff + nDiag]) * 2 + nDrift > nBest && nXlim - bDiag[_nBDiagOff + nDiag] > 20 && nYlim - (bDiag[_nBDiagOff + nDiag] - nDiag) > 20 )
 					{
 						int j;
 						for ( j = 0; j < 20; j++ )
 						{
-							if ( _xVec[bDiag[_nBDiagOff + num9] + j] != _yVec[bDiag[_nBDiagOff + num9] - num9 + j] )
+							if ( _xVec[bDiag[_nBDiagOff + nDiag] + j] != _yVec[bDiag[_nBDiagOff + nDiag] - nDiag + j] )
 							{
 								break;
 							}
 						}
 						if ( j == 20 )
 						{
-							num21 = (nXlim - bDiag[_nBDiagOff + num9]) * 2 + num23;
-							result2 = num9;
+							nBest = (nXlim - bDiag[_nBDiagOff + nDiag]) * 2 + nDrift;
+							nBestPos = nDiag;
 						}
 					}
-					num9 -= 2;
+					nDiag -= 2;
 				}
-				if ( num21 > 0 )
+				if ( nBest > 0 )
 				{
-					_nCost = 2 * result - 1;
-					return result2;
+					_nCost = 2 * nRound - 1;
+					return nBestPos;
 				}
-				result++;
+				nRound++;
 			}
 		}
 
