@@ -40,17 +40,17 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		internal void ShiftBoundaries(FileData f)
 		{
 		    bool[] changedFlag = this.ChangedFlag;
-			bool[] changedFlag2 = f.ChangedFlag;
+			bool[] otherChangedFlag = f.ChangedFlag;
 			int i = 0;
 			int j = 0;
 			int bufferedLines = this.BufferedLines;
-			int num = -1;
-			int num2 = -1;
+			int preceding = -1;
+			int otherPreceding = -1;
 			while (true)
 			{
 				while (i < bufferedLines && !changedFlag[1 + i])
 				{
-					for (; changedFlag2[1 + j++]; num2 = j)
+					for (; otherChangedFlag[1 + j++]; otherPreceding = j)
 					{
 					}
 					i++;
@@ -59,27 +59,27 @@ namespace PELTELOR.ElreVia.ProjectCompare
 				{
 					break;
 				}
-				int num3 = i;
-				int num4 = j;
-				int num5;
+				int start = i;
+				int otherStart = j;
+				int end;
 				while (true)
 				{
 					while (i < bufferedLines && changedFlag[1 + i])
 					{
 						i++;
 					}
-					num5 = i;
-					if (num5 == bufferedLines || this._equivs[num3] != this._equivs[num5] || changedFlag2[1 + j] || (num >= 0 && num3 == num) || (num2 >= 0 && num4 == num2))
+					end = i;
+					if (end == bufferedLines || this._equivs[start] != this._equivs[end] || otherChangedFlag[1 + j] || (preceding >= 0 && start == preceding) || (otherPreceding >= 0 && otherStart == otherPreceding))
 					{
 						break;
 					}
-					changedFlag[1 + num5++] = true;
-					changedFlag[1 + num3++] = false;
+					changedFlag[1 + end++] = true;
+					changedFlag[1 + start++] = false;
 					i++;
 					j++;
 				}
-				num = i;
-				num2 = j;
+				preceding = i;
+				otherPreceding = j;
 			}
 		}
 
@@ -99,23 +99,23 @@ namespace PELTELOR.ElreVia.ProjectCompare
 
 		private void Discard(byte[] discards)
 		{
-			int num = this.BufferedLines;
-			int num2 = 0;
-			for (int i = 0; i < num; i++)
+			int bufferedLines = this.BufferedLines;
+			int undiscardedCount = 0;
+			for (int i = 0; i < bufferedLines; i++)
 			{
 				// Discarded elements skip the core comparison and are flagged as changed right
 				// away.
 				if (this._owner.NoDiscards || discards[i] == 0)
 				{
-					this.Undiscarded[num2] = this._equivs[i];
-					this.RealIndices[num2++] = i;
+					this.Undiscarded[undiscardedCount] = this._equivs[i];
+					this.RealIndices[undiscardedCount++] = i;
 				}
 				else
 				{
 					this.ChangedFlag[1 + i] = true;
 				}
 			}
-			this.NondiscardedLines = num2;
+			this.NondiscardedLines = undiscardedCount;
 		}
 
 		/// <summary>
@@ -124,8 +124,8 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		/// </summary>
 		private void FilterDiscards(byte[] discards)
 		{
-			int num = this.BufferedLines;
-			for (int i = 0; i < num; i++)
+			int bufferedLines = this.BufferedLines;
+			for (int i = 0; i < bufferedLines; i++)
 			{
 				if (discards[i] == 2)
 				{
@@ -133,35 +133,35 @@ namespace PELTELOR.ElreVia.ProjectCompare
 				}
 				else if (discards[i] != 0)
 				{
-					int num2;
-					int num3 = 0;
-					for (num2 = i; num2 < num; num2++)
+					int pos;
+					int provisional = 0;
+					for (pos = i; pos < bufferedLines; pos++)
 					{
-						if (discards[num2] == 0)
+						if (discards[pos] == 0)
 						{
 							break;
 						}
-						if (discards[num2] == 2)
+						if (discards[pos] == 2)
 						{
-							num3++;
+							provisional++;
 						}
 					}
 
-					while (num2 > i && discards[num2 - 1] == 2)
+					while (pos > i && discards[pos - 1] == 2)
 					{
-						discards[num2 = num2 - 1] = 0;
-						num3--;
+						discards[pos = pos - 1] = 0;
+						provisional--;
 					}
 
-					int num4 = num2 - i;
+					int runLength = pos - i;
 					// If more than a quarter of the run is provisional, all of them are kept.
-					if (num3 * 4 > num4)
+					if (provisional * 4 > runLength)
 					{
-						while (num2 > i)
+						while (pos > i)
 						{
-							if (discards[num2 = num2 - 1] == 2)
+							if (discards[pos = pos - 1] == 2)
 							{
-								discards[num2] = 0;
+								discards[pos] = 0;
 							}
 						}
 					}
@@ -169,89 +169,89 @@ namespace PELTELOR.ElreVia.ProjectCompare
 					{
 						// Sub-runs of at least this many provisionals are kept. For a run of 64,
 						// 16 gives 5.
-						int num5 = 1;
-						int j = num4 / 4;
+						int minimumSubrun = 1;
+						int j = runLength / 4;
 						while ((j = j >> 2) > 0)
 						{
-							num5 *= 2;
+							minimumSubrun *= 2;
 						}
-						num5++;
+						minimumSubrun++;
 
-						num2 = 0;
-						int num6 = 0;
-						for (; num2 < num4; num2++)
+						pos = 0;
+						int consecutive = 0;
+						for (; pos < runLength; pos++)
 						{
-							if (discards[i + num2] != 2)
+							if (discards[i + pos] != 2)
 							{
-								num6 = 0;
+								consecutive = 0;
 							}
-							else if (num5 == ++num6)
+							else if (minimumSubrun == ++consecutive)
 							{
-								num2 -= num6;
+								pos -= consecutive;
 							}
-							else if (num5 < num6)
+							else if (minimumSubrun < consecutive)
 							{
-								discards[i + num2] = 0;
+								discards[i + pos] = 0;
 							}
 						}
 
-						num2 = 0;
-						num6 = 0;
+						pos = 0;
+						consecutive = 0;
 						// Keeps provisionals at the run's head until three definite discards in a
 						// row, or one definite discard after the first eight.
-						while (num2 < num4)
+						while (pos < runLength)
 						{
-							if (num2 >= 8 && discards[i + num2] == 1)
+							if (pos >= 8 && discards[i + pos] == 1)
 							{
 								break;
 							}
-							if (discards[i + num2] == 2)
+							if (discards[i + pos] == 2)
 							{
-								num6 = 0;
-								discards[i + num2] = 0;
+								consecutive = 0;
+								discards[i + pos] = 0;
 							}
-							else if (discards[i + num2] == 0)
+							else if (discards[i + pos] == 0)
 							{
-								num6 = 0;
+								consecutive = 0;
 							}
 							else
 							{
-								num6++;
+								consecutive++;
 							}
-							if (num6 == 3)
+							if (consecutive == 3)
 							{
 								break;
 							}
-							num2++;
+							pos++;
 						}
 						// Points i at the run's last element; the outer loop then moves past it.
-						i += num4 - 1;
-						num2 = 0;
-						num6 = 0;
-						while (num2 < num4)
+						i += runLength - 1;
+						pos = 0;
+						consecutive = 0;
+						while (pos < runLength)
 						{
-							if (num2 >= 8 && discards[i - num2] == 1)
+							if (pos >= 8 && discards[i - pos] == 1)
 							{
 								break;
 							}
-							if (discards[i - num2] == 2)
+							if (discards[i - pos] == 2)
 							{
-								num6 = 0;
-								discards[i - num2] = 0;
+								consecutive = 0;
+								discards[i - pos] = 0;
 							}
-							else if (discards[i - num2] == 0)
+							else if (discards[i - pos] == 0)
 							{
-								num6 = 0;
+								consecutive = 0;
 							}
 							else
 							{
-								num6++;
+								consecutive++;
 							}
-							if (num6 == 3)
+							if (consecutive == 3)
 							{
 								break;
 							}
-							num2++;
+							pos++;
 						}
 					}
 				}
@@ -260,12 +260,12 @@ namespace PELTELOR.ElreVia.ProjectCompare
 
 		private int[] EquivCount()
 		{
-			int[] array = new int[this._owner.EquivMax];
+			int[] counts = new int[this._owner.EquivMax];
 			for (int i = 0; i < this.BufferedLines; i++)
 			{
-				array[this._equivs[i]]++;
+				counts[this._equivs[i]]++;
 			}
-			return array;
+			return counts;
 		}
 
 		/// <summary>
@@ -275,30 +275,30 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		private byte[] Discardable(int[] counts)
 		{
 			int bufferedLines = this.BufferedLines;
-			byte[] array = new byte[bufferedLines];
+			byte[] discards = new byte[bufferedLines];
 			int[] equivs = this._equivs;
-			int num = 5;
-			int num2 = bufferedLines / 64;
-			while ((num2 = num2 >> 2) > 0)
+			int threshold = 5;
+			int scale = bufferedLines / 64;
+			while ((scale = scale >> 2) > 0)
 			{
-				num *= 2;
+				threshold *= 2;
 			}
 			for (int i = 0; i < bufferedLines; i++)
 			{
 				if (equivs[i] != 0)
 				{
-					int num3 = counts[equivs[i]];
-					if (num3 == 0)
+					int count = counts[equivs[i]];
+					if (count == 0)
 					{
-						array[i] = 1;
+						discards[i] = 1;
 					}
-					else if (num3 > num)
+					else if (count > threshold)
 					{
-						array[i] = 2;
+						discards[i] = 2;
 					}
 				}
 			}
-			return array;
+			return discards;
 		}
 
 		private void Clear()
