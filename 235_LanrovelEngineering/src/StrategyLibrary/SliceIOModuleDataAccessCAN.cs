@@ -126,13 +126,13 @@ namespace Lanrovel.Engineering.StrategyLibrary
       {
         return false;
       }
-      int num;
-      if (!int.TryParse(description.Identity.EncodedType, out num))
+      int moduleID;
+      if (!int.TryParse(description.Identity.EncodedType, out moduleID))
       {
         return false;
       }
       // Digital covers both the input block 1..153 and the output block 257..409.
-      return (num >= 1 && num <= 153) || (num >= 257 && num <= 409);
+      return (moduleID >= 1 && moduleID <= 153) || (moduleID >= 257 && moduleID <= 409);
     }
 
     public bool IsAnalog(IDeviceModule module)
@@ -146,13 +146,13 @@ namespace Lanrovel.Engineering.StrategyLibrary
       {
         return false;
       }
-      int num;
-      if (!int.TryParse(description.Identity.EncodedType, out num))
+      int moduleID;
+      if (!int.TryParse(description.Identity.EncodedType, out moduleID))
       {
         return false;
       }
       // Analog covers both the input block 1025..1177 and the output block 1281..1433.
-      return (num >= 1025 && num <= 1177) || (num >= 1281 && num <= 1433);
+      return (moduleID >= 1025 && moduleID <= 1177) || (moduleID >= 1281 && moduleID <= 1433);
     }
 
     public bool IsCounter(IDeviceModule module)
@@ -166,13 +166,13 @@ namespace Lanrovel.Engineering.StrategyLibrary
       {
         return false;
       }
-      int num;
-      if (!int.TryParse(description.Identity.EncodedType, out num))
+      int moduleID;
+      if (!int.TryParse(description.Identity.EncodedType, out moduleID))
       {
         return false;
       }
       // Type 2497 counts as a counter and is also the only type IsSSI accepts.
-      return (num >= 2241 && num <= 2244) || num == 2497;
+      return (moduleID >= 2241 && moduleID <= 2244) || moduleID == 2497;
     }
 
     private bool IsOfType(IDeviceModule module, int typeNumber)
@@ -186,8 +186,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
       {
         return false;
       }
-      int num;
-      return int.TryParse(description.Identity.EncodedType, out num) && num == typeNumber;
+      int moduleID;
+      return int.TryParse(description.Identity.EncodedType, out moduleID) && moduleID == typeNumber;
     }
 
     /// <summary>
@@ -196,7 +196,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
     /// </summary>
     public bool IsSpecifiedModule(IDeviceModule module, SliceIOModuleType sliceIOModuleType)
     {
-      int num = 0;
+      int moduleID = 0;
       if (module == null)
       {
         return false;
@@ -209,23 +209,23 @@ namespace Lanrovel.Engineering.StrategyLibrary
       switch (sliceIOModuleType)
       {
         case SliceIOModuleType.STR001_ECI:
-          num = 3841;
+          moduleID = 3841;
           break;
         case SliceIOModuleType.STM310_1PT100_2DIGI_IN_OUT_STD:
-          num = 3905;
+          moduleID = 3905;
           break;
         case SliceIOModuleType.EPM_S620_INC_2DIGI01:
-          num = 2305;
+          moduleID = 2305;
           break;
         case SliceIOModuleType.RSM_ABBA:
-          num = 3585;
+          moduleID = 3585;
           break;
         case SliceIOModuleType.RSM_AB:
-          num = 3649;
+          moduleID = 3649;
           break;
       }
-      int num2;
-      return int.TryParse(description.Identity.EncodedType, out num2) && num2 == num;
+      int numericEncodedType;
+      return int.TryParse(description.Identity.EncodedType, out numericEncodedType) && numericEncodedType == moduleID;
     }
 
     public bool IsSSI(IDeviceModule module)
@@ -239,8 +239,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
       {
         return false;
       }
-      int num;
-      return int.TryParse(description.Identity.EncodedType, out num) && num == 2497;
+      int moduleID;
+      return int.TryParse(description.Identity.EncodedType, out moduleID) && moduleID == 2497;
     }
 
     public bool IsInput(IDeviceModule module)
@@ -254,14 +254,14 @@ namespace Lanrovel.Engineering.StrategyLibrary
       {
         return false;
       }
-      int num;
-      if (!int.TryParse(description.Identity.EncodedType, out num))
+      int moduleID;
+      if (!int.TryParse(description.Identity.EncodedType, out moduleID))
       {
         return false;
       }
       // Direction is independent of digital or analog: the input blocks are 1..153 and 1025..1177.
       // A type outside all blocks is neither input nor output.
-      return (num >= 1 && num <= 153) || (num >= 1025 && num <= 1177);
+      return (moduleID >= 1 && moduleID <= 153) || (moduleID >= 1025 && moduleID <= 1177);
     }
 
     public bool IsOutput(IDeviceModule module)
@@ -275,12 +275,12 @@ namespace Lanrovel.Engineering.StrategyLibrary
       {
         return false;
       }
-      int num;
-      if (!int.TryParse(description.Identity.EncodedType, out num))
+      int moduleID;
+      if (!int.TryParse(description.Identity.EncodedType, out moduleID))
       {
         return false;
       }
-      return (num >= 257 && num <= 409) || (num >= 1281 && num <= 1433);
+      return (moduleID >= 257 && moduleID <= 409) || (moduleID >= 1281 && moduleID <= 1433);
     }
 
     /// <summary>
@@ -371,15 +371,15 @@ namespace Lanrovel.Engineering.StrategyLibrary
     /// </summary>
     public int GetModuleOffset(IDeviceModule module, bool digitalModules, bool analogModules, bool inputModules, bool outputModules, bool counterModules)
     {
-      int num = 0;
-      bool flag = false;
+      int offset = 0;
+      bool moduleFound = false;
       IDevice device = this.DeviceModuleManager.GetDevice(module);
-      bool flag2 = this.IsSpecifiedModule(module, SliceIOModuleType.STR001_ECI);
-      bool flag3 = this.IsSpecifiedModule(module, SliceIOModuleType.STM310_1PT100_2DIGI_IN_OUT_STD);
-      bool flag4 = this.IsSpecifiedModule(module, SliceIOModuleType.EPM_S620_INC_2DIGI01);
-      bool flag5 = this.IsSpecifiedModule(module, SliceIOModuleType.RSM_ABBA);
-      bool flag6 = this.IsSpecifiedModule(module, SliceIOModuleType.RSM_AB);
-      bool flag7 = this.IsOfType(module, 1281);
+      bool isStr001Eci = this.IsSpecifiedModule(module, SliceIOModuleType.STR001_ECI);
+      bool isStm310 = this.IsSpecifiedModule(module, SliceIOModuleType.STM310_1PT100_2DIGI_IN_OUT_STD);
+      bool isEpmS620 = this.IsSpecifiedModule(module, SliceIOModuleType.EPM_S620_INC_2DIGI01);
+      bool isRsmAbba = this.IsSpecifiedModule(module, SliceIOModuleType.RSM_ABBA);
+      bool isRsmAb = this.IsSpecifiedModule(module, SliceIOModuleType.RSM_AB);
+      bool isType1281 = this.IsOfType(module, 1281);
       // GetDescription is dereferenced without a null check, so every module of the device must
       // have a description.
       foreach (IDeviceModule deviceModule in this.DeviceModuleManager.GetDeviceModules(device))
@@ -388,47 +388,47 @@ namespace Lanrovel.Engineering.StrategyLibrary
         {
           if (deviceModule == module)
           {
-            flag = true;
+            moduleFound = true;
             break;
           }
-          bool flag8 = false;
+          bool categoryMatches = false;
           if (digitalModules && this.IsDigital(deviceModule))
           {
-            flag8 = true;
+            categoryMatches = true;
           }
           else if (analogModules && this.IsAnalog(deviceModule))
           {
-            flag8 = true;
+            categoryMatches = true;
           }
-          else if (counterModules || flag2 || flag3 || flag4 || flag5 || flag6 || flag7)
+          else if (counterModules || isStr001Eci || isStm310 || isEpmS620 || isRsmAbba || isRsmAb || isType1281)
           {
             if (this.IsCounter(deviceModule) || this.IsSpecifiedModule(deviceModule, SliceIOModuleType.STR001_ECI) || this.IsSpecifiedModule(deviceModule, SliceIOModuleType.STM310_1PT100_2DIGI_IN_OUT_STD) || this.IsSpecifiedModule(deviceModule, SliceIOModuleType.EPM_S620_INC_2DIGI01) || this.IsSpecifiedModule(deviceModule, SliceIOModuleType.RSM_ABBA) || this.IsSpecifiedModule(deviceModule, SliceIOModuleType.RSM_AB) || this.IsOfType(deviceModule, 1281))
             {
-              num++;
+              offset++;
             }
           }
-          bool flag9 = false;
+          bool directionMatches = false;
           if (inputModules && this.IsInput(deviceModule))
           {
-            flag9 = true;
+            directionMatches = true;
           }
           else if (outputModules && this.IsOutput(deviceModule))
           {
-            flag9 = true;
+            directionMatches = true;
           }
           // A module adds one here only if it matches both the category (digital or analog) and
           // the direction (input or output).
-          if (flag8 && flag9)
+          if (categoryMatches && directionMatches)
           {
-            num++;
+            offset++;
           }
         }
       }
-      if (!flag)
+      if (!moduleFound)
       {
         throw new InvalidOperationException("Module not found!");
       }
-      return num;
+      return offset;
     }
 
     /// <summary>
@@ -438,8 +438,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
     /// </summary>
     public int GetCounterIndex5400Offset(IDeviceModule module)
     {
-      int num = 1;
-      bool flag = false;
+      int offset = 1;
+      bool moduleFound = false;
       IDevice device = this.DeviceModuleManager.GetDevice(module);
       foreach (IDeviceModule deviceModule in this.DeviceModuleManager.GetDeviceModules(device))
       {
@@ -450,17 +450,17 @@ namespace Lanrovel.Engineering.StrategyLibrary
           // first channel.
           if (deviceModule == module)
           {
-            flag = true;
+            moduleFound = true;
             break;
           }
-          num += numberOfChannels;
+          offset += numberOfChannels;
         }
       }
-      if (!flag)
+      if (!moduleFound)
       {
         throw new InvalidOperationException("Module not found!");
       }
-      return num;
+      return offset;
     }
 
     /// <summary>
@@ -470,9 +470,9 @@ namespace Lanrovel.Engineering.StrategyLibrary
     /// </summary>
     public int GetCounterIndexOffset(IDeviceModule module, int index)
     {
-      int num = 1;
-      int num2 = 1;
-      bool flag = false;
+      int offset = 1;
+      int step = 1;
+      bool moduleFound = false;
       IDevice device = this.DeviceModuleManager.GetDevice(module);
       foreach (IDeviceModule deviceModule in this.DeviceModuleManager.GetDeviceModules(device))
       {
@@ -486,7 +486,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
               // adds nothing.
               continue;
             }
-            num2 = 2;
+            step = 2;
             break;
           case 0x5440:
             if (!this.IsSpecifiedModule(deviceModule, SliceIOModuleType.STM310_1PT100_2DIGI_IN_OUT_STD))
@@ -499,42 +499,42 @@ namespace Lanrovel.Engineering.StrategyLibrary
             {
               continue;
             }
-            num2 = 15;
+            step = 15;
             break;
           case 0x5430:
             if (!this.IsSpecifiedModule(deviceModule, SliceIOModuleType.STR001_ECI))
             {
               continue;
             }
-            num2 = 15;
+            step = 15;
             break;
           case 0x5450:
             if (!this.IsSpecifiedModule(deviceModule, SliceIOModuleType.RSM_ABBA) && !this.IsSpecifiedModule(deviceModule, SliceIOModuleType.RSM_AB))
             {
               continue;
             }
-            num2 = 8;
+            step = 8;
             break;
           case 0x5650:
             if (!this.IsSpecifiedModule(deviceModule, SliceIOModuleType.RSM_ABBA) && !this.IsSpecifiedModule(deviceModule, SliceIOModuleType.RSM_AB))
             {
               continue;
             }
-            num2 = 8;
+            step = 8;
             break;
         }
         if (deviceModule == module)
         {
-          flag = true;
+          moduleFound = true;
           break;
         }
-        num += num2;
+        offset += step;
       }
-      if (!flag)
+      if (!moduleFound)
       {
         throw new InvalidOperationException("Module not found!");
       }
-      return num;
+      return offset;
     }
 
     /// <summary>
@@ -542,8 +542,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
     /// </summary>
     public int GetCounterIndex5410Offset(IDeviceModule module)
     {
-      int num = 1;
-      bool flag = false;
+      int offset = 1;
+      bool moduleFound = false;
       IDevice device = this.DeviceModuleManager.GetDevice(module);
       foreach (IDeviceModule deviceModule in this.DeviceModuleManager.GetDeviceModules(device))
       {
@@ -551,17 +551,17 @@ namespace Lanrovel.Engineering.StrategyLibrary
         {
           if (deviceModule == module)
           {
-            flag = true;
+            moduleFound = true;
             break;
           }
-          num++;
+          offset++;
         }
       }
-      if (!flag)
+      if (!moduleFound)
       {
         throw new InvalidOperationException("Module not found!");
       }
-      return num;
+      return offset;
     }
 
     /// <summary>
@@ -583,11 +583,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
       int channelOffset = this.GetChannelOffset(module);
       for (int i = 0; i < this.GetNumberOfChannels(module); i++)
       {
-        int num = channelOffset + i;
-        int num2 = (int)((double)num / 8.0) + 1;
-        int bitNumber = num % 8;
+        int channelPosition = channelOffset + i;
+        int subIndex = (int)((double)channelPosition / 8.0) + 1;
+        int bitNumber = channelPosition % 8;
         IDevice device = this.DeviceModuleManager.GetDevice(module);
-        IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(24578, num2));
+        IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(24578, subIndex));
         if (parameter != null)
         {
           IParameterResult parameterResult = this.ParameterManager.Read(parameter);
@@ -619,11 +619,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
       int channelOffset = this.GetChannelOffset(module);
       for (int i = 0; i < this.GetNumberOfChannels(module); i++)
       {
-        int num = channelOffset + i;
-        int num2 = (int)((double)num / 8.0) + 1;
-        int bitNumber = num % 8;
+        int channelPosition = channelOffset + i;
+        int subIndex = (int)((double)channelPosition / 8.0) + 1;
+        int bitNumber = channelPosition % 8;
         IDevice device = this.DeviceModuleManager.GetDevice(module);
-        IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(24578, num2));
+        IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(24578, subIndex));
         if (parameter != null)
         {
           IParameterResult parameterResult = this.ParameterManager.Read(parameter);
@@ -651,32 +651,32 @@ namespace Lanrovel.Engineering.StrategyLibrary
       int channelOffset = this.GetChannelOffset(module);
       for (int i = 0; i < this.GetNumberOfChannels(module); i++)
       {
-        int num = channelOffset + i;
-        int num2 = (int)((double)num / 8.0) + 1;
-        int bitNumber = num % 8;
+        int channelPosition = channelOffset + i;
+        int subIndex = (int)((double)channelPosition / 8.0) + 1;
+        int bitNumber = channelPosition % 8;
         IDevice device = this.DeviceModuleManager.GetDevice(module);
-        IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(25090, num2));
+        IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(25090, subIndex));
         if (parameter != null)
         {
           IParameterResult parameterResult = this.ParameterManager.Read(parameter);
           if (!parameterResult.HasError)
           {
             values.Add("ChannelInverting." + i.ToString(), GetBitInValue((byte)parameterResult.ParameterValue.Value, bitNumber));
-            parameter = this.ParameterManager.GetParameter(device, new IndexId(25088, num2));
+            parameter = this.ParameterManager.GetParameter(device, new IndexId(25088, subIndex));
             if (parameter != null)
             {
               parameterResult = this.ParameterManager.Read(parameter);
               if (!parameterResult.HasError)
               {
                 values.Add("OutputState." + i.ToString(), GetBitInValue((byte)parameterResult.ParameterValue.Value, bitNumber));
-                parameter = this.ParameterManager.GetParameter(device, new IndexId(25094, num2));
+                parameter = this.ParameterManager.GetParameter(device, new IndexId(25094, subIndex));
                 if (parameter != null)
                 {
                   parameterResult = this.ParameterManager.Read(parameter);
                   if (!parameterResult.HasError)
                   {
                     values.Add("ErrorState." + i.ToString(), GetBitInValue((byte)parameterResult.ParameterValue.Value, bitNumber));
-                    parameter = this.ParameterManager.GetParameter(device, new IndexId(25095, num2));
+                    parameter = this.ParameterManager.GetParameter(device, new IndexId(25095, subIndex));
                     if (parameter != null)
                     {
                       parameterResult = this.ParameterManager.Read(parameter);
@@ -712,11 +712,11 @@ namespace Lanrovel.Engineering.StrategyLibrary
       int channelOffset = this.GetChannelOffset(module);
       for (int i = 0; i < this.GetNumberOfChannels(module); i++)
       {
-        int num = channelOffset + i;
-        int num2 = (int)((double)num / 8.0) + 1;
-        int bitNumber = num % 8;
+        int channelPosition = channelOffset + i;
+        int subIndex = (int)((double)channelPosition / 8.0) + 1;
+        int bitNumber = channelPosition % 8;
         IDevice device = this.DeviceModuleManager.GetDevice(module);
-        IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(25090, num2));
+        IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(25090, subIndex));
         if (parameter != null)
         {
           IParameterResult parameterResult = this.ParameterManager.Read(parameter);
@@ -727,43 +727,43 @@ namespace Lanrovel.Engineering.StrategyLibrary
             {
               bool bitValue = (bool)values[key];
               byte value = SetBitInValue((byte)parameterResult.ParameterValue.Value, bitNumber, bitValue);
-              IParameter parameter2 = this.ParameterManager.GetParameter(device, new IndexId(25088, num2));
-              if (parameter2 != null)
+              IParameter outputStateParameter = this.ParameterManager.GetParameter(device, new IndexId(25088, subIndex));
+              if (outputStateParameter != null)
               {
-                parameterResult = this.ParameterManager.Read(parameter2);
+                parameterResult = this.ParameterManager.Read(outputStateParameter);
                 if (!parameterResult.HasError)
                 {
                   key = "OutputState." + i.ToString();
                   if (values.ContainsKey(key))
                   {
                     bitValue = (bool)values[key];
-                    byte value2 = SetBitInValue((byte)parameterResult.ParameterValue.Value, bitNumber, bitValue);
-                    IParameter parameter3 = this.ParameterManager.GetParameter(device, new IndexId(25094, num2));
-                    if (parameter3 != null)
+                    byte outputStateBits = SetBitInValue((byte)parameterResult.ParameterValue.Value, bitNumber, bitValue);
+                    IParameter errorStateParameter = this.ParameterManager.GetParameter(device, new IndexId(25094, subIndex));
+                    if (errorStateParameter != null)
                     {
-                      parameterResult = this.ParameterManager.Read(parameter3);
+                      parameterResult = this.ParameterManager.Read(errorStateParameter);
                       if (!parameterResult.HasError)
                       {
                         key = "ErrorState." + i.ToString();
                         if (values.ContainsKey(key))
                         {
                           bitValue = (bool)values[key];
-                          byte value3 = SetBitInValue((byte)parameterResult.ParameterValue.Value, bitNumber, bitValue);
-                          IParameter parameter4 = this.ParameterManager.GetParameter(device, new IndexId(25095, num2));
-                          if (parameter4 != null)
+                          byte errorStateBits = SetBitInValue((byte)parameterResult.ParameterValue.Value, bitNumber, bitValue);
+                          IParameter errorValueParameter = this.ParameterManager.GetParameter(device, new IndexId(25095, subIndex));
+                          if (errorValueParameter != null)
                           {
-                            parameterResult = this.ParameterManager.Read(parameter4);
+                            parameterResult = this.ParameterManager.Read(errorValueParameter);
                             if (!parameterResult.HasError)
                             {
                               key = "ErrorValue." + i.ToString();
                               if (values.ContainsKey(key))
                               {
                                 bitValue = (bool)values[key];
-                                byte value4 = SetBitInValue((byte)parameterResult.ParameterValue.Value, bitNumber, bitValue);
-                                this.WriteParameterValue(parameter2, value2);
+                                byte errorValueBits = SetBitInValue((byte)parameterResult.ParameterValue.Value, bitNumber, bitValue);
+                                this.WriteParameterValue(outputStateParameter, outputStateBits);
                                 this.WriteParameterValue(parameter, value);
-                                this.WriteParameterValue(parameter3, value3);
-                                this.WriteParameterValue(parameter4, value4);
+                                this.WriteParameterValue(errorStateParameter, errorStateBits);
+                                this.WriteParameterValue(errorValueParameter, errorValueBits);
                               }
                             }
                           }
@@ -787,10 +787,10 @@ namespace Lanrovel.Engineering.StrategyLibrary
     private void GetModuleData(IDeviceModule module, Dictionary<string, object> values)
     {
       IDevice device = this.DeviceModuleManager.GetDevice(module);
-      int num = this.GetModuleOffset(module) + 1;
+      int subIndex = this.GetModuleOffset(module) + 1;
       for (int i = 12544; i < 12586; i++)
       {
-        IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(i, num));
+        IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(i, subIndex));
         if (parameter != null && (parameter.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess)
         {
           IParameterResult parameterResult = this.ParameterManager.Read(parameter);
@@ -806,24 +806,24 @@ namespace Lanrovel.Engineering.StrategyLibrary
       {
         return;
       }
-      int num2;
-      int num3;
-      IEnumerable<int> indexArray = this.GetIndexArray(module, out num2, out num3);
+      int numberOfChannels;
+      int subIndexChannelFunction;
+      IEnumerable<int> indexArray = this.GetIndexArray(module, out numberOfChannels, out subIndexChannelFunction);
       if (indexArray != null)
       {
-        foreach (int num4 in indexArray)
+        foreach (int index in indexArray)
         {
           // Subindices run consecutively from the module's first channel, one per channel. Key
           // part j is the channel relative to the module, starting at 0.
-          for (int j = 0; j < num2; j++)
+          for (int j = 0; j < numberOfChannels; j++)
           {
-            IParameter parameter2 = this.ParameterManager.GetParameter(device, new IndexId(num4, num3 + j));
-            if (parameter2 != null && (parameter2.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess)
+            IParameter channelParameter = this.ParameterManager.GetParameter(device, new IndexId(index, subIndexChannelFunction + j));
+            if (channelParameter != null && (channelParameter.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess)
             {
-              IParameterResult parameterResult2 = this.ParameterManager.Read(parameter2);
-              if (!parameterResult2.HasError)
+              IParameterResult channelResult = this.ParameterManager.Read(channelParameter);
+              if (!channelResult.HasError)
               {
-                values.Add("ChannelFunction." + j.ToString() + "." + num4.ToString(), parameterResult2.ParameterValue.Value);
+                values.Add("ChannelFunction." + j.ToString() + "." + index.ToString(), channelResult.ParameterValue.Value);
               }
             }
           }
@@ -839,8 +839,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
     {
       IDevice device = this.DeviceModuleManager.GetDevice(module);
       this.GetModuleData(module, values);
-      int num = this.GetCounterIndexOffset(module, 21568) + 1;
-      IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(21568, num));
+      int subIndex = this.GetCounterIndexOffset(module, 21568) + 1;
+      IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(21568, subIndex));
       if (parameter != null && (parameter.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess)
       {
         IParameterResult parameterResult = this.ParameterManager.Read(parameter);
@@ -849,17 +849,17 @@ namespace Lanrovel.Engineering.StrategyLibrary
           values.Add("ChannelFunction." + 1.ToString() + "." + 21568.ToString(), parameterResult.ParameterValue.Value);
         }
       }
-      num = this.GetCounterIndexOffset(module, 22080);
+      subIndex = this.GetCounterIndexOffset(module, 22080);
       // Channels 1..15 sit at subindex offset + i, so the offset itself is not read.
       for (int i = 1; i < 16; i++)
       {
-        IParameter parameter2 = this.ParameterManager.GetParameter(device, new IndexId(22080, num + i));
-        if (parameter2 != null && (parameter2.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess)
+        IParameter channelParameter = this.ParameterManager.GetParameter(device, new IndexId(22080, subIndex + i));
+        if (channelParameter != null && (channelParameter.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess)
         {
-          IParameterResult parameterResult2 = this.ParameterManager.Read(parameter2);
-          if (!parameterResult2.HasError)
+          IParameterResult channelResult = this.ParameterManager.Read(channelParameter);
+          if (!channelResult.HasError)
           {
-            values.Add("ChannelFunction." + i.ToString() + "." + 22080.ToString(), parameterResult2.ParameterValue.Value);
+            values.Add("ChannelFunction." + i.ToString() + "." + 22080.ToString(), channelResult.ParameterValue.Value);
           }
         }
       }
@@ -872,19 +872,19 @@ namespace Lanrovel.Engineering.StrategyLibrary
     private void SetModuleData(IDeviceModule module, Dictionary<string, object> values)
     {
       IDevice device = this.DeviceModuleManager.GetDevice(module);
-      int num = this.GetModuleOffset(module) + 1;
+      int subIndex = this.GetModuleOffset(module) + 1;
       for (int i = 12544; i < 12586; i++)
       {
-        IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(i, num));
+        IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(i, subIndex));
         if (parameter != null && (parameter.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess && this.ParameterManager.Read(parameter).HasError == false)
         {
           string key = "ModuleFunction." + i.ToString();
           if (values.ContainsKey(key))
           {
-            object obj = values[key];
-            if (obj != null)
+            object value = values[key];
+            if (value != null)
             {
-              this.WriteParameterValue(parameter, obj);
+              this.WriteParameterValue(parameter, value);
             }
           }
         }
@@ -893,25 +893,25 @@ namespace Lanrovel.Engineering.StrategyLibrary
       {
         return;
       }
-      int num2;
-      int num3;
-      IEnumerable<int> indexArray = this.GetIndexArray(module, out num2, out num3);
+      int numberOfChannels;
+      int subIndexChannelFunction;
+      IEnumerable<int> indexArray = this.GetIndexArray(module, out numberOfChannels, out subIndexChannelFunction);
       if (indexArray != null)
       {
-        foreach (int num4 in indexArray)
+        foreach (int index in indexArray)
         {
-          for (int j = 0; j < num2; j++)
+          for (int j = 0; j < numberOfChannels; j++)
           {
-            IParameter parameter2 = this.ParameterManager.GetParameter(device, new IndexId(num4, num3 + j));
-            if (parameter2 != null && (parameter2.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess && this.ParameterManager.Read(parameter2).HasError == false)
+            IParameter channelParameter = this.ParameterManager.GetParameter(device, new IndexId(index, subIndexChannelFunction + j));
+            if (channelParameter != null && (channelParameter.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess && this.ParameterManager.Read(channelParameter).HasError == false)
             {
-              string key2 = "ChannelFunction." + j.ToString() + "." + num4.ToString();
-              if (values.ContainsKey(key2))
+              string channelKey = "ChannelFunction." + j.ToString() + "." + index.ToString();
+              if (values.ContainsKey(channelKey))
               {
-                object obj2 = values[key2];
-                if (obj2 != null)
+                object channelValue = values[channelKey];
+                if (channelValue != null)
                 {
-                  this.WriteParameterValue(parameter2, obj2);
+                  this.WriteParameterValue(channelParameter, channelValue);
                 }
               }
             }
@@ -924,8 +924,8 @@ namespace Lanrovel.Engineering.StrategyLibrary
     {
       IDevice device = this.DeviceModuleManager.GetDevice(module);
       this.SetModuleData(module, values);
-      int num = this.GetCounterIndexOffset(module, 21568) + 1;
-      IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(21568, num));
+      int subIndex = this.GetCounterIndexOffset(module, 21568) + 1;
+      IParameter parameter = this.ParameterManager.GetParameter(device, new IndexId(21568, subIndex));
       if (parameter != null && (parameter.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess && this.ParameterManager.Read(parameter).HasError == false)
       {
         string key = "ChannelFunction." + 1.ToString() + "." + 21568.ToString();
@@ -934,19 +934,19 @@ namespace Lanrovel.Engineering.StrategyLibrary
           this.WriteParameterValue(parameter, values[key]);
         }
       }
-      num = this.GetCounterIndexOffset(module, 22080);
+      subIndex = this.GetCounterIndexOffset(module, 22080);
       for (int i = 1; i < 16; i++)
       {
-        IParameter parameter2 = this.ParameterManager.GetParameter(device, new IndexId(22080, num + i));
-        if (parameter2 != null && (parameter2.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess && this.ParameterManager.Read(parameter2).HasError == false)
+        IParameter channelParameter = this.ParameterManager.GetParameter(device, new IndexId(22080, subIndex + i));
+        if (channelParameter != null && (channelParameter.Attributes & ParameterAttributes.ReadAccess) == ParameterAttributes.ReadAccess && this.ParameterManager.Read(channelParameter).HasError == false)
         {
-          string key2 = "ChannelFunction." + i.ToString() + "." + 22080.ToString();
-          if (values.ContainsKey(key2))
+          string channelKey = "ChannelFunction." + i.ToString() + "." + 22080.ToString();
+          if (values.ContainsKey(channelKey))
           {
-            object obj = values[key2];
-            if (obj != null)
+            object value = values[channelKey];
+            if (value != null)
             {
-              this.WriteParameterValue(parameter2, obj);
+              this.WriteParameterValue(channelParameter, value);
             }
           }
         }
@@ -1001,7 +1001,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
     /// </summary>
     private static bool GetBitInValue(byte value, int bitNumber)
     {
-      return (value & (int)((byte)(1 << bitNumber))) > 0;
+      return (value & (byte)(1 << bitNumber)) > 0;
     }
 
     /// <summary>
@@ -1012,7 +1012,7 @@ namespace Lanrovel.Engineering.StrategyLibrary
     {
       if (bitValue)
       {
-        return (byte)((int)value | (1 << bitNumber));
+        return (byte)(value | (1 << bitNumber));
       }
       return (byte)(value & ~(1 << bitNumber));
     }
@@ -1033,9 +1033,9 @@ namespace Lanrovel.Engineering.StrategyLibrary
     /// </summary>
     private int GetAnalogChannelOffset(IDeviceModule module)
     {
-      int num = 0;
-      bool flag = false;
-      bool flag2 = this.IsInput(module);
+      int offset = 0;
+      bool moduleFound = false;
+      bool isInput = this.IsInput(module);
       IDevice device = this.DeviceModuleManager.GetDevice(module);
       using (IEnumerator<IDeviceModule> enumerator = (from deviceModule in this.DeviceModuleManager.GetDeviceModules(device)
                                                       select new
@@ -1051,22 +1051,22 @@ namespace Lanrovel.Engineering.StrategyLibrary
           IDeviceModule deviceModule = enumerator.Current;
           if (deviceModule == module)
           {
-            flag = true;
+            moduleFound = true;
             break;
           }
           // Direction is compared as input versus not input, so a module that is neither input nor
           // output is grouped with the outputs.
-          if (!this.IsDigital(deviceModule) && flag2 == this.IsInput(deviceModule))
+          if (!this.IsDigital(deviceModule) && isInput == this.IsInput(deviceModule))
           {
-            num += this.GetNumberOfChannels(deviceModule);
+            offset += this.GetNumberOfChannels(deviceModule);
           }
         }
       }
-      if (!flag)
+      if (!moduleFound)
       {
         throw new InvalidOperationException("Module not found!");
       }
-      return num;
+      return offset;
     }
 
     /// <summary>
@@ -1077,37 +1077,37 @@ namespace Lanrovel.Engineering.StrategyLibrary
     /// </summary>
     private int GetDigitalChannelOffset(IDeviceModule module)
     {
-      int num = 0;
-      bool flag = false;
-      bool flag2 = this.IsInput(module);
+      int offset = 0;
+      bool moduleFound = false;
+      bool isInput = this.IsInput(module);
       IDevice device = this.DeviceModuleManager.GetDevice(module);
       foreach (IDeviceModule deviceModule in this.DeviceModuleManager.GetDeviceModules(device))
       {
-        if (this.DescriptionManager.GetDescription(deviceModule).SlotType.Equals("SliceIO", StringComparison.OrdinalIgnoreCase) && this.IsDigital(deviceModule) && flag2 == this.IsInput(deviceModule))
+        if (this.DescriptionManager.GetDescription(deviceModule).SlotType.Equals("SliceIO", StringComparison.OrdinalIgnoreCase) && this.IsDigital(deviceModule) && isInput == this.IsInput(deviceModule))
         {
-          int num2 = 0;
+          int padding = 0;
           int numberOfChannels = this.GetNumberOfChannels(deviceModule);
-          int num3 = num % 8;
-          if (num3 > 0 && num3 + numberOfChannels > 8)
+          int usedInByte = offset % 8;
+          if (usedInByte > 0 && usedInByte + numberOfChannels > 8)
           {
-            num2 = 8 - num3;
+            padding = 8 - usedInByte;
           }
           // Padding is added for the target too, so its offset is the aligned start, but its own
           // channels are not added.
           if (deviceModule == module)
           {
-            num += num2;
-            flag = true;
+            offset += padding;
+            moduleFound = true;
             break;
           }
-          num += num2 + numberOfChannels;
+          offset += padding + numberOfChannels;
         }
       }
-      if (!flag)
+      if (!moduleFound)
       {
         throw new InvalidOperationException("Module not found!");
       }
-      return num;
+      return offset;
     }
 
     /// <summary>
