@@ -282,7 +282,7 @@ namespace Lanrovel.Gui.Deviceixxx.ParameterDialogs.AdvMotSetup
 					IndexId index = currentOperation.Key as IndexId;
 					// A key that is not an IndexId is not treated as a reason to abort, even if
 					// its write failed.
-					if (!((ParameterId)null == index) && 24691 + workerInput.Offset != index.Index)
+					if (!(null == index) && 24691 + workerInput.Offset != index.Index)
 					{
 						abortMotorAssignment = true;
 					}
