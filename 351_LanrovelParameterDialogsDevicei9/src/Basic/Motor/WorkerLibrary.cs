@@ -196,12 +196,12 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
                 return report;
             }
 
-            var inputParameterList0 = functionStrategy.GetInitializationFlags(workerInput.Device, workerInput.Offset, ControllerInitializationUseCase.AssignMotor);
+            var initializationFlags = functionStrategy.GetInitializationFlags(workerInput.Device, workerInput.Offset, ControllerInitializationUseCase.AssignMotor);
             // Full initialization flags are extended with ServoAsm when the selected motor's data
             // set names an asynchronous type.
-            inputParameterList0 = CheckIfSlvcControllerMustBeInitialized(inputParameterList0, workerInput.RecentlySelectedMotor);
+            initializationFlags = CheckIfSlvcControllerMustBeInitialized(initializationFlags, workerInput.RecentlySelectedMotor);
 
-            var inputParameterListScc = workerInput.MotorCommissioningStrategy.GetInputParametersControllerSettingsInitialization(workerInput.Device, workerInput.Offset, inputParameterList0);
+            var inputParameterListScc = workerInput.MotorCommissioningStrategy.GetInputParametersControllerSettingsInitialization(workerInput.Device, workerInput.Offset, initializationFlags);
             if (inputParameterListScc.HasError)
             {
                 ReportErrorsAfterGettingInputParameters(inputParameterListScc, report);
@@ -256,7 +256,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
                     report.CurrentSubStep = Resource.Calculating;
                     backgroundWorker.ReportProgress(0, report);
 
-                    var resultParameterListScc = workerInput.MotorCommissioningStrategy.InitializeControllerSettings(workerInput.Device, workerInput.Offset, inputParameterList0, parameterValues, workerInput.RecentlySelectedMotor);
+                    var resultParameterListScc = workerInput.MotorCommissioningStrategy.InitializeControllerSettings(workerInput.Device, workerInput.Offset, initializationFlags, parameterValues, workerInput.RecentlySelectedMotor);
                     if (resultParameterListScc.HasError)
                     {
                         report.UseCaseResult = UseCaseResult.WithErrors;
@@ -538,9 +538,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
                         alreadyKnownParameterValues.Remove(calcResultPair.Key);
                     }
 
-                    // The cast assumes every value in a write result also implements
-                    // IResult<IParameterValue>, as the results built in this class do.
-                    alreadyKnownParameterValues.Add(calcResultPair.Key, ((IResult<IParameterValue>)calcResultPair.Value).ResultObject);
+                    alreadyKnownParameterValues.Add(calcResultPair.Key, calcResultPair.Value.ResultObject);
                 }
             }
         }
@@ -619,9 +617,9 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
 
             // Uses the controller-only initialization flags, which differ from the full
             // initialization used by AssignMotor.
-            var inputParameterList0 = functionStrategy.GetInitializationFlags(workerInput.Device, workerInput.Offset, ControllerInitializationUseCase.InitializeControllerSettingsOnly);
-            inputParameterList0 = CheckIfSlvcControllerMustBeInitialized(inputParameterList0, workerInput.RecentlySelectedMotor);
-            var inputParameterList = workerInput.MotorCommissioningStrategy.GetInputParametersControllerSettingsInitialization(workerInput.Device, workerInput.Offset, inputParameterList0);
+            var initializationFlags = functionStrategy.GetInitializationFlags(workerInput.Device, workerInput.Offset, ControllerInitializationUseCase.InitializeControllerSettingsOnly);
+            initializationFlags = CheckIfSlvcControllerMustBeInitialized(initializationFlags, workerInput.RecentlySelectedMotor);
+            var inputParameterList = workerInput.MotorCommissioningStrategy.GetInputParametersControllerSettingsInitialization(workerInput.Device, workerInput.Offset, initializationFlags);
             if (inputParameterList.HasError)
             {
                 ReportErrorsAfterGettingInputParameters(inputParameterList, report);
@@ -640,7 +638,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
 
             report.CurrentSubStep = Resource.Calculating;
             backgroundWorker.ReportProgress(0, report);
-            var resultParameterList = workerInput.MotorCommissioningStrategy.InitializeControllerSettings(workerInput.Device, workerInput.Offset, inputParameterList0, readParameterValuesRawMotorData.ResultObject, workerInput.RecentlySelectedMotor);
+            var resultParameterList = workerInput.MotorCommissioningStrategy.InitializeControllerSettings(workerInput.Device, workerInput.Offset, initializationFlags, readParameterValuesRawMotorData.ResultObject, workerInput.RecentlySelectedMotor);
             if (resultParameterList.HasError)
             {
                 report.ReportRtfLine("\\par\\par\\b {0}\\b0", Resource.ErrorWhileCalculatingParameterValues);
@@ -914,9 +912,9 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
                     }
 
                     IParameter parameter = null;
-                    if (null != ((IResult<IParameterValue>)parameterValuePair.Value).ResultObject)
+                    if (null != parameterValuePair.Value.ResultObject)
                     {
-                        parameter = ((IResult<IParameterValue>)parameterValuePair.Value).ResultObject.Parameter;
+                        parameter = parameterValuePair.Value.ResultObject.Parameter;
                     }
 
                     var displayName = string.Empty;
@@ -933,9 +931,9 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
 
                     // A parsed value's own ValueText takes precedence over the context string. The
                     // context string is shown only when there is no parsed value.
-                    if (null != ((IResult<IParameterValue>)parameterValuePair.Value).ResultObject?.Value)
+                    if (null != parameterValuePair.Value.ResultObject?.Value)
                     {
-                        valueText = ((IResult<IParameterValue>)parameterValuePair.Value).ResultObject.ValueText;
+                        valueText = parameterValuePair.Value.ResultObject.ValueText;
                     }
 
                     var unit = string.Empty;
@@ -946,7 +944,7 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
                         unit = WizardFunctionLibrary.GetEscapedUnicode(parameter.Unit);
                     }
 
-                    if (parameterValuePair.Value.HasError || (((IResult<IParameterValue>)parameterValuePair.Value).ResultObject == null) || !((IResult<IParameterValue>)parameterValuePair.Value).ResultObject.IsValid)
+                    if (parameterValuePair.Value.HasError || (parameterValuePair.Value.ResultObject == null) || !parameterValuePair.Value.ResultObject.IsValid)
                     {
                         // Values whose creation failed because the parameter definition is invalid
                         // are skipped silently. They do not set the error flag and do not appear
@@ -968,17 +966,17 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
                         // A linear option together with a context object that is itself a
                         // parameter value means the strategy corrected an out-of-range value. That
                         // pair drives the bold line and the correction notes below.
-                        var linearValue = ((IResult<IParameterValue>)parameterValuePair.Value).ResultObject.Parameter.Option as ILinearValue;
+                        var linearValue = parameterValuePair.Value.ResultObject.Parameter.Option as ILinearValue;
                         var checkedValue = parameterValuePair.Value.ContextObject as IParameterValue;
 
-                        var resultWrite = parameterManager.Write(((IResult<IParameterValue>)parameterValuePair.Value).ResultObject);
+                        var resultWrite = parameterManager.Write(parameterValuePair.Value.ResultObject);
 
                         if (resultWrite.HasError)
                         {
                             errorParameterValue = true;
                             // The stored result keeps the original context and value, but its
                             // error is replaced by a fixed write-failure text.
-                            result.Add(parameterValuePair.Key, new Result<object, IParameterValue>(parameterValuePair.Value.ContextObject, ((IResult<IParameterValue>)parameterValuePair.Value).ResultObject, "Writing value to device failed"));
+                            result.Add(parameterValuePair.Key, new Result<object, IParameterValue>(parameterValuePair.Value.ContextObject, parameterValuePair.Value.ResultObject, "Writing value to device failed"));
                             workerReport.ReportRtfLine("\\par\\tab\\b {0}\\tab {1}\\tab {2}\\tab {3}\\b0", parameterValuePair.Key.IdString, displayName, valueText, unit);
                             workerReport.ReportRtfLine("\\par\\tab\\b\\tab {0}\\tab {1}\\b0", Resource.ErrorWhileWritingParameter, resultWrite.Error);
                         }
@@ -1005,12 +1003,12 @@ namespace Lanrovel.ParameterDialogs.Devicei900.Basic.Motor
                             if (string.IsNullOrEmpty(checkedValue.Parameter.Unit))
                             {
                                 workerReport.ReportRtfLine("\\par\\tab\\tab\\b {0}\\b0", string.Format(Resource.ParameterCorrectionNote1, checkedValue.ValueText, linearValue.LowLimit.ValueText, linearValue.HighLimit.ValueText));
-                                workerReport.ReportRtfLine("\\par\\tab\\tab\\b {0}\\b0", string.Format(Resource.ParameterCorrectionNote2, ((IResult<IParameterValue>)parameterValuePair.Value).ResultObject.ValueText));
+                                workerReport.ReportRtfLine("\\par\\tab\\tab\\b {0}\\b0", string.Format(Resource.ParameterCorrectionNote2, parameterValuePair.Value.ResultObject.ValueText));
                             }
                             else
                             {
                                 workerReport.ReportRtfLine("\\par\\tab\\tab\\b {0}\\b0", string.Format(Resource.ParameterCorrectionWithUnitNote1, checkedValue.ValueText, WizardFunctionLibrary.GetEscapedUnicode(checkedValue.Parameter.Unit), linearValue.LowLimit.ValueText, linearValue.HighLimit.ValueText, WizardFunctionLibrary.GetEscapedUnicode(checkedValue.Parameter.Unit)));
-                                workerReport.ReportRtfLine("\\par\\tab\\tab\\b {0}\\b0", string.Format(Resource.ParameterCorrectionWithUnitNote2, ((IResult<IParameterValue>)parameterValuePair.Value).ResultObject.ValueText, WizardFunctionLibrary.GetEscapedUnicode(checkedValue.Parameter.Unit)));
+                                workerReport.ReportRtfLine("\\par\\tab\\tab\\b {0}\\b0", string.Format(Resource.ParameterCorrectionWithUnitNote2, parameterValuePair.Value.ResultObject.ValueText, WizardFunctionLibrary.GetEscapedUnicode(checkedValue.Parameter.Unit)));
                             }
                         }
                     }
