@@ -1472,19 +1472,19 @@ namespace LoadIdentificationAddIn.Tools
             // -∞ above.
             phases[0] = phases[1];
             amplitudes[0] = amplitudes[1];
-            FittingResult fittingResult1 = Fitting.FitCTRL_PT2(Frequency, amplitudes, phases);
+            FittingResult fittingResult = Fitting.FitCTRL_PT2(Frequency, amplitudes, phases);
             return new FittingResult
             {
-                Tsi = fittingResult1.Tsi,
-                T1 = fittingResult1.T1,
-                T2 = fittingResult1.T2,
+                Tsi = fittingResult.Tsi,
+                T1 = fittingResult.T1,
+                T2 = fittingResult.T2,
                 Th = Th,
                 Summe_h = summe_h,
                 TM = 0.0,
                 TL = 0.0,
                 TC = 0.0,
                 D = 0.0,
-                Converged = fittingResult1.Converged,
+                Converged = fittingResult.Converged,
                 Koeffizient = koeffizienten,
                 PolNullstellen = nullstellenberechnung,
                 Typ = FitErgebnis.EMS
@@ -2273,10 +2273,10 @@ namespace LoadIdentificationAddIn.Tools
                 koeffizienten.DF1 = 0.0;
                 koeffizienten.DF2 = 0.0;
             }
-            Pol_Nullstellen nullstellenberechnung1 = Fitting.Pol_Nullstellenberechnung(koeffizienten);
+            Pol_Nullstellen nullstellenberechnung = Fitting.Pol_Nullstellenberechnung(koeffizienten);
             // Fourth-order polynomials fill all four roots. A NaN in any of them marks the result
             // as not converged.
-            if (double.IsNaN(nullstellenberechnung1.Re_N1) | double.IsNaN(nullstellenberechnung1.Re_N2) | double.IsNaN(nullstellenberechnung1.Re_P1) | double.IsNaN(nullstellenberechnung1.Re_P2) | double.IsNaN(nullstellenberechnung1.Im_N1) | double.IsNaN(nullstellenberechnung1.Im_N2) | double.IsNaN(nullstellenberechnung1.Im_P1) | double.IsNaN(nullstellenberechnung1.Im_P2) | double.IsNaN(nullstellenberechnung1.Re_N3) | double.IsNaN(nullstellenberechnung1.Re_N4) | double.IsNaN(nullstellenberechnung1.Re_P3) | double.IsNaN(nullstellenberechnung1.Re_P4) | double.IsNaN(nullstellenberechnung1.Im_N3) | double.IsNaN(nullstellenberechnung1.Im_N4) | double.IsNaN(nullstellenberechnung1.Im_P3) | double.IsNaN(nullstellenberechnung1.Im_P4))
+            if (double.IsNaN(nullstellenberechnung.Re_N1) | double.IsNaN(nullstellenberechnung.Re_N2) | double.IsNaN(nullstellenberechnung.Re_P1) | double.IsNaN(nullstellenberechnung.Re_P2) | double.IsNaN(nullstellenberechnung.Im_N1) | double.IsNaN(nullstellenberechnung.Im_N2) | double.IsNaN(nullstellenberechnung.Im_P1) | double.IsNaN(nullstellenberechnung.Im_P2) | double.IsNaN(nullstellenberechnung.Re_N3) | double.IsNaN(nullstellenberechnung.Re_N4) | double.IsNaN(nullstellenberechnung.Re_P3) | double.IsNaN(nullstellenberechnung.Re_P4) | double.IsNaN(nullstellenberechnung.Im_N3) | double.IsNaN(nullstellenberechnung.Im_N4) | double.IsNaN(nullstellenberechnung.Im_P3) | double.IsNaN(nullstellenberechnung.Im_P4))
                 convergedResults[best] = false;
             return new FittingResult
             {
@@ -2292,7 +2292,7 @@ namespace LoadIdentificationAddIn.Tools
                 Converged = convergedResults[best],
                 Resonanz = resonanzstellen,
                 Koeffizient = koeffizienten,
-                PolNullstellen = nullstellenberechnung1,
+                PolNullstellen = nullstellenberechnung,
                 Typ = FitErgebnis.DMS
             };
         }
@@ -2432,8 +2432,8 @@ namespace LoadIdentificationAddIn.Tools
             koeffizienten.B2 = 1.0 / (wMin1 * wMin1) + 1.0 / (wMin2 * wMin2) + 4.0 * zeroDamping1 * zeroDamping2 / (wMin1 * wMin2);
             koeffizienten.B3 = 2.0 * zeroDamping1 / (wMin1 * wMin2 * wMin2) + 2.0 * zeroDamping2 / (wMin1 * wMin1 * wMin2);
             koeffizienten.B4 = 1.0 / (wMin1 * wMin1 * wMin2 * wMin2);
-            Pol_Nullstellen nullstellenberechnung1 = Fitting.Pol_Nullstellenberechnung(koeffizienten);
-            if (double.IsNaN(nullstellenberechnung1.Re_N1) | double.IsNaN(nullstellenberechnung1.Re_N2) | double.IsNaN(nullstellenberechnung1.Re_P1) | double.IsNaN(nullstellenberechnung1.Re_P2) | double.IsNaN(nullstellenberechnung1.Im_N1) | double.IsNaN(nullstellenberechnung1.Im_N2) | double.IsNaN(nullstellenberechnung1.Im_P1) | double.IsNaN(nullstellenberechnung1.Im_P2) | double.IsNaN(nullstellenberechnung1.Re_N3) | double.IsNaN(nullstellenberechnung1.Re_N4) | double.IsNaN(nullstellenberechnung1.Re_P3) | double.IsNaN(nullstellenberechnung1.Re_P4) | double.IsNaN(nullstellenberechnung1.Im_N3) | double.IsNaN(nullstellenberechnung1.Im_N4) | double.IsNaN(nullstellenberechnung1.Im_P3) | double.IsNaN(nullstellenberechnung1.Im_P4))
+            Pol_Nullstellen nullstellenberechnung = Fitting.Pol_Nullstellenberechnung(koeffizienten);
+            if (double.IsNaN(nullstellenberechnung.Re_N1) | double.IsNaN(nullstellenberechnung.Re_N2) | double.IsNaN(nullstellenberechnung.Re_P1) | double.IsNaN(nullstellenberechnung.Re_P2) | double.IsNaN(nullstellenberechnung.Im_N1) | double.IsNaN(nullstellenberechnung.Im_N2) | double.IsNaN(nullstellenberechnung.Im_P1) | double.IsNaN(nullstellenberechnung.Im_P2) | double.IsNaN(nullstellenberechnung.Re_N3) | double.IsNaN(nullstellenberechnung.Re_N4) | double.IsNaN(nullstellenberechnung.Re_P3) | double.IsNaN(nullstellenberechnung.Re_P4) | double.IsNaN(nullstellenberechnung.Im_N3) | double.IsNaN(nullstellenberechnung.Im_N4) | double.IsNaN(nullstellenberechnung.Im_P3) | double.IsNaN(nullstellenberechnung.Im_P4))
                 converged = false;
             return new FittingResult
             {
@@ -2449,7 +2449,7 @@ namespace LoadIdentificationAddIn.Tools
                 Converged = converged,
                 Resonanz = resonanzstellen,
                 Koeffizient = koeffizienten,
-                PolNullstellen = nullstellenberechnung1,
+                PolNullstellen = nullstellenberechnung,
                 Typ = FitErgebnis.DMS
             };
         }
@@ -2460,12 +2460,12 @@ namespace LoadIdentificationAddIn.Tools
         /// </summary>
         public static double CalculatePhase(double phaseSignal, double phaseResponse)
         {
-            double num = phaseResponse - phaseSignal;
-            if (num >= 180.0)
-                num -= 360.0;
-            else if (num <= -180.0)
-                num += 360.0;
-            return num;
+            double phaseDifference = phaseResponse - phaseSignal;
+            if (phaseDifference >= 180.0)
+                phaseDifference -= 360.0;
+            else if (phaseDifference <= -180.0)
+                phaseDifference += 360.0;
+            return phaseDifference;
         }
 
         /// <summary>
@@ -3281,8 +3281,8 @@ namespace LoadIdentificationAddIn.Tools
                 koeffizienten.DF1 = 0.0;
                 koeffizienten.DF2 = 0.0;
             }
-            Pol_Nullstellen nullstellenberechnung1 = Fitting.Pol_Nullstellenberechnung(koeffizienten);
-            if (double.IsNaN(nullstellenberechnung1.Re_N1) | double.IsNaN(nullstellenberechnung1.Re_N2) | double.IsNaN(nullstellenberechnung1.Re_P1) | double.IsNaN(nullstellenberechnung1.Re_P2) | double.IsNaN(nullstellenberechnung1.Im_N1) | double.IsNaN(nullstellenberechnung1.Im_N2) | double.IsNaN(nullstellenberechnung1.Im_P1) | double.IsNaN(nullstellenberechnung1.Im_P2))
+            Pol_Nullstellen nullstellenberechnung = Fitting.Pol_Nullstellenberechnung(koeffizienten);
+            if (double.IsNaN(nullstellenberechnung.Re_N1) | double.IsNaN(nullstellenberechnung.Re_N2) | double.IsNaN(nullstellenberechnung.Re_P1) | double.IsNaN(nullstellenberechnung.Re_P2) | double.IsNaN(nullstellenberechnung.Im_N1) | double.IsNaN(nullstellenberechnung.Im_N2) | double.IsNaN(nullstellenberechnung.Im_P1) | double.IsNaN(nullstellenberechnung.Im_P2))
                 convergedResults[best] = false;
             return new FittingResult
             {
@@ -3298,7 +3298,7 @@ namespace LoadIdentificationAddIn.Tools
                 Converged = convergedResults[best],
                 Resonanz = resonanzstellen,
                 Koeffizient = koeffizienten,
-                PolNullstellen = nullstellenberechnung1,
+                PolNullstellen = nullstellenberechnung,
                 Typ = FitErgebnis.ZMS
             };
         }
