@@ -100,7 +100,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           regScalar.SetAliases(new Register[1] { regVector });
           regVector.SetAliases(new Register[1] { regScalar });
         }
-        registermanager.R_XMM_RETURNVALUE = registermanager.GetXMMRegister((byte) 0, RegisterType.SCALAR_XMM);
+        registermanager.R_XMM_RETURNVALUE = registermanager.GetXMMRegister(0, RegisterType.SCALAR_XMM);
       }
       else if (this.bAVX)
       {
@@ -111,7 +111,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           regScalar.SetAliases(new Register[1] { regVector });
           regVector.SetAliases(new Register[1] { regScalar });
         }
-        registermanager.R_XMM_RETURNVALUE = registermanager.GetXMMRegister((byte) 0, RegisterType.SCALAR_XMM);
+        registermanager.R_XMM_RETURNVALUE = registermanager.GetXMMRegister(0, RegisterType.SCALAR_XMM);
       }
       return registermanager;
     }
@@ -141,13 +141,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_bError = false;
       this.m_bInFB = false;
       this.m_bInstancePointerUsed = false;
-      this.m_code = new CompiledCode((ICPUx86_64) this, this.CompilerVersionMgr);
-      this.m_bpPendingBreakpoint = (IBreakpoint2) null;
+      this.m_code = new CompiledCode(this, this.CompilerVersionMgr);
+      this.m_bpPendingBreakpoint = null;
       this.m_nOffsetLastBreakpoint = -1;
       this.m_nFPUEntries = 0;
       this.m_nInstancePointerOffset = 0;
       int nDisplacement = 8;
-      bool bPushFrameFirst = this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 10, (ushort) 60) && !this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 11, (ushort) 0) || this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 11, (ushort) 10);
+      bool bPushFrameFirst = this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 10, 60) && !this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 11, 0) || this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 11, 10);
       if (bPushFrameFirst)
       {
         this.CodePush(this.R_FP);
@@ -179,7 +179,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
               type = TypeClass.Pointer;
             bool bReal = this.Adapter.IsReal(type);
             Register parameterRegister = this.RegMan.GetParameterRegister(index, bReal);
-            this.CodeStore(type, this.StackPointer, (Register) null, nDisplacement, parameterRegister, -1);
+            this.CodeStore(type, this.StackPointer, null, nDisplacement, parameterRegister, -1);
             nDisplacement += 8;
           }
         }
@@ -194,7 +194,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       // start.
       this.CodeAllocateStack(nStackSize);
       this.m_mieProlog = new MultipleInstructionEntry();
-      this.AppendEntry((ICompiledCodeEntry) this.m_mieProlog);
+      this.AppendEntry(this.m_mieProlog);
       if (bSystem)
         this.InitGlobalDataPointer(this.R_GP_FIX, this.m_nFirstDataArea);
       // Only POUs with an instance load the instance pointer from the frame into R_IP. m_bInFB
@@ -202,17 +202,17 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       if (signature == null || signature.POUType != Operator.POU)
         return;
       this.m_nInstancePointerOffset = this.Adapter.GetInstancePtrOffset(signature);
-      this.CodeLoad(TypeClass.Pointer, this.R_FP, (Register) null, this.m_nInstancePointerOffset, this.R_IP, -1);
+      this.CodeLoad(TypeClass.Pointer, this.R_FP, null, this.m_nInstancePointerOffset, this.R_IP, -1);
       this.m_bInFB = true;
       // C++-compatible instances are passed as an interface pointer. The adjustment read from the
       // word before the vtable (offset -8) is subtracted to get the real instance address, which
       // is then written back to the frame slot so reloads see the corrected value.
       if (!this.m_codeGen.CPPCompatible(signature))
         return;
-      this.CodeLoad(TypeClass.Pointer, this.R_IP, (Register) null, 0, this.R_RAX, -1);
-      this.CodeLoad(TypeClass.Pointer, this.R_RAX, (Register) null, -8, this.R_RAX, -1);
+      this.CodeLoad(TypeClass.Pointer, this.R_IP, null, 0, this.R_RAX, -1);
+      this.CodeLoad(TypeClass.Pointer, this.R_RAX, null, -8, this.R_RAX, -1);
       this.CodeOperator(Operator.SUB, TypeClass.LInt, this.R_IP, this.R_RAX);
-      this.CodeStore(TypeClass.Pointer, this.R_FP, (Register) null, this.m_nInstancePointerOffset, this.R_IP, -1);
+      this.CodeStore(TypeClass.Pointer, this.R_FP, null, this.m_nInstancePointerOffset, this.R_IP, -1);
     }
 
     /// <summary>
@@ -224,18 +224,18 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public void GenerateTryProlog()
     {
       this.CodePush(this.R_FP);
-      this.CodeLoad(TypeClass.Pointer, this.StackPointer, (Register) null, this.m_codeGen.StackDisplacement, this.R_FP, -1);
+      this.CodeLoad(TypeClass.Pointer, this.StackPointer, null, this.m_codeGen.StackDisplacement, this.R_FP, -1);
       if (this.m_mieTryCatchStack == null)
         this.m_mieTryCatchStack = new Stack<MultipleInstructionEntry>();
       MultipleInstructionEntry entry = new MultipleInstructionEntry();
       this.m_mieTryCatchStack.Push(entry);
-      this.AppendEntry((ICompiledCodeEntry) entry);
+      this.AppendEntry(entry);
       // Any cached floating-area base from before the handler cannot be trusted at handler entry.
       this.InvalidateFloatingArea();
       this.InitGlobalDataPointer(this.R_GP_FIX, this.m_nFirstDataArea);
       if (!this.m_bInFB)
         return;
-      this.CodeLoad(TypeClass.Pointer, this.R_FP, (Register) null, this.m_nInstancePointerOffset, this.R_IP, -1);
+      this.CodeLoad(TypeClass.Pointer, this.R_FP, null, this.m_nInstancePointerOffset, this.R_IP, -1);
     }
 
     /// <summary>
@@ -259,7 +259,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       {
         IVariable output = signature.Outputs[0];
         TypeClass type;
-        if (this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 14, (ushort) 0))
+        if (this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 14, 0))
         {
           if (!this.Adapter.IsScalar(output.CompiledType.Class) && this.Adapter.IsLikeScalar(output.CompiledType))
             type = TypeClass.LWord;
@@ -273,7 +273,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         Register Reg = this.R_RAX;
         if (this.Adapter.IsReal(type))
           Reg = this.R_XMM_RETURNVALUE;
-        this.CodeLoad(type, this.FramePointer, (Register) null, output.DataLocation.Offset, Reg, -1);
+        this.CodeLoad(type, this.FramePointer, null, output.DataLocation.Offset, Reg, -1);
       }
       if (nStackSize > 0)
         this.CodeFreeStack(nStackSize);
@@ -351,8 +351,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 
     public ICompiledCode3 GenerateCode(ICompiledPOU cpou)
     {
-      this.m_code.Generate(cpou, (ICPUx86_64) this, this.CompilerVersionMgr, null);
-      return (ICompiledCode3) this.m_code;
+      this.m_code.Generate(cpou, this, this.CompilerVersionMgr, null);
+      return this.m_code;
     }
 
     /// <summary>
@@ -384,12 +384,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       if (RegDest.NeedsREX)
         this.m_ib.AddByte(CPUx86_64.byREXB_rm);
       else if (RegDest.NeedsREXForByteAccess)
-        this.m_ib.AddByte((byte) 64);
+        this.m_ib.AddByte(64);
       this.m_ib.AddBytes(new byte[3]
       {
-        (byte) 15,
+        15,
         (byte) (144U | (uint) condition),
-        (byte) (192U | (uint) RegDest.Num)
+        (byte) (192U | RegDest.Num)
       });
       this.Code(this.m_ib);
       this.CodeOperatorConst(Operator.BIT_AND, TypeClass.DWord, RegDest, 1U);
@@ -419,22 +419,22 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       {
         // The register is cleared first because mov r8 leaves the upper bits unchanged. Example:
         // loading 200 into a register holding 0x1234 would otherwise give 0x12C8.
-        if (ul <= (ulong) byte.MaxValue)
+        if (ul <= byte.MaxValue)
         {
           this.CodeClearRegister(RegDest, bClearUpper);
           this.m_ib.Init();
           if (RegDest.NeedsREX)
             this.m_ib.AddByte(CPUx86_64.byREXB_rm);
           else if (RegDest.NeedsREXForByteAccess)
-            this.m_ib.AddByte((byte) 64);
+            this.m_ib.AddByte(64);
           this.m_ib.AddBytes(new byte[2]
           {
-            (byte) (176U | (uint) RegDest.Num),
+            (byte) (176U | RegDest.Num),
             (byte) ul
           });
           this.Code(this.m_ib);
         }
-        else if (ul <= (ulong) uint.MaxValue)
+        else if (ul <= uint.MaxValue)
         {
           // mov r32, imm32 already clears bits 32 to 63; the extra xor for 64-bit types only
           // repeats that.
@@ -443,7 +443,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           this.m_ib.Init();
           if (RegDest.NeedsREX)
             this.m_ib.AddByte(CPUx86_64.byREXB_rm);
-          this.m_ib.AddByte((byte) (184U | (uint) RegDest.Num));
+          this.m_ib.AddByte((byte) (184U | RegDest.Num));
           this.m_ib.AddUInt((uint) ul);
           this.Code(this.m_ib);
         }
@@ -456,7 +456,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           this.m_ib.AddBytes(new byte[2]
           {
             byREX,
-            (byte) (184U | (uint) RegDest.Num)
+            (byte) (184U | RegDest.Num)
           });
           this.m_ib.AddULong(ul);
           this.Code(this.m_ib);
@@ -503,7 +503,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           Register reg = this.AllocateRegister();
           this.CodeLoadConstant(this.m_int64Union.m_ulong, reg, TypeClass.LWord);
           this.CodePush(reg);
-          this.CodeLoad(tc, this.StackPointer, (Register) null, 0, RegDest, -1);
+          this.CodeLoad(tc, this.StackPointer, null, 0, RegDest, -1);
           this.CodePop(reg);
           this.DeallocateRegister(reg);
         }
@@ -517,13 +517,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         this.IncrementFPUEntries();
         if (d == 0.0)
         {
-          this.Code((byte) 217, (byte) 238);
+          this.Code(217, 238);
         }
         else
         {
           if (d == 1.0)
           {
-            this.Code((byte) 217, (byte) 232);
+            this.Code(217, 232);
             return;
           }
           if (tc == TypeClass.LReal)
@@ -540,9 +540,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           this.CodeLoadConstant(this.m_int64Union.m_ulong, reg, TypeClass.LWord);
           this.CodePush(reg);
           if (tc == TypeClass.LReal)
-            this.Code((byte) 221, (byte) 4, (byte) 36);
+            this.Code(221, CPUx86_64.ESP_EncodingRM, CPUx86_64.ESP_SIB_no_scaled_index_and_base);
           else
-            this.Code((byte) 217, (byte) 4, (byte) 36);
+            this.Code(217, CPUx86_64.ESP_EncodingRM, CPUx86_64.ESP_SIB_no_scaled_index_and_base);
           this.CodePop(reg);
           this.DeallocateRegister(reg);
         }
@@ -557,15 +557,15 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public void CodeLoadConstant(string st, Register RegDest, TypeClass tc)
     {
       this.m_ib.Init();
-      this.m_ib.AddByte((byte) 232);
+      this.m_ib.AddByte(232);
       this.m_ib.AddUInt(0U);
       InstructionEntry instructionEntry = this.Code(this.m_ib) as InstructionEntry;
       this.RecordCodeGenStack(8);
-      byte[] data = this.Adapter.GetStringBytes(st, tc, false, (byte) 1);
+      byte[] data = this.Adapter.GetStringBytes(st, tc, false, 1);
       StringConstantEntry entry = new StringConstantEntry(st, data);
-      this.AppendEntry((ICompiledCodeEntry) entry);
+      this.AppendEntry(entry);
       this.m_ib.Init();
-      this.m_ib.AddByte((byte) 232);
+      this.m_ib.AddByte(232);
       this.m_ib.AddUInt(entry.CodeSize);
       instructionEntry.Instruction = this.m_ib.ToArray();
       this.CodePop(RegDest);
@@ -590,20 +590,20 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       switch (typeSize)
       {
         case 1:
-          byOpCode = (byte) 198;
+          byOpCode = 198;
           break;
         case 2:
           this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
-          byOpCode = (byte) 199;
+          byOpCode = 199;
           break;
         case 4:
-          byOpCode = (byte) 199;
+          byOpCode = 199;
           break;
         default:
           this.Assert(false, "Type size illegal at this position");
           break;
       }
-      if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, (byte) 0, nScale, b64BitOperand, new byte[1]
+      if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, 0, nScale, b64BitOperand, new byte[1]
       {
         byOpCode
       }))
@@ -627,7 +627,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, RegDest.NeedsREX, RegDest.Num, nScale, true, new byte[1]
       {
-        (byte) 141
+        141
       }))
         this.Assert(false, "");
       this.Code(this.m_ib);
@@ -679,12 +679,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           case 4:
             b16BitOpCode = false;
             b64BitOperand = false;
-            byOpCode = (byte) 139;
+            byOpCode = 139;
             break;
           case 8:
             b16BitOpCode = false;
             b64BitOperand = true;
-            byOpCode = (byte) 139;
+            byOpCode = 139;
             break;
           default:
             this.Assert(false, "Illegal type size");
@@ -732,20 +732,20 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         switch (typeSize)
         {
           case 1:
-            byOpCode = (byte) 136;
+            byOpCode = 136;
             if (RegSrc.NeedsREXForByteAccess)
             {
-              this.m_ib.AddByte((byte) 64);
+              this.m_ib.AddByte(64);
               break;
             }
             break;
           case 2:
             this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
-            byOpCode = (byte) 137;
+            byOpCode = 137;
             break;
           case 4:
           case 8:
-            byOpCode = (byte) 137;
+            byOpCode = 137;
             break;
           default:
             this.Assert(false, "Type size illegal at this position");
@@ -775,7 +775,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.IncrementFPUEntries();
       byte byOpCode = tc == TypeClass.LReal ? (byte) 221 : (byte) 217;
       this.m_ib.Init();
-      if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, (byte) 0, nScale, false, new byte[1]
+      if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, 0, nScale, false, new byte[1]
       {
         byOpCode
       }))
@@ -801,7 +801,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       if (bLast)
       {
         this.DecrementFPUEntries();
-        byRegOperand = (byte) 3;
+        byRegOperand = 3;
       }
       this.m_ib.Init();
       if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, byRegOperand, nScale, false, new byte[1]
@@ -823,9 +823,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.Assert(RegDest.IsXMMReg && this.Adapter.IsReal(tc), "XMM register expected");
       byte byPrefix = byte.MaxValue;
       if (tc == TypeClass.Real)
-        byPrefix = (byte) 243;
+        byPrefix = 243;
       else if (tc == TypeClass.LReal)
-        byPrefix = (byte) 242;
+        byPrefix = 242;
       else
         this.Assert(false, "Real type exprected");
       this.m_ib.Init();
@@ -837,16 +837,16 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         this.m_ib.AddByte(byPrefix);
         if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, RegDest.Num, nScale, false, new byte[2]
         {
-          (byte) 15,
-          (byte) 16
+          15,
+          16
         }))
           this.Assert(false, "");
       }
       else if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, RegDest.Num, nScale, false, new byte[3]
       {
         byPrefix,
-        (byte) 15,
-        (byte) 16
+        15,
+        16
       }))
         this.Assert(false, "");
       this.Code(this.m_ib);
@@ -863,9 +863,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.Assert(RegSrc.IsXMMReg && this.Adapter.IsReal(tc), "XMM register expected");
       byte byPrefix = byte.MaxValue;
       if (tc == TypeClass.Real)
-        byPrefix = (byte) 243;
+        byPrefix = 243;
       else if (tc == TypeClass.LReal)
-        byPrefix = (byte) 242;
+        byPrefix = 242;
       else
         this.Assert(false, "Real type exprected");
       this.m_ib.Init();
@@ -874,16 +874,16 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         this.m_ib.AddByte(byPrefix);
         if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, RegSrc.Num, nScale, false, new byte[2]
         {
-          (byte) 15,
-          (byte) 17
+          15,
+          17
         }))
           this.Assert(false, "");
       }
       else if (!this.m_ib.AddModRegRm(false, RegBase, RegIndex, nOffset, false, RegSrc.Num, nScale, false, new byte[3]
       {
         byPrefix,
-        (byte) 15,
-        (byte) 17
+        15,
+        17
       }))
         this.Assert(false, "");
       this.Code(this.m_ib);
@@ -899,9 +899,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       byte opcodeByte = RegDst.IsXMMReg ? (byte) 110 : (byte) 126;
       if (tc == TypeClass.Real)
-        this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, (Register) null, (byte) 0, (byte) 1, opcodeByte, RegDst, RegSrc);
+        this.m_ib.AddVEXEncodedNoMem(1, 0, null, 0, 1, opcodeByte, RegDst, RegSrc);
       else
-        this.m_ib.AddVEXEncodedNoMem(1, (byte) 1, (Register) null, (byte) 0, (byte) 1, opcodeByte, RegDst, RegSrc);
+        this.m_ib.AddVEXEncodedNoMem(1, 1, null, 0, 1, opcodeByte, RegDst, RegSrc);
       this.Code(this.m_ib);
     }
 
@@ -915,7 +915,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       byte pp = (byte) (tc == TypeClass.Real ? 2 : 3);
-      this.m_ib.AddVEXEncoded(1, (byte) 0, (Register) null, (byte) 0, pp, (byte) 17, RegBase, RegIndex, nOffset, RegSrc, nScale, (Register) null);
+      this.m_ib.AddVEXEncoded(1, 0, null, 0, pp, 17, RegBase, RegIndex, nOffset, RegSrc, nScale, null);
       this.Code(this.m_ib);
     }
 
@@ -929,7 +929,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       byte pp = (byte) (tc == TypeClass.Real ? 2 : 3);
-      this.m_ib.AddVEXEncoded(1, (byte) 0, (Register) null, (byte) 0, pp, (byte) 16, RegBase, RegIndex, nOffset, RegDest, nScale, (Register) null);
+      this.m_ib.AddVEXEncoded(1, 0, null, 0, pp, 16, RegBase, RegIndex, nOffset, RegDest, nScale, null);
       this.Code(this.m_ib);
     }
 
@@ -937,7 +937,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       byte pp = (byte) (tc == TypeClass.Real ? 2 : 3);
-      this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, RegSrc, (byte) 0, pp, (byte) 16, RegDest, RegSrc);
+      this.m_ib.AddVEXEncodedNoMem(1, 0, RegSrc, 0, pp, 16, RegDest, RegSrc);
       this.Code(this.m_ib);
     }
 
@@ -954,7 +954,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       byte opcode = (byte) (tc == TypeClass.Real ? 24 : 25);
-      this.m_ib.AddVEXEncoded(2, (byte) 0, (Register) null, (byte) 1, (byte) 1, opcode, RegBase, RegIndex, nOffset, RegDest, nScale, (Register) null);
+      this.m_ib.AddVEXEncoded(2, 0, null, 1, 1, opcode, RegBase, RegIndex, nOffset, RegDest, nScale, null);
       this.Code(this.m_ib);
     }
 
@@ -963,14 +963,14 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       byte pp = (byte) (tc == TypeClass.Real ? 0 : 1);
       byte opcodeByte = low ? (byte) 20 : (byte) 21;
-      this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, RegSrc1, (byte) 1, pp, opcodeByte, RegDst, RegSrc2);
+      this.m_ib.AddVEXEncodedNoMem(1, 0, RegSrc1, 1, pp, opcodeByte, RegDst, RegSrc2);
       this.Code(this.m_ib);
     }
 
     public void CodeAVXVecInsertF128(int part, Register RegDst, Register RegSrc1, Register RegSrc2)
     {
       this.m_ib.Init();
-      this.m_ib.AddVEXEncodedNoMem(3, (byte) 0, RegSrc1, (byte) 1, (byte) 1, (byte) 24, RegDst, RegSrc2);
+      this.m_ib.AddVEXEncodedNoMem(3, 0, RegSrc1, 1, 1, 24, RegDst, RegSrc2);
       this.m_ib.AddByte((byte) part);
       this.Code(this.m_ib);
     }
@@ -978,7 +978,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public void CodeAVXVecExtractF128(int part, Register RegDest, Register RegSrc)
     {
       this.m_ib.Init();
-      this.m_ib.AddVEXEncodedNoMem(3, (byte) 0, (Register) null, (byte) 1, (byte) 1, (byte) 25, RegSrc, RegDest);
+      this.m_ib.AddVEXEncodedNoMem(3, 0, null, 1, 1, 25, RegSrc, RegDest);
       this.m_ib.AddByte((byte) part);
       this.Code(this.m_ib);
     }
@@ -998,7 +998,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       byte opcode = (byte) (baseTc == TypeClass.Real ? 44 : 45);
-      this.m_ib.AddVEXEncoded(2, (byte) 0, RegMask, (byte) 1, (byte) 1, opcode, RegBase, RegIndex, nOffset, RegDest, nScale, (Register) null);
+      this.m_ib.AddVEXEncoded(2, 0, RegMask, 1, 1, opcode, RegBase, RegIndex, nOffset, RegDest, nScale, null);
       this.Code(this.m_ib);
     }
 
@@ -1020,14 +1020,14 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       byte pp = (byte) (baseTc == TypeClass.Real ? 0 : 1);
       byte opcode = aligned ? (byte) 40 : (byte) 16;
-      this.m_ib.AddVEXEncoded(1, (byte) 0, (Register) null, (byte) 1, pp, opcode, RegBase, RegIndex, nOffset, RegDest, nScale, (Register) null);
+      this.m_ib.AddVEXEncoded(1, 0, null, 1, pp, opcode, RegBase, RegIndex, nOffset, RegDest, nScale, null);
       this.Code(this.m_ib);
     }
 
     public void CodeAVXVecXOR(Register RegDest, Register RegSrc1, Register RegSrc2)
     {
       this.m_ib.Init();
-      this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, RegSrc2, (byte) 1, (byte) 0, (byte) 87, RegDest, RegSrc1);
+      this.m_ib.AddVEXEncodedNoMem(1, 0, RegSrc2, 1, 0, 87, RegDest, RegSrc1);
       this.Code(this.m_ib);
     }
 
@@ -1045,7 +1045,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       byte pp = (byte) (baseTc == TypeClass.Real ? 0 : 1);
       byte opcode = aligned ? (byte) 41 : (byte) 17;
-      this.m_ib.AddVEXEncoded(1, (byte) 0, (Register) null, (byte) 1, pp, opcode, RegBase, RegIndex, nOffset, RegSrc, nScale, (Register) null);
+      this.m_ib.AddVEXEncoded(1, 0, null, 1, pp, opcode, RegBase, RegIndex, nOffset, RegSrc, nScale, null);
       this.Code(this.m_ib);
     }
 
@@ -1060,7 +1060,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       byte opcode = (byte) (baseTc == TypeClass.Real ? 46 : 47);
-      this.m_ib.AddVEXEncoded(2, (byte) 0, RegMask, (byte) 1, (byte) 1, opcode, RegBase, RegIndex, nOffset, RegSrc, nScale, (Register) null);
+      this.m_ib.AddVEXEncoded(2, 0, RegMask, 1, 1, opcode, RegBase, RegIndex, nOffset, RegSrc, nScale, null);
       this.Code(this.m_ib);
     }
 
@@ -1073,7 +1073,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       byte opcode = (byte) (basetc == TypeClass.Real ? 12 : 13);
-      this.m_ib.AddVEXEncodedNoMem(3, (byte) 0, src2, (byte) 1, (byte) 1, opcode, dst, src1);
+      this.m_ib.AddVEXEncodedNoMem(3, 0, src2, 1, 1, opcode, dst, src1);
       this.m_ib.AddByte((byte) flags);
       this.Code(this.m_ib);
     }
@@ -1092,7 +1092,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       int nControl = srcIndex << 6 | dstIndex << 4 | zeroMask;
-      this.m_ib.AddVEXEncodedNoMem(3, (byte) 0, src1, (byte) 0, (byte) 1, (byte) 33, dest, src2);
+      this.m_ib.AddVEXEncodedNoMem(3, 0, src1, 0, 1, 33, dest, src2);
       this.m_ib.AddByte((byte) nControl);
       this.Code(this.m_ib);
     }
@@ -1110,18 +1110,18 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       if (basetc == TypeClass.Real)
       {
-        this.m_ib.AddVEXEncodedNoMem(3, (byte) 0, (Register) null, (byte) 0, (byte) 1, (byte) 4, RegDest, RegSrc);
-        this.m_ib.AddByte((byte) 0);
+        this.m_ib.AddVEXEncodedNoMem(3, 0, null, 0, 1, 4, RegDest, RegSrc);
+        this.m_ib.AddByte(0);
       }
       else
       {
-        this.m_ib.AddVEXEncodedNoMem(3, (byte) 0, (Register) null, (byte) 0, (byte) 1, (byte) 5, RegDest, RegSrc);
-        this.m_ib.AddByte((byte) 0);
+        this.m_ib.AddVEXEncodedNoMem(3, 0, null, 0, 1, 5, RegDest, RegSrc);
+        this.m_ib.AddByte(0);
       }
       this.Code(this.m_ib);
       this.m_ib.Init();
-      this.m_ib.AddVEXEncodedNoMem(3, (byte) 0, RegSrc, (byte) 1, (byte) 1, (byte) 24, RegDest, RegSrc);
-      this.m_ib.AddByte((byte) 1);
+      this.m_ib.AddVEXEncodedNoMem(3, 0, RegSrc, 1, 1, 24, RegDest, RegSrc);
+      this.m_ib.AddByte(1);
       this.Code(this.m_ib);
     }
 
@@ -1140,7 +1140,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       {
         Int32Union int32Union = new Int32Union();
         int32Union.m_float = 1f;
-        this.CodeStoreConstant(int32Union.m_uint, this.StackPointer, (Register) null, -32, -1, TypeClass.Real);
+        this.CodeStoreConstant(int32Union.m_uint, this.StackPointer, null, -32, -1, TypeClass.Real);
         index = -32;
       }
       else
@@ -1149,12 +1149,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         int64Union.m_double = 1.0;
         // For LREAL the two 32-bit halves of 1.0 are written separately, since CodeStoreConstant
         // handles at most 4 bytes.
-        this.CodeStoreConstant(int64Union.m_uint0, this.StackPointer, (Register) null, -64, -1, TypeClass.Real);
-        this.CodeStoreConstant(int64Union.m_uint1, this.StackPointer, (Register) null, -60, -1, TypeClass.Real);
+        this.CodeStoreConstant(int64Union.m_uint0, this.StackPointer, null, -64, -1, TypeClass.Real);
+        this.CodeStoreConstant(int64Union.m_uint1, this.StackPointer, null, -60, -1, TypeClass.Real);
         index = -64;
       }
       Register register = this.RegMan.Allocate(RegisterType.VECTOR_YMM);
-      this.CodeAVXVecLoadBroadcast(basetc, this.StackPointer, (Register) null, index, register, -1);
+      this.CodeAVXVecLoadBroadcast(basetc, this.StackPointer, null, index, register, -1);
       // Blend mask bits set for the first `dimension` lanes keep RegSrc; the other lanes come from
       // the all-1.0 register. Example: dimension 3 gives mask 0b0111.
       this.CodeAVXVecBlend(basetc, RegSrc, RegSrc, register, (1 << dimension) - 1);
@@ -1172,29 +1172,29 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       switch (op)
       {
         case Operator.VECTOR_ADD:
-          opcode = (byte) 88;
+          opcode = 88;
           break;
         case Operator.VECTOR_MUL:
-          opcode = (byte) 89;
+          opcode = 89;
           break;
         case Operator.VECTOR_SUB:
-          opcode = (byte) 92;
+          opcode = 92;
           break;
         case Operator.VECTOR_MIN:
-          opcode = (byte) 93;
+          opcode = 93;
           break;
         case Operator.VECTOR_DIV:
-          opcode = (byte) 94;
+          opcode = 94;
           break;
         case Operator.VECTOR_MAX:
-          opcode = (byte) 95;
+          opcode = 95;
           break;
         default:
           this.Assert(false, "Invalid AVX operation");
           break;
       }
       this.m_ib.Init();
-      this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, RegSrc1, (byte) 1, pp, opcode, RegDest, RegSrc2);
+      this.m_ib.AddVEXEncodedNoMem(1, 0, RegSrc1, 1, pp, opcode, RegDest, RegSrc2);
       this.Code(this.m_ib);
     }
 
@@ -1207,11 +1207,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       byte pp = (byte) (Basetc == TypeClass.Real ? 0 : 1);
       byte opcode = 0;
       if (op == Operator.VECTOR_SQRT)
-        opcode = (byte) 81;
+        opcode = 81;
       else
         this.Assert(false, "Invalid AVX operation");
       this.m_ib.Init();
-      this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, (Register) null, (byte) 1, pp, opcode, RegDest, RegSrc1);
+      this.m_ib.AddVEXEncodedNoMem(1, 0, null, 1, pp, opcode, RegDest, RegSrc1);
       this.Code(this.m_ib);
     }
 
@@ -1219,7 +1219,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       byte pp = (byte) (Basetc == TypeClass.Real ? 3 : 1);
       this.m_ib.Init();
-      this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, RegSrc1, (byte) 1, pp, (byte) 124, RegDest, RegSrc2);
+      this.m_ib.AddVEXEncodedNoMem(1, 0, RegSrc1, 1, pp, 124, RegDest, RegSrc2);
       this.Code(this.m_ib);
     }
 
@@ -1227,7 +1227,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       byte pp = (byte) (Basetc == TypeClass.Real ? 3 : 1);
       this.m_ib.Init();
-      this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, RegSrc1, (byte) 0, pp, (byte) 124, RegDest, RegSrc2);
+      this.m_ib.AddVEXEncodedNoMem(1, 0, RegSrc1, 0, pp, 124, RegDest, RegSrc2);
       this.Code(this.m_ib);
     }
 
@@ -1247,24 +1247,24 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       switch (op)
       {
         case Operator.VECTOR_ADD:
-          opcode = (byte) 88;
+          opcode = 88;
           break;
         case Operator.VECTOR_SUB:
-          opcode = (byte) 92;
+          opcode = 92;
           break;
         case Operator.VECTOR_MUL:
-          opcode = (byte) 89;
+          opcode = 89;
           break;
         case Operator.VECTOR_DIV:
-          opcode = (byte) 94;
+          opcode = 94;
           break;
         default:
           this.Assert(false, "Invalid AVX operation");
           break;
       }
-      Register globalDataPointer = this.GetGlobalDataPointer((int) usArea);
+      Register globalDataPointer = this.GetGlobalDataPointer(usArea);
       this.m_ib.Init();
-      this.m_ib.AddVEXEncoded(1, (byte) 0, RegSrc1, (byte) 1, pp, opcode, globalDataPointer, (Register) null, nOffset, RegDest, -1, (Register) null);
+      this.m_ib.AddVEXEncoded(1, 0, RegSrc1, 1, pp, opcode, globalDataPointer, null, nOffset, RegDest, -1, null);
       this.Code(this.m_ib);
     }
 
@@ -1280,11 +1280,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
         byREX |= CPUx86_64.byREXB_rm;
-      if ((uint) byREX > 0U)
+      if (byREX > 0U)
         this.m_ib.AddByte(byREX);
-      this.m_ib.AddByte((byte) 15);
-      this.m_ib.AddByte((byte) 40);
-      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
+      this.m_ib.AddByte(15);
+      this.m_ib.AddByte(40);
+      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | RegSrc.NumMod8)));
       this.Code(this.m_ib);
     }
 
@@ -1303,7 +1303,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       // The 0x66 prefix switches the packed single-precision opcodes to their double-precision
       // forms.
       if (basetc == TypeClass.LReal)
-        this.m_ib.AddByte((byte) 102);
+        this.m_ib.AddByte(102);
       byte byOpCode = aligned ? (byte) 40 : (byte) 16;
       if (!this.m_ib.AddModRegRm(true, RegBase, RegIndex, nOffset, RegDest.NeedsREX, RegDest.NumMod8, nScale, false, new byte[1]
       {
@@ -1326,7 +1326,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         aligned = false;
       this.m_ib.Init();
       if (basetc == TypeClass.LReal)
-        this.m_ib.AddByte((byte) 102);
+        this.m_ib.AddByte(102);
       byte byOpCode = aligned ? (byte) 41 : (byte) 17;
       if (!this.m_ib.AddModRegRm(true, RegBase, RegIndex, nOffset, RegSrc.NeedsREX, RegSrc.NumMod8, nScale, false, new byte[1]
       {
@@ -1345,34 +1345,34 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       if (basetc == TypeClass.LReal)
-        this.m_ib.AddByte((byte) 102);
+        this.m_ib.AddByte(102);
       byte byOpCode = 0;
       switch (op)
       {
         case Operator.VECTOR_ADD:
-          byOpCode = (byte) 88;
+          byOpCode = 88;
           break;
         case Operator.VECTOR_MUL:
-          byOpCode = (byte) 89;
+          byOpCode = 89;
           break;
         case Operator.VECTOR_SUB:
-          byOpCode = (byte) 92;
+          byOpCode = 92;
           break;
         case Operator.VECTOR_MIN:
-          byOpCode = (byte) 93;
+          byOpCode = 93;
           break;
         case Operator.VECTOR_DIV:
-          byOpCode = (byte) 94;
+          byOpCode = 94;
           break;
         case Operator.VECTOR_MAX:
-          byOpCode = (byte) 95;
+          byOpCode = 95;
           break;
         default:
           this.Assert(false, "Invalid SSE2 operation");
           break;
       }
-      Register globalDataPointer = this.GetGlobalDataPointer((int) usArea);
-      this.m_ib.AddModRegRm(true, globalDataPointer, (Register) null, nOffset, RegDest.NeedsREX, RegDest.NumMod8, -1, false, new byte[1]
+      Register globalDataPointer = this.GetGlobalDataPointer(usArea);
+      this.m_ib.AddModRegRm(true, globalDataPointer, null, nOffset, RegDest.NeedsREX, RegDest.NumMod8, -1, false, new byte[1]
       {
         byOpCode
       });
@@ -1383,42 +1383,42 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       if (basetc == TypeClass.LReal)
-        this.m_ib.AddByte((byte) 102);
+        this.m_ib.AddByte(102);
       byte byREX = 0;
       if (RegDest.NeedsREX)
         byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
         byREX |= CPUx86_64.byREXB_rm;
-      if ((uint) byREX > 0U)
+      if (byREX > 0U)
         this.m_ib.AddByte(byREX);
       byte byOpCode = 0;
       switch (op)
       {
         case Operator.VECTOR_ADD:
-          byOpCode = (byte) 88;
+          byOpCode = 88;
           break;
         case Operator.VECTOR_MUL:
-          byOpCode = (byte) 89;
+          byOpCode = 89;
           break;
         case Operator.VECTOR_SUB:
-          byOpCode = (byte) 92;
+          byOpCode = 92;
           break;
         case Operator.VECTOR_MIN:
-          byOpCode = (byte) 93;
+          byOpCode = 93;
           break;
         case Operator.VECTOR_DIV:
-          byOpCode = (byte) 94;
+          byOpCode = 94;
           break;
         case Operator.VECTOR_MAX:
-          byOpCode = (byte) 95;
+          byOpCode = 95;
           break;
         default:
           this.Assert(false, "Invalid SSE2 operation");
           break;
       }
-      this.m_ib.AddByte((byte) 15);
+      this.m_ib.AddByte(15);
       this.m_ib.AddByte(byOpCode);
-      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
+      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | RegSrc.NumMod8)));
       this.Code(this.m_ib);
     }
 
@@ -1426,22 +1426,22 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       if (basetc == TypeClass.LReal)
-        this.m_ib.AddByte((byte) 102);
+        this.m_ib.AddByte(102);
       byte byREX = 0;
       if (RegDest.NeedsREX)
         byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
         byREX |= CPUx86_64.byREXB_rm;
-      if ((uint) byREX > 0U)
+      if (byREX > 0U)
         this.m_ib.AddByte(byREX);
       byte byOpCode = 0;
       if (op == Operator.VECTOR_SQRT)
-        byOpCode = (byte) 81;
+        byOpCode = 81;
       else
         this.Assert(false, "Invalid SSE2 operation");
-      this.m_ib.AddByte((byte) 15);
+      this.m_ib.AddByte(15);
       this.m_ib.AddByte(byOpCode);
-      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
+      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | RegSrc.NumMod8)));
       this.Code(this.m_ib);
     }
 
@@ -1453,11 +1453,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
         byREX |= CPUx86_64.byREXB_rm;
-      if ((uint) byREX > 0U)
+      if (byREX > 0U)
         this.m_ib.AddByte(byREX);
-      this.m_ib.AddByte((byte) 15);
-      this.m_ib.AddByte((byte) 87);
-      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
+      this.m_ib.AddByte(15);
+      this.m_ib.AddByte(87);
+      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | RegSrc.NumMod8)));
       this.Code(this.m_ib);
     }
 
@@ -1469,11 +1469,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
         byREX |= CPUx86_64.byREXB_rm;
-      if ((uint) byREX > 0U)
+      if (byREX > 0U)
         this.m_ib.AddByte(byREX);
-      this.m_ib.AddByte((byte) 15);
-      this.m_ib.AddByte((byte) 18);
-      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
+      this.m_ib.AddByte(15);
+      this.m_ib.AddByte(18);
+      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | RegSrc.NumMod8)));
       this.Code(this.m_ib);
     }
 
@@ -1485,11 +1485,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
         byREX |= CPUx86_64.byREXB_rm;
-      if ((uint) byREX > 0U)
+      if (byREX > 0U)
         this.m_ib.AddByte(byREX);
-      this.m_ib.AddByte((byte) 15);
-      this.m_ib.AddByte((byte) 22);
-      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
+      this.m_ib.AddByte(15);
+      this.m_ib.AddByte(22);
+      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | RegSrc.NumMod8)));
       this.Code(this.m_ib);
     }
 
@@ -1501,17 +1501,17 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       if (basetc == TypeClass.LReal)
-        this.m_ib.AddByte((byte) 102);
+        this.m_ib.AddByte(102);
       byte byREX = 0;
       if (RegDest.NeedsREX)
         byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
         byREX |= CPUx86_64.byREXB_rm;
-      if ((uint) byREX > 0U)
+      if (byREX > 0U)
         this.m_ib.AddByte(byREX);
-      this.m_ib.AddByte((byte) 15);
-      this.m_ib.AddByte((byte) 198);
-      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
+      this.m_ib.AddByte(15);
+      this.m_ib.AddByte(198);
+      this.m_ib.AddByte((byte) (192U | ((uint) RegDest.NumMod8 << 3 | RegSrc.NumMod8)));
       this.m_ib.AddByte((byte) shuffleBits);
       this.Code(this.m_ib);
     }
@@ -1520,17 +1520,17 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       if (tc == TypeClass.LReal)
-        this.m_ib.AddByte((byte) 102);
+        this.m_ib.AddByte(102);
       byte byREX = 0;
       if (RegDst.NeedsREX)
         byREX |= CPUx86_64.byREXR_reg;
       if (RegSrc.NeedsREX)
         byREX |= CPUx86_64.byREXB_rm;
-      if ((uint) byREX > 0U)
+      if (byREX > 0U)
         this.m_ib.AddByte(byREX);
-      this.m_ib.AddByte((byte) 15);
+      this.m_ib.AddByte(15);
       this.m_ib.AddByte(low ? (byte) 20 : (byte) 21);
-      this.m_ib.AddByte((byte) (192U | ((uint) RegDst.NumMod8 << 3 | (uint) RegSrc.NumMod8)));
+      this.m_ib.AddByte((byte) (192U | ((uint) RegDst.NumMod8 << 3 | RegSrc.NumMod8)));
       this.Code(this.m_ib);
     }
 
@@ -1710,7 +1710,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     public void CodeJump(string stLabel)
     {
-      this.AppendEntry((ICompiledCodeEntry) new JumpInstructionEntry(Condition.ALWAYS));
+      this.AppendEntry(new JumpInstructionEntry(Condition.ALWAYS));
       this.m_code.UseLabel(stLabel);
       this.InvalidateFloatingArea();
     }
@@ -1718,14 +1718,14 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public void CodeJump(Operator op, bool bSigned, string stLabel)
     {
       Condition condition = this.TranslateCondition(op, bSigned);
-      this.AppendEntry((ICompiledCodeEntry) new JumpInstructionEntry(condition));
+      this.AppendEntry(new JumpInstructionEntry(condition));
       this.m_code.UseLabel(stLabel);
       this.InvalidateFloatingArea();
     }
 
     public void CodeJump(Condition condition, string stLabel)
     {
-      this.AppendEntry((ICompiledCodeEntry) new JumpInstructionEntry(condition));
+      this.AppendEntry(new JumpInstructionEntry(condition));
       this.m_code.UseLabel(stLabel);
       this.InvalidateFloatingArea();
     }
@@ -1742,7 +1742,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       if (this.Adapter.IsReal(tc) && (this.bSSE2 || this.bAVX))
         bSigned = false;
       Condition condition = this.TranslateCondition(op, bSigned);
-      this.AppendEntry((ICompiledCodeEntry) new JumpInstructionEntry(condition));
+      this.AppendEntry(new JumpInstructionEntry(condition));
       this.m_code.UseLabel(stLabel);
       this.InvalidateFloatingArea();
     }
@@ -1751,7 +1751,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.CodeCompareConst(Reg, tc, uiImmediate);
       Condition condition = this.TranslateCondition(op, this.Adapter.IsSigned(tc));
-      this.AppendEntry((ICompiledCodeEntry) new JumpInstructionEntry(condition));
+      this.AppendEntry(new JumpInstructionEntry(condition));
       this.m_code.UseLabel(stLabel);
       this.InvalidateFloatingArea();
     }
@@ -1789,11 +1789,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         Basetc = TypeClass.LWord;
       this.CodeJump(Operator.GT, Basetc, regIndex, jt.Length - 1U, stLabelEnd);
       this.m_ib.Init();
-      this.m_ib.AddByte((byte) 232);
+      this.m_ib.AddByte(232);
       this.m_ib.AddUInt(jt.CodeSize);
       this.Code(this.m_ib);
       this.RecordCodeGenStack(8);
-      this.AppendEntry((ICompiledCodeEntry) jt);
+      this.AppendEntry(jt);
       jt.UseLabels(this.m_code);
       this.CodePop(regTable);
       Register regEntry = this.AllocateRegister();
@@ -1804,8 +1804,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       if (regTable.NeedsREX)
         this.m_ib.AddByte(CPUx86_64.byREXB_rm);
-      this.m_ib.AddByte((byte) 255);
-      this.m_ib.AddByte((byte) (224U | (uint) regTable.Num));
+      this.m_ib.AddByte(255);
+      this.m_ib.AddByte((byte) (224U | regTable.Num));
       this.Code(this.m_ib);
       this.DefineLabel(stLabelEnd);
       this.DeallocateRegister(regTable);
@@ -1826,16 +1826,16 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       if (Reg.NeedsREX)
         byREX |= CPUx86_64.byREXB_rm;
       this.m_ib.Init();
-      if ((uint) byREX > 0U)
+      if (byREX > 0U)
         this.m_ib.AddByte(byREX);
       bool bRAX = Reg.Name == Registername.RAX;
       if (CPUx86_64.FitsIn8BitsSigned(ui) || !bRAX)
       {
         if (CPUx86_64.FitsIn8BitsSigned(ui))
-          this.m_ib.AddByte((byte) 131);
+          this.m_ib.AddByte(131);
         else
-          this.m_ib.AddByte((byte) 129);
-        this.m_ib.AddByte((byte) (248U | (uint) Reg.Num));
+          this.m_ib.AddByte(129);
+        this.m_ib.AddByte((byte) (248U | Reg.Num));
         if (CPUx86_64.FitsIn8BitsSigned(ui))
           this.m_ib.AddByte((byte) ui);
         else
@@ -1843,7 +1843,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       }
       else
       {
-        this.m_ib.AddByte((byte) 61);
+        this.m_ib.AddByte(61);
         this.m_ib.AddUInt(ui);
       }
       this.Code(this.m_ib);
@@ -1872,13 +1872,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           if (Reg2.NeedsREX)
             byREX |= CPUx86_64.byREXB_rm;
           this.m_ib.Init();
-          if ((uint) byREX > 0U)
+          if (byREX > 0U)
             this.m_ib.AddByte(byREX);
-          byte byRegRm = (byte) ((uint) (byte) ((uint) Reg1.Num << 3) | (uint) Reg2.Num);
+          byte byRegRm = (byte) ((byte) ((uint) Reg1.Num << 3) | Reg2.Num);
           this.m_ib.AddBytes(new byte[2]
           {
-            (byte) 59,
-            (byte) (192U + (uint) byRegRm)
+            59,
+            (byte) (192U + byRegRm)
           });
           this.Code(this.m_ib);
         }
@@ -1906,18 +1906,18 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             break;
         }
       }
-      byte byModRM = (byte) (192U | (uint) Reg1.Num << 3 | (uint) Reg2.Num);
+      byte byModRM = (byte) (192U | (uint) Reg1.Num << 3 | Reg2.Num);
       if (tc == TypeClass.Real)
       {
         if (bEquality)
-          this.Code((byte) 15, (byte) 46, byModRM);
+          this.Code(15, 46, byModRM);
         else
-          this.Code((byte) 15, (byte) 47, byModRM);
+          this.Code(15, 47, byModRM);
       }
       else if (bEquality)
-        this.Code((byte) 102, (byte) 15, (byte) 46, byModRM);
+        this.Code(102, 15, 46, byModRM);
       else
-        this.Code((byte) 102, (byte) 15, (byte) 47, byModRM);
+        this.Code(102, 15, 47, byModRM);
     }
 
     private void CodeCompareRegsAVX(Operator op, Register Reg1, Register Reg2, TypeClass tc)
@@ -1939,7 +1939,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       byte pp = (byte) (tc == TypeClass.Real ? 0 : 1);
       byte opcodeByte = bEquality ? (byte) 46 : (byte) 47;
-      this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, (Register) null, (byte) 0, pp, opcodeByte, Reg1, Reg2);
+      this.m_ib.AddVEXEncodedNoMem(1, 0, null, 0, pp, opcodeByte, Reg1, Reg2);
       this.Code(this.m_ib);
     }
 
@@ -1994,23 +1994,23 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     private void CodeReadBit(Register RegAdr, Register RegDest, byte byBitNr)
     {
-      this.Code((byte) 248);
+      this.Code(248);
       this.m_ib.Init();
-      if ((int) byBitNr < 32)
+      if (byBitNr < 32)
       {
-        this.m_ib.AddModRegRm(true, RegAdr, (Register) null, 0, false, (byte) 4, -1, false, new byte[1]
+        this.m_ib.AddModRegRm(true, RegAdr, null, 0, false, 4, -1, false, new byte[1]
         {
-          (byte) 186
+          186
         });
         this.m_ib.AddByte(byBitNr);
       }
       else
       {
-        this.m_ib.AddModRegRm(true, RegAdr, (Register) null, 4, false, (byte) 4, -1, false, new byte[1]
+        this.m_ib.AddModRegRm(true, RegAdr, null, 4, false, 4, -1, false, new byte[1]
         {
-          (byte) 186
+          186
         });
-        this.m_ib.AddByte((byte) ((uint) byBitNr - 32U));
+        this.m_ib.AddByte((byte) (byBitNr - 32U));
       }
       this.Code(this.m_ib);
       this.CodeSetcc(Condition.LT_UNSIGNED, RegDest);
@@ -2024,34 +2024,34 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       this.m_ib.Init();
       if (this.m_codeGen.bVersionGreaterEqualV351400)
-        this.m_ib.AddBytes(new byte[1]{ (byte) 240 });
-      if ((int) byBitNr < 32)
+        this.m_ib.AddBytes(new byte[1]{ 240 });
+      if (byBitNr < 32)
       {
         if (bSet)
-          this.m_ib.AddModRegRm(true, RegAdr, (Register) null, 0, false, (byte) 5, -1, false, new byte[1]
+          this.m_ib.AddModRegRm(true, RegAdr, null, 0, false, 5, -1, false, new byte[1]
           {
-            (byte) 186
+            186
           });
         else
-          this.m_ib.AddModRegRm(true, RegAdr, (Register) null, 0, false, (byte) 6, -1, false, new byte[1]
+          this.m_ib.AddModRegRm(true, RegAdr, null, 0, false, 6, -1, false, new byte[1]
           {
-            (byte) 186
+            186
           });
         this.m_ib.AddByte(byBitNr);
       }
       else
       {
         if (bSet)
-          this.m_ib.AddModRegRm(true, RegAdr, (Register) null, 4, false, (byte) 5, -1, false, new byte[1]
+          this.m_ib.AddModRegRm(true, RegAdr, null, 4, false, 5, -1, false, new byte[1]
           {
-            (byte) 186
+            186
           });
         else
-          this.m_ib.AddModRegRm(true, RegAdr, (Register) null, 4, false, (byte) 6, -1, false, new byte[1]
+          this.m_ib.AddModRegRm(true, RegAdr, null, 4, false, 6, -1, false, new byte[1]
           {
-            (byte) 186
+            186
           });
-        this.m_ib.AddByte((byte) ((uint) byBitNr - 32U));
+        this.m_ib.AddByte((byte) (byBitNr - 32U));
       }
       this.Code(this.m_ib);
     }
@@ -2063,8 +2063,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public List<Register> PrepareCall(bool bExternal)
     {
       if (bExternal)
-        return (List<Register>) null;
-      List<Register> alRegsToPop = (List<Register>) null;
+        return null;
+      List<Register> alRegsToPop = null;
       foreach (Register gpRegister in this.RegMan.GPRegisters)
       {
         if (gpRegister.Usage > 0 && !this.IsCalleeSavedRegister(gpRegister))
@@ -2101,7 +2101,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     public void CodeCall(Register RegCallTarget, bool bExternal, bool bGenerateExceptionInfo)
     {
-      Register MergeTargetRegister = (Register) null;
+      Register MergeTargetRegister = null;
       bool bFirstParamPushed = false;
       uint nAdjustStack = 32;
       int nPushes = 0;
@@ -2150,7 +2150,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         nPushes += this.m_alRegsTemp.Count;
         if (bGenerateExceptionInfo)
         {
-          if (this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 12, (ushort) 0))
+          if (this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 12, 0))
           {
             this.CodePush(this.R_FP);
             this.R_FIRST_PARAM.Allocate();
@@ -2192,7 +2192,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           this.RecordCodeGenStack(-nExceptionInfoSize);
         }
         this.CodeOperatorConst(Operator.ADD, TypeClass.LWord, this.R_SP, uiFreeStack);
-        if (bGenerateExceptionInfo && !this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 12, (ushort) 0))
+        if (bGenerateExceptionInfo && !this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 12, 0))
           this.CodePop(this.R_FP);
         for (int index = this.m_alRegsTemp.Count - 1; index >= 0; --index)
           this.CodePop(this.m_alRegsTemp[index]);
@@ -2215,7 +2215,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       {
         byREX,
         byte.MaxValue,
-        (byte) (208U | (uint) RegCallTarget.Num)
+        (byte) (208U | RegCallTarget.Num)
       });
       this.Code(this.m_ib);
     }
@@ -2273,14 +2273,14 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         }
         this.CodeLoadConstant((ulong) iSizeStackFrame, this.R_RAX, TypeClass.LInt);
         this.CodeCompareConst(this.R_RAX, TypeClass.LWord, uiPageSize);
-        this.CodeLoadAddress(this.R_SP, (Register) null, nDisplacement, this.R_RCX, -1);
+        this.CodeLoadAddress(this.R_SP, null, nDisplacement, this.R_RCX, -1);
         string stLabelStart = this.Adapter.MakeUniqueLabel("__stackallocStart__");
         string stLabelEnd = this.Adapter.MakeUniqueLabel("__stackallocEnd__");
         this.CodeJump(Operator.LT, false, stLabelEnd);
         this.DefineLabel(stLabelStart);
         this.CodeOperatorConst(Operator.SUB, TypeClass.LInt, this.R_RCX, uiPageSize);
         this.CodeOperatorConst(Operator.SUB, TypeClass.LInt, this.R_RAX, uiPageSize);
-        this.Code((byte) 133, (byte) 1);
+        this.Code(133, 1);
         this.CodeCompareConst(this.R_RAX, TypeClass.LInt, uiPageSize);
         this.CodeJump(Operator.GE, false, stLabelStart);
         this.DefineLabel(stLabelEnd);
@@ -2289,12 +2289,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         // rsp moves. Reload RCX first, because RAX is the base for both loads.
         this.CodeOperator(Operator.SUB, TypeClass.LInt, this.R_RCX, this.R_RAX);
         this.CodeMove(this.R_SP, this.R_RAX, TypeClass.LWord);
-        this.Code((byte) 133, (byte) 1);
+        this.Code(133, 1);
         this.CodeMove(this.R_RCX, this.R_SP, TypeClass.LWord);
         if (bRCXPushed)
-          this.CodeLoad(TypeClass.LWord, this.R_RAX, (Register) null, 0, this.R_RCX, -1);
+          this.CodeLoad(TypeClass.LWord, this.R_RAX, null, 0, this.R_RCX, -1);
         if (bRAXPushed)
-          this.CodeLoad(TypeClass.LWord, this.R_RAX, (Register) null, 8, this.R_RAX, -1);
+          this.CodeLoad(TypeClass.LWord, this.R_RAX, null, 8, this.R_RAX, -1);
         // The pushes are undone by moving rsp rather than by pops, so the code-generator stack
         // record is reduced by hand.
         this.RecordCodeGenStack(-nDisplacement);
@@ -2342,12 +2342,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       if (tc == TypeClass.WString)
         uiSize -= 2U;
       this.R_RCX.Use();
-      this.CodeLoadConstant((ulong) uiSize, this.R_RCX, TypeClass.DWord);
-      this.Code((byte) 243, (byte) 164);
+      this.CodeLoadConstant(uiSize, this.R_RCX, TypeClass.DWord);
+      this.Code(243, 164);
       if (tc == TypeClass.String)
-        this.Code((byte) 198, (byte) 7, (byte) 0);
+        this.Code(198, 7, 0);
       if (tc == TypeClass.WString)
-        this.Code(CPUx86_64.byWORDPREFIX, (byte) 199, (byte) 7, (byte) 0, (byte) 0);
+        this.Code(CPUx86_64.byWORDPREFIX, 199, 7, 0, 0);
       this.R_RCX.Free();
       if (RegDest.Name != Registername.RDI)
         this.R_RDI.Free();
@@ -2375,7 +2375,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         this.R_RAX.Use();
         this.R_RDX.Use();
       }
-      this.Code((byte) 15, (byte) 49);
+      this.Code(15, 49);
       this.CodeOperatorConst(Operator.SHL, TypeClass.ULInt, this.R_RDX, 32U);
       this.CodeOperator(Operator.BIT_OR, TypeClass.ULInt, this.R_RAX, this.R_RDX);
       if (register.Name == Registername.RAX)
@@ -2398,7 +2398,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public Register CodeMemoryBarrier()
     {
       Register register = this.AllocateRegister();
-      this.Code((byte) 15, (byte) 174, (byte) 240);
+      this.Code(15, 174, 240);
       return register;
     }
 
@@ -2409,11 +2409,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public void CodeCompareAndSwap(TypeClass tc, Register RegAdr, Register RegNewValue)
     {
       this.m_ib.Init();
-      this.m_ib.AddBytes(new byte[1]{ (byte) 240 });
-      this.m_ib.AddModRegRm(false, RegAdr, (Register) null, 0, RegNewValue.NeedsREX, RegNewValue.Num, -1, true, new byte[2]
+      this.m_ib.AddBytes(new byte[1]{ 240 });
+      this.m_ib.AddModRegRm(false, RegAdr, null, 0, RegNewValue.NeedsREX, RegNewValue.Num, -1, true, new byte[2]
       {
-        (byte) 15,
-        (byte) 177
+        15,
+        177
       });
       this.Code(this.m_ib);
       this.CodeSetcc(Condition.EQ, this.R_RAX);
@@ -2433,26 +2433,26 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           this.m_ib.Init();
           this.m_ib.AddBytes(new byte[2]
           {
-            (byte) 240,
-            (byte) 102
+            240,
+            102
           });
-          this.m_ib.AddModRegRm(true, RegDest, (Register) null, 0, false, (byte) 5, -1, false, new byte[1]
+          this.m_ib.AddModRegRm(true, RegDest, null, 0, false, 5, -1, false, new byte[1]
           {
-            (byte) 186
+            186
           });
-          this.m_ib.AddByte((byte) 0);
+          this.m_ib.AddByte(0);
           this.Code(this.m_ib);
           byte byREXReturn = 0;
           if (regReturn.NeedsREX)
             byREXReturn = CPUx86_64.byREXB_rm;
           this.m_ib.Init();
-          if ((uint) byREXReturn > 0U)
+          if (byREXReturn > 0U)
             this.m_ib.AddByte(byREXReturn);
           this.m_ib.AddBytes(new byte[3]
           {
-            (byte) 131,
-            (byte) (208U + (uint) regReturn.Num),
-            (byte) 0
+            131,
+            (byte) (208U + regReturn.Num),
+            0
           });
           this.Code(this.m_ib);
           this.CodeMove(regReturn, RegDest, TypeClass.DWord);
@@ -2462,11 +2462,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.__XADD:
           this.Assert(this.Adapter.GetTypeSize(tc) == 4, "Invalid data type for operator __XADD");
           this.m_ib.Init();
-          this.m_ib.AddBytes(new byte[1]{ (byte) 240 });
-          this.m_ib.AddModRegRm(false, RegDest, (Register) null, 0, Reg1.NeedsREX, Reg1.Num, -1, false, new byte[2]
+          this.m_ib.AddBytes(new byte[1]{ 240 });
+          this.m_ib.AddModRegRm(false, RegDest, null, 0, Reg1.NeedsREX, Reg1.Num, -1, false, new byte[2]
           {
-            (byte) 15,
-            (byte) 193
+            15,
+            193
           });
           this.Code(this.m_ib);
           break;
@@ -2480,7 +2480,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.XOR_ASSIGN:
         case Operator.ADD_ASSIGN:
         case Operator.SUB_ASSIGN:
-          byte byRegRm = (byte) ((uint) (byte) ((uint) RegDest.Num << 3) | (uint) Reg1.Num);
+          byte byRegRm = (byte) ((byte) ((uint) RegDest.Num << 3) | Reg1.Num);
           byte byREX = 0;
           if (bLInteger)
             byREX = CPUx86_64.byREXW_OperandSize;
@@ -2489,7 +2489,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           if (Reg1.NeedsREX)
             byREX |= CPUx86_64.byREXB_rm;
           this.m_ib.Init();
-          if ((uint) byREX > 0U)
+          if (byREX > 0U)
             this.m_ib.AddByte(byREX);
           switch (op)
           {
@@ -2497,8 +2497,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             case Operator.ADD_ASSIGN:
               this.m_ib.AddBytes(new byte[2]
               {
-                (byte) 3,
-                (byte) (192U + (uint) byRegRm)
+                3,
+                (byte) (192U + byRegRm)
               });
               this.Code(this.m_ib);
               break;
@@ -2506,8 +2506,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             case Operator.SUB_ASSIGN:
               this.m_ib.AddBytes(new byte[2]
               {
-                (byte) 43,
-                (byte) (192U + (uint) byRegRm)
+                43,
+                (byte) (192U + byRegRm)
               });
               this.Code(this.m_ib);
               break;
@@ -2515,8 +2515,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             case Operator.BIT_AND_ASSIGN:
               this.m_ib.AddBytes(new byte[2]
               {
-                (byte) 35,
-                (byte) (192U + (uint) byRegRm)
+                35,
+                (byte) (192U + byRegRm)
               });
               this.Code(this.m_ib);
               break;
@@ -2524,8 +2524,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             case Operator.BIT_OR_ASSIGN:
               this.m_ib.AddBytes(new byte[2]
               {
-                (byte) 11,
-                (byte) (192U + (uint) byRegRm)
+                11,
+                (byte) (192U + byRegRm)
               });
               this.Code(this.m_ib);
               break;
@@ -2533,8 +2533,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             case Operator.XOR_ASSIGN:
               this.m_ib.AddBytes(new byte[2]
               {
-                (byte) 51,
-                (byte) (192U + (uint) byRegRm)
+                51,
+                (byte) (192U + byRegRm)
               });
               this.Code(this.m_ib);
               break;
@@ -2560,13 +2560,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           if (Reg1.NeedsREX)
             byREXMul |= CPUx86_64.byREXB_rm;
           this.m_ib.Init();
-          if ((uint) byREXMul > 0U)
+          if (byREXMul > 0U)
             this.m_ib.AddByte(byREXMul);
-          this.m_ib.AddByte((byte) 247);
+          this.m_ib.AddByte(247);
           if (bSigned)
-            this.m_ib.AddByte((byte) (232U | (uint) Reg1.Num));
+            this.m_ib.AddByte((byte) (232U | Reg1.Num));
           else
-            this.m_ib.AddByte((byte) (224U | (uint) Reg1.Num));
+            this.m_ib.AddByte((byte) (224U | Reg1.Num));
           this.Code(this.m_ib);
           if (bUsedRDX)
             this.R_RDX.Free();
@@ -2579,8 +2579,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.DIV_ASSIGN:
           this.Assert(RegDest.Name == Registername.RAX, "Invalid register usage");
           this.Assert(Reg1.Name != Registername.RDX, "Invalid register usage");
-          string stLabelMod = (string) null;
-          string stLabelModEnd = (string) null;
+          string stLabelMod = null;
+          string stLabelModEnd = null;
           if (op == Operator.MOD)
           {
             stLabelMod = this.Adapter.MakeUniqueLabel("__MOD_LABEL_");
@@ -2601,15 +2601,15 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             this.m_ib.Init();
             if (bLInteger)
               this.m_ib.AddByte(CPUx86_64.byREXW_OperandSize);
-            this.m_ib.AddByte((byte) 153);
+            this.m_ib.AddByte(153);
             this.Code(this.m_ib);
             this.m_ib.Init();
-            if ((uint) byREXDiv > 0U)
+            if (byREXDiv > 0U)
               this.m_ib.AddByte(byREXDiv);
             this.m_ib.AddBytes(new byte[2]
             {
-              (byte) 247,
-              (byte) (248U + (uint) Reg1.Num)
+              247,
+              (byte) (248U + Reg1.Num)
             });
             this.Code(this.m_ib);
           }
@@ -2617,12 +2617,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           {
             this.CodeClearRegister(this.R_RDX, bLInteger);
             this.m_ib.Init();
-            if ((uint) byREXDiv > 0U)
+            if (byREXDiv > 0U)
               this.m_ib.AddByte(byREXDiv);
             this.m_ib.AddBytes(new byte[2]
             {
-              (byte) 247,
-              (byte) (240U + (uint) Reg1.Num)
+              247,
+              (byte) (240U + Reg1.Num)
             });
             this.Code(this.m_ib);
           }
@@ -2685,12 +2685,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           if (RegDest.NeedsREX)
             byREXNot |= CPUx86_64.byREXB_rm;
           this.m_ib.Init();
-          if ((uint) byREXNot > 0U)
+          if (byREXNot > 0U)
             this.m_ib.AddByte(byREXNot);
           this.m_ib.AddBytes(new byte[2]
           {
-            (byte) 247,
-            (byte) (208U + (uint) RegDest.Num)
+            247,
+            (byte) (208U + RegDest.Num)
           });
           this.Code(this.m_ib);
           break;
@@ -2713,21 +2713,21 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           if (RegDest.NeedsREX)
             byREXShift |= CPUx86_64.byREXB_rm;
           this.m_ib.Init();
-          if ((uint) byREXShift > 0U)
+          if (byREXShift > 0U)
             this.m_ib.AddByte(byREXShift);
-          this.m_ib.AddByte((byte) 211);
+          this.m_ib.AddByte(211);
           if (op == Operator.SHR)
           {
             if (this.Adapter.IsSigned(tc))
-              this.m_ib.AddByte((byte) (248U | (uint) RegDest.Num));
+              this.m_ib.AddByte((byte) (248U | RegDest.Num));
             else
-              this.m_ib.AddByte((byte) (232U | (uint) RegDest.Num));
+              this.m_ib.AddByte((byte) (232U | RegDest.Num));
             this.Code(this.m_ib);
             break;
           }
           if (op == Operator.SHL)
           {
-            this.m_ib.AddByte((byte) (224U | (uint) RegDest.Num));
+            this.m_ib.AddByte((byte) (224U | RegDest.Num));
             this.Code(this.m_ib);
             if (!this.Adapter.IsSigned(tc))
               break;
@@ -2757,7 +2757,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             bWordPrefixRotate = true;
           byte byOpCodeRotate = 211;
           if (typeSize == 1)
-            byOpCodeRotate = (byte) 210;
+            byOpCodeRotate = 210;
           this.m_ib.Init();
           if (bWordPrefixRotate)
             this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
@@ -2765,16 +2765,16 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           if (bLInteger)
             byREXRotate = CPUx86_64.byREXW_OperandSize;
           if (typeSize == 1 && regRotate.NeedsREXForByteAccess)
-            byREXRotate |= (byte) 64;
+            byREXRotate |= 64;
           if (RegDest.NeedsREX)
             byREXRotate |= CPUx86_64.byREXR_reg;
-          if ((uint) byREXRotate > 0U)
+          if (byREXRotate > 0U)
             this.m_ib.AddByte(byREXRotate);
           this.m_ib.AddByte(byOpCodeRotate);
           if (op == Operator.ROR)
-            this.m_ib.AddByte((byte) (200U | (uint) regRotate.Num));
+            this.m_ib.AddByte((byte) (200U | regRotate.Num));
           else if (op == Operator.ROL)
-            this.m_ib.AddByte((byte) (192U | (uint) regRotate.Num));
+            this.m_ib.AddByte((byte) (192U | regRotate.Num));
           else
             this.Assert(false, "");
           this.Code(this.m_ib);
@@ -2833,26 +2833,26 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           else if (op == Operator.ADD_ASSIGN)
             op = Operator.ADD;
           this.m_ib.Init();
-          if ((uint) byREX > 0U)
+          if (byREX > 0U)
             this.m_ib.AddByte(byREX);
           bool bFitsIn8Bits = CPUx86_64.FitsIn8BitsSigned(ui);
           if (bFitsIn8Bits || !bRAX)
           {
             if (bFitsIn8Bits)
-              this.m_ib.AddByte((byte) 131);
+              this.m_ib.AddByte(131);
             else
-              this.m_ib.AddByte((byte) 129);
+              this.m_ib.AddByte(129);
             byte byModRM = 0;
             if (op == Operator.BIT_AND)
-              byModRM = (byte) (224U | (uint) Reg.Num);
+              byModRM = (byte) (224U | Reg.Num);
             else if (op == Operator.BIT_OR)
-              byModRM = (byte) (200U | (uint) Reg.Num);
+              byModRM = (byte) (200U | Reg.Num);
             else if (op == Operator.XOR)
-              byModRM = (byte) (240U | (uint) Reg.Num);
+              byModRM = (byte) (240U | Reg.Num);
             else if (op == Operator.SUB)
-              byModRM = (byte) (232U | (uint) Reg.Num);
+              byModRM = (byte) (232U | Reg.Num);
             else if (op == Operator.ADD)
-              byModRM = (byte) (192U | (uint) Reg.Num);
+              byModRM = (byte) (192U | Reg.Num);
             else
               this.Assert(false, "");
             this.m_ib.AddByte(byModRM);
@@ -2865,15 +2865,15 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           {
             byte byOpCode = 0;
             if (op == Operator.BIT_AND)
-              byOpCode = (byte) 37;
+              byOpCode = 37;
             else if (op == Operator.BIT_OR)
-              byOpCode = (byte) 13;
+              byOpCode = 13;
             else if (op == Operator.XOR)
-              byOpCode = (byte) 53;
+              byOpCode = 53;
             else if (op == Operator.SUB)
-              byOpCode = (byte) 45;
+              byOpCode = 45;
             else if (op == Operator.ADD)
-              byOpCode = (byte) 5;
+              byOpCode = 5;
             else
               this.Assert(false, "");
             this.m_ib.AddByte(byOpCode);
@@ -2897,20 +2897,20 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           break;
         case Operator.SHL:
           this.m_ib.Init();
-          if ((uint) byREX > 0U)
+          if (byREX > 0U)
             this.m_ib.AddByte(byREX);
           // A shift by 1 has its own shorter encoding without an immediate byte.
           if (ui == 1U)
             this.m_ib.AddBytes(new byte[2]
             {
-              (byte) 209,
-              (byte) (224U | (uint) Reg.Num)
+              209,
+              (byte) (224U | Reg.Num)
             });
           else
             this.m_ib.AddBytes(new byte[3]
             {
-              (byte) 193,
-              (byte) (224U | (uint) Reg.Num),
+              193,
+              (byte) (224U | Reg.Num),
               (byte) ui
             });
           this.Code(this.m_ib);
@@ -2920,35 +2920,35 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           break;
         case Operator.SHR:
           this.m_ib.Init();
-          if ((uint) byREX > 0U)
+          if (byREX > 0U)
             this.m_ib.AddByte(byREX);
           if (this.Adapter.IsSigned(tcOperand))
           {
             if (ui == 1U)
               this.m_ib.AddBytes(new byte[2]
               {
-                (byte) 209,
-                (byte) (248U | (uint) Reg.Num)
+                209,
+                (byte) (248U | Reg.Num)
               });
             else
               this.m_ib.AddBytes(new byte[3]
               {
-                (byte) 193,
-                (byte) (248U | (uint) Reg.Num),
+                193,
+                (byte) (248U | Reg.Num),
                 (byte) ui
               });
           }
           else if (ui == 1U)
             this.m_ib.AddBytes(new byte[2]
             {
-              (byte) 209,
-              (byte) (232U | (uint) Reg.Num)
+              209,
+              (byte) (232U | Reg.Num)
             });
           else
             this.m_ib.AddBytes(new byte[3]
             {
-              (byte) 193,
-              (byte) (232U | (uint) Reg.Num),
+              193,
+              (byte) (232U | Reg.Num),
               (byte) ui
             });
           this.Code(this.m_ib);
@@ -2960,18 +2960,18 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           bool bWordPrefixRol = false;
           if (typeSizeRol == 2)
             bWordPrefixRol = true;
-          byte byModRMRol = (byte) (192U | (uint) Reg.Num);
+          byte byModRMRol = (byte) (192U | Reg.Num);
           this.m_ib.Init();
           if (ui == 1U)
           {
             byte byOpCode = 209;
             if (typeSizeRol == 1)
-              byOpCode = (byte) 208;
+              byOpCode = 208;
             if (bWordPrefixRol)
               this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
             else if (Reg.NeedsREXForByteAccess)
-              byREX |= (byte) 64;
-            if ((uint) byREX > 0U)
+              byREX |= 64;
+            if (byREX > 0U)
               this.m_ib.AddByte(byREX);
             this.m_ib.AddBytes(new byte[2]
             {
@@ -2983,12 +2983,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           {
             byte byOpCode = 193;
             if (typeSizeRol == 1)
-              byOpCode = (byte) 192;
+              byOpCode = 192;
             if (bWordPrefixRol)
               this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
             else if (Reg.NeedsREXForByteAccess)
-              byREX |= (byte) 64;
-            if ((uint) byREX > 0U)
+              byREX |= 64;
+            if (byREX > 0U)
               this.m_ib.AddByte(byREX);
             this.m_ib.AddBytes(new byte[3]
             {
@@ -3007,18 +3007,18 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           bool bWordPrefixRor = false;
           if (typeSizeRor == 2)
             bWordPrefixRor = true;
-          byte byModRMRor = (byte) (200U | (uint) Reg.Num);
+          byte byModRMRor = (byte) (200U | Reg.Num);
           this.m_ib.Init();
           if (ui == 1U)
           {
             byte byOpCode = 209;
             if (typeSizeRor == 1)
-              byOpCode = (byte) 208;
+              byOpCode = 208;
             if (bWordPrefixRor)
               this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
             else if (Reg.NeedsREXForByteAccess)
-              byREX |= (byte) 64;
-            if ((uint) byREX > 0U)
+              byREX |= 64;
+            if (byREX > 0U)
               this.m_ib.AddByte(byREX);
             this.m_ib.AddBytes(new byte[2]
             {
@@ -3030,12 +3030,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           {
             byte byOpCode = 193;
             if (typeSizeRor == 1)
-              byOpCode = (byte) 192;
+              byOpCode = 192;
             if (bWordPrefixRor)
               this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
             else if (Reg.NeedsREXForByteAccess)
-              byREX |= (byte) 64;
-            if ((uint) byREX > 0U)
+              byREX |= 64;
+            if (byREX > 0U)
               this.m_ib.AddByte(byREX);
             this.m_ib.AddBytes(new byte[3]
             {
@@ -3089,43 +3089,43 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.ADD_ASSIGN:
           if (tc == TypeClass.Real)
           {
-            byOpCode = (byte) 216;
-            byRegOperand = (byte) 0;
+            byOpCode = 216;
+            byRegOperand = 0;
           }
           else if (tc == TypeClass.LReal)
           {
-            byOpCode = (byte) 220;
-            byRegOperand = (byte) 0;
+            byOpCode = 220;
+            byRegOperand = 0;
           }
           else
-            byOpCode = (byte) 3;
+            byOpCode = 3;
           break;
         case Operator.SUB:
         case Operator.SUB_ASSIGN:
           if (tc == TypeClass.Real)
           {
-            byOpCode = (byte) 216;
+            byOpCode = 216;
             byRegOperand = !bReverse ? (byte) 4 : (byte) 5;
           }
           else if (tc == TypeClass.LReal)
           {
-            byOpCode = (byte) 220;
+            byOpCode = 220;
             byRegOperand = !bReverse ? (byte) 4 : (byte) 5;
           }
           else
-            byOpCode = (byte) 43;
+            byOpCode = 43;
           break;
         case Operator.MUL:
         case Operator.MUL_ASSIGN:
           if (tc == TypeClass.Real)
           {
-            byOpCode = (byte) 216;
-            byRegOperand = (byte) 1;
+            byOpCode = 216;
+            byRegOperand = 1;
           }
           else if (tc == TypeClass.LReal)
           {
-            byOpCode = (byte) 220;
-            byRegOperand = (byte) 1;
+            byOpCode = 220;
+            byRegOperand = 1;
           }
           else
             this.Assert(false, "Invalid memory operation");
@@ -3134,12 +3134,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.DIV_ASSIGN:
           if (tc == TypeClass.Real)
           {
-            byOpCode = (byte) 216;
+            byOpCode = 216;
             byRegOperand = !bReverse ? (byte) 6 : (byte) 7;
           }
           else if (tc == TypeClass.LReal)
           {
-            byOpCode = (byte) 220;
+            byOpCode = 220;
             byRegOperand = !bReverse ? (byte) 6 : (byte) 7;
           }
           else
@@ -3147,15 +3147,15 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           break;
         case Operator.BIT_AND:
         case Operator.BIT_AND_ASSIGN:
-          byOpCode = (byte) 35;
+          byOpCode = 35;
           break;
         case Operator.BIT_OR:
         case Operator.BIT_OR_ASSIGN:
-          byOpCode = (byte) 11;
+          byOpCode = 11;
           break;
         case Operator.XOR:
         case Operator.XOR_ASSIGN:
-          byOpCode = (byte) 51;
+          byOpCode = 51;
           break;
         case Operator.EQ:
         case Operator.NE:
@@ -3174,21 +3174,21 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           if (tc == TypeClass.Real)
           {
             this.Assert(!this.m_codeGen.bVersionGreaterEqualV35700, "Invalid operation");
-            byOpCode = (byte) 216;
-            byRegOperand = (byte) 3;
+            byOpCode = 216;
+            byRegOperand = 3;
             this.DecrementFPUEntries();
             bFPUCompare = true;
           }
           else if (tc == TypeClass.LReal)
           {
             this.Assert(!this.m_codeGen.bVersionGreaterEqualV35700, "Invalid operation");
-            byOpCode = (byte) 220;
-            byRegOperand = (byte) 3;
+            byOpCode = 220;
+            byRegOperand = 3;
             this.DecrementFPUEntries();
             bFPUCompare = true;
           }
           else
-            byOpCode = (byte) 59;
+            byOpCode = 59;
           break;
         default:
           this.Assert(false, "Invalid operand");
@@ -3197,9 +3197,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       bool bREXR = false;
       if (RegDest != null)
         bREXR = RegDest.NeedsREX;
-      Register globalDataPointer = this.GetGlobalDataPointer((int) usArea);
+      Register globalDataPointer = this.GetGlobalDataPointer(usArea);
       this.m_ib.Init();
-      this.m_ib.AddModRegRm(false, globalDataPointer, (Register) null, nOffset, bREXR, byRegOperand, -1, bLInteger, new byte[1]
+      this.m_ib.AddModRegRm(false, globalDataPointer, null, nOffset, bREXR, byRegOperand, -1, bLInteger, new byte[1]
       {
         byOpCode
       });
@@ -3208,8 +3208,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         return;
       if (this.R_RAX.Used)
         this.CodePush(this.R_RAX);
-      this.Code((byte) 223, (byte) 224);
-      this.Code((byte) 158);
+      this.Code(223, 224);
+      this.Code(158);
       if (!this.R_RAX.Used)
         return;
       this.CodePop(this.R_RAX);
@@ -3223,46 +3223,46 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       switch (op)
       {
         case Operator.ABS:
-          this.Code((byte) 217, (byte) 225);
+          this.Code(217, 225);
           break;
         case Operator.COS:
-          this.Code((byte) 217, byte.MaxValue);
+          this.Code(217, byte.MaxValue);
           break;
         case Operator.SIN:
-          this.Code((byte) 217, (byte) 254);
+          this.Code(217, 254);
           break;
         case Operator.SQRT:
-          this.Code((byte) 217, (byte) 250);
+          this.Code(217, 250);
           break;
         case Operator.SUB:
         case Operator.SUB_ASSIGN:
           this.DecrementFPUEntries();
           if (bReverse)
           {
-            this.Code((byte) 222, (byte) 225);
+            this.Code(222, 225);
             break;
           }
-          this.Code((byte) 222, (byte) 233);
+          this.Code(222, 233);
           break;
         case Operator.ADD:
         case Operator.ADD_ASSIGN:
           this.DecrementFPUEntries();
-          this.Code((byte) 222, (byte) 193);
+          this.Code(222, 193);
           break;
         case Operator.MUL:
         case Operator.MUL_ASSIGN:
           this.DecrementFPUEntries();
-          this.Code((byte) 222, (byte) 201);
+          this.Code(222, 201);
           break;
         case Operator.DIV:
         case Operator.DIV_ASSIGN:
           this.DecrementFPUEntries();
           if (bReverse)
           {
-            this.Code((byte) 222, (byte) 241);
+            this.Code(222, 241);
             break;
           }
-          this.Code((byte) 222, (byte) 249);
+          this.Code(222, 249);
           break;
         // MIN/MAX compare ST0 with ST1 and copy the status into the flags. A conditional 2-byte
         // skip decides whether fxch runs. The top entry is then freed and the stack rotated,
@@ -3271,27 +3271,27 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.MIN:
         case Operator.MAX:
           this.DecrementFPUEntries();
-          this.Code((byte) 216, (byte) 209);
+          this.Code(216, 209);
           if (this.R_RAX.Used)
             this.CodePush(this.R_RAX);
-          this.Code((byte) 223, (byte) 224);
-          this.Code((byte) 158);
+          this.Code(223, 224);
+          this.Code(158);
           if (this.R_RAX.Used)
             this.CodePop(this.R_RAX);
           if (this.m_codeGen.bVersionGreaterEqualV35700)
           {
             if (op == Operator.MIN)
-              this.Code((byte) 119, (byte) 2);
+              this.Code(119, 2);
             else
-              this.Code((byte) 118, (byte) 2);
+              this.Code(118, 2);
           }
           else if (op == Operator.MAX)
-            this.Code((byte) 114, (byte) 2);
+            this.Code(114, 2);
           else
-            this.Code((byte) 115, (byte) 2);
-          this.Code((byte) 217, (byte) 201);
-          this.Code((byte) 221, (byte) 192);
-          this.Code((byte) 217, (byte) 247);
+            this.Code(115, 2);
+          this.Code(217, 201);
+          this.Code(221, 192);
+          this.Code(217, 247);
           break;
         case Operator.EQ:
         case Operator.NE:
@@ -3310,13 +3310,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           this.DecrementFPUEntries();
           this.DecrementFPUEntries();
           if ((op == Operator.EQ || op == Operator.NE || op == Operator.EQ_ARG || op == Operator.NE_ARG) && this.m_codeGen.bVersionGreaterEqualV35700)
-            this.Code((byte) 218, (byte) 233);
+            this.Code(218, 233);
           else
-            this.Code((byte) 222, (byte) 217);
+            this.Code(222, 217);
           if (this.R_RAX.Used)
             this.CodePush(this.R_RAX);
-          this.Code((byte) 223, (byte) 224);
-          this.Code((byte) 158);
+          this.Code(223, 224);
+          this.Code(158);
           if (!this.R_RAX.Used)
             break;
           this.CodePop(this.R_RAX);
@@ -3336,68 +3336,68 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       bool bSingle = tc == TypeClass.Real;
       byte byModRM = 0;
       if (Reg1 != null)
-        byModRM = (byte) (192U | (uint) RegDest.Num << 3 | (uint) Reg1.Num);
+        byModRM = (byte) (192U | (uint) RegDest.Num << 3 | Reg1.Num);
       switch (op)
       {
         case Operator.ADD:
         case Operator.ADD_ASSIGN:
           if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 88, byModRM);
+            this.Code(243, 15, 88, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 88, byModRM);
+          this.Code(242, 15, 88, byModRM);
           break;
         case Operator.SUB:
         case Operator.SUB_ASSIGN:
           if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 92, byModRM);
+            this.Code(243, 15, 92, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 92, byModRM);
+          this.Code(242, 15, 92, byModRM);
           break;
         case Operator.MUL:
         case Operator.MUL_ASSIGN:
           if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 89, byModRM);
+            this.Code(243, 15, 89, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 89, byModRM);
+          this.Code(242, 15, 89, byModRM);
           break;
         case Operator.DIV:
         case Operator.DIV_ASSIGN:
           if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 94, byModRM);
+            this.Code(243, 15, 94, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 94, byModRM);
+          this.Code(242, 15, 94, byModRM);
           break;
         case Operator.MAX:
           if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 95, byModRM);
+            this.Code(243, 15, 95, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 95, byModRM);
+          this.Code(242, 15, 95, byModRM);
           break;
         case Operator.MIN:
           if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 93, byModRM);
+            this.Code(243, 15, 93, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 93, byModRM);
+          this.Code(242, 15, 93, byModRM);
           break;
         case Operator.SQRT:
           if (bSingle)
           {
-            this.Code((byte) 243, (byte) 15, (byte) 81, byModRM);
+            this.Code(243, 15, 81, byModRM);
             break;
           }
-          this.Code((byte) 242, (byte) 15, (byte) 81, byModRM);
+          this.Code(242, 15, 81, byModRM);
           break;
         case Operator.EQ:
         case Operator.NE:
@@ -3419,9 +3419,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.SIN:
         case Operator.COS:
           this.CodePushXMM(RegDest, tc);
-          this.CodeLoadFPU(tc, this.R_SP, (Register) null, 0, -1);
+          this.CodeLoadFPU(tc, this.R_SP, null, 0, -1);
           this.CodeFPUOp(op, false);
-          this.CodeStoreFPU(tc, this.R_SP, (Register) null, 0, -1, true);
+          this.CodeStoreFPU(tc, this.R_SP, null, 0, -1, true);
           this.CodePopXMM(RegDest, tc);
           break;
         default:
@@ -3447,41 +3447,41 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.ADD:
         case Operator.ADD_ASSIGN:
           byPrefix = !bSingle ? (byte) 242 : (byte) 243;
-          byEscape = (byte) 15;
-          byOpCode = (byte) 88;
+          byEscape = 15;
+          byOpCode = 88;
           break;
         case Operator.SUB:
         case Operator.SUB_ASSIGN:
           byPrefix = !bSingle ? (byte) 242 : (byte) 243;
-          byEscape = (byte) 15;
-          byOpCode = (byte) 92;
+          byEscape = 15;
+          byOpCode = 92;
           break;
         case Operator.MUL:
         case Operator.MUL_ASSIGN:
           byPrefix = !bSingle ? (byte) 242 : (byte) 243;
-          byEscape = (byte) 15;
-          byOpCode = (byte) 89;
+          byEscape = 15;
+          byOpCode = 89;
           break;
         case Operator.DIV:
         case Operator.DIV_ASSIGN:
           byPrefix = !bSingle ? (byte) 242 : (byte) 243;
-          byEscape = (byte) 15;
-          byOpCode = (byte) 94;
+          byEscape = 15;
+          byOpCode = 94;
           break;
         case Operator.MAX:
           byPrefix = !bSingle ? (byte) 242 : (byte) 243;
-          byEscape = (byte) 15;
-          byOpCode = (byte) 95;
+          byEscape = 15;
+          byOpCode = 95;
           break;
         case Operator.MIN:
           byPrefix = !bSingle ? (byte) 242 : (byte) 243;
-          byEscape = (byte) 15;
-          byOpCode = (byte) 93;
+          byEscape = 15;
+          byOpCode = 93;
           break;
         case Operator.SQRT:
           byPrefix = !bSingle ? (byte) 242 : (byte) 243;
-          byEscape = (byte) 15;
-          byOpCode = (byte) 81;
+          byEscape = 15;
+          byOpCode = 81;
           break;
         case Operator.EQ:
         case Operator.NE:
@@ -3495,7 +3495,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.GE_ARG:
         case Operator.EQ_ARG:
         case Operator.NE_ARG:
-          Register regArea = this.GetGlobalDataPointer((int) usArea);
+          Register regArea = this.GetGlobalDataPointer(usArea);
           this.m_ib.Init();
           bool bUnordered = false;
           if (this.m_codeGen.bVersionGreaterEqualV35700)
@@ -3513,33 +3513,33 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           if (bSingle)
           {
             if (bUnordered)
-              this.m_ib.AddModRegRm(false, regArea, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[2]
+              this.m_ib.AddModRegRm(false, regArea, null, nOffset, false, RegDest.Num, -1, false, new byte[2]
               {
-                (byte) 15,
-                (byte) 46
+                15,
+                46
               });
             else
-              this.m_ib.AddModRegRm(false, regArea, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[2]
+              this.m_ib.AddModRegRm(false, regArea, null, nOffset, false, RegDest.Num, -1, false, new byte[2]
               {
-                (byte) 15,
-                (byte) 47
+                15,
+                47
               });
             this.Code(this.m_ib);
             return;
           }
           if (bUnordered)
-            this.m_ib.AddModRegRm(false, regArea, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[3]
+            this.m_ib.AddModRegRm(false, regArea, null, nOffset, false, RegDest.Num, -1, false, new byte[3]
             {
-              (byte) 102,
-              (byte) 15,
-              (byte) 46
+              102,
+              15,
+              46
             });
           else
-            this.m_ib.AddModRegRm(false, regArea, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[3]
+            this.m_ib.AddModRegRm(false, regArea, null, nOffset, false, RegDest.Num, -1, false, new byte[3]
             {
-              (byte) 102,
-              (byte) 15,
-              (byte) 47
+              102,
+              15,
+              47
             });
           this.Code(this.m_ib);
           return;
@@ -3547,19 +3547,19 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           this.Assert(false, "Invalid SSE operation");
           break;
       }
-      Register globalDataPointer = this.GetGlobalDataPointer((int) usArea);
+      Register globalDataPointer = this.GetGlobalDataPointer(usArea);
       this.m_ib.Init();
       if (this.m_codeGen.bVersionGreaterEqualV35400)
       {
         this.m_ib.AddByte(byPrefix);
-        this.m_ib.AddModRegRm(false, globalDataPointer, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[2]
+        this.m_ib.AddModRegRm(false, globalDataPointer, null, nOffset, false, RegDest.Num, -1, false, new byte[2]
         {
           byEscape,
           byOpCode
         });
       }
       else
-        this.m_ib.AddModRegRm(false, globalDataPointer, (Register) null, nOffset, false, RegDest.Num, -1, false, new byte[3]
+        this.m_ib.AddModRegRm(false, globalDataPointer, null, nOffset, false, RegDest.Num, -1, false, new byte[3]
         {
           byPrefix,
           byEscape,
@@ -3580,28 +3580,28 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       {
         case Operator.ADD:
         case Operator.ADD_ASSIGN:
-          opcodeByte = (byte) 88;
+          opcodeByte = 88;
           break;
         case Operator.SUB:
         case Operator.SUB_ASSIGN:
-          opcodeByte = (byte) 92;
+          opcodeByte = 92;
           break;
         case Operator.MUL:
         case Operator.MUL_ASSIGN:
-          opcodeByte = (byte) 89;
+          opcodeByte = 89;
           break;
         case Operator.DIV:
         case Operator.DIV_ASSIGN:
-          opcodeByte = (byte) 94;
+          opcodeByte = 94;
           break;
         case Operator.MAX:
-          opcodeByte = (byte) 95;
+          opcodeByte = 95;
           break;
         case Operator.MIN:
-          opcodeByte = (byte) 93;
+          opcodeByte = 93;
           break;
         case Operator.SQRT:
-          opcodeByte = (byte) 81;
+          opcodeByte = 81;
           break;
         case Operator.EQ:
         case Operator.NE:
@@ -3621,9 +3621,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.SIN:
         case Operator.COS:
           this.CodePushXMM(RegDest, tc);
-          this.CodeLoadFPU(tc, this.R_SP, (Register) null, 0, -1);
+          this.CodeLoadFPU(tc, this.R_SP, null, 0, -1);
           this.CodeFPUOp(op, false);
-          this.CodeStoreFPU(tc, this.R_SP, (Register) null, 0, -1, true);
+          this.CodeStoreFPU(tc, this.R_SP, null, 0, -1, true);
           this.CodePopXMM(RegDest, tc);
           return;
         default:
@@ -3631,7 +3631,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           break;
       }
       this.m_ib.Init();
-      this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, RegDest, (byte) 0, pp, opcodeByte, RegDest, RegSrc);
+      this.m_ib.AddVEXEncodedNoMem(1, 0, RegDest, 0, pp, opcodeByte, RegDest, RegSrc);
       this.Code(this.m_ib);
     }
 
@@ -3646,35 +3646,35 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       {
         case Operator.ADD:
         case Operator.ADD_ASSIGN:
-          opcode = (byte) 88;
+          opcode = 88;
           break;
         case Operator.SUB:
         case Operator.SUB_ASSIGN:
-          opcode = (byte) 92;
+          opcode = 92;
           break;
         case Operator.MUL:
         case Operator.MUL_ASSIGN:
-          opcode = (byte) 89;
+          opcode = 89;
           break;
         case Operator.DIV:
         case Operator.DIV_ASSIGN:
-          opcode = (byte) 94;
+          opcode = 94;
           break;
         case Operator.MAX:
-          opcode = (byte) 95;
+          opcode = 95;
           break;
         case Operator.MIN:
-          opcode = (byte) 93;
+          opcode = 93;
           break;
         case Operator.SQRT:
-          opcode = (byte) 81;
+          opcode = 81;
           break;
         case Operator.EQ:
         case Operator.NE:
         case Operator.EQ_ARG:
         case Operator.NE_ARG:
           pp = (byte) (tc == TypeClass.Real ? 0 : 1);
-          opcode = (byte) 46;
+          opcode = 46;
           break;
         case Operator.GE:
         case Operator.GT:
@@ -3685,15 +3685,15 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         case Operator.LE_ARG:
         case Operator.GE_ARG:
           pp = (byte) (tc == TypeClass.Real ? 0 : 1);
-          opcode = (byte) 47;
+          opcode = 47;
           break;
         default:
           this.Assert(false, "Invalid AVX operation");
           break;
       }
-      Register globalDataPointer = this.GetGlobalDataPointer((int) usArea);
+      Register globalDataPointer = this.GetGlobalDataPointer(usArea);
       this.m_ib.Init();
-      this.m_ib.AddVEXEncoded(1, (byte) 0, RegDest, (byte) 0, pp, opcode, globalDataPointer, (Register) null, nOffset, RegDest, -1, (Register) null);
+      this.m_ib.AddVEXEncoded(1, 0, RegDest, 0, pp, opcode, globalDataPointer, null, nOffset, RegDest, -1, null);
       this.Code(this.m_ib);
     }
 
@@ -3753,15 +3753,15 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           if (bLIntegerFrom)
             byREX = CPUx86_64.byREXW_OperandSize;
           if (Reg.NeedsREX)
-            byREX |= (byte) ((uint) CPUx86_64.byREXB_rm | (uint) CPUx86_64.byREXR_reg);
+            byREX |= (byte) (CPUx86_64.byREXB_rm | CPUx86_64.byREXR_reg);
           this.m_ib.Init();
-          if ((uint) byREX > 0U)
+          if (byREX > 0U)
             this.m_ib.AddByte(byREX);
-          byte byRegRm = (byte) ((uint) (byte) ((uint) Reg.Num << 3) | (uint) Reg.Num);
+          byte byRegRm = (byte) ((byte) ((uint) Reg.Num << 3) | Reg.Num);
           this.m_ib.AddBytes(new byte[2]
           {
-            (byte) 133,
-            (byte) (192U | (uint) byRegRm)
+            133,
+            (byte) (192U | byRegRm)
           });
           this.Code(this.m_ib);
           this.CodeSetcc(Condition.NE, Reg);
@@ -3832,11 +3832,11 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           case TypeClass.Real:
           case TypeClass.LReal:
             this.Assert(Reg.IsXMMReg, "Invalid register usage");
-            byte byModRM = (byte) (192U | (uint) Reg.Num << 3 | (uint) Reg.Num);
+            byte byModRM = (byte) (192U | (uint) Reg.Num << 3 | Reg.Num);
             if (tcTo == TypeClass.LReal)
-              this.Code((byte) 243, (byte) 15, (byte) 90, byModRM);
+              this.Code(243, 15, 90, byModRM);
             else if (tcTo == TypeClass.Real)
-              this.Code((byte) 242, (byte) 15, (byte) 90, byModRM);
+              this.Code(242, 15, 90, byModRM);
             else
               this.Assert(false, "Invalid SSE2 conversion!");
             return Reg;
@@ -3868,7 +3868,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             this.m_ib.Init();
             // From V35700 on the F2/F3 prefix precedes REX as required; before that REX was
             // emitted first.
-            if (!this.m_codeGen.bVersionGreaterEqualV35700 && (uint) byREX > 0U)
+            if (!this.m_codeGen.bVersionGreaterEqualV35700 && byREX > 0U)
               this.m_ib.AddByte(byREX);
             Register regXMM = this.AllocateRegister(RegisterType.SCALAR_XMM);
             byte byModRMConvert = (byte) (192 + Reg.Num | regXMM.Num << 3);
@@ -3878,22 +3878,22 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
               {
                 if (this.m_codeGen.bVersionGreaterEqualV35700)
                 {
-                  this.m_ib.AddByte((byte) 243);
-                  if ((uint) byREX > 0U)
+                  this.m_ib.AddByte(243);
+                  if (byREX > 0U)
                     this.m_ib.AddByte(byREX);
                   this.m_ib.AddBytes(new byte[3]
                   {
-                    (byte) 15,
-                    (byte) 42,
+                    15,
+                    42,
                     byModRMConvert
                   });
                 }
                 else
                   this.m_ib.AddBytes(new byte[4]
                   {
-                    (byte) 243,
-                    (byte) 15,
-                    (byte) 42,
+                    243,
+                    15,
+                    42,
                     byModRMConvert
                   });
               }
@@ -3906,22 +3906,22 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
               {
                 if (this.m_codeGen.bVersionGreaterEqualV35700)
                 {
-                  this.m_ib.AddByte((byte) 242);
-                  if ((uint) byREX > 0U)
+                  this.m_ib.AddByte(242);
+                  if (byREX > 0U)
                     this.m_ib.AddByte(byREX);
                   this.m_ib.AddBytes(new byte[3]
                   {
-                    (byte) 15,
-                    (byte) 42,
+                    15,
+                    42,
                     byModRMConvert
                   });
                 }
                 else
                   this.m_ib.AddBytes(new byte[4]
                   {
-                    (byte) 242,
-                    (byte) 15,
-                    (byte) 42,
+                    242,
+                    15,
+                    42,
                     byModRMConvert
                   });
               }
@@ -3956,9 +3956,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             this.m_ib.Init();
             this.Assert(Reg.IsXMMReg, "Invalid register usage");
             if (tcTo == TypeClass.LReal)
-              this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, Reg, (byte) 0, (byte) 2, (byte) 90, Reg, Reg);
+              this.m_ib.AddVEXEncodedNoMem(1, 0, Reg, 0, 2, 90, Reg, Reg);
             else if (tcTo == TypeClass.Real)
-              this.m_ib.AddVEXEncodedNoMem(1, (byte) 0, Reg, (byte) 0, (byte) 3, (byte) 90, Reg, Reg);
+              this.m_ib.AddVEXEncodedNoMem(1, 0, Reg, 0, 3, 90, Reg, Reg);
             else
               this.Assert(false, "Invalid AVX conversion!");
             this.Code(this.m_ib);
@@ -3983,20 +3983,20 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
             this.Assert(this.Adapter.IsSigned(tcFrom), "Invalid AVX conversion!");
             byte byREXW = 0;
             if (this.Adapter.IsLInteger(tcFrom))
-              byREXW = (byte) 1;
+              byREXW = 1;
             this.m_ib.Init();
             Register regXMM = this.AllocateRegister(RegisterType.SCALAR_XMM);
             if (tcTo == TypeClass.Real)
             {
               if (this.Adapter.IsSigned(tcFrom))
-                this.m_ib.AddVEXEncodedNoMem(1, byREXW, regXMM, (byte) 0, (byte) 2, (byte) 42, regXMM, Reg);
+                this.m_ib.AddVEXEncodedNoMem(1, byREXW, regXMM, 0, 2, 42, regXMM, Reg);
               else
                 this.Assert(false, "Invalid AVX conversion!");
             }
             else if (tcTo == TypeClass.LReal)
             {
               if (this.Adapter.IsSigned(tcFrom))
-                this.m_ib.AddVEXEncodedNoMem(1, byREXW, regXMM, (byte) 0, (byte) 3, (byte) 42, regXMM, Reg);
+                this.m_ib.AddVEXEncodedNoMem(1, byREXW, regXMM, 0, 3, 42, regXMM, Reg);
               else
                 this.Assert(false, "Invalid AVX conversion!");
             }
@@ -4039,15 +4039,15 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         if (this.Adapter.IsLInteger(tc))
           byREX = CPUx86_64.byREXW_OperandSize;
         if (RegDest.NeedsREX & RegSrc.NeedsREX)
-          byREX = (byte) ((uint) byREX | (uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
+          byREX = (byte) (byREX | CPUx86_64.byREXR_reg | CPUx86_64.byREXB_rm);
         else if (RegDest.NeedsREX)
           byREX |= CPUx86_64.byREXR_reg;
         else if (RegSrc.NeedsREX)
           byREX |= CPUx86_64.byREXB_rm;
         this.m_ib.Init();
-        if ((uint) byREX > 0U)
+        if (byREX > 0U)
           this.m_ib.AddByte(byREX);
-        this.m_ib.AddByte((byte) 139);
+        this.m_ib.AddByte(139);
         this.m_ib.AddByte((byte) (192 + (byte) ((uint) RegDest.Num << 3) + RegSrc.Num));
         this.Code(this.m_ib);
       }
@@ -4056,16 +4056,16 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     public void CodeMoveSSE2(Register RegSrc, Register RegDest, TypeClass tc)
     {
       this.Assert(this.bSSE2 && RegSrc.IsXMMReg && RegDest.IsXMMReg, "Invalid register usage");
-      byte byModRM = (byte) (192U | (uint) RegDest.Num << 3 | (uint) RegSrc.Num);
+      byte byModRM = (byte) (192U | (uint) RegDest.Num << 3 | RegSrc.Num);
       if (tc == TypeClass.Real)
-        this.Code((byte) 243, (byte) 15, (byte) 16, byModRM);
+        this.Code(243, 15, 16, byModRM);
       else if (tc == TypeClass.LReal)
-        this.Code((byte) 242, (byte) 15, (byte) 16, byModRM);
+        this.Code(242, 15, 16, byModRM);
     }
 
     public void CodePush(Register Reg)
     {
-      this.AppendEntry((ICompiledCodeEntry) this.MakePush(Reg));
+      this.AppendEntry(this.MakePush(Reg));
     }
 
     public ICompiledCodeEntry CodePop(Register Reg)
@@ -4073,7 +4073,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       if (Reg.NeedsREX)
         this.m_ib.AddByte(CPUx86_64.byREXB_rm);
-      this.m_ib.AddByte((byte) (88U + (uint) Reg.Num));
+      this.m_ib.AddByte((byte) (88U + Reg.Num));
       this.RecordCodeGenStack(-8);
       return this.Code(this.m_ib);
     }
@@ -4108,17 +4108,17 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           {
             if (xmmRegister.Type == RegisterType.SCALAR_XMM)
             {
-              this.CodeStore(TypeClass.LReal, this.StackPointer, (Register) null, nDisplacement, xmmRegister, -1);
+              this.CodeStore(TypeClass.LReal, this.StackPointer, null, nDisplacement, xmmRegister, -1);
               nDisplacement += 8;
             }
             else if (xmmRegister.Type == RegisterType.VECTOR_XMM)
             {
-              this.CodeSSE2VecStore(TypeClass.LReal, this.StackPointer, (Register) null, nDisplacement, xmmRegister, -1, false);
+              this.CodeSSE2VecStore(TypeClass.LReal, this.StackPointer, null, nDisplacement, xmmRegister, -1, false);
               nDisplacement += 16;
             }
             else if (xmmRegister.Type == RegisterType.VECTOR_YMM)
             {
-              this.CodeAVXVecStore(TypeClass.LReal, this.StackPointer, (Register) null, nDisplacement, xmmRegister, -1, false);
+              this.CodeAVXVecStore(TypeClass.LReal, this.StackPointer, null, nDisplacement, xmmRegister, -1, false);
               nDisplacement += 32;
             }
           }
@@ -4191,17 +4191,17 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
         {
           if (xmmRegister.Type == RegisterType.SCALAR_XMM)
           {
-            this.CodeLoad(TypeClass.LReal, this.StackPointer, (Register) null, nDisplacement, xmmRegister, -1);
+            this.CodeLoad(TypeClass.LReal, this.StackPointer, null, nDisplacement, xmmRegister, -1);
             nDisplacement += 8;
           }
           else if (xmmRegister.Type == RegisterType.VECTOR_XMM)
           {
-            this.CodeSSE2VecLoad(TypeClass.LReal, this.StackPointer, (Register) null, nDisplacement, xmmRegister, -1, false);
+            this.CodeSSE2VecLoad(TypeClass.LReal, this.StackPointer, null, nDisplacement, xmmRegister, -1, false);
             nDisplacement += 16;
           }
           else if (xmmRegister.Type == RegisterType.VECTOR_YMM)
           {
-            this.CodeAVXVecLoad(TypeClass.LReal, this.StackPointer, (Register) null, nDisplacement, xmmRegister, -1, false);
+            this.CodeAVXVecLoad(TypeClass.LReal, this.StackPointer, null, nDisplacement, xmmRegister, -1, false);
             nDisplacement += 32;
           }
         }
@@ -4216,7 +4216,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     public void SetupNewRegisterLevel(Register regToUse)
     {
-      Registermanager registermanager = (Registermanager) null;
+      Registermanager registermanager = null;
       if (this.m_regmanListUnused != null && this.m_regmanListUnused.Count > 0)
       {
         registermanager = this.m_regmanListUnused[0];
@@ -4266,7 +4266,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 
     public void ResetParameterRegister()
     {
-      this.RegMan.NextRegister = (Register) null;
+      this.RegMan.NextRegister = null;
     }
 
     /// <summary>
@@ -4278,26 +4278,26 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       if (tc == TypeClass.Real)
       {
         this.CodeAllocateStack(4);
-        this.CodeStore(tc, this.R_SP, (Register) null, 0, reg, -1);
+        this.CodeStore(tc, this.R_SP, null, 0, reg, -1);
       }
       else if (tc == TypeClass.LReal)
       {
         this.CodeAllocateStack(8);
-        this.CodeStore(tc, this.R_SP, (Register) null, 0, reg, -1);
+        this.CodeStore(tc, this.R_SP, null, 0, reg, -1);
       }
       else if (tc == TypeClass.Vector)
       {
         if (this.bAVX)
         {
           this.CodeAllocateStack(32);
-          this.CodeAVXVecStore(TypeClass.LReal, this.R_SP, (Register) null, 0, reg, -1, false);
+          this.CodeAVXVecStore(TypeClass.LReal, this.R_SP, null, 0, reg, -1, false);
         }
         else
         {
           if (!this.bSSE2)
             return;
           this.CodeAllocateStack(16);
-          this.CodeSSE2VecStore(TypeClass.LReal, this.R_SP, (Register) null, 0, reg, -1, false);
+          this.CodeSSE2VecStore(TypeClass.LReal, this.R_SP, null, 0, reg, -1, false);
         }
       }
       else
@@ -4309,26 +4309,26 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.Assert(reg.IsXMMReg, "Invalid register type");
       if (tc == TypeClass.Real)
       {
-        this.CodeLoad(tc, this.R_SP, (Register) null, 0, reg, -1);
+        this.CodeLoad(tc, this.R_SP, null, 0, reg, -1);
         this.CodeFreeStack(4);
       }
       else if (tc == TypeClass.LReal)
       {
-        this.CodeLoad(tc, this.R_SP, (Register) null, 0, reg, -1);
+        this.CodeLoad(tc, this.R_SP, null, 0, reg, -1);
         this.CodeFreeStack(8);
       }
       else if (tc == TypeClass.Vector)
       {
         if (this.bAVX)
         {
-          this.CodeAVXVecLoad(TypeClass.LReal, this.R_SP, (Register) null, 0, reg, -1, false);
+          this.CodeAVXVecLoad(TypeClass.LReal, this.R_SP, null, 0, reg, -1, false);
           this.CodeFreeStack(32);
         }
         else
         {
           if (!this.bSSE2)
             return;
-          this.CodeSSE2VecLoad(TypeClass.LReal, this.R_SP, (Register) null, 0, reg, -1, false);
+          this.CodeSSE2VecLoad(TypeClass.LReal, this.R_SP, null, 0, reg, -1, false);
           this.CodeFreeStack(16);
         }
       }
@@ -4349,8 +4349,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 
     public void CodePopFPUEntry()
     {
-      this.Code((byte) 221, (byte) 192);
-      this.Code((byte) 217, (byte) 247);
+      this.Code(221, 192);
+      this.Code(217, 247);
       this.DecrementFPUEntries();
     }
 
@@ -4371,34 +4371,34 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       int typeSize = this.Adapter.GetTypeSize(tcFrom);
       if (typeSize >= 8)
         return;
-      byte byRegRm = (byte) ((byte) ((uint) Reg.Num << 3) | (uint) Reg.Num);
+      byte byRegRm = (byte) ((byte) ((uint) Reg.Num << 3) | Reg.Num);
       switch (typeSize)
       {
         case 1:
         case 2:
           byte byREX = CPUx86_64.byREXW_OperandSize;
           if (Reg.NeedsREX)
-            byREX = (byte) ((uint) byREX | (uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
+            byREX = (byte) (byREX | CPUx86_64.byREXR_reg | CPUx86_64.byREXB_rm);
           this.m_ib.Init();
-          if ((uint) byREX > 0U)
+          if (byREX > 0U)
             this.m_ib.AddByte(byREX);
-          this.m_ib.AddByte((byte) 15);
+          this.m_ib.AddByte(15);
           if (bSignExtend)
           {
             if (typeSize == 1)
-              this.m_ib.AddByte((byte) 190);
+              this.m_ib.AddByte(190);
             else if (typeSize == 2)
-              this.m_ib.AddByte((byte) 191);
+              this.m_ib.AddByte(191);
             else
               this.Assert(false, "");
           }
           else if (typeSize == 1)
-            this.m_ib.AddByte((byte) 182);
+            this.m_ib.AddByte(182);
           else if (typeSize == 2)
-            this.m_ib.AddByte((byte) 183);
+            this.m_ib.AddByte(183);
           else
             this.Assert(false, "");
-          this.m_ib.AddByte((byte) (192U | (uint) byRegRm));
+          this.m_ib.AddByte((byte) (192U | byRegRm));
           this.Code(this.m_ib);
           break;
         case 4:
@@ -4407,27 +4407,27 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           {
             byREXSignExtend = CPUx86_64.byREXW_OperandSize;
             if (Reg.NeedsREX)
-              byREXSignExtend = (byte) ((uint) byREXSignExtend | (uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
+              byREXSignExtend = (byte) (byREXSignExtend | CPUx86_64.byREXR_reg | CPUx86_64.byREXB_rm);
             this.m_ib.Init();
             this.m_ib.AddBytes(new byte[3]
             {
               byREXSignExtend,
-              (byte) 99,
-              (byte) (192U | (uint) byRegRm)
+              99,
+              (byte) (192U | byRegRm)
             });
             this.Code(this.m_ib);
             break;
           }
           byte byREXZeroExtend = 0;
           if (Reg.NeedsREX)
-            byREXZeroExtend = (byte) ((uint) byREXZeroExtend | (uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
+            byREXZeroExtend = (byte) (byREXZeroExtend | CPUx86_64.byREXR_reg | CPUx86_64.byREXB_rm);
           this.m_ib.Init();
-          if ((uint) byREXZeroExtend > 0U)
+          if (byREXZeroExtend > 0U)
             this.m_ib.AddByte(byREXZeroExtend);
           this.m_ib.AddBytes(new byte[2]
           {
-            (byte) 139,
-            (byte) (192U | (uint) byRegRm)
+            139,
+            (byte) (192U | byRegRm)
           });
           this.Code(this.m_ib);
           break;
@@ -4439,9 +4439,9 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
 
     public void DefineBeforeCallBreakpoint(ICallExpression4 call)
     {
-      if (!this.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 5, (ushort) 13, (ushort) 0))
+      if (!this.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 13, 0))
         return;
-      this.m_bpPendingBreakpoint = call.SetBeforeCallBreakpoint(0, (byte) 0) as IBreakpoint2;
+      this.m_bpPendingBreakpoint = call.SetBeforeCallBreakpoint(0, 0) as IBreakpoint2;
     }
 
     /// <summary>
@@ -4450,7 +4450,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     /// </summary>
     public void DefineBreakpoint(IExprement expr)
     {
-      this.m_bpPendingBreakpoint = !(expr is ICallExpression2) ? this.Adapter.SetBreakpoint(expr, 0, (byte) 0) as IBreakpoint2 : (expr as ICallExpression2).SetCallBreakpoint(0, (byte) 0) as IBreakpoint2;
+      this.m_bpPendingBreakpoint = !(expr is ICallExpression2) ? this.Adapter.SetBreakpoint(expr, 0, 0) as IBreakpoint2 : (expr as ICallExpression2).SetCallBreakpoint(0, 0) as IBreakpoint2;
       this.m_bpPendingBreakpoint.AreaGPRegister = this.m_nCurrentFloatingDataArea;
       this.m_bpPendingBreakpoint.OffsetGPRegister = 0;
     }
@@ -4517,10 +4517,10 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       for (; Reg != null; Reg = regNext)
       {
         regNext = Reg.PartnerReg;
-        Reg.PartnerReg = (Register) null;
+        Reg.PartnerReg = null;
         this.DeallocateRegister(Reg);
       }
-      regOwner.PartnerReg = (Register) null;
+      regOwner.PartnerReg = null;
     }
 
     public void DeallocateRegisterAndPartners(Register Reg)
@@ -4577,12 +4577,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.AddBytes(new byte[2]
       {
         byREX,
-        (byte) (184U | (uint) reg.Num)
+        (byte) (184U | reg.Num)
       });
       this.m_ib.AddULong(0UL);
       InstructionEntry instructionEntry = new InstructionEntry(this.m_ib.ToArray());
       instructionEntry.Area = (sbyte) nArea;
-      this.AppendEntry((ICompiledCodeEntry) instructionEntry);
+      this.AppendEntry(instructionEntry);
     }
 
     /// <summary>
@@ -4668,16 +4668,16 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       if (condition == Condition.ALWAYS)
       {
         if (bShortJump)
-          this.m_ib.AddByte((byte) 235);
+          this.m_ib.AddByte(235);
         else
-          this.m_ib.AddByte((byte) 233);
+          this.m_ib.AddByte(233);
       }
       else if (bShortJump)
         this.m_ib.AddByte((byte) (112U | (uint) condition));
       else
         this.m_ib.AddBytes(new byte[2]
         {
-          (byte) 15,
+          15,
           (byte) (128U | (uint) condition)
         });
       if (bShortJump)
@@ -4693,7 +4693,7 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       this.m_ib.Init();
       if (Reg.NeedsREX)
         this.m_ib.AddByte(CPUx86_64.byREXB_rm);
-      this.m_ib.AddByte((byte) (80U + (uint) Reg.Num));
+      this.m_ib.AddByte((byte) (80U + Reg.Num));
       return new InstructionEntry(this.m_ib.ToArray());
     }
 
@@ -4706,14 +4706,14 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     {
       byte byREX = 0;
       if (Reg.NeedsREX)
-        byREX = (byte) ((uint) CPUx86_64.byREXR_reg | (uint) CPUx86_64.byREXB_rm);
+        byREX = (byte) (CPUx86_64.byREXR_reg | CPUx86_64.byREXB_rm);
       if (b64Bit)
         byREX |= CPUx86_64.byREXW_OperandSize;
       this.m_ib.Init();
-      if ((uint) byREX > 0U)
+      if (byREX > 0U)
         this.m_ib.AddByte(byREX);
-      this.m_ib.AddByte((byte) 51);
-      this.m_ib.AddByte((byte) (192 + (byte) ((int) (byte) ((uint) Reg.Num << 3) + (int) Reg.Num)));
+      this.m_ib.AddByte(51);
+      this.m_ib.AddByte((byte) (192 + (byte) ((byte) ((uint) Reg.Num << 3) + Reg.Num)));
       this.Code(this.m_ib);
     }
 
@@ -4730,13 +4730,13 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       {
         if (Reg2.NeedsREX)
           byREX |= CPUx86_64.byREXB_rm;
-        byOpCode = (byte) (144U + (uint) Reg2.Num);
+        byOpCode = (byte) (144U + Reg2.Num);
       }
       else if (Reg2.Name == Registername.RAX)
       {
         if (Reg1.NeedsREX)
           byREX |= CPUx86_64.byREXB_rm;
-        byOpCode = (byte) (144U + (uint) Reg1.Num);
+        byOpCode = (byte) (144U + Reg1.Num);
       }
       else
       {
@@ -4744,14 +4744,14 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           byREX |= CPUx86_64.byREXR_reg;
         if (Reg2.NeedsREX)
           byREX |= CPUx86_64.byREXB_rm;
-        byOpCode = (byte) 135;
+        byOpCode = 135;
         byModRM = (byte) (192 + (byte) ((uint) Reg1.Num << 3) + Reg2.Num);
       }
       this.m_ib.Init();
-      if ((uint) byREX > 0U)
+      if (byREX > 0U)
         this.m_ib.AddByte(byREX);
       this.m_ib.AddByte(byOpCode);
-      if ((uint) byModRM > 0U)
+      if (byModRM > 0U)
         this.m_ib.AddByte(byModRM);
       this.Code(this.m_ib);
     }
@@ -4772,23 +4772,23 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       string stLabelStart = this.Adapter.MakeUniqueLabel("__StrCmp_Start");
       string stLabel = this.Adapter.MakeUniqueLabel("__StrCmp_End");
       this.DefineLabel(stLabelStart);
-      this.CodeLoad(tcChar, RegDest, (Register) null, 0, reg, -1);
+      this.CodeLoad(tcChar, RegDest, null, 0, reg, -1);
       this.m_ib.Init();
       if (tc == TypeClass.String)
       {
         if (reg.NeedsREXForByteAccess)
-          this.m_ib.AddByte((byte) 64);
-        this.m_ib.AddModRegRm(false, RegSource, (Register) null, 0, reg.NeedsREX, reg.Num, -1, false, new byte[1]
+          this.m_ib.AddByte(64);
+        this.m_ib.AddModRegRm(false, RegSource, null, 0, reg.NeedsREX, reg.Num, -1, false, new byte[1]
         {
-          (byte) 58
+          58
         });
       }
       else
       {
         this.m_ib.AddByte(CPUx86_64.byWORDPREFIX);
-        this.m_ib.AddModRegRm(false, RegSource, (Register) null, 0, reg.NeedsREX, reg.Num, -1, false, new byte[1]
+        this.m_ib.AddModRegRm(false, RegSource, null, 0, reg.NeedsREX, reg.Num, -1, false, new byte[1]
         {
-          (byte) 59
+          59
         });
       }
       this.Code(this.m_ib);
@@ -4812,12 +4812,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       if (Reg.NeedsREX)
         byREX |= CPUx86_64.byREXB_rm;
       this.m_ib.Init();
-      if ((uint) byREX > 0U)
+      if (byREX > 0U)
         this.m_ib.AddByte(byREX);
       this.m_ib.AddBytes(new byte[2]
       {
-        (byte) 247,
-        (byte) (216U | (uint) Reg.Num)
+        247,
+        (byte) (216U | Reg.Num)
       });
       this.Code(this.m_ib);
     }
@@ -4825,19 +4825,19 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
     private ICompiledCodeEntry CodeLeave()
     {
       this.RecordCodeGenStack(-8);
-      return this.Code((byte) 201);
+      return this.Code(201);
     }
 
     private ICompiledCodeEntry CodeRet()
     {
-      return this.Code((byte) 195);
+      return this.Code(195);
     }
 
     private ICompiledCodeEntry Code(params byte[] byInstruction)
     {
       InstructionEntry cceNew = new InstructionEntry(byInstruction);
-      this.AppendEntry((ICompiledCodeEntry) cceNew);
-      return (ICompiledCodeEntry) cceNew;
+      this.AppendEntry(cceNew);
+      return cceNew;
     }
 
     /// <summary>
@@ -4874,8 +4874,8 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
       // check above.
       if (this.m_bpPendingBreakpoint != null & bInstruction)
       {
-        cceNew.Breakpoint = (IBreakpoint) this.m_bpPendingBreakpoint;
-        this.m_bpPendingBreakpoint = (IBreakpoint2) null;
+        cceNew.Breakpoint = this.m_bpPendingBreakpoint;
+        this.m_bpPendingBreakpoint = null;
         this.m_nOffsetLastBreakpoint = (int) this.m_code.uiCurrentOffset;
       }
       this.m_code.AppendEntry(cceNew);
@@ -4894,25 +4894,25 @@ namespace PELTELOR.ElreVia.Codex86_64.V351400
           byte[] instruction = new byte[2];
           if (this.m_codeGen.bVersionGreaterEqualV35800)
           {
-            instruction[0] = (byte) 102;
-            instruction[1] = (byte) 144;
+            instruction[0] = 102;
+            instruction[1] = 144;
           }
           else
           {
-            instruction[0] = (byte) 33;
+            instruction[0] = 33;
             instruction[1] = byte.MaxValue;
           }
           InstructionEntry instructionEntry = InstructionEntry.CreateNopInstruction(instruction);
-          this.m_code.AppendEntry((ICompiledCodeEntry) instructionEntry);
+          this.m_code.AppendEntry(instructionEntry);
           nSize -= 2;
         }
         else if (nSize == 1)
         {
           InstructionEntry instructionEntry = InstructionEntry.CreateNopInstruction(new byte[1]
           {
-            (byte) 144
+            144
           });
-          this.m_code.AppendEntry((ICompiledCodeEntry) instructionEntry);
+          this.m_code.AppendEntry(instructionEntry);
           --nSize;
         }
       }
