@@ -690,12 +690,12 @@ namespace PELTELOR.ElreVia.RecipeManObject
                 if (APEnvironment.Engine.OEMCustomization.HasValue("RecipeManager", "CycleIndependentMonitoringTimeout"))
                 {
                     //if necessary, override with setting from OEMCustomization file.
-                    iTimeoutMs = (int)APEnvironment.Engine.OEMCustomization.GetIntValue("RecipeManager", "CycleIndependentMonitoringTimeout");
+                    iTimeoutMs = APEnvironment.Engine.OEMCustomization.GetIntValue("RecipeManager", "CycleIndependentMonitoringTimeout");
                 }
                 else
                 {
                     // default value for cycle independent monitoring. If this value get too high problems might occur with some gateway settings
-                    iTimeoutMs = (int)1200000;
+                    iTimeoutMs = 1200000;
                 }
             }
 
