@@ -175,66 +175,66 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
         // effect. For example, the drive stays inhibited if it was inhibited earlier.
         State = TransferState.RUNNING;
         MessageHandler = messageHandler;
-        int num = 0;
-        num++;
+        int progressStep = 0;
+        progressStep++;
         if (ResetOptionSelections.RemoveProtection)
         {
-            num++;
+            progressStep++;
         }
         if (ResetOptionSelections.LoadSavedParameterSet)
         {
-            num++;
+            progressStep++;
         }
         if (ResetOptionSelections.LoadOemParameterSet)
         {
-            num++;
+            progressStep++;
         }
         if (ResetOptionSelections.LoadFactorySetting)
         {
-            num++;
+            progressStep++;
         }
         if (ResetOptionSelections.LoadFactorySettingWithoutCommunication)
         {
-            num++;
+            progressStep++;
         }
         if (ResetOptionSelections.DeleteLogbook)
         {
-            num++;
+            progressStep++;
         }
         if (ResetOptionSelections.DeletePLCApplication)
         {
-            num++;
+            progressStep++;
         }
         if (ResetOptionSelections.Enable)
         {
-            num++;
+            progressStep++;
         }
         // Integer share of 100 per step, e.g. five counted steps give 20 each and seven give 14,
         // so the sum can stay under 100. The counter is at least 1 from the increment above, so
         // this never divides by zero. The inhibit step and the save step are not counted here.
-        num = 100 / num;
-        int num2 = 0;
-        IControllerState service = SystemManager.GetService<IControllerState>();
+        progressStep = 100 / progressStep;
+        int progress = 0;
+        IControllerState controllerStateService = SystemManager.GetService<IControllerState>();
         // Inhibiting is only attempted online and only for devices that have a controller state.
         // It runs before anything is written so the drive is not running while parameters change.
-        if (ResetOptionSelections.AppliedOnlineState == OnlineState.Online && service != null && service.HasControllerState(Device))
+        if (ResetOptionSelections.AppliedOnlineState == OnlineState.Online && controllerStateService != null && controllerStateService.HasControllerState(Device))
         {
             messageHandler.NotifyMessage(this, Resources.SetInhibit, false);
-            messageHandler.NotifyProgress(this, num2, 100, Resources.SetInhibit);
-            num2 += num;
-            service.SetControllerState(Device, Lanrovel.Model.Device.ControllerState.Inhibited);
+            messageHandler.NotifyProgress(this, progress, 100, Resources.SetInhibit);
+            progress += progressStep;
+            controllerStateService.SetControllerState(Device, Lanrovel.Model.Device.ControllerState.Inhibited);
         }
         if (ResetOptionSelections.RemoveProtection)
         {
-            IWriteAccessProtectionManager service2 = SystemManager.GetService<IWriteAccessProtectionManager>();
+            IWriteAccessProtectionManager writeAccessProtectionManager = SystemManager.GetService<IWriteAccessProtectionManager>();
             // If the protection service is missing, this step is silently skipped and its progress
             // share is never added.
-            if (service2 != null)
+            if (writeAccessProtectionManager != null)
             {
                 messageHandler.NotifyMessage(this, Resources.RemoveProtection, false);
-                messageHandler.NotifyProgress(this, num2, 100, Resources.RemoveProtection);
-                num2 += num;
-                service2.RemoveProtection(Device);
+                messageHandler.NotifyProgress(this, progress, 100, Resources.RemoveProtection);
+                progress += progressStep;
+                writeAccessProtectionManager.RemoveProtection(Device);
             }
         }
         if (ResetOptionSelections.LoadSavedParameterSet)
@@ -242,8 +242,8 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
             if (WriteParameter(8226, 4))
             {
                 messageHandler.NotifyMessage(this, Resources.LoadSavedParameterSet, false);
-                messageHandler.NotifyProgress(this, num2, 100, Resources.LoadSavedParameterSet);
-                num2 += num;
+                messageHandler.NotifyProgress(this, progress, 100, Resources.LoadSavedParameterSet);
+                progress += progressStep;
             }
             else
             {
@@ -256,8 +256,8 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
             if (WriteParameter(8226, 5))
             {
                 messageHandler.NotifyMessage(this, Resources.LoadOemParameterSet, false);
-                messageHandler.NotifyProgress(this, num2, 100, Resources.LoadOemParameterSet);
-                num2 += num;
+                messageHandler.NotifyProgress(this, progress, 100, Resources.LoadOemParameterSet);
+                progress += progressStep;
             }
             else
             {
@@ -270,7 +270,7 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
             // The current state of bit 0 of 8228/1 is read first so it can be written back after
             // the load. A failed read counts as false, so in that case the bit ends up cleared
             // afterwards.
-            bool value = ReadParameter(8228, 1, 0);
+            bool savedBitValue = ReadParameter(8228, 1, 0);
             if (ResetOptionSelections.AppliedOnlineState == OnlineState.Online)
             {
                 if (ResetOptionSelections.LoadFactorySettingWithoutCommunication)
@@ -281,8 +281,8 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
                     if (WriteParameter(8226, 1))
                     {
                         messageHandler.NotifyMessage(this, Resources.LoadFactorySettingWithoutCommunication, false);
-                        messageHandler.NotifyProgress(this, num2, 100, Resources.LoadFactorySettingWithoutCommunication);
-                        num2 += num;
+                        messageHandler.NotifyProgress(this, progress, 100, Resources.LoadFactorySettingWithoutCommunication);
+                        progress += progressStep;
                     }
                     else
                     {
@@ -306,8 +306,8 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
                     if (WriteParameter(8226, 1))
                     {
                         messageHandler.NotifyMessage(this, Resources.LoadFactorySetting, false);
-                        messageHandler.NotifyProgress(this, num2, 100, Resources.LoadFactorySetting);
-                        num2 += num;
+                        messageHandler.NotifyProgress(this, progress, 100, Resources.LoadFactorySetting);
+                        progress += progressStep;
                     }
                     else
                     {
@@ -325,7 +325,7 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
             {
                 // Restores the bit read before the load, whatever the load options did to it in
                 // between.
-                WriteParameter(8228, 1, 0, value);
+                WriteParameter(8228, 1, 0, savedBitValue);
             }
         }
         // Only a missing strategy aborts the transfer. A strategy that cannot save, or a failed
@@ -338,14 +338,14 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
                 if (strategy.CanSaveParameterSet)
                 {
                     messageHandler.NotifyMessage(this, Resources.SaveParameterSet, false);
-                    messageHandler.NotifyProgress(this, num2, 100, Resources.SaveParameterSet);
-                    num2 += num;
+                    messageHandler.NotifyProgress(this, progress, 100, Resources.SaveParameterSet);
+                    progress += progressStep;
                     if (strategy.SaveParameterSet(this))
                     {
-                        Lanrovel.Engineering.ParameterSetTransfer.Contracts.Services.ISaveParameterSet service3 = SystemManager.GetService<Lanrovel.Engineering.ParameterSetTransfer.Contracts.Services.ISaveParameterSet>();
-                        if (service3 != null)
+                        Lanrovel.Engineering.ParameterSetTransfer.Contracts.Services.ISaveParameterSet saveParameterSetService = SystemManager.GetService<Lanrovel.Engineering.ParameterSetTransfer.Contracts.Services.ISaveParameterSet>();
+                        if (saveParameterSetService != null)
                         {
-                            service3.OnSaveParameterSetFinished(Device, success: true);
+                            saveParameterSetService.OnSaveParameterSetFinished(Device, success: true);
                             // Gives the finished save time to settle before the next step
                             // addresses the device.
                             Thread.Sleep(2000);
@@ -366,7 +366,7 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
             if (WriteParameterToDeleteLogbook(8198, 3))
             {
                 messageHandler.NotifyMessage(this, Resources.DeleteLogbook, false);
-                messageHandler.NotifyProgress(this, num2, 100, Resources.DeleteLogbook);
+                messageHandler.NotifyProgress(this, progress, 100, Resources.DeleteLogbook);
             }
             else
             {
@@ -379,7 +379,7 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
             if (WriteParameter(8226, 49))
             {
                 messageHandler.NotifyMessage(this, Resources.DeletePLCApplication, false);
-                messageHandler.NotifyProgress(this, num2, 100, Resources.DeletePLCApplication);
+                messageHandler.NotifyProgress(this, progress, 100, Resources.DeletePLCApplication);
             }
             else
             {
@@ -387,14 +387,14 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
                 return;
             }
         }
-        if (ResetOptionSelections.Enable && service != null && service.HasControllerState(Device))
+        if (ResetOptionSelections.Enable && controllerStateService != null && controllerStateService.HasControllerState(Device))
         {
             messageHandler.NotifyMessage(this, Resources.Enable, false);
-            messageHandler.NotifyProgress(this, num2, 100, Resources.Enable);
-            num2 += num;
+            messageHandler.NotifyProgress(this, progress, 100, Resources.Enable);
+            progress += progressStep;
             // Re-enabling sets EnableInhibited rather than a running state, so the drive is left
             // ready but still inhibited.
-            service.SetControllerState(Device, Lanrovel.Model.Device.ControllerState.EnableInhibited);
+            controllerStateService.SetControllerState(Device, Lanrovel.Model.Device.ControllerState.EnableInhibited);
         }
         // Forces the bar to 100 because the integer shares above rarely add up to exactly 100.
         messageHandler.NotifyProgress(this, 100, 100, string.Empty);
@@ -417,20 +417,20 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
     private bool SetAllParameterToDefaultSettings()
     {
         bool result = false;
-        IIndexParameterManager service = SystemManager.GetService<IIndexParameterManager>();
-        if (service != null)
+        IIndexParameterManager indexParameterManager = SystemManager.GetService<IIndexParameterManager>();
+        if (indexParameterManager != null)
         {
-            ReadOnlyCollection<IParameter> parameters = service.GetParameters(Device);
-            List<IParameterValue> list = new List<IParameterValue>();
-            foreach (IParameter item in parameters)
+            ReadOnlyCollection<IParameter> parameters = indexParameterManager.GetParameters(Device);
+            List<IParameterValue> defaultValues = new List<IParameterValue>();
+            foreach (IParameter parameter in parameters)
             {
-                if (item.DefaultValue.IsVerified)
+                if (parameter.DefaultValue.IsVerified)
                 {
-                    IParameterValue parameterValue = service.CreateParameterValue(item, null, item.DefaultValue.DeviceValue);
-                    list.Add(parameterValue);
+                    IParameterValue parameterValue = indexParameterManager.CreateParameterValue(parameter, null, parameter.DefaultValue.DeviceValue);
+                    defaultValues.Add(parameterValue);
                 }
             }
-            service.Write(list);
+            indexParameterManager.Write(defaultValues);
             result = true;
         }
         return result;
@@ -504,12 +504,12 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
     /// </summary>
     private bool WriteParameterToDeleteLogbook(int index, int subIndex)
     {
-        IIndexParameterManager service = SystemManager.GetService<IIndexParameterManager>();
+        IIndexParameterManager indexParameterManager = SystemManager.GetService<IIndexParameterManager>();
         // No null check here, unlike the bit helpers, so a missing service or parameter throws.
-        IIndexParameter indexParameter = service.GetIndexParameter(Device, index, subIndex);
+        IIndexParameter indexParameter = indexParameterManager.GetIndexParameter(Device, index, subIndex);
         object value = Convert.ChangeType(0, indexParameter.ValueDataType, CultureInfo.InvariantCulture);
-        IParameterValue parameterValue = service.CreateParameterValue(indexParameter, null, value);
-        IParameterResult parameterResult = service.Write(parameterValue);
+        IParameterValue parameterValue = indexParameterManager.CreateParameterValue(indexParameter, null, value);
+        IParameterResult parameterResult = indexParameterManager.Write(parameterValue);
         Thread.Sleep(4000);
         if (!parameterResult.HasError)
         {
@@ -525,11 +525,11 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
     /// </summary>
     private bool WriteParameter(int index, int subIndex)
     {
-        IIndexParameterManager service = SystemManager.GetService<IIndexParameterManager>();
-        IIndexParameter indexParameter = service.GetIndexParameter(Device, index, subIndex);
+        IIndexParameterManager indexParameterManager = SystemManager.GetService<IIndexParameterManager>();
+        IIndexParameter indexParameter = indexParameterManager.GetIndexParameter(Device, index, subIndex);
         object value = Convert.ChangeType(1, indexParameter.ValueDataType, CultureInfo.InvariantCulture);
-        IParameterValue value2 = service.CreateParameterValue(indexParameter, null, value);
-        IParameterResult parameterResult = service.Write(value2);
+        IParameterValue parameterValue = indexParameterManager.CreateParameterValue(indexParameter, null, value);
+        IParameterResult parameterResult = indexParameterManager.Write(parameterValue);
         if (parameterResult.HasError)
         {
             MessageHandler.NotifyError(this, parameterResult.Error.ToString());
@@ -539,15 +539,15 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
         while (DateTime.Now < dateTime)
         {
             Thread.Sleep(500);
-            IParameterResult parameterResult2 = service.Read(indexParameter);
-            if (parameterResult2.HasError)
+            IParameterResult readResult = indexParameterManager.Read(indexParameter);
+            if (readResult.HasError)
             {
-                MessageHandler.NotifyError(this, parameterResult2.Error.ToString());
+                MessageHandler.NotifyError(this, readResult.Error.ToString());
                 return false;
             }
             // The read value must be convertible to UInt32; a non-numeric value would throw here
             // instead of returning false.
-            if (Convert.ToUInt32(parameterResult2.ParameterValue.Value, CultureInfo.InvariantCulture) == 0)
+            if (Convert.ToUInt32(readResult.ParameterValue.Value, CultureInfo.InvariantCulture) == 0)
             {
                 return true;
             }
@@ -563,23 +563,23 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
     /// </summary>
     private bool WriteParameter(int index, int subIndex, int bitIndex, bool value)
     {
-        IIndexParameterManager service = SystemManager.GetService<IIndexParameterManager>();
-        IIndexParameter indexParameter = service.GetIndexParameter(Device, index, subIndex);
+        IIndexParameterManager indexParameterManager = SystemManager.GetService<IIndexParameterManager>();
+        IIndexParameter indexParameter = indexParameterManager.GetIndexParameter(Device, index, subIndex);
         if (indexParameter != null)
         {
-            IParameterResult parameterResult = service.Read(indexParameter);
+            IParameterResult parameterResult = indexParameterManager.Read(indexParameter);
             if (parameterResult.HasError)
             {
                 return false;
             }
-            int num = Convert.ToInt32(parameterResult.ParameterValue.Value);
-            int num2 = 1 << bitIndex;
-            num = ((!value) ? (num & ~num2) : (num | num2));
-            IParameterValue value2 = service.CreateParameterValue(indexParameter, null, num);
-            IParameterResult parameterResult2 = service.Write(value2);
-            if (parameterResult2.HasError)
+            int bitsValue = Convert.ToInt32(parameterResult.ParameterValue.Value);
+            int bitMask = 1 << bitIndex;
+            bitsValue = ((!value) ? (bitsValue & ~bitMask) : (bitsValue | bitMask));
+            IParameterValue parameterValue = indexParameterManager.CreateParameterValue(indexParameter, null, bitsValue);
+            IParameterResult writeResult = indexParameterManager.Write(parameterValue);
+            if (writeResult.HasError)
             {
-                MessageHandler.NotifyError(this, parameterResult2.Error.ToString());
+                MessageHandler.NotifyError(this, writeResult.Error.ToString());
                 return false;
             }
             return true;
@@ -589,11 +589,11 @@ public class FactorySettingsTransferi500 : IFactorySettingsTransfer, ITransfer, 
 
     private bool ReadParameter(int index, int subIndex, int bitIndex)
     {
-        IIndexParameterManager service = SystemManager.GetService<IIndexParameterManager>();
-        IIndexParameter indexParameter = service.GetIndexParameter(Device, index, subIndex);
+        IIndexParameterManager indexParameterManager = SystemManager.GetService<IIndexParameterManager>();
+        IIndexParameter indexParameter = indexParameterManager.GetIndexParameter(Device, index, subIndex);
         if (indexParameter != null)
         {
-            IParameterResult parameterResult = service.Read(indexParameter);
+            IParameterResult parameterResult = indexParameterManager.Read(indexParameter);
             if (parameterResult.HasError)
             {
                 return false;
