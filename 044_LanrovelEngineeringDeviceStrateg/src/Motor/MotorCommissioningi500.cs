@@ -1888,12 +1888,12 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Motor
             IndexId id = new IndexId(11265 + parameterOffset, 7); // Motornennspannung Cw065/7
             // The VFC reference voltage and frequency are copied as unscaled values. That only
             // works when both parameters share the same scaling.
-            if (inputParameterValueList.TryGetValue(id, out  IParameterValue pv1))
+            if (inputParameterValueList.TryGetValue(id, out  IParameterValue nominalVoltageValue))
             {
                 // part 36: Parameterbalkenansicht VFC Settings
                 // Works only if scale factor is 1:1, so we use the double conversion to
                 // avoid scaling.
-                double valueMotornennSpannung = Convert.ToDouble(pv1.Value, CultureInfo.InvariantCulture);
+                double valueMotornennSpannung = Convert.ToDouble(nominalVoltageValue.Value, CultureInfo.InvariantCulture);
                 AddValueStringToResultList(
                     device,
                     parameterOffset,
@@ -1906,12 +1906,12 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Motor
             }
 
             id = new IndexId(11265 + parameterOffset, 5); // Motornennfrequenz Cw065/5
-            if (inputParameterValueList.TryGetValue(id, out IParameterValue pv2))
+            if (inputParameterValueList.TryGetValue(id, out IParameterValue nominalFrequencyValue))
             {
                 // Works only if scale factor is 1:1, so we use the double conversion to
                 // avoid scaling.
                 double valueMotornennfrequenz =
-                    Convert.ToDouble(pv2.Value, CultureInfo.InvariantCulture);
+                    Convert.ToDouble(nominalFrequencyValue.Value, CultureInfo.InvariantCulture);
                 AddValueStringToResultList(
                     device,
                     parameterOffset,
@@ -3524,10 +3524,10 @@ namespace Lanrovel.Engineering.DeviceStrategies.Strategies.Motor
                     // amax = 4 * (Cw691 / 6073 factor) * Cw693
                     // where Cw691 is the scale factor of Cw693
                     id = new IndexId(24691, 0); // Cw691
-                    IndexId id2 = new IndexId(24693, 0); // Cw693
+                    IndexId ratedCurrentId = new IndexId(24693, 0); // Cw693
                     // Both the scale value Cw691 and the rated current Cw693 must be present. If
                     // either is missing, amax is left unwritten.
-                    if (inputParameterValueList.ContainsKey(id) && inputParameterValueList.TryGetValue(id2, out pv))
+                    if (inputParameterValueList.ContainsKey(id) && inputParameterValueList.TryGetValue(ratedCurrentId, out pv))
                     {
                         double Cw691Value = Convert.ToDouble(inputParameterValueList[id].Value, CultureInfo.InvariantCulture);
 
