@@ -132,17 +132,17 @@ namespace PELTELOR.ElreVia.TextList
 		}
 
 
-		private void GetObjectDiff(TextListObject obj1, TextListObject obj2, ref Dictionary<TextListRow, int> notChangedRows,
+		private void GetObjectDiff(TextListObject tlObject, TextListObject tlBaseObject, ref Dictionary<TextListRow, int> notChangedRows,
 			ref Dictionary<TextListRow, int> changedRows, ref Dictionary<TextListRow, int> insertedRows, ref Dictionary<TextListRow, int> removedRows)
 		{
-			for (int i = 0; i < obj1.Count; i++)
+			for (int i = 0; i < tlObject.Count; i++)
 			{
-				TextListRow row = obj1.GetTextListRowAt(i) as TextListRow;
+				TextListRow row = tlObject.GetTextListRowAt(i) as TextListRow;
 				int index = -1;
 
-				if (obj2.ContainsText(row.ID, 0, out index))
+				if (tlBaseObject.ContainsText(row.ID, 0, out index))
 				{
-					TextListRow checkRow = obj2.GetTextListRowAt(index) as TextListRow;
+					TextListRow checkRow = tlBaseObject.GetTextListRowAt(index) as TextListRow;
 					if (row.Equals(checkRow))
 						notChangedRows.Add(row, i);
 					else
@@ -153,14 +153,14 @@ namespace PELTELOR.ElreVia.TextList
 			}
 
 			// If there are rows removed, we can't find them by comparing 1. to 2. because we would do no insert, therefor we have to compare 2. to 1., but we only need this if there was any deletion
-			if (notChangedRows.Count + changedRows.Count != obj2.Count)
+			if (notChangedRows.Count + changedRows.Count != tlBaseObject.Count)
 			{
 				// compare not in changedrows or notchanged --> removed rows
-				for (int i = 0; i < obj2.Count; i++)
+				for (int i = 0; i < tlBaseObject.Count; i++)
 				{
-					TextListRow row = obj2.GetTextListRowAt(i) as TextListRow;
+					TextListRow row = tlBaseObject.GetTextListRowAt(i) as TextListRow;
 					int index = -1;
-					if (!obj1.ContainsText(row.ID, 0, out index))
+					if (!tlObject.ContainsText(row.ID, 0, out index))
 						removedRows.Add(row, i);
 				}
 			}
