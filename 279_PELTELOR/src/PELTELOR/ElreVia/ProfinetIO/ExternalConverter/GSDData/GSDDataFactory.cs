@@ -28,13 +28,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
             fparData.CheckiPar.Visible = f_check_iPar.Visible;
             // AllowedValues is a space-separated token list; splitting on a single space means
             // double spaces produce empty tokens, which TryParse rejects and the loop skips.
-            string[] pairResults = f_check_iPar.AllowedValues.Split(' ');
-            for (int i = 0; i < pairResults.Length; i++)
+            string[] checkiParTokens = f_check_iPar.AllowedValues.Split(' ');
+            for (int i = 0; i < checkiParTokens.Length; i++)
             {
                 PELTELOR.ElreVia.ProfinetIO.GSDML.F_Check_iParEnumT parsedEnum;
                 // Parsing is case-sensitive (ignoreCase false), so a token that differs only in
                 // case is dropped rather than mapped.
-                if (Enum.TryParse<PELTELOR.ElreVia.ProfinetIO.GSDML.F_Check_iParEnumT>(pairResults[i].Trim(), false, out parsedEnum))
+                if (Enum.TryParse<PELTELOR.ElreVia.ProfinetIO.GSDML.F_Check_iParEnumT>(checkiParTokens[i].Trim(), false, out parsedEnum))
                 {
                     switch (parsedEnum)
                     {
@@ -47,8 +47,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
                     }
                 }
             }
-            PELTELOR.ElreVia.ProfinetIO.GSDML.F_Check_iParEnumT value = f_check_iPar.DefaultValue;
-            switch (value)
+            switch (f_check_iPar.DefaultValue)
             {
                 case PELTELOR.ElreVia.ProfinetIO.GSDML.F_Check_iParEnumT.Check:
                     fparData.CheckiPar.DefaultValue = FCheckiParValue.Check;
@@ -66,11 +65,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
             fparData.Sil.Changeable = f_SIL.Changeable;
             fparData.Sil.Visible = f_SIL.Visible;
 
-            string[] str3 = f_SIL.AllowedValues.Split(new char[] { ' ' });
-            for (int i = 0; i < str3.Length; i++)
+            string[] silTokens = f_SIL.AllowedValues.Split(new char[] { ' ' });
+            for (int i = 0; i < silTokens.Length; i++)
             {
                 PELTELOR.ElreVia.ProfinetIO.GSDML.F_SIL_EnumT parsedEnum;
-                if (Enum.TryParse<PELTELOR.ElreVia.ProfinetIO.GSDML.F_SIL_EnumT>(str3[i].Trim(), false, out parsedEnum))
+                if (Enum.TryParse<PELTELOR.ElreVia.ProfinetIO.GSDML.F_SIL_EnumT>(silTokens[i].Trim(), false, out parsedEnum))
                 {
                     switch (parsedEnum)
                     {
@@ -89,8 +88,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
                     }
                 }
             }
-            PELTELOR.ElreVia.ProfinetIO.GSDML.F_SIL_EnumT f_SIL1 = f_SIL.DefaultValue;
-            switch (f_SIL1)
+            switch (f_SIL.DefaultValue)
             {
                 case PELTELOR.ElreVia.ProfinetIO.GSDML.F_SIL_EnumT.SIL1:
                     fparData.Sil.DefaultValue = FSILValue.SIL1;
@@ -113,13 +111,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
             }
             fparData.CrcLength.Changeable = f_CRC_Length.Changeable;
             fparData.CrcLength.Visible = f_CRC_Length.Visible;
-            string[] strArray4 = f_CRC_Length.AllowedValues.Split(new char[] { ' ' });
-            for (int i = 0; i < strArray4.Length; i++)
+            string[] crcLengthTokens = f_CRC_Length.AllowedValues.Split(new char[] { ' ' });
+            for (int i = 0; i < crcLengthTokens.Length; i++)
             {
                 // Tokens are matched as raw text, not through the enum, because the description
                 // spells them "3-Byte-CRC" while the enum members are named Item3ByteCRC. Tokens
                 // are not trimmed here, unlike the SIL and Check_iPar lists.
-                switch (strArray4[i])
+                switch (crcLengthTokens[i])
                 {
                     case "3-Byte-CRC":
                         fparData.CrcLength.AllowedValues.Add(FCRCLengthValue.Item3ByteCRC);
@@ -129,8 +127,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
                         break;
                 }
             }
-            PELTELOR.ElreVia.ProfinetIO.GSDML.F_CRC_LengthEnumT f_CRC_Length3 = f_CRC_Length.DefaultValue;
-            switch (f_CRC_Length3)
+            switch (f_CRC_Length.DefaultValue)
             {
                 case PELTELOR.ElreVia.ProfinetIO.GSDML.F_CRC_LengthEnumT.Item3ByteCRC:
                     fparData.CrcLength.DefaultValue = FCRCLengthValue.Item3ByteCRC;
@@ -150,13 +147,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
             // The description value is cast to ushort without a range check; an out-of-range value
             // wraps under the default unchecked context.
             fparData.BlockID.DefaultValue = (ushort)f_Block_ID.DefaultValue;
-            ValueList<ushort> list = ValueList<ushort>.Create(f_Block_ID.AllowedValues, TypeCode.UInt16);
+            ValueList<ushort> blockIdAllowedValues = ValueList<ushort>.Create(f_Block_ID.AllowedValues, TypeCode.UInt16);
             
             {
                 ushort min, max;
                 // Min and Max come only from the first allowed item; see GetMinMax. With no
                 // allowed values they stay as they were.
-                if (GetMinMax(list, out min, out max))
+                if (GetMinMax(blockIdAllowedValues, out min, out max))
                 {
                     fparData.BlockID.Min = min;
                     fparData.BlockID.Max = max;
@@ -171,11 +168,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
             fparData.ParVersion.Changeable = f_Par_Version.Changeable;
             fparData.ParVersion.Visible = f_Par_Version.Visible;
             fparData.ParVersion.DefaultValue = (ushort)f_Par_Version.DefaultValue;
-            ValueList<ushort> list2 = ValueList<ushort>.Create(f_Par_Version.AllowedValues, TypeCode.UInt16);
+            ValueList<ushort> parVersionAllowedValues = ValueList<ushort>.Create(f_Par_Version.AllowedValues, TypeCode.UInt16);
             
             {
                 ushort min, max;
-                if (GetMinMax(list2, out min, out max))
+                if (GetMinMax(parVersionAllowedValues, out min, out max))
                 {
                     fparData.ParVersion.Min = min;
                     fparData.ParVersion.Max = max;
@@ -185,11 +182,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
             fparData.SourceAdd.Changeable = fparam.F_Source_Add.Changeable;
             fparData.SourceAdd.Visible = fparam.F_Source_Add.Visible;
             fparData.SourceAdd.DefaultValue = fparam.F_Source_Add.DefaultValue;
-            ValueList<ushort> list3 = ValueList<ushort>.Create(fparam.F_Source_Add.AllowedValues, TypeCode.UInt16);
+            ValueList<ushort> sourceAddAllowedValues = ValueList<ushort>.Create(fparam.F_Source_Add.AllowedValues, TypeCode.UInt16);
             
             {
                 ushort min, max;
-                if (GetMinMax(list3, out min, out max))
+                if (GetMinMax(sourceAddAllowedValues, out min, out max))
                 {
                     fparData.SourceAdd.Min = min;
                     fparData.SourceAdd.Max = max;
@@ -199,11 +196,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
             fparData.DestAdd.Changeable = fparam.F_Dest_Add.Changeable;
             fparData.DestAdd.Visible = fparam.F_Dest_Add.Visible;
             fparData.DestAdd.DefaultValue = fparam.F_Dest_Add.DefaultValue;
-            ValueList<ushort> list4 = ValueList<ushort>.Create(fparam.F_Dest_Add.AllowedValues, TypeCode.UInt16);
+            ValueList<ushort> destAddAllowedValues = ValueList<ushort>.Create(fparam.F_Dest_Add.AllowedValues, TypeCode.UInt16);
             
             {
                 ushort min, max;
-                if (GetMinMax(list4, out min, out max))
+                if (GetMinMax(destAddAllowedValues, out min, out max))
                 {
                     fparData.DestAdd.Min = min;
                     fparData.DestAdd.Max = max;
@@ -218,11 +215,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
             fparData.WdTime.Changeable = f_WD_Time.Changeable;
             fparData.WdTime.Visible = f_WD_Time.Visible;
             fparData.WdTime.DefaultValue = f_WD_Time.DefaultValue;
-            ValueList<ushort> list5 = ValueList<ushort>.Create(f_WD_Time.AllowedValues, TypeCode.UInt16);
+            ValueList<ushort> wdTimeAllowedValues = ValueList<ushort>.Create(f_WD_Time.AllowedValues, TypeCode.UInt16);
             
             {
                 ushort min, max;
-                if (GetMinMax(list5, out min, out max))
+                if (GetMinMax(wdTimeAllowedValues, out min, out max))
                 {
                     fparData.WdTime.Min = min;
                     fparData.WdTime.Max = max;
@@ -239,11 +236,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
                 fparData.iParCRC.DefaultValue = fparam.F_iPar_CRC.DefaultValue;
                 // The iPar CRC uses a 32-bit value list, unlike the other numeric parameters,
                 // which parse as UInt16.
-                ValueList<uint> list6 = ValueList<uint>.Create(fparam.F_iPar_CRC.AllowedValues, TypeCode.UInt32);
+                ValueList<uint> iParCrcAllowedValues = ValueList<uint>.Create(fparam.F_iPar_CRC.AllowedValues, TypeCode.UInt32);
                 
                 {
                     uint min, max;
-                    if (GetMinMax(list6, out min, out max))
+                    if (GetMinMax(iParCrcAllowedValues, out min, out max))
                     {
                         fparData.iParCRC.Min = min;
                         fparData.iParCRC.Max = max;
@@ -255,11 +252,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
             fparData.ParCRC.Changeable = fparam.F_Par_CRC.Changeable;
             fparData.ParCRC.Visible = fparam.F_Par_CRC.Visible;
             fparData.ParCRC.DefaultValue = fparam.F_Par_CRC.DefaultValue;
-            ValueList<ushort> list7 = ValueList<ushort>.Create(fparam.F_Par_CRC.AllowedValues, TypeCode.UInt16);
+            ValueList<ushort> parCrcAllowedValues = ValueList<ushort>.Create(fparam.F_Par_CRC.AllowedValues, TypeCode.UInt16);
             
             {
                 ushort min, max;
-                if (GetMinMax(list7, out min, out max))
+                if (GetMinMax(parCrcAllowedValues, out min, out max))
                 {
                     fparData.ParCRC.Min = min;
                     fparData.ParCRC.Max = max;
@@ -304,10 +301,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
                             fparData2.CrcSeed.AllowedValues.Add(FCrcSeedValue.Value1);
                         }
                     }
-                    PELTELOR.ElreVia.ProfinetIO.GSDML.F_CRC_SeedEnumT f_CRC_Seed1 = fparam.F_CRC_Seed.DefaultValue;
                     // Only Value1 is mapped; any other default leaves CrcSeed.DefaultValue
                     // unchanged.
-                    switch (f_CRC_Seed1)
+                    switch (fparam.F_CRC_Seed.DefaultValue)
                     {
                         case PELTELOR.ElreVia.ProfinetIO.GSDML.F_CRC_SeedEnumT.Value1:
                             fparData2.CrcSeed.DefaultValue = FCrcSeedValue.Value1;
@@ -361,11 +357,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
                     fparData3.WdTime2.Changeable = f_WD_Time_2.Changeable;
                     fparData3.WdTime2.Visible = f_WD_Time_2.Visible;
                     fparData3.WdTime2.DefaultValue = f_WD_Time_2.DefaultValue;
-                    ValueList<ushort> list9 = ValueList<ushort>.Create(f_WD_Time_2.AllowedValues, TypeCode.UInt16);
+                    ValueList<ushort> wdTime2AllowedValues = ValueList<ushort>.Create(f_WD_Time_2.AllowedValues, TypeCode.UInt16);
 
                     {
                         ushort min, max;
-                        if (GetMinMax(list9, out min, out max))
+                        if (GetMinMax(wdTime2AllowedValues, out min, out max))
                         {
                             fparData3.WdTime2.Min = min;
                             fparData3.WdTime2.Max = max;
