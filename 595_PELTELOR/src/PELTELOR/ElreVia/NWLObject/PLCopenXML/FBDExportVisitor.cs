@@ -54,13 +54,13 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 			// order.
 			ulong nextLocalId = GetNextLocalId();
 			ConnectionPointOut connectionPointOut = new ConnectionPointOut(null, null, null, null, null, false);
-			string text = (ibto.Operand != null) ? ibto.Operand.OperandExpr : null;
+			string stExpression = (ibto.Operand != null) ? ibto.Operand.OperandExpr : null;
 			bool negated;
 			EdgeModifier edgeModifier;
 			StorageModifier storageModifier;
 			Common.GetFlags(ibto.Flags, out negated, out edgeModifier, out storageModifier);
 			AddData addData = base.GetAddData(ibto, null, "inVariable");
-			InVariable gob = new InVariable(null, addData, null, nextLocalId, 0m, 0m, null, 0uL, connectionPointOut, text, negated, edgeModifier, storageModifier);
+			InVariable gob = new InVariable(null, addData, null, nextLocalId, 0m, 0m, null, 0uL, connectionPointOut, stExpression, negated, edgeModifier, storageModifier);
 			this.AddObject(ibto, gob);
 		}
 		public void VisitBox(IBoxTreeBox ibtb)
@@ -69,35 +69,35 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 			{
 				// Inputs are visited first so that CreateConnectionPointIn below finds them in
 				// _map.
-				foreach (IBoxTree ibtb2 in ibtb.InputItemList)
+				foreach (IBoxTree ibtInput in ibtb.InputItemList)
 				{
-					ibtb2.Visit(this);
+					ibtInput.Visit(this);
 				}
 			}
 			ulong nextLocalId = GetNextLocalId();
 			IBoxTreeBox6 boxTreeBox = ibtb as IBoxTreeBox6;
 			bool isOperator;
-			string text = NWLExportVisitor.IdentifyBox(ibtb, out isOperator);
-			string text2 = string.Empty;
-			string text3 = string.Empty;
-			LList<BoxInputVariable> llist = new LList<BoxInputVariable>();
-			LList<BoxInOutVariable> llist2 = new LList<BoxInOutVariable>();
+			string stType = NWLExportVisitor.IdentifyBox(ibtb, out isOperator);
+			string stInputParamTypes = string.Empty;
+			string stOutputParamTypes = string.Empty;
+			LList<BoxInputVariable> inputVariables = new LList<BoxInputVariable>();
+			LList<BoxInOutVariable> inOutVariables = new LList<BoxInOutVariable>();
 			if (ibtb.InputItemList != null)
 			{
 				for (int i = 0; i < ibtb.InputItemList.Length; i++)
 				{
-					string text4 = null;
+					string stParam = null;
 					// When names are missing or shorter than the item list, the missing names fall
 					// back to In1, In2 and so on. For example, three items with one name give the
 					// name, then In2, then In3.
 					if (ibtb.InputParams != null && ibtb.InputParams.Names != null && i < ibtb.InputParams.Names.Length)
 					{
-						text4 = ibtb.InputParams.Names[i];
-						text2 = text2 + ibtb.InputParams.Types[i] + " ";
+						stParam = ibtb.InputParams.Names[i];
+						stInputParamTypes = stInputParamTypes + ibtb.InputParams.Types[i] + " ";
 					}
-					if (string.IsNullOrEmpty(text4))
+					if (string.IsNullOrEmpty(stParam))
 					{
-						text4 = "In" + (i + 1);
+						stParam = "In" + (i + 1);
 					}
 					bool negated;
 					EdgeModifier edgeModifier;
@@ -118,17 +118,17 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 					if (ibtb.InputParams != null && i < ibtb.InputParams.Types.Length && ibtb.InputParams.Types[i].EndsWith("[REF]"))
 					{
 						ConnectionPointOut connectionPointOut = new ConnectionPointOut(null, string.Empty, null, null, null, false);
-						BoxInOutVariable item = new BoxInOutVariable(null, text4, negated, edgeModifier, storageModifier, false, connectionPointIn, connectionPointOut);
-						llist2.Add(item);
+						BoxInOutVariable inOutVariable = new BoxInOutVariable(null, stParam, negated, edgeModifier, storageModifier, false, connectionPointIn, connectionPointOut);
+						inOutVariables.Add(inOutVariable);
 					}
 					else
 					{
-						BoxInputVariable item2 = new BoxInputVariable(null, text4, negated, edgeModifier, storageModifier, false, connectionPointIn);
-						llist.Add(item2);
+						BoxInputVariable inputVariable = new BoxInputVariable(null, stParam, negated, edgeModifier, storageModifier, false, connectionPointIn);
+						inputVariables.Add(inputVariable);
 					}
 				}
 			}
-			LList<BoxOutputVariable> llist3 = new LList<BoxOutputVariable>();
+			LList<BoxOutputVariable> outputVariables = new LList<BoxOutputVariable>();
 			// Output pins are emitted unless the box has exactly one null output, no output
 			// parameter names and is not an operator. In that single case the box gets no output
 			// pins.
@@ -136,44 +136,44 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 			{
 				for (int j = 0; j < ibtb.Outputs.List.Length; j++)
 				{
-					string text5 = null;
+					string stParam = null;
 					if (ibtb.OutputParams != null && ibtb.OutputParams.Names != null && j < ibtb.OutputParams.Names.Length)
 					{
-						text5 = ibtb.OutputParams.Names[j];
-						text3 = text3 + ibtb.OutputParams.Types[j] + " ";
+						stParam = ibtb.OutputParams.Names[j];
+						stOutputParamTypes = stOutputParamTypes + ibtb.OutputParams.Types[j] + " ";
 					}
-					if (string.IsNullOrEmpty(text5))
+					if (string.IsNullOrEmpty(stParam))
 					{
-						text5 = "Out" + (j + 1);
+						stParam = "Out" + (j + 1);
 					}
-					bool negated2;
-					EdgeModifier edgeModifier2;
-					StorageModifier storageModifier2;
+					bool negated;
+					EdgeModifier edgeModifier;
+					StorageModifier storageModifier;
 					// A null output slot takes the flags of the box itself.
-					Common.GetFlags((ibtb.Outputs.List[j] != null) ? ibtb.Outputs.List[j].Flags : ibtb.Flags, out negated2, out edgeModifier2, out storageModifier2);
-					string text6 = null;
+					Common.GetFlags((ibtb.Outputs.List[j] != null) ? ibtb.Outputs.List[j].Flags : ibtb.Flags, out negated, out edgeModifier, out storageModifier);
+					string stExpression = null;
 					if (ibtb.Outputs.List[j] != null)
 					{
-						text6 = ibtb.Outputs.List[j].OperandExpr;
+						stExpression = ibtb.Outputs.List[j].OperandExpr;
 					}
-					ConnectionPointOut connectionPointOut2 = new ConnectionPointOut(null, text6, null, null, null, false);
-					BoxOutputVariable item3 = new BoxOutputVariable(null, text5, negated2, edgeModifier2, storageModifier2, false, connectionPointOut2);
-					llist3.Add(item3);
+					ConnectionPointOut connectionPointOut = new ConnectionPointOut(null, stExpression, null, null, null, false);
+					BoxOutputVariable outputVariable = new BoxOutputVariable(null, stParam, negated, edgeModifier, storageModifier, false, connectionPointOut);
+					outputVariables.Add(outputVariable);
 				}
 			}
 			else if (isOperator)
 			{
-				bool negated3 = false;
-				EdgeModifier edgeModifier3 = EdgeModifier.None;
-				StorageModifier storageModifier3 = StorageModifier.None;
-				if (text == "operator" && ibtb.Outputs != null && ibtb.Outputs.List != null && ibtb.Outputs.List.Length == 0)
+				bool negated = false;
+				EdgeModifier edgeModifier = EdgeModifier.None;
+				StorageModifier storageModifier = StorageModifier.None;
+				if (stType == "operator" && ibtb.Outputs != null && ibtb.Outputs.List != null && ibtb.Outputs.List.Length == 0)
 				{
-					Common.GetFlags(ibtb.Flags, out negated3, out edgeModifier3, out storageModifier3);
+					Common.GetFlags(ibtb.Flags, out negated, out edgeModifier, out storageModifier);
 				}
-				BoxOutputVariable item4 = new BoxOutputVariable(null, "Out1", negated3, edgeModifier3, storageModifier3, false, null);
-				llist3.Add(item4);
+				BoxOutputVariable outputVariable = new BoxOutputVariable(null, "Out1", negated, edgeModifier, storageModifier, false, null);
+				outputVariables.Add(outputVariable);
 			}
-			Block block = base.CreateBlock(ibtb, nextLocalId, text, text2, text3, llist, llist2, llist3);
+			Block block = base.CreateBlock(ibtb, nextLocalId, stType, stInputParamTypes, stOutputParamTypes, inputVariables, inOutVariables, outputVariables);
 			this.AddObject(ibtb, block);
 		}
 		public void VisitAssign(IBoxTreeAssign ibta)
@@ -203,43 +203,43 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 					// kinds gets its own local id.
 					if (operand.Flags.Jump)
 					{
-						LDictionary<string, XmlDocument> lDictionary = null;
+						LDictionary<string, XmlDocument> negationData = null;
 						// Negation of a jump or return is carried only as added data: a "negated"
 						// element whose text is "true".
 						if (negated)
 						{
-							lDictionary = new LDictionary<string, XmlDocument>();
+							negationData = new LDictionary<string, XmlDocument>();
 							XmlDocument xmlDocument = new XmlDocument();
 							xmlDocument.AppendChild(xmlDocument.CreateElement("negated"));
 							xmlDocument.DocumentElement.InnerXml = "true";
-							lDictionary["http://www.3s-software.com/plcopenxml/jump_negation"] = xmlDocument;
+							negationData["http://www.3s-software.com/plcopenxml/jump_negation"] = xmlDocument;
 						}
-						AddData addData = base.GetAddData(ibta, lDictionary, "jump");
+						AddData addData = base.GetAddData(ibta, negationData, "jump");
 						graphicalObjectBase = new Jump(null, addData, null, nextLocalId, 0m, 0m, null, 0uL, connectionPointIn, expression);
 					}
 					else if (operand.Flags.Return)
 					{
-						LDictionary<string, XmlDocument> lDictionary2 = null;
+						LDictionary<string, XmlDocument> negationData = null;
 						if (negated)
 						{
-							lDictionary2 = new LDictionary<string, XmlDocument>();
-							XmlDocument xmlDocument2 = new XmlDocument();
-							xmlDocument2.AppendChild(xmlDocument2.CreateElement("negated"));
-							xmlDocument2.DocumentElement.InnerXml = "true";
-							lDictionary2["http://www.3s-software.com/plcopenxml/return_negation"] = xmlDocument2;
+							negationData = new LDictionary<string, XmlDocument>();
+							XmlDocument xmlDocument = new XmlDocument();
+							xmlDocument.AppendChild(xmlDocument.CreateElement("negated"));
+							xmlDocument.DocumentElement.InnerXml = "true";
+							negationData["http://www.3s-software.com/plcopenxml/return_negation"] = xmlDocument;
 						}
-						AddData addData2 = base.GetAddData(ibta, lDictionary2, "return");
-						graphicalObjectBase = new Return(null, addData2, null, nextLocalId, 0m, 0m, null, 0uL, connectionPointIn);
+						AddData addData = base.GetAddData(ibta, negationData, "return");
+						graphicalObjectBase = new Return(null, addData, null, nextLocalId, 0m, 0m, null, 0uL, connectionPointIn);
 					}
 					else
 					{
-						AddData addData3 = base.GetAddData(ibta, null, "outVariable");
+						AddData addData = base.GetAddData(ibta, null, "outVariable");
 						string description = null;
 						if (!string.IsNullOrEmpty(operand.Comment))
 						{
 							description = operand.Comment;
 						}
-						graphicalObjectBase = new OutVariable(null, addData3, description, nextLocalId, 0m, 0m, null, 0uL, connectionPointIn, expression, negated, edgeModifier, storageModifier);
+						graphicalObjectBase = new OutVariable(null, addData, description, nextLocalId, 0m, 0m, null, 0uL, connectionPointIn, expression, negated, edgeModifier, storageModifier);
 					}
 					this.AddObject(ibta, graphicalObjectBase);
 				}
@@ -268,14 +268,14 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 			}
 			if (boxTree is IBoxTreeBox)
 			{
-				GraphicalObjectBase lid;
-				this._map.TryGetValue(boxTree, out lid);
-				if (lid == null)
+				GraphicalObjectBase gob;
+				this._map.TryGetValue(boxTree, out gob);
+				if (gob == null)
 				{
 					return new ConnectionPointIn(null, null, null, null);
 				}
 				IBoxTreeBox ibtbx = (IBoxTreeBox)boxTree;
-				Block block = lid as Block;
+				Block block = gob as Block;
 				if (block != null && ibtbx.Outputs != null && ibtbx.Outputs.List != null && ibtbx.Outputs.List.Length != 0)
 				{
 					// The first null output slot is the box's unnamed result. Its position selects
@@ -285,59 +285,59 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 					{
 						if (ibtbx.Outputs.List[i] == null)
 						{
-							Connection item = new Connection(null, null, null, block.LocalId, block.OutputVariables[i].FormalParameter);
-							Connections obj = new Connections(new LList<Connection> { item });
-							return new ConnectionPointIn(null, obj, null, null);
+							Connection connection = new Connection(null, null, null, block.LocalId, block.OutputVariables[i].FormalParameter);
+							Connections connections = new Connections(new LList<Connection> { connection });
+							return new ConnectionPointIn(null, connections, null, null);
 						}
 					}
 				}
 				else if (block.OutputVariables != null && block.OutputVariables.Count == 1)
 				{
-					Connection item2 = new Connection(null, null, null, block.LocalId, block.OutputVariables[0].FormalParameter);
-					Connections obj2 = new Connections(new LList<Connection> { item2 });
-					return new ConnectionPointIn(null, obj2, null, null);
+					Connection connection = new Connection(null, null, null, block.LocalId, block.OutputVariables[0].FormalParameter);
+					Connections connections = new Connections(new LList<Connection> { connection });
+					return new ConnectionPointIn(null, connections, null, null);
 				}
 			}
 			else if (boxTree is IBoxTreeOperand)
 			{
-				GraphicalObjectBase lid2;
-				this._map.TryGetValue(boxTree, out lid2);
-				if (lid2 == null)
+				GraphicalObjectBase gob;
+				this._map.TryGetValue(boxTree, out gob);
+				if (gob == null)
 				{
 					return new ConnectionPointIn(null, null, null, null);
 				}
 				// An in-variable has a single unnamed output, so no formal parameter is given.
-				Connection item3 = new Connection(null, null, null, lid2.LocalId, null);
-				Connections obj3 = new Connections(new LList<Connection> { item3 });
-				return new ConnectionPointIn(null, obj3, null, null);
+				Connection connection = new Connection(null, null, null, gob.LocalId, null);
+				Connections connections = new Connections(new LList<Connection> { connection });
+				return new ConnectionPointIn(null, connections, null, null);
 			}
 			else
 			{
 				if (boxTree is IBoxTreeDemux)
 				{
 					IBoxTreeDemux ibtdm = (IBoxTreeDemux)boxTree;
-					IBoxTreeDemux value;
-					this._topLevelDemuxes.TryGetValue(ibtdm.VarId, out value);
-					if (value == null)
+					IBoxTreeDemux topLevelDemux;
+					this._topLevelDemuxes.TryGetValue(ibtdm.VarId, out topLevelDemux);
+					if (topLevelDemux == null)
 					{
 						return new ConnectionPointIn(null, null, null, null);
 					}
 					// Follows the input of the top-level demux that was recorded for this VarId.
-					return this.CreateConnectionPointIn(value.Input);
+					return this.CreateConnectionPointIn(topLevelDemux.Input);
 				}
 				else if (boxTree is IBoxTreeAssign)
 				{
 					IBoxTreeAssign ibtaStmt = boxTree as IBoxTreeAssign;
 					bool inverse;
-					EdgeModifier modifier;
-					StorageModifier modifier2;
-					Common.GetFlags(ibtaStmt.Flags as IFlags2, out inverse, out modifier, out modifier2);
+					EdgeModifier edgeModifier;
+					StorageModifier storageModifier;
+					Common.GetFlags(ibtaStmt.Flags as IFlags2, out inverse, out edgeModifier, out storageModifier);
 					// A negated or edge-modified assignment feeding another element goes through
 					// an extra assigner box. An unmodified one passes straight through to its
 					// right value.
-					if (inverse || modifier != EdgeModifier.None)
+					if (inverse || edgeModifier != EdgeModifier.None)
 					{
-						return this.GetOrCreateAssignerBox(ibtaStmt, inverse, modifier);
+						return this.GetOrCreateAssignerBox(ibtaStmt, inverse, edgeModifier);
 					}
 					return this.CreateConnectionPointIn(((IBoxTreeAssign)boxTree).RValue);
 				}
