@@ -273,14 +273,14 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
         {
             // For 0 this is negative infinity, which the d != 0 branch never uses, since zero is
             // handled separately.
-            double num = Math.Log10(Math.Abs(d));
+            double log10 = Math.Log10(Math.Abs(d));
             string unit;
             double exp;
             if (Math.Abs(d) >= 1)
             {
                 // NaN fails the >= 1 test and reaches the zero branch; infinity gives Log10 =
                 // infinity and the int cast lands in the default case.
-                switch ((int)Math.Floor(num))
+                switch ((int)Math.Floor(log10))
                 {
                     case 0:
                     case 1:
@@ -311,10 +311,10 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
                         unit = "T";
                         break;
                     default:
-                        exp = Math.Pow(10, Math.Floor(num));
+                        exp = Math.Pow(10, Math.Floor(log10));
                         // Beyond 10^15 the value is scaled to one leading digit and given an
                         // exponent above tera; 3e16 gives "3E+4T".
-                        return (d / exp).ToString("#.#####", formatProvider) + "E+" + ((int)Math.Floor(num) - 12) + "T";
+                        return (d / exp).ToString("#.#####", formatProvider) + "E+" + ((int)Math.Floor(log10) - 12) + "T";
                 }
             }
             else if (d != 0)
@@ -573,20 +573,20 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
         private static bool IsNearlyEqual(float a, double b)
         {
             // The difference is taken in double, since float widens when subtracted with a double.
-            double num1 = Math.Abs(a - b);
+            double difference = Math.Abs(a - b);
             if (a == b)
             {
                 // shortcut, handles infinities - PI.0 = PI.0
                 return true;
             }
-            if (a == 0 || b == 0 || num1 < -3.4028234663852886E+38)
+            if (a == 0 || b == 0 || difference < float.MinValue)
             {
                 // a or b is zero or both are extremely close to it
                 // relative error is less meaningful here
-                return num1 < MinRelError;
+                return difference < MinRelError;
             }
 
-            return num1 / (Math.Abs(a) + Math.Abs(b)) < MinRelError;
+            return difference / (Math.Abs(a) + Math.Abs(b)) < MinRelError;
         }
 
         /// <summary>Determines whether the specified numbers nearly equals.</summary>
@@ -597,20 +597,20 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
         /// </returns>
         private static bool IsNearlyEqual(float a, float b)
         {
-            float num1 = Math.Abs(a - b);
+            float difference = Math.Abs(a - b);
             if (a == b)
             {
                 // shortcut, handles infinities - PI.0 = PI.0
                 return true;
             }
-            if (a == 0 || b == 0 || num1 < float.MinValue)
+            if (a == 0 || b == 0 || difference < float.MinValue)
             {
                 // a or b is zero or both are extremely close to it
                 // relative error is less meaningful here
-                return num1 < MinRelError;
+                return difference < MinRelError;
             }
 
-            return num1 / (Math.Abs(a) + Math.Abs(b)) < MinRelError;
+            return difference / (Math.Abs(a) + Math.Abs(b)) < MinRelError;
         }
 
         /// <summary>Determines whether the specified numbers nearly equals.</summary>
@@ -621,20 +621,20 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
         /// </returns>
         private static bool IsNearlyEqual(float a, int b)
         {
-            float num1 = Math.Abs(a - b);
+            float difference = Math.Abs(a - b);
             if (a == b)
             {
                 // shortcut, handles infinities - PI.0 = PI.0
                 return true;
             }
-            if (a == 0 || b == 0 || num1 < float.MinValue)
+            if (a == 0 || b == 0 || difference < float.MinValue)
             {
                 // a or b is zero or both are extremely close to it
                 // relative error is less meaningful here
-                return num1 < MinRelError;
+                return difference < MinRelError;
             }
 
-            return num1 / (Math.Abs(a) + Math.Abs(b)) < MinRelError;
+            return difference / (Math.Abs(a) + Math.Abs(b)) < MinRelError;
         }
 
         /// <summary>Determines whether the specified numbers nearly equals.</summary>
@@ -645,20 +645,20 @@ namespace Lanrovel.Oscilloscope2.Implementations.Model.Data
         /// </returns>
         private static bool IsNearlyEqual(float a, long b)
         {
-            float num1 = Math.Abs(a - b);
+            float difference = Math.Abs(a - b);
             if (a == b)
             {
                 // shortcut, handles infinities - PI.0 = PI.0
                 return true;
             }
-            if (a == 0 || b == 0 || num1 < float.MinValue)
+            if (a == 0 || b == 0 || difference < float.MinValue)
             {
                 // a or b is zero or both are extremely close to it
                 // relative error is less meaningful here
-                return num1 < MinRelError;
+                return difference < MinRelError;
             }
 
-            return num1 / (Math.Abs(a) + Math.Abs(b)) < MinRelError;
+            return difference / (Math.Abs(a) + Math.Abs(b)) < MinRelError;
         }
 
         #endregion Compare
