@@ -167,31 +167,31 @@ namespace PELTELOR.ElreVia.ExtensionSafetyOnline
             switch (usError)
             {
                 //SNC service provider specific
-                case (ushort)SubNodeServiceErrors.ErrDrvNotRegistered:
+                case SubNodeServiceErrors.ErrDrvNotRegistered:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the F-SPS driver instance is not registered at the SNC service provider!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort)SubNodeServiceErrors.ErrServiceSizeMismatch:
+                case SubNodeServiceErrors.ErrServiceSizeMismatch:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the received service length does not match with the one of the service header !!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeServiceErrors.ErrServiceSizeNotSynced:
+                case SubNodeServiceErrors.ErrServiceSizeNotSynced:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the buffer sizes of the standard SPS and the F-SPS are not synchronized yet!!", szCommand, usBusType, szAddress, usError);
                     break;
 
                 //RTS / standard spec
-                case (ushort) Level7ReplyErrors.ErrL7Incomplete: 
+                case Level7ReplyErrors.ErrL7Incomplete: 
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: service is incomplete!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) Level7ReplyErrors.ErrL7TagMissing:
+                case Level7ReplyErrors.ErrL7TagMissing:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: tag is missing!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort)Level7ReplyErrors.ErrL7UnknownCmd:
+                case Level7ReplyErrors.ErrL7UnknownCmd:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: service command is unknown!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort)Level7ReplyErrors.ErrL7UnknownCmdGroup:
+                case Level7ReplyErrors.ErrL7UnknownCmdGroup:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: service group is unknown!!", szCommand, usBusType, szAddress, usError);
                     break;
 
-                case (ushort)SubNodeServiceErrors.Ok:
+                case SubNodeServiceErrors.Ok:
                     break;
 
                 //all above -> user defined
@@ -219,69 +219,69 @@ namespace PELTELOR.ElreVia.ExtensionSafetyOnline
 
             switch (usError)
             {
-                case (ushort) SubNodeSrvReplyErrors.ErrFailed:
+                case SubNodeSrvReplyErrors.ErrFailed:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: non specific error while handling the service!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrAddressInvalid:
+                case SubNodeSrvReplyErrors.ErrAddressInvalid:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the F-SPS address is invalid!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrServiceProviderNotInitialized:
+                case SubNodeSrvReplyErrors.ErrServiceProviderNotInitialized:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the SNC service provider is not fully initialized!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrServiceProviderStart:
+                case SubNodeSrvReplyErrors.ErrServiceProviderStart:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the SNC service handler could not be registered at the RTS service handler!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrDriverInvalid:
+                case SubNodeSrvReplyErrors.ErrDriverInvalid:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the F-SPS driver instance is invalid and could not be registered at the SNC service provider!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrDriverAlreadyRegistered:
+                case SubNodeSrvReplyErrors.ErrDriverAlreadyRegistered:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the F-SPS driver instance is already registered at the SNC service provider !!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrDriverMismatch:
+                case SubNodeSrvReplyErrors.ErrDriverMismatch:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the service was forwarded to the wrong F-SPS driver instance!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrBushandlerNotInitialized:
+                case SubNodeSrvReplyErrors.ErrBushandlerNotInitialized:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the underlying bus handler is not fully initialized!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrReaderFailed:
+                case SubNodeSrvReplyErrors.ErrReaderFailed:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the service could not be read!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrWriterFailed:
+                case SubNodeSrvReplyErrors.ErrWriterFailed:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the reply to a SNC service could not be written!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrCommNotOpen:
+                case SubNodeSrvReplyErrors.ErrCommNotOpen:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the communication channel to the F-SPS could not be opened!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrFSpsService2Big:
+                case SubNodeSrvReplyErrors.ErrFSpsService2Big:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the safety online service is larger than the current communication buffer!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrFSpsSend:
+                case SubNodeSrvReplyErrors.ErrFSpsSend:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the safety online service could not be sent to the F-SPS!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrFSpsSendTimeout:
+                case SubNodeSrvReplyErrors.ErrFSpsSendTimeout:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the safety online service could not be sent to the F-SPS due to block timeout!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrFSpsSendAndReopen:
+                case SubNodeSrvReplyErrors.ErrFSpsSendAndReopen:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the safety online service could not be sent and the communication channel could not be opened again!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrFSpsReply:
+                case SubNodeSrvReplyErrors.ErrFSpsReply:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the reply to a safety online service could not be read from the F-SPS!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrFSpsReplyTimeout:
+                case SubNodeSrvReplyErrors.ErrFSpsReplyTimeout:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the reply to a safety online service could not be read from the F-SPS due to block / message timeout!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrFSpsState:
+                case SubNodeSrvReplyErrors.ErrFSpsState:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: undefined state in the communication loop of the internal bus handler!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrScanFailed:
+                case SubNodeSrvReplyErrors.ErrScanFailed:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the scan of the F-SPS failed!!", szCommand, usBusType, szAddress, usError);
                     break;
-                case (ushort) SubNodeSrvReplyErrors.ErrScanTimeout:
+                case SubNodeSrvReplyErrors.ErrScanTimeout:
                     logger.Log("{0}: busType:{1}, adr:{2}, error:{3}: the scan of the F-SPS timed out!!", szCommand, usBusType, szAddress, usError);
                     break;
 
                 //success
-                case (ushort) SubNodeSrvReplyErrors.Ok:
+                case SubNodeSrvReplyErrors.Ok:
                     break;
 
                 //all above -> user defined
