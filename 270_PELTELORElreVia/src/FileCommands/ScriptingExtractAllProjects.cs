@@ -553,7 +553,7 @@ namespace PELTELOR.ElreVia.FileCommands {
           {
              // Only AT_STARTUP_2 is ever written, so the older AT_STARTUP value is read only until
              // the first save.
-             OptionKey[AT_STARTUP_2] = (string) AtStartup2Converter.ConvertToInvariantString(value);
+             OptionKey[AT_STARTUP_2] = AtStartup2Converter.ConvertToInvariantString(value);
           }
        }
 
@@ -621,7 +621,7 @@ namespace PELTELOR.ElreVia.FileCommands {
           }
           set
           {
-             OptionKey[PROJECT_COMPRESSION_LEVEL] = (string) ProjectCompressionLevelConverter.ConvertToInvariantString(value);
+             OptionKey[PROJECT_COMPRESSION_LEVEL] = ProjectCompressionLevelConverter.ConvertToInvariantString(value);
              // Applies the new level to an already open primary project immediately; projects
              // created or loaded later get it via the event handlers.
              if (APEnvironment.Engine.Projects.PrimaryProject != null)
