@@ -50,25 +50,25 @@ namespace Dep8400ProtecHighLine
                             // 620/2 and 620/3 and leaves 620/0 alone. A count of 1 clears nothing.
                             for (int j = 0; j < CfgCodes.GetLength(0); j++)
                             {
-                                int code1 = CfgCodes[j][0];
-                                int subCode1 = CfgCodes[j][1];
+                                int cod = CfgCodes[j][0];
+                                int count = CfgCodes[j][1];
 
-                                if (code1 == 0)
+                                if (cod == 0)
                                     break;
 
                                 // Subindex 0 is cleared only through this path, for rows whose
                                 // count is 0. Rows with a count never touch subindex 0.
-                                if (subCode1 == 0)
+                                if (count == 0)
                                 {
-                                    dependencyFacade.SetValue(codeOffset + code1, 0, 0.0);
+                                    dependencyFacade.SetValue(codeOffset + cod, 0, 0.0);
                                 }
                                 else
                                 {
                                     // The upper bound is exclusive, so the stored count is one
                                     // more than the number of subindices cleared.
-                                    for (int k = 1; k < subCode1; k++)
+                                    for (int k = 1; k < count; k++)
                                     {
-                                        dependencyFacade.SetValue(codeOffset + code1, k, 0.0);
+                                        dependencyFacade.SetValue(codeOffset + cod, k, 0.0);
                                     }
                                 }
                             }
@@ -2820,10 +2820,10 @@ namespace Dep8400ProtecHighLine
                                             // selection.
                                             if (cfgDat.Code == 455)
                                             {
-                                                for (int j2 = 1; j2 < 66; j2++)
+                                                for (int subIndex = 1; subIndex < 66; subIndex++)
                                                 {
 
-                                                    if (System.Convert.ToDouble(dependencyFacade.GetValue(codeOffset + 455, j2)) == System.Convert.ToDouble(cfgDat.Value))
+                                                    if (System.Convert.ToDouble(dependencyFacade.GetValue(codeOffset + 455, subIndex)) == System.Convert.ToDouble(cfgDat.Value))
                                                     {
                                                         dependencyFacade.SetValue(codeOffset + 5, 0, customerId);
                                                         ii = 1;

@@ -21,7 +21,7 @@ namespace Dep8400HighLine
             // from 10007, and 458 refers to code 10458.
             int Relative_Cod = GetCodeOffset(dependencyFacade.Code);
             int absoluteCode = GetBaseCode(dependencyFacade.Code);
-            double num = Convert.ToDouble(dependencyFacade.NewValue);
+            double newValue = Convert.ToDouble(dependencyFacade.NewValue);
             // Only changes whose base code is 5 enter; every other code falls to the else branch
             // at the end.
             if (absoluteCode == 5)
@@ -29,7 +29,7 @@ namespace Dep8400HighLine
                 // The changed code must be exactly offset + 5 and the new value non-zero. With a
                 // value of 0, or with a code of base 5 other than offset + 5, the method writes
                 // nothing: no clears, no table and no variant part.
-                if (dependencyFacade.Code == Relative_Cod + 5 && num != 0.0)
+                if (dependencyFacade.Code == Relative_Cod + 5 && newValue != 0.0)
                 {
                     // When no entry matches, none of the CfgCodes clears, fixed clears or table
                     // writes happen. The variant part below still runs with the current content of
@@ -39,7 +39,7 @@ namespace Dep8400HighLine
                         // The new value is compared through Equals with a boxed double. For a
                         // double Value this is an exact comparison. A Value of another numeric
                         // type, such as int, never equals a boxed double.
-                        if (Cfg[i].Value.Equals(num))
+                        if (Cfg[i].Value.Equals(newValue))
                         {
                             CfgTab tab = Cfg[i];
                             // CfgCodes is an array of rows: element 0 holds a relative code and
@@ -81,80 +81,80 @@ namespace Dep8400HighLine
                             // and 620 to 622 are written again by the combinations below. Codes
                             // 455, 610, 611, 612, 613, 615, 617, 705, 706, 715, 716 and 717 end up
                             // holding only what the table writes.
-                            for (int n2 = 1; n2 < 50; n2++)
+                            for (int subIndex = 1; subIndex < 50; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 455, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 455, subIndex, 0.0);
                             }
                             // 458 is cleared here and may be cleared again after the table: from
                             // subcode 1 by the 1000 combinations, and from subcode 4 by the 2000
                             // combinations.
-                            for (int n2 = 1; n2 < 40; n2++)
+                            for (int subIndex = 1; subIndex < 40; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 458, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 458, subIndex, 0.0);
                             }
-                            for (int n2 = 1; n2 < 90; n2++)
+                            for (int subIndex = 1; subIndex < 90; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 610, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 610, subIndex, 0.0);
                             }
-                            for (int n2 = 1; n2 < 111; n2++)
+                            for (int subIndex = 1; subIndex < 111; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 611, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 611, subIndex, 0.0);
                             }
-                            for (int n2 = 1; n2 < 8; n2++)
+                            for (int subIndex = 1; subIndex < 8; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 612, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 612, subIndex, 0.0);
                             }
-                            for (int n2 = 1; n2 < 70; n2++)
+                            for (int subIndex = 1; subIndex < 70; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 613, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 613, subIndex, 0.0);
                             }
-                            for (int n2 = 1; n2 < 139; n2++)
+                            for (int subIndex = 1; subIndex < 139; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 615, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 615, subIndex, 0.0);
                             }
-                            for (int n2 = 1; n2 < 38; n2++)
+                            for (int subIndex = 1; subIndex < 38; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 617, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 617, subIndex, 0.0);
                             }
                             // The limit of 49 makes 48 the last cleared subcode of 620, the
                             // highest one any combination below writes. A combination writing
                             // subcode 49 or above would leave that value in place on the next
                             // change.
-                            for (int n2 = 1; n2 < 49; n2++)
+                            for (int subIndex = 1; subIndex < 49; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 620, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 620, subIndex, 0.0);
                             }
                             // The limit of 110 makes 109 the last cleared subcode of 621, the
                             // highest one the 21 and 2000 combination writes.
-                            for (int n2 = 1; n2 < 110; n2++)
+                            for (int subIndex = 1; subIndex < 110; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 621, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 621, subIndex, 0.0);
                             }
                             // The limit of 13 makes 12 the last cleared subcode of 622, the one
                             // the 40 and 2000 combination writes.
-                            for (int n2 = 1; n2 < 13; n2++)
+                            for (int subIndex = 1; subIndex < 13; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 622, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 622, subIndex, 0.0);
                             }
-                            for (int n2 = 1; n2 < 17; n2++)
+                            for (int subIndex = 1; subIndex < 17; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 705, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 705, subIndex, 0.0);
                             }
-                            for (int n2 = 1; n2 < 23; n2++)
+                            for (int subIndex = 1; subIndex < 23; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 706, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 706, subIndex, 0.0);
                             }
-                            for (int n2 = 1; n2 < 27; n2++)
+                            for (int subIndex = 1; subIndex < 27; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 715, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 715, subIndex, 0.0);
                             }
-                            for (int n2 = 1; n2 < 38; n2++)
+                            for (int subIndex = 1; subIndex < 38; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 716, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 716, subIndex, 0.0);
                             }
-                            for (int n2 = 1; n2 < 7; n2++)
+                            for (int subIndex = 1; subIndex < 7; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 717, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 717, subIndex, 0.0);
                             }
                             // Each entry is written at offset plus its own Code, with SubCode as
                             // the subcode and Value converted to double. Table codes are therefore
@@ -162,7 +162,7 @@ namespace Dep8400HighLine
                             for (int j = 0; j < tab.Cfg.Length; j++)
                             {
                                 CfgDat cfgDat = tab.Cfg[j];
-                                dependencyFacade.SetValue(Relative_Cod + (int)cfgDat.Code, (int)cfgDat.SubCode, Convert.ToDouble(cfgDat.Value));
+                                dependencyFacade.SetValue(Relative_Cod + cfgDat.Code, cfgDat.SubCode, Convert.ToDouble(cfgDat.Value));
                             }
                             // Par entries are written after Cfg entries, so when both name the
                             // same code and subcode, the Par value is the one that stays. Both run
@@ -171,7 +171,7 @@ namespace Dep8400HighLine
                             for (int k = 0; k < tab.Par.Length; k++)
                             {
                                 ParDat parDat = tab.Par[k];
-                                dependencyFacade.SetValue(Relative_Cod + (int)parDat.Code, (int)parDat.SubCode, Convert.ToDouble(parDat.Value));
+                                dependencyFacade.SetValue(Relative_Cod + parDat.Code, parDat.SubCode, Convert.ToDouble(parDat.Value));
                             }
                             // Only the first table whose Value equals the new value is applied.
                             // The break stops the search, so a later table with the same Value is
@@ -179,11 +179,11 @@ namespace Dep8400HighLine
                             break;
                         }
                     }
-                    double num2 = Convert.ToDouble(dependencyFacade.GetValue(Relative_Cod + 7, 0));
+                    double customerId = Convert.ToDouble(dependencyFacade.GetValue(Relative_Cod + 7, 0));
                     // A variant of 0 skips the clears of 700, 701, 710, 711 and 712 as well as
                     // every combination. Those codes keep what they held before the change, or
                     // what the table just wrote.
-                    if (num2 != 0.0)
+                    if (customerId != 0.0)
                     {
                         // Codes 700, 701, 710, 711 and 712 are cleared for every non-zero variant.
                         // This includes variant and value pairs that match no combination below,
@@ -192,39 +192,39 @@ namespace Dep8400HighLine
                         // limits reach past the highest subcode any combination writes: 700 is
                         // cleared to 19 (highest written is 8), 701 to 35 (34), 710 to 28 (28),
                         // 711 to 56 (48) and 712 to 3 (1).
-                        for (int n3 = 1; n3 < 20; n3++)
+                        for (int subIndex = 1; subIndex < 20; subIndex++)
                         {
-                            dependencyFacade.SetValue(Relative_Cod + 700, n3, 0.0);
+                            dependencyFacade.SetValue(Relative_Cod + 700, subIndex, 0.0);
                         }
-                        for (int n3 = 1; n3 < 36; n3++)
+                        for (int subIndex = 1; subIndex < 36; subIndex++)
                         {
-                            dependencyFacade.SetValue(Relative_Cod + 701, n3, 0.0);
+                            dependencyFacade.SetValue(Relative_Cod + 701, subIndex, 0.0);
                         }
-                        for (int n3 = 1; n3 < 29; n3++)
+                        for (int subIndex = 1; subIndex < 29; subIndex++)
                         {
-                            dependencyFacade.SetValue(Relative_Cod + 710, n3, 0.0);
+                            dependencyFacade.SetValue(Relative_Cod + 710, subIndex, 0.0);
                         }
-                        for (int n3 = 1; n3 < 57; n3++)
+                        for (int subIndex = 1; subIndex < 57; subIndex++)
                         {
-                            dependencyFacade.SetValue(Relative_Cod + 711, n3, 0.0);
+                            dependencyFacade.SetValue(Relative_Cod + 711, subIndex, 0.0);
                         }
-                        for (int n3 = 1; n3 < 4; n3++)
+                        for (int subIndex = 1; subIndex < 4; subIndex++)
                         {
-                            dependencyFacade.SetValue(Relative_Cod + 712, n3, 0.0);
+                            dependencyFacade.SetValue(Relative_Cod + 712, subIndex, 0.0);
                         }
                         // The combination tests compare doubles exactly and exclude each other, so
                         // at most one block runs. A pair outside the listed ones, such as a
                         // variant of 11 or a value of 1500, runs none of them and leaves only the
                         // clears above.
-                        if (num2 == 10.0 && num == 1000.0)
+                        if (customerId == 10.0 && newValue == 1000.0)
                         {
                             // The 1000 combinations clear 458 again from subcode 1, after the
                             // table values were written. Any value the table put in subcodes 1 to
                             // 39 of 458 is discarded, and those subcodes end up holding only the
                             // list below.
-                            for (int n3 = 1; n3 < 40; n3++)
+                            for (int subIndex = 1; subIndex < 40; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 458, n3, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 458, subIndex, 0.0);
                             }
                             // The 458 list of this combination ends at subcode 10, so subcodes 11
                             // to 39 stay at 0.
@@ -301,7 +301,7 @@ namespace Dep8400HighLine
                         // would erase those three entries for every 2000 combination. Each 2000
                         // block below writes its own list from subcode 4 onward, next to those
                         // three.
-                        if (num2 == 10.0 && num == 2000.0)
+                        if (customerId == 10.0 && newValue == 2000.0)
                         {
                             for (int x2 = 4; x2 < 40; x2++)
                             {
@@ -401,7 +401,7 @@ namespace Dep8400HighLine
                         // Identical to the 10 and 1000 combination except that 701 holds 16002 at
                         // subcode 3 instead of subcode 4, and 2995 subcodes 109 and 17 take other
                         // values. Subcode 4 of 701 stays 0 here.
-                        if (num2 == 12.0 && num == 1000.0)
+                        if (customerId == 12.0 && newValue == 1000.0)
                         {
                             for (int x3 = 1; x3 < 40; x3++)
                             {
@@ -455,7 +455,7 @@ namespace Dep8400HighLine
                         // Identical to the 10 and 2000 combination except that 711 drops subcodes
                         // 12 and 13 and gains subcode 47 with 16003. 2995 subcodes 27 and 109 also
                         // take other values.
-                        if (num2 == 12.0 && num == 2000.0)
+                        if (customerId == 12.0 && newValue == 2000.0)
                         {
                             for (int x4 = 4; x4 < 40; x4++)
                             {
@@ -538,7 +538,7 @@ namespace Dep8400HighLine
                         // Compared with the 12 and 1000 combination, 701 uses subcodes 18, 19, 8,
                         // 4 and 31 besides 2 and 34. 2994 subcodes 103 and 105 and 2995 subcodes
                         // 202, 203 and 205 take other values.
-                        if (num2 == 14.0 && num == 1000.0)
+                        if (customerId == 14.0 && newValue == 1000.0)
                         {
                             for (int x5 = 1; x5 < 40; x5++)
                             {
@@ -592,7 +592,7 @@ namespace Dep8400HighLine
                         }
                         // Identical to the 12 and 2000 combination except that 711 also sets
                         // subcodes 12 and 13, and 2995 subcode 109 takes another value.
-                        if (num2 == 14.0 && num == 2000.0)
+                        if (customerId == 14.0 && newValue == 2000.0)
                         {
                             for (int x6 = 4; x6 < 40; x6++)
                             {
@@ -678,7 +678,7 @@ namespace Dep8400HighLine
                         // and 18 and 621 subcodes 21 and 22 to the entries the 10 to 14
                         // combinations set. 701 gets eight non-zero entries besides subcodes 2 and
                         // 34.
-                        if (num2 == 20.0 && num == 1000.0)
+                        if (customerId == 20.0 && newValue == 1000.0)
                         {
                             for (int n = 1; n < 40; n++)
                             {
@@ -745,11 +745,11 @@ namespace Dep8400HighLine
                         // Here 458 runs to subcode 14, the longest list among the 2000
                         // combinations apart from the 21 one. 711 takes consecutive subcodes 2 to
                         // 9 plus subcode 11.
-                        if (num2 == 20.0 && num == 2000.0)
+                        if (customerId == 20.0 && newValue == 2000.0)
                         {
-                            for (int n2 = 4; n2 < 40; n2++)
+                            for (int subIndex = 4; subIndex < 40; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 458, n2, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 458, subIndex, 0.0);
                             }
                             dependencyFacade.SetValue(Relative_Cod + 458, 4, 15.0);
                             dependencyFacade.SetValue(Relative_Cod + 458, 5, 20.0);
@@ -843,7 +843,7 @@ namespace Dep8400HighLine
                         // 458 runs to subcode 13 here. 700 subcode 7 and 701 subcodes 4, 8, 9 and
                         // 10 take values in the 20000 range instead of the 16000 range the 20
                         // combination uses.
-                        if (num2 == 21.0 && num == 1000.0)
+                        if (customerId == 21.0 && newValue == 1000.0)
                         {
                             for (int n = 1; n < 40; n++)
                             {
@@ -910,7 +910,7 @@ namespace Dep8400HighLine
                         // only one that writes non-zero values to 622 subcodes 1 and 2, and the
                         // only one that writes 20000 to 712 subcode 1. The clearing limits for 620
                         // and 621 above end exactly at its highest subcodes.
-                        if (num2 == 21.0 && num == 2000.0)
+                        if (customerId == 21.0 && newValue == 2000.0)
                         {
                             for (int x7 = 4; x7 < 40; x7++)
                             {
@@ -1067,11 +1067,11 @@ namespace Dep8400HighLine
                         // combinations use, and subcode 8 is set as in the 40 combination. 620
                         // uses subcodes 2 to 4 besides subcode 1, and 458 and 2994 carry 120 and
                         // 123.
-                        if (num2 == 30.0 && num == 1000.0)
+                        if (customerId == 30.0 && newValue == 1000.0)
                         {
-                            for (int n3 = 1; n3 < 40; n3++)
+                            for (int subIndex = 1; subIndex < 40; subIndex++)
                             {
-                                dependencyFacade.SetValue(Relative_Cod + 458, n3, 0.0);
+                                dependencyFacade.SetValue(Relative_Cod + 458, subIndex, 0.0);
                             }
                             dependencyFacade.SetValue(Relative_Cod + 458, 1, 100.0);
                             dependencyFacade.SetValue(Relative_Cod + 458, 2, 101.0);
@@ -1134,7 +1134,7 @@ namespace Dep8400HighLine
                         // remains; its only non-zero 622 entry is subcode 9. In 621, subcodes 10
                         // to 12, 17 and 18 carry values in the 16000 range, and 712 subcode 1 is
                         // 16000. 2995 subcodes 66, 150, 151 and 156 to 158 are written as well.
-                        if (num2 == 30.0 && num == 2000.0)
+                        if (customerId == 30.0 && newValue == 2000.0)
                         {
                             for (int n4 = 4; n4 < 40; n4++)
                             {
@@ -1255,7 +1255,7 @@ namespace Dep8400HighLine
                         // 123 in 458 and 2994. 700 subcode 1 is 20005 and subcode 2 is 16104, 620
                         // uses subcodes 22 to 24, and 2995 subcodes 165 to 173 are written as
                         // well.
-                        if (num2 == 40.0 && num == 1000.0)
+                        if (customerId == 40.0 && newValue == 1000.0)
                         {
                             for (int n5 = 1; n5 < 40; n5++)
                             {
@@ -1340,7 +1340,7 @@ namespace Dep8400HighLine
                         // its non-zero 622 entry is subcode 12. 712 subcode 1 is 16003, and 2995
                         // subcodes 165 to 174 are written instead of 150 to 158. 622 subcode 1 is
                         // not written here either, so a table value there remains.
-                        if (num2 == 40.0 && num == 2000.0)
+                        if (customerId == 40.0 && newValue == 2000.0)
                         {
                             for (int n6 = 4; n6 < 40; n6++)
                             {
