@@ -1955,7 +1955,7 @@ namespace EcSlaveTestApplication
                 pCurNode.Nodes.RemoveAt(0);
             }
     
-            byte bEntryDescAccess = (byte)15;
+            byte bEntryDescAccess = 15;
 
             DN_EC_T_COE_ENTRYDESC pEntryDesc; 
             pEntryDesc = new DN_EC_T_COE_ENTRYDESC();
@@ -2250,9 +2250,9 @@ namespace EcSlaveTestApplication
             String[] vals = oTextBox.Text.Split(' ');
             int i = 0;
             byte[] bTemp = new byte[oTextBox.Text.Length];
-            foreach(String str1 in vals){
-                if(str1.Trim() != "" && str1.Length==2){
-                    bTemp[i++] = Byte.Parse(str1, System.Globalization.NumberStyles.AllowHexSpecifier);
+            foreach(String strToken in vals){
+                if(strToken.Trim() != "" && strToken.Length==2){
+                    bTemp[i++] = Byte.Parse(strToken, System.Globalization.NumberStyles.AllowHexSpecifier);
                 }
             }
             byte[] bVal = new byte[i];
