@@ -103,8 +103,8 @@ namespace Lanrovel.OSLoader
             int subCode,
             ItemDataType dt)
         {
-            var e1 = communication.CreateItemDefinitionByCode(connection, code, subCode, dt);
-            return communication.Read(channel, e1.ResultObject);
+            var itemDefinition = communication.CreateItemDefinitionByCode(connection, code, subCode, dt);
+            return communication.Read(channel, itemDefinition.ResultObject);
         }
 
         /// <summary>
@@ -126,17 +126,17 @@ namespace Lanrovel.OSLoader
             ItemDataType dt)
         {
             // Catch exceptions from read commands
-            var e1 = communication.CreateItemDefinitionByIndex(connection, index, subIndex, dt);
+            var itemDefinition = communication.CreateItemDefinitionByIndex(connection, index, subIndex, dt);
             try
             {
-                return communication.Read(channel, e1.ResultObject);
+                return communication.Read(channel, itemDefinition.ResultObject);
             }
             catch (Exception ex)
             {
 #pragma warning disable CS0618
                 // Read exceptions on the index path become an error result carrying the exception,
                 // so callers can test HasError instead of catching.
-                return new Result<IItemDefinition, object>(e1.ResultObject, null, ex);
+                return new Result<IItemDefinition, object>(itemDefinition.ResultObject, null, ex);
 #pragma warning restore CS0618
             }
         }
@@ -161,8 +161,8 @@ namespace Lanrovel.OSLoader
             ItemDataType dt,
             object data)
         {
-            var e1 = communication.CreateItemDefinitionByCode(connection, code, subCode, dt);
-            return communication.Write(channel, e1.ResultObject, data);
+            var itemDefinition = communication.CreateItemDefinitionByCode(connection, code, subCode, dt);
+            return communication.Write(channel, itemDefinition.ResultObject, data);
         }
 
         /// <summary>
@@ -185,8 +185,8 @@ namespace Lanrovel.OSLoader
             ItemDataType dt,
             object data)
         {
-            var e1 = communication.CreateItemDefinitionByIndex(connection, code, subCode, dt);
-            return communication.Write(channel, e1.ResultObject, data);
+            var itemDefinition = communication.CreateItemDefinitionByIndex(connection, code, subCode, dt);
+            return communication.Write(channel, itemDefinition.ResultObject, data);
         }
 
         /// <summary>
