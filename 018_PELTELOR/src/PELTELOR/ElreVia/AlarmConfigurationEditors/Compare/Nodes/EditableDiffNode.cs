@@ -224,10 +224,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes
           case ConfigurationEntry.OffDelayTime:
             // Only alarms implementing IAlarm5 have an off-delay time; for others the value is
             // ignored.
-            var offDelayable3 = alarm as IAlarm5;
-            if (null != offDelayable3)
+            var offDelayableAlarm = alarm as IAlarm5;
+            if (null != offDelayableAlarm)
             {
-              offDelayable3.OffDelayTime = (string)value;
+              offDelayableAlarm.OffDelayTime = (string)value;
             }
             break;
           case ConfigurationEntry.LatchVar1:
@@ -374,9 +374,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Compare.Nodes
       // True adds the transition to the notification action at Index, false removes it.
       if (ConfigurationEntry.RelevantTransition == _eConfigurationEntry)
       {
-        var b = (bool) value;
+        var bRelevant = (bool) value;
         AlarmStateTransition alarmStateTransition = assignmentDescription.StateTransition;
-        if (b)
+        if (bRelevant)
         {
           alarmClassObject.NotificationActions[assignmentDescription.Index].AddRelevantTransition(
             alarmStateTransition);
