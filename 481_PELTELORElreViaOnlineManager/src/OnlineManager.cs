@@ -417,37 +417,37 @@ namespace PELTELOR.ElreVia.OnlineManager
                     return TriggerOnlineDeviceCreated(new OnlineDevice(deviceObjectGuid), deviceObjectGuid);
                 }
 
-                object obj = OnlineSettings.CreateCustomClassInstance("OnlineDevice-typeguid", deviceObjectFromGuid);
-                if (obj == null)
+                object customInstance = OnlineSettings.CreateCustomClassInstance("OnlineDevice-typeguid", deviceObjectFromGuid);
+                if (customInstance == null)
                 {
                     return TriggerOnlineDeviceCreated(new OnlineDevice(deviceObjectGuid), deviceObjectGuid);
                 }
 
-                ICustomOnlineDevice customOnlineDevice = obj as ICustomOnlineDevice;
+                ICustomOnlineDevice customOnlineDevice = customInstance as ICustomOnlineDevice;
                 if (customOnlineDevice != null)
                 {
                     customOnlineDevice.Initialize(deviceObjectGuid);
                     return TriggerOnlineDeviceCreated(customOnlineDevice, deviceObjectGuid);
                 }
 
-                IOnlineDeviceWrapper onlineDeviceWrapper = obj as IOnlineDeviceWrapper;
+                IOnlineDeviceWrapper onlineDeviceWrapper = customInstance as IOnlineDeviceWrapper;
                 if (onlineDeviceWrapper != null)
                 {
                     onlineDeviceWrapper.Initialize(deviceObjectGuid, new OnlineDevice(deviceObjectGuid));
-                    object obj2 = OnlineSettings.CreateCustomClassInstance("OnlineDeviceExt-typeguid", deviceObjectFromGuid);
-                    if (obj2 == null)
+                    object extInstance = OnlineSettings.CreateCustomClassInstance("OnlineDeviceExt-typeguid", deviceObjectFromGuid);
+                    if (extInstance == null)
                     {
                         return TriggerOnlineDeviceCreated(onlineDeviceWrapper, deviceObjectGuid);
                     }
 
-                    IOnlineDeviceWrapper onlineDeviceWrapper2 = obj2 as IOnlineDeviceWrapper;
-                    if (onlineDeviceWrapper2 == null)
+                    IOnlineDeviceWrapper extDeviceWrapper = extInstance as IOnlineDeviceWrapper;
+                    if (extDeviceWrapper == null)
                     {
                         return TriggerOnlineDeviceCreated(onlineDeviceWrapper, deviceObjectGuid);
                     }
 
-                    onlineDeviceWrapper2.Initialize(deviceObjectGuid, onlineDeviceWrapper);
-                    return TriggerOnlineDeviceCreated(onlineDeviceWrapper2, deviceObjectGuid);
+                    extDeviceWrapper.Initialize(deviceObjectGuid, onlineDeviceWrapper);
+                    return TriggerOnlineDeviceCreated(extDeviceWrapper, deviceObjectGuid);
                 }
 
                 // A registered type that implements neither interface is treated as an error in
@@ -505,19 +505,19 @@ namespace PELTELOR.ElreVia.OnlineManager
                 {
                     return new OnlineApplication(oapplObjectGuid);
                 }
-                object obj = OnlineSettings.CreateCustomClassInstance("OnlineApplication-typeguid", deviceObjectFromGuid);
-                if (obj == null)
+                object customInstance = OnlineSettings.CreateCustomClassInstance("OnlineApplication-typeguid", deviceObjectFromGuid);
+                if (customInstance == null)
                 {
                     return new OnlineApplication(oapplObjectGuid);
                 }
-                ICustomOnlineApplication customOnlineApplication = obj as ICustomOnlineApplication;
+                ICustomOnlineApplication customOnlineApplication = customInstance as ICustomOnlineApplication;
                 if (customOnlineApplication != null)
                 {
                     customOnlineApplication.Initialize(onlApplObjectFromGuid);
                     bIsCustomOnlineApplication = true;
                     return customOnlineApplication;
                 }
-                IOnlineApplicationWrapper onlineApplicationWrapper = obj as IOnlineApplicationWrapper;
+                IOnlineApplicationWrapper onlineApplicationWrapper = customInstance as IOnlineApplicationWrapper;
                 if (onlineApplicationWrapper != null)
                 {
                     onlineApplicationWrapper.Initialize(onlApplObjectFromGuid, new OnlineApplication(oapplObjectGuid));
@@ -1105,10 +1105,10 @@ namespace PELTELOR.ElreVia.OnlineManager
             {
                 try
                 {
-                    bool flag;
-                    if (!checker.CheckActiveApplicationFeatureSupport(feature, out flag))
+                    bool bOverrideTargetSettings;
+                    if (!checker.CheckActiveApplicationFeatureSupport(feature, out bOverrideTargetSettings))
                     {
-                        if (flag)
+                        if (bOverrideTargetSettings)
                         {
                             return false;
                         }
@@ -1235,10 +1235,10 @@ namespace PELTELOR.ElreVia.OnlineManager
                     //Check if we have a special type from which we can't cast
                     try
                     {
-                        object obj = OnlineSettings.CreateCustomClassInstanceSilently("OnlineDevice-typeguid", ident);
-                        if (obj != null)
+                        object customInstance = OnlineSettings.CreateCustomClassInstanceSilently("OnlineDevice-typeguid", ident);
+                        if (customInstance != null)
                         {
-                            ICustomOnlineDevice customOnlineDevice = obj as ICustomOnlineDevice;
+                            ICustomOnlineDevice customOnlineDevice = customInstance as ICustomOnlineDevice;
                             if (customOnlineDevice != null)
                             {
                                 customOnlineDevice.Initialize(Guid.Empty);
@@ -1246,21 +1246,21 @@ namespace PELTELOR.ElreVia.OnlineManager
                             }
                             else
                             {
-                                IOnlineDeviceWrapper onlineDeviceWrapper = obj as IOnlineDeviceWrapper;
+                                IOnlineDeviceWrapper onlineDeviceWrapper = customInstance as IOnlineDeviceWrapper;
                                 if (onlineDeviceWrapper != null)
 	                            {
 		                            onlineDeviceWrapper.Initialize(Guid.Empty, defaultImplInstance);
 		                            onlDev = onlineDeviceWrapper;
 
 		                            //also check for extpoint to initialize wrapper
-                                    object obj2 = OnlineSettings.CreateCustomClassInstanceSilently("OnlineDeviceExt-typeguid", ident);
-		                            if (obj2 != null)
+                                    object extInstance = OnlineSettings.CreateCustomClassInstanceSilently("OnlineDeviceExt-typeguid", ident);
+		                            if (extInstance != null)
 		                            {
-			                            IOnlineDeviceWrapper onlineDeviceWrapper2 = obj2 as IOnlineDeviceWrapper;
-			                            if (onlineDeviceWrapper2 != null)
+			                            IOnlineDeviceWrapper extDeviceWrapper = extInstance as IOnlineDeviceWrapper;
+			                            if (extDeviceWrapper != null)
 			                            {
-				                            onlineDeviceWrapper2.Initialize(Guid.Empty, onlineDeviceWrapper);
-				                            onlDev = onlineDeviceWrapper2;
+				                            extDeviceWrapper.Initialize(Guid.Empty, onlineDeviceWrapper);
+				                            onlDev = extDeviceWrapper;
 			                            }
 		                            }
 	                            }
