@@ -121,7 +121,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 				return;
 			}
 			allObjects = APEnvironment.ObjectMgrUtilities.GetAllObjects(allObjects[0].MetaObject.ProjectHandle, typeof(ITaskObject), allObjects[0].MetaObject.ObjectGuid);
-			string text = "GlobalInstances.g_TrendRecordingManager.CyclicCall".ToLowerInvariant();
+			string stPouToCall = "GlobalInstances.g_TrendRecordingManager.CyclicCall".ToLowerInvariant();
 			if (allObjects == null)
 			{
 				return;
@@ -129,26 +129,26 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 			// Reset only after the early returns, so a missing task configuration leaves the flag
 			// from the last run in place.
 			_bPouFound = false;
-			int num = allObjects.Count;
+			int nTaskCount = allObjects.Count;
 			int i = 0;
 			// The counters advance only while nothing has matched, so the first task that calls
 			// CyclicCall wins.
-			while (!_bPouFound && i < num)
+			while (!_bPouFound && i < nTaskCount)
 			{
 				ITaskObject taskObject = (ITaskObject)allObjects[i];
-				IPouObjectList pOUs = taskObject.POUs;
-				if (pOUs != null)
+				IPouObjectList pous = taskObject.POUs;
+				if (pous != null)
 				{
-					int num2 = ((ICollection)pOUs).Count;
+					int nPouCount = ((ICollection)pous).Count;
 					int j = 0;
-					while (!_bPouFound && j < num2)
+					while (!_bPouFound && j < nPouCount)
 					{
-						IPouObject pouObject = pOUs[j];
+						IPouObject pouObject = pous[j];
 						if (pouObject != null && pouObject.Name != null)
 						{
 							// Case-insensitive substring match, so any POU name that contains the
 							// call path counts as a match.
-							_bPouFound = pouObject.Name.ToLowerInvariant().Contains(text);
+							_bPouFound = pouObject.Name.ToLowerInvariant().Contains(stPouToCall);
 						}
 						if (_bPouFound)
 						{
@@ -169,31 +169,31 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 
 		private Dictionary<string, ITaskObject> CollectTasks()
 		{
-			Dictionary<string, ITaskObject> dictionary = new Dictionary<string, ITaskObject>();
+			Dictionary<string, ITaskObject> tasksByName = new Dictionary<string, ITaskObject>();
 			IMetaObjectStub metaObjectStub = APEnvironment.ObjectMgrUtilities.FindOwningObject(_metaObject.ProjectHandle, _metaObject.ObjectGuid, typeof(IApplicationObject));
 			List<IObject> allObjects = APEnvironment.ObjectMgrUtilities.GetAllObjects(_metaObject.ProjectHandle, typeof(ITaskConfigObject), metaObjectStub.ObjectGuid);
 			if (1 == allObjects.Count)
 			{
 				foreach (ITaskObject task in ((ITaskConfigObject)allObjects[0]).Tasks)
 				{
-					dictionary.Add(task.Name, task);
+					tasksByName.Add(task.Name, task);
 				}
 			}
-			return dictionary;
+			return tasksByName;
 		}
 
 		internal List<TrendRecordingObject> CollectTrendRecordingObjects()
 		{
-			List<TrendRecordingObject> list = new List<TrendRecordingObject>();
-			foreach (IObject allObject in APEnvironment.ObjectMgrUtilities.GetAllObjects(_metaObject.ProjectHandle, typeof(ITrendRecordingObject2), _metaObject.ObjectGuid))
+			List<TrendRecordingObject> trendRecordings = new List<TrendRecordingObject>();
+			foreach (IObject childObject in APEnvironment.ObjectMgrUtilities.GetAllObjects(_metaObject.ProjectHandle, typeof(ITrendRecordingObject2), _metaObject.ObjectGuid))
 			{
-				TrendRecordingObject trendRecordingObject = allObject as TrendRecordingObject;
+				TrendRecordingObject trendRecordingObject = childObject as TrendRecordingObject;
 				if (trendRecordingObject != null)
 				{
-					list.Add(trendRecordingObject);
+					trendRecordings.Add(trendRecordingObject);
 				}
 			}
-			return list;
+			return trendRecordings;
 		}
 
 		/// <summary>
@@ -204,31 +204,31 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 		/// </summary>
 		private void DetermineTrendRecordingObjectsBufferSize()
 		{
-			List<TrendRecordingObject> list = CollectTrendRecordingObjects();
-			Dictionary<string, ITaskObject> dictionary = CollectTasks();
+			List<TrendRecordingObject> trendRecordings = CollectTrendRecordingObjects();
+			Dictionary<string, ITaskObject> tasksByName = CollectTasks();
 			_htTaskCycleTimes.Clear();
-			foreach (TrendRecordingObject item in list)
+			foreach (TrendRecordingObject trendRecording in trendRecordings)
 			{
-				ITraceMgrPacket2 traceMgrPacket = item.Packet as ITraceMgrPacket2;
+				ITraceMgrPacket2 traceMgrPacket = trendRecording.Packet as ITraceMgrPacket2;
 				if (traceMgrPacket != null)
 				{
 					string taskName = traceMgrPacket.TaskName;
 					uint everyNCycles = traceMgrPacket.EveryNCycles;
 					uint additionalRuntimeBufferForNMilliseconds = traceMgrPacket.AdditionalRuntimeBufferForNMilliseconds;
-					ITaskObject value = null;
+					ITaskObject taskObject = null;
 					// Recordings whose task is not found in the task configuration keep their
 					// previous BufferSize.
-					if (taskName != null && dictionary.TryGetValue(taskName, out value))
+					if (taskName != null && tasksByName.TryGetValue(taskName, out taskObject))
 					{
-						uint cycleTimeMillis = GetCycleTimeMillis(value);
+						uint cycleTimeMillis = GetCycleTimeMillis(taskObject);
 						// Each task name is stored once, so the generated g_aTaskInfo array holds
 						// one entry per distinct task.
 						if (!_htTaskCycleTimes.ContainsKey(taskName))
 						{
 							_htTaskCycleTimes.Add(taskName, cycleTimeMillis);
 						}
-						float num = 1f;
-						float num2 = 1f;
+						float cycleFactor = 1f;
+						float bufferFactor = 1f;
 						// With a zero cycle time both factors stay at 1.
 						if (cycleTimeMillis != 0)
 						{
@@ -236,22 +236,22 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 							// cycle. Manager at 100 ms and task at 10 ms gives 10.
 							if (cycleTimeMillis < _uiCycleTimeMillis)
 							{
-								num = (float)_uiCycleTimeMillis / (float)cycleTimeMillis;
+								cycleFactor = (float)_uiCycleTimeMillis / (float)cycleTimeMillis;
 							}
 							// Buffers the extra runtime span, with a minimum of one cycle. 500 ms
 							// on a 10 ms task gives 50.
-							num2 = (float)additionalRuntimeBufferForNMilliseconds / (float)cycleTimeMillis;
-							num2 = Math.Max(1f, num2);
+							bufferFactor = (float)additionalRuntimeBufferForNMilliseconds / (float)cycleTimeMillis;
+							bufferFactor = Math.Max(1f, bufferFactor);
 						}
-						num2 /= (float)everyNCycles;
+						bufferFactor /= everyNCycles;
 						// Truncating cast. Continuing the example with EveryNCycles = 5: 10 * (50
 						// / 5) = 100.
-						item.BufferSize = (uint)(num * num2);
+						trendRecording.BufferSize = (uint)(cycleFactor * bufferFactor);
 					}
 				}
 			}
-			list.Sort(new TrendRecordingComparer());
-			_trendRecordingObjects = list.ToArray();
+			trendRecordings.Sort(new TrendRecordingComparer());
+			_trendRecordingObjects = trendRecordings.ToArray();
 		}
 
 		/// <summary>
@@ -303,12 +303,12 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 		{
 			string stName = $"g_sTrendRecordingKey_{iWhichTrendRecording}";
 			gvl.AddVariableDeclaration(null, VarFlag.CONSTANT, stName, TypeClass.String, lmbuilder.CreateLiteralExpression(null, stTrendRecordingInstanceKey));
-			List<IAssignmentExpression> list = new List<IAssignmentExpression>();
-			list.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "psKey"), lmbuilder.CreateOperatorExpression(null, Operator.AddrOf, lmbuilder.CreateVariableExpression(null, stName))));
-			list.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "udiBufferSize"), lmbuilder.CreateLiteralExpression(null, (long)uiBufferSize)));
-			ICallExpression2 right = null;
-			right = ((!CompilerVersions.GE_V35_10_20) ? lmbuilder.CreateCallExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateVariableExpression(null, "GlobalInstances"), lmbuilder.CreateVariableExpression(null, "g_TrendBufferSizeManager")), lmbuilder.CreateVariableExpression(null, "AddBufferSize")), null, lmbuilder.CreateSimpleType(TypeClass.Bool), list, new List<IAssignmentExpression>()) : lmbuilder.CreateCallExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateVariableExpression(null, "VisuTrendStorageAccess"), lmbuilder.CreateVariableExpression(null, "GlobalInstances")), lmbuilder.CreateVariableExpression(null, "g_TrendBufferSizeManager")), lmbuilder.CreateVariableExpression(null, "AddBufferSize")), null, lmbuilder.CreateSimpleType(TypeClass.Bool), list, new List<IAssignmentExpression>()));
-			gvl.AddVariableDeclaration(null, VarFlag.CONSTANT, $"g_bTrendRecordingBufferSize_{iWhichTrendRecording}", TypeClass.Bool, right);
+			List<IAssignmentExpression> arguments = new List<IAssignmentExpression>();
+			arguments.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "psKey"), lmbuilder.CreateOperatorExpression(null, Operator.AddrOf, lmbuilder.CreateVariableExpression(null, stName))));
+			arguments.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "udiBufferSize"), lmbuilder.CreateLiteralExpression(null, (long)uiBufferSize)));
+			ICallExpression2 initExpression = null;
+			initExpression = ((!CompilerVersions.GE_V35_10_20) ? lmbuilder.CreateCallExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateVariableExpression(null, "GlobalInstances"), lmbuilder.CreateVariableExpression(null, "g_TrendBufferSizeManager")), lmbuilder.CreateVariableExpression(null, "AddBufferSize")), null, lmbuilder.CreateSimpleType(TypeClass.Bool), arguments, new List<IAssignmentExpression>()) : lmbuilder.CreateCallExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateVariableExpression(null, "VisuTrendStorageAccess"), lmbuilder.CreateVariableExpression(null, "GlobalInstances")), lmbuilder.CreateVariableExpression(null, "g_TrendBufferSizeManager")), lmbuilder.CreateVariableExpression(null, "AddBufferSize")), null, lmbuilder.CreateSimpleType(TypeClass.Bool), arguments, new List<IAssignmentExpression>()));
+			gvl.AddVariableDeclaration(null, VarFlag.CONSTANT, $"g_bTrendRecordingBufferSize_{iWhichTrendRecording}", TypeClass.Bool, initExpression);
 		}
 
 		public Guid Namespace => TrendRecordingManagerObjectFactory.NAMESPACE;
@@ -396,7 +396,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 		/// </summary>
 		private void AddFctForTaskCallbackForTrendsWithSampleIntervalMode(ILanguageModelBuilder lmbuilder, ILanguageModel languageModel)
 		{
-			bool flag = false;
+			bool bAnySampleInterval = false;
 			Guid poGuid = GuidHelper.CreateNameBasedGuid(PLUGIN_GUID, MetaObject.ObjectGuid, "Trend_TaskEntry");
 			ILMPOU pou = lmbuilder.CreatePou("Trend_TaskEntry", poGuid);
 			ISequenceStatement seqStatement = lmbuilder.CreateSequenceStatement(null);
@@ -405,13 +405,13 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 				ITrendRecordingObject3 trendRecordingObject = item as ITrendRecordingObject3;
 				if (trendRecordingObject != null && trendRecordingObject.RecordingMode == ETrendRecordingMode.SampleInterval)
 				{
-					flag = true;
+					bAnySampleInterval = true;
 					string name = $"g_TrendRecording_{item.MetaObject.Name}";
 					ICallExpression2 expr = lmbuilder.CreateCallExpression(null, lmbuilder.CreateCompoAccessExpression(null, lmbuilder.CreateVariableExpression(null, name), lmbuilder.CreateVariableExpression(null, "RecordUpdate")), (IExpression)null, (ICompiledType)null, new List<IAssignmentExpression>(), new List<IAssignmentExpression>());
 					seqStatement.AddStatement(lmbuilder.CreateExpressionStatement(expr));
 				}
 			}
-			if (!flag)
+			if (!bAnySampleInterval)
 			{
 				APEnvironment.LanguageModelMgr.RemoveLanguageModelOfObject(base.MetaObject.ProjectHandle, poGuid);
 				return;
@@ -419,18 +419,18 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 			// Interface: one input named parameter of type IEC_CYCLE_STRUCT and a BOOL output
 			// named after the function.
 			ISequenceStatement sequenceStatement = lmbuilder.CreateSequenceStatement(null);
-			IPOUDeclarationStatement iStatement = lmbuilder.CreatePOUDeclarationStatement(null, Operator.StatementProp, "Trend_TaskEntry");
-			sequenceStatement.AddStatement(iStatement);
-			IVariableDeclarationStatement variableDeclarationStatement = lmbuilder.CreateSimpleVariableDeclarationStatement(null, "parameter", lmbuilder.CreateComplexType("VisuElemTrace.CmpIecTask.IEC_CYCLE_STRUCT", out IMessage _));
-			ISequenceStatement iSequenceStatement = lmbuilder.CreateSequenceStatement(null);
-			iSequenceStatement.AddStatement(variableDeclarationStatement);
-			IVariableDeclarationListStatement iStatement2 = lmbuilder.CreateVariableDeclarationListStatement(null, VarFlag.ANY_INPUT, iSequenceStatement);
-			sequenceStatement.AddStatement(iStatement2);
-			IVariableDeclarationStatement variableDeclarationStatement2 = lmbuilder.CreateSimpleVariableDeclarationStatement(null, "Trend_TaskEntry", lmbuilder.CreateSimpleType(TypeClass.Bool));
-			ISequenceStatement iSequenceStatement2 = lmbuilder.CreateSequenceStatement(null);
-			iSequenceStatement2.AddStatement(variableDeclarationStatement2);
-			IVariableDeclarationListStatement iStatement3 = lmbuilder.CreateVariableDeclarationListStatement(null, VarFlag.ANY_OUTPUT, iSequenceStatement2);
-			sequenceStatement.AddStatement(iStatement3);
+			IPOUDeclarationStatement pouDeclaration = lmbuilder.CreatePOUDeclarationStatement(null, Operator.StatementProp, "Trend_TaskEntry");
+			sequenceStatement.AddStatement(pouDeclaration);
+			IVariableDeclarationStatement parameterDeclaration = lmbuilder.CreateSimpleVariableDeclarationStatement(null, "parameter", lmbuilder.CreateComplexType("VisuElemTrace.CmpIecTask.IEC_CYCLE_STRUCT", out IMessage _));
+			ISequenceStatement inputDeclarations = lmbuilder.CreateSequenceStatement(null);
+			inputDeclarations.AddStatement(parameterDeclaration);
+			IVariableDeclarationListStatement inputDeclarationList = lmbuilder.CreateVariableDeclarationListStatement(null, VarFlag.ANY_INPUT, inputDeclarations);
+			sequenceStatement.AddStatement(inputDeclarationList);
+			IVariableDeclarationStatement outputDeclaration = lmbuilder.CreateSimpleVariableDeclarationStatement(null, "Trend_TaskEntry", lmbuilder.CreateSimpleType(TypeClass.Bool));
+			ISequenceStatement outputDeclarations = lmbuilder.CreateSequenceStatement(null);
+			outputDeclarations.AddStatement(outputDeclaration);
+			IVariableDeclarationListStatement outputDeclarationList = lmbuilder.CreateVariableDeclarationListStatement(null, VarFlag.ANY_OUTPUT, outputDeclarations);
+			sequenceStatement.AddStatement(outputDeclarationList);
 			pou.Interface = sequenceStatement;
 			pou.Body = seqStatement;
 			pou.MessageGuid = _metaObject.ObjectGuid;
@@ -446,25 +446,25 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 		{
 			if (0 < _htTaskCycleTimes.Count)
 			{
-				List<IExpression> list = new List<IExpression>();
-				foreach (string key in _htTaskCycleTimes.Keys)
+				List<IExpression> taskInfos = new List<IExpression>();
+				foreach (string taskName in _htTaskCycleTimes.Keys)
 				{
-					List<IAssignmentExpression> list2 = new List<IAssignmentExpression>();
-					list2.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "m_sTaskName"), lmbuilder.CreateLiteralExpression(null, key)));
-					list2.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "m_udiCycleTime"), lmbuilder.CreateLiteralExpression(null, (long)_htTaskCycleTimes[key])));
-					IStructureInitialization item = (IStructureInitialization)lmbuilder.CreateStructureInitialisation(null, list2);
-					list.Add(item);
+					List<IAssignmentExpression> taskInfoMembers = new List<IAssignmentExpression>();
+					taskInfoMembers.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "m_sTaskName"), lmbuilder.CreateLiteralExpression(null, taskName)));
+					taskInfoMembers.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "m_udiCycleTime"), lmbuilder.CreateLiteralExpression(null, (long)_htTaskCycleTimes[taskName])));
+					IStructureInitialization taskInfo = (IStructureInitialization)lmbuilder.CreateStructureInitialisation(null, taskInfoMembers);
+					taskInfos.Add(taskInfo);
 				}
-				IArrayInitialization right = lmbuilder.CreateArrayInitialisation(null, list);
+				IArrayInitialization taskInfoArray = lmbuilder.CreateArrayInitialisation(null, taskInfos);
 				// The upper bound is Count - 1, so two tasks give ARRAY [0..1].
-				gvl.AddVariableDeclaration(null, VarFlag.CONSTANT, "g_aTaskInfo", string.Format("ARRAY [0..{0}] OF TrendStructTaskInfo", _htTaskCycleTimes.Count - 1), right);
+				gvl.AddVariableDeclaration(null, VarFlag.CONSTANT, "g_aTaskInfo", string.Format("ARRAY [0..{0}] OF TrendStructTaskInfo", _htTaskCycleTimes.Count - 1), taskInfoArray);
 			}
-			List<IAssignmentExpression> list3 = new List<IAssignmentExpression>();
-			list3.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "udiCountMillis"), lmbuilder.CreateLiteralExpression(null, (long)_uiCycleTimeMillis)));
-			list3.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "paTaskInfo"), lmbuilder.CreateOperatorExpression(null, Operator.AddrOf, lmbuilder.CreateVariableExpression(null, "g_aTaskInfo"))));
-			list3.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "iCountTaskInfo"), lmbuilder.CreateLiteralExpression(null, (long)_htTaskCycleTimes.Count)));
-			IExpression right2 = lmbuilder.CreateCallExpression(null, lmbuilder.CreateVariableExpression(null, "TrendFctInitializeTrendRecordingManager"), null, lmbuilder.CreateSimpleType(TypeClass.UDInt), list3, new List<IAssignmentExpression>());
-			gvl.AddVariableDeclaration(null, VarFlag.CONSTANT, "g_udiCycleTime", TypeClass.UDInt, right2);
+			List<IAssignmentExpression> arguments = new List<IAssignmentExpression>();
+			arguments.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "udiCountMillis"), lmbuilder.CreateLiteralExpression(null, (long)_uiCycleTimeMillis)));
+			arguments.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "paTaskInfo"), lmbuilder.CreateOperatorExpression(null, Operator.AddrOf, lmbuilder.CreateVariableExpression(null, "g_aTaskInfo"))));
+			arguments.Add(lmbuilder.CreateAssignmentExpression(null, lmbuilder.CreateVariableExpression(null, "iCountTaskInfo"), lmbuilder.CreateLiteralExpression(null, (long)_htTaskCycleTimes.Count)));
+			IExpression cycleTimeCall = lmbuilder.CreateCallExpression(null, lmbuilder.CreateVariableExpression(null, "TrendFctInitializeTrendRecordingManager"), null, lmbuilder.CreateSimpleType(TypeClass.UDInt), arguments, new List<IAssignmentExpression>());
+			gvl.AddVariableDeclaration(null, VarFlag.CONSTANT, "g_udiCycleTime", TypeClass.UDInt, cycleTimeCall);
 			if (_trendRecordingObjects != null)
 			{
 				for (int i = 0; i < _trendRecordingObjects.Length; i++)
@@ -493,8 +493,8 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 			}
 			else
 			{
-				string message2 = string.Format(Strings.TrendRecordingPouNotFound_Error, "GlobalInstances.g_TrendRecordingManager.CyclicCall");
-				gvl.AddErrorMessage(message2);
+				string message = string.Format(Strings.TrendRecordingPouNotFound_Error, "GlobalInstances.g_TrendRecordingManager.CyclicCall");
+				gvl.AddErrorMessage(message);
 			}
 			if (CompilerVersions.GE_V35_7_10 && Utilities.IsTrendRecordingDisabled(this))
 			{
@@ -523,7 +523,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 		/// </summary>
 		private void StructLangModel_CheckTaskSettings(IGVLBuilder2 gvl, out bool bCheckTaskConfig, out bool bAddErrorTaskPriority)
 		{
-			short num = -1;
+			short nIntervalTaskPriority = -1;
 			bCheckTaskConfig = false;
 			bAddErrorTaskPriority = false;
 			foreach (ITrendRecordingObject2 item in TrendRecord)
@@ -531,11 +531,11 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 				ITrendRecordingObject3 trendRecordingObject = item as ITrendRecordingObject3;
 				if (trendRecordingObject != null && trendRecordingObject.RecordingMode == ETrendRecordingMode.SampleInterval)
 				{
-					if (num == -1)
+					if (nIntervalTaskPriority == -1)
 					{
-						num = trendRecordingObject.IntervalTaskPriority;
+						nIntervalTaskPriority = trendRecordingObject.IntervalTaskPriority;
 					}
-					else if (num != trendRecordingObject.IntervalTaskPriority)
+					else if (nIntervalTaskPriority != trendRecordingObject.IntervalTaskPriority)
 					{
 						bAddErrorTaskPriority = true;
 					}
@@ -610,20 +610,20 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 			}
 			IDeviceObject5 deviceObject = objectToRead.Object as IDeviceObject5;
 			ITargetSettings targetSettingsById = APEnvironment.TargetSettingsMgr.Settings.GetTargetSettingsById(deviceObject.DeviceIdentificationNoSimulation);
-			bool flag = false;
+			bool bTaskSettingsUnsuitable = false;
 			if ((uint)LocalTargetSettings.CycleTimeMinUs.GetIntValue(targetSettingsById) > 10000u)
 			{
-				flag = true;
+				bTaskSettingsUnsuitable = true;
 			}
 			if ((uint)LocalTargetSettings.CycleTimeMaxUs.GetIntValue(targetSettingsById) < 10000u)
 			{
-				flag = true;
+				bTaskSettingsUnsuitable = true;
 			}
 			if (false == LocalTargetSettings.SupportInterval.GetBoolValue(targetSettingsById))
 			{
-				flag = true;
+				bTaskSettingsUnsuitable = true;
 			}
-			if (flag)
+			if (bTaskSettingsUnsuitable)
 			{
 				gvl.AddMessage(Strings.TrendRecordingIntervalMode_TaskError, Severity.Warning, Guid.Empty, null, 0);
 			}
@@ -644,39 +644,38 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 			{
 				xmlwriter.WriteStartElement("trendrecording");
 				xmlwriter.WriteAttributeString("name", trendRecording.MetaObject.Name);
-				int num = 0;
-				ulong num2 = 0uL;
-				string empty = string.Empty;
+				int nCountVariables = 0;
+				ulong ulRecordingTimeSpan = 0uL;
+				string stVariables = string.Empty;
 				ITraceMgrPacket packet = trendRecording.Packet;
 				if (packet != null)
 				{
 					ITraceMgrVariable[] variables = packet.Variables;
 					if (variables != null)
 					{
-						num = variables.Length;
-						uint value = 0u;
-						if (_htTaskCycleTimes.TryGetValue(packet.TaskName, out value))
+						nCountVariables = variables.Length;
+						uint uiTaskCycleTime = 0u;
+						if (_htTaskCycleTimes.TryGetValue(packet.TaskName, out uiTaskCycleTime))
 						{
 							// Time span in microseconds. Every 2 cycles of a 10 ms task gives
 							// 20000. It stays 0 when the task is not in the cycle table.
-							num2 = packet.EveryNCycles * value * 1000;
+							ulRecordingTimeSpan = packet.EveryNCycles * uiTaskCycleTime * 1000;
 						}
-						if (num > 0)
+						if (nCountVariables > 0)
 						{
-							ITraceMgrVariable[] array = variables;
-							foreach (ITraceMgrVariable iTraceMgrVariable in array)
+							foreach (ITraceMgrVariable iTraceMgrVariable in variables)
 							{
-								empty += iTraceMgrVariable.VariableName;
-								empty += ",";
+								stVariables += iTraceMgrVariable.VariableName;
+								stVariables += ",";
 							}
 							// Drops the trailing comma, so "a,b," becomes "a,b".
-							empty = empty.Remove(empty.Length - 1, 1);
+							stVariables = stVariables.Remove(stVariables.Length - 1, 1);
 						}
 					}
 				}
-				xmlwriter.WriteAttributeString("countvariables", XmlConvert.ToString(num));
-				xmlwriter.WriteAttributeString("recordingtimespan", XmlConvert.ToString(num2));
-				xmlwriter.WriteAttributeString("variables", empty);
+				xmlwriter.WriteAttributeString("countvariables", XmlConvert.ToString(nCountVariables));
+				xmlwriter.WriteAttributeString("recordingtimespan", XmlConvert.ToString(ulRecordingTimeSpan));
+				xmlwriter.WriteAttributeString("variables", stVariables);
 				xmlwriter.WriteEndElement();
 			}
 		}
@@ -692,13 +691,13 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 			DetermineTrendRecordingCycleTime();
 			DetermineTrendRecordingObjectsBufferSize();
 			xmlTextWriter.WriteStartElement("trendrecordings");
-			string empty = string.Empty;
+			string stApplicationName = string.Empty;
 			IMetaObjectStub iMetaObjectStub = APEnvironment.ObjectMgrUtilities.FindOwningObject(MetaObject.ProjectHandle, MetaObject.ObjectGuid, typeof(IApplicationObject));
 			if (iMetaObjectStub != null)
 			{
-				empty = iMetaObjectStub.Name;
+				stApplicationName = iMetaObjectStub.Name;
 			}
-			xmlTextWriter.WriteAttributeString("application", empty);
+			xmlTextWriter.WriteAttributeString("application", stApplicationName);
 			xmlTextWriter.WriteAttributeString("version", XmlConvert.ToString(1));
 			List<IObject> allObjects = APEnvironment.ObjectMgrUtilities.GetAllObjects(MetaObject.ProjectHandle, typeof(ITrendRecordingObject2), MetaObject.ObjectGuid);
 			if (allObjects != null && 0 < allObjects.Count)
@@ -732,9 +731,9 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 				else
 				{
 					TrendRecordingObject[] trendRecordingObjects = _trendRecordingObjects;
-					foreach (ITrendRecordingObject2 item2 in trendRecordingObjects)
+					foreach (ITrendRecordingObject2 item in trendRecordingObjects)
 					{
-						yield return item2;
+						yield return item;
 					}
 				}
 			}
