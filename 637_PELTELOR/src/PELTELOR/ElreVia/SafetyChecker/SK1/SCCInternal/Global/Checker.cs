@@ -65,35 +65,35 @@ internal static class Checker
 		XIdentifier pIdentifier = opro.PIdentifier;
 		// Set after the first name conflict, so each object is reported for at most one exact or
 		// similar name clash.
-		bool flag = false;
-		bool flag2 = Rules.WarnObjectLimits(objectMetaInfo.Level, opro.PIsLibraryElement);
+		bool bConflictReported = false;
+		bool bWarnLimits = Rules.WarnObjectLimits(objectMetaInfo.Level, opro.PIsLibraryElement);
 		for (ocurBack.MoveNext(false); ocurBack.Valid; ocurBack.MoveNext(false))
 		{
-			IObjectMetaInfo objectMetaInfo2 = ocurBack.PObject.ObjectMetaInfo;
+			IObjectMetaInfo backMetaInfo = ocurBack.PObject.ObjectMetaInfo;
 			if (bCheckNameConflicts)
 			{
-				XIdentifier pIdentifier2 = ocurBack.PIdentifier;
+				XIdentifier backIdentifier = ocurBack.PIdentifier;
 				// Similar-name warnings apply when the limit warning holds for either of the two
 				// objects.
-				bool flag3 = flag2 | Rules.WarnObjectLimits(objectMetaInfo2.Level, ocurBack.PIsLibraryElement);
+				bool bWarnSimilarNames = bWarnLimits | Rules.WarnObjectLimits(backMetaInfo.Level, ocurBack.PIsLibraryElement);
 				// An exact name match is an error; a match only within the significant characters
 				// is a warning.
-				if (pIdentifier2.IsMatchingIec(Same.Potentially, pIdentifier))
+				if (backIdentifier.IsMatchingIec(Same.Potentially, pIdentifier))
 				{
-					if (!flag)
+					if (!bConflictReported)
 					{
 						rep.UserError(opro.PPosONameOTypeOUseage, "A33a_NameOfObjectXIsNotUnique", objectMetaInfo.ObjectName);
 						rep.AddDetails(ocurBack.PPosONameOTypeOUseage, "_seeObjectExactlySameName");
-						flag = true;
+						bConflictReported = true;
 					}
 				}
-				else if (flag3 && Rules.ObjectNameMustBeIdentifier(objectMetaInfo2, out var _) && pIdentifier2.IsMatchingSignificant(pIdentifier))
+				else if (bWarnSimilarNames && Rules.ObjectNameMustBeIdentifier(backMetaInfo, out var _) && backIdentifier.IsMatchingSignificant(pIdentifier))
 				{
-					if (!flag)
+					if (!bConflictReported)
 					{
 						rep.UserWarning(Warn.UserLimit, opro.PPosONameOTypeOUseage, "A33b_w_ObjectXHidesSimilarObject", objectMetaInfo.ObjectName);
-						rep.AddDetails(ocurBack.PPosONameOTypeOUseage, "_seeObjectXSameWithinY", objectMetaInfo2.ObjectName, ocurBack.SignificantCharacters);
-						flag = true;
+						rep.AddDetails(ocurBack.PPosONameOTypeOUseage, "_seeObjectXSameWithinY", backMetaInfo.ObjectName, ocurBack.SignificantCharacters);
+						bConflictReported = true;
 					}
 				}
 				else
@@ -104,21 +104,21 @@ internal static class Checker
 					DeclarationCursor declarationCursor = new DeclarationCursor(ocurBack);
 					if (declarationCursor.MoveToFirstMatchingIec(Same.Potentially, pIdentifier, false))
 					{
-						CheckVarToObjectConflict(declarationCursor, declarationCursor.PAttribs, objectMetaInfo2, ocurBack.PIsLibraryElement, pIdentifier, opro, rep);
+						CheckVarToObjectConflict(declarationCursor, declarationCursor.PAttribs, backMetaInfo, ocurBack.PIsLibraryElement, pIdentifier, opro, rep);
 					}
 					else
 					{
 						DeclarationCursor firstSignificant = DeclarationCursor.GetFirstSignificant(ocurBack, pIdentifier);
 						if (firstSignificant != null)
 						{
-							CheckVarToObjectConflict(firstSignificant, firstSignificant.PAttribs, objectMetaInfo2, ocurBack.PIsLibraryElement, pIdentifier, opro, rep);
+							CheckVarToObjectConflict(firstSignificant, firstSignificant.PAttribs, backMetaInfo, ocurBack.PIsLibraryElement, pIdentifier, opro, rep);
 						}
 					}
 				}
 			}
 			// This type-uniqueness check runs for every earlier object, even when name checks are
 			// skipped.
-			if (!Rules.ObtypeUniquenessOk(objectMetaInfo.Type, objectMetaInfo2.Type, out var level))
+			if (!Rules.ObtypeUniquenessOk(objectMetaInfo.Type, backMetaInfo.Type, out var level))
 			{
 				throw new ReportAndAbortException("PSERR3_ProjStructXY", (int)level, 0);
 			}
@@ -143,14 +143,14 @@ internal static class Checker
 		{
 			throw new ArgumentNullException("rep");
 		}
-		int num = 0;
-		bool flag = false;
-		bool flag2 = false;
-		bool flag3 = false;
+		int nObjects = 0;
+		bool bAppFound = false;
+		bool bTaskFound = false;
+		bool bPouFound = false;
 		ObjectCursor allObjects = appcontext.AllObjects;
 		for (allObjects.MoveNext(false); allObjects.Valid; allObjects.MoveNext(false))
 		{
-			num++;
+			nObjects++;
 			string cultRest;
 			// Objects reported as unused skip the useless-declaration check, so they do not get
 			// two warnings.
@@ -165,14 +165,14 @@ internal static class Checker
 			switch (allObjects.PObject.ObjectMetaInfo.Type)
 			{
 			case SafetyObjectType.App:
-				flag = true;
+				bAppFound = true;
 				break;
 			case SafetyObjectType.Task:
-				flag2 = true;
+				bTaskFound = true;
 				break;
 			case SafetyObjectType.FunctionBlock:
 			case SafetyObjectType.Program:
-				flag3 = true;
+				bPouFound = true;
 				break;
 			case SafetyObjectType.GVL:
 			case SafetyObjectType.Method:
@@ -184,15 +184,15 @@ internal static class Checker
 		}
 		// The application object must always be present; its absence is an internal error and not
 		// a user message.
-		if (!flag)
+		if (!bAppFound)
 		{
 			throw new InternalLogicErrorException();
 		}
-		if (!flag3)
+		if (!bPouFound)
 		{
 			rep.Fatal(ppEntireApp, "A01wE_NoPouInApplication");
 		}
-		if (!flag2)
+		if (!bTaskFound)
 		{
 			rep.Fatal(ppEntireApp, "A02a_A41a_NoTaskInApplication");
 		}
