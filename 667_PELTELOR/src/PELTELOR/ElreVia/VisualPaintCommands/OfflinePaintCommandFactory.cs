@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
 			uint alignAmount = (uint)(cmd.Count % alignBase != 0 ? (alignBase - cmd.Count % alignBase) : 0);
 			for( int i = 0; i < alignAmount; i++ )
 			{
-				cmd.Add( (byte) 0 );
+				cmd.Add( 0 );
 			}
 		}
 
@@ -69,41 +69,40 @@ namespace PELTELOR.ElreVia.VisualPaintCommands
         /// </summary>
         public IVisualPaintCommand CreateDrawBitmap( String stBitmapId, Rectangle rect, uint dwImageFlags, uint dwTransparentColor, byte[] horiFact, byte[] vertFact )
         {      
-            Rectangle r = rect; 
-			Rectangle offsetRect = r;
+			Rectangle offsetRect = rect;
 			System.Text.Encoding enc = EncodingHelper.GetEncodingCheckUTF8();
 			byte[] stzBitmapId = new byte[enc.GetByteCount( stBitmapId )];
 			enc.GetBytes( stBitmapId, 0, stBitmapId.Length, stzBitmapId, 0 );
 
-			List<byte> commandBytes1 = new List<byte>();
+			List<byte> commandBytes = new List<byte>();
 			// Leading tag; CreateCommand switches on this first double word.
-			WriteDWord( commandBytes1, 19u );
-			WriteWord( commandBytes1, 0 );
+			WriteDWord( commandBytes, (uint) CommandTag.DrawImage );
+			WriteWord( commandBytes, 0 );
 			// The length field holds the encoded byte count, matching the bytes appended after it,
 			// which can exceed the character count once UTF-8 needs more than one byte per
 			// character.
-			WriteWord( commandBytes1, (ushort) stzBitmapId.Length );
-			commandBytes1.AddRange( stzBitmapId );
+			WriteWord( commandBytes, (ushort) stzBitmapId.Length );
+			commandBytes.AddRange( stzBitmapId );
 			// The rectangle is written as four corners clockwise from top left; each coordinate is
 			// cut to 16 bits.
-			WriteWord( commandBytes1, (ushort) offsetRect.X );
-			WriteWord( commandBytes1, (ushort) offsetRect.Y );
-			WriteWord( commandBytes1, (ushort) (offsetRect.X + offsetRect.Width) );
-			WriteWord( commandBytes1, (ushort) offsetRect.Y );
-			WriteWord( commandBytes1, (ushort) (offsetRect.X + offsetRect.Width) );
-			WriteWord( commandBytes1, (ushort) (offsetRect.Y + offsetRect.Height) );
-			WriteWord( commandBytes1, (ushort) offsetRect.X );
-			WriteWord( commandBytes1, (ushort) (offsetRect.Y + offsetRect.Height) );
-			WriteDWord( commandBytes1, dwImageFlags );
-			WriteDWord( commandBytes1, dwTransparentColor );
+			WriteWord( commandBytes, (ushort) offsetRect.X );
+			WriteWord( commandBytes, (ushort) offsetRect.Y );
+			WriteWord( commandBytes, (ushort) (offsetRect.X + offsetRect.Width) );
+			WriteWord( commandBytes, (ushort) offsetRect.Y );
+			WriteWord( commandBytes, (ushort) (offsetRect.X + offsetRect.Width) );
+			WriteWord( commandBytes, (ushort) (offsetRect.Y + offsetRect.Height) );
+			WriteWord( commandBytes, (ushort) offsetRect.X );
+			WriteWord( commandBytes, (ushort) (offsetRect.Y + offsetRect.Height) );
+			WriteDWord( commandBytes, dwImageFlags );
+			WriteDWord( commandBytes, dwTransparentColor );
             // The scale factor bytes are appended as given, with no alignment; null leaves them
             // out.
             if(horiFact != null)
-			    commandBytes1.AddRange(horiFact);
+			    commandBytes.AddRange(horiFact);
             if(vertFact != null)
-			    commandBytes1.AddRange(vertFact);			
+			    commandBytes.AddRange(vertFact);			
 
-			return CreateCommand( commandBytes1.ToArray(), true, (uint)commandBytes1.Count );
+			return CreateCommand( commandBytes.ToArray(), true, (uint)commandBytes.Count );
         }
 
         /// <summary>
