@@ -121,7 +121,7 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 				return;
 			}
 			allObjects = APEnvironment.ObjectMgrUtilities.GetAllObjects(allObjects[0].MetaObject.ProjectHandle, typeof(ITaskObject), allObjects[0].MetaObject.ObjectGuid);
-			string stPouToCall = "GlobalInstances.g_TrendRecordingManager.CyclicCall".ToLowerInvariant();
+			string stPouToCall = POU_TO_CALL.ToLowerInvariant();
 			if (allObjects == null)
 			{
 				return;
@@ -397,8 +397,8 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 		private void AddFctForTaskCallbackForTrendsWithSampleIntervalMode(ILanguageModelBuilder lmbuilder, ILanguageModel languageModel)
 		{
 			bool bAnySampleInterval = false;
-			Guid poGuid = GuidHelper.CreateNameBasedGuid(PLUGIN_GUID, MetaObject.ObjectGuid, "Trend_TaskEntry");
-			ILMPOU pou = lmbuilder.CreatePou("Trend_TaskEntry", poGuid);
+			Guid poGuid = GuidHelper.CreateNameBasedGuid(PLUGIN_GUID, MetaObject.ObjectGuid, TASK_CALLBACK_FCT);
+			ILMPOU pou = lmbuilder.CreatePou(TASK_CALLBACK_FCT, poGuid);
 			ISequenceStatement seqStatement = lmbuilder.CreateSequenceStatement(null);
 			foreach (ITrendRecordingObject2 item in TrendRecord)
 			{
@@ -419,14 +419,14 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 			// Interface: one input named parameter of type IEC_CYCLE_STRUCT and a BOOL output
 			// named after the function.
 			ISequenceStatement sequenceStatement = lmbuilder.CreateSequenceStatement(null);
-			IPOUDeclarationStatement pouDeclaration = lmbuilder.CreatePOUDeclarationStatement(null, Operator.StatementProp, "Trend_TaskEntry");
+			IPOUDeclarationStatement pouDeclaration = lmbuilder.CreatePOUDeclarationStatement(null, Operator.StatementProp, TASK_CALLBACK_FCT);
 			sequenceStatement.AddStatement(pouDeclaration);
 			IVariableDeclarationStatement parameterDeclaration = lmbuilder.CreateSimpleVariableDeclarationStatement(null, "parameter", lmbuilder.CreateComplexType("VisuElemTrace.CmpIecTask.IEC_CYCLE_STRUCT", out IMessage _));
 			ISequenceStatement inputDeclarations = lmbuilder.CreateSequenceStatement(null);
 			inputDeclarations.AddStatement(parameterDeclaration);
 			IVariableDeclarationListStatement inputDeclarationList = lmbuilder.CreateVariableDeclarationListStatement(null, VarFlag.ANY_INPUT, inputDeclarations);
 			sequenceStatement.AddStatement(inputDeclarationList);
-			IVariableDeclarationStatement outputDeclaration = lmbuilder.CreateSimpleVariableDeclarationStatement(null, "Trend_TaskEntry", lmbuilder.CreateSimpleType(TypeClass.Bool));
+			IVariableDeclarationStatement outputDeclaration = lmbuilder.CreateSimpleVariableDeclarationStatement(null, TASK_CALLBACK_FCT, lmbuilder.CreateSimpleType(TypeClass.Bool));
 			ISequenceStatement outputDeclarations = lmbuilder.CreateSequenceStatement(null);
 			outputDeclarations.AddStatement(outputDeclaration);
 			IVariableDeclarationListStatement outputDeclarationList = lmbuilder.CreateVariableDeclarationListStatement(null, VarFlag.ANY_OUTPUT, outputDeclarations);
@@ -487,13 +487,13 @@ namespace PELTELOR.ElreVia.TrendRecordingObjects
 			{
 				if (_uiCycleTimeMillis == 0)
 				{
-					string message = string.Format(Strings.TrendRecordingPouTaskInvalidCycleTime_Error, "GlobalInstances.g_TrendRecordingManager.CyclicCall");
+					string message = string.Format(Strings.TrendRecordingPouTaskInvalidCycleTime_Error, POU_TO_CALL);
 					gvl.AddErrorMessage(message);
 				}
 			}
 			else
 			{
-				string message = string.Format(Strings.TrendRecordingPouNotFound_Error, "GlobalInstances.g_TrendRecordingManager.CyclicCall");
+				string message = string.Format(Strings.TrendRecordingPouNotFound_Error, POU_TO_CALL);
 				gvl.AddErrorMessage(message);
 			}
 			if (CompilerVersions.GE_V35_7_10 && Utilities.IsTrendRecordingDisabled(this))
