@@ -1089,8 +1089,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 						// The stored text is converted to the driver's parameter type; a value
 						// that does not parse throws, and the empty catch then leaves the gateway
 						// unchanged.
-						object obj = ConvertToGatewayParameter(tpDescr.Item2, paramDescr.ParamType);
-						pars[paramDescr.Id] = obj;
+						object paramValue = ConvertToGatewayParameter(tpDescr.Item2, paramDescr.ParamType);
+						pars[paramDescr.Id] = paramValue;
 					}
 				}
 
