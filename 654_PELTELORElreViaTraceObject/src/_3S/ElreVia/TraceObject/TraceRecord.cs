@@ -720,7 +720,7 @@ namespace _3S.ElreVia.TraceObject
 		[DefaultDuplication(DuplicationMethod.Reference)]
 		public ITraceMgrStatus tmsStatus 
 		{
-			get { return (ITraceMgrStatus)_trsStatus; } 
+			get { return _trsStatus; } 
 			// Values that are not a TraceRecordStatus are stored as null.
 			set { _trsStatus = value as TraceRecordStatus;}
 		}
@@ -797,20 +797,20 @@ namespace _3S.ElreVia.TraceObject
 				throw new CancelledByUserException();
 			// The flag returns true when either setting was created here, so the caller knows the
 			// object changed.
-			bool flag = false;
+			bool bChanged = false;
 			if (this._diagrams == null)
 			{
 				// Diagrams is read while _diagrams is still null, so it returns the legacy view.
 				// That view is then copied into a real collection.
 				this._diagrams = TraceDiagramCollection.FromExisting(this.Diagrams);
-				flag = true;
+				bChanged = true;
 			}
 			if (this._timeAxisSettings == null)
 			{
 				this._timeAxisSettings = (IAxisSettings2)this._appearanceSettings.TimeAxis.Clone();
-				flag = true;
+				bChanged = true;
 			}
-			return flag;
+			return bChanged;
 		}
 
 		/// <summary>
@@ -840,7 +840,7 @@ namespace _3S.ElreVia.TraceObject
 			if (defaultAppearance == null)
 				return;
 			this._timeAxisSettings = (IAxisSettings2)defaultAppearance.TimeAxis.Clone();
-			foreach (ITraceDiagram diagram in (IEnumerable<ITraceDiagram>)this._diagrams)
+			foreach (ITraceDiagram diagram in this._diagrams)
 			{
 				if (diagram is TraceDiagram traceDiagram)
 					traceDiagram.ResetAppearance();
@@ -857,10 +857,10 @@ namespace _3S.ElreVia.TraceObject
 			if (variables != null)
 			{
 				foreach (ITraceMgrVariable traceMgrVariable in variables)
-					traceMgrVariable.tmiVariableInfo = (ITraceMgrInfo) null;
+					traceMgrVariable.tmiVariableInfo = null;
 			}
-			this._tmiCondition = (ITraceMgrInfo) null;
-			this._tmiTrigger = (ITraceMgrInfo) null;
+			this._tmiCondition = null;
+			this._tmiTrigger = null;
 		}
 
 		/// <summary>
@@ -905,7 +905,7 @@ namespace _3S.ElreVia.TraceObject
 		{
 			if (stValueName == "TriggerEdge" && (this.tfTriggerFlags & TriggerFlags.TriggerVariable) == TriggerFlags.None)
 			{
-				Version version = TargetVersion(info, (object)this);
+				Version version = TargetVersion(info, this);
 				if (version != null && version < new Version(3, 5, 1, 0))
 					return (object)TriggerEdge.None;
 			}
@@ -914,7 +914,7 @@ namespace _3S.ElreVia.TraceObject
 
 		private static Version TargetVersion(IArchiveVersionInfo info, object obj)
 		{
-			return info == null ? (Version) null : info.GetTargetVersion(obj);
+			return info == null ? null : info.GetTargetVersion(obj);
 		}
 
 		/// <summary>
@@ -925,7 +925,7 @@ namespace _3S.ElreVia.TraceObject
 		{
 			if (this._timeAxisSettings != null || this._diagrams != null)
 			{
-				Version version = TraceRecord.TargetVersion(info, (object)this);
+				Version version = TraceRecord.TargetVersion(info, this);
 				if (version != null && version < new Version(3, 5, 11, 0))
 				{
 					if (this._diagrams != null)
@@ -938,22 +938,22 @@ namespace _3S.ElreVia.TraceObject
 						{
 							// With one diagram, its default Y axis becomes the common Y axis of
 							// the old format.
-							this._appearanceSettings.YAxisCommon = (IAxisSettings)this._diagrams[0].Appearance.YAxisDefault;
+							this._appearanceSettings.YAxisCommon = this._diagrams[0].Appearance.YAxisDefault;
 						}
 						else if (this._diagrams.Count > 1)
 						{
 							// With several diagrams, each variable gets the Y axis of the first
 							// diagram that shows it. The set makes sure a variable listed in more
 							// than one diagram is assigned only once.
-							HashSet<ITraceMgrVariable3> traceMgrVariable3Set = new HashSet<ITraceMgrVariable3>();
-							foreach (ITraceDiagram diagram in (IEnumerable<ITraceDiagram>)this._diagrams)
+							HashSet<ITraceMgrVariable3> assignedVariables = new HashSet<ITraceMgrVariable3>();
+							foreach (ITraceDiagram diagram in this._diagrams)
 							{
-								foreach (ITraceDiagramVariable variable in (IEnumerable<ITraceDiagramVariable>)diagram.Variables)
+								foreach (ITraceDiagramVariable variable in diagram.Variables)
 								{
-									if (variable.GetVariable((ITraceRecord)this) is ITraceVariable3 variable3 && !traceMgrVariable3Set.Contains((ITraceMgrVariable3)variable3))
+									if (variable.GetVariable(this) is ITraceVariable3 variable3 && !assignedVariables.Contains(variable3))
 									{
-										variable3.YAxisSettings = (IAxisSettings)diagram.Appearance.YAxisDefault;
-										traceMgrVariable3Set.Add((ITraceMgrVariable3)variable3);
+										variable3.YAxisSettings = diagram.Appearance.YAxisDefault;
+										assignedVariables.Add(variable3);
 									}
 								}
 							}
@@ -961,16 +961,16 @@ namespace _3S.ElreVia.TraceObject
 						// The old format stores one diagram setting, so only the first diagram's
 						// settings survive.
 						if (this._diagrams.Count > 0)
-							this.Appearance.Diagram = (IDiagramSettings)this._diagrams[0].Appearance.DiagramSettings;
+							this.Appearance.Diagram = this._diagrams[0].Appearance.DiagramSettings;
 						// This clears the diagram configuration of this instance. The next
 						// Diagrams access falls back to a legacy collection until
 						// AssureDiagramConfiguration runs again.
-						this._diagrams = (ITraceDiagramCollection)null;
+						this._diagrams = null;
 					}
 					if (this._timeAxisSettings != null)
 					{
-						this.Appearance.TimeAxis = (IAxisSettings)this._timeAxisSettings;
-						this._timeAxisSettings = (IAxisSettings2)null;
+						this.Appearance.TimeAxis = this._timeAxisSettings;
+						this._timeAxisSettings = null;
 					}
 				}
 			}
@@ -982,7 +982,7 @@ namespace _3S.ElreVia.TraceObject
 		/// </summary>
 		public void UpdatePostTriggerSamples()
 		{
-			this.uiPostTriggerSamples = APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq((ushort) 3, (ushort) 4, (ushort) 1, (ushort) 0) ? (uint)Math.Round((double) this.uiBufferEntries * ((double) this.byTriggerPosition / 100.0)) : this.uiBufferEntries / 100U * (uint) this.byTriggerPosition;
+			this.uiPostTriggerSamples = APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 1, 0) ? (uint)Math.Round((double) this.uiBufferEntries * ((double) this.byTriggerPosition / 100.0)) : this.uiBufferEntries / 100U * (uint) this.byTriggerPosition;
 		}
 
 		internal void SetOwnerInformation(int projectHandle, Guid objectGuid)
@@ -998,21 +998,21 @@ namespace _3S.ElreVia.TraceObject
 		/// </summary>
 		internal bool StorageFormatUpgradeForDiagramsNecessary(int projectHandle)
 		{
-			bool flag = true;
+			bool bNoUpgradeNeeded = true;
 			string profileFileName;
 			Profile profile;
-			if (((IObjectManager7)APEnvironment.ObjectMgr).GetProfile(projectHandle, out profile, out profileFileName))
+			if (APEnvironment.ObjectMgr.GetProfile(projectHandle, out profile, out profileFileName))
 			{
 				switch (profile.GetVersionConstraint(PlugInGuidAttribute.FromAssembly(this.GetType().Assembly).Guid))
 				{
 					case NewestVersionConstraint _:
 						break;
 					case ExactVersionConstraint versionConstraint when versionConstraint.Version < new Version(3, 5, 11, 0):
-						flag = false;
+						bNoUpgradeNeeded = false;
 						break;
 				}
 			}
-			return !flag;
+			return !bNoUpgradeNeeded;
 		}
 
 #pragma warning disable 1591
