@@ -326,16 +326,16 @@ namespace PELTELOR.ElreVia.VisualElem.Meter
             
             // Only FormatException is caught; an empty string also throws it, so a missing
             // precision means zero decimal places.
-            int n = 0;
+            int nDecimalPlaces = 0;
             try
             {
-                n = int.Parse(stValue);
+                nDecimalPlaces = int.Parse(stValue);
             }
             catch (FormatException)
             {
-                // not relevant, default value n = 0: no decimal places
+                // not relevant, default value nDecimalPlaces = 0: no decimal places
             }
-            for (int i = 0; i < n; i++)
+            for (int i = 0; i < nDecimalPlaces; i++)
             {
                 sbResult.Append("0");
             }
@@ -398,7 +398,7 @@ namespace PELTELOR.ElreVia.VisualElem.Meter
             
             // The size is truncated to whole pixels, e.g. 11.7 becomes 11.
             ushort usFontSize = (ushort) fontSize;
-            DW.Font font2 = new DW.Font(fontName, (float) usFontSize, fontStyle, DW.GraphicsUnit.Pixel);
+            DW.Font labelFont = new DW.Font(fontName, usFontSize, fontStyle, DW.GraphicsUnit.Pixel);
 
             stFormat = ConvertFormatString(stFormat);
             
@@ -407,11 +407,11 @@ namespace PELTELOR.ElreVia.VisualElem.Meter
             string stBegin = string.Format(stFormat, fScaleStart);
             string stEnd = string.Format(stFormat, fScaleEnd);
             
-            DW.Size size1 = WF.TextRenderer.MeasureText(stBegin, font2);
-            DW.Size size2 = WF.TextRenderer.MeasureText(stEnd, font2);
+            DW.Size beginSize = WF.TextRenderer.MeasureText(stBegin, labelFont);
+            DW.Size endSize = WF.TextRenderer.MeasureText(stEnd, labelFont);
     
-            int nMaxWidth = Math.Max(size1.Width, size2.Width);
-            int nMaxHeight = Math.Max(size1.Height, size2.Height);
+            int nMaxWidth = Math.Max(beginSize.Width, endSize.Width);
+            int nMaxHeight = Math.Max(beginSize.Height, endSize.Height);
             
             IVisualElemMember visualElemMember;
             
@@ -627,23 +627,23 @@ namespace PELTELOR.ElreVia.VisualElem.Meter
             }
             else
             {
-                float fNum1 = 0;
-                float fNum2 = 0;
+                float fSubScaleLines = 0;
+                float fMainScaleLines = 0;
                 
                 // Guards against dividing by zero; a zero sub scale adds no sub scale lines to the
                 // count.
-                if ((float) 0 != fSubScale)
+                if (0 != fSubScale)
                 {
                     // Example: range 0..100 with sub scale 1 gives 101 lines, with main scale 10
                     // gives 11 more: 112 in total.
-                    fNum1 = 1 + ((fScaleEnd - fScaleStart) / fSubScale);
+                    fSubScaleLines = 1 + ((fScaleEnd - fScaleStart) / fSubScale);
                 }
-                if ((float) 0 != fMainScale)
+                if (0 != fMainScale)
                 {
-                    fNum2 = 1 + ((fScaleEnd - fScaleStart) / fMainScale);
+                    fMainScaleLines = 1 + ((fScaleEnd - fScaleStart) / fMainScale);
                 }
                 // limits the number of scale lines
-                if (Math.Abs(fNum1 + fNum2) > MAX_NUM_OF_SCALELINES)
+                if (Math.Abs(fSubScaleLines + fMainScaleLines) > MAX_NUM_OF_SCALELINES)
                 {
                     stError = "InvalidScaleTooManyElements_Message";
                 }
