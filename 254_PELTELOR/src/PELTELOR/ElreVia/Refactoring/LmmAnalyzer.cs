@@ -33,8 +33,8 @@ namespace PELTELOR.ElreVia.Refactoring
 		/// </summary>
 		private static bool ExprementCoversVariablePositionQuick(IExprement exprement, ISourcePosition position)
 		{
-			ISourcePosition position2 = exprement.Position;
-			if (LmmAnalyzer.ExprementPositionCoversVariablePositionQuick(position, position2))
+			ISourcePosition exprPosition = exprement.Position;
+			if (LmmAnalyzer.ExprementPositionCoversVariablePositionQuick(position, exprPosition))
 			{
 				return true;
 			}
@@ -91,55 +91,55 @@ namespace PELTELOR.ElreVia.Refactoring
 		/// </summary>
 		internal static void FindCommaOrBracketAfterParameterAssignment(ITextDocument textDocument, int startOffset, int maxOffset, out int cutOffset, out bool needToSearchPrecedingComma, out bool didCutTrailingNewlines)
 		{
-			string text = textDocument.GetText(startOffset, maxOffset - startOffset);
-			if (string.IsNullOrWhiteSpace(text))
+			string rangeText = textDocument.GetText(startOffset, maxOffset - startOffset);
+			if (string.IsNullOrWhiteSpace(rangeText))
 			{
 				cutOffset = maxOffset;
 				needToSearchPrecedingComma = true;
 				// A blank remainder still reports whether it held a line break, so the caller
 				// knows line endings fall inside the cut.
-				didCutTrailingNewlines = (text != null && (text.Contains<char>('\r') || text.Contains<char>('\n')));
+				didCutTrailingNewlines = (rangeText != null && (rangeText.Contains<char>('\r') || rangeText.Contains<char>('\n')));
 				return;
 			}
-			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(text, false, true, true, false);
+			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(rangeText, false, true, true, false);
 			scanner.AllowMultipleUnderlines = true;
-			IToken token = null;
-			IToken token2 = null;
-			IToken token3;
+			IToken commaToken = null;
+			IToken lineFeedToken = null;
+			IToken currentToken;
 			while (true)
 			{
-				TokenType next = scanner.GetNext(out token3);
+				TokenType next = scanner.GetNext(out currentToken);
 				if (next == TokenType.ttLineComment || next == TokenType.ttBlockComment || next == TokenType.ttWhiteSpace)
 				{
 					continue;
 				}
 				if (next == TokenType.ttLineFeed)
 				{
-					token2 = token3;
+					lineFeedToken = currentToken;
 					continue;
 				}
 				if (next == TokenType.ttEOF)
 				{
 					// Only trivia and at most one comma precede the end of the range; with no
 					// comma seen the separator must come from the preceding side.
-					didCutTrailingNewlines = (token2 != null);
+					didCutTrailingNewlines = (lineFeedToken != null);
 					cutOffset = maxOffset;
-					needToSearchPrecedingComma = (token == null);
+					needToSearchPrecedingComma = (commaToken == null);
 					return;
 				}
 				if (next != TokenType.ttOperatorSymbol)
 				{
 					break;
 				}
-				Operator @operator = scanner.GetOperator(token3);
+				Operator @operator = scanner.GetOperator(currentToken);
 				if (@operator == Operator.Comma)
 				{
 					// A second comma ends the scan, so at most one following comma is ever cut.
-					if (token != null)
+					if (commaToken != null)
 					{
 						break;
 					}
-					token = token3;
+					commaToken = currentToken;
 					continue;
 				}
 				if (@operator != Operator.RightParanthesis)
@@ -148,39 +148,39 @@ namespace PELTELOR.ElreVia.Refactoring
 				}
 				// A closing parenthesis after a line break keeps the bracket on its own line: the
 				// cut stops just after the last line feed.
-				if (token2 != null)
+				if (lineFeedToken != null)
 				{
-					cutOffset = startOffset + token2.SourceOffset + token2.Length;
+					cutOffset = startOffset + lineFeedToken.SourceOffset + lineFeedToken.Length;
 					needToSearchPrecedingComma = true;
 					didCutTrailingNewlines = true;
 					return;
 				}
-				cutOffset = startOffset + token3.SourceOffset;
+				cutOffset = startOffset + currentToken.SourceOffset;
 				didCutTrailingNewlines = true;
 				needToSearchPrecedingComma = true;
 				return;
 			}
 			// Any other token stops the scan; a line break seen before it wins, so the cut ends
 			// after that line break.
-			if (token2 != null)
+			if (lineFeedToken != null)
 			{
-				cutOffset = startOffset + token2.SourceOffset + token2.Length;
+				cutOffset = startOffset + lineFeedToken.SourceOffset + lineFeedToken.Length;
 				didCutTrailingNewlines = true;
-				needToSearchPrecedingComma = (token == null);
+				needToSearchPrecedingComma = (commaToken == null);
 				return;
 			}
-			if (token != null)
+			if (commaToken != null)
 			{
-				cutOffset = startOffset + token.SourceOffset + token.Length;
+				cutOffset = startOffset + commaToken.SourceOffset + commaToken.Length;
 				didCutTrailingNewlines = false;
 				needToSearchPrecedingComma = false;
 				return;
 			}
 			// With no line break or comma, the cut stops one character before the next token, or
 			// at the start when that token sits at offset 0 or 1.
-			if (token3.SourceOffset > 1)
+			if (currentToken.SourceOffset > 1)
 			{
-				cutOffset = startOffset + token3.SourceOffset - 1;
+				cutOffset = startOffset + currentToken.SourceOffset - 1;
 			}
 			else
 			{
@@ -195,34 +195,34 @@ namespace PELTELOR.ElreVia.Refactoring
 		/// </summary>
 		public static void FindCommaOrBrackedBeforeParameterAssignment(ITextDocument textDocument, int startOffset, int maxOffset, bool didCutTrailingNewlines, out int cutStartOffset, out IToken commaToCut)
 		{
-			string text = textDocument.GetText(startOffset, maxOffset - startOffset);
-			if (string.IsNullOrWhiteSpace(text))
+			string rangeText = textDocument.GetText(startOffset, maxOffset - startOffset);
+			if (string.IsNullOrWhiteSpace(rangeText))
 			{
 				cutStartOffset = maxOffset;
 				commaToCut = null;
 				return;
 			}
-			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(text, true, true, true, false);
+			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(rangeText, true, true, true, false);
 			scanner.AllowMultipleUnderlines = true;
-			IToken token = null;
+			IToken commaToken = null;
 			// int.MinValue marks "not seen"; each holds the offset of the last comma, the end of
 			// the last other token, the last line feed and the end of the last comment.
-			int num = int.MinValue;
-			int num2 = int.MinValue;
-			int num3 = int.MinValue;
-			int num4 = int.MinValue;
+			int lastCommaOffset = int.MinValue;
+			int lastCodeEnd = int.MinValue;
+			int lastLineFeedOffset = int.MinValue;
+			int lastCommentEnd = int.MinValue;
 			while (true)
 			{
-				IToken token2;
-				TokenType next = scanner.GetNext(out token2);
+				IToken currentToken;
+				TokenType next = scanner.GetNext(out currentToken);
 				if (next == TokenType.ttLineComment || next == TokenType.ttBlockComment)
 				{
-					num4 = token2.SourceOffset + token2.Length;
+					lastCommentEnd = currentToken.SourceOffset + currentToken.Length;
 					continue;
 				}
 				if (next == TokenType.ttLineFeed)
 				{
-					num3 = token2.SourceOffset;
+					lastLineFeedOffset = currentToken.SourceOffset;
 					continue;
 				}
 				if (next == TokenType.ttWhiteSpace)
@@ -239,28 +239,26 @@ namespace PELTELOR.ElreVia.Refactoring
 				{
 					break;
 				}
-				if (next == TokenType.ttOperatorSymbol && scanner.GetOperator(token2) == Operator.Comma)
+				if (next == TokenType.ttOperatorSymbol && scanner.GetOperator(currentToken) == Operator.Comma)
 				{
-					num = token2.SourceOffset;
-					token = token2;
+					lastCommaOffset = currentToken.SourceOffset;
+					commaToken = currentToken;
 					continue;
 				}
-				num2 = (token2.SourceOffset + token2.Length);
+				lastCodeEnd = (currentToken.SourceOffset + currentToken.Length);
 			}
 			// Without a line break the cut begins after the last code or comment when code follows
 			// the last comma, otherwise at that comma.
-			if (num3 == int.MinValue)
+			if (lastLineFeedOffset == int.MinValue)
 			{
-				if (num2 > num)
+				if (lastCodeEnd > lastCommaOffset)
 				{
-					int num5 = Math.Max(num4, num2);
-					cutStartOffset = startOffset + num5;
+					cutStartOffset = startOffset + Math.Max(lastCommentEnd, lastCodeEnd);
 					commaToCut = null;
 				}
-				else if (num >= 0)
+				else if (lastCommaOffset >= 0)
 				{
-					int num5 = num;
-					cutStartOffset = startOffset + num5;
+					cutStartOffset = startOffset + lastCommaOffset;
 					commaToCut = null;
 				}
 				else
@@ -269,30 +267,30 @@ namespace PELTELOR.ElreVia.Refactoring
 					commaToCut = null;
 				}
 			}
-			else if (num < num4 && num4 < num3 && num2 < num3 && num2 < num)
+			else if (lastCommaOffset < lastCommentEnd && lastCommentEnd < lastLineFeedOffset && lastCodeEnd < lastLineFeedOffset && lastCodeEnd < lastCommaOffset)
 			{
-				commaToCut = token;
-				cutStartOffset = startOffset + num3 + 1;
+				commaToCut = commaToken;
+				cutStartOffset = startOffset + lastLineFeedOffset + 1;
 			}
-			else if (num < num3 && num2 < num3 && num2 < num)
+			else if (lastCommaOffset < lastLineFeedOffset && lastCodeEnd < lastLineFeedOffset && lastCodeEnd < lastCommaOffset)
 			{
 				// Only when the following side already removed line breaks is the line break in
 				// front removed too; otherwise the cut starts at the comma itself.
 				if (didCutTrailingNewlines)
 				{
-					commaToCut = token;
-					cutStartOffset = startOffset + num3 + 1;
+					commaToCut = commaToken;
+					cutStartOffset = startOffset + lastLineFeedOffset + 1;
 				}
 				else
 				{
 					commaToCut = null;
-					cutStartOffset = startOffset + num;
+					cutStartOffset = startOffset + lastCommaOffset;
 				}
 			}
-			else if (num2 < num4)
+			else if (lastCodeEnd < lastCommentEnd)
 			{
 				commaToCut = null;
-				cutStartOffset = startOffset + num2 + 1;
+				cutStartOffset = startOffset + lastCodeEnd + 1;
 			}
 			else
 			{
@@ -307,12 +305,12 @@ namespace PELTELOR.ElreVia.Refactoring
 		internal static int FindOpeningParenthesesOfCall(ITextDocument textDocument, int startOffset, int maxOffset)
 		{
 			maxOffset = Math.Min(maxOffset, textDocument.Length);
-			string text = textDocument.GetText(startOffset, maxOffset - startOffset);
-			if (string.IsNullOrWhiteSpace(text))
+			string rangeText = textDocument.GetText(startOffset, maxOffset - startOffset);
+			if (string.IsNullOrWhiteSpace(rangeText))
 			{
 				return startOffset;
 			}
-			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(text, false, false, false, false);
+			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(rangeText, false, false, false, false);
 			scanner.AllowMultipleUnderlines = true;
 			while (true)
 			{
@@ -350,13 +348,13 @@ namespace PELTELOR.ElreVia.Refactoring
 			int minLineNo = minMaxPositionVisitor.MinLineNo;
 			int maxLineNo = minMaxPositionVisitor.MaxLineNo;
 			int lineStartOffset = textDocument.GetLineStartOffset(minLineNo);
-			int num = textDocument.GetLineEndOffset(maxLineNo);
-			if (num > textDocument.Length)
+			int lineEndOffset = textDocument.GetLineEndOffset(maxLineNo);
+			if (lineEndOffset > textDocument.Length)
 			{
-				num = textDocument.Length;
+				lineEndOffset = textDocument.Length;
 			}
-			string text = textDocument.GetText(lineStartOffset, num - lineStartOffset);
-			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(text, false, false, false, false);
+			string linesText = textDocument.GetText(lineStartOffset, lineEndOffset - lineStartOffset);
+			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(linesText, false, false, false, false);
 			IParser4 parser = (IParser4)APEnvironment.LanguageModelMgr.CreateParser(scanner);
 			if (enclosingExprement is IStatement)
 			{
@@ -500,29 +498,29 @@ namespace PELTELOR.ElreVia.Refactoring
 						return expression;
 					}
 				}
-				IEnumerable<IStatement> enumerable = null;
-				ISequenceStatement3 sequenceStatement = exprement as ISequenceStatement3;
-				if (sequenceStatement != null)
+				IEnumerable<IStatement> statements = null;
+				ISequenceStatement3 sequenceStatement3 = exprement as ISequenceStatement3;
+				if (sequenceStatement3 != null)
 				{
-					enumerable = sequenceStatement.StatementList;
+					statements = sequenceStatement3.StatementList;
 				}
 				else
 				{
-					ISequenceStatement sequenceStatement2 = exprement as ISequenceStatement;
-					if (sequenceStatement2 != null)
+					ISequenceStatement sequenceStatement = exprement as ISequenceStatement;
+					if (sequenceStatement != null)
 					{
-						enumerable = sequenceStatement2.Statements;
+						statements = sequenceStatement.Statements;
 					}
 				}
-				if (enumerable != null)
+				if (statements != null)
 				{
 					// Only statements that contain the variable are descended into, avoiding a
 					// full search of unrelated siblings.
-					foreach (IStatement exprement2 in enumerable)
+					foreach (IStatement statement in statements)
 					{
-						if (this.ExpressionMatchesVariablePosition(exprement2))
+						if (this.ExpressionMatchesVariablePosition(statement))
 						{
-							expression = this.FindMatchingSubExpressionForControlStatements(exprement2);
+							expression = this.FindMatchingSubExpressionForControlStatements(statement);
 							if (expression != null)
 							{
 								return expression;
@@ -569,15 +567,15 @@ namespace PELTELOR.ElreVia.Refactoring
 					IElseIf[] elseIfList = ifStatement.ElseIf;
 					if (elseIfList != null)
 					{
-						foreach (IElseIf elseIf2 in elseIfList)
+						foreach (IElseIf elseIfBranch in elseIfList)
 						{
-							if (this.ExpressionMatchesVariablePosition(elseIf2.Condition))
+							if (this.ExpressionMatchesVariablePosition(elseIfBranch.Condition))
 							{
-								return elseIf2.Condition;
+								return elseIfBranch.Condition;
 							}
-							if (this.ExpressionMatchesVariablePosition(elseIf2.Controlled))
+							if (this.ExpressionMatchesVariablePosition(elseIfBranch.Controlled))
 							{
-								expression = this.FindMatchingSubExpressionForControlStatements(elseIf2.Controlled);
+								expression = this.FindMatchingSubExpressionForControlStatements(elseIfBranch.Controlled);
 								if (expression != null)
 								{
 									return expression;
@@ -620,11 +618,11 @@ namespace PELTELOR.ElreVia.Refactoring
 					// turn.
 					foreach (ICase @case in caseStatement.Cases)
 					{
-						foreach (IExpression expression2 in @case.Label.cases)
+						foreach (IExpression caseLabel in @case.Label.cases)
 						{
-							if (this.ExpressionMatchesVariablePosition(expression2))
+							if (this.ExpressionMatchesVariablePosition(caseLabel))
 							{
-								return expression2;
+								return caseLabel;
 							}
 						}
 						if (this.ExpressionMatchesVariablePosition(@case.Controlled))
@@ -698,15 +696,15 @@ namespace PELTELOR.ElreVia.Refactoring
 					IElseIf[] elseIfs = pragmaIfStatement.ElseIfs;
 					if (elseIfs != null && elseIfs.Length != 0)
 					{
-						foreach (IElseIf elseIf3 in elseIfs)
+						foreach (IElseIf elseIfBranch in elseIfs)
 						{
-							if (this.ExpressionMatchesVariablePosition(elseIf3.Condition))
+							if (this.ExpressionMatchesVariablePosition(elseIfBranch.Condition))
 							{
-								return elseIf3.Condition;
+								return elseIfBranch.Condition;
 							}
-							if (this.ExpressionMatchesVariablePosition(elseIf3.Controlled))
+							if (this.ExpressionMatchesVariablePosition(elseIfBranch.Controlled))
 							{
-								expression = this.FindMatchingSubExpressionForControlStatements(elseIf3.Controlled);
+								expression = this.FindMatchingSubExpressionForControlStatements(elseIfBranch.Controlled);
 								if (expression != null)
 								{
 									return expression;
