@@ -78,9 +78,9 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
 				throw new ArgumentNullException("arguments");
 			}
 			// Batch use takes no arguments. A non-empty array is rejected rather than ignored.
-			if ((int)arguments.Length != 0)
+			if (arguments.Length != 0)
 			{
-				throw new BatchTooManyArgumentsException(this.BatchCommand, (int)arguments.Length, 0);
+				throw new BatchTooManyArgumentsException(this.BatchCommand, arguments.Length, 0);
 			}
 			LadderEditor ladderEditorInFront = Common.LadderEditorInFront;
 			if (ladderEditorInFront != null)
@@ -88,25 +88,25 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
 				// These three calls pass true, like the Enabled getters, so they only ask whether
 				// each change is possible. The calls further down pass false to apply exactly one
 				// of them.
-				bool flag = ladderEditorInFront.ModifyItemByCommand(ModificationCommand.SetResetSet, null, true, null);
-				bool flag1 = ladderEditorInFront.ModifyItemByCommand(ModificationCommand.SetResetReset1, null, true, null);
-				bool flag2 = ladderEditorInFront.ModifyItemByCommand(ModificationCommand.SetResetReset0, null, true, null);
+				bool setPossible = ladderEditorInFront.ModifyItemByCommand(ModificationCommand.SetResetSet, null, true, null);
+				bool reset1Possible = ladderEditorInFront.ModifyItemByCommand(ModificationCommand.SetResetReset1, null, true, null);
+				bool reset0Possible = ladderEditorInFront.ModifyItemByCommand(ModificationCommand.SetResetReset0, null, true, null);
 				// The checks run in this order. Set and Reset0 both possible applies Reset0. Set
 				// and Reset1 both possible applies Set. Otherwise, if Reset1 and Reset0 are not
 				// both possible, Set is applied only when Set alone is possible. When only Reset1
 				// and Reset0 are possible, Reset1 is applied. If no probe succeeds, nothing
 				// changes.
-				if (flag & flag2)
+				if (setPossible & reset0Possible)
 				{
 					ladderEditorInFront.ModifyItemByCommand(ModificationCommand.SetResetReset0, null, false, null);
 				}
-				else if (flag & flag1)
+				else if (setPossible & reset1Possible)
 				{
 					ladderEditorInFront.ModifyItemByCommand(ModificationCommand.SetResetSet, null, false, null);
 				}
-				else if (!(flag1 & flag2))
+				else if (!(reset1Possible & reset0Possible))
 				{
-					if (flag)
+					if (setPossible)
 					{
 						ladderEditorInFront.ModifyItemByCommand(ModificationCommand.SetResetSet, null, false, null);
 					}
@@ -277,9 +277,9 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
 			{
 				throw new ArgumentNullException("arguments");
 			}
-			if ((int)arguments.Length != 0)
+			if (arguments.Length != 0)
 			{
-				throw new BatchTooManyArgumentsException(this.BatchCommand, (int)arguments.Length, 0);
+				throw new BatchTooManyArgumentsException(this.BatchCommand, arguments.Length, 0);
 			}
 			LadderEditor ladderEditorInFront = Common.LadderEditorInFront;
 			if (ladderEditorInFront == null)
@@ -289,17 +289,17 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
 			EditorState currentEditorState = ladderEditorInFront.GetCurrentEditorState(null, true);
 			// Exactly two selected elements are required. Any other selection count returns
 			// without showing the dialog.
-			if ((int)currentEditorState.Selection.Length != 2)
+			if (currentEditorState.Selection.Length != 2)
 			{
 				return;
 			}
 			string preselectedTypeForLDObject = ladderEditorInFront.GetPreselectedTypeForLDObject(currentEditorState.Selection[0], ladderEditorInFront.LastConnectionVariableName, true);
-			string str = ladderEditorInFront.GetPreselectedTypeForLDObject(currentEditorState.Selection[1], ladderEditorInFront.LastConnectionVariableName, true);
+			string preselectedTypeOfSecond = ladderEditorInFront.GetPreselectedTypeForLDObject(currentEditorState.Selection[1], ladderEditorInFront.LastConnectionVariableName, true);
 			// Each end suggests its own type. If the two suggestions differ, or both are null, the
 			// dialog starts with BOOL. For example, INT on both ends keeps INT, while INT and
 			// null, or INT and REAL, give BOOL.
-			bool flag = preselectedTypeForLDObject == null && str == null;
-			if (preselectedTypeForLDObject != str | flag)
+			bool bothNull = preselectedTypeForLDObject == null && preselectedTypeOfSecond == null;
+			if (preselectedTypeForLDObject != preselectedTypeOfSecond | bothNull)
 			{
 				preselectedTypeForLDObject = "BOOL";
 			}
@@ -350,17 +350,17 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
 		{
 			get
 			{
-				bool flag;
+				bool enabled;
 				LadderEditor ladderEditorInFront = Common.LadderEditorInFront;
 				if (ladderEditorInFront != null)
 				{
-					flag = ladderEditorInFront.SetOutputConnection(true);
+					enabled = ladderEditorInFront.SetOutputConnection(true);
 				}
 				else
 				{
-					flag = false;
+					enabled = false;
 				}
-				return flag;
+				return enabled;
 			}
 		}
 
@@ -390,9 +390,9 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
 			{
 				throw new ArgumentNullException("arguments");
 			}
-			if ((int)arguments.Length != 0)
+			if (arguments.Length != 0)
 			{
-				throw new BatchTooManyArgumentsException(this.BatchCommand, (int)arguments.Length, 0);
+				throw new BatchTooManyArgumentsException(this.BatchCommand, arguments.Length, 0);
 			}
 			LadderEditor ladderEditorInFront = Common.LadderEditorInFront;
 			if (ladderEditorInFront != null)
@@ -512,7 +512,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
 		internal static void DeclareVariableSilent(int projecthandle, Guid objectGuid, VarDeclaration decl)
 		{
 			IMetaObject objectToModify = null;
-			bool length = false;
+			bool declared = false;
 			try
 			{
 				objectToModify = APEnvironment.ObjectMgr.GetObjectToModify(projecthandle, objectGuid);
@@ -524,28 +524,28 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
 					// Without a precompile context there is no identifier info, so the name counts
 					// as unknown and gets declared.
 					IIdentifierInfo[] identifierInfo = (preCompileContext == null ? null : preCompileContext.GetIdentifierInfo(objectGuid, decl.Name));
-					bool flag = true;
+					bool nameIsUnknown = true;
 					// Any single match that carries a Variable is enough to skip the declaration.
 					// Matches without a Variable do not block it.
 					if (identifierInfo != null)
 					{
 						IIdentifierInfo[] identifierInfoArray = identifierInfo;
-						for (int i = 0; i < (int)identifierInfoArray.Length; i++)
+						for (int i = 0; i < identifierInfoArray.Length; i++)
 						{
 							if (identifierInfoArray[i].Variable != null)
 							{
-								flag = false;
+								nameIsUnknown = false;
 								break;
 							}
 						}
 					}
-					if (flag)
+					if (nameIsUnknown)
 					{
 						varDeclObjOrNull.Declare(decl);
 						// This becomes true only when a declaration was actually added. The object
 						// is then saved with that change, and otherwise released with nothing
 						// changed.
-						length = true;
+						declared = true;
 					}
 				}
 			}
@@ -555,7 +555,7 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
 				// throws, so it does not stay checked out for modification.
 				if (objectToModify != null)
 				{
-					APEnvironment.ObjectMgr.SetObject(objectToModify, length, null);
+					APEnvironment.ObjectMgr.SetObject(objectToModify, declared, null);
 				}
 			}
 		}
@@ -570,28 +570,28 @@ namespace PELTELOR.ELREVIA.LadderEditor.Editing
 			{
 				return null;
 			}
-			IVarDeclObject2 varDeclObject2 = null;
+			IVarDeclObject2 found = null;
 			IEmbeddedObject[] embeddedObjects = obj.EmbeddedObjects;
 			if (embeddedObjects == null)
 			{
 				return null;
 			}
 			IEmbeddedObject[] embeddedObjectArray = embeddedObjects;
-			int num = 0;
-			while (num < (int)embeddedObjectArray.Length)
+			int index = 0;
+			while (index < embeddedObjectArray.Length)
 			{
-				IVarDeclObject2 item = embeddedObjectArray[num] as IVarDeclObject2;
+				IVarDeclObject2 item = embeddedObjectArray[index] as IVarDeclObject2;
 				if (item == null)
 				{
-					num++;
+					index++;
 				}
 				else
 				{
-					varDeclObject2 = item;
+					found = item;
 					break;
 				}
 			}
-			return varDeclObject2;
+			return found;
 		}
 	}
 }
