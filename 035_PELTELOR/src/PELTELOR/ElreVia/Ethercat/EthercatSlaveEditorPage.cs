@@ -979,7 +979,7 @@ namespace PELTELOR.ElreVia.Ethercat
                             // the default case and clears the text.
                             if (varRef.Value is ushort)
                             {
-                                ushort val = (ushort)varRef.Value; value = val;
+                                value = (ushort)varRef.Value;
                             }
                             // Only the low four bits of the slave state word are used for the
                             // state code. Any flag bits above them are dropped. Values other than
@@ -1765,14 +1765,14 @@ namespace PELTELOR.ElreVia.Ethercat
             temp = connector.HostParameterSet.GetParameter(ETCConstants.ETC_SDOTIMEOUT)?.Value;
             if (!string.IsNullOrEmpty(temp))
             {
-                ulong num;
-                ulong.TryParse(temp, out num);
+                ulong timeout;
+                ulong.TryParse(temp, out timeout);
                 // Stored timeouts are clamped into 0 to 100000. A value that does not parse
                 // becomes 0. A missing parameter gives the defaults: 1000 for SDO, 3000 for init
                 // to preop, and 10000 for preop to safeop.
-                num = Math.Min(num, (ulong)_numSDOAccess.Maximum);
-                num = Math.Max(num, (ulong)_numSDOAccess.Minimum);
-                _numSDOAccess.Value = num;
+                timeout = Math.Min(timeout, (ulong)_numSDOAccess.Maximum);
+                timeout = Math.Max(timeout, (ulong)_numSDOAccess.Minimum);
+                _numSDOAccess.Value = timeout;
             }
             else
             {
@@ -1782,11 +1782,11 @@ namespace PELTELOR.ElreVia.Ethercat
             temp = connector.HostParameterSet.GetParameter(ETCConstants.ETC_INITPREOPTIMEOUT)?.Value;
             if (!string.IsNullOrEmpty(temp))
             {
-                ulong num;
-                ulong.TryParse(temp, out num);
-                num = Math.Min(num, (ulong)_numInitPreop.Maximum);
-                num = Math.Max(num, (ulong)_numInitPreop.Minimum);
-                _numInitPreop.Value = num;
+                ulong timeout;
+                ulong.TryParse(temp, out timeout);
+                timeout = Math.Min(timeout, (ulong)_numInitPreop.Maximum);
+                timeout = Math.Max(timeout, (ulong)_numInitPreop.Minimum);
+                _numInitPreop.Value = timeout;
             }
             else
             {
@@ -1796,11 +1796,11 @@ namespace PELTELOR.ElreVia.Ethercat
             temp = connector.HostParameterSet.GetParameter(ETCConstants.ETC_PREOPOPTIMEOUT)?.Value;
             if (!string.IsNullOrEmpty(temp))
             {
-                ulong num;
-                ulong.TryParse(temp, out num);
-                num = Math.Min(num, (ulong)_numPreopSafe.Maximum);
-                num = Math.Max(num, (ulong)_numPreopSafe.Minimum);
-                _numPreopSafe.Value = num;
+                ulong timeout;
+                ulong.TryParse(temp, out timeout);
+                timeout = Math.Min(timeout, (ulong)_numPreopSafe.Maximum);
+                timeout = Math.Max(timeout, (ulong)_numPreopSafe.Minimum);
+                _numPreopSafe.Value = timeout;
             }
             else
             {
@@ -1956,12 +1956,12 @@ namespace PELTELOR.ElreVia.Ethercat
 
             // The negative value is reinterpreted as unsigned. For example, -1 is stored as
             // "4294967295", which LoadAddresses casts back to -1.
-            uint num = (uint)(int)_numAutoIncAdr.Value;
+            uint autoIncAdr = (uint)(int)_numAutoIncAdr.Value;
 
             IConnector connector = _ParentFrame.GetConnector(ConnectorId, true);
             if (connector != null)
             {
-                connector.HostParameterSet.GetParameter(ETCConstants.ETC_AUTOINCPARAADR).Value = num.ToString();
+                connector.HostParameterSet.GetParameter(ETCConstants.ETC_AUTOINCPARAADR).Value = autoIncAdr.ToString();
             }
         }
         #endregion
