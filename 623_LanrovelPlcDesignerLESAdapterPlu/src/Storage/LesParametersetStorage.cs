@@ -205,7 +205,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Storage
 
                             // Type byte 0 is StorageParameterType.Code. Any other value is handled
                             // as an index record.
-                            if (Auxbuff[i + OffsetParameterType] == 0) // Code
+                            if (Auxbuff[i + OffsetParameterType] == (byte) StorageParameterType.Code) // Code
                             {
                                 int iCode = BitConverter.ToUInt16(Auxbuff, i + OffsetParameterCode);
                                 int iSubCode = BitConverter.ToUInt16(Auxbuff, i + OffsetParameterSubcode);
@@ -484,7 +484,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.Storage
                         List<byte> listBytes = new List<byte>(stringBytes.Length + 4);
                         // A 4-byte length prefix comes before the characters. "ABC" becomes 03 00
                         // 00 00 41 42 43 on a little-endian host, 7 value bytes.
-                        listBytes.AddRange(BitConverter.GetBytes((int) stringBytes.Length));
+                        listBytes.AddRange(BitConverter.GetBytes(stringBytes.Length));
                         listBytes.AddRange(stringBytes);
                         return new StorageParameterValue(listBytes.ToArray(), StorageItemDataType.String);
 
