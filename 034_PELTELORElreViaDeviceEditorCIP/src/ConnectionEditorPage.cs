@@ -131,9 +131,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             // Expansion state is recorded per top-level node position before Refill replaces the
             // tree model and its view nodes.
             _PreviousConnectionExpandList.Clear();
-            foreach (TreeTableViewNode and in this._ConnectionTree.Nodes)
+            foreach (TreeTableViewNode viewNode in this._ConnectionTree.Nodes)
             {
-                _PreviousConnectionExpandList.Add(and.Expanded);
+                _PreviousConnectionExpandList.Add(viewNode.Expanded);
             }
             if (this.Editor.Device.DeviceType == CipEditorType.ETHERNETIP)
             {
@@ -149,24 +149,24 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             // no longer line up, so every node is expanded instead.
             if (_PreviousConnectionExpandList.Count == _ConnectionTree.Nodes.Count)
             {
-                int num = 0;
+                int nodeIndex = 0;
                 IEnumerator enumerator = _PreviousConnectionExpandList.GetEnumerator();
                 {
                     while (enumerator.MoveNext())
                     {
                         bool expand = (bool)enumerator.Current;
-                        if (this._ConnectionTree.Nodes[num] != null)
+                        if (this._ConnectionTree.Nodes[nodeIndex] != null)
                         {
                             if (expand)
                             {
-                                this._ConnectionTree.Nodes[num].Expand();
+                                this._ConnectionTree.Nodes[nodeIndex].Expand();
                             }
                             else
                             {
-                                this._ConnectionTree.Nodes[num].Collapse();
+                                this._ConnectionTree.Nodes[nodeIndex].Collapse();
                             }
                         }
-                        num++;
+                        nodeIndex++;
                     }
                 }
             }
@@ -343,7 +343,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                     {
                         // The limit is taken from the device options and compared as long.
                         // Example: 3 connections with a maximum of 3 disables Add.
-                        if ((long)this._ConnectionTree.Nodes.Count >= (long)((ulong)this.Editor.Device.DeviceOptions.MaxConnection))
+                        if (this._ConnectionTree.Nodes.Count >= this.Editor.Device.DeviceOptions.MaxConnection)
                         {
                             this._btAdd.Enabled = false;
                             return;
@@ -395,9 +395,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
 
             // The snapshot is taken before the dialog because Refill rebuilds every view node.
             _PreviousConnectionExpandList.Clear();
-            foreach (TreeTableViewNode and in this._ConnectionTree.Nodes)
+            foreach (TreeTableViewNode viewNode in this._ConnectionTree.Nodes)
             {
-                _PreviousConnectionExpandList.Add(and.Expanded);
+                _PreviousConnectionExpandList.Add(viewNode.Expanded);
             }
             if (this.Editor.Device.DeviceType == CipEditorType.ETHERNETIP)
             {
@@ -452,7 +452,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                 // ArrayList.Add appends, so IndexOf normally returns the last index. If an earlier
                 // item compares equal, IndexOf returns that earlier position instead.
                 this.Connections.Add(result);
-                int num = this.Connections.IndexOf(result);
+                int newIndex = this.Connections.IndexOf(result);
                 
                 this.Refill();
 
@@ -460,29 +460,29 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                 // connection is simply not selected.
                 try
                 {
-                    this._ConnectionTree.Nodes[num].Selected = true;
-                    this._ConnectionTree.Nodes[num].Expand();
+                    this._ConnectionTree.Nodes[newIndex].Selected = true;
+                    this._ConnectionTree.Nodes[newIndex].Expand();
                 }
                 catch { }
                 // The snapshot holds only the nodes that existed before the add, so the appended
                 // node keeps the expansion set just above.
-                int num2 = 0;
+                int nodeIndex = 0;
                 IEnumerator enumerator = _PreviousConnectionExpandList.GetEnumerator();
                 {
                     while (enumerator.MoveNext())
                     {
                         bool expand = (bool)enumerator.Current;
-                        if (this._ConnectionTree.Nodes[num2] != null)
+                        if (this._ConnectionTree.Nodes[nodeIndex] != null)
                         {
                             if (expand == true)
                             {
-                                this._ConnectionTree.Nodes[num2].Expand();
+                                this._ConnectionTree.Nodes[nodeIndex].Expand();
                             }
                             else
-                                this._ConnectionTree.Nodes[num2].CollapseAll();
+                                this._ConnectionTree.Nodes[nodeIndex].CollapseAll();
                                 
                         }
-                        num2++;
+                        nodeIndex++;
                     }
                 }
 
@@ -525,22 +525,22 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                         this.Connections.Remove(((DeviceNetConnectionSelectNode)treeTableNode).ItemData);
                     }
                     this.Refill();
-                    int num = 0;
-                    IEnumerator enumerator2 = _PreviousConnectionExpandList.GetEnumerator();
+                    int nodeIndex = 0;
+                    IEnumerator expandEnumerator = _PreviousConnectionExpandList.GetEnumerator();
                     {
-                        while (enumerator2.MoveNext())
+                        while (expandEnumerator.MoveNext())
                         {
-                            bool expand = (bool)enumerator2.Current;
+                            bool expand = (bool)expandEnumerator.Current;
                             // Only expansion is restored here. Nodes saved as collapsed stay as
                             // Refill left them.
-                            if (this._ConnectionTree.Nodes[num] != null )
+                            if (this._ConnectionTree.Nodes[nodeIndex] != null )
                             {
                                 if (expand)
                                 {
-                                    this._ConnectionTree.Nodes[num].Expand();
+                                    this._ConnectionTree.Nodes[nodeIndex].Expand();
                                 }
                             }
-                            num++;
+                            nodeIndex++;
                         }
                     }
                     this._usrCtrlConfiguration.ParameterTreeTableView.CollapseAll();
@@ -558,9 +558,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             if (selectedNode == null)
                 return;
             _PreviousConnectionExpandList.Clear();
-            foreach (TreeTableViewNode and in this._ConnectionTree.Nodes)
+            foreach (TreeTableViewNode viewNode in this._ConnectionTree.Nodes)
             {
-                _PreviousConnectionExpandList.Add(and.Expanded);
+                _PreviousConnectionExpandList.Add(viewNode.Expanded);
             }
             int selectedIndex;
             // When a child node is selected, its parent connection is edited, and the parent's
@@ -577,7 +577,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             }
             if ( selectedNode!= null)
             {
-                int num = -1;
+                int connectionIndex = -1;
                 if (this.Editor.Device.DeviceType == CipEditorType.ETHERNETIP)
                 {
                     EthernetIPConnectionForm connectionForm = new EthernetIPConnectionForm();
@@ -589,12 +589,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                         result = connectionForm.GetForm();
                         if (result != null)
                         {
-                            num = this.Connections.IndexOf(((EthernetIPConnectionSelectNode)selectedNode).ItemData);
-                            if (num >= 0)
+                            connectionIndex = this.Connections.IndexOf(((EthernetIPConnectionSelectNode)selectedNode).ItemData);
+                            if (connectionIndex >= 0)
                             {
                                 // The edited connection replaces the old one in place, so the list
                                 // order and the node positions are kept.
-                                this.Connections[num] = result;
+                                this.Connections[connectionIndex] = result;
                                 IDeviceObject dobj = this.ConnectorEditorFrame.GetAssociatedDeviceObject(false);
                                 if (dobj != null)
                                 {
@@ -630,10 +630,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                         result = connectionForm.GetForm();
                         if (result != null)
                         {
-                            num = this.Connections.IndexOf(((DeviceNetConnectionSelectNode)selectedNode).ItemData);
-                            if (num >= 0)
+                            connectionIndex = this.Connections.IndexOf(((DeviceNetConnectionSelectNode)selectedNode).ItemData);
+                            if (connectionIndex >= 0)
                             {
-                                this.Connections[num] = result;
+                                this.Connections[connectionIndex] = result;
                             }
                         }
                     }
@@ -643,31 +643,31 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
                     this.Refill();
                     try
                     {
-                        // num stays -1 only when the edited item was not found in the list. In
+                        // connectionIndex stays -1 only when the edited item was not found in the list. In
                         // that case the list is unchanged and the previously selected position is
                         // reselected.
-                        if (num==-1)
+                        if (connectionIndex==-1)
                         this._ConnectionTree.Nodes[selectedIndex].Selected = true;
 
                         else
-                            this._ConnectionTree.Nodes[num].Selected = true;
+                            this._ConnectionTree.Nodes[connectionIndex].Selected = true;
                     }
                     catch { }
 
-                    int num2 = 0;
+                    int nodeIndex = 0;
                     IEnumerator enumerator = _PreviousConnectionExpandList.GetEnumerator();
                     {
                         while (enumerator.MoveNext())
                         {
                             bool expand = (bool)enumerator.Current;
-                            if (this._ConnectionTree.Nodes[num2] != null)
+                            if (this._ConnectionTree.Nodes[nodeIndex] != null)
                             {
                                 if (expand)
                                 {
-                                    this._ConnectionTree.Nodes[num2].Expand();
+                                    this._ConnectionTree.Nodes[nodeIndex].Expand();
                                 }
                             }
-                            num2++;
+                            nodeIndex++;
                         }
                     }
                     this._usrCtrlConfiguration.ParameterTreeTableView.CollapseAll();
