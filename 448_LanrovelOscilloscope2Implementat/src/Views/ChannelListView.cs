@@ -1596,7 +1596,7 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 			IPlcChannel plcChannel = channel as IPlcChannel;
 			if (plcChannel != null)
 			{
-				bool flag = true;
+				bool resetTaskContext = true;
 				if (plcChannel.SignalSource != null)
 				{
 					IPlcSignalSourceCollection plcSignalSourceCollection = plcChannel.SignalSource.Parent as IPlcSignalSourceCollection;
@@ -1612,18 +1612,18 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 								if (task.Index == 0)
 								{
 									plcChannel.TaskContext = task;
-									flag = false;
+									resetTaskContext = false;
 									break;
 								}
 							}
 						}
 						else
 						{
-							flag = false;
+							resetTaskContext = false;
 						}
 					}
 				}
-				if (flag)
+				if (resetTaskContext)
 				{
 					plcChannel.TaskContext = null;
 				}
@@ -2016,8 +2016,8 @@ namespace Lanrovel.Oscilloscope2.Implementations.View.Views
 			{
 				if (divNumber.ToStringExt() == comboBox.SelectedItem.ToString())
 				{
-					INumber num1 = ToolBase.DivYSelectionValues.FirstOrDefault((INumber number) => number.ToStringExt() == channel.Div.ToStringExt());
-					if (num1 != null && !num1.IsEqualTo(divNumber))
+					INumber currentDiv = ToolBase.DivYSelectionValues.FirstOrDefault((INumber number) => number.ToStringExt() == channel.Div.ToStringExt());
+					if (currentDiv != null && !currentDiv.IsEqualTo(divNumber))
 					{
 						channel.IsAutoScaled = (string)comboBox?.SelectedItem == (string)dataGridView.CurrentCell.Tag;
 					}
