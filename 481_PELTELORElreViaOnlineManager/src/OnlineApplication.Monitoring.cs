@@ -23,36 +23,36 @@ namespace PELTELOR.ElreVia.OnlineManager
 					return;
 				}
 			}
-			LDictionary<IMonitoringExpression, IMonitoringExpression> lDictionary = new LDictionary<IMonitoringExpression, IMonitoringExpression>();
+			LDictionary<IMonitoringExpression, IMonitoringExpression> handledExpressions = new LDictionary<IMonitoringExpression, IMonitoringExpression>();
 			try
 			{
 				IServiceReader serviceReader = this.GetDevice().EndExecuteService(asyncResult);
-				bool flag = MonH.UseCmpMonitor2(this._device);
+				bool useCmpMonitor2 = MonH.UseCmpMonitor2(this._device);
 				MonH.TargetProps targetProps = MonH.DetermineTargetProps(this._device);
 				using (IEnumerator<IServiceTagReader> enumerator = ((IEnumerable<IServiceTagReader>)serviceReader).GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						IServiceTagReader current = enumerator.Current;
+						IServiceTagReader tag = enumerator.Current;
 						// Each tag 23 carries a flow variable id, a hit count, a byte length and
 						// that many raw bytes. Ids not present in _dicflows are skipped, so their
 						// bytes stay unread and the reader moves on to the next tag.
-						if (current.TagId == 23L)
+						if (tag.TagId == 23L)
 						{
-							ushort key = current.ReadUShort();
-							short num = current.ReadShort();
-							if (this._dicflows.ContainsKey(key))
+							ushort flowVarId = tag.ReadUShort();
+							short hitCount = tag.ReadShort();
+							if (this._dicflows.ContainsKey(flowVarId))
 							{
-								IMonitoringExpression monitoringExpression = this._dicflows[key];
-								lDictionary[monitoringExpression] = monitoringExpression;
+								IMonitoringExpression monitoringExpression = this._dicflows[flowVarId];
+								handledExpressions[monitoringExpression] = monitoringExpression;
 								// The byte count is a signed short. A negative value makes the
 								// array allocation throw, and that exception is handled by the
 								// catch below like any other failed reply.
-								short num2 = current.ReadShort();
-								byte[] array = new byte[(int)num2];
-								for (short num3 = 0; num3 < num2; num3 += 1)
+								short byteCount = tag.ReadShort();
+								byte[] rawValue = new byte[byteCount];
+								for (short byteIndex = 0; byteIndex < byteCount; byteIndex += 1)
 								{
-									array[(int)num3] = current.ReadByte();
+									rawValue[byteIndex] = tag.ReadByte();
 								}
 								if (monitoringExpression.VarRef is IFlowVarRef)
 								{
@@ -61,25 +61,25 @@ namespace PELTELOR.ElreVia.OnlineManager
 									// reports a nonzero hit count, and not for the breakpoint the
 									// controller is currently halted on, since that position has
 									// not run through yet in this cycle.
-									bool reached = num != 0 && (this._dlCurrentPosition == null || this._bpCurrent == null || this._bpCurrent != flowVarRef.Breakpoint);
+									bool reached = hitCount != 0 && (this._dlCurrentPosition == null || this._bpCurrent == null || this._bpCurrent != flowVarRef.Breakpoint);
 									// Without the CmpMonitor2 format, bit-addressed values come
 									// back as whole bytes, so the bit is extracted here using the
 									// target's byte order and byte-access support.
-									if (!flag)
+									if (!useCmpMonitor2)
 									{
 										ByteOrder byteOrder = MonH.TargetByteOrderToByteOrder(targetProps.targetByteOrder);
-										MonitoringServiceReaderOld.EvaluateBitAccess(flowVarRef.AddressInfo, array, targetProps.bByteSupport, byteOrder);
+										MonitoringServiceReaderOld.EvaluateBitAccess(flowVarRef.AddressInfo, rawValue, targetProps.bByteSupport, byteOrder);
 									}
 									if (flowVarRef.ReadAccess)
 									{
-										monitoringExpression.RawValue = array;
+										monitoringExpression.RawValue = rawValue;
 										flowVarRef.Reached = reached;
 										if (monitoringExpression is IMonitoringExpression2)
 										{
 											(monitoringExpression as IMonitoringExpression2).Reached = flowVarRef.Reached;
 										}
 									}
-									else if (this._dicdoreached[key])
+									else if (this._dicdoreached[flowVarId])
 									{
 										flowVarRef.Reached = reached;
 										if (monitoringExpression is IMonitoringExpression2)
@@ -89,19 +89,19 @@ namespace PELTELOR.ElreVia.OnlineManager
 									}
 									else
 									{
-										monitoringExpression.RawValue = array;
+										monitoringExpression.RawValue = rawValue;
 									}
 								}
 							}
 						}
-						else if (current.TagId == 1L)
+						else if (tag.TagId == 1L)
 						{
-							ERROR eRROR = (ERROR)current.ReadUShort();
-							if (eRROR != ERROR.ERR_OK)
+							ERROR error = (ERROR)tag.ReadUShort();
+							if (error != ERROR.ERR_OK)
 							{
 								// A nonzero service result aborts the rest of the evaluation.
 								// Expressions already handled keep their new values.
-								OnlineUtility.ThrowResultException(eRROR);
+								OnlineUtility.ThrowResultException(error);
 							}
 						}
 					}
@@ -160,14 +160,14 @@ namespace PELTELOR.ElreVia.OnlineManager
 				// identify each breakpoint position.
 				foreach (BreakpointFlows breakpointFlows in this.BreakpointSorter.SortByBreakpoints(this._flowHelper.WatchList))
 				{
-					IDataNodeWriter dataNodeWriter2 = complexNodeWriter.AddDataTag(22, ContentAlignment.Align40);
-					dataNodeWriter2.Write((short)breakpointFlows._cpou.CompiledCode.Location.Area);
+					IDataNodeWriter positionWriter = complexNodeWriter.AddDataTag(22, ContentAlignment.Align40);
+					positionWriter.Write((short)breakpointFlows._cpou.CompiledCode.Location.Area);
 					ushort area;
 					uint offset;
 					this.GetInstancePathAreaOffset(breakpointFlows._stInstancePath, out area, out offset);
-					dataNodeWriter2.Write((short)area);
-					dataNodeWriter2.Write((uint)(breakpointFlows._cpou.CompiledCode.Location.Offset + breakpointFlows._bp.Offset));
-					dataNodeWriter2.Write(offset);
+					positionWriter.Write((short)area);
+					positionWriter.Write((uint)(breakpointFlows._cpou.CompiledCode.Location.Offset + breakpointFlows._bp.Offset));
+					positionWriter.Write(offset);
 				}
 				// A device can complete the request synchronously, and in that case the callback
 				// is invoked directly.
@@ -229,16 +229,16 @@ namespace PELTELOR.ElreVia.OnlineManager
 				this._dicdoreached.Clear();
 				this._flowvarid = 0;
 				ICompileContext referenceContextIfAvailable = APEnvironment.LanguageModelMgr.GetReferenceContextIfAvailable(this.ApplicationGuid);
-				int num = -1;
-				LList<BreakpointFlows> lList = this.BreakpointSorter.SortByBreakpoints(this._flowHelper.WatchList, referenceContextIfAvailable, out num);
+				int taskIndex = -1;
+				LList<BreakpointFlows> breakpointFlowsList = this.BreakpointSorter.SortByBreakpoints(this._flowHelper.WatchList, referenceContextIfAvailable, out taskIndex);
 				// When no breakpoint determines the task, the first cyclic task is used instead.
-				if (num == -1)
+				if (taskIndex == -1)
 				{
-					num = GetFirstCyclicTask(referenceContextIfAvailable);
+					taskIndex = GetFirstCyclicTask(referenceContextIfAvailable);
 				}
 				if (this.FlowControlAutoSelectTask)
 				{
-					ITaskInfo taskInfo = referenceContextIfAvailable.AllTasks[num];
+					ITaskInfo taskInfo = referenceContextIfAvailable.AllTasks[taskIndex];
 					if (taskInfo.TaskGuid != this.FlowControlTaskObjectGuid)
 					{
 						this.FlowControlTaskObjectGuid = taskInfo.TaskGuid;
@@ -249,33 +249,32 @@ namespace PELTELOR.ElreVia.OnlineManager
 				IComplexNodeWriter complexNodeWriter = taggedServiceWriter.AddComplexTag(129);
 				IDataNodeWriter dataNodeWriter = complexNodeWriter.AddDataTag(17, ContentAlignment.Align40);
 				dataNodeWriter.Write(this._dwSessionId);
-				dataNodeWriter.Write(num);
-				int num2 = 0;
-				while (num2 < lList.Count)
+				dataNodeWriter.Write(taskIndex);
+				int breakpointIndex = 0;
+				while (breakpointIndex < breakpointFlowsList.Count)
 				{
-					BreakpointFlows breakpointFlows = lList[num2];
+					BreakpointFlows breakpointFlows = breakpointFlowsList[breakpointIndex];
 					if (breakpointFlows._bp.AssemblySuccessors != null)
 					{
-						ushort num3 = (ushort)breakpointFlows._bp.AssemblySuccessors.Length;
-						int num4 = -1;
+						ushort successorCount = (ushort)breakpointFlows._bp.AssemblySuccessors.Length;
+						int breakpointTagIndex = -1;
 						try
 						{
-							IComplexNodeWriter complexNodeWriter2 = complexNodeWriter.AddComplexTag(130);
+							IComplexNodeWriter breakpointTag = complexNodeWriter.AddComplexTag(130);
 							// The index of the tag just added is remembered, so that a breakpoint
 							// which overflows the buffer can be removed in full while the earlier
 							// entries are kept.
-							num4 = complexNodeWriter.Count - 1;
-							IDataNodeWriter dataNodeWriter2 = complexNodeWriter2.AddDataTag(18, ContentAlignment.Align40);
-							dataNodeWriter2.Write(breakpointFlows._cpou.CompiledCode.Location.Area);
-							dataNodeWriter2.Write(num3);
+							breakpointTagIndex = complexNodeWriter.Count - 1;
+							IDataNodeWriter successorWriter = breakpointTag.AddDataTag(18, ContentAlignment.Align40);
+							successorWriter.Write(breakpointFlows._cpou.CompiledCode.Location.Area);
+							successorWriter.Write(successorCount);
 							// Each successor offset is made absolute by adding the POU's code
 							// location offset.
-							dataNodeWriter2.Write(3);
-							dataNodeWriter2.Write(breakpointFlows._cpou.CompiledCode.Location.Offset + breakpointFlows._bp.Offset);
-							foreach (int num5 in breakpointFlows._bp.AssemblySuccessors)
+							successorWriter.Write(3);
+							successorWriter.Write(breakpointFlows._cpou.CompiledCode.Location.Offset + breakpointFlows._bp.Offset);
+							foreach (int successorOffset in breakpointFlows._bp.AssemblySuccessors)
 							{
-								uint val = (uint)(breakpointFlows._cpou.CompiledCode.Location.Offset + num5);
-								dataNodeWriter2.Write(val);
+								successorWriter.Write((uint)(breakpointFlows._cpou.CompiledCode.Location.Offset + successorOffset));
 							}
 							if (!string.IsNullOrEmpty(breakpointFlows._stInstancePath))
 							{
@@ -283,9 +282,9 @@ namespace PELTELOR.ElreVia.OnlineManager
 								{
 									// These defaults (area 65535, offsets -1) are sent when the
 									// instance pointer cannot be resolved.
-									ushort num6 = 65535;
-									int num7 = -1;
-									int num8 = -1;
+									ushort instanceArea = 65535;
+									int instanceOffset = -1;
+									int instancePointerOffset = -1;
 									IVarRef varReference = APEnvironment.LanguageModelMgr.GetVarReference(breakpointFlows._stInstancePath);
 									if (varReference != null && varReference.AddressInfo is IAbsoluteAddressInfo)
 									{
@@ -302,92 +301,92 @@ namespace PELTELOR.ElreVia.OnlineManager
 										}
 										if (variable != null)
 										{
-											num6 = (ushort)absoluteAddressInfo.Area;
-											num7 = absoluteAddressInfo.Offset;
-											num8 = variable.DataLocation.Offset;
-											bool flag = false;
+											instanceArea = (ushort)absoluteAddressInfo.Area;
+											instanceOffset = absoluteAddressInfo.Offset;
+											instancePointerOffset = variable.DataLocation.Offset;
+											bool copyOnCall = false;
 											ICodegenerator3 codegenerator = referenceContextIfAvailable.Codegenerator as ICodegenerator3;
 											if (codegenerator != null)
 											{
-												flag = codegenerator.GetProperty(CodegeneratorProperties.CopyOnCall);
+												copyOnCall = codegenerator.GetProperty(CodegeneratorProperties.CopyOnCall);
 											}
 											// The stack displacement is applied when the sign of
 											// the instance pointer offset disagrees with the
 											// copy-on-call setting: a non-negative offset without
 											// copy-on-call, or a negative offset with it.
-											if ((num8 >= 0 && !flag) || (num8 < 0 && flag))
+											if ((instancePointerOffset >= 0 && !copyOnCall) || (instancePointerOffset < 0 && copyOnCall))
 											{
-												num8 += referenceContextIfAvailable.Codegenerator.StackDisplacement;
+												instancePointerOffset += referenceContextIfAvailable.Codegenerator.StackDisplacement;
 											}
 										}
 									}
-									IDataNodeWriter dataNodeWriter3 = complexNodeWriter2.AddDataTag(19, ContentAlignment.Align40);
-									dataNodeWriter3.Write(0);
-									dataNodeWriter3.Write((ushort)0);
-									dataNodeWriter3.Write(num6);
-									dataNodeWriter3.Write(num7);
-									dataNodeWriter3.Write(num8);
-									dataNodeWriter3.Write(0);
-									IDataNodeWriter dataNodeWriter4 = complexNodeWriter2.AddDataTag(20, ContentAlignment.Align40);
-									dataNodeWriter4.Write(breakpointFlows._cpou.SignatureId);
+									IDataNodeWriter instanceWriter = breakpointTag.AddDataTag(19, ContentAlignment.Align40);
+									instanceWriter.Write(0);
+									instanceWriter.Write((ushort)0);
+									instanceWriter.Write(instanceArea);
+									instanceWriter.Write(instanceOffset);
+									instanceWriter.Write(instancePointerOffset);
+									instanceWriter.Write(0);
+									IDataNodeWriter signatureWriter = breakpointTag.AddDataTag(20, ContentAlignment.Align40);
+									signatureWriter.Write(breakpointFlows._cpou.SignatureId);
 									// The position marker is 1 for the first breakpoint, 2 for the
 									// last, and 0 for anything in between.
 									if (breakpointFlows.IsFirstBreakpoint())
 									{
-										dataNodeWriter4.Write((short)1);
+										signatureWriter.Write((short)1);
 									}
 									else if (breakpointFlows.IsLastBreakpoint())
 									{
-										dataNodeWriter4.Write((short)2);
+										signatureWriter.Write((short)2);
 									}
 									else
 									{
-										dataNodeWriter4.Write((short)0);
+										signatureWriter.Write((short)0);
 									}
-									dataNodeWriter4.Write((short)0);
+									signatureWriter.Write((short)0);
 								}
 								catch
 								{
 								}
 							}
 							IMonitoringServiceWriter ms = MonH.CreateMonitoringServiceWriter(this.OnlineDevice);
-							IDataNodeWriter dataNodeWriter5 = complexNodeWriter2.AddDataTag(21, ContentAlignment.Align40);
-							foreach (KeyValuePair<IMonitoringExpression, bool> current in breakpointFlows._lflows)
+							IDataNodeWriter flowWriter = breakpointTag.AddDataTag(21, ContentAlignment.Align40);
+							foreach (KeyValuePair<IMonitoringExpression, bool> flow in breakpointFlows._lflows)
 							{
-								IMonitoringExpression key = current.Key;
+								IMonitoringExpression expression = flow.Key;
 								// Constant expressions need no readback from the controller, so
 								// they get no flow entry.
-								if (key.VarRef.ConstantValue == null)
+								if (expression.VarRef.ConstantValue == null)
 								{
-									dataNodeWriter5.Write(this.CreateReadMonitoringService(ms, key, current.Value));
+									flowWriter.Write(this.CreateReadMonitoringService(ms, expression, flow.Value));
 								}
 							}
-							dataNodeWriter5.AlignWithFillByte(0);
+							flowWriter.AlignWithFillByte(0);
 						}
 						catch (EndOfBufferException)
 						{
-							if (num4 >= 0)
+							if (breakpointTagIndex >= 0)
 							{
-								complexNodeWriter.RemoveAt(num4);
+								complexNodeWriter.RemoveAt(breakpointTagIndex);
 							}
 						}
 					}
-					num2++;
+					breakpointIndex++;
 				}
-				foreach (IServiceTagReader current2 in this.OnlineDevice.ExecuteService(taggedServiceWriter))
+				foreach (IServiceTagReader tag in this.OnlineDevice.ExecuteService(taggedServiceWriter))
 				{
-					if (current2.TagId == 1L)
+					if (tag.TagId == 1L)
 					{
-						ERROR eRROR = (ERROR)current2.ReadUShort();
-						if (eRROR != ERROR.ERR_OK)
+						ERROR error = (ERROR)tag.ReadUShort();
+						if (error != ERROR.ERR_OK)
 						{
-							OnlineUtility.ThrowResultException(eRROR);
+							OnlineUtility.ThrowResultException(error);
 						}
 					}
-					else if (current2.TagId == 65407L && current2.UnreadContentSize == 2)
+					else if (tag.TagId == 65407L && tag.UnreadContentSize == 2)
 					{
-						ushort num9 = (ushort)current2.ReadShort();
-						if (num9 == 770 || num9 == 769)
+						ushort errorCode = (ushort)tag.ReadShort();
+						if (errorCode == (ushort)ERROR.L7UnknownCmd || errorCode == (ushort)ERROR.L7UnknownCmdGrp)
 						{
 							APEnvironment.MessageService.Error(Strings.FlowControl_NotSupported, "FlowControl_NotSupported", new object[0]);
 							this._bFlowReentranceBreak = true;
@@ -419,14 +418,14 @@ namespace PELTELOR.ElreVia.OnlineManager
 			// is left unconsumed and the next expression takes over its mapping.
 			this._dicflows[this._flowvarid] = monexp;
 			this._dicdoreached[this._flowvarid] = bDoReached;
-			bool flag = bDoReached && !flowVarRef.ReadAccess;
+			bool reachedOnly = bDoReached && !flowVarRef.ReadAccess;
 			ContentAlignment align = new ContentAlignment(4, 0);
 			IComplexNodeWriter complexNodeWriter = this.OnlineDevice.CreateService(2L, 50).AddComplexTag(131);
 			IDataNodeWriter dataNodeWriter = complexNodeWriter.AddDataTag(19, align);
-			// This is always false, so the branch further down always writes num zero bytes and
+			// This is always false, so the branch further down always writes size zero bytes and
 			// never the prepared value.
 			bool hostToTargetByteOrder = false;
-			if (flag)
+			if (reachedOnly)
 			{
 				dataNodeWriter.Write((ushort)3);
 			}
@@ -448,19 +447,19 @@ namespace PELTELOR.ElreVia.OnlineManager
 				return new byte[0];
 			}
 			IScope scope = compileContext.CreateGlobalIScope();
-			int num = flowVarRef.WatchExpression.Type.Size(scope);
-			bool flag2 = MonH.UseCmpMonitor2(this._device);
-			if (flowVarRef.AddressInfo is IBitAddressInfo && !flag2)
+			int size = flowVarRef.WatchExpression.Type.Size(scope);
+			bool useCmpMonitor2 = MonH.UseCmpMonitor2(this._device);
+			if (flowVarRef.AddressInfo is IBitAddressInfo && !useCmpMonitor2)
 			{
 				// Without CmpMonitor2, bit variables are requested with the address size rather
 				// than the type size.
-				num = flowVarRef.AddressInfo.Size;
+				size = flowVarRef.AddressInfo.Size;
 			}
-			dataNodeWriter.Write((ushort)num);
+			dataNodeWriter.Write((ushort)size);
 			dataNodeWriter.Write(this._flowvarid);
-			if (monexp.PreparedRawValue == null || !hostToTargetByteOrder || flag)
+			if (monexp.PreparedRawValue == null || !hostToTargetByteOrder || reachedOnly)
 			{
-				for (int i = 0; i < num; i++)
+				for (int i = 0; i < size; i++)
 				{
 					dataNodeWriter.Write((byte)0);
 				}
@@ -468,8 +467,8 @@ namespace PELTELOR.ElreVia.OnlineManager
 			else
 			{
 				byte[] preparedRawValue = monexp.PreparedRawValue;
-				Debug.Assert(preparedRawValue.Length == num);
-				for (int j = 0; j < num; j++)
+				Debug.Assert(preparedRawValue.Length == size);
+				for (int j = 0; j < size; j++)
 				{
 					dataNodeWriter.Write(preparedRawValue[j]);
 				}
@@ -480,14 +479,14 @@ namespace PELTELOR.ElreVia.OnlineManager
 			{
 				return new byte[0];
 			}
-			byte[] array = new byte[complexNodeWriter.Size];
-			BinaryWriter binaryWriter = new BinaryWriter(new ChunkedMemoryStream(array, true));
+			byte[] serviceBytes = new byte[complexNodeWriter.Size];
+			BinaryWriter binaryWriter = new BinaryWriter(new ChunkedMemoryStream(serviceBytes, true));
 			complexNodeWriter.WriteTo(binaryWriter);
 			binaryWriter.Flush();
 			// The id is advanced only after a successful encoding, so ids stay contiguous across
 			// the expressions that were actually sent.
 			this._flowvarid += 1;
-			return array;
+			return serviceBytes;
 		}
 
 		private void CheckGCMonitoringSetting()
@@ -613,12 +612,12 @@ namespace PELTELOR.ElreVia.OnlineManager
 				}
 				return;
 			}
-			Guid guid;
-			Guid guid2;
-			APEnvironment.LanguageModelMgr.GetDownloadIds(this.ApplicationGuid, out guid, out guid2);
+			Guid codeId;
+			Guid dataId;
+			APEnvironment.LanguageModelMgr.GetDownloadIds(this.ApplicationGuid, out codeId, out dataId);
 			IMonitoringServiceWriter monitoringServiceWriter = MonH.CreateMonitoringServiceWriter(this.OnlineDevice);
 			monitoringServiceWriter.CreateService(EMonitoringServiceCmd.ERead);
-			monitoringServiceWriter.WriteAppHeader(this.ApplicationSessionId, guid2);
+			monitoringServiceWriter.WriteAppHeader(this.ApplicationSessionId, dataId);
 			if (OnlineManager.Is64BitProcess)
 			{
 				monitoringServiceWriter.ActivateRecyclingSupport(this);
@@ -627,21 +626,21 @@ namespace PELTELOR.ElreVia.OnlineManager
 			// request is sent.
 			this.StartGCMonitoringOverride(monitoringServiceWriter);
 			monitoringServiceWriter.BeginExpressions();
-			IMonitoringExpression[] array = null;
+			IMonitoringExpression[] monitoringExpressions = null;
 			if (this._bIsCycleIndependentMonitoringInProgress)
 			{
-				array = this._pendingMonitoringExpressions.ToArray();
+				monitoringExpressions = this._pendingMonitoringExpressions.ToArray();
 			}
 			else
 			{
-				array = this._monitoringHelper.WatchList.GetExpressions();
+				monitoringExpressions = this._monitoringHelper.WatchList.GetExpressions();
 			}
 			this._bBufferException = false;
-			int num = 0;
+			int addedCount = 0;
 			this.NextRecycledTagIndex = 0;
-			for (uint num2 = 0u; num2 < (ulong)array.Length; num2 += 1u)
+			for (uint expressionIndex = 0u; expressionIndex < (ulong)monitoringExpressions.Length; expressionIndex += 1u)
 			{
-				IMonitoringExpression monitoringExpression = array[(int)num2];
+				IMonitoringExpression monitoringExpression = monitoringExpressions[(int)expressionIndex];
 				if (this._bIsCycleIndependentMonitoringInProgress || !monitoringExpression.MonitoringSuspended)
 				{
 					if (monitoringExpression.VarRef.ConstantValue == null)
@@ -656,12 +655,12 @@ namespace PELTELOR.ElreVia.OnlineManager
 								{
 									APEnvironment.OnlineMgr.SetStackFrameInStackRelativeVarRef(this, monitoringExpression.VarRef as IVarRef3);
 								}
-								// Expression ids are num2 + 1 and must fit in a ushort, so
+								// Expression ids are expressionIndex + 1 and must fit in a ushort, so
 								// anything at index 65535 or above is skipped. Ids therefore track
 								// the array index, not the count of expressions added.
-								if (num2 < 65535u && monitoringServiceWriter.AddReadExpression(monitoringExpression.VarRef.AddressInfo, varrefType, (ushort)(num2 + 1u), out errorText))
+								if (expressionIndex < 65535u && monitoringServiceWriter.AddReadExpression(monitoringExpression.VarRef.AddressInfo, varrefType, (ushort)(expressionIndex + 1u), out errorText))
 								{
-									num++;
+									addedCount++;
 								}
 								else
 								{
@@ -690,7 +689,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 			{
 				// The request is sent only when at least one expression was added, so an empty
 				// read is never sent.
-				if (num > 0)
+				if (addedCount > 0)
 				{
 					IServiceWriter serviceWriter = monitoringServiceWriter.GetServiceWriter();
 					this._monitoringAsyncResult = this.OnlineDevice.BeginExecuteService(serviceWriter, new AsyncCallback(this.MonitoringCallback), null);
