@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-   public static class ProjectStructureExtensions_alm2
+   public static class ProjectStructureAddNode
    {
       /// <summary>Adds the object below the node, after its last child.</summary>
       public static IPSNode AddNode(this IPSNode node, Guid objectGuid, IObject obj, string stName)

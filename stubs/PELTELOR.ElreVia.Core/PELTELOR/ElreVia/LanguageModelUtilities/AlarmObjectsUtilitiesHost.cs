@@ -12,7 +12,7 @@ using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-   public static class ArchiveWriterMembers_al2
+   public static class ArchiveWriterCanonicalRepresentation
    {
       extension(IArchiveWriter3 writer)
       {
@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 namespace PELTELOR.ElreVia.Core.TargetSettings
 {
-   public static class RegisteredTargetSettingMembers_al2
+   public static class RegisteredTargetSettingRuntimeVersion
    {
       extension(IRegisteredTargetSetting setting)
       {
@@ -54,7 +54,7 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-   public static class CompiledApplicationQueryMembers_al2
+   public static class CompiledApplicationQueryInstancePaths
    {
       extension(ILMCompiledApplicationQuery query)
       {

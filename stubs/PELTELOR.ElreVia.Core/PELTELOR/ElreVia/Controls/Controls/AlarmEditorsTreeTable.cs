@@ -208,7 +208,7 @@ namespace PELTELOR.ElreVia.ImagePool
       public Exception ImageAccessException { get; set; }
    }
 
-   public static class ImagePoolExtensions_al3
+   public static class GlobalImagePoolObjectItems
    {
       /// <summary>Adds an item of the id at the end of a global image pool and returns it.</summary>
       public static IImagePoolItem AddImagePoolItem(this IGlobalImagePoolObject pool, string stId)
