@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>The builder calls of the safety NVL objects (639) in the form they make them.</summary>
-   public static class LanguageModelBuilderMembers_sf3
+   public static class LanguageModelBuilderSafetyMembers
    {
       /// <summary>An unsigned literal (a parameter id, a length): the builder's literal of the same bits.</summary>
       public static ILiteralExpression CreateLiteralExpression(this ILanguageModelBuilder builder, ISourcePosition position, ulong ulValue, TypeClass type)
@@ -39,7 +39,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
    /// <summary>The serialized values of a host object, as the safety mapping object (639) reads them through the
    /// object's base type.</summary>
-   public static class GenericObjectMembers_sf3
+   public static class GenericObjectSerializableValues
    {
       public static object GetSerializableValue(this GenericObject genericObject, string stValueName)
       {
@@ -83,7 +83,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
    }
 
    /// <summary>The tree table calls of the safety editors (639) in the form they make them.</summary>
-   public static class TreeTableMembers_sf3
+   public static class TreeTableSafetyMembers
    {
       /// <summary>All columns the same share of the width.</summary>
       public static void DistributeColumnWidths(this TreeTableView view)
@@ -107,7 +107,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    /// <summary>The language model manager calls of the safety application object (639) on the manager version its
    /// host access holds.</summary>
-   public static class LanguageModelManagerMembers_sf3
+   public static class LanguageModelManagerSafetyMembers
    {
       /// <summary>Whether the application's compiled code is up to date; bUpToDate tells the same.</summary>
       public static bool IsUpToDate(this ILanguageModelManager19 manager, System.Guid guidApplication, out bool bUpToDate)

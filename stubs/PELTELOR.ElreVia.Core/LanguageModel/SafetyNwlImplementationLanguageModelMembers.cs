@@ -3,7 +3,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    /// <summary>The language model manager's calls as the safety NWL implementation (639) makes them on the manager
    /// version it holds.</summary>
-   public static class SafetyNwlImplementationLanguageModelMembers_sf2
+   public static class SafetyNwlImplementationLanguageModelMembers
    {
       /// <summary>A new language model builder, where the manager's version creates them; else null.</summary>
       public static ILanguageModelBuilder CreateLanguageModelBuilder(this ILanguageModelManager19 manager)

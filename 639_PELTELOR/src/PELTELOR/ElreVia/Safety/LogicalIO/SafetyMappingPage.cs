@@ -630,7 +630,7 @@ public class SafetyMappingPage : AbstractSafetyLogicalIOPage,
 
     // Typing a letter, digit or underscore opens the editor with that character.
     if('_' == e.KeyChar || char.IsLetterOrDigit(e.KeyChar)){
-      PELTELOR.ElreVia.Controls.Controls.TreeTableMembers_sf3.BeginEdit(viewNode, nColumnIndex, e.KeyChar);
+      PELTELOR.ElreVia.Controls.Controls.TreeTableSafetyMembers.BeginEdit(viewNode, nColumnIndex, e.KeyChar);
     }
   }
 
