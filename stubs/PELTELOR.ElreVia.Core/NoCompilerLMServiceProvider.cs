@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    /// <summary>The language model services where no compiler plug-in is installed.</summary>
    [TypeGuid("{0B7C1E52-5C7F-4A0E-9B8E-3F1B2D6A9C41}")]
-   public sealed class NoCompilerLMServiceProvider_vst2 : ILMServiceProvider, ILMCachingService, ILMDownloadedApplicationService,
+   public sealed class NoCompilerLMServiceProvider : ILMServiceProvider, ILMCachingService, ILMDownloadedApplicationService,
       ILMCreatorService, ILMPreCompileService, ILMCompileService, ILMLanguageModelProviderService, ILMPreCompileSmartCodingService
    {
       private static NotSupportedException NoCompiler() => new NotSupportedException("No compiler is installed");
@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
       // Creating: the scanner reads identifiers; a builder needs the compiler.
       public ILanguageModelBuilder CreateLanguageModelBuilder() => throw NoCompiler();
-      public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => new IdentifierScanner_vst(stText);
+      public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => new IecIdentifierScanner(stText);
       public ITypeInfo TypeInfo => throw NoCompiler();
 
       // Downloaded and compiled applications: none is compiled, none is ever up to date, nothing is added late.
@@ -79,7 +79,7 @@ namespace PELTELOR.ElreVia.Core
    /// The stand-in's own system class: a part's or a test host's serves instead where there is one.
    /// </summary>
    [SystemInterface("PELTELOR.ElreVia.Core.IProjectManager")]
-   public sealed class StandaloneProjectManager_vst2 : IProjectManager
+   public sealed class StandaloneProjectManager : IProjectManager
    {
       private readonly List<IProject> _projects = new List<IProject>();
 
@@ -99,7 +99,7 @@ namespace PELTELOR.ElreVia.Core
       /// </summary>
       public IProject CreateProject(string stFolder, string stName, Guid[] attributes)
       {
-         var project = new CreatedProject_vst2(SystemInstances.ObjectMgr.CreateProject(stFolder), Path.Combine(stFolder, stName), attributes);
+         var project = new CreatedProject(SystemInstances.ObjectMgr.CreateProject(stFolder), Path.Combine(stFolder, stName), attributes);
          _projects.Add(project);
          if (Array.IndexOf(attributes, ProjectAttributes.Primary) >= 0)
          {
@@ -114,11 +114,11 @@ namespace PELTELOR.ElreVia.Core
    }
 
    /// <summary>A project that the stand-in project manager created: its object manager handle, path and attributes.</summary>
-   public sealed class CreatedProject_vst2 : IProject
+   public sealed class CreatedProject : IProject
    {
       private readonly Guid[] _attributes;
 
-      public CreatedProject_vst2(int nHandle, string stPath, Guid[] attributes)
+      public CreatedProject(int nHandle, string stPath, Guid[] attributes)
       {
          Handle = nHandle;
          Path = stPath;

@@ -87,7 +87,7 @@ namespace PELTELOR.ElreVia.Core
 
          /// <summary>The stand-in's own project manager creates an empty project in the object manager; another has no storage.</summary>
          public IProject CreateProject(string stFolder, string stName, params Guid[] attributes)
-            => projects is StandaloneProjectManager_vst2 manager ? manager.CreateProject(stFolder, stName, attributes) : throw NotHosted();
+            => projects is StandaloneProjectManager manager ? manager.CreateProject(stFolder, stName, attributes) : throw NotHosted();
       }
 
       extension(IProject project)

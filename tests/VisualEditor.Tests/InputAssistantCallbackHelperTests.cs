@@ -78,7 +78,7 @@ namespace VisualEditor.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILMServiceProvider")]
    public class TestLMServiceProvider : ILMServiceProvider
    {
-      private readonly NoCompilerLMServiceProvider_vst2 _host = new NoCompilerLMServiceProvider_vst2();
+      private readonly NoCompilerLMServiceProvider _host = new NoCompilerLMServiceProvider();
       public ILMCachingService CachingService => _host.CachingService;
       public ILMDownloadedApplicationService DownloadedApplicationService => _host.DownloadedApplicationService;
       public ILMCreatorService CreatorService => _host.CreatorService;

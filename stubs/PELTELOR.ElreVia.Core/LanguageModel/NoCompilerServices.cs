@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    /// <summary>The compiler version manager where no compiler plug-in is installed: no version to use, none reached.</summary>
    [TypeGuid("{6CF4ED9B-09EB-446A-AD5F-B5EE2291869A}")]
-   public sealed class NoCompilerVersionManager_vst : ICompilerVersionManager7
+   public sealed class NoCompilerVersionManager : ICompilerVersionManager7
    {
       // No compiler is there whose version could change.
       public event EventHandler<CompilerVersionChangedEventArgs> CompilerVersionChanged { add { } remove { } }
@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// context, nothing compiles; its scanner reads IEC identifiers (what the visual styles check names with).
    /// </summary>
    [TypeGuid("{9C5F48D0-7C8E-4B4E-8C6A-7BE7B0BD73E3}")]
-   public sealed class NoCompilerLanguageModelManager_vst : ILanguageModelManager22, ILanguageModelManager21, ILanguageModelManager, ILanguageModelBuild
+   public sealed class NoCompilerLanguageModelManager : ILanguageModelManager22, ILanguageModelManager21, ILanguageModelManager, ILanguageModelBuild
    {
       private static NotSupportedException NoCompiler() => new NotSupportedException("No compiler is installed");
 
@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       public event CompileEventHandler BeforeCompile { add { } remove { } }
       public event EventHandler AfterLazyLibraryLoad { add { } remove { } }
 
-      public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => new IdentifierScanner_vst(stText);
+      public IScanner CreateScanner(string stText, bool b1, bool b2, bool b3, bool b4) => new IecIdentifierScanner(stText);
 
       public IParser CreateParser(IScanner scanner) => throw NoCompiler();
       public IExpressionTypifier CreateTypifier(Guid guidApplication, int nPosition, bool b1, bool b2) => throw NoCompiler();
@@ -98,12 +98,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// A scanner of IEC identifiers: a letter or underscore, then letters, digits and underscores, no two underscores
    /// in a row unless allowed. Any other text is no token it knows.
    /// </summary>
-   internal sealed class IdentifierScanner_vst : IScanner
+   internal sealed class IecIdentifierScanner : IScanner
    {
       private string _stText;
       private int _nPosition;
 
-      internal IdentifierScanner_vst(string stText)
+      internal IecIdentifierScanner(string stText)
       {
          Initialize(stText);
       }
@@ -207,7 +207,7 @@ namespace PELTELOR.ElreVia.Core.Online
 {
    /// <summary>The online manager where no device can be reached: nothing is online, nothing logs in or downloads.</summary>
    [TypeGuid("{E2695EC6-364C-49F1-A28F-37CA561D4C0D}")]
-   public sealed class NoDeviceOnlineManager_vst : IOnlineManager2
+   public sealed class NoDeviceOnlineManager : IOnlineManager2
    {
       // No device or application is ever online here, so none of these is raised.
       public event AfterApplicationLoginEventHandler AfterApplicationLogin { add { } remove { } }
@@ -235,7 +235,7 @@ namespace PELTELOR.ElreVia.ImagePool
 {
    /// <summary>The vector image conversion service with no SVG renderer behind it: every rendering is refused.</summary>
    [TypeGuid("{35A02396-2C01-4B5E-97BF-1F6E14EDE90B}")]
-   public sealed class NoRendererVectorImageConversionService_vst : IVectorbasedImageConversionService
+   public sealed class NoRendererVectorImageConversionService : IVectorbasedImageConversionService
    {
       public System.Drawing.Image RenderVectorImageIntrinsicSize(string path)
       {
