@@ -132,7 +132,7 @@ namespace PELTELOR.ElreVia.VisualObject.CodeGeneration
 
 			IPOUDeclarationStatement pou = lmBuilder.CreatePOUDeclarationStatement(null, GetPOUOperator(), Name);
 			Debug.Assert(pou != null, "pou != null");
-			((IPOUDeclarationStatementKn2)pou).DeclarationLists = listStatements;
+			((ISettablePOUDeclarationStatement)pou).DeclarationLists = listStatements;
 
 			// For IntegratedVisuOnly units the extends and implements lists are never set.
 			if (!HasAttribute("IntegratedVisuOnly"))

@@ -19,19 +19,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>The builder member of the visual object's generators that no other builder version holds.</summary>
    [ReleasedInterface]
-   public interface ILanguageModelBuilderR2a
+   public interface ILanguageModelBuilderExpressionMessages
    {
       /// <summary>Attaches a compiler message to an expression.</summary>
       void CreateCompilerMessage(IExprementPosition position, IExpression expression, string stText, Severity severity, ShowAttribute show);
    }
 
    /// <summary>The member the visual object's code generators (666) call, handed on to the version that holds it.</summary>
-   public static class LanguageModelBuilderR2a
+   public static class LanguageModelBuilderExpressionMessages
    {
       extension(ILanguageModelBuilder3 builder)
       {
          public void CreateCompilerMessage(IExprementPosition position, IExpression expression, string stText, Severity severity, ShowAttribute show)
-            => ((ILanguageModelBuilderR2a)builder).CreateCompilerMessage(position, expression, stText, severity, show);
+            => ((ILanguageModelBuilderExpressionMessages)builder).CreateCompilerMessage(position, expression, stText, severity, show);
       }
    }
 }

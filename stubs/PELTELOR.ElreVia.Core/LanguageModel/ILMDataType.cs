@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>The generator calls the data type members on the builder and model it holds: they are the numbered versions above.</summary>
-   public static class LanguageModelDataTypeExtensions_vob3
+   public static class LanguageModelDataTypeExtensions
    {
       public static ILMDataType CreateDataType(this ILanguageModelBuilder3 builder, string stName, Guid guidObject)
       {

@@ -11,7 +11,7 @@ using PELTELOR.ElreVia.Core.Components;
 // In the components' namespace, which the plug-ins' service locators name.
 namespace PELTELOR.ElreVia.Core.Components
 {
-   public static class ComponentModelKn7
+   public static class SharedSingleInstanceProviderTypeGuid
    {
       extension<T>(ISharedSingleInstanceProvider<T> provider)
       {
@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-   public static class LanguageModelBuilderKn7
+   public static class LanguageModelBuilderSystemScopeExpression
    {
       extension(ILanguageModelBuilder6 builder)
       {

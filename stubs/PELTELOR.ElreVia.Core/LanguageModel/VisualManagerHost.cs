@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IEnumerable<ILMGlobVarlist> GlobalVariableLists { get; }
    }
 
-   public static class LanguageModelKn6
+   public static class VisualManagerLanguageModelMembers
    {
       extension(ILanguageModelBuilder3 builder)
       {

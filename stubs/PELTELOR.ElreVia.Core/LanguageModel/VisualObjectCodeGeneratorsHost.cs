@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
    /// <summary>The builder members of the visual object's generators that no other builder version holds.</summary>
    [ReleasedInterface]
-   public interface ILanguageModelBuilderKn2
+   public interface ILanguageModelBuilderCodeGenerators
    {
       /// <summary>The declaration of a function block instance with the assignments of its FB_init call.</summary>
       IStatement CreateInstanceVariableDeclarationStatement(IExprementPosition position, string stName, ICompiledType type, IExpression initValue, IDirectVariable address, List<IAssignmentExpression> fbInitAssignments);
@@ -46,7 +46,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>A POU declaration whose return type, base and declaration lists the generator sets.</summary>
-   public interface IPOUDeclarationStatementKn2 : IPOUDeclarationStatement
+   public interface ISettablePOUDeclarationStatement : IPOUDeclarationStatement
    {
       ICompiledType ReturnType { get; set; }
 
@@ -56,7 +56,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>The host's expression finder as the visual object's generator uses it.</summary>
-   public interface IExpressionFinderKn2 : IExpressionFinder
+   public interface IExpressionFinderVariableAccesses : IExpressionFinder
    {
       void Initialize(IExpressionFinderExceptionHandler handler);
 
@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// </summary>
    [TypeGuid("{5c0f3a52-8d2e-4b6a-9f41-2e0f1d000001}")]
    [SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.IExpressionFinder")]
-   public class HostExpressionFinder : IExpressionFinderKn2
+   public class HostExpressionFinder : IExpressionFinderVariableAccesses
    {
       private IExpressionFinderExceptionHandler _handler;
 
@@ -93,12 +93,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>The members the visual object's code generators (666) call, handed on to the versions that hold them.</summary>
-   public static class LanguageModelBuilderKn2
+   public static class VisualObjectCodeGeneratorMembers
    {
       extension(ILanguageModelBuilder builder)
       {
          public void SetExprementPosition(IExprementPosition position, IExpression expression)
-            => ((ILanguageModelBuilderKn2)builder).SetExprementPosition(position, expression);
+            => ((ILanguageModelBuilderCodeGenerators)builder).SetExprementPosition(position, expression);
 
          /// <summary>A FOR loop over one statement (a sequence is taken as it is, another statement is put in one).</summary>
          public IStatement CreateForStatement(ISourcePosition position, IAssignmentExpression init, IExpression upperBound, IExpression step, IStatement body)
@@ -109,22 +109,22 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       extension(ILanguageModelBuilder3 builder)
       {
          public IStatement CreateInstanceVariableDeclarationStatement(IExprementPosition position, string stName, ICompiledType type, IExpression initValue, IDirectVariable address, List<IAssignmentExpression> fbInitAssignments)
-            => ((ILanguageModelBuilderKn2)builder).CreateInstanceVariableDeclarationStatement(position, stName, type, initValue, address, fbInitAssignments);
+            => ((ILanguageModelBuilderCodeGenerators)builder).CreateInstanceVariableDeclarationStatement(position, stName, type, initValue, address, fbInitAssignments);
 
          public IStatement CreateVariableDeclarationStatement(IExprementPosition position, string stName, ICompiledType type, IExpression initValue, IDirectVariable address)
             => ((ILanguageModelBuilder5)builder).CreateVariableDeclarationStatement(position, stName, type, initValue, address);
 
          public IStatement CreateStructDeclaration(IExprementPosition position, string stName, IExpression optBase, ISequenceStatement optAttributes, ISequenceStatement members, int nFlags)
-            => ((ILanguageModelBuilderKn2)builder).CreateStructDeclaration(position, stName, optBase, optAttributes, members, nFlags);
+            => ((ILanguageModelBuilderCodeGenerators)builder).CreateStructDeclaration(position, stName, optBase, optAttributes, members, nFlags);
 
          public IExpression CreateMultipleIndexInitialisation(IExprementPosition position, IExpression count, IExpression initialization)
-            => ((ILanguageModelBuilderKn2)builder).CreateMultipleIndexInitialisation(position, count, initialization);
+            => ((ILanguageModelBuilderCodeGenerators)builder).CreateMultipleIndexInitialisation(position, count, initialization);
 
          public IVariableReference CreateDefineReference(IExprementPosition position, string stDefine)
-            => ((ILanguageModelBuilderKn2)builder).CreateDefineReference(position, stDefine);
+            => ((ILanguageModelBuilderCodeGenerators)builder).CreateDefineReference(position, stDefine);
 
          public IExpression CreateHasAttributeExpression(IExprementPosition position, IPouReference pou, string stAttribute)
-            => ((ILanguageModelBuilderKn2)builder).CreateHasAttributeExpression(position, pou, stAttribute);
+            => ((ILanguageModelBuilderCodeGenerators)builder).CreateHasAttributeExpression(position, pou, stAttribute);
 
          public IStatement CreateEmptyStatement()
             => builder.CreateEmptyStatement((IExprementPosition)null);
@@ -143,24 +143,24 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       {
          public ICompiledType ReturnType
          {
-            get => ((IPOUDeclarationStatementKn2)declaration).ReturnType;
-            set => ((IPOUDeclarationStatementKn2)declaration).ReturnType = value;
+            get => ((ISettablePOUDeclarationStatement)declaration).ReturnType;
+            set => ((ISettablePOUDeclarationStatement)declaration).ReturnType = value;
          }
 
          public List<IExpression> ExtendsList
          {
-            get => ((IPOUDeclarationStatementKn2)declaration).ExtendsList;
-            set => ((IPOUDeclarationStatementKn2)declaration).ExtendsList = value;
+            get => ((ISettablePOUDeclarationStatement)declaration).ExtendsList;
+            set => ((ISettablePOUDeclarationStatement)declaration).ExtendsList = value;
          }
       }
 
       extension(IExpressionFinder finder)
       {
          public void Initialize(IExpressionFinderExceptionHandler handler)
-            => ((IExpressionFinderKn2)finder).Initialize(handler);
+            => ((IExpressionFinderVariableAccesses)finder).Initialize(handler);
 
          public IEnumerable<IExpression> FindVariableAccesses(string stCode, bool bExpression)
-            => ((IExpressionFinderKn2)finder).FindVariableAccesses(stCode, bExpression);
+            => ((IExpressionFinderVariableAccesses)finder).FindVariableAccesses(stCode, bExpression);
       }
 
       extension(ILanguageModelManager manager)
@@ -175,17 +175,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    /// <summary>A literal expression with its value (bool, integer, real or string), as the visual object's generator reads it.</summary>
-   public interface ILiteralExpressionKn2 : ILiteralExpression
+   public interface ILiteralExpressionValue : ILiteralExpression
    {
       object Value { get; }
    }
 
-   public static class LiteralExpressionKn2
+   public static class LiteralExpressionValue
    {
       extension(ILiteralExpression literal)
       {
          /// <summary>The literal's value.</summary>
-         public object Value => ((ILiteralExpressionKn2)literal).Value;
+         public object Value => ((ILiteralExpressionValue)literal).Value;
       }
    }
 }

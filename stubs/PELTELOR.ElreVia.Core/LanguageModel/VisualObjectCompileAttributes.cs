@@ -39,7 +39,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>What the visual object's code generators (666) call on the builder, handed on to the versions that hold it.</summary>
-   public static class LanguageModelBuilderVob8
+   public static class LanguageModelBuilderStatementAndExpressionForms
    {
       extension(ILanguageModelBuilder builder)
       {

@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.ImagePool
       void SetLanguageModelGuids(Guid[] lmGuids);
    }
 
-   public static class R2bImagePool
+   public static class ImagePoolObjectLanguageModelGuids
    {
       extension(IImagePoolObject3 pool)
       {

@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.ImagePool
 namespace PELTELOR.ElreVia.Core.External
 {
    /// <summary>The checksum of a referenced file's content, as the visual object's converted images cache asks it.</summary>
-   public static class FileReferenceChecksum_kn5
+   public static class FileReferenceChecksum
    {
       /// <summary>The CRC-32 of the file's bytes (0 where the file cannot be read).</summary>
       public static long GetChecksum(this IFileReference fileReference)
@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.Core.External
 namespace PELTELOR.ElreVia.ImagePool
 {
    /// <summary>The image information of an image pool item (the stand-in's items are raster images).</summary>
-   public static class ImagePoolItemImageInfo_kn5
+   public static class ImagePoolItemImageInfoExtensions
    {
       public static IImageInfo CreateImageInfo(this IImagePoolItem3 item)
       {

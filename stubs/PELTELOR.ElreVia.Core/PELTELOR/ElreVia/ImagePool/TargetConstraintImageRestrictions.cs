@@ -63,7 +63,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// What the visual object's code generators (666) call on an ILanguageModelBuilder3, handed on to the builder
    /// interfaces of the stand-in that hold it (ILanguageModelBuilder5's parser and expressions, the CASE statements).
    /// </summary>
-   public static class LanguageModelBuilderVob5
+   public static class LanguageModelBuilderParseAndCaseForms
    {
       extension(ILanguageModelBuilder3 builder)
       {

@@ -13,22 +13,22 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
       void EvaluateArrayDimension(IArrayDimension dimension, out int iLower, out int iUpper);
    }
 
-   public static class PreCompileUtilitiesVob6
+   public static class PreCompileUtilitiesArrayDimensionEvaluator
    {
       extension(IPreCompileUtilities utilities)
       {
          /// <summary>An array dimension evaluator over the constant evaluator of the context.</summary>
          public IArrayDimensionEvaluator CreateArrayDimensionEvaluator(IEvaluationContext context)
-            => new ArrayDimensionEvaluatorVob6(utilities.CreateConstantEvaluator(context));
+            => new ConstantArrayDimensionEvaluator(utilities.CreateConstantEvaluator(context));
       }
    }
 
    /// <summary>Each bound's expression evaluated: a literal by its value, else as a constant of the context.</summary>
-   internal class ArrayDimensionEvaluatorVob6 : IArrayDimensionEvaluator
+   internal class ConstantArrayDimensionEvaluator : IArrayDimensionEvaluator
    {
       private readonly IConstantEvaluator _constantEvaluator;
 
-      internal ArrayDimensionEvaluatorVob6(IConstantEvaluator constantEvaluator)
+      internal ConstantArrayDimensionEvaluator(IConstantEvaluator constantEvaluator)
       {
          _constantEvaluator = constantEvaluator;
       }

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 
    /// <summary>The look-ups in the form the checker calls them on IPreCompileUtilities5, handed on to the utilities
    /// that hold them: none where they hold none.</summary>
-   public static class PreCompileUtilitiesKn4
+   public static class PreCompileUtilitiesTypeLookup
    {
       public static ICompiledType GetCompiledType(this IPreCompileUtilities5 pcu, string stType)
       {
