@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.Core
 {
-   public static class ObjectManagerExtensions_vel2
+   public static class ObjectManagerLoadProjectFinished
    {
       /// <summary>Whether the project finished loading; the objects still to load come back in the ref argument.</summary>
       public static bool IsLoadProjectFinished(this IObjectManager objectManager, int nProjectHandle, ref int nObjectsRemaining)
@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.Core
       }
    }
 
-   public static class LiteralConverterExtensions_vel2
+   public static class LiteralConverterRefForms
    {
       /// <summary>Parses an IEC integer literal into its value and type class.</summary>
       public static void GetInteger(this ILiteralConverter converter, string stLiteral, ref object value, ref TypeClass typeClass)

@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IScope GlobalSignatures(bool bWithLibraries);
    }
 
-   public static class LanguageModelManagerExtensions_vel8
+   public static class LanguageModelManagerGlobalSignatures
    {
       extension(ILanguageModelManager22 manager)
       {
@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 namespace PELTELOR.ElreVia.Controls.Controls
 {
-   public static class TreeTableModelExtensions_vel8
+   public static class TreeTableModelColumnEditor
    {
       extension(ITreeTableModel model)
       {

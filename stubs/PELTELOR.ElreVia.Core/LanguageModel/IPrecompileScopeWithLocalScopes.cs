@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       IPrecompileScope NewLocalScope(ISignature signature);
    }
 
-   public static class PrecompileScopeExtensions_vel6
+   public static class PrecompileScopeLocalScopes
    {
       extension(IPrecompileScope scope)
       {

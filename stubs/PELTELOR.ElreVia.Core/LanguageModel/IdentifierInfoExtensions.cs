@@ -3,7 +3,7 @@
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-   public static class IdentifierInfoExtensions_vel3
+   public static class IdentifierInfoExtensions
    {
       extension(IIdentifierInfo identifierInfo)
       {

@@ -2,7 +2,7 @@
 // element's constant evaluator (663) reads them through the older manager interface it holds.
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-   public static class LanguageModelManager21PrecompileContexts_vel14
+   public static class LanguageModelManager21PrecompileContexts
    {
       extension(ILanguageModelManager21 manager)
       {

@@ -4,7 +4,7 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 {
    /// <summary>The token replacer's question whether a text holds a token (the table delegate asks it of the row
    /// expressions' INDEX token), answered by the replacer's own token rule.</summary>
-   public static class TokenBasedReplacerExtensions_v670d
+   public static class TokenBasedReplacerExtensions
    {
       public static bool ContainsTokenInString(this ITokenBasedReplacer replacer, string stOrg, string stToken)
       {

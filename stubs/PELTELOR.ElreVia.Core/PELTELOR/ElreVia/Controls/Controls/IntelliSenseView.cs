@@ -82,7 +82,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
 namespace PELTELOR.ElreVia.LanguageModelUtilities
 {
-   public static class PreCompileUtilitiesVel5Members
+   public static class PreCompileUtilitiesProjectByLibNamespace
    {
       extension(IPreCompileUtilities3 utilities)
       {
@@ -111,7 +111,7 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-   public static class PreCompileServiceVel5Members
+   public static class PreCompileServiceFindSignatures
    {
       extension(ILMPreCompileService service)
       {
