@@ -1,17 +1,17 @@
 // Stand-in for host namespaces that the visual element repository (664/665) names only in using lines: no part
 // declares them, and nothing of them is called (placeholders so that the using lines stand).
-namespace PELTELOR.ElreVia.Core.Compression { public static class NamespaceDoc_ver { } }
-namespace PELTELOR.ElreVia.Core.DBOptionsAccess { public static class NamespaceDoc_ver { } }
-namespace PELTELOR.ElreVia.Core.LibraryAccess { public static class NamespaceDoc_ver { } }
-namespace PELTELOR.ElreVia.Core.OEMAccess { public static class NamespaceDoc_ver { } }
-namespace PELTELOR.ElreVia.Core.PlugIns { public static class NamespaceDoc_ver { } }
-namespace PELTELOR.ElreVia.Core.SecurityAccess { public static class NamespaceDoc_ver { } }
-namespace PELTELOR.ElreVia.Core.TypeAccess { public static class NamespaceDoc_ver { } }
-namespace PELTELOR.ElreVia.Core.Exceptions { public static class NamespaceDoc_ver { } }
-namespace PELTELOR.ElreVia.Core.ImagePool { public static class NamespaceDoc_ver { } }
-namespace PELTELOR.ElreVia.VisualObjectUtilities { public static class NamespaceDoc_ver { } }
-namespace PELTELOR.ElreVia.OEMAccess { public static class NamespaceDoc_ver { } }
-namespace PELTELOR.ElreVia.ExpressionDpHandlingTable { public static class NamespaceDoc_ver { } }
+namespace PELTELOR.ElreVia.Core.Compression { public static class VisualElementRepositoryNamespaceDoc { } }
+namespace PELTELOR.ElreVia.Core.DBOptionsAccess { public static class VisualElementRepositoryNamespaceDoc { } }
+namespace PELTELOR.ElreVia.Core.LibraryAccess { public static class VisualElementRepositoryNamespaceDoc { } }
+namespace PELTELOR.ElreVia.Core.OEMAccess { public static class VisualElementRepositoryNamespaceDoc { } }
+namespace PELTELOR.ElreVia.Core.PlugIns { public static class VisualElementRepositoryNamespaceDoc { } }
+namespace PELTELOR.ElreVia.Core.SecurityAccess { public static class VisualElementRepositoryNamespaceDoc { } }
+namespace PELTELOR.ElreVia.Core.TypeAccess { public static class VisualElementRepositoryNamespaceDoc { } }
+namespace PELTELOR.ElreVia.Core.Exceptions { public static class VisualElementRepositoryNamespaceDoc { } }
+namespace PELTELOR.ElreVia.Core.ImagePool { public static class VisualElementRepositoryNamespaceDoc { } }
+namespace PELTELOR.ElreVia.VisualObjectUtilities { public static class VisualElementRepositoryNamespaceDoc { } }
+namespace PELTELOR.ElreVia.OEMAccess { public static class VisualElementRepositoryNamespaceDoc { } }
+namespace PELTELOR.ElreVia.ExpressionDpHandlingTable { public static class VisualElementRepositoryNamespaceDoc { } }
 
 namespace PELTELOR.ElreVia.Core.Components
 {

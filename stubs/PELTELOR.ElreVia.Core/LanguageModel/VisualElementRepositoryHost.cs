@@ -12,7 +12,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    /// <summary>The language model manager's members the visual element repository calls.</summary>
-   public static class Vrep3LanguageModel
+   public static class VisualElementRepositoryLanguageModelMembers
    {
       private static ILMPreCompileService PreCompileService => ComponentManager.Singleton.GetSystemInstance<ILMServiceProvider>().PreCompileService;
 
@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
       PELTELOR.ElreVia.Core.Messages.IMessage[] GetAllMessages();
    }
 
-   public static class Vrep3Expressions
+   public static class ExprementAllMessages
    {
       extension(IExprement2 expression)
       {
@@ -115,7 +115,7 @@ namespace PELTELOR.ElreVia.ImagePool
       void Insert(int nIndex, IImagePoolItem2 item);
    }
 
-   public static class Vrep3ImagePool
+   public static class ImagePoolObjectInsert
    {
       extension(IImagePoolObject3 pool)
       {
