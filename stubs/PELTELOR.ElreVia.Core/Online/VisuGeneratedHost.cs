@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.Core.Online
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
    /// <summary>The language-model calls of the generated visualization (671) in the forms it makes them.</summary>
-   public static class VisuGeneratedLanguageModelCalls_671
+   public static class VisuGeneratedLanguageModelCalls
    {
       extension(ICompiledType type)
       {
@@ -72,7 +72,7 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 
    /// <summary>The pre-compile calls of the generated visualization (671). The stand-in keeps no evaluation contexts across
    /// projects and has no compiler, so there is no context, and no initial value of a variable is found.</summary>
-   public static class VisuGeneratedPreCompileCalls_671
+   public static class VisuGeneratedPreCompileCalls
    {
       extension(IPreCompileUtilities4 utilities)
       {
@@ -98,7 +98,7 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 
 namespace PELTELOR.ElreVia.ImagePool
 {
-   public static class VisuGeneratedImagePoolCalls_671
+   public static class VisuGeneratedImagePoolCalls
    {
       extension(IImagePoolObject imagePool)
       {
@@ -121,7 +121,7 @@ namespace PELTELOR.ElreVia.ImagePool
 
 namespace PELTELOR.ElreVia.Controls.Controls
 {
-   public static class VisuGeneratedNamedColorCalls_671
+   public static class VisuGeneratedNamedColorCalls
    {
       extension(object namedColor)
       {
