@@ -126,4 +126,4 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
    }
 }
 
-namespace PELTELOR.ElreVia.VisualElem.GuidedDialog { public static class NamespaceDoc_tr { } }
+namespace PELTELOR.ElreVia.VisualElem.GuidedDialog { public static class TrendRecordingNamespaceDoc { } }

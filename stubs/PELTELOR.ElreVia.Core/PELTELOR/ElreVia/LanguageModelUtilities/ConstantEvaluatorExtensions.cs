@@ -2,7 +2,7 @@
 // form of another version.
 namespace PELTELOR.ElreVia.LanguageModelUtilities
 {
-   public static class ConstantEvaluatorExtensions_tr2
+   public static class ConstantEvaluatorExtensions
    {
       /// <summary>
       /// The value of a constant given by its name (the trace axis' minimum/maximum variable): handed on to the

@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 
 namespace PELTELOR.ElreVia
 {
-   public static class ParamHelperExtensions_tr1
+   public static class ParamHelperParameters
    {
       public static bool ParameterExists(this PELTELOR.ElreVia.LanguageModelUtilities.IParamHelper helper, string stParamLoc)
       {

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 
 namespace PELTELOR.ElreVia
 {
-   public static class ParamHelperExtensions_kn1
+   public static class ParamHelperVisibleName
    {
       /// <summary>The display path of a parameter location, through a helper of the version that gives it.</summary>
       public static string VisibleName(this PELTELOR.ElreVia.LanguageModelUtilities.IParamHelper helper, string stParamLoc, bool bFlag)
