@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		string VisibleName(string stParamLoc, bool bWithDevice);
 	}
 
-	public static class ParamHelperExtensions_tr2
+	public static class ParamHelperExtensions
 	{
 		/// <summary>Resolves the parameter location through a helper of the version that can.</summary>
 		public static IParamInfo GetParamInfo(this IParamHelper helper, string stParamLoc) => ((IParamHelper2)helper).GetParamInfo(stParamLoc);
