@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.Core.External
    }
 
    /// <summary>The file reference manager's directory lists, kept per system folder guid.</summary>
-   public static class FileReferenceManagerExtensions_ved5
+   public static class FileReferenceManagerDirectoryLists
    {
       private sealed class DirectoryList : IDirectoryList
       {

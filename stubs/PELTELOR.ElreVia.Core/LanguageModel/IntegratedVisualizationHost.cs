@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    /// <summary>The date and time literals of a scanned token: D#2024-01-31, DT#2024-01-31-12:30:00.5,
    /// TOD#12:30:00.5 (also with the long prefixes DATE#, DATE_AND_TIME#, TIME_OF_DAY#); the value is left as it was and
    /// bHasFailed set where the text is no such literal. A time of day is a DateTime on the first day (0001-01-01).</summary>
-   public static class ScannerExtensions_ed4
+   public static class ScannerDateAndTimeLiterals
    {
       private static readonly string[] s_dateFormats = { "yyyy-M-d" };
       private static readonly string[] s_dateAndTimeFormats = { "yyyy-M-d-H:m:s.FFFFFFF", "yyyy-M-d-H:m:s", "yyyy-M-d-H:m" };
@@ -64,7 +64,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>Whether a type class is a number: an integer or a real.</summary>
-   public static class TypeInfoExtensions_ed4
+   public static class TypeInfoIsNumber
    {
       public static bool IsNumber(this ITypeInfo typeInfo, TypeClass typeClass)
       {

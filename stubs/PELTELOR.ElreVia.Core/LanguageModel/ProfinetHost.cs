@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
    }
 
    /// <summary>The converters' call forms of other versions (the PROFINET IO configuration, 279).</summary>
-   public static class LiteralConverterExtensions_pn3
+   public static class LiteralConverterProfinetForms
    {
       /// <summary>A TIME literal ("T#1d2h3m4s5ms") of that many milliseconds.</summary>
       public static string GetDuration(this IConverterToIEC converter, long milliseconds)

@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia
 {
-   public static class GenericObjectCloning_ved2
+   public static class GenericObjectCloning
    {
       extension(IGenericObject obj)
       {

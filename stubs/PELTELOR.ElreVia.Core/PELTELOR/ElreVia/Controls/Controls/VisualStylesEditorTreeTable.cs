@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
       }
    }
 
-   public static class TreeTableExtensions_sty2
+   public static class TreeTableVisualStylesMembers
    {
       /// <summary>Whether the renderer asks for a tool tip on the cell: the stand-in's renderers never do.</summary>
       public static bool NeedsTooltip(this ITreeTableViewRenderer2 renderer, TreeTableViewNode node, int nColumnIndex)
