@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.Core.Online;
 
 namespace PELTELOR.ElreVia.Core
 {
-   public static class OnlineManagerGatewayByName_w504
+   public static class OnlineManagerGatewayByName
    {
       /// <summary>The gateway of that name; null where the manager has no gateway configuration or no gateway of the name.</summary>
       public static IGateway GetGateway(this IOnlineManager manager, string stGatewayName)

@@ -5,7 +5,7 @@ using System.Diagnostics;
 
 namespace PELTELOR.ElreVia.Core
 {
-   public static class SystemInstancesOfLes3
+   public static class SystemInstancesOfTheLesAdapter
    {
       extension(SystemInstances)
       {

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.Core.Components
 {
-   public static class PlugInCacheWz
+   public static class PlugInCacheTypesByInterface
    {
       extension(PlugInCache cache)
       {
@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.Core.Components
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-   public static class SerializableValuesWz
+   public static class PropertySerializableValues
    {
       extension(IObjectProperty property)
       {
