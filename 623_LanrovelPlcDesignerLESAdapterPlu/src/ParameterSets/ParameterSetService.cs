@@ -26,7 +26,7 @@ namespace Lanrovel.PlcDesigner.LESAdapter.Plugin.ParameterSets
         }
     }
 
-    internal static class EssentialOfLes3
+    internal static class EssentialMembers
     {
         extension(SystemInstances)
         {
