@@ -317,22 +317,22 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin
             // with no type filter, and the type argument is dropped.
             var metaObject = FindParentApplication(projectHandle, objectGuid);
             if (metaObject == null) return FindUniqueObjectName(projectHandle, baseName);
-            var num = 1;
-            var str = baseName + num;
+            var suffix = 1;
+            var candidateName = baseName + suffix;
             // The search is scoped to the parent application, so a name used under another
             // application still counts as free. Once the counter reaches int.MaxValue, an "X" is
             // appended to the base and counting restarts at 1.
-            while (!IsApplicationUniqueObjectName(projectHandle, metaObject.ObjectGuid, str, type))
+            while (!IsApplicationUniqueObjectName(projectHandle, metaObject.ObjectGuid, candidateName, type))
             {
-                ++num;
-                str = baseName + num;
-                if (num == int.MaxValue)
+                ++suffix;
+                candidateName = baseName + suffix;
+                if (suffix == int.MaxValue)
                 {
                     baseName += "X";
-                    num = 1;
+                    suffix = 1;
                 }
             }
-            return str;
+            return candidateName;
         }
 
         internal static string FindDeviceUniqueObjectName(int projectHandle, Guid objectGuid, string baseName, Type type)
@@ -341,19 +341,19 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin
             // If the object has no parent device, uniqueness falls back to the whole project, and
             // the type argument is ignored.
             if (metaObject == null) return FindUniqueObjectName(projectHandle, baseName);
-            var num = 1;
-            var str = baseName + num;
-            while (!IsDeviceUniqueObjectName(projectHandle, metaObject.ObjectGuid, str, type))
+            var suffix = 1;
+            var candidateName = baseName + suffix;
+            while (!IsDeviceUniqueObjectName(projectHandle, metaObject.ObjectGuid, candidateName, type))
             {
-                ++num;
-                str = baseName + num;
-                if (num == int.MaxValue)
+                ++suffix;
+                candidateName = baseName + suffix;
+                if (suffix == int.MaxValue)
                 {
                     baseName += "X";
-                    num = 1;
+                    suffix = 1;
                 }
             }
-            return str;
+            return candidateName;
         }
 
         internal static string FindUniqueObjectName(int projectHandle, string baseName)
@@ -363,45 +363,45 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin
 
         internal static string FindUniqueObjectName(int projectHandle, string baseName, Type type)
         {
-            var num = 1;
-            var str = baseName + num;
-            while (!IsUniqueObjectName(projectHandle, str, type))
+            var suffix = 1;
+            var candidateName = baseName + suffix;
+            while (!IsUniqueObjectName(projectHandle, candidateName, type))
             {
-                ++num;
-                str = baseName + num;
-                if (num == int.MaxValue)
+                ++suffix;
+                candidateName = baseName + suffix;
+                if (suffix == int.MaxValue)
                 {
-                    str = baseName;
+                    candidateName = baseName;
                     break;
                 }
             }
-            return str;
+            return candidateName;
         }
 
         internal static string GetUniqueFileName(int projectHandle, string fileName)
         {
-            var num = 1;
+            var suffix = 1;
             // Only the last extension is removed. "x.lcp.bak" becomes "x.lcp", which still
             // contains a dot.
             if (fileName.Contains(".")) fileName = fileName.Substring(0, fileName.LastIndexOf('.'));
             while (!IsUniqueObjectName(projectHandle, fileName))
             {
                 if (fileName.Contains("_")) fileName = fileName.Substring(0, fileName.IndexOf("_", StringComparison.OrdinalIgnoreCase));
-                fileName = fileName + "_" + num;
-                ++num;
+                fileName = fileName + "_" + suffix;
+                ++suffix;
             }
             return fileName;
         }
 
         internal static string GetUniqueFileName(int projectHandle, string fileName, List<string> excludeList)
         {
-            var num = 1;
+            var suffix = 1;
             if (fileName.Contains(".")) fileName = fileName.Substring(0, fileName.LastIndexOf('.'));
             while (!IsUniqueObjectName(projectHandle, fileName) || excludeList.Contains(fileName))
             {
                 if (fileName.Contains("_")) fileName = fileName.Substring(0, fileName.IndexOf("_", StringComparison.OrdinalIgnoreCase));
-                fileName = fileName + "_" + num;
-                ++num;
+                fileName = fileName + "_" + suffix;
+                ++suffix;
             }
             return fileName;
         }
@@ -432,10 +432,10 @@ namespace Lanrovel.PlcDesigner.CamEditor.Plugin
             if (accessProperty == null || PermissionSpecifiedInGroups(accessProperty, groups, permission).Count == 0)
                 return ipsNode.ParentNode == null || HasPermission(projectHandle, ipsNode.ParentNode.ObjectGuid, permission);
             var permissionId = accessProperty.GetPermissionId(ObjectPermissionKindConverter.ToString(permission));
-            var list = PermissionSpecifiedInGroups(accessProperty, groups, permission);
+            var specifyingGroups = PermissionSpecifiedInGroups(accessProperty, groups, permission);
             // Owner groups pass unconditionally. Any other group that states the permission passes
             // only if the permission is granted to it.
-            return list.Count == 0 || list.Any((groupId => accessProperty.IsPermissionGranted(groupId.Id, permissionId) || groupId.IsOwnerGroup));
+            return specifyingGroups.Count == 0 || specifyingGroups.Any((group => accessProperty.IsPermissionGranted(group.Id, permissionId) || group.IsOwnerGroup));
         }
 
         private static List<IGroup> PermissionSpecifiedInGroups(IObjectAccessProperty accessProperty, IEnumerable<IGroup> groups, ObjectPermissionKind permission)
