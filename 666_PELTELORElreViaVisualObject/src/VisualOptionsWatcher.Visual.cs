@@ -3,8 +3,7 @@ using PELTELOR.ElreVia.Core.Options;
 namespace PELTELOR.ElreVia.VisualObject
 {
     /// <summary>
-    /// The options that name the styles' utilities and the visual manager's background images (out
-    /// for now with APEnvironment.Visual.cs and VisualManagerObjectFactory.cs).
+    /// The options that name the styles' utilities and the visual manager's background images.
     /// </summary>
     internal partial class VisualOptionsWatcher
     {
