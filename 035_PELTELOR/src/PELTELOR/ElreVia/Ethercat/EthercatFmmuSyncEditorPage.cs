@@ -462,8 +462,8 @@ namespace PELTELOR.ElreVia.Ethercat
         private string[] BuildFMMUString(ETCStructMMUChannel mmu)
         {
                       
-            IConverterToIEC del = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
-            IConverterToIEC num = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+            IConverterToIEC hexConverter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+            IConverterToIEC decConverter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
 
             // Bit 0 of byAccess adds "R" and bit 1 adds "W". Any nonzero dwFlags adds "E". So
             // byAccess 3 with dwFlags 0 gives "RW".
@@ -473,12 +473,12 @@ namespace PELTELOR.ElreVia.Ethercat
             if (mmu.dwFlags > 0) access += "E";
             
             return new string[] {
-                del.GetInteger(mmu.dwGlobStartAdr, TypeClass.DWord),
-                num.GetInteger(mmu.uiLength, TypeClass.UInt),
-                num.GetInteger(mmu.byStartBit, TypeClass.Byte),
-                num.GetInteger(mmu.byEndBit, TypeClass.Byte),
-                del.GetInteger(mmu.uiPhysStartAdr, TypeClass.UInt),
-                num.GetInteger(mmu.byLogicalStartBit, TypeClass.Byte),
+                hexConverter.GetInteger(mmu.dwGlobStartAdr, TypeClass.DWord),
+                decConverter.GetInteger(mmu.uiLength, TypeClass.UInt),
+                decConverter.GetInteger(mmu.byStartBit, TypeClass.Byte),
+                decConverter.GetInteger(mmu.byEndBit, TypeClass.Byte),
+                hexConverter.GetInteger(mmu.uiPhysStartAdr, TypeClass.UInt),
+                decConverter.GetInteger(mmu.byLogicalStartBit, TypeClass.Byte),
                 access
             };
         }
@@ -595,8 +595,8 @@ namespace PELTELOR.ElreVia.Ethercat
             int nSyncNumber = SyncManager.GetNumberofSyncManagers(con);
             if (nSyncNumber >= 0x10) return false;
 
-            IConverterToIEC del = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
-            IConverterToIEC num = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+            IConverterToIEC hexConverter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+            IConverterToIEC decConverter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
 
             IParameterSection2 pS = null;
             IParameterSet2 ps = null;
@@ -624,22 +624,22 @@ namespace PELTELOR.ElreVia.Ethercat
                     ChannelType.None, "localTypes:TSyncMgr", pS);
                 if (syncpara != null)
                 {
-                    ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_PHYSADDR].Value = del.GetInteger(sync.uiPhysStartAdr, TypeClass.UInt);
-                    ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_LENGTH].Value = num.GetInteger(sync.uiLength, TypeClass.UInt);
-                    ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_FLAGTYPE].Value = del.GetInteger(sync.byFlagTypeDir, TypeClass.Byte);
-                    ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_FLAGEVENT].Value = num.GetInteger(sync.byFlagEvent, TypeClass.Byte);
-                    ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_FLAGCTRL].Value = num.GetInteger(sync.byFlagCtrl, TypeClass.Byte);
-                    ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_TYPE].Value = num.GetInteger(sync.byType, TypeClass.Byte);
+                    syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_PHYSADDR].Value = hexConverter.GetInteger(sync.uiPhysStartAdr, TypeClass.UInt);
+                    syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_LENGTH].Value = decConverter.GetInteger(sync.uiLength, TypeClass.UInt);
+                    syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_FLAGTYPE].Value = hexConverter.GetInteger(sync.byFlagTypeDir, TypeClass.Byte);
+                    syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_FLAGEVENT].Value = decConverter.GetInteger(sync.byFlagEvent, TypeClass.Byte);
+                    syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_FLAGCTRL].Value = decConverter.GetInteger(sync.byFlagCtrl, TypeClass.Byte);
+                    syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_TYPE].Value = decConverter.GetInteger(sync.byType, TypeClass.Byte);
                     // The virtual and op-only sub-elements are written only when the parameter
                     // type has them.
-                    if (((IParameter)syncpara).SubElements.Contains(ETCConstants.ETC_PARAMETER_SYNC_VIRTUAL))
-                        ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_VIRTUAL].Value = num.GetInteger(sync.byVirtual, TypeClass.Byte);
-                    if (((IParameter)syncpara).SubElements.Contains(ETCConstants.ETC_PARAMETER_SYNC_OPONLY))
-                       ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_OPONLY].Value = num.GetInteger(sync.byOpOnly, TypeClass.Byte);
+                    if (syncpara.SubElements.Contains(ETCConstants.ETC_PARAMETER_SYNC_VIRTUAL))
+                        syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_VIRTUAL].Value = decConverter.GetInteger(sync.byVirtual, TypeClass.Byte);
+                    if (syncpara.SubElements.Contains(ETCConstants.ETC_PARAMETER_SYNC_OPONLY))
+                       syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_OPONLY].Value = decConverter.GetInteger(sync.byOpOnly, TypeClass.Byte);
                 }
             }
 
-            ((IParameter)con.HostParameterSet.GetParameter(ETCConstants.ETC_SYNCMANPARAADR)).Value = (nSyncNumber + 1).ToString();
+            con.HostParameterSet.GetParameter(ETCConstants.ETC_SYNCMANPARAADR).Value = (nSyncNumber + 1).ToString();
 
             return true;
         }
@@ -662,23 +662,23 @@ namespace PELTELOR.ElreVia.Ethercat
                 Debug.Assert(false);
                 return false;
             }
-            IConverterToIEC del = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
-            IConverterToIEC num = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+            IConverterToIEC hexConverter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+            IConverterToIEC decConverter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
 
             IParameter syncpara = con.HostParameterSet.GetParameter(ETCConstants.ETC_SYNCMANPARAADR + (uint)nPos + 1);
 
             try
             {
-                ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_PHYSADDR].Value = del.GetInteger(sync.uiPhysStartAdr, TypeClass.UInt);
-                ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_LENGTH].Value = num.GetInteger(sync.uiLength, TypeClass.UInt);
-                ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_FLAGTYPE].Value = del.GetInteger(sync.byFlagTypeDir, TypeClass.Byte);
-                ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_FLAGEVENT].Value = num.GetInteger(sync.byFlagEvent, TypeClass.Byte);
-                ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_FLAGCTRL].Value = num.GetInteger(sync.byFlagCtrl, TypeClass.Byte);
-                ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_TYPE].Value = num.GetInteger(sync.byType, TypeClass.Byte);
-                if (((IParameter)syncpara).SubElements.Contains(ETCConstants.ETC_PARAMETER_SYNC_VIRTUAL))
-                    ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_VIRTUAL].Value = num.GetInteger(sync.byVirtual, TypeClass.Byte);
-                if (((IParameter)syncpara).SubElements.Contains(ETCConstants.ETC_PARAMETER_SYNC_OPONLY))
-                    ((IParameter)syncpara).SubElements[ETCConstants.ETC_PARAMETER_SYNC_OPONLY].Value = num.GetInteger(sync.byOpOnly, TypeClass.Byte);
+                syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_PHYSADDR].Value = hexConverter.GetInteger(sync.uiPhysStartAdr, TypeClass.UInt);
+                syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_LENGTH].Value = decConverter.GetInteger(sync.uiLength, TypeClass.UInt);
+                syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_FLAGTYPE].Value = hexConverter.GetInteger(sync.byFlagTypeDir, TypeClass.Byte);
+                syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_FLAGEVENT].Value = decConverter.GetInteger(sync.byFlagEvent, TypeClass.Byte);
+                syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_FLAGCTRL].Value = decConverter.GetInteger(sync.byFlagCtrl, TypeClass.Byte);
+                syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_TYPE].Value = decConverter.GetInteger(sync.byType, TypeClass.Byte);
+                if (syncpara.SubElements.Contains(ETCConstants.ETC_PARAMETER_SYNC_VIRTUAL))
+                    syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_VIRTUAL].Value = decConverter.GetInteger(sync.byVirtual, TypeClass.Byte);
+                if (syncpara.SubElements.Contains(ETCConstants.ETC_PARAMETER_SYNC_OPONLY))
+                    syncpara.SubElements[ETCConstants.ETC_PARAMETER_SYNC_OPONLY].Value = decConverter.GetInteger(sync.byOpOnly, TypeClass.Byte);
             }
             catch (Exception ex)
             {
@@ -704,9 +704,9 @@ namespace PELTELOR.ElreVia.Ethercat
                 con.HostParameterSet.RemoveParameter(ETCConstants.ETC_SYNCMANPARAADR + (uint)nPos + 1);
 
                 int currPosition; 
-                int.TryParse(((IParameter)con.HostParameterSet.GetParameter(ETCConstants.ETC_SYNCMANPARAADR)).Value, out currPosition);
+                int.TryParse(con.HostParameterSet.GetParameter(ETCConstants.ETC_SYNCMANPARAADR).Value, out currPosition);
 
-                ((IParameter)con.HostParameterSet.GetParameter(ETCConstants.ETC_SYNCMANPARAADR)).Value = (currPosition -1).ToString();
+                con.HostParameterSet.GetParameter(ETCConstants.ETC_SYNCMANPARAADR).Value = (currPosition -1).ToString();
             }
             else
             {
@@ -720,10 +720,10 @@ namespace PELTELOR.ElreVia.Ethercat
                 // re-added at base+1..base+3, and the count ends at 3.
                 for (uint i = 0; i < nSyncNumber; i++)
                 {
-                    con.HostParameterSet.RemoveParameter(ETCConstants.ETC_SYNCMANPARAADR + (uint)i + 1);
+                    con.HostParameterSet.RemoveParameter(ETCConstants.ETC_SYNCMANPARAADR + i + 1);
                 }
 
-                ((IParameter)con.HostParameterSet.GetParameter(ETCConstants.ETC_SYNCMANPARAADR)).Value = 0.ToString();
+                con.HostParameterSet.GetParameter(ETCConstants.ETC_SYNCMANPARAADR).Value = 0.ToString();
 
                 for (int i = 0; i < nSyncNumber; i++)
                 {
@@ -736,8 +736,8 @@ namespace PELTELOR.ElreVia.Ethercat
 
         private string[] BuildSyncString(ETCStructSyncChannel sync)
         {
-            IConverterToIEC del = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
-            IConverterToIEC num = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
+            IConverterToIEC hexConverter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
+            IConverterToIEC decConverter = (IConverterToIEC)APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal);
 
             string use = "";
             // byType codes map to display names; any unlisted code is shown as unknown.
@@ -774,7 +774,7 @@ namespace PELTELOR.ElreVia.Ethercat
             ulong erg;
             erg = sync.byFlagTypeDir;
             if (sync.byFlagCtrl != 0) erg |= 0x10000;
-            size = del.GetInteger(erg, TypeClass.UDInt);
+            size = hexConverter.GetInteger(erg, TypeClass.UDInt);
             size += " (";
             if ((sync.byFlagTypeDir & 0x02) != 0)
             {
@@ -805,8 +805,8 @@ namespace PELTELOR.ElreVia.Ethercat
             size += ")";
 
             return new string[] {
-                del.GetInteger(sync.uiPhysStartAdr, TypeClass.UInt),
-                num.GetInteger(sync.uiLength, TypeClass.UInt),
+                hexConverter.GetInteger(sync.uiPhysStartAdr, TypeClass.UInt),
+                decConverter.GetInteger(sync.uiLength, TypeClass.UInt),
                 size,
                 use
             };
