@@ -1375,15 +1375,15 @@ namespace PELTELOR.ElreVia.Ethercat
         /// <param name="items"></param>
         internal static void CalcAutoSdos(int iMasterCycleTime, ref bool bSave, List<SDOITEM> items)
         {
-            LList<SDOITEM> list = new LList<SDOITEM>(); // cycle times
-            LList<SDOITEM> list2 = new LList<SDOITEM>(); // interpolation indices
-            LList<SDOITEM> list3 = new LList<SDOITEM>(); // sm2 base time
+            LList<SDOITEM> cycleTimeItems = new LList<SDOITEM>(); // cycle times
+            LList<SDOITEM> interpolationIndexItems = new LList<SDOITEM>(); // interpolation indices
+            LList<SDOITEM> baseTimeItems = new LList<SDOITEM>(); // sm2 base time
 
-            List<SDOITEM> list4 = new List<SDOITEM>();
-            list4.AddRange(items);
+            List<SDOITEM> allItems = new List<SDOITEM>();
+            allItems.AddRange(items);
 
             // Finds interpolation indices
-            foreach (SDOITEM item in list4)
+            foreach (SDOITEM item in allItems)
             {
                 // This matches 0x60C2 and every index that differs from it by a multiple of 0x800.
                 // uiIndex is unsigned, so indices below 0x60C2 wrap around, and those that wrap to
@@ -1391,18 +1391,18 @@ namespace PELTELOR.ElreVia.Ethercat
                 if ((item.uiIndex - 0x60C2) % 0x800 == 0)
                 {
                     if (item.usSubIndex == 1)
-                        list.Add(item);
+                        cycleTimeItems.Add(item);
                     if (item.usSubIndex == 2)
-                        list2.Add(item);
+                        interpolationIndexItems.Add(item);
                 }
                 if (item.uiIndex >= 0x1C30 && item.uiIndex <= 0x1C3F && item.usSubIndex == 2)
-                    list3.Add(item);
+                    baseTimeItems.Add(item);
             }
 
             // Should mailbox 2 base time exists, set the new cycle time
-            if (list3.Any())
+            if (baseTimeItems.Any())
             {
-                foreach (SDOITEM item in list3)
+                foreach (SDOITEM item in baseTimeItems)
                 {
                     // The master cycle time is multiplied by 1000 for the sub-index 2 entries in
                     // 0x1C30..0x1C3F. Example: 1000 is written as "1000000".
@@ -1416,7 +1416,7 @@ namespace PELTELOR.ElreVia.Ethercat
             }
 
             // Calculate new interpolation index and set cycle times
-            if (list.Any())
+            if (cycleTimeItems.Any())
             {
                 // Interpolation index is floor(log10(cycle)) - 6, and the cycle value written is
                 // cycle / 10^(6+index). Example: 4000 gives log10 3.6, so index -3, factor 1,
@@ -1442,7 +1442,7 @@ namespace PELTELOR.ElreVia.Ethercat
                 if (iCycleTime != 0)
                 {
                     // Change cycle time
-                    foreach (SDOITEM item in list)
+                    foreach (SDOITEM item in cycleTimeItems)
                     {
                         string val = iCycleTime.ToString();
                         if (item.sValue != val)
@@ -1454,14 +1454,14 @@ namespace PELTELOR.ElreVia.Ethercat
 
                     // Change interpolation times if exists
                     // Copy missing index 2s
-                    if (list2.Count != list.Count && iInterpolationIndex != (sbyte)-3)
+                    if (interpolationIndexItems.Count != cycleTimeItems.Count && iInterpolationIndex != -3)
                     {
-                        foreach (SDOITEM item in list)
+                        foreach (SDOITEM item in cycleTimeItems)
                         {
                             bool bFound = true;
-                            foreach (SDOITEM item2 in list2)
+                            foreach (SDOITEM interpolationItem in interpolationIndexItems)
                             {
-                                if (item2.uiIndex == item.uiIndex && item2.usSubIndex == 0x2)
+                                if (interpolationItem.uiIndex == item.uiIndex && interpolationItem.usSubIndex == 0x2)
                                     bFound = false;
                             }
 
@@ -1481,7 +1481,7 @@ namespace PELTELOR.ElreVia.Ethercat
                             }
                         }
                     }
-                    foreach (SDOITEM item in list2)
+                    foreach (SDOITEM item in interpolationIndexItems)
                     {
                         string sInterpolationIndex = ((byte)iInterpolationIndex).ToString();
                         if (sInterpolationIndex != item.sValue)
