@@ -131,8 +131,8 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 						if (sel.WorkObject == null && sel.IndexCurrentNetwork != -1)
 						{
 							INetwork[] networkList = picob.NetworkList;
-							int num = -1;
-							LList<int> lList = new LList<int>();
+							int firstIndex = -1;
+							LList<int> removedIndices = new LList<int>();
 							for (int i = 0; i < networkList.Length; i++)
 							{
 								INetwork network = networkList[i];
@@ -146,43 +146,43 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 										// is about to vanish, so it is dropped.
 										if (_startPointSel != null && ((INWLItem)_startPointSel.CurrentNetwork).Id == ((INWLItem) network).Id)
 											_startPointSel = null;
-										if (num == -1)
+										if (firstIndex == -1)
 										{
-											// num records the first removed index, which is where
+											// firstIndex records the first removed index, which is where
 											// the selection should land afterwards.
-											num = i;
+											firstIndex = i;
 										}
-										lList.Add(i);
+										removedIndices.Add(i);
 									}
 								}
 							}
-							if (num == -1)
+							if (firstIndex == -1)
 							{
 								// No network matched the selection, so the selection stays on the
 								// current network.
-								num = sel.IndexCurrentNetwork;
+								firstIndex = sel.IndexCurrentNetwork;
 							}
-							if (lList.Count > 0)
+							if (removedIndices.Count > 0)
 							{
-								PerformAction(new RemoveMultipleNetworksAction(this, lList));
+								PerformAction(new RemoveMultipleNetworksAction(this, removedIndices));
 							}
 							// The list has changed after the removal, so it is re-read. If the old
 							// first index is now past the end, it is clamped to the last network.
-							// An empty list leaves num at -1 and nothing is selected.
+							// An empty list leaves firstIndex at -1 and nothing is selected.
 							picob = GetImplementationObject(false);
-							int num2 = picob.NetworkList.Length;
-							if (num >= num2)
+							int networkCount = picob.NetworkList.Length;
+							if (firstIndex >= networkCount)
 							{
-								num = num2 - 1;
+								firstIndex = networkCount - 1;
 							}
-							long num3 = -1L;
-							if (num >= 0)
+							long networkId = -1L;
+							if (firstIndex >= 0)
 							{
-								num3 = ((INWLItem)picob.GetNetwork(num)).Id;
+								networkId = ((INWLItem)picob.GetNetwork(firstIndex)).Id;
 							}
-							if (num3 != -1L)
+							if (networkId != -1L)
 							{
-								Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(num3, 0), (short)0), -1);
+								Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(networkId, 0), (short)0), -1);
 								return;
 							}
 							return;
@@ -198,17 +198,17 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 							int[] iLStatementSelection = GetILStatementSelection(networkWithIL);
 							if (iLStatementSelection.Length != 0)
 							{
-								// num4 tracks the focused line index. Each removed line before it
+								// focusedLine tracks the focused line index. Each removed line before it
 								// shifts the index down by one.
-								int num4 = sel.IndexInParent;
+								int focusedLine = sel.IndexInParent;
 								// Lines are removed from the highest index down so that earlier
 								// indices stay valid. Example: with lines {1,3} selected and focus
 								// 5, removing 3 and then 1 gives focus 3.
 								for (int k = iLStatementSelection.Length - 1; k >= 0; k--)
 								{
-									if (iLStatementSelection[k] < num4)
+									if (iLStatementSelection[k] < focusedLine)
 									{
-										num4--;
+										focusedLine--;
 									}
 									networkWithIL.RemoveILLine(iLStatementSelection[k]);
 								}
@@ -216,9 +216,9 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 								// Selects the line that slid into the focused position. Otherwise
 								// it selects the last remaining line, but only if more than one
 								// line remains.
-								if (networkWithIL.ILLineCount > num4)
+								if (networkWithIL.ILLineCount > focusedLine)
 								{
-									SelectILLine(sel.IndexCurrentNetwork, ((INWLItem)networkWithIL.GetILLine(num4)).Id, true);
+									SelectILLine(sel.IndexCurrentNetwork, ((INWLItem)networkWithIL.GetILLine(focusedLine)).Id, true);
 									return;
 								}
 								if (networkWithIL.ILLineCount > 1)
@@ -242,20 +242,20 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 						if (boxTreeRange.RangeParent != null)
 						{
 							#region Remove Input-Items in Box-Tree with Input-Range
-							IBoxTreeBox iBoxTreeBox = boxTreeRange.RangeParent as IBoxTreeBox;
-							if (iBoxTreeBox != null)
+							IBoxTreeBox rangeBox = boxTreeRange.RangeParent as IBoxTreeBox;
+							if (rangeBox != null)
 							{
-								string text = iBoxTreeBox.BoxType.ToUpperInvariant().Trim();
+								string boxType = rangeBox.BoxType.ToUpperInvariant().Trim();
 								// Only AND/OR boxes with at least two inputs in the range are
 								// trimmed by range. Other boxes fall through to the single-element
 								// handling.
-								if ((text == "AND" || text == "OR") && boxTreeRange.StartIndex >= 0 && boxTreeRange.EndIndex > boxTreeRange.StartIndex)
+								if ((boxType == "AND" || boxType == "OR") && boxTreeRange.StartIndex >= 0 && boxTreeRange.EndIndex > boxTreeRange.StartIndex)
 								{
 									// Inputs are removed from the end of the range backwards so
 									// the remaining indices stay valid.
-									for (int num5 = boxTreeRange.EndIndex; num5 >= boxTreeRange.StartIndex; num5--)
+									for (int inputIndex = boxTreeRange.EndIndex; inputIndex >= boxTreeRange.StartIndex; inputIndex--)
 									{
-										iBoxTreeBox.RemoveInputItem(num5);
+										rangeBox.RemoveInputItem(inputIndex);
 									}
 									IBoxTree boxTree = NormalizeBoxTree(sel.CurrentNetwork.GetTree(sel.IndexNetworkItem));
 									// If normalizing collapses the tree to nothing, the now-empty
@@ -353,8 +353,8 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 								}
 								return;
 							}							
-							IBoxTreeBox ibox2 = sel.Parent as IBoxTreeBox;
-							if (ibox2 != null)
+							IBoxTreeBox parentBox = sel.Parent as IBoxTreeBox;
+							if (parentBox != null)
 							{
 								// Element type 0 on a box operand clears the operand in place,
 								// expression and texts, instead of removing the pin.
@@ -366,7 +366,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 									// properties.
 									if (operand is IOperand5)
 									{
-										((IOperand5)operand).TheAddress = ((IOperand5)operand).TheSymbolComment = ((IOperand)operand).Comment = string.Empty;
+										((IOperand5)operand).TheAddress = ((IOperand5)operand).TheSymbolComment = operand.Comment = string.Empty;
 									}
 									else
 									{
@@ -376,15 +376,15 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 									Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)operand).Id, 0), (short)0), -1);
 									return;
 								}
-								else if (ibox2.Outputs.List.Length > sel.IndexInParent)
+								else if (parentBox.Outputs.List.Length > sel.IndexInParent)
 								{
 									// The output and its parameter name are removed at the same
 									// index so the two lists stay aligned, but only if the name
 									// list is that long.
-									ibox2.Outputs.RemoveOutputItem(sel.IndexInParent);
-									if (ibox2.OutputParams.Names.Length > sel.IndexInParent)
+									parentBox.Outputs.RemoveOutputItem(sel.IndexInParent);
+									if (parentBox.OutputParams.Names.Length > sel.IndexInParent)
 									{
-										ibox2.OutputParams.RemoveParam(sel.IndexInParent);
+										parentBox.OutputParams.RemoveParam(sel.IndexInParent);
 									}
 
 									if (_dmView == NWLDisplayMode.Model)
@@ -393,25 +393,25 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 									}
 									NormalizeNetwork(sel.CurrentNetwork);
                                     PerformAction(new ReplaceNetworkAction(this, sel.IndexCurrentNetwork, sel.CurrentNetwork));
-									int num8;
+									int outputIndex;
 									// Focus goes to the output now at the same index, or to the
 									// last one. Index 0 or a null entry falls back to the box
 									// itself.
-									if (sel.IndexInParent < ibox2.Outputs.List.Length)
+									if (sel.IndexInParent < parentBox.Outputs.List.Length)
                                     {
-                                        num8 = sel.IndexInParent;
+                                        outputIndex = sel.IndexInParent;
                                     }
                                     else
                                     {
-                                        num8 = ibox2.Outputs.List.Length - 1; 
+                                        outputIndex = parentBox.Outputs.List.Length - 1; 
                                     }
-                                    if ((num8 > 0) && (ibox2.Outputs.List[num8] != null))
+                                    if ((outputIndex > 0) && (parentBox.Outputs.List[outputIndex] != null))
                                     {
-                                        deleteHide = NWLElementPosition.Combine(((INWLItem) ibox2.Outputs.List[num8]).Id,NWLElementPosition.INTERLINK2);
+                                        deleteHide = NWLElementPosition.Combine(((INWLItem) parentBox.Outputs.List[outputIndex]).Id,NWLElementPosition.INTERLINK2);
                                     }
                                     else
                                     {
-                                        deleteHide = Common.GetElementPos(ibox2, _dmView);
+                                        deleteHide = Common.GetElementPos(parentBox, _dmView);
                                     }
 									Select(PositionHelper.CombinePosition(deleteHide, (short)0), -1);
 								}
@@ -423,8 +423,8 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 						#region Remove an Operand / Input in Box
 						else if (sel.WorkObject is IBoxTreeBox)
 						{
-							IBoxTreeBox iBoxTreeBox2 = sel.WorkObject as IBoxTreeBox;
-							if (iBoxTreeBox2 != null)
+							IBoxTreeBox box = sel.WorkObject as IBoxTreeBox;
+							if (box != null)
 							{
 								#region delete Boolean- or Enumerationvalue 
 								// Element type 0 on a box is its value cell, which is blanked
@@ -436,25 +436,25 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 								}
                                 #endregion delete Boolean- or Enumerationvalue 
                                 #region delete a Box
-                                // num9 is the index of the input that carries the signal through
+                                // mainInput is the index of the input that carries the signal through
                                 // the box. When a box is removed, that input replaces it.
-                                int num9 = Adapter.MainInput(iBoxTreeBox2);
+                                int mainInput = Adapter.MainInput(box);
 								IBoxTree tree = null;
 								if (sel.Parent == null)
 								{
                                     #region Remove an root Table Box
                                     // Deleting a top-level box at its INTERLINK3 element removes
                                     // the box but keeps its main input chain.
-                                    if (iBoxTreeBox2.InputItemList.Length > num9 && sel.TypeOfFocusedElement == NWLElementPosition.INTERLINK3)
+                                    if (box.InputItemList.Length > mainInput && sel.TypeOfFocusedElement == NWLElementPosition.INTERLINK3)
 									{
 										// SmartDelete reports how many input/output pairs to
 										// rescue. This only applies when later items exist in the
 										// network.
-										int iRemoveItem = Adapter.SmartDelete(iBoxTreeBox2);
+										int iRemoveItem = Adapter.SmartDelete(box);
 										if (iRemoveItem > 0 && sel.IndexNetworkItem < (sel.CurrentNetwork.NetworkItemCount - 1))
 										{
-											IBoxTree[] treeItems = iBoxTreeBox2.InputItemList;
-											IOperand[] outputItems = iBoxTreeBox2.Outputs.List;
+											IBoxTree[] treeItems = box.InputItemList;
+											IOperand[] outputItems = box.Outputs.List;
 											// Each rescued pair becomes its own assign (input :=
 											// output), inserted after the box. The box is then
 											// removed.
@@ -462,11 +462,11 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 											{
 												if (treeItems[i] != null && outputItems[i] != null)
 												{
-													IBoxTreeAssign tree2 = APEnvironment.CreateBoxTreeAssign();
+													IBoxTreeAssign rescueAssign = APEnvironment.CreateBoxTreeAssign();
 													IOperand operand = GetOperand();
-													tree2.RValue = treeItems[i];
-													tree2.Outputs.AppendOutputItem(outputItems[i]);
-													sel.CurrentNetwork.InsertTree(sel.IndexNetworkItem + i + 1, tree2);
+													rescueAssign.RValue = treeItems[i];
+													rescueAssign.Outputs.AppendOutputItem(outputItems[i]);
+													sel.CurrentNetwork.InsertTree(sel.IndexNetworkItem + i + 1, rescueAssign);
 												}
 											}
 											sel.CurrentNetwork.RemoveNetworkItem(sel.IndexNetworkItem);
@@ -476,7 +476,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                                             #region Remove an empty Operand, but not the Input
                                             // An empty main operand carries nothing worth keeping,
                                             // so the whole item goes.
-                                            if (iBoxTreeBox2.InputItemList[num9] is IBoxTreeOperand && String.IsNullOrEmpty((iBoxTreeBox2.InputItemList[num9] as IBoxTreeOperand).Operand.OperandExpr))
+                                            if (box.InputItemList[mainInput] is IBoxTreeOperand && String.IsNullOrEmpty((box.InputItemList[mainInput] as IBoxTreeOperand).Operand.OperandExpr))
                                             {
                                                 sel.CurrentNetwork.RemoveNetworkItem(sel.IndexNetworkItem);
                                             }
@@ -485,11 +485,11 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                                             else
 											{
 												// A set MainInputIndex on IBoxTreeBox7 takes
-												// precedence over num9 as the input that replaces
+												// precedence over mainInput as the input that replaces
 												// the box.
-												sel.CurrentNetwork.SetTree(sel.IndexNetworkItem, iBoxTreeBox2 is IBoxTreeBox7 && ((IBoxTreeBox7)iBoxTreeBox2).MainInputIndex.HasValue ?
-													iBoxTreeBox2.InputItemList[((IBoxTreeBox7)iBoxTreeBox2).MainInputIndex.Value]    :
-													iBoxTreeBox2.InputItemList[num9]);
+												sel.CurrentNetwork.SetTree(sel.IndexNetworkItem, box is IBoxTreeBox7 && ((IBoxTreeBox7)box).MainInputIndex.HasValue ?
+													box.InputItemList[((IBoxTreeBox7)box).MainInputIndex.Value]    :
+													box.InputItemList[mainInput]);
 											}
 										}
 									}
@@ -505,17 +505,17 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 										// With outputs present, only the first null output slot,
 										// plus its matching parameter name if it has one, is
 										// removed. The box stays.
-										IOperand[] array2 = iBoxTreeBox2.Outputs.List;
-										if (array2.Length != 0)
+										IOperand[] outputs = box.Outputs.List;
+										if (outputs.Length != 0)
 										{
-											for (int l = 0; l < array2.Length; ++l)
+											for (int l = 0; l < outputs.Length; ++l)
 											{
-												if (array2[l] == null)
+												if (outputs[l] == null)
 												{
-													iBoxTreeBox2.Outputs.RemoveOutputItem(l);
-													if (iBoxTreeBox2.OutputParams.Names.Length > l)
+													box.Outputs.RemoveOutputItem(l);
+													if (box.OutputParams.Names.Length > l)
 													{
-														iBoxTreeBox2.OutputParams.RemoveParam(l);
+														box.OutputParams.RemoveParam(l);
 														break;
 													}
 													break;
@@ -539,23 +539,23 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                                         return;
                                     }
                                     #region Remove an Operand im Box from a Table Box
-                                    if (iBoxTreeBox2.InputItemList.Length > num9 && sel.TypeOfFocusedElement == NWLElementPosition.INTERLINK3)
+                                    if (box.InputItemList.Length > mainInput && sel.TypeOfFocusedElement == NWLElementPosition.INTERLINK3)
 									{
 										// With _bKeepInputOperand set, an operand main input is
 										// replaced by a fresh empty operand instead of moving up.
-										if (iBoxTreeBox2.InputItemList[num9] is IBoxTreeOperand && this._bKeepInputOperand)
+										if (box.InputItemList[mainInput] is IBoxTreeOperand && this._bKeepInputOperand)
 										{
-											sel.Parent.SetInputTree(sel.IndexInParent, (IBoxTree)GetBoxTreeOperand());
+											sel.Parent.SetInputTree(sel.IndexInParent, GetBoxTreeOperand());
 										}
 										else
 										{
-											sel.Parent.SetInputTree(sel.IndexInParent, iBoxTreeBox2.InputItemList[num9]);
+											sel.Parent.SetInputTree(sel.IndexInParent, box.InputItemList[mainInput]);
 										}
-										tree = iBoxTreeBox2.InputItemList[num9];
+										tree = box.InputItemList[mainInput];
 										// After the box is swapped out, the parent may be left
 										// with operand pins that need filling.
 										this.Adapter.CheckOperandEmptyPins(sel.Parent);
-										deleteHide = Common.GetVisibleElementOfTree(ProjectHandle, ObjectGuid, _dmView, iBoxTreeBox2.InputItemList[num9], -1, true, true, false);
+										deleteHide = Common.GetVisibleElementOfTree(ProjectHandle, ObjectGuid, _dmView, box.InputItemList[mainInput], -1, true, true, false);
 									}
                                     #endregion Remove an Operand im Box from a Table Box
                                     #region Remove an Operand im Box from a Operand Box
@@ -618,19 +618,19 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 						if (sel.WorkObject is IBoxTreeAssign)
 						{
 							IBoxTreeAssign boxTreeAssign = sel.WorkObject as IBoxTreeAssign;
-							IBoxTree tree2 = null;
+							IBoxTree tree = null;
 							// A top-level assign is removed from the network. A nested one is
 							// replaced by its right-hand value in the parent.
 							if (sel.Parent == null &&
 								sel.IndexNetworkItem != -1)
 							{
 								sel.CurrentNetwork.RemoveNetworkItem(sel.IndexNetworkItem);
-								tree2 = GetTopLevelTreeAfterDelete(sel.CurrentNetwork, sel.IndexNetworkItem);
+								tree = GetTopLevelTreeAfterDelete(sel.CurrentNetwork, sel.IndexNetworkItem);
 							}
 							else if (sel.Parent != null)
 							{
 								sel.Parent.SetInputTree(sel.IndexInParent, boxTreeAssign.RValue);
-								tree2 = boxTreeAssign.RValue;
+								tree = boxTreeAssign.RValue;
 							}
 							if (_dmView == NWLDisplayMode.Model && sel.IndexNetworkItem != -1 && sel.IndexNetworkItem < sel.CurrentNetwork.NetworkItemCount)
 							{
@@ -638,9 +638,9 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 							}
 							NormalizeNetwork(sel.CurrentNetwork);
 							PerformAction(new ReplaceNetworkAction(this, sel.IndexCurrentNetwork, sel.CurrentNetwork));
-							if (tree2 != null)
+							if (tree != null)
 							{
-								Select(PositionHelper.CombinePosition(Common.GetElementPos(tree2, _dmView), (short)0), -1);
+								Select(PositionHelper.CombinePosition(Common.GetElementPos(tree, _dmView), (short)0), -1);
 								return;
 							}
 							Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)sel.CurrentNetwork).Id, 0), (short)0), -1);
@@ -651,29 +651,29 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 						if (sel.WorkObject is IBoxTreeOperand)
 						{
 							IBoxTreeOperand boxTreeOperand = sel.WorkObject as IBoxTreeOperand;
-							int num10 = 0;
+							int enInputCount = 0;
 							if (sel.Parent != null)
 							{
 								if (sel.Parent is IBoxTreeBox2)
 								{
-									IBoxTreeBox2 iBoxTreeBox3 = sel.Parent as IBoxTreeBox2;
-									string text2 = iBoxTreeBox3.BoxType.ToUpperInvariant().Trim();
-									// num10 becomes 1 when the box has an EN input. That input
+									IBoxTreeBox2 parentBox = sel.Parent as IBoxTreeBox2;
+									string boxType = parentBox.BoxType.ToUpperInvariant().Trim();
+									// enInputCount becomes 1 when the box has an EN input. That input
 									// occupies index 0 and does not count toward the minimum pin
 									// count.
-									if (Common.GetEnByPropertyOrParam(iBoxTreeBox3))
+									if (Common.GetEnByPropertyOrParam(parentBox))
                                     {
-                                        num10 = 1;
+                                        enInputCount = 1;
                                     }
                                     #region	Remove an Operand in a Box with an EN
                                     // The EN input, or a non-AND/OR input at INTERLINK3, is
                                     // replaced by an open terminator so the pin stays.
-                                    if (sel.IndexInParent == 0 && num10 == 1 || 
-                                        (sel.TypeOfFocusedElement == NWLElementPosition.INTERLINK3 && text2 != "AND" && text2 != "OR"))
+                                    if (sel.IndexInParent == 0 && enInputCount == 1 || 
+                                        (sel.TypeOfFocusedElement == NWLElementPosition.INTERLINK3 && boxType != "AND" && boxType != "OR"))
 									{
 										IBoxTreeTerminator boxTreeTerminator = APEnvironment.CreateBoxTreeTerminator();
 										boxTreeTerminator.SetInputTree(0, null);
-										iBoxTreeBox3.SetInputTree(sel.IndexInParent, boxTreeTerminator);
+										parentBox.SetInputTree(sel.IndexInParent, boxTreeTerminator);
 										PerformAction(new ReplaceNetworkAction(this, sel.IndexCurrentNetwork, sel.CurrentNetwork));
 										Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)boxTreeTerminator).Id, 0), (short)0), -1);
 										return;
@@ -685,10 +685,10 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                                     if (sel.TypeOfFocusedElement == 70368744177664L)
 									{
 										boxTreeOperand.Operand.OperandExpr = string.Empty;
-										IOperand5 operand2 = boxTreeOperand.Operand as IOperand5;
-										if (operand2 != null)
+										IOperand5 operand5 = boxTreeOperand.Operand as IOperand5;
+										if (operand5 != null)
 										{
-											((IOperand5)operand2).TheAddress = (((IOperand5)operand2).TheSymbolComment = (((IOperand)operand2).Comment = string.Empty));
+											operand5.TheAddress = (operand5.TheSymbolComment = (operand5.Comment = string.Empty));
 										}
 										else
 										{
@@ -703,9 +703,9 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                                     #region Remove an inputnumber of the Box3
                                     // Inputs are removed only while more remain than the minimum,
                                     // plus EN if present.
-                                    if (boxTreeOperand != null && iBoxTreeBox3.InputItemList.Length > iBoxTreeBox3.MinInputPinCount + num10)
+                                    if (boxTreeOperand != null && parentBox.InputItemList.Length > parentBox.MinInputPinCount + enInputCount)
 									{
-										long result = this.RemoveBoxInput(iBoxTreeBox3, sel.IndexInParent);
+										long result = this.RemoveBoxInput(parentBox, sel.IndexInParent);
 										if (_dmView == NWLDisplayMode.Model && sel.IndexNetworkItem != -1)
 										{
 											NormalizeBoxTree(sel.CurrentNetwork.GetTree(sel.IndexNetworkItem));
@@ -720,35 +720,35 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 									// An AND/OR with two inputs can no longer be a box once one
 									// goes. The other input (index 1 - IndexInParent) takes the
 									// box's place.
-									if (boxTreeOperand != null && iBoxTreeBox3.InputItemList.Length == 2 && (text2 == "AND" || text2 == "OR"))
+									if (boxTreeOperand != null && parentBox.InputItemList.Length == 2 && (boxType == "AND" || boxType == "OR"))
 									{
 										int outputindex = 1 - sel.IndexInParent;
-										IBoxTree tree3 = iBoxTreeBox3.InputItemList[outputindex];
+										IBoxTree otherInput = parentBox.InputItemList[outputindex];
 										if (sel.ParentParent != null)
 										{
 											if (sel.ParentParent is IBoxTreeParallel)
 											{
-												int num13 = sel.IndexInParentParent;
+												int parentIndex = sel.IndexInParentParent;
 												// An index of -1 under a parallel means the sibling
 												// becomes the parallel's own input 0, not a branch
 												// entry.
-												if (num13 == -1)
+												if (parentIndex == -1)
 												{
-													(sel.ParentParent as IBoxTreeParallel).SetInputTree(0, tree3);
+													(sel.ParentParent as IBoxTreeParallel).SetInputTree(0, otherInput);
 												}
 												else
 												{
-													(sel.ParentParent as IBoxTreeParallel).Set(num13, tree3);
+													(sel.ParentParent as IBoxTreeParallel).Set(parentIndex, otherInput);
 												}
 											}
 											else
 											{
-												sel.ParentParent.SetInputTree(sel.IndexInParentParent, tree3);
+												sel.ParentParent.SetInputTree(sel.IndexInParentParent, otherInput);
 											}
 										}
 										else
 										{
-											sel.CurrentNetwork.SetTree(sel.IndexNetworkItem, tree3);
+											sel.CurrentNetwork.SetTree(sel.IndexNetworkItem, otherInput);
 										}
 										if (_dmView == NWLDisplayMode.Model && sel.IndexNetworkItem != -1)
 										{
@@ -756,7 +756,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 										}
 										NormalizeNetwork(sel.CurrentNetwork);
 										PerformAction(new ReplaceNetworkAction(this, sel.IndexCurrentNetwork, sel.CurrentNetwork));
-										Select(PositionHelper.CombinePosition(Common.GetElementPos(tree3, _dmView), (short)0), -1);
+										Select(PositionHelper.CombinePosition(Common.GetElementPos(otherInput, _dmView), (short)0), -1);
 										return;
 									}
 									#endregion Remove an input if Box2 has only 2 inputs
@@ -771,21 +771,21 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 										if (sel.TypeOfFocusedElement != 70368744177664L)
 										{
 											IBoxTreeAssign iBoxTreeAssign = sel.Parent as IBoxTreeAssign;
-											IBoxTreeTerminator boxTreeTerminator2 = APEnvironment.CreateBoxTreeTerminator();
-											boxTreeTerminator2.SetInputTree(0, null);
-											iBoxTreeAssign.SetInputTree(0, boxTreeTerminator2);
+											IBoxTreeTerminator boxTreeTerminator = APEnvironment.CreateBoxTreeTerminator();
+											boxTreeTerminator.SetInputTree(0, null);
+											iBoxTreeAssign.SetInputTree(0, boxTreeTerminator);
 											PerformAction(new ReplaceNetworkAction(this, sel.IndexCurrentNetwork, sel.CurrentNetwork));
-											Select(PositionHelper.CombinePosition(Common.GetElementPos(boxTreeTerminator2, _dmView), (short)0), -1);
+											Select(PositionHelper.CombinePosition(Common.GetElementPos(boxTreeTerminator, _dmView), (short)0), -1);
 										}
 									}
                                     #endregion Remove an Operand of an Assign or 
                                     else if (sel.Parent is IBoxTreeDemux)
 									{
-										IBoxTreeTerminator boxTreeTerminator3 = APEnvironment.CreateBoxTreeTerminator();
-										boxTreeTerminator3.SetInputTree(0, null);
-										sel.Parent.SetInputTree( sel.IndexInParent, boxTreeTerminator3);
+										IBoxTreeTerminator boxTreeTerminator = APEnvironment.CreateBoxTreeTerminator();
+										boxTreeTerminator.SetInputTree(0, null);
+										sel.Parent.SetInputTree( sel.IndexInParent, boxTreeTerminator);
 										PerformAction(new ReplaceNetworkAction(this, sel.IndexCurrentNetwork, sel.CurrentNetwork));
-										Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)boxTreeTerminator3).Id, 0), (short)0), -1);
+										Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)boxTreeTerminator).Id, 0), (short)0), -1);
 										return;
 									}
 									else
@@ -803,10 +803,10 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 								sel.CurrentNetwork.RemoveNetworkItem(sel.IndexNetworkItem);
 								NormalizeNetwork(sel.CurrentNetwork);
 								PerformAction(new ReplaceNetworkAction(this, sel.IndexCurrentNetwork, sel.CurrentNetwork));
-								IBoxTree o2 = GetTopLevelTreeAfterDelete(sel.CurrentNetwork, sel.IndexNetworkItem);
-								if (o2 != null)
+								IBoxTree o = GetTopLevelTreeAfterDelete(sel.CurrentNetwork, sel.IndexNetworkItem);
+								if (o != null)
 								{
-									Select(PositionHelper.CombinePosition(Common.GetElementPos(o2, _dmView), (short)0), -1);
+									Select(PositionHelper.CombinePosition(Common.GetElementPos(o, _dmView), (short)0), -1);
 									return;
 								}
 								Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)sel.CurrentNetwork).Id, 0), (short)0), -1);
@@ -817,15 +817,15 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 						#region Remove a Cell, which contains a End-Box
 						if (sel.WorkObject is IBoxTreeTerminator)
 						{
-							long num14 = -1L;
-							IBoxTreeBox ibox2 = sel.Parent as IBoxTreeBox;
-							if (ibox2 != null)
+							long focusId = -1L;
+							IBoxTreeBox parentBox = sel.Parent as IBoxTreeBox;
+							if (parentBox != null)
 							{
 								// On this element type the terminator's whole box input is
 								// removed. Otherwise an empty operand is put in that slot.
 								if (sel.TypeOfFocusedElement == 17592186044416L )
 								{
-									num14 = this.RemoveBoxInput(sel.Parent as IBoxTreeBox, sel.IndexInParent);
+									focusId = this.RemoveBoxInput(sel.Parent as IBoxTreeBox, sel.IndexInParent);
 									if (_dmView == NWLDisplayMode.Model && sel.IndexNetworkItem != -1)
 									{
 										NormalizeBoxTree(sel.CurrentNetwork.GetTree(sel.IndexNetworkItem));
@@ -834,26 +834,26 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                                 #region delete a Terminator with an Operand in a Box
                                 else
 								{
-									IBoxTreeOperand boxTreeOperand2 = GetBoxTreeOperand();
-                                    boxTreeOperand2.Operand.OperandExpr = "";
+									IBoxTreeOperand emptyOperand = GetBoxTreeOperand();
+                                    emptyOperand.Operand.OperandExpr = "";
                                     // The new operand is explicitly marked non-boolean when it
                                     // supports the flag.
-                                    IOperand2 operand3 = boxTreeOperand2.Operand as IOperand2;
-                                    if (operand3 != null)
+                                    IOperand2 operand2 = emptyOperand.Operand as IOperand2;
+                                    if (operand2 != null)
                                     {
-                                        (boxTreeOperand2.Operand as IOperand2).Boolean = false;
+                                        (emptyOperand.Operand as IOperand2).Boolean = false;
                                     }
-                                    if (sel.IndexInParent < ibox2.InputItemList.Length)
+                                    if (sel.IndexInParent < parentBox.InputItemList.Length)
 									{
-										ibox2.SetInputTree(sel.IndexInParent, boxTreeOperand2);
-										num14 = ((INWLItem)ibox2).Id;
+										parentBox.SetInputTree(sel.IndexInParent, emptyOperand);
+										focusId = ((INWLItem)parentBox).Id;
 									}
 								}
                                 #endregion delete a Terminator with an Operand in a Box
                             }
 							NormalizeNetwork(sel.CurrentNetwork);
 							PerformAction(new ReplaceNetworkAction(this, sel.IndexCurrentNetwork, sel.CurrentNetwork));
-							Select(PositionHelper.CombinePosition(num14, (short)0), -1);
+							Select(PositionHelper.CombinePosition(focusId, (short)0), -1);
 						}
 						#endregion Remove a Cell, which contains a End-Box
 					}
@@ -926,12 +926,12 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 						{
 							// The selected IL lines are gathered into a scratch network under the
 							// "NWL_ILStatements" format.
-							INetworkWithIL networkWithIL2 = APEnvironment.CreateNetwork() as INetworkWithIL;
+							INetworkWithIL scratchNetwork = APEnvironment.CreateNetwork() as INetworkWithIL;
 							for (int k = 0; k < iLStatementSelection.Length; k++)
 							{
-								networkWithIL2.AppendILLine(networkWithIL.GetILLine(iLStatementSelection[k]));
+								scratchNetwork.AppendILLine(networkWithIL.GetILLine(iLStatementSelection[k]));
 							}
-							PutObjectToClipboard(networkWithIL2, "NWL_ILStatements");
+							PutObjectToClipboard(scratchNetwork, "NWL_ILStatements");
 							return;
 						}
 						return;
@@ -943,24 +943,24 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 						BoxTreeRangeSelection boxTreeRange = new BoxTreeRangeSelection(sel);
 						if (boxTreeRange.RangeParent != null)
 						{
-							IBoxTreeBox iBoxTreeBox = boxTreeRange.RangeParent as IBoxTreeBox;
-							if (iBoxTreeBox != null)
+							IBoxTreeBox rangeBox = boxTreeRange.RangeParent as IBoxTreeBox;
+							if (rangeBox != null)
 							{
-								string text = iBoxTreeBox.BoxType.ToUpperInvariant().Trim();
+								string boxType = rangeBox.BoxType.ToUpperInvariant().Trim();
 								// A range in an AND/OR is copied as a new box of the same type
 								// that holds just those inputs.
-								if ((text == "AND" || text == "OR") && boxTreeRange.StartIndex >= 0 && boxTreeRange.EndIndex > boxTreeRange.StartIndex)
+								if ((boxType == "AND" || boxType == "OR") && boxTreeRange.StartIndex >= 0 && boxTreeRange.EndIndex > boxTreeRange.StartIndex)
 								{
-									IBoxTreeBox iBoxTreeBox2 = APEnvironment.CreateBoxTreeBox();
-									iBoxTreeBox2.BoxType = text;
-									iBoxTreeBox2.CallType = iBoxTreeBox.CallType;
-									iBoxTreeBox2.Instance.OperandExpr = null;
-									IBoxTree[] inputItemList = iBoxTreeBox.InputItemList;
+									IBoxTreeBox rangeCopy = APEnvironment.CreateBoxTreeBox();
+									rangeCopy.BoxType = boxType;
+									rangeCopy.CallType = rangeBox.CallType;
+									rangeCopy.Instance.OperandExpr = null;
+									IBoxTree[] inputItemList = rangeBox.InputItemList;
 									for (int l = boxTreeRange.StartIndex; l <= boxTreeRange.EndIndex; l++)
 									{
-										iBoxTreeBox2.AppendInputItem(inputItemList[l]);
+										rangeCopy.AppendInputItem(inputItemList[l]);
 									}
-									PutObjectToClipboard(iBoxTreeBox2, Adapter.ClipboardTree);
+									PutObjectToClipboard(rangeCopy, Adapter.ClipboardTree);
 									return;
 								}
 							}
@@ -1126,12 +1126,12 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 					INetworkWithIL curNw3 = currentSelection.CurrentNetwork as INetworkWithIL;
 					if (newLines != null && curNw3 != null && curNw3.ILActive)
 					{
-						int num = currentSelection.IndexInParent;
+						int insertIndex = currentSelection.IndexInParent;
 						// An unknown or out-of-range line index appends the pasted IL lines at the
 						// end.
-						if (num == -1 || num > curNw3.ILLineCount)
+						if (insertIndex == -1 || insertIndex > curNw3.ILLineCount)
 						{
-							num = curNw3.ILLineCount;
+							insertIndex = curNw3.ILLineCount;
 						}
 						for (int l = 0; l < newLines.ILLineCount; ++l)
 						{
@@ -1140,12 +1140,12 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 							{
 								(ilStat as INWLItem).Id = -1;
 								(ilStat.Operand as INWLItem).Id = -1;
-								curNw3.InsertILLine(num + l, ilStat);
+								curNw3.InsertILLine(insertIndex + l, ilStat);
 							}
 						}
 						PerformAction(new ReplaceNetworkAction(this, currentSelection.IndexCurrentNetwork, curNw3));
 						// Selects the first pasted line.
-						SelectILLine(currentSelection.IndexCurrentNetwork, ((INWLItem)curNw3.GetILLine(num)).Id, true);
+						SelectILLine(currentSelection.IndexCurrentNetwork, ((INWLItem)curNw3.GetILLine(insertIndex)).Id, true);
 						return;
 					}
 					IBoxTree newTree = GetObjectFromClipboard(Adapter.ClipboardTree) as IBoxTree;
@@ -1213,17 +1213,17 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 								}
 								else
 								{
-									IBoxTreeBox2 iBoxTreeBox4 = currentSelection.Parent as IBoxTreeBox2;
+									IBoxTreeBox2 parentBox = currentSelection.Parent as IBoxTreeBox2;
 									IBoxTreeDemux ibd = currentSelection.Parent as IBoxTreeDemux;
-									if (iBoxTreeBox4 != null)
+									if (parentBox != null)
 									{
-										iBoxTreeBox4.InsertInputItem(currentSelection.IndexInParent, newTree);
+										parentBox.InsertInputItem(currentSelection.IndexInParent, newTree);
 										// Inserting can exceed the pin maximum. In that case the
 										// displaced input after it is dropped, which turns the
 										// insert into a replace.
-										if (iBoxTreeBox4.MaxInputPinCount < iBoxTreeBox4.InputItemList.Length)
+										if (parentBox.MaxInputPinCount < parentBox.InputItemList.Length)
 										{
-											iBoxTreeBox4.RemoveInputItem(currentSelection.IndexInParent + 1);
+											parentBox.RemoveInputItem(currentSelection.IndexInParent + 1);
 										}
 									}
 									else if(_dmView == NWLDisplayMode.Model && newTree is IBoxTreeOperand && currentSelection.WorkObject is IBoxTreeOperand && ibd != null ) 
@@ -1264,13 +1264,13 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 							}
 							if (newBox != null)
 							{
-								int num2 = Adapter.MainInput(newBox);
+								int mainInput = Adapter.MainInput(newBox);
 								// The main input of the pasted box is reset to an operand. It then
 								// takes over the replaced element, so the box wraps it.
-								if (newBox.InputItemList.Length > num2 &&
-									!(newBox.InputItemList[num2] is IBoxTreeOperand))
+								if (newBox.InputItemList.Length > mainInput &&
+									!(newBox.InputItemList[mainInput] is IBoxTreeOperand))
 								{
-									newBox.SetInputTree(num2, (IBoxTree)GetBoxTreeOperand());
+									newBox.SetInputTree(mainInput, GetBoxTreeOperand());
 								}
 								newBox.ClearID();
 								if (currentSelection.WorkObject == null)
@@ -1282,9 +1282,9 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 								{
 									if (currentSelection.Parent == null)
 									{
-										if (newBox.InputItemList.Length > num2)
+										if (newBox.InputItemList.Length > mainInput)
 										{
-											newBox.SetInputTree(num2, currentSelection.CurrentNetwork.GetTree(currentSelection.IndexNetworkItem));
+											newBox.SetInputTree(mainInput, currentSelection.CurrentNetwork.GetTree(currentSelection.IndexNetworkItem));
 										}
 										_adapter.ReplaceOrSetTree(currentSelection, currentSelection.IndexNetworkItem, newBox);
 									}
@@ -1295,25 +1295,25 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 										{
 											IBoxTree oldParallel = ibox.RValue;
 											ibox.RValue = newBox;
-											if (newBox.InputItemList.Length > num2)
+											if (newBox.InputItemList.Length > mainInput)
 											{
-												newBox.SetInputTree(num2, oldParallel);
+												newBox.SetInputTree(mainInput, oldParallel);
 											}
 										}
 										else
 										{
-											IBoxTreeBox iBoxTreeBox4 = currentSelection.Parent as IBoxTreeBox;
-											if (iBoxTreeBox4 != null)
+											IBoxTreeBox parentBox = currentSelection.Parent as IBoxTreeBox;
+											if (parentBox != null)
 											{
-												IBoxTree oldParallel = iBoxTreeBox4.InputItemList[currentSelection.IndexInParent];
-												iBoxTreeBox4.SetInputTree(currentSelection.IndexInParent, newBox);
+												IBoxTree oldParallel = parentBox.InputItemList[currentSelection.IndexInParent];
+												parentBox.SetInputTree(currentSelection.IndexInParent, newBox);
 												// An empty or "?" operand placeholder is not
 												// wrapped, and the box keeps its fresh operand.
-												if (newBox.InputItemList.Length > num2 &&
+												if (newBox.InputItemList.Length > mainInput &&
 													!(oldParallel.IsOperand() && (String.IsNullOrEmpty((oldParallel as IBoxTreeOperand).Operand.OperandExpr)
 													|| (oldParallel as IBoxTreeOperand).Operand.OperandExpr.Contains("?"))))
 												{
-													newBox.SetInputTree(num2, oldParallel);
+													newBox.SetInputTree(mainInput, oldParallel);
 												}
 											}
 											else
@@ -1328,13 +1328,13 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 							else if (newAssign != null && newAssign.RValue is IBoxTreeBox && currentSelection.CurrentNetwork.NetworkItemCount == 0)
 							{
 								newAssign.ClearID();
-								IBoxTreeBox iBoxTreeBox5 = newAssign.RValue as IBoxTreeBox;
-								if (!(iBoxTreeBox5.InputItemList[0] is IBoxTreeOperand))
+								IBoxTreeBox rvalueBox = newAssign.RValue as IBoxTreeBox;
+								if (!(rvalueBox.InputItemList[0] is IBoxTreeOperand))
 								{
-									iBoxTreeBox5.SetInputTree(0, (IBoxTree)GetBoxTreeOperand());
+									rvalueBox.SetInputTree(0, GetBoxTreeOperand());
 								}
 								currentSelection.CurrentNetwork.AppendTree(newAssign);
-								result = ((INWLItem)iBoxTreeBox5).Id;
+								result = ((INWLItem)rvalueBox).Id;
 							}
                             Adapter.CheckOperandEmptyPins(newBox);
 							NormalizeNetwork(currentSelection.CurrentNetwork);
@@ -1350,29 +1350,29 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 								if (operand != null)
 								{
 									(operand as INWLItem).Id = -1;
-									IBoxTreeAssign iBoxTreeAssign2 = currentSelection.Parent as IBoxTreeAssign;
-									if (iBoxTreeAssign2 != null)
+									IBoxTreeAssign parentAssign = currentSelection.Parent as IBoxTreeAssign;
+									if (parentAssign != null)
 									{
-										iBoxTreeAssign2.Outputs.InsertOutputItem(currentSelection.IndexInParent, (IOperand)operand);
+										parentAssign.Outputs.InsertOutputItem(currentSelection.IndexInParent, operand);
 									}
 									else
 									{
-										IBoxTreeBox iBoxTreeBox3 = currentSelection.Parent as IBoxTreeBox;
-										IOperand5 operand2 = operand as IOperand5;
-										if (iBoxTreeBox3 != null)
+										IBoxTreeBox parentBox = currentSelection.Parent as IBoxTreeBox;
+										IOperand5 operand5 = operand as IOperand5;
+										if (parentBox != null)
 										{
 											switch(currentSelection.PositionInBox)
 											{
 												case PositionInBox.Input:
 													// The debug-only assert requires the index to be
 													// within the input list.
-													Debug.Assert((currentSelection.IndexInParent < iBoxTreeBox3.InputItemList.Length));
+													Debug.Assert((currentSelection.IndexInParent < parentBox.InputItemList.Length));
 													IBoxTreeOperand boxTreeOperand = GetBoxTreeOperand();
-													IOperand5 operand3 = boxTreeOperand.Operand as IOperand5;
-													if (operand3 != null && operand2 != null)
+													IOperand5 newOperand5 = boxTreeOperand.Operand as IOperand5;
+													if (newOperand5 != null && operand5 != null)
 													{
-														operand3.TheAddress = operand2.TheAddress;
-														operand3.TheSymbolComment = operand2.TheSymbolComment;
+														newOperand5.TheAddress = operand5.TheAddress;
+														newOperand5.TheSymbolComment = operand5.TheSymbolComment;
 													}
 													else
 													{
@@ -1382,26 +1382,26 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 													boxTreeOperand.Operand.Comment = operand.Comment;
 													boxTreeOperand.Operand.OperandExpr = operand.OperandExpr;
 													CopyFlags(boxTreeOperand.Operand.Flags, operand.Flags);
-													iBoxTreeBox3.SetInputTree(currentSelection.IndexInParent, boxTreeOperand);
+													parentBox.SetInputTree(currentSelection.IndexInParent, boxTreeOperand);
 													break;
 												case PositionInBox.Output:
 													// Insert-then-remove replaces the output at that
 													// index.
-													iBoxTreeBox3.Outputs.InsertOutputItem(currentSelection.IndexInParent, operand);
-													iBoxTreeBox3.Outputs.RemoveOutputItem(currentSelection.IndexInParent + 1);
+													parentBox.Outputs.InsertOutputItem(currentSelection.IndexInParent, operand);
+													parentBox.Outputs.RemoveOutputItem(currentSelection.IndexInParent + 1);
 													break;
 												case PositionInBox.Instance:
-													IOperand5 zop = iBoxTreeBox3.Instance as IOperand5;
-													if (zop != null && operand2 != null)
+													IOperand5 zop = parentBox.Instance as IOperand5;
+													if (zop != null && operand5 != null)
 													{
-														zop.TheAddress = operand2.TheAddress;
-														zop.TheSymbolComment = operand2.TheSymbolComment;
+														zop.TheAddress = operand5.TheAddress;
+														zop.TheSymbolComment = operand5.TheSymbolComment;
 													}
-													iBoxTreeBox3.Instance.Address = operand.Address;
-													iBoxTreeBox3.Instance.SymbolComment = operand.SymbolComment;
-													iBoxTreeBox3.Instance.Comment = operand.Comment;
-													CopyFlags(iBoxTreeBox3.Instance.Flags, operand.Flags);
-													iBoxTreeBox3.Instance.OperandExpr = operand.OperandExpr;
+													parentBox.Instance.Address = operand.Address;
+													parentBox.Instance.SymbolComment = operand.SymbolComment;
+													parentBox.Instance.Comment = operand.Comment;
+													CopyFlags(parentBox.Instance.Flags, operand.Flags);
+													parentBox.Instance.OperandExpr = operand.OperandExpr;
 													break;
 											}
 										}
