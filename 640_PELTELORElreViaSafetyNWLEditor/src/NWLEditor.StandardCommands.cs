@@ -81,8 +81,8 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                         // structure.
                         if (sel.WorkObject == null)
 						{
-							if (sel.TypeOfFocusedElement == 123145302310912L || sel.TypeOfFocusedElement == 17592186044416L ||
-								sel.TypeOfFocusedElement == 35184372088832L)
+							if (sel.TypeOfFocusedElement == NWLElementPosition.Comment || sel.TypeOfFocusedElement == NWLElementPosition.Title ||
+								sel.TypeOfFocusedElement == NWLElementPosition.Label)
 							{
 								_gfxEdControl.FocusedCell.Text = "";
 								Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)sel.CurrentNetwork).Id, 0), (short)0), -1);
@@ -277,7 +277,7 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 							#region remove Comment in Operand in Assign
 							// Focus on the operand's comment or text cell only clears the editable
 							// text. The operand itself stays.
-							if (sel.TypeOfFocusedElement == 123145302310912L || sel.TypeOfFocusedElement == 0L)
+							if (sel.TypeOfFocusedElement == NWLElementPosition.Comment || sel.TypeOfFocusedElement == 0L)
 							{
 								if (_gfxEdControl.FocusedCell is NWLTextCell && (_gfxEdControl.FocusedCell as NWLTextCell).Editable)
 								{
@@ -1008,20 +1008,20 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
 
                         if (currentSelection.WorkObject == null)
                         {
-                            if (currentSelection.TypeOfFocusedElement == 17592186044416L)
+                            if (currentSelection.TypeOfFocusedElement == NWLElementPosition.Title)
                             {
                                 PerformAction(new ChangeTextAction(this, currentSelection.IndexCurrentNetwork, ((INWLItem)currentSelection.CurrentNetwork).Id, NWLTextType.Title, txt));
-                                Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)currentSelection.CurrentNetwork).Id, 17592186044416L), (short)0), -1);
+                                Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)currentSelection.CurrentNetwork).Id, NWLElementPosition.Title), (short)0), -1);
                             }
-                            else if (currentSelection.TypeOfFocusedElement == 123145302310912L)
+                            else if (currentSelection.TypeOfFocusedElement == NWLElementPosition.Comment)
                             {
                                 PerformAction(new ChangeTextAction(this, currentSelection.IndexCurrentNetwork, ((INWLItem)currentSelection.CurrentNetwork).Id, NWLTextType.NetworkComment, txt));
-                                Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)currentSelection.CurrentNetwork).Id, 123145302310912L), (short)0), -1);
+                                Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)currentSelection.CurrentNetwork).Id, NWLElementPosition.Comment), (short)0), -1);
                             }
-                            else if (currentSelection.TypeOfFocusedElement == 35184372088832L)
+                            else if (currentSelection.TypeOfFocusedElement == NWLElementPosition.Label)
                             {
                                 PerformAction(new ChangeTextAction(this, currentSelection.IndexCurrentNetwork, ((INWLItem)currentSelection.CurrentNetwork).Id, NWLTextType.Label, txt));
-                                Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)currentSelection.CurrentNetwork).Id, 35184372088832L), (short)0), -1);
+                                Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)currentSelection.CurrentNetwork).Id, NWLElementPosition.Label), (short)0), -1);
                             }
                         }
                         else if (currentSelection.WorkObject is IOperand)
@@ -1032,10 +1032,10 @@ namespace PELTELOR.ElreVia.SafetyNWLEditor
                                 PerformAction(new ChangeTextAction(this, currentSelection.IndexCurrentNetwork, ((INWLItem)opr).Id, NWLTextType.Operand, txt));
                                 Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)opr).Id, 0L), (short)0), -1);
                             }
-                            else if (currentSelection.TypeOfFocusedElement == 123145302310912L)
+                            else if (currentSelection.TypeOfFocusedElement == NWLElementPosition.Comment)
                             {
                                 PerformAction(new ChangeTextAction(this, currentSelection.IndexCurrentNetwork, ((INWLItem)opr).Id, NWLTextType.OperandComment, txt));
-                                Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)opr).Id, 123145302310912L), (short)0), -1);
+                                Select(PositionHelper.CombinePosition(NWLElementPosition.Combine(((INWLItem)opr).Id, NWLElementPosition.Comment), (short)0), -1);
                             }
                         }
                     }
