@@ -137,10 +137,10 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 						GatewayDefaultConfigSetting setting = Helper.FindConfigBySettingName(jack.InterfaceType, data.ID);
 						if (setting != null && setting.DefaultValues != null && setting.DefaultValues.Count == 1)
 						{
-							bool nValue = false;
-							if (Boolean.TryParse(setting.DefaultValues[0], out nValue))
+							bool bValue = false;
+							if (Boolean.TryParse(setting.DefaultValues[0], out bValue))
 							{
-								box.Checked = nValue;
+								box.Checked = bValue;
 							}
 							else
 							{
@@ -151,10 +151,10 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 				}
 				else if(data.ConfigType == ConfigNodeType.Setting)
 				{
-					bool nValue = false;
-					if (Boolean.TryParse(data.Setting, out nValue))
+					bool bValue = false;
+					if (Boolean.TryParse(data.Setting, out bValue))
 					{
-						box.Checked = nValue;
+						box.Checked = bValue;
 					}
 					else
 					{
@@ -170,16 +170,16 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 		/// SettingDummy takes the middle default as its start value, and only a Setting takes its
 		/// current value.
 		/// </summary>
-		private void FillNumericalUpDownValues(NumericUpDown num, TreeTableViewNode node, int nColumnIndex)
+		private void FillNumericalUpDownValues(NumericUpDown upDown, TreeTableViewNode node, int nColumnIndex)
 		{
 			
-			if (node != null && num != null && Helper.GatewayConfigForm != null)
+			if (node != null && upDown != null && Helper.GatewayConfigForm != null)
 			{
-				num.BackColor = ((Control)node.View).BackColor;
-				num.BorderStyle = BorderStyle.FixedSingle;
-				num.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Data);
-				num.Font = ((Control)node.View).Font;
-				num.ForeColor = ((Control)node.View).ForeColor;
+				upDown.BackColor = ((Control)node.View).BackColor;
+				upDown.BorderStyle = BorderStyle.FixedSingle;
+				upDown.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Data);
+				upDown.Font = ((Control)node.View).Font;
+				upDown.ForeColor = ((Control)node.View).ForeColor;
 
 				var data = node.CellValues[Helper.COLUMN_INTERFACE] as ConfigNodeData;
 				
@@ -196,9 +196,9 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 					{
 						// Widens the range first so that the narrower bounds set below are never
 						// rejected against the control's built-in limits.
-						num.Minimum = (decimal)Int32.MinValue;
-						num.Maximum = (decimal)Int32.MaxValue;
-						num.ReadOnly = !setting.AllowCustomUserValues;
+						upDown.Minimum = Int32.MinValue;
+						upDown.Maximum = Int32.MaxValue;
+						upDown.ReadOnly = !setting.AllowCustomUserValues;
 
 						int nTemp = 0;
 						try
@@ -207,8 +207,8 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 							// default-value lists decide the range.
 							if((setting.ExplicitMaximum > setting.ExplicitMinimum))
 							{
-								num.Maximum = (decimal)setting.ExplicitMaximum;
-								num.Minimum = (decimal)setting.ExplicitMinimum;
+								upDown.Maximum = setting.ExplicitMaximum;
+								upDown.Minimum = setting.ExplicitMinimum;
 							}
 							else
 							{
@@ -221,11 +221,11 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 											// Minimum is set before Maximum. If parsed bounds
 											// cross, NumericUpDown moves the other bound to match,
 											// so only the last one assigned is kept exactly.
-											num.Minimum = nTemp;
+											upDown.Minimum = nTemp;
 										}
 										if (Int32.TryParse(setting.DefaultValues[1], out nTemp))
 										{
-											num.Maximum = nTemp;
+											upDown.Maximum = nTemp;
 										}
 									}
 									if (setting.DefaultValues.Count == 3)
@@ -233,16 +233,16 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 
 										if (Int32.TryParse(setting.DefaultValues[0], out nTemp))
 										{
-											num.Minimum = nTemp;
+											upDown.Minimum = nTemp;
 										}
 										if (Int32.TryParse(setting.DefaultValues[2], out nTemp))
 										{
-											num.Maximum = nTemp;
+											upDown.Maximum = nTemp;
 										}
 										if (Int32.TryParse(setting.DefaultValues[1], out nTemp)
 											&& data.ConfigType == ConfigNodeType.SettingDummy)
 										{
-											num.Value = nTemp;
+											upDown.Value = nTemp;
 										}
 									}
 								}
@@ -255,7 +255,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 								// Assigning a Value outside Minimum..Maximum throws
 								// ArgumentOutOfRangeException, which the catch below shows as an
 								// error message.
-								num.Value = nTemp;
+								upDown.Value = nTemp;
 							}
 						}
 						catch(Exception ex)
