@@ -255,21 +255,21 @@ namespace PELTELOR.ElreVia.OnlineManager
 			AddVariableInfo(writer, traceVariable.stVariableName, traceVariable.tmiVariableInfo);
 			writer.AddDataTag(0x27, ContentAlignment.Align40).Write(traceVariable.nGraphType);
 			writer.AddDataTag(0x28, ContentAlignment.Align40).Write(traceVariable.nGraphColor);
-			byte num = 0;
+			byte byEnable = 0;
 			if (traceVariable.bActivateMinWarning)
 			{
-				num = 1;
+				byEnable = 1;
 			}
 			var dnwMinEnable = writer.AddDataTag(0x32, ContentAlignment.Align40);
-			dnwMinEnable.Write(num);
+			dnwMinEnable.Write(byEnable);
 			dnwMinEnable.AlignWithFillByte(0x00);
-			num = 0;
+			byEnable = 0;
 			if (traceVariable.bActivateMaxWarning)
 			{
-				num = 1;
+				byEnable = 1;
 			}
 			var dnwMaxEnable = writer.AddDataTag(0x35, ContentAlignment.Align40);
-			dnwMaxEnable.Write(num);
+			dnwMaxEnable.Write(byEnable);
 			dnwMaxEnable.AlignWithFillByte(0x00);
 			var dnwYaxis = writer.AddDataTag(0x38, ContentAlignment.Align40);
 			dnwYaxis.Write((byte)traceVariable.nYAxis);
@@ -492,14 +492,14 @@ namespace PELTELOR.ElreVia.OnlineManager
 			dnwFilepath.Write(stFilename, Encoding.ASCII);
 			dnwFilepath.AlignWithFillByte(0x00);
 			var serviceReader = _onlineDevice.ExecuteService(serviceWriter);
-			var num = 0;
+			var nPacketHandle = 0;
 			foreach (var tagParam in serviceReader)
 			{
 				var tagId = tagParam.TagId;
 				switch (tagId)
 				{
 					case 0x40:
-						num = tagParam.ReadInt();
+						nPacketHandle = tagParam.ReadInt();
 						break;
 
 					case 0xFF7F:
@@ -511,7 +511,7 @@ namespace PELTELOR.ElreVia.OnlineManager
 						break;
 				}
 			}
-			return num;
+			return nPacketHandle;
 		}
 
 		public ITraceMgrPacket GetConfigFromFile(string stFilename)
@@ -889,20 +889,20 @@ namespace PELTELOR.ElreVia.OnlineManager
 			dnwPacketName.Write(stPacketName, Encoding.ASCII);
 			dnwPacketName.AlignWithFillByte(0x00);
 			var r = _onlineDevice.ExecuteService(sw);
-			int num2 = -1;
+			int nPacketHandle = -1;
 			foreach (var tagParam in r)
 			{
 				var tagId = tagParam.TagId;
 				switch (tagId)
 				{
 					case 0x40:
-						num2 = tagParam.ReadInt();
+						nPacketHandle = tagParam.ReadInt();
 						break;
 					case 0xFF7F:
 						var errorResult = (ERROR)tagParam.ReadShort();
 						if (errorResult == ERROR.Ok)
 						{
-							return num2;
+							return nPacketHandle;
 						}
 						OnlineUtility.ThrowResultException(errorResult);
 						break;
@@ -1137,8 +1137,8 @@ namespace PELTELOR.ElreVia.OnlineManager
 			}
 
 			var languageModelMgr = (ILanguageModelManager21)APEnvironment.LanguageModelMgr;
-			var obj = languageModelMgr.ConvertRaw(SubArray(rawTriggerLevel, 0, s), ct, Guid.Empty, (ByteOrder)byteorder);
-			return languageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal).GetLiteralText(obj, tc);
+			var value = languageModelMgr.ConvertRaw(SubArray(rawTriggerLevel, 0, s), ct, Guid.Empty, (ByteOrder)byteorder);
+			return languageModelMgr.GetConverterToIEC(true, true, DisplayMode.Decimal).GetLiteralText(value, tc);
 		}
 
 		private static T[] SubArray<T>(T[] ts, int iStart, int iLen)
