@@ -87,19 +87,19 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                 if (stValue != null)
                 {
                     string[] parts = stValue.Split('.');
-                    int num = 0;
+                    int nIntPart = 0;
                     if (parts.Length >= 1 && parts.Length <= 2)
                     {
-                        // A leading "-" is kept by int.Parse, so "-1.5" gives num = -1 and
+                        // A leading "-" is kept by int.Parse, so "-1.5" gives nIntPart = -1 and
                         // fraction "5".
-                        num = int.Parse(parts[0]);
+                        nIntPart = int.Parse(parts[0]);
                         bool bFraction = parts.Length >= 2;
                         string strFraction = string.Empty;
                         if (bFraction) strFraction = parts[1];
                         switch (dataType)
                         {
                             case PNDataType.E2:
-                                if (num > -256 && num < 256)
+                                if (nIntPart > -256 && nIntPart < 256)
                                 {
                                     // E2 is sign plus magnitude with 7 fraction bits. The fraction
                                     // is read to 7 decimal digits and scaled by 128/10^7 (that is,
@@ -112,9 +112,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                                     // integer bits.
                                     uint binFraction = (uFraction + 39062) / 78125;
                                     bool neg = IsNegative(parts[0]);
-                                    if (num < 0)
-                                        num = -num;
-                                    byte byIntPart = (byte)num;
+                                    if (nIntPart < 0)
+                                        nIntPart = -nIntPart;
+                                    byte byIntPart = (byte)nIntPart;
                                     ushort usNum = (ushort)((byIntPart << 7) + binFraction);
                                     // The sign is set in bit 15 and the magnitude is left
                                     // unchanged, so -1.5 becomes 0x80C0 and not a two's complement
@@ -126,26 +126,26 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                                 }
                                 break;
                             case PNDataType.Unipolar216:
-                                if (num >= 0 && num < 400)
+                                if (nIntPart >= 0 && nIntPart < 400)
                                 {
                                     uint uFraction = ParseFraction(strFraction, 4);
                                     // Unipolar2.16 has 2 integer bits and 14 fraction bits, and
                                     // the input is read in units of 1/100. Example: 150.5 gives
                                     // 50*10000+5000 = 505000, so (505030*16384/1000000) = 8274 and
                                     // the result is (1<<14)+8274.
-                                    long lFraction = ((num % 100) * 10000) + uFraction;
+                                    long lFraction = ((nIntPart % 100) * 10000) + uFraction;
 
                                     // The +30 rounds to the nearest 1/16384 step. The sum is kept
                                     // in a long because 999999*16384 overflows 32 bits.
                                     uint binFraction = (uint)((lFraction + 30) * 16384 / 1000000);
-                                    byte byIntPart = (byte)(num / 100);
+                                    byte byIntPart = (byte)(nIntPart / 100);
                                     ushort usNum = (ushort)((byIntPart << 14) + binFraction);
                                     conv = usNum;
                                     return true;
                                 }
                                 break;
                             case PNDataType.C4:
-                                if (num >= -214748 && num <= 214748)
+                                if (nIntPart >= -214748 && nIntPart <= 214748)
                                 {
                                     uint uFraction = 0;
                                     if (!string.IsNullOrEmpty(strFraction))
@@ -154,8 +154,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.RecordDataEditor
                                     // C4 is a 32 bit integer in units of 1/10000. The fraction is
                                     // added with the sign of the integer part, so -2.5 becomes
                                     // -25000.
-                                    long usNum = num * 10000;
-                                    // An input such as "-0.5" parses to num = 0, so the sign is
+                                    long usNum = nIntPart * 10000;
+                                    // An input such as "-0.5" parses to nIntPart = 0, so the sign is
                                     // taken from the text and the result is -5000.
                                     if (!IsNegative(parts[0]))
                                         usNum += (int)uFraction;
