@@ -173,8 +173,8 @@ namespace Lanrovel.Datalogger.Core.Controls
                 {
                     // The channel number is read from the row's number cell, not from the row
                     // index. Rows are looked up by that cell value throughout this class.
-                    int num = Convert.ToInt32(row.Cells[COLUMN_CHANNEL].Value, CultureInfo.InvariantCulture);
-                    IChannel channel = this.dataSet.Channels.GetChannel(num);
+                    int channelNumber = Convert.ToInt32(row.Cells[COLUMN_CHANNEL].Value, CultureInfo.InvariantCulture);
+                    IChannel channel = this.dataSet.Channels.GetChannel(channelNumber);
                     var combo = (DataGridViewComboBoxEditingControl)sender;
                     // Each selection change subscribes combo_DropDown once more. combo_DropDown
                     // removes one subscription per call, after setting the back colour.
@@ -191,7 +191,7 @@ namespace Lanrovel.Datalogger.Core.Controls
                         {
                             // The event passes the intern division value the channel derived from
                             // the index, not the text shown in the combo.
-                            this.ChannelPropertyChanged.Invoke(this, new ChannelPropertyChangedEventArgs(ChannelProperty.Division, (short)num, channel.DivYInternValue));
+                            this.ChannelPropertyChanged.Invoke(this, new ChannelPropertyChangedEventArgs(ChannelProperty.Division, (short)channelNumber, channel.DivYInternValue));
                         }
                     }
                 }
