@@ -2085,26 +2085,26 @@ namespace Lanrovel.PlcDesigner.Parameter.Plugin.SoftPlcParameter.LxdFileGenerato
                     }
                     else
                     {
-                        long num = 0;
-                        if (!long.TryParse(strValue, out num))
+                        long longValue = 0;
+                        if (!long.TryParse(strValue, out longValue))
                         {
                             errorMessage = string.Format(ResourceLxd.LxdErrorWrongDefaultValue, strValue);
                             return false;
                         }
 
-                        convertedValue = num;
+                        convertedValue = longValue;
                     }
                 }
                 else
                 {
-                    long num = 0;
-                    if (!long.TryParse(strValue, out num))
+                    long longValue = 0;
+                    if (!long.TryParse(strValue, out longValue))
                     {
                         errorMessage = string.Format(ResourceLxd.LxdErrorWrongDefaultValue, strValue);
                         return false;
                     }
 
-                    convertedValue = num;
+                    convertedValue = longValue;
                 }
             }
 
