@@ -139,6 +139,8 @@ namespace PELTELOR.ElreVia.OnlineManager
 			_forcingService = new ForcingService(this, _monitoringHelper);
 			_breakpointSorter = new BreakpointSorter(this);
 			_appState = ApplicationState.Unknown;
+			LoginConfiguration = new OnlineApplicationLoginConfiguration();
+			_recycledDataTags = new LList<IDataNodeWriter>();
 		}
 
 		public IOnlineVarRef CreateWatch(IVarRef varRef)

@@ -113,5 +113,20 @@ namespace OnlineManager.Tests
             Assert.False(tags.MoveNext());
          }
       }
+
+      /// <summary>A logout clears the login modes and reports the logout to the listeners.</summary>
+      [Fact]
+      public void ALogoutOfAnApplicationIsReportedAndClearsItsLoginModes()
+      {
+         var app = new PELTELOR.ElreVia.OnlineManager.OnlineApplication(Guid.NewGuid());
+         Guid loggedOut = Guid.Empty;
+         app.AfterApplicationLogout += (sender, e) => loggedOut = e.ObjectGuid;
+
+         app.Logout();
+
+         Assert.Equal(app.ApplicationGuid, loggedOut);
+         Assert.False(app.IsLoggedIn);
+         Assert.Equal((ApplicationLoginClientModes)0, app.LoginConfiguration.ClientModes);
+      }
    }
 }
