@@ -614,8 +614,8 @@ namespace ELREVIA.WebBrowserIntegration
 						_webview2.CoreWebView2.NavigationCompleted += WebBrowser_NavigationCompleted;
 						_webview2.CoreWebView2.DownloadStarting += WebBrowser_DownloadStarting;
 						_webview2.CoreWebView2.WebResourceRequested += WebBrowser_WebResourceRequested;
-						// Basic authentication is answered only when a proxy is used. Missing
-						// credentials are sent as empty strings.
+						// Basic authentication is answered only when a proxy is used, and only for
+						// the proxy's challenge. Missing credentials are sent as empty strings.
 						if (_bUseProxy)
 						{
 							_webview2.CoreWebView2.BasicAuthenticationRequested += CoreWebView2_BasicAuthenticationRequested;
@@ -671,6 +671,13 @@ namespace ELREVIA.WebBrowserIntegration
 
 		private void CoreWebView2_BasicAuthenticationRequested(object sender, CoreWebView2BasicAuthenticationRequestedEventArgs e)
 		{
+			// Only the proxy's own challenge gets the proxy credentials; any other server's
+			// challenge is left to the default login prompt.
+			Uri challenger, proxy;
+			if (!Uri.TryCreate(e.Uri, UriKind.Absolute, out challenger)
+				|| !Uri.TryCreate(_stProxyServer.Contains("://") ? _stProxyServer : "http://" + _stProxyServer, UriKind.Absolute, out proxy)
+				|| !string.Equals(challenger.Host, proxy.Host, StringComparison.OrdinalIgnoreCase))
+				return;
 			e.Response.UserName = OptionsHelper.ProxyUsername ?? string.Empty;
 			e.Response.Password = OptionsHelper.ProxyPassword ?? string.Empty;
 		}

@@ -1,8 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using ELREVIA.WebBrowserIntegration;
 using ELREVIA.WebView2Wrapper;
+using Microsoft.Web.WebView2.Core;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Options;
@@ -23,10 +28,35 @@ namespace Browser.Tests
       object IEngine3.InvokeInPrimaryThread(Delegate dlgt, object[] args, bool bAsync) { throw new NotSupportedException(); }
    }
 
+   /// <summary>A login challenge as the browser raises it from the given server; it keeps the credentials answered.</summary>
+   public class TestAuthenticationChallenge : RealProxy, IRemotingTypeInfo
+   {
+      public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+
+      public TestAuthenticationChallenge(string uri) : base(typeof(MarshalByRefObject)) { Values["uri"] = uri; }
+
+      public string TypeName { get; set; }
+
+      public bool CanCastTo(Type fromType, object o) => true;
+
+      public override IMessage Invoke(IMessage msg)
+      {
+         var call = (IMethodCallMessage)msg;
+         object result = null;
+         if (call.MethodName == "get_Response")
+            result = GetTransparentProxy();
+         else if (call.MethodName.StartsWith("set_"))
+            Values[call.MethodName.Substring(4)] = call.InArgs[0];
+         else
+            Values.TryGetValue(call.MethodName.Substring(4), out result);
+         return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+      }
+   }
+
    /// <summary>
    /// The host creates the browser wrapper (WebView2, which Mono cannot show): its navigation
    /// requests are checked and handed on, failed loads turn to the error page, and the proxy
-   /// credentials are kept encrypted in the options.
+   /// credentials are kept encrypted in the options and answer the proxy's login challenge alone.
    /// </summary>
    public class WebBrowserIntegrationTests
    {
@@ -99,6 +129,26 @@ namespace Browser.Tests
 
          OptionsHelper.UseProxySettings = false;
          Assert.False(OptionsHelper.UseProxySettings);
+      }
+
+      [Fact]
+      public void OnlyTheProxysOwnLoginChallengeGetsTheProxyCredentials()
+      {
+         OptionsHelper.ProxyUri = "http://proxy.local:3128";
+         OptionsHelper.ProxyUsername = "operator";
+         var wrapper = CreateWrapper();
+         var handler = typeof(WebView2Wrapper).GetMethod("CoreWebView2_BasicAuthenticationRequested", BindingFlags.Instance | BindingFlags.NonPublic);
+         var fromProxy = new TestAuthenticationChallenge("http://proxy.local:3128");
+         var fromSite = new TestAuthenticationChallenge("https://www.example.org/login");
+         foreach (var challenge in new[] { fromProxy, fromSite })
+         {
+            var args = Activator.CreateInstance(typeof(CoreWebView2BasicAuthenticationRequestedEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { challenge.GetTransparentProxy() }, null);
+            handler.Invoke(wrapper, new[] { null, args });
+         }
+
+         Assert.Equal("operator", fromProxy.Values["UserName"]);
+         Assert.False(fromSite.Values.ContainsKey("UserName"));
+         Assert.False(fromSite.Values.ContainsKey("Password"));
       }
    }
 }
