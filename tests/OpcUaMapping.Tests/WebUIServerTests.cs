@@ -153,5 +153,13 @@ namespace OpcUaMapping.Tests
                 Assert.Equal("{}", DataCryptor.Decrypt(payload));
             }
         }
+
+        [Fact]
+        public void EqualTextsAreEncryptedToDifferentMessages()
+        {
+            string first = DataCryptor.Encrypt("{}");
+            Assert.NotEqual(first, DataCryptor.Encrypt("{}"));
+            Assert.Equal("{}", DataCryptor.Decrypt(first));
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 
 namespace Lanrovel.OpcUaMappingEditor.WebUI.UIBackEnd.Security
@@ -10,13 +11,17 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.UIBackEnd.Security
         {
             using (Aes aes = Aes.Create())
             {
+                byte[] macKey;
                 var idGenerator = WebHost.Keys;
                 KeySet keyset = idGenerator.KeySet;
                 lock(keyset)
                 {
                     aes.Key = keyset.SecretKey;
-                    aes.IV = keyset.SecretIV;
+                    // The period's secret IV keys the MAC; each message gets its own random IV.
+                    macKey = keyset.SecretIV;
                 }
+
+                aes.GenerateIV();
 
                 byte[] encryptedPayload;
 
@@ -24,6 +29,8 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.UIBackEnd.Security
                 {
                     using (var memoryStream = new MemoryStream())
                     {
+                        memoryStream.Write(aes.IV, 0, aes.IV.Length);
+
                         using (var cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
                         {
                             using (var streamWriter = new StreamWriter(cryptoStream))
@@ -36,7 +43,10 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.UIBackEnd.Security
                     }
                 }
 
-                return Convert.ToBase64String(encryptedPayload);
+                using (var hmac = new HMACSHA256(macKey))
+                {
+                    return Convert.ToBase64String(encryptedPayload.Concat(hmac.ComputeHash(encryptedPayload)).ToArray());
+                }
             }
         }
 
@@ -63,7 +73,7 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.UIBackEnd.Security
             return null;
         }
 
-        private static string Decrypt(string payload, byte[] key, byte[] iv)
+        private static string Decrypt(string payload, byte[] key, byte[] macKey)
         {
             if (string.IsNullOrEmpty(payload))
             {
@@ -72,14 +82,29 @@ namespace Lanrovel.OpcUaMappingEditor.WebUI.UIBackEnd.Security
 
             using (Aes aes = Aes.Create())
             {
-                aes.Key = key;
-                aes.IV = iv;
-
                 byte[] encryptedPayload = Convert.FromBase64String(payload);
+                int macStart = encryptedPayload.Length - 32;
+
+                if (macStart < 16)
+                    throw new CryptographicException();
+
+                using (var hmac = new HMACSHA256(macKey))
+                {
+                    byte[] mac = hmac.ComputeHash(encryptedPayload, 0, macStart);
+                    int difference = 0;
+                    for (int i = 0; i < mac.Length; i++)
+                        difference |= mac[i] ^ encryptedPayload[macStart + i];
+
+                    if (difference != 0)
+                        throw new CryptographicException();
+                }
+
+                aes.Key = key;
+                aes.IV = encryptedPayload.Take(16).ToArray();
 
                 using (var decryptor = aes.CreateDecryptor(aes.Key, aes.IV))
                 {
-                    using (var memoryStream = new MemoryStream(encryptedPayload))
+                    using (var memoryStream = new MemoryStream(encryptedPayload, 16, macStart - 16))
                     {
                         using (var cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
                         {
