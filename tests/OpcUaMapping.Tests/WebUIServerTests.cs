@@ -161,5 +161,18 @@ namespace OpcUaMapping.Tests
             Assert.NotEqual(first, DataCryptor.Encrypt("{}"));
             Assert.Equal("{}", DataCryptor.Decrypt(first));
         }
+
+        [Fact]
+        public void PageCannotSendTheBackEndsNotificationsThroughTheHub()
+        {
+            var serverId = Guid.NewGuid();
+            using (var connection = new HubConnection($"http://localhost:{WebHost.Port}", new Dictionary<string, string> { { WebHost.BackendQueryId, serverId.ToString() } }))
+            {
+                var hub = connection.CreateHubProxy("MappingEditor2SignalRServerHub");
+                Assert.True(connection.Start(new LongPollingTransport(new TokenHttpClient())).Wait(TimeSpan.FromSeconds(30)));
+
+                Assert.ThrowsAny<Exception>(() => hub.Invoke("OnPublishMessage", serverId.ToString(), null).Wait(TimeSpan.FromSeconds(30)));
+            }
+        }
     }
 }

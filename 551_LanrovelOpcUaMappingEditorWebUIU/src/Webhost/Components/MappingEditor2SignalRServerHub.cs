@@ -23,132 +23,132 @@ namespace Webhost.Components
             return connectionIds;
         }
 
-        public void OnModelStateUpdated(string serverId, BaseModelOperationEventArgs status)
+        private void OnModelStateUpdated(string serverId, BaseModelOperationEventArgs status)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).loadBaseModelFunctionCompleted(status);
         }
 
-        public void OnModelVersionUpdated(string serverId, BaseModelOperationEventArgs status)
+        private void OnModelVersionUpdated(string serverId, BaseModelOperationEventArgs status)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).ModelVersionUpdated(status);
         }
 
-        public void OnMappingAdded(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnMappingAdded(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).MappingAdded(nodeChangedEventArgs);
         }
 
-        public void OnMappingStateChanged(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnMappingStateChanged(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).MappingStateChanged(nodeChangedEventArgs);
         }
 
-        public void OnMappingRemoved(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnMappingRemoved(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).MappingRemoved(nodeChangedEventArgs);
         }
 
-        public void OnInstanceAdded(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnInstanceAdded(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).InstanceAdded(nodeChangedEventArgs);
         }
 
-        public void OnInstanceEdited(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnInstanceEdited(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).InstanceEdited(nodeChangedEventArgs);
         }
 
-        public void OnInstanceDeleted(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnInstanceDeleted(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).InstanceDeleted(nodeChangedEventArgs);
         }
 
-        public void OnEventTypeNotifierRemoved(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnEventTypeNotifierRemoved(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).EventTypeNotifierRemoved(nodeChangedEventArgs);
         }
 
-        public void OnImportInformationModelOperationCompleted(string serverId, OperationResultEventArgs operationResultEventArgs)
+        private void OnImportInformationModelOperationCompleted(string serverId, OperationResultEventArgs operationResultEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).ImportInformationModelOperationCompleted(operationResultEventArgs);
         }
 
-        public void OnExportInformationModelOperationCompleted(string serverId, OperationResultEventArgs operationResultEventArgs)
+        private void OnExportInformationModelOperationCompleted(string serverId, OperationResultEventArgs operationResultEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).ExportInformationModelOperationCompleted(operationResultEventArgs);
         }
 
-        public void OnInfoModelSettingsChanged(string serverId, OperationResultEventArgs operationResultEventArgs)
+        private void OnInfoModelSettingsChanged(string serverId, OperationResultEventArgs operationResultEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).onInfoModelSettingsChanged(operationResultEventArgs);
         }
 
-        public void OnReferenceAdded(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnReferenceAdded(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).ReferenceAdded(nodeChangedEventArgs);
         }
 
-        public void OnReferenceDeleted(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnReferenceDeleted(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).ReferenceDeleted(nodeChangedEventArgs);
         }
 
-        public void OnDataSourceChanged(string serverId, EventArgs eventArgs)
+        private void OnDataSourceChanged(string serverId, EventArgs eventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).DataSourceChanged(eventArgs);
         }
-        public void OnMethodArgumentAdded(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnMethodArgumentAdded(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).MethodArgumentAdded(nodeChangedEventArgs);
         }
 
-        public void OnArgumentAdded(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnArgumentAdded(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).ArgumentAdded(nodeChangedEventArgs);
         }
 
-        public void OnArgumentEdited(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnArgumentEdited(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).ArgumentEdited(nodeChangedEventArgs);
         }
 
-        public void OnArgumentDeleted(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnArgumentDeleted(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).ArgumentDeleted(nodeChangedEventArgs);
         }
 
-        public void OnMethodArgumentsDeleted(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnMethodArgumentsDeleted(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).MethodArgumentsDeleted(nodeChangedEventArgs);
         }
 
-        public void OnEventTypeNotifierAdded(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnEventTypeNotifierAdded(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).EventTypeNotifierAdded(nodeChangedEventArgs);
         }
 
-        public void OnEventTypeNotifierEdited(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void OnEventTypeNotifierEdited(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).EventTypeNotifierEdited(nodeChangedEventArgs);
@@ -160,13 +160,13 @@ namespace Webhost.Components
             Clients.Clients(connectionIds).ListOfEnabledOperationsChanged();
         }
 
-        public void OnPublishMessage(string serverId, MessageEventArgs arg)
+        private void OnPublishMessage(string serverId, MessageEventArgs arg)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).PublishMessage(arg);
         }
 
-        public void CreatedNodesAndMappedAutomatically(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
+        private void CreatedNodesAndMappedAutomatically(string serverId, NodeChangedEventArgs nodeChangedEventArgs)
         {
             List<string> connectionIds = GetConnectionIds(serverId);
             Clients.Clients(connectionIds).CreatedNodesAndMappedAutomatically(nodeChangedEventArgs);
