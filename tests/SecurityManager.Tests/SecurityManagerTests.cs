@@ -119,6 +119,9 @@ namespace SecurityManager.Tests
          DateTime signingTime;
          byte[] signature = securityManager.SignBytesPkcs7(X509UseCase.SignProjectFile, CodeSigningCertWithKey, bytes, "PLC_PRG", out signingTime);
          Assert.NotNull(signature);
+         var signedCms = new System.Security.Cryptography.Pkcs.SignedCms(new System.Security.Cryptography.Pkcs.ContentInfo(bytes), true);
+         signedCms.Decode(signature);
+         Assert.Equal("2.16.840.1.101.3.4.2.1", signedCms.SignerInfos[0].DigestAlgorithm.Value); // SHA-256
 
          string stInfo;
          X509Certificate2Collection certs;

@@ -620,7 +620,7 @@ namespace _3S.ElreVia.SecurityManager
 		/// </summary>
 		public Oid DigestAlgorithm
 		{
-			get { return Constants.OID_DIGEST_ALGORITHM_SHA1; }
+			get { return Constants.OID_DIGEST_ALGORITHM_SHA256; }
 		}
 
 		/// <summary>
