@@ -139,7 +139,8 @@ namespace Lanrovel.Engineering.Compression.Zip
                     // that timestamp rather than the zip creation time.
                     var entry = new ZipEntry(entryName)
                     {
-                        DateTime = File.GetLastWriteTime(filePath)
+                        DateTime = File.GetLastWriteTime(filePath),
+                        AESKeySize = string.IsNullOrEmpty(encryptionPassword) ? 0 : 256
                     };
 
                     // Each entry must be opened before its data is copied and closed afterwards;

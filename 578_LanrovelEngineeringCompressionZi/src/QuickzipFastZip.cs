@@ -38,7 +38,10 @@ namespace Lanrovel.Engineering.Compression.Zip
             FastZip fastZip = new FastZip();
 
             if (!string.IsNullOrEmpty(encryptionPassword))
+            {
                 fastZip.Password = encryptionPassword;
+                fastZip.EntryEncryptionMethod = ZipEncryptionMethod.AES256;
+            }
 
             // Loop through each path in filesToZip
             foreach (var path in filesToZip)

@@ -41,4 +41,36 @@ public class ZipArchiveTests
             File.Delete(path);
         }
     }
+
+    [Fact]
+    public void ArchivesZippedWithAPasswordAreAesEncryptedAndReadBackWithIt()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(folder);
+        try
+        {
+            string source = Path.Combine(folder, "a.txt");
+            File.WriteAllText(source, "module data");
+            string quick = Path.Combine(folder, "quick.zip"), fast = Path.Combine(folder, "fast.zip");
+            QuickZip.Zip(quick, "secret", true, true, false, source);
+            QuickZipFastZip.Zip(fast, "secret", true, true, false, source);
+
+            foreach (string path in new[] { quick, fast })
+            {
+                using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(path))
+                {
+                    Assert.Equal(256, zip.GetEntry("a.txt").AESKeySize);
+                }
+                using (var archive = new ZipArchive(path) { DefaultDecryptionPassword = "secret" })
+                using (var reader = new StreamReader(archive.GetFile("a.txt").OpenRead()))
+                {
+                    Assert.Equal("module data", reader.ReadToEnd());
+                }
+            }
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
 }
