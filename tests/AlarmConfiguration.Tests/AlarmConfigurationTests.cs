@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
 using PELTELOR.ElreVia.Core.Components;
@@ -135,6 +136,18 @@ namespace AlarmConfiguration.Tests
          var category = (IMessageCategory)ComponentManager.Singleton.CreateInstance(AlarmManagementMessageCategoryTypeGuid);
 
          Assert.Equal("Alarm management", category.Text);
+      }
+
+      /// <summary>A message whose text holds braces, as a name or expression may, is added with its text as given.</summary>
+      [Fact]
+      public void AMessageWithBracesKeepsItsText()
+      {
+         var category = (IAlarmManagementMessageCategory)ComponentManager.Singleton.CreateInstance(AlarmManagementMessageCategoryTypeGuid);
+
+         Assert.True(category.AddMessage("Text list 'Motor{1}' not found", 1, Guid.NewGuid(), EditorPosition.Undefined, Severity.Error));
+
+         IMessage[] messages = ComponentManager.Singleton.GetSystemInstance<IMessageStorage3>().GetMessages((IMessageCategory)category);
+         Assert.Contains("Text list 'Motor{1}' not found", messages.Select(message => message.Text));
       }
    }
 }

@@ -43,14 +43,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         #endregion
 
         /// <summary>
-        /// Adds a message under the singleton category. The text goes through string.Format with no
-        /// arguments, so braces in stErrMsg are treated as format items and an unbalanced brace
-        /// throws FormatException.
+        /// Adds a message under the singleton category.
         /// </summary>
         public static void AddMessage(string stErrMsg, int iProjectHandle, System.Guid gdObject, EditorPosition position, Severity severity)
         {
             IMessageCategory category = Singleton;
-            AlarmManagementMessage message = new AlarmManagementMessage(string.Format(stErrMsg), iProjectHandle, gdObject, (long)position, severity);
+            AlarmManagementMessage message = new AlarmManagementMessage(stErrMsg, iProjectHandle, gdObject, (long)position, severity);
             APEnvironment.MessageStorage.AddMessage(category, message);
         }
 
@@ -62,7 +60,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
         bool IAlarmManagementMessageCategory.AddMessage(string stErrMsg, int iProjectHandle, System.Guid gdObject, EditorPosition position, Severity severity)
         {
             IMessageCategory category = Singleton;
-            AlarmManagementMessage message = new AlarmManagementMessage(string.Format(stErrMsg), iProjectHandle, gdObject, (long)position, severity);
+            AlarmManagementMessage message = new AlarmManagementMessage(stErrMsg, iProjectHandle, gdObject, (long)position, severity);
             APEnvironment.MessageStorage.AddMessage(category, message);
             return true;
         }

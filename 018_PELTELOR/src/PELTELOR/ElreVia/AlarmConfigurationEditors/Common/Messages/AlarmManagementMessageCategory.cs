@@ -30,10 +30,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.Common.Messages
             AlarmManagementMessage message = new AlarmManagementMessage();
             message.ProjectHandle = iProjectHandle;
             message.Severity = Severity.Error;
-            // With no format arguments, stErrMsg is still parsed as a format string. Any single
-            // brace, or a placeholder like "{0}", throws FormatException, while doubled braces
-            // come out as single ones.
-            message.Text = String.Format(stErrMsg);
+            message.Text = stErrMsg;
             message.ObjectGuid = gdObject;
             // Only Position is filled from the editor position, so PositionOffset and Length keep
             // their default of 0.
