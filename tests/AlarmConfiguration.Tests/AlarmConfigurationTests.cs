@@ -17,6 +17,7 @@ namespace AlarmConfiguration.Tests
       private static readonly Guid AlarmManagementMessageCategoryTypeGuid = new Guid("{41DB65B7-AAA7-484F-BB34-E7631996A6BB}");
       private static readonly Guid AlarmConfigurationFactoryTypeGuid = new Guid("{9648A4D4-B4EA-4911-BF8B-CB330FFEE21B}");
       private static readonly Guid RemoteAlarmsFactoryTypeGuid = new Guid("{44C78967-7768-4560-BB8A-3C2958ACF2DF}");
+      private static readonly Guid SyncTextListProviderTypeGuid = new Guid("{F1359761-060E-45D9-9A29-820F12D5E23A}");
 
       /// <summary>The plug-ins (this part and the parts it references) sit beside the tests.</summary>
       static AlarmConfigurationTests()
@@ -148,6 +149,35 @@ namespace AlarmConfiguration.Tests
 
          IMessage[] messages = ComponentManager.Singleton.GetSystemInstance<IMessageStorage3>().GetMessages((IMessageCategory)category);
          Assert.Contains("Text list 'Motor{1}' not found", messages.Select(message => message.Text));
+      }
+
+      /// <summary>
+      /// The text lists downloaded with an application's alarm configuration skip an alarm group whose text list is
+      /// gone from the project and still hold those of the other groups.
+      /// </summary>
+      [Fact]
+      public void TheTextListDownloadSkipsAGroupWhoseTextListIsGone()
+      {
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         Guid gdGroup = AlarmEditorsTests.CreateAlarmGroup(out int nProject, out _);
+         Guid gdConfiguration = objectMgr.GetMetaObjectStub(nProject, gdGroup).ParentObjectGuid;
+         Guid gdApplication = objectMgr.GetMetaObjectStub(nProject, gdConfiguration).ParentObjectGuid;
+         // As the group reports it when neither the guid nor the name of its text list is found.
+         var orphan = new Moq.Mock<IAlarmGroupObject>();
+         orphan.Setup(group => group.TextList).Throws(new TextListNotFoundException("Pump"));
+         Guid gdOrphan = objectMgr.AddObject(nProject, gdConfiguration, Guid.NewGuid(), orphan.Object, "Pump", -1);
+         orphan.Setup(group => group.MetaObject).Returns(objectMgr.GetObjectToRead(nProject, gdOrphan));
+         AlarmTestProjectManager.TestPrimaryProject = Moq.Mock.Of<PELTELOR.ElreVia.Core.IProject>(project => project.Handle == nProject);
+         try
+         {
+            var provider = (PELTELOR.ElreVia.Core.Online.ISyncOnlineFileProvider)ComponentManager.Singleton.CreateInstance(SyncTextListProviderTypeGuid);
+
+            Assert.Equal(new[] { "motor.txt" }, provider.UpdateFileInformation(gdApplication).Select(file => file.Name));
+         }
+         finally
+         {
+            AlarmTestProjectManager.TestPrimaryProject = null;
+         }
       }
    }
 }

@@ -118,9 +118,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmGroup.SyncDownload
 
                 if (alarmGroup != null)
                 {
-                    if (this.IsToDownloadTextlist(alarmGroup))
+                    try
                     {
-                        try
+                        if (this.IsToDownloadTextlist(alarmGroup))
                         {
                             ITextListObject textList = alarmGroup.TextList;
                             if (textList != null)
@@ -130,10 +130,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.AlarmGroup.SyncDownload
                                 dictTextLists[textList.MetaObject.Name] = textList;
                             }
                         }
-                        catch (TextListNotFoundException)
-                        {
-                            // A message appeared elsewhere
-                        }
+                    }
+                    catch (TextListNotFoundException)
+                    {
+                        // A message appeared elsewhere
                     }
                 }
             }
