@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using _3S.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.AlarmConfigurationObjects;
+using PELTELOR.ElreVia.AlarmConfigurationObjects.RemoteAlarms;
+using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
@@ -22,6 +25,7 @@ namespace AlarmConfiguration.Tests
       private static readonly Guid AlarmManagerViewFactoryTypeGuid = new Guid("{F4B502D7-A8D5-478C-8951-3EBA0BAC6375}");
       private static readonly Guid RemoteAlarmsFactoryTypeGuid = new Guid("{44C78967-7768-4560-BB8A-3C2958ACF2DF}");
       private static readonly Guid RemoteAlarmsViewFactoryTypeGuid = new Guid("{7030538F-C41D-48D9-820E-E1EEB3183C95}");
+      private static readonly Guid RemoteAlarmsDiffViewerTypeGuid = new Guid("{601ED0A6-4494-4633-8800-8A70F47362DE}");
 
       private static IObjectManager ObjectMgr => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 
@@ -134,6 +138,65 @@ namespace AlarmConfiguration.Tests
             Assert.Equal(1, table.Model.Sentinel.ChildCount);
             Assert.Contains("Remote_PLC", table.Model.Sentinel.GetChild(0).GetValue(0).ToString());
          }
+      }
+
+      /// <summary>A remote alarms object below the configuration: each device named has an alarm class and an alarm group of each name.</summary>
+      private static Guid AddRemoteAlarms(int nProject, Guid gdConfiguration, string stObjectName, params string[] names)
+      {
+         var remoteAlarms = (IRemoteAlarmsObject)((IObjectFactory)ComponentManager.Singleton.CreateInstance(RemoteAlarmsFactoryTypeGuid)).Create();
+         foreach (string stDevice in names)
+         {
+            IRemoteAlarmConfiguration alarms = remoteAlarms.AddRemoteDevice(stDevice).AlarmConfiguration;
+            foreach (string stName in names)
+            {
+               alarms.AddAlarmClass(stName);
+               alarms.AddAlarmGroup(stName, 1);
+            }
+         }
+         return ObjectMgr.AddObject(nProject, gdConfiguration, Guid.NewGuid(), remoteAlarms, stObjectName, -1);
+      }
+
+      private static IEnumerable<ITreeTableNode> Rows(ITreeTableNode parent) =>
+         Enumerable.Range(0, parent.ChildCount).Select(parent.GetChild).SelectMany(row => new[] { row }.Concat(Rows(row)));
+
+      /// <summary>
+      /// The user accepts every insertion and deletion of the compare of two remote alarms objects and commits: the
+      /// left object's devices, and the alarm classes and groups of a device on both sides, become the right ones.
+      /// The right lists start with an entry that the left lacks, and the left's second entry is not on the right.
+      /// </summary>
+      [Fact]
+      public void AcceptingTheRemoteAlarmsCompareGivesTheLeftTheRightDevicesClassesAndGroups()
+      {
+         Guid gdGroup = AlarmEditorsTests.CreateAlarmGroup(out int nProject, out _);
+         Guid gdConfiguration = ObjectMgr.GetMetaObjectStub(nProject, gdGroup).ParentObjectGuid;
+         Guid gdLeft = AddRemoteAlarms(nProject, gdConfiguration, "Left", "A", "B", "C");
+         Guid gdRight = AddRemoteAlarms(nProject, gdConfiguration, "Right", "X", "A", "C");
+         var factory = (IEmbeddedDiffViewerFactory)ComponentManager.Singleton.CreateInstance(RemoteAlarmsDiffViewerTypeGuid);
+         var viewer = (IDiffGenericViewer)factory.Create(nProject, gdLeft, nProject, gdRight, false, false, false, "left", "right");
+         viewer.UpdateContents(false);
+         using (var form = new Form())
+         {
+            // As the host's compare view: the viewer's tree shows its rows once it is shown.
+            form.Controls.Add(viewer.EmbeddedControl);
+            form.Show();
+            var table = Assert.IsAssignableFrom<TreeTableView>(Assert.Single(viewer.EmbeddedControl.Controls.Find("_diffView", true)));
+
+            foreach (ITreeTableNode row in Rows(table.Model.Sentinel).ToArray())
+            {
+               table.DeselectAll();
+               table.GetViewNode(row).Selected = true;
+               IDiffGenericNodePair pair = Assert.Single(viewer.SelectedNodes);
+               if ((pair.Left == null || pair.Right == null) && viewer.CanAcceptSingle)
+                  viewer.AcceptSingle();
+            }
+            viewer.Finish(true);
+         }
+
+         var left = (IRemoteAlarmsObject)ObjectMgr.GetObjectToRead(nProject, gdLeft).Object;
+         Assert.Equal(new[] { "X", "A", "C" }, left.RemoteDevices.Select(device => device.Name));
+         IRemoteAlarmConfiguration alarms = left.RemoteDevices.Single(device => device.Name == "A").AlarmConfiguration;
+         Assert.Equal(new[] { "X", "A", "C" }, alarms.AlarmClasses.Select(alarmClass => alarmClass.Name));
+         Assert.Equal(new[] { "X", "A", "C" }, alarms.AlarmGroups.Select(group => group.Name));
       }
    }
 }

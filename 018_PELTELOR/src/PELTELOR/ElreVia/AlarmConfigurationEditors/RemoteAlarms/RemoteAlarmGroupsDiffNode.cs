@@ -46,10 +46,10 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 				// Keys are virtual indices, so position is the rank of a key among all keys. A
 				// duplicate virtual index makes Add throw.
 				var indexedNodes = new SortedList<int, IDiffGenericListMemberNode>();
-				// Existing children and insertions share one sorted list so that positions reflect
-				// the merged order, e.g. keys 0, 2, 5 with insertion 3 gives it position 2.
+				// Existing children first; each insertion joins the sorted list as it is inserted, so
+				// positions reflect the groups present at that time, e.g. keys 0, 2, 5 with
+				// insertion 3 gives it position 2.
 				foreach (IDiffGenericListMemberNode node in ChildNodes) { indexedNodes.Add(node.VirtualIndex, node); }
-				foreach (var node in insertions) { indexedNodes.Add(node.VirtualIndex, node); }
 				foreach (var node in deletions)
 				{
 					// Takes the position before removing the key, so each later deletion sees the
@@ -61,6 +61,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 				// Hint: inserts a group at the position of the v-index
 				foreach (var node in insertions)
 				{
+					indexedNodes.Add(node.VirtualIndex, node);
 					var alarmConfiguration = device.AlarmConfiguration;
 					var remoteAlarmGroup = ((RemoteAlarmGroupDiffNode)node).RemoteAlarmGroup;
 					alarmConfiguration.InsertAlarmGroup(indexedNodes.IndexOfKey(node.VirtualIndex), remoteAlarmGroup.Name, remoteAlarmGroup.CountAlarms);

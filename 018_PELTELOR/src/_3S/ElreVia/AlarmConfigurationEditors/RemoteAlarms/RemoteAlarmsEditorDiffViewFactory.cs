@@ -570,9 +570,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
 
         /// <summary>
         /// Applies list edits for remote devices. Positions come from a SortedList keyed by
-        /// VirtualIndex, made of the current children plus the insertions. Every child must
-        /// implement IDiffGenericListMemberNode, or the foreach cast throws. Two nodes sharing a
-        /// VirtualIndex make SortedList.Add throw ArgumentException.
+        /// VirtualIndex, made of the current children; each insertion joins it as it is
+        /// inserted. Every child must implement IDiffGenericListMemberNode, or the foreach cast
+        /// throws. Two nodes sharing a VirtualIndex make SortedList.Add throw ArgumentException.
         /// </summary>
         public void InsertAndDeleteFromList(IObject obj, IEnumerable<IDiffGenericListMemberNode> insertions, IEnumerable<IDiffGenericListMemberNode> deletions)
         {
@@ -581,11 +581,9 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
             SortedList<int, IDiffGenericListMemberNode> theList = new SortedList<int,IDiffGenericListMemberNode>();
             foreach (IDiffGenericListMemberNode childNode in ChildNodes)
                 theList.Add(childNode.VirtualIndex, childNode);
-            foreach (IDiffGenericListMemberNode insertion in insertions)
-                theList.Add(insertion.VirtualIndex, insertion);
             // Each deletion removes at the position its key holds right now, and then the key is
-            // dropped, so later positions shift down. Example: keys 0,2,3,4 with key 2 deleted
-            // removes position 1 and leaves 0,3,4.
+            // dropped, so later positions shift down. Example: keys 0,2,4 with key 2 deleted
+            // removes position 1 and leaves 0,4.
             foreach (IDiffGenericListMemberNode deletion in deletions)
             {
                 remoteAlarmsObject.RemoveRemoteDevice(theList.IndexOfKey(deletion.VirtualIndex));
@@ -595,6 +593,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
             // Continuing the example, key 3 is inserted at position 1.
             foreach (IDiffGenericListMemberNode insertion in insertions)
             {
+                theList.Add(insertion.VirtualIndex, insertion);
                 // Only RemoteDeviceDiffNode insertions are expected here; any other member type
                 // fails the cast.
                 IRemoteAlarmConfigInfo remoteAlarmConfigInfo = ((RemoteDeviceDiffNode)insertion).RemoteDevice.AlarmConfiguration as IRemoteAlarmConfigInfo;
@@ -815,14 +814,12 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
             IRemoteDevice correspondingRemoteDevice = remoteAlarmsObject.RemoteDevices.FirstOrDefault(x => x.Name == remoteDeviceNode.RemoteDevice.Name);
             if (correspondingRemoteDevice != null)
             {
-                // Uses the same positioning scheme as the device list: existing children plus
-                // insertions, keyed by VirtualIndex. Deletions are applied first, then insertions
-                // at their resulting positions.
+                // Uses the same positioning scheme as the device list: existing children keyed by
+                // VirtualIndex. Deletions are applied first, then each insertion joins the list at
+                // its resulting position.
                 SortedList<int, IDiffGenericListMemberNode> theList = new SortedList<int, IDiffGenericListMemberNode>();
                 foreach (IDiffGenericListMemberNode childNode in ChildNodes)
                     theList.Add(childNode.VirtualIndex, childNode);
-                foreach (IDiffGenericListMemberNode insertion in insertions)
-                    theList.Add(insertion.VirtualIndex, insertion);
                 foreach (IDiffGenericListMemberNode deletion in deletions)
                 {
                     correspondingRemoteDevice.AlarmConfiguration.RemoveAlarmClass(theList.IndexOfKey(deletion.VirtualIndex));
@@ -830,6 +827,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationEditors.RemoteAlarms
                 }
                 foreach (IDiffGenericListMemberNode insertion in insertions)
                 {
+                    theList.Add(insertion.VirtualIndex, insertion);
                     correspondingRemoteDevice.AlarmConfiguration.InsertAlarmClass(theList.IndexOfKey(insertion.VirtualIndex),
                         ((RemoteAlarmClassDiffNode)insertion).RemoteAlarmClass.Name, ((RemoteAlarmClassDiffNode)insertion).RemoteAlarmClass.MappedLocalAlarmClass);
                 }
