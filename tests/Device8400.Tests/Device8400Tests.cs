@@ -96,6 +96,17 @@ namespace Device8400.Tests
             Assert.IsType<ResetOptionsControl8400Motec>(new FactorySettingsFunctionExtension8400 { Context = Device("E84DFGVx") }.GetResetOptionControl);
         }
 
+        // Reset with only "remove protection" chosen: the transfer ends Successful, not still Running.
+        [Fact]
+        public void FactorySettingsResetWithOnlyProtectionRemovalEndsSuccessful()
+        {
+            var transfer = new FactorySettingsTransfer8400 { Device = Device("E84AFGSC"), ResetOptionSelections = new ResetOptionSelection8400 { RemoveProtection = true } };
+
+            transfer.Execute(new Mock<ITransferMessageHandler>().Object);
+
+            Assert.Equal(TransferState.Successful, transfer.State);
+        }
+
         // Reset a BaseLine device: its own panel and stored choices; a device whose strategy cannot
         // load the factory setting fails the transfer before any later step.
         [Fact]

@@ -145,9 +145,13 @@ namespace Lanrovel.AddIn.Device8400.FunctionExtensions
                 messageHandler.NotifyProgress(this, currentStep, 100, Strings.ResetPassword);
                 currentStep += step;
                 IPasswordManager passwordManager = SystemManager.GetService<IPasswordManager>();
+                State = TransferState.Successful;
                 if ((passwordManager != null) && passwordManager.HasPasswordFunctionality(Device) && passwordManager.HasMasterPinFunctionality(Device))
                 {
-                        passwordManager.SetMasterPin(Device);
+                        if (passwordManager.SetMasterPin(Device).HasError)
+                        {
+                            State = TransferState.Failed;
+                        }
                         // There is a fixed ten-second wait after setting the master PIN, before
                         // the next write goes out.
                         Thread.Sleep(10000);
