@@ -271,21 +271,21 @@ namespace Lanrovel.AddIn.DeviceI900.FunctionExtensions
             }
 
             var ptaZipArchive = new ZipArchive(ptaZipDiskFile);
-            using (new AutoBatchUpdate(ptaZipArchive))
+            try
             {
-                try
+                using (new AutoBatchUpdate(ptaZipArchive))
                 {
                     var tempFolderToZip = new DiskFolder(tempFolder.FullName);
                     tempFolderToZip.CopyFilesTo(ptaZipArchive, true, true);
                 }
-                finally
+            }
+            finally
+            {
+                // The unpacked files are removed after the archive is written, even when
+                // copying fails.
+                if (tempFolder.Exists)
                 {
-                    // The unpacked files are removed after the archive is written, even when
-                    // copying fails.
-                    if (tempFolder.Exists)
-                    {
-                        tempFolder.Delete(true);
-                    }
+                    tempFolder.Delete(true);
                 }
             }
 
