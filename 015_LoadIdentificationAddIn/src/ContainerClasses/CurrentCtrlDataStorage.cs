@@ -286,18 +286,16 @@ namespace LoadIdentificationAddIn.ContainerClasses
         /// </summary>
         private double Geraet_nenn_Geraetestrom;
         /// <summary>
-        /// Stores the raw maximum current and maps it to a nominal device current. The int is
-        /// multiplied by 10 before the switch, so a case such as 495 or 588 can never match; only
-        /// the multiple-of-ten cases can. For example, 6 becomes 60 and gives 1.5, and 39 becomes
-        /// 390 and gives 13. Any unlisted value falls back to 1.5.
+        /// Stores the raw maximum current and maps it to a nominal device current. The value is
+        /// multiplied by 10 and rounded before the switch. For example, 6 becomes 60 and gives
+        /// 1.5, and 58.8 becomes 588 and gives 23.5. Any unlisted value falls back to 1.5.
         /// </summary>
-        public void Geraet_Set_nenn_Geraetestrom(int MaxDeviceCurrent)
+        public void Geraet_Set_nenn_Geraetestrom(double MaxDeviceCurrent)
         {
             maxCurrent789 = MaxDeviceCurrent;
             // * 10 fixt den Nennstrom des Umrichter auf eine Nachkommastelle.
-            MaxDeviceCurrent *= 10;
             // The cases must stay unique; the compiler rejects duplicate case labels.
-            switch (MaxDeviceCurrent)
+            switch ((int)System.Math.Round(MaxDeviceCurrent * 10))
             {
                 case 60:
                     this.Geraet_nenn_Geraetestrom = 1.5;

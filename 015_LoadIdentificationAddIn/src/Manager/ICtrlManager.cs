@@ -623,7 +623,7 @@ namespace LoadIdentificationAddIn.Manager
             ICtrlData.Motor_Nennfrequenz = Device.GetMotorNennfrequenz();
             ICtrlData.Motor_Nennspannung = Device.GetMotorNennspannung();
             ICtrlData.Motor_CosPhi = Device.GetMotorCosPhi();
-            ICtrlData.Geraet_Set_nenn_Geraetestrom((int)Device.GetMaxDeviceCurrent());
+            ICtrlData.Geraet_Set_nenn_Geraetestrom(Device.GetMaxDeviceCurrent());
             for (int i = 0; i < 16; i++)
             {
                 ICtrlData.Geraet_Set_WRK_I(i, Device.GetWRK_I(i));

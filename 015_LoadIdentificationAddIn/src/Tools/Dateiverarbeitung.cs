@@ -71,8 +71,7 @@ namespace LoadIdentificationAddIn.Tools
                 sw.WriteLine("ICtrlData.Motor_Nennfrequenz;" + ICtrlData.Motor_Nennfrequenz.ToString());
                 sw.WriteLine("ICtrlData.Motor_Nennspannung;" + ICtrlData.Motor_Nennspannung.ToString());
                 sw.WriteLine("ICtrlData.Motor_CosPhi;" + ICtrlData.Motor_CosPhi.ToString());
-                // Value is written as it is returned; the reader parses it with Convert.ToInt32,
-                // so a fractional value would fail to reload.
+                // Value is written as it is returned; the reader parses it with Convert.ToDouble.
                 sw.WriteLine("ICtrlData.Geraet_Set_nenn_Geraetestrom();" + ICtrlData.Geraet_Get_maxCurrent789().ToString());
 
                 for (i = 0; i < Constants.C_IDENT_ANZ_SCHRITTE; i++)
@@ -140,7 +139,7 @@ namespace LoadIdentificationAddIn.Tools
             ICtrlData.Motor_Nennfrequenz = Convert.ToDouble(values[++k]);
             ICtrlData.Motor_Nennspannung = Convert.ToDouble(values[++k]);
             ICtrlData.Motor_CosPhi = Convert.ToDouble(values[++k]);
-            ICtrlData.Geraet_Set_nenn_Geraetestrom(Convert.ToInt32(values[++k]));
+            ICtrlData.Geraet_Set_nenn_Geraetestrom(Convert.ToDouble(values[++k]));
 
             for (i = 0; i < Constants.C_IDENT_ANZ_SCHRITTE; i++)
             {
