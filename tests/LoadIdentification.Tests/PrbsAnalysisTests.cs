@@ -74,6 +74,21 @@ namespace LoadIdentification.Tests
         }
 
         /// <summary>
+        /// Gain of the i750 and i700 managers for a plant whose resonance peak (20 dB) lies in the
+        /// last bin: the peak is averaged over the four bins that exist, giving 5 dB.
+        /// </summary>
+        [Fact]
+        public void CalculateGain_ResonanceInTheLastBin_AveragesTheBinsThatExist()
+        {
+            double[] frequency = Enumerable.Range(1, 20).Select(i => (double)i).ToArray();
+            var bode = new AnalysisResultPrbs { Frequency = frequency, Amplitude = frequency.Select(f => f == 20 ? 20.0 : 0.0).ToArray() };
+            double resetTime = 1 / (2 * Math.PI * 5);
+
+            Assert.Equal(-Math.Sqrt(0.5) / Math.Pow(10, 5.0 / 20), new PrbsManageri750().CalculateGain(bode, 5, resetTime, 0), 6);
+            Assert.Equal(-Math.Sqrt(0.5) / Math.Pow(10, 5.0 / 20), new PrbsManageri700().CalculateGain(bode, 5, resetTime, 0), 6);
+        }
+
+        /// <summary>
         /// A write error while the excitation is stopped fails the stage, and the drive still gets
         /// its parameters back from the backup.
         /// </summary>

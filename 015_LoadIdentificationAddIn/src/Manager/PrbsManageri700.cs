@@ -655,7 +655,7 @@ namespace LoadIdentificationAddIn.Manager
                 {
                     if (i >= data.Amplitude.Length)
                     {
-                        i--; break;
+                        break;
                     }
                     else
                     {

@@ -900,14 +900,11 @@ namespace LoadIdentificationAddIn.Manager
                 {
                     if (i >= data.Amplitude.Length)
                     {
-                        --i;
                         break;
                     }
                     magnitude += data.Amplitude[i]; // Smoothing due to averaging of four values
                 }
-                // Without the --i above, i would equal Length at the end and the divisor would
-                // still be correct. With it, the count is one less than the number of values
-                // summed.
+                // At the array end i equals Length, so the divisor is the number of values summed.
                 magnitude /= i - offset; //Just in case i > data.Amplitude.Lenght for whatever reason
                 // The negative sign marks the resonance case. It flips the sign of the returned
                 // gain, so callers see a negative result when a peak more than 5 dB high was
