@@ -31,9 +31,7 @@ namespace PELTELOR.ElreVia.Ethercat.Controls
     {
       // Parses the text first so the range check sees what the user typed.
       this.ValidateEditText();
-      decimal dValue = this.Value;
-      // ParseValue already clamps, so this check sees only values parsed before the limits
-      // changed.
+      decimal dValue = this.ParseValue(base.Text);
       if (dValue > this.Maximum || dValue < this.Minimum)
       {
         provider.SetError(this, Strings.ValueOutsideLimits);
@@ -84,7 +82,11 @@ namespace PELTELOR.ElreVia.Ethercat.Controls
         this.UpdateEditText();
       }
     }
-    internal void ParseValue(string stText)
+    /// <summary>
+    /// Stores the parsed text clamped to the limits and returns the number as typed, or the
+    /// current value when the text does not parse.
+    /// </summary>
+    internal decimal ParseValue(string stText)
     {
       if (this.Hexadecimal)
       {
@@ -93,9 +95,11 @@ namespace PELTELOR.ElreVia.Ethercat.Controls
         {
           // In hex mode values are clamped after casting the limits to ulong, so fractional or
           // negative limits are truncated.
+          decimal dTyped = uiTemp;
           uiTemp = Math.Max(uiTemp, (ulong)Minimum);
           uiTemp = Math.Min(uiTemp, (ulong)Maximum);
           this._dValue = uiTemp;
+          return dTyped;
         }
       }
       else
@@ -103,11 +107,14 @@ namespace PELTELOR.ElreVia.Ethercat.Controls
         decimal  dTemp;
         if (decimal.TryParse(stText, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out dTemp))
         {
+          decimal dTyped = dTemp;
           dTemp = Math.Max(dTemp, Minimum);
           dTemp = Math.Min(dTemp, Maximum);
           this._dValue = dTemp;
+          return dTyped;
         }
       }
+      return this._dValue;
     }
     public override string Text
     {
