@@ -1133,16 +1133,14 @@ namespace EcWrapperDotNet
             ref Boolean pbActive
             );
         /// <summary>
-        /// The return type is a managed Byte[]. The marshaler builds an array from the returned
-        /// native value rather than handing back the native address, so nothing written to the
-        /// array reaches native memory.
+        /// The native address of the process image is returned as is.
         /// </summary>
         [DllImport("EcWrapper", CallingConvention = CallingConvention.Cdecl)]
-        public static extern Byte[] ecwGetMasterRedProcessImageInputPtr(
+        public static extern IntPtr ecwGetMasterRedProcessImageInputPtr(
             UInt32 dwInstanceID
             );
         [DllImport("EcWrapper", CallingConvention = CallingConvention.Cdecl)]
-        public static extern Byte[] ecwGetMasterRedProcessImageOutputPtr(
+        public static extern IntPtr ecwGetMasterRedProcessImageOutputPtr(
             UInt32 dwInstanceID
             );
         /// <summary>
@@ -1546,8 +1544,7 @@ namespace EcWrapperDotNet
             UInt32 dwTimeout
             );
         /// <summary>
-        /// The info struct is passed by value without ref. If SDN_EC_T_PROFILE_CHANNEL_INFO is a
-        /// value type, nothing the native side writes reaches the caller.
+        /// The info struct is passed by ref, so what the native side writes reaches the caller.
         /// </summary>
         [DllImport("EcWrapper", CallingConvention = CallingConvention.Cdecl)]
         public static extern UInt32 ecwCoeProfileGetChannelInfo(
@@ -1555,7 +1552,7 @@ namespace EcWrapperDotNet
             Boolean bStationAddress,
             UInt16 wSlaveAddress,
             UInt32 dwChannel,
-            [MarshalAs(UnmanagedType.Struct)] SDN_EC_T_PROFILE_CHANNEL_INFO pInfo
+            [MarshalAs(UnmanagedType.Struct)] ref SDN_EC_T_PROFILE_CHANNEL_INFO pInfo
             );
         /// <summary>
         /// achFileName is sent as ANSI. dwFileNameLen should equal its length in characters, so

@@ -364,12 +364,11 @@ namespace EcWrapperDotNet {
         /// <summary>
         /// ecwGetDiagnosisImageSize method
         /// </summary>
-        public ECError GetDiagnosisImageSize()
+        public uint GetDiagnosisImageSize()
         {
             // marshal return value
-            ECError retmarshalled = ConvResAsError(CEcWrapper.ecwGetDiagnosisImageSize(m_dwMasterInstanceId));
-            // The native return value is passed through ConvResAsError here, so whatever it
-            // carries reaches the caller typed as ECError.
+            uint retmarshalled = ((System.UInt32)(CEcWrapperTypes.ConvRes((object)CEcWrapper.ecwGetDiagnosisImageSize(m_dwMasterInstanceId))));
+            // ConvRes returns the native size as a plain uint, not as an error code.
             return retmarshalled;
         }
 

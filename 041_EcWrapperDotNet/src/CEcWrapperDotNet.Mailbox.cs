@@ -55,8 +55,8 @@ namespace EcWrapperDotNet
         }
 
         /// <summary>
-        /// pInfo is converted into the internal struct and passed by value, and nothing is copied
-        /// back into pInfo afterwards.
+        /// pInfo is converted into the internal struct and passed by ref, and the native result is
+        /// copied back into pInfo afterwards.
         /// </summary>
         public ECError CoeProfileGetChannelInfo(Boolean bStationAddress, UInt16 wSlaveAddress, uint dwChannel, DN_EC_T_PROFILE_CHANNEL_INFO pInfo)
         {
@@ -65,7 +65,10 @@ namespace EcWrapperDotNet
             UInt32             iChannel            = (UInt32)CEcWrapperTypes.Conv(dwChannel);
             SDN_EC_T_PROFILE_CHANNEL_INFO             iInfo               = (SDN_EC_T_PROFILE_CHANNEL_INFO            )CEcWrapperTypes.Conv( pInfo             );
 			
-			uint retVal = CEcWrapper.ecwCoeProfileGetChannelInfo(m_dwMasterInstanceId, iStationAddress, iSlaveAddress, iChannel, iInfo);
+			uint retVal = CEcWrapper.ecwCoeProfileGetChannelInfo(m_dwMasterInstanceId, iStationAddress, iSlaveAddress, iChannel, ref iInfo);
+			pInfo.wProfileNo = iInfo.wProfileNo;
+			pInfo.wAddInfo = iInfo.wAddInfo;
+			pInfo.szDisplayName = iInfo.szDisplayName;
 			return ConvResAsError(retVal);
 
         }

@@ -246,22 +246,20 @@ namespace EcWrapperDotNet
         /// Returns the process data input pointer of master red instance.
         /// </summary>
         /// <returns>Process data input pointer.</returns>
-        public System.Byte[] GetMasterRedProcessImageInputPtr() 
+        public IntPtr GetMasterRedProcessImageInputPtr() 
         {
-            // The native result is converted to a managed byte array by ConvRes. The caller gets
-            // what that conversion produces, not a live native pointer.
-            return (System.Byte[])CEcWrapperTypes.ConvRes(CEcWrapper.ecwGetMasterRedProcessImageInputPtr(m_dwMasterInstanceId));
+            // The caller gets the live native pointer, as from the registration results.
+            return (IntPtr)CEcWrapperTypes.ConvRes(CEcWrapper.ecwGetMasterRedProcessImageInputPtr(m_dwMasterInstanceId));
         }
 
         /// <summary>
         /// Returns the process data output pointer of master red instance.
         /// </summary>
         /// <returns>Process data output pointer.</returns>
-        public System.Byte[] GetMasterRedProcessImageOutputPtr() 
+        public IntPtr GetMasterRedProcessImageOutputPtr() 
         {
-            // This works like the input image: the array comes from ConvRes, and writes into it go
-            // no further than this wrapper shows.
-            return (System.Byte[])CEcWrapperTypes.ConvRes(CEcWrapper.ecwGetMasterRedProcessImageOutputPtr(m_dwMasterInstanceId));
+            // This works like the input image: writes through the pointer reach native memory.
+            return (IntPtr)CEcWrapperTypes.ConvRes(CEcWrapper.ecwGetMasterRedProcessImageOutputPtr(m_dwMasterInstanceId));
         }
 
         /// <summary>

@@ -6,7 +6,8 @@
  * connect, register a client, scan the bus, change master and slave states, read and write slave
  * registers, mailbox transfer objects, the CoE object dictionary (object list, object and entry
  * descriptions) and SDO upload and download, FoE file upload and download, and the notification
- * helpers.
+ * helpers; and besides these the red process images, the diagnosis image size and a slave's profile
+ * channel info, which the wrapper's tests reach.
  */
 #include <stdint.h>
 #include <stdio.h>
@@ -175,6 +176,9 @@ static SB_STATUS s_oScanStatus = { EC_NOTREADY, 0 };
 static int s_bConnected = 0;
 static uint8_t s_abyPdIn[64];
 static uint8_t s_abyPdOut[64];
+static uint8_t s_abyRedPdIn[64];
+static uint8_t s_abyRedPdOut[64];
+#define DIAG_IMAGE_SIZE 0x400
 
 static uint16_t reg16(const SLAVE *p, uint16_t off) { return (uint16_t)(p->abyReg[off] | (p->abyReg[off + 1] << 8)); }
 static void setreg16(SLAVE *p, uint16_t off, uint16_t v) { p->abyReg[off] = (uint8_t)v; p->abyReg[off + 1] = (uint8_t)(v >> 8); }
@@ -331,6 +335,9 @@ EXPORT void *ecwIntPtrAdd(uint8_t *pData, uint32_t dwOffset) { return pData + dw
 /* master */
 EXPORT uint32_t ecwGetNumConfiguredSlaves(uint32_t id) { (void)id; return NUM_SLAVES; }
 EXPORT uint32_t ecwGetMasterState(uint32_t id) { (void)id; return s_dwMasterState; }
+EXPORT uint8_t *ecwGetMasterRedProcessImageInputPtr(uint32_t id) { (void)id; return s_abyRedPdIn; }
+EXPORT uint8_t *ecwGetMasterRedProcessImageOutputPtr(uint32_t id) { (void)id; return s_abyRedPdOut; }
+EXPORT uint32_t ecwGetDiagnosisImageSize(uint32_t id) { (void)id; return DIAG_IMAGE_SIZE; }
 
 EXPORT uint32_t ecwSetMasterState(uint32_t id, uint32_t dwTimeout, uint32_t eReqState)
 {
@@ -731,4 +738,21 @@ EXPORT uint32_t ecwFoeFileUpload(uint32_t id, uint32_t dwSlaveId, const char *ac
     }
     pthread_mutex_unlock(&s_oLock);
     return dwRes;
+}
+
+/* a slave's profile channel info: the profile of its device type and its name */
+typedef struct { uint16_t wProfileNo, wAddInfo; char szDisplayName[80]; } PROFILE_CHANNEL_INFO;
+EXPORT uint32_t ecwCoeProfileGetChannelInfo(uint32_t id, int32_t bStationAddress, uint16_t wSlaveAddress, uint32_t dwChannel, PROFILE_CHANNEL_INFO *pInfo)
+{
+    SLAVE *p;
+    (void)id; (void)dwChannel;
+    pthread_mutex_lock(&s_oLock);
+    p = find_slave(bStationAddress, wSlaveAddress);
+    if (p) {
+        pInfo->wProfileNo = (uint16_t)p->dwDeviceType;
+        pInfo->wAddInfo = 0;
+        snprintf(pInfo->szDisplayName, sizeof(pInfo->szDisplayName), "%s", p->szName);
+    }
+    pthread_mutex_unlock(&s_oLock);
+    return p ? EC_NOERROR : EC_NOTFOUND;
 }

@@ -230,6 +230,43 @@ namespace EtherCAT.Tests
         }
 
         [Fact]
+        public void MasterGivesItsRedProcessImagesAndDiagnosisImageSize()
+        {
+            TestForm oForm = Connect();
+            bool bExceptions = CEcWrapperDotNet.EnableExceptionHandling;
+            CEcWrapperDotNet.EnableExceptionHandling = true;
+            try
+            {
+                CEcMasterDotNet oMaster = Get<CEcMasterDotNet>(oForm, "m_oEcMasterDotNet");
+                object oIn = oMaster.GetMasterRedProcessImageInputPtr();
+                object oOut = oMaster.GetMasterRedProcessImageOutputPtr();
+                Assert.NotEqual(IntPtr.Zero, Assert.IsType<IntPtr>(oIn));
+                Assert.NotEqual(oIn, oOut);
+                Assert.Equal(0x400u, Convert.ToUInt32(oMaster.GetDiagnosisImageSize()));
+            }
+            finally
+            {
+                CEcWrapperDotNet.EnableExceptionHandling = bExceptions;
+                oForm.Close();
+            }
+        }
+
+        [Fact]
+        public void ProfileChannelInfoReachesTheCaller()
+        {
+            TestForm oForm = Connect();
+            try
+            {
+                DN_EC_T_PROFILE_CHANNEL_INFO oInfo = new DN_EC_T_PROFILE_CHANNEL_INFO();
+                Assert.Equal(ECError.EC_E_NOERROR,
+                    Get<CEcMasterDotNet>(oForm, "m_oEcMasterDotNet").CoeProfileGetChannelInfo(true, 1003, 0, oInfo));
+                Assert.Equal(0x0192, oInfo.wProfileNo);
+                Assert.Equal("Servo drive", oInfo.szDisplayName);
+            }
+            finally { oForm.Close(); }
+        }
+
+        [Fact]
         public void RealValueTextIsReadBackOnACommaDecimalLocale()
         {
             CultureInfo oCulture = Thread.CurrentThread.CurrentCulture;
