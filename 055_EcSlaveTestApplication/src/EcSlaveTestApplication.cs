@@ -1002,7 +1002,11 @@ namespace EcSlaveTestApplication
             //If no topology is available do a Scanbus
             if (m_oEcMasterDotNet.GetNumConfiguredSlaves() == 0)
             {
-                m_oEcMasterDotNet.RestartScanBus(0, false, false/* m_bOnlyBusSlaves - no gateway */);
+                eRetVal = m_oEcMasterDotNet.RestartScanBus(0, false, false/* m_bOnlyBusSlaves - no gateway */);
+                if (eRetVal == ECError.EC_E_NOERROR)
+                {
+                    return;
+                }
             }
             else
             {
