@@ -1926,9 +1926,8 @@ namespace EcSlaveTestApplication
                 m_oEcMasterDotNet.MbxTferDelete(pMbxGetEntryDescTfer);
                 return;
             }
-            // This compares against byMaxNumSubIndex-1 to detect that the children were already
-            // loaded.
-            if (e.Node.Nodes.Count == (pObDesc.byMaxNumSubIndex-1))
+            // The one attached child is all there is when the object has only subindex 1.
+            if (e.Node.Nodes.Count == pObDesc.byMaxNumSubIndex)
             {
                 //the related children are already expanded
                 m_oEcMasterDotNet.MbxTferDelete(pMbxGetEntryDescTfer);
