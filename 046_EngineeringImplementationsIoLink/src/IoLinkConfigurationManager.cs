@@ -91,7 +91,7 @@ namespace Engineering.Implementations.IoLink
             {
               //calculate non scaled value before setting PortCycleTime
               //code it encapsulated in the DeviceValue property of the PortCycleTime itself
-              double result = dev2 * ((double)portConfiguration.PortCycleTime.Denominator / portConfiguration.PortCycleTime.Denominator);
+              double result = dev2 * ((double)portConfiguration.PortCycleTime.Denominator / portConfiguration.PortCycleTime.Numerator);
               // The cycle time device value is an int. Rounding first makes, for example, 12.5
               // become 12 under banker's rounding and 12.6 become 13, instead of the value being
               // truncated or rejected.
