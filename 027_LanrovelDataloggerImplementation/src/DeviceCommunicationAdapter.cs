@@ -440,16 +440,16 @@ namespace Lanrovel.Datalogger.Implementations.Adapters
                                 }
                             }
                         }
+                    }
 
-                        // A parameter still unread here gets code 14. This covers results that
-                        // were missing, unmatched or not convertible.
-                        foreach (var iparmkey in isReadResults.Keys)
+                    // A parameter still unread here gets code 14. This covers results that
+                    // were missing, unmatched or not convertible.
+                    foreach (var iparmkey in isReadResults.Keys)
+                    {
+                        if (false == isReadResults[iparmkey])
                         {
-                            if (false == isReadResults[iparmkey])
-                            {
-                                errorInfoList[iparmkey].ErrorCode = 14;
-                                errorInfoList[iparmkey].ErrorMessage = Strings.ErrorInReadingParameter;
-                            }
+                            errorInfoList[iparmkey].ErrorCode = 14;
+                            errorInfoList[iparmkey].ErrorMessage = Strings.ErrorInReadingParameter;
                         }
                     }
                 }
