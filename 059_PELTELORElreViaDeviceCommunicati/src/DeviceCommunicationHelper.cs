@@ -337,10 +337,9 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
                                 try
                                 {
-                                    deviceObject2Set.CommunicationSettings.Gateway  = deviceObject.CommunicationSettings.Gateway;
-
                                     deviceObject2Set = APEnvironment.ObjectMgr.GetObjectToModify(deviceObject.MetaObject.ProjectHandle, deviceObject2Set.MetaObject.ObjectGuid).Object as IDeviceObject;
 
+                                    deviceObject2Set.CommunicationSettings.Gateway  = deviceObject.CommunicationSettings.Gateway;
                                     deviceObject2Set.CommunicationSettings.Address  = newAddress;
 
                                     // The wait cursor is reset in the finally block whether
