@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor.GatewayConfig
 	public interface ICheckError
 	{
 		/// <summary>
-		/// Returns false when there is an error and puts the description in the message.
+		/// Returns true when there is an error and puts the description in the message.
 		/// </summary>
 		bool CheckError(out string message);
 	}
