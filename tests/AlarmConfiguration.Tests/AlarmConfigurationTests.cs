@@ -11,6 +11,21 @@ using Xunit;
 
 namespace AlarmConfiguration.Tests
 {
+   /// <summary>A data-source alarm's observation (the data sources' own is in no part here) whose variable is not chosen yet.</summary>
+   [TypeGuid("{6E1D2B70-3C55-4C8A-9C4B-1A2B3C4D5E06}")]
+   [StorageVersion("3.4.3.0")]
+   public class UnconfiguredDataSourceObservation : GenericObject2, IObservationType
+   {
+      public string Name => "DataSource";
+      public string Details => throw new IncompleteConfigurationException(this);
+      public ObservationType Type => ObservationType.DataSourceType;
+      public IObservationType NewInstance => new UnconfiguredDataSourceObservation();
+      public SearchableTextBlock[] GetSearchableTextBlocks(EditorPosition tablePosition) => new SearchableTextBlock[0];
+      public string GetContentString(EditorPosition position) => string.Empty;
+      public IMessage Replace(long nPosition, EditorPosition position, short nPositionOffset, int nLength, string stReplacement, IMetaObject moAlarmGroup) => null;
+      public override object Clone() => new UnconfiguredDataSourceObservation();
+   }
+
    public class AlarmConfigurationTests
    {
       private static readonly Guid AlarmStateGraphFactoryTypeGuid = new Guid("{C36504B4-199A-4042-B83A-0B400253C98A}");
@@ -18,6 +33,9 @@ namespace AlarmConfiguration.Tests
       private static readonly Guid AlarmConfigurationFactoryTypeGuid = new Guid("{9648A4D4-B4EA-4911-BF8B-CB330FFEE21B}");
       private static readonly Guid RemoteAlarmsFactoryTypeGuid = new Guid("{44C78967-7768-4560-BB8A-3C2958ACF2DF}");
       private static readonly Guid SyncTextListProviderTypeGuid = new Guid("{F1359761-060E-45D9-9A29-820F12D5E23A}");
+      private static readonly Guid StorageFactoryTypeGuid = new Guid("{788ACBC5-13A2-4365-90A8-B9757D27E5EE}");
+      private static readonly Guid AlarmGroupFactoryTypeGuid = new Guid("{060F8799-F661-4043-8D59-FE05CD42AB6A}");
+      private static readonly Guid AlarmTypeGuid = new Guid("{24DB3D30-991E-4330-9002-3D2815BBA445}");
 
       /// <summary>The plug-ins (this part and the parts it references) sit beside the tests.</summary>
       static AlarmConfigurationTests()
@@ -121,6 +139,41 @@ namespace AlarmConfiguration.Tests
 
             Assert.Contains("gen_ArrAppName : ARRAY [0..0] OF STRING;", stLanguageModel);
             Assert.DoesNotContain("[0..-1]", stLanguageModel);
+         }
+         finally
+         {
+            AlarmTestProjectManager.TestPrimaryProject = null;
+         }
+      }
+
+      /// <summary>
+      /// An alarm group with an alarm storage and a data-source alarm whose variable is not configured yet: its code
+      /// is still generated, with a precompile error at the alarm instead of the generation failing.
+      /// </summary>
+      [Fact]
+      public void AnIncompleteDataSourceAlarmOfAGroupWithAStorageBecomesAPrecompileError()
+      {
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", Path.GetTempPath());
+         Guid gdDevice = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), Moq.Mock.Of<PELTELOR.ElreVia.DeviceObject.IDeviceObject>(), "Device", -1);
+         Guid gdLogic = objectMgr.AddObject(nProject, gdDevice, Guid.NewGuid(), Moq.Mock.Of<PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject>(), "Plc Logic", -1);
+         Guid gdApplication = objectMgr.AddObject(nProject, gdLogic, Guid.NewGuid(), Moq.Mock.Of<PELTELOR.ElreVia.ApplicationObject.IApplicationObject>(), "Application", -1);
+         Guid gdConfiguration = objectMgr.AddObject(nProject, gdApplication, Guid.NewGuid(), Create(AlarmConfigurationFactoryTypeGuid), "AlarmConfiguration", -1);
+         Guid gdStorage = objectMgr.AddObject(nProject, gdConfiguration, Guid.NewGuid(), Create(StorageFactoryTypeGuid), "Storage", -1);
+         var group = (IAlarmGroupObject)Create(AlarmGroupFactoryTypeGuid);
+         group.SetAlarmStorage((IAlarmStorageObject)objectMgr.GetObjectToRead(nProject, gdStorage).Object);
+         var alarm = (IAlarm)ComponentManager.Singleton.CreateInstance(AlarmTypeGuid);
+         alarm.ID = "2";
+         alarm.ObservationType = new UnconfiguredDataSourceObservation();
+         group.AddAlarm(alarm);
+         Guid gdGroup = objectMgr.AddObject(nProject, gdConfiguration, Guid.NewGuid(), (IObject)group, "Motor", -1);
+
+         AlarmTestProjectManager.TestPrimaryProject = Moq.Mock.Of<PELTELOR.ElreVia.Core.IProject>(project => project.Handle == nProject);
+         try
+         {
+            string stLanguageModel = ((ILanguageModelProvider)objectMgr.GetObjectToRead(nProject, gdGroup).Object).GetLanguageModel();
+
+            Assert.Contains("{error 'Incomplete alarm configuration error'}", stLanguageModel);
          }
          finally
          {

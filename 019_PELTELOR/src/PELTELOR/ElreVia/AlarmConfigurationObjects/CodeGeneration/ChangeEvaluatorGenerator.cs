@@ -320,24 +320,24 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.CodeGeneration
                                 stbImpl.AppendLine(Utils.GetErrorPositionPragma(alarmGroupMembers[i], AlarmProperty.ObservationType));
                                 stbImpl.AppendLine(string.Format("{0}.{1} : ", enumName, _context.Enum.GetEnumMemberName(alarmGroupMembers[i].ID)));
                                 string pragma = GetErrorPositionPragma(alarmGroupMembers[i]);
-                                string strChangeCheck = string.Empty;
-                                if (CompilerVersions.GE_V35_11 && _context.AlarmGroup.IsAlarmStorageConfigured())
-                                {
-                                    StringBuilder stb = new StringBuilder();
-                                    stb.AppendLine(string.Format(_stTypeCheckPragma, ((IConfigurable)ocType).Details));
-                                    // Emits a compile warning, not an error, for a variable whose
-                                    // type is outside the supported list, so generation still
-                                    // succeeds.
-                                    stb.AppendLine(Utils.GetCompileWarningPragma(string.Format(Strings.InvalidChangeVarType_Error, ((IConfigurable)ocType).Details)));
-                                    stb.AppendLine("{END_IF}");
-                                    strChangeCheck = stb.ToString();
-                                }
                                 try
                                 {
                                     // nIndex is advanced before Details is read, so a failing
                                     // alarm still uses up its number and the ones after it keep
                                     // matching their declarations.
                                     nIndex++;
+                                    string strChangeCheck = string.Empty;
+                                    if (CompilerVersions.GE_V35_11 && _context.AlarmGroup.IsAlarmStorageConfigured())
+                                    {
+                                        StringBuilder stb = new StringBuilder();
+                                        stb.AppendLine(string.Format(_stTypeCheckPragma, ((IConfigurable)ocType).Details));
+                                        // Emits a compile warning, not an error, for a variable whose
+                                        // type is outside the supported list, so generation still
+                                        // succeeds.
+                                        stb.AppendLine(Utils.GetCompileWarningPragma(string.Format(Strings.InvalidChangeVarType_Error, ((IConfigurable)ocType).Details)));
+                                        stb.AppendLine("{END_IF}");
+                                        strChangeCheck = stb.ToString();
+                                    }
                                     string curValVar;
                                     if (CompilerVersions.GE_V35_13)
                                     {
