@@ -787,7 +787,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 				AlarmNotificationActionProperty property = DetermineAlarmNotificationAction(nNotificationAction, 0, out alarmNotificationAction);
 				if (null != alarmNotificationAction && null != alarmNotificationAction.Executable)
 				{
-					EditorPosition position2 = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AlarmNotificationActions, iRowIdentifier, byCol);
+					EditorPosition position2 = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AdditionalParameterStructure, iRowIdentifier, byCol);
 					stText = alarmNotificationAction.Executable.GetContentString(position2);
 				}
 			}
@@ -908,7 +908,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects
 				DetermineAlarmNotificationAction(nNotificationAction, 0, out alarmNotificationAction);
 				if (null != alarmNotificationAction && null != alarmNotificationAction.Executable)
 				{
-					EditorPosition position2 = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AlarmNotificationActions, iRowIdentifier, byCol);
+					EditorPosition position2 = EditorPositionCalculator.CalculateEditorPosition(EmbeddedSubelement.AdditionalParameterStructure, iRowIdentifier, byCol);
 					message = alarmNotificationAction.Replace(AlarmNotificationActionProperty.Action, position2, nPositionOffset, nLength, stReplacement);
 				}
 			}
