@@ -259,14 +259,15 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Utilities
                     // same path are ignored.
                     if (!alarmInstance.ContainsKey(instance))
                     {
+                        List<IMetaObjectStub> instanceBaseAlarmGroupTemplate = baseAlarmGroupTemplate;
                         if (AlarmCommon.CheckAlarmCreationAttribute(varsOut[idx], signFound, AlarmInstanceAttribute.AlarmCreationInheritanceDisable))  //alarm creation inheritance disable
                         {   //abort remaining base-checks, dev disables from that point on
-                            // This clears the shared base list itself, so every instance added
-                            // afterwards for this template also loses its base templates.
-                            baseAlarmGroupTemplate.Clear();
+                            // Only this instance loses its base templates; the shared base list
+                            // stays whole for the other instances of this template.
+                            instanceBaseAlarmGroupTemplate = new List<IMetaObjectStub>();
                         }
                         bool containsMultAGTs = CheckForMultipleAlarmGroupTemplate(mos);
-                        AlarmInstanceData data = new AlarmInstanceData(instance, mos, baseAlarmGroupTemplate, AlarmCommon.CheckCreateDefaultValue(varsOut[idx], signFound), containsMultAGTs);
+                        AlarmInstanceData data = new AlarmInstanceData(instance, mos, instanceBaseAlarmGroupTemplate, AlarmCommon.CheckCreateDefaultValue(varsOut[idx], signFound), containsMultAGTs);
 
                         alarmInstance.Add(instance, data);
                     }
@@ -375,8 +376,7 @@ namespace PELTELOR.ElreVia.AlarmConfigurationObjects.Utilities
     }
 
     /// <summary>
-    /// Immutable result record; the base list is shared by reference with the collector and may be
-    /// cleared by it.
+    /// Immutable result record; the base list is shared by reference with the collector.
     /// </summary>
     internal class AlarmInstanceData : IAlarmInstanceData2
     {
