@@ -153,6 +153,28 @@ namespace DeviceRepository.Tests
          }
       }
 
+      /// <summary>A description whose device holds an empty DependentDevice element is read to its end.</summary>
+      [Fact]
+      public void EmptyDependentDeviceIsRead()
+      {
+         string stFolder = NewFolder();
+         try
+         {
+            IDeviceRepository repository = RepositoryIn(stFolder, out IRepositorySource source);
+            string stXml = EnglishOnlyDescription.Replace("<ImportPluginVersion />", "").Replace("0000 4321", "0000 4323")
+               .Replace("</DeviceInfo>", "</DeviceInfo>\n    <DependentDevice />");
+
+            var import = System.Threading.Tasks.Task.Run(() => ImportText(repository, source, stFolder, stXml));
+
+            Assert.True(import.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Equal("0000 4323", import.Result.Id);
+         }
+         finally
+         {
+            Directory.Delete(stFolder, true);
+         }
+      }
+
       /// <summary>Under a German user interface, a name given in English only is shown in English, not as the default text.</summary>
       [Fact]
       public void EnglishOnlyNameIsShownUnderGermanUI()

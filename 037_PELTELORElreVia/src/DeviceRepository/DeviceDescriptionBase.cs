@@ -247,9 +247,6 @@ namespace PELTELOR.ElreVia.DeviceRepository
                                 reader.Read();
                                 break;
                             case "DependentDevice":
-                                // An empty DependentDevice element is not consumed by this branch,
-                                // so the next loop pass sees the same node again; the trailing
-                                // Read is only inside the non-empty branch.
                                 if (!reader.IsEmptyElement)
                                 {
                                     string stAutoInsertionVal = reader.GetAttribute("AutoInsertDependentDevices");
@@ -277,8 +274,10 @@ namespace PELTELOR.ElreVia.DeviceRepository
                                         else
                                             reader.Skip();
                                     }
-                                    reader.Read();
                                 }
+                                // Steps past the DependentDevice end tag, or past the element
+                                // itself when it is empty.
+                                reader.Read();
                                 break;
                             default:
                                 ReadUnhandledToplevelNode(reader);
