@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.DeviceRepository;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
 using Xunit;
@@ -172,6 +174,25 @@ namespace DeviceRepository.Tests
          finally
          {
             Directory.Delete(stFolder, true);
+         }
+      }
+
+      /// <summary>The device download set as not supported in the machine's options hides the download option page.</summary>
+      [Fact]
+      public void DownloadNotSupportedIsReadFromTheMachineOptions()
+      {
+         ComponentManager.SetRootFolder(TestFolder);
+         ComponentManager.SetRelativePlugInsFolder(".");
+         IOptionKey key = ComponentManager.Singleton.GetSystemInstance<IOptionStorage>().GetRootKey(OptionRoot.Machine).CreateSubKey("{A7749CBB-5959-468e-90E4-DA809585CDE3}");
+         try
+         {
+            key["DeviceDownloadNotSupported"] = true;
+
+            Assert.False(new DevoceDownloadOptionEditor().IsVisible());
+         }
+         finally
+         {
+            key["DeviceDownloadNotSupported"] = false;
          }
       }
 

@@ -215,7 +215,7 @@ namespace PELTELOR.ElreVia.DeviceRepository
 		{
 			get
 			{
-				return APEnvironment.OptionStorage.GetRootKey(OptionRoot.UserKeyLastVersion).CreateSubKey(SUB_KEY);
+				return APEnvironment.OptionStorage.GetRootKey(OptionRoot.Machine).CreateSubKey(SUB_KEY);
 			}
 		}
 	}
