@@ -177,13 +177,12 @@ namespace PELTELOR.ElreVia.DeviceRepository
 							break;
 						}
 						// A WARNING child only wins while this node is not itself ERROR; the loop
-						// stops at the first WARNING, so an ERROR child after it is not seen.
+						// goes on after it, so a later ERROR child still wins.
 						// Grandchildren are never inspected.
 						if (_severity != PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.Error &&
 							_ipaNode._severity == PELTELOR.ElreVia.DeviceObject.DeviceDescriptionMessageSeverity.Warning)
 						{
 							img = System.Drawing.Bitmap.FromHicon(WARNING_ICON.Handle);
-							break;
 						}
 					}
 				}
