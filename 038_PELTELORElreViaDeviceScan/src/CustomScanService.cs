@@ -190,9 +190,9 @@ namespace PELTELOR.ElreVia.DeviceScan
 		{
 			_watchdogTimer.Start();
 			//Scan senden
-			IAsyncResult res = onlineDevice.BeginExecuteService(service, ScanCallback, service);
+			IAsyncResult res = onlineDevice.BeginExecuteService(service, r => { if (!r.CompletedSynchronously) ScanCallback(r); }, service);
 			// When the call completes synchronously, the result is handled inline with a direct
-			// call to the callback.
+			// call to the callback; the device's own call of the callback skips it then.
 			if (res.CompletedSynchronously)
 			{
 				ScanCallback(res);

@@ -591,9 +591,10 @@ namespace PELTELOR.ElreVia.DeviceScan
         private void SendService(ITaggedServiceWriter service)
         {
             _watchdogTimer.Start();
-            IAsyncResult result = _dev.BeginExecuteService(service, new AsyncCallback(ScanCallback), service);
+            IAsyncResult result = _dev.BeginExecuteService(service, r => { if (!r.CompletedSynchronously) ScanCallback(r); }, service);
             // A call that completes synchronously is handled here directly, so ScanCallback runs
-            // on the calling thread before the wait loop starts.
+            // on the calling thread before the wait loop starts; the device's own call of the
+            // callback skips it then.
             if (result.CompletedSynchronously)
             {
                 ScanCallback(result);
