@@ -42,13 +42,14 @@ namespace PELTELOR.ElreVia.Breakpoints
 		{
 			// A non empty string signals cancellation
 			var onlineApp12 = APEnvironment.OnlineMgr.GetApplication(Common.ActiveApplicationGuid) as IOnlineApplication12;
-			// While flow control is active the user is prompted, and a one-element argument array
-			// tells ExecuteBatch to cancel; the prompt's answer is not used here.
+			// While flow control is active the user is prompted: Yes switches it off and the toggle
+			// goes on, No gives a one-element argument array that tells ExecuteBatch to cancel.
 			if (onlineApp12 != null && onlineApp12.FlowControlActive())
 			{
-				APEnvironment.MessageService.Prompt(Strings.SwitchOffFlowControlPrompt, PromptChoice.YesNo, PromptResult.Yes,
-					"SwitchOffFlowControlQuery");
-				return new[] {"!"};
+				if (APEnvironment.MessageService.Prompt(Strings.SwitchOffFlowControlPrompt, PromptChoice.YesNo, PromptResult.Yes,
+					"SwitchOffFlowControlQuery") != PromptResult.Yes)
+					return new[] {"!"};
+				onlineApp12.FlowControlEnabled = false;
 			}
 
 			return Array.Empty<string>();

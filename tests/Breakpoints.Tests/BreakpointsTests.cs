@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using Moq;
 using PELTELOR.ElreVia.Breakpoints;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
@@ -94,6 +95,31 @@ namespace Breakpoints.Tests
          Assert.Throws<InvalidOperationException>(() => manager.DisableBreakpoint(bp));
          Assert.Throws<ArgumentNullException>(() => BPMgr.SetBreakpoint(Mock.Of<IBP>()));
          Assert.Empty(BPMgr.GetBreakpoints(applicationGuid));
+      }
+
+      [Theory]
+      [InlineData(PromptResult.Yes, 0, false)]
+      [InlineData(PromptResult.No, 1, true)]
+      public void TogglingWhileFlowControlIsOnGoesOnOnlyWhenTheUserSwitchesItOff(PromptResult answer, int nArguments, bool bFlowControlStaysOn)
+      {
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         int nHandle = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "Flow.project", Path.GetTempPath());
+         Guid applicationGuid = objectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), new Mock<IObject>().As<IOnlineApplicationObject>().Object as IObject, "App", -1);
+         TestProjectManager.Primary = Mock.Of<IProject>(p => p.Handle == nHandle && p.ActiveApplication == applicationGuid);
+         TestMessageServiceWithKeys.PromptAnswer = answer;
+         try
+         {
+            var onlineApp = (IOnlineApplication12)ComponentManager.Singleton.GetSystemInstance<IOnlineManager>().GetApplication(applicationGuid);
+            onlineApp.FlowControlEnabled = true;
+
+            Assert.Equal(nArguments, new ToggleBreakpointCommand().CreateBatchArguments().Length);
+            Assert.Equal(bFlowControlStaysOn, onlineApp.FlowControlEnabled);
+         }
+         finally
+         {
+            TestProjectManager.Primary = null;
+            TestMessageServiceWithKeys.PromptAnswer = PromptResult.No;
+         }
       }
 
       [Fact]

@@ -181,10 +181,13 @@ namespace Breakpoints.Tests
    [SystemInterface("PELTELOR.ElreVia.Core.IMessageServiceWithKeys")]
    public class TestMessageServiceWithKeys : IMessageServiceWithKeys
    {
+      /// <summary>The user's answer to a keyed prompt.</summary>
+      public static PromptResult PromptAnswer = PromptResult.No;
+
       void IMessageServiceWithKeys.Error(String stMessage, String stMessageKey, params Object[] messageArguments) => throw new NotSupportedException();
       void IMessageServiceWithKeys.Warning(String stMessage, String stMessageKey, params Object[] messageArguments) => throw new NotSupportedException();
       void IMessageServiceWithKeys.Information(String stMessage, String stMessageKey, params Object[] messageArguments) => throw new NotSupportedException();
-      PromptResult IMessageServiceWithKeys.Prompt(String stMessage, PromptChoice choice, PromptResult defaultResult, String stMessageKey, params Object[] messageArguments) => throw new NotSupportedException();
+      PromptResult IMessageServiceWithKeys.Prompt(String stMessage, PromptChoice choice, PromptResult defaultResult, String stMessageKey, params Object[] messageArguments) => PromptAnswer;
       PromptResult IMessageServiceWithKeys.Prompt(String stMessage, Object[] items, PromptChoice choice, PromptResult defaultResult, out Boolean[] selection, String stMessageKey, params Object[] messageArguments) => throw new NotSupportedException();
       PromptResult IMessageServiceWithKeys.Prompt(String stMessage, PromptChoice choice, PromptResult defaultResult, String stStoreResultText, String stStoredResultKey, String stMessageKey, params Object[] messageArguments) => throw new NotSupportedException();
       void IMessageServiceWithKeys.ResetStoredResult(String stStoredResultKey) => throw new NotSupportedException();
@@ -373,7 +376,8 @@ namespace Breakpoints.Tests
       event EngineStateHandler IEngine7.ConsoleReady { add { } remove { } }
       void IEngine7.ReportConsoleReady() => throw new NotSupportedException();
       event EngineStateHandler IEngine.UIReady { add { } remove { } }
-      IFrame IEngine.Frame { get => throw new NotSupportedException(); }
+      // No main window runs in the tests.
+      IFrame IEngine.Frame { get => null; }
       IMessageService IEngine.MessageService { get => throw new NotSupportedException(); }
       IResourceManager IEngine.ResourceManager { get => throw new NotSupportedException(); }
       event ExitingEventHandler IEngine3.Exiting { add { } remove { } }
@@ -387,8 +391,10 @@ namespace Breakpoints.Tests
       event PrimaryProjectSwitchedEventHandler IProjectManager.PrimaryProjectSwitched { add { } remove { } }
       event PrimaryProjectSwitchedEventHandler IProjectManager.BeforePrimaryProjectSwitched { add { } remove { } }
       event PrimaryProjectSwitchedEventHandler IProjectManager.AfterPrimaryProjectSwitched { add { } remove { } }
-      // No project is open in the project manager: the tests' projects are the object manager's.
-      IProject IProjectManager.PrimaryProject { get => null; }
+      /// <summary>The primary project; none unless a test opens one (the tests' projects are the object manager's).</summary>
+      public static IProject Primary;
+
+      IProject IProjectManager.PrimaryProject { get => Primary; }
       IProject[] IProjectManager.Projects { get => new IProject[0]; }
       IProject IProjectManager.GetProjectByHandle(Int32 nProjectHandle) => null;
    }
