@@ -143,9 +143,9 @@ namespace PELTELOR.ElreVia.Breakpoints
             if (currentVariable != null)
             {
                currentSignature = TryGetSignatureForType(comcon, currentExpr.Type);
-               // Throws when the type has no user-defined signature; the wrapper above turns that
-               // into an empty string.
-               if (currentSignature.POUType == Operator.Program)
+               // A type without a user-defined signature (an elementary member) gives null, and
+               // the walk goes on to its base.
+               if (currentSignature?.POUType == Operator.Program)
                {
                   if (currentVariable.HasFlag(VarFlag.Plc))
                   {
