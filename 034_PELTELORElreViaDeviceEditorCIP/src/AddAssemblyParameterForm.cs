@@ -180,14 +180,14 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP
             }
             else
             {
-                // With one node selected, the form values are written onto that selected parameter
-                // object itself, once per count.
+                // With one node selected, the form values are written onto a copy of that selected
+                // parameter, once per count.
                 for (int i = 0; i < _numCount.Value; i++)
                 {
                     CIPParameter param = new CIPParameter();
                     if (_model.SelectedParamNodes == 1)
                     {
-                        param = _model.GetSelectedParamNode(0);
+                        param = (CIPParameter)_model.GetSelectedParamNode(0).Clone();
                     }
 
                     param.GenericParameter(_tbName.Text, _comboDataType.Text.ParseCIPDataType());

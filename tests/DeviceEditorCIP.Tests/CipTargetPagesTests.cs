@@ -98,5 +98,31 @@ namespace DeviceEditorCIP.Tests
          Assert.All(new long[] { 0x10020000, 0x10020001 }, id => Assert.Equal(ChannelType.Output, host[id].ChannelType));
          Assert.Equal(ChannelType.Input, host[0x10010000].ChannelType);
       }
+
+      [Fact]
+      public void AddingAParameterFromOneSelectedEdsParameterLeavesTheEdsParameterAsItIs()
+      {
+         CIPEDSFile eds = new EthernetIPDevice(Adapter(new HostParameters())).EDSFile;
+         // The parameter the tree's "Setpoints" group shows first.
+         CIPParameter speed = eds.ParamGroups.Single().ParameterList[0];
+         using (var form = new AddAssemblyParameterForm())
+         {
+            form.SetFormData(new[] { CipDataType.UINT, CipDataType.USINT }, eds);
+            Control Find(string stName) => form.Controls.Find(stName, true).Single();
+            // As the assembly page shows it: the user opens the group and selects its first parameter.
+            form.Show();
+            var tree = (TreeTableView)Find("_parametersTree");
+            tree.Nodes[0].Expand();
+            tree.Nodes[0].Nodes[0].Selected = true;
+            Find("_tbName").Text = "Speed copy";
+            ((NumericUpDown)Find("_numCount")).Value = 2;
+
+            List<AssemblyParameter> added = form.GetFormData();
+            Assert.Equal(new[] { "Speed copy", "Speed copy" }, added.Select(p => p.ParameterName));
+            Assert.Equal("Speed", speed.ParameterName);
+            Assert.False(speed.IsGenericParameter);
+            Assert.Equal("rpm", speed.UnitString);
+         }
+      }
    }
 }
