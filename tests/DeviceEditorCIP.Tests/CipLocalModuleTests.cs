@@ -1,11 +1,14 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Moq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditorCIP.EditorPages;
 using PELTELOR.ElreVia.DeviceEditorCIP.LocalAdapter;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.PropertyView.Controls;
 using Xunit;
 
 namespace DeviceEditorCIP.Tests
@@ -53,6 +56,30 @@ namespace DeviceEditorCIP.Tests
          // (Quoted as a STRING literal where the host's compiler gives the member's type class.)
          Assert.Equal("Other vendor", identity.SubElements["VendorName"].Value.Trim('\''));
          Assert.Equal("'IO module'", identity.SubElements["ProductName"].Value);
+      }
+
+      [Fact]
+      public void RegisteringTheConnectionTagPageAgainShowsEachConnectionOnce()
+      {
+         ComponentManager.Singleton.CreateSystemInstances();
+         string stEds = Path.Combine(Path.GetDirectoryName(typeof(CipLocalModuleTests).Assembly.Location), "Drive.eds");
+         var file = new Mock<IRepositoryFileReference2>();
+         file.SetupGet(f => f.GetFilePath).Returns(stEds);
+         file.Setup(f => f.OpenFileStream()).Returns(() => File.OpenRead(stEds));
+         var files = Mock.Of<IRepositoryFileReferenceCollection>(c => c[It.IsAny<string>()] == file.Object);
+         var device = Mock.Of<IDeviceObject14>(d => d.DeviceInfo == Mock.Of<IDeviceInfo>(i => i.AdditionalFiles == files));
+         var adapter = Mock.Of<IConnector>(c => c.ModuleType == 120 && c.HostParameterSet == new HostParameters().Set && c.GetDeviceObject() == device);
+         var model = new LocalAdapterModel();
+         model.LoadEDSData(adapter);
+
+         using (var page = new ConnectionTagEditorPage())
+         {
+            page.Register(null, model);
+            page.Register(null, model);
+            var tree = (TreeTableView)page.Controls.Find("_ConnectionTagTree", true).Single();
+            // Drive.eds brings the exclusive owner and the input only connection.
+            Assert.Equal(2, tree.Nodes.Count);
+         }
       }
    }
 }

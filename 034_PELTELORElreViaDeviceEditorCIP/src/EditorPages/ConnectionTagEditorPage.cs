@@ -67,8 +67,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
            
             ((System.ComponentModel.ISupportInitialize)this._deviceInfoBindingSource).EndInit();
 
-            // The tree model and the Connections list are built only on the first Register. Refill
-            // still runs on every call and adds every connection again as new root nodes.
+            // The tree model, the Connections list and the tree rows are built only on the first
+            // Register.
             if (_ConnectionTagTree.Model == null)
             {
                 foreach (EthernetIpConnection item in _adaptermodel.CommunicationModule.Connections)
@@ -78,8 +78,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCIP.EditorPages
 
                 // The nodes receive this page as their control.
                 _ConnectionTagTree.Model = new EthernetIPConnectionTagModel(_ConnectionTagTree, this.Control);                
+                this.Refill();
             }
-            this.Refill();
         }
 
         public int ConnectorId { get; set; }
