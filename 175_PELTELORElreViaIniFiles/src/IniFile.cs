@@ -460,7 +460,8 @@ namespace PELTELOR.ElreVia.IniFiles
 			SectionHT.Remove(stName);
 
 			int i = FindLine(stName);
-			SectionAL.RemoveAt(i);
+			if (i != -1)
+				SectionAL.RemoveAt(i);
 		}
 
 		public void DeleteSection(int nPos)
@@ -490,17 +491,16 @@ namespace PELTELOR.ElreVia.IniFiles
 		{
 			stName = NormalizeString(stName);
 			int i = 0;
-			// The loop stops only on a match, so a name that is not present makes the indexer
-			// throw instead of returning a not-found value.
-			for (; i <= SectionAL.Capacity; ++i)
+			// A name that is not present gives -1.
+			for (; i < SectionAL.Count; ++i)
 			{
 				if (stName == NormalizeString(((IniSection)SectionAL[i]).GetSectionName()) )
 				{
-					break;
+					return i;
 				}
 			}
 			
-			return i;
+			return -1;
 		}
 
 		/// <summary>

@@ -32,5 +32,24 @@ namespace Platform.Tests
             File.Delete(stPath);
          }
       }
+
+      [Fact]
+      public void IniFileDeleteSectionOfMissingNameLeavesSections()
+      {
+         string stPath = Path.Combine(Path.GetTempPath(), "PlatformTests_" + Guid.NewGuid().ToString("N") + ".ini");
+         File.WriteAllText(stPath, "[Drive]\nName=Axis\n");
+         try
+         {
+            IniFile ini = new IniFile();
+            ini.Load(stPath);
+            ini.DeleteSection("Missing");
+            Assert.Equal(1, ini.GetCount());
+            Assert.Equal(-1, ini.FindLine("Missing"));
+         }
+         finally
+         {
+            File.Delete(stPath);
+         }
+      }
    }
 }
