@@ -365,10 +365,10 @@ namespace Lanrovel.Oscilloscope2.Implementations.Presenter
                 return;
             }
 
-            // The storage and the test list are rebuilt unless a session is already active and the
-            // upload dialog reports a changed device folder name; in that case the previous test
-            // list and verdicts are kept.
-            if (!parameterUploadView.IsDeviceFolderNameChanged || !ToolBarView.ToolBase.IsSafetyValidationActive)
+            // The storage and the test list are rebuilt when no session is active yet or the upload
+            // dialog reports a changed device folder name; otherwise the previous test list and
+            // verdicts are kept.
+            if (parameterUploadView.IsDeviceFolderNameChanged || !ToolBarView.ToolBase.IsSafetyValidationActive)
             {
                 _safetyParameterValueStorage = ToolBarView.ToolBase.ModelFactory.CreateSafetyParameterValueStorage(ToolBarView.ToolBase, parameterUploadView.OverallEpcFileHashTable);
 
