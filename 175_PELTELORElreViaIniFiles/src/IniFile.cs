@@ -610,8 +610,8 @@ namespace PELTELOR.ElreVia.IniFiles
 		/// </summary>
 		public void Write(string stPath)
 		{
-			// The path is remembered only after OpenWrite succeeds.
-			using (AuthFileStream fileStreamTarget = AuthFile.OpenWrite(stPath))
+			// The path is remembered only after Create succeeds. Create empties an existing file.
+			using (AuthFileStream fileStreamTarget = AuthFile.Create(stPath))
 			{
 				StreamWriter sw = new StreamWriter((Stream)fileStreamTarget);
 

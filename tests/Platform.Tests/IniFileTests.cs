@@ -34,6 +34,25 @@ namespace Platform.Tests
       }
 
       [Fact]
+      public void IniFileWriteOverALongerFileLeavesNoOldText()
+      {
+         string stPath = Path.Combine(Path.GetTempPath(), "PlatformTests_" + Guid.NewGuid().ToString("N") + ".ini");
+         File.WriteAllText(stPath, "[Drive]\nName=Axis\n[Motor]\nSpeed=1500\n");
+         try
+         {
+            IniFile ini = new IniFile();
+            ini.Load(stPath);
+            ini.DeleteSection("Motor");
+            ini.Write(stPath);
+            Assert.DoesNotContain("Speed", File.ReadAllText(stPath));
+         }
+         finally
+         {
+            File.Delete(stPath);
+         }
+      }
+
+      [Fact]
       public void IniFileDeleteSectionOfMissingNameLeavesSections()
       {
          string stPath = Path.Combine(Path.GetTempPath(), "PlatformTests_" + Guid.NewGuid().ToString("N") + ".ini");
