@@ -75,9 +75,8 @@ namespace Lanrovel.Implementations.PackageBuilder.Strategies
 
             var firmwareDescription = OpenFirmwareDescription(moduleFile);
 
-            // The package is newly created here, not opened from packageFile, so existingModule is
-            // always null and the modules are always rebuilt.
-            var package = new LPK();
+            // The modules are rebuilt only when the package holds no such module or an older one.
+            var package = LPK.Open(packageFile, FileAccess.ReadWrite);
             var existingModule = package.GetModule(moduleFile.Name);
             if (existingModule == null || existingModule.Version < firmwareDescription.DocumentVersion)
             {
