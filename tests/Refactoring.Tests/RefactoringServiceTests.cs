@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Refactoring;
 using Xunit;
@@ -22,5 +23,43 @@ public class RefactoringServiceTests
 
         Assert.Equal("PELTELOR.ElreVia.Refactoring.RefactoringService", service.GetType().FullName);
         Assert.Throws<ArgumentNullException>(() => service.PerformRefactoring(null, null));
+    }
+
+    // The host starts the service with Initialize(true); that must not fail.
+    [Fact]
+    public void TheServiceStartsOnItsFirstInitialize()
+    {
+        new RefactoringService().Initialize(true);
+    }
+
+    // A refactoring that fails while it is set up (this host has no project open, nor the services
+    // to open one) fails the same way the next time, and does not leave the service refusing every
+    // later one as a second, nested refactoring.
+    [Fact]
+    public void AFailedStartLeavesTheNextRefactoringFree()
+    {
+        var service = ComponentManager.Singleton.GetSystemInstance<IRefactoringService>();
+
+        var first = Record.Exception(() => service.PerformRefactoring(new NoOperation(), null));
+        var second = Record.Exception(() => service.PerformRefactoring(new NoOperation(), null));
+
+        Assert.NotNull(first);
+        Assert.Equal(first.Message, second.Message);
+    }
+
+    private sealed class NoOperation : IRefactoringOperation
+    {
+        public string Description => "No operation";
+        public string ToolTip => null;
+        public string Reason => null;
+        public void FindCrossReferences(out ICrossRefCollection crossrefs) { crossrefs = null; }
+        public bool Conflicts(IRefactoringOperation other) => false;
+        public bool IsPreconfigured => true;
+        public DialogResult ShowPreconfigurationDialog(IWin32Window parent) => DialogResult.OK;
+        public Control HeaderPanel => null;
+        public bool IsReconfigurable => false;
+        public void ShowReconfigurationDialog(IWin32Window parent) { }
+        public event EventHandler ConfigurationUpdated;
+        public void Dispose() { }
     }
 }

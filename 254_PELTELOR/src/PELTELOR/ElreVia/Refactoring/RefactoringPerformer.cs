@@ -64,7 +64,6 @@ namespace PELTELOR.ElreVia.Refactoring {
 			if (s_bDuringRefactoring) {
 				throw new InvalidOperationException("Refactoring is not reentrant!");
 			}
-			s_bDuringRefactoring = true;
 
 			Trace.Assert(operation != null);
 			Trace.Assert(service != null);
@@ -80,6 +79,8 @@ namespace PELTELOR.ElreVia.Refactoring {
 				throw new InvalidOperationException("No primary project opened.");
 			}
 			_primaryProjectStructure = Common.GetProjectStructure(_primaryProject.Handle);
+			// Set last, so a constructor that throws leaves no flag that no Dispose will clear.
+			s_bDuringRefactoring = true;
 		}
 		#endregion
 
