@@ -1,4 +1,5 @@
 using Lanrovel.Communication.Ld2.Service.Driver.Contracts;
+using Lanrovel.Communication.Ld2.Service.Driver.Contracts.Results;
 using Lanrovel.Communication.Ld2.Service.Driver.Protocol.Gci.Contracts;
 using Xunit;
 
@@ -27,6 +28,14 @@ namespace Ld2.Tests
             Assert.True(info.IsReadBlockSupported);
             Assert.False(info.IsWriteBlockSupported);
             Assert.False(info.SupportedServices.Reset(GciServiceId.ParameterReadBlock).HasAny(GciServiceId.ParameterReadBlock));
+        }
+
+        [Fact]
+        public void AnOfflineFrameIsNotOkThroughItsBaseResult()
+        {
+            WriteFrameResult sent = new FrameResult(null, false, true);
+            Assert.True(sent.IsOffline);
+            Assert.False(sent.IsOk);
         }
     }
 }

@@ -6,7 +6,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts.Results
     public class FrameResult : WriteFrameResult
     {
         public FrameResult(object data = null, bool isTimeout = false, bool isOffline = false)
-            : base()
+            : base(isTimeout, isOffline)
         {
             Data = data;
             IsTimeout = isTimeout;
@@ -14,14 +14,14 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts.Results
         }
 
         /// <summary>
-        /// Here IsOffline is always false. The base IsTimeout and IsOffline are left false, so IsOk
-        /// on the base stays true.
+        /// Here IsOffline is always false, so IsOk on the base follows the timeout flag alone.
         /// </summary>
         public FrameResult(
             SoltanoError soltanoError,
             SoltanoErrorCategory errorCategory,
             object data = null,
             bool isTimeout = false)
+            : base(isTimeout)
         {
             Data = data;
             IsTimeout = isTimeout;
@@ -32,7 +32,7 @@ namespace Lanrovel.Communication.Ld2.Service.Driver.Contracts.Results
 
         /// <summary>
         /// Hides the base property. Callers that go through WriteFrameResult or IFrameResult see
-        /// the base value, which is always false.
+        /// the base value, which the constructors set to the same flag.
         /// </summary>
         public new bool IsTimeout { get; }
 
