@@ -180,6 +180,38 @@ namespace Compiler.Plugins.Tests
          Assert.Matches("(75[0-9A-F]{2}|0F85[0-9A-F]{8})$", lines[nFirst + 1]);
       }
 
+      private static ILiteralExpression BoolLiteral(bool bValue)
+      {
+         var literal = new Mock<ILiteralExpression>();
+         var value = literal.As<ILiteralValue>();
+         value.SetupGet(v => v.KindOf).Returns(KindOfLiteral.Bool);
+         value.SetupGet(v => v.Bool).Returns(bValue);
+         literal.SetupGet(e => e.Type).Returns(Mock.Of<ICompiledType>(t => t.Class == TypeClass.T_BOOL && t.DeRefType.Class == TypeClass.T_BOOL));
+         literal.SetupGet(e => e.IsLiteral).Returns(true);
+         literal.Setup(e => e.Literal(It.IsAny<IScope>())).Returns(value.Object);
+         return literal.Object;
+      }
+
+      /// <summary>
+      /// TRUE OR_ELSE FALSE skips the right operand when the left one is true (jne); TRUE AND_THEN FALSE skips it when the
+      /// left one is false (je).
+      /// </summary>
+      [Theory]
+      [InlineData(Operator.OR_ELSE, "(75[0-9A-F]{2}|0F85[0-9A-F]{8})$")]
+      [InlineData(Operator.AND_THEN, "(74[0-9A-F]{2}|0F84[0-9A-F]{8})$")]
+      public void AShortCircuitSkipsItsRightOperandOnlyWhenTheLeftOneDecides(Operator shortCircuit, string stSkip)
+      {
+         var generator = new PELTELOR.ElreVia.Codex86_64.V351410.Codex86_64_V351410(new TestCompilerVersionManager(),
+            new TestTargetSettingsProvider(), new TestLMServiceProvider());
+         var op = Mock.Of<IOperatorExpression>(o => o.Code == shortCircuit && o.Type.Class == TypeClass.T_BOOL && o.Type.DeRefType.Class == TypeClass.T_BOOL
+            && o.Operands == new IExpression[] { BoolLiteral(true), BoolLiteral(false) });
+
+         string[] lines = Listing(GenerateX64Pou(generator, 16, 8, Mock.Of<IExpressionStatement>(e => e.Expr == op))).Split('\n').Select(line => line.Trim()).ToArray();
+
+         int nLeft = Array.FindIndex(lines, line => Regex.IsMatch(line, "83F[8-F]00$"));
+         Assert.Matches(stSkip, lines[nLeft + 1]);
+      }
+
       /// <summary>Each compiler version's generator makes the frame of a POU.</summary>
       [Theory]
       [InlineData(typeof(PELTELOR.ElreVia.Codex86_64.V351500.Codex86_64_V351500))]

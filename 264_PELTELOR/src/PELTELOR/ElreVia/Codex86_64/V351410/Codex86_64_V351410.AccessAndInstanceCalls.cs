@@ -240,15 +240,15 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
             {
               Assert(TopOfStack.Label != null, "Label not known");
               if (TopOfStack.JumpIfFalse)
-                m_cpu.CodeJump(Operator.CmpEQ, TypeClass.TcBoolean, leftValue, 0u, TopOfStack.Label);
+                m_cpu.CodeJump(Operator.CmpNZ, TypeClass.TcBoolean, leftValue, 0u, end_or);
               else
-                m_cpu.CodeJump(Operator.CmpEQ, TypeClass.TcBoolean, leftValue, 0u, end_or);
+                m_cpu.CodeJump(Operator.CmpNZ, TypeClass.TcBoolean, leftValue, 0u, TopOfStack.Label);
             }
             else
             {
               // If the left side is zero, the right side is evaluated. Otherwise the left value,
               // which is already true, is the result.
-              m_cpu.CodeJump(Operator.CmpEQ, TypeClass.TcBoolean, leftValue, 0u, end_or);
+              m_cpu.CodeJump(Operator.CmpNZ, TypeClass.TcBoolean, leftValue, 0u, end_or);
             }
 
             PushAttributes();
@@ -259,12 +259,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
             if (bOptimize)
             {
               if (TopOfStack.JumpIfFalse)
-                m_cpu.CodeJump(Operator.CmpEQ, TypeClass.TcBoolean, rightValue, 0u, TopOfStack.Label);
-              else
               {
-                m_cpu.CodeJump(Operator.CmpNZ, TypeClass.TcBoolean, rightValue, 0u, TopOfStack.Label);
+                m_cpu.CodeJump(Operator.CmpEQ, TypeClass.TcBoolean, rightValue, 0u, TopOfStack.Label);
                 m_cpu.DefineLabel(end_or);
               }
+              else
+                m_cpu.CodeJump(Operator.CmpNZ, TypeClass.TcBoolean, rightValue, 0u, TopOfStack.Label);
 
               TopOfStack.Register = null;
               TopOfStack.Label = null;
@@ -298,15 +298,15 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
             {
               Assert(TopOfStack.Label != null, "Label not known");
               if (TopOfStack.JumpIfFalse)
-                m_cpu.CodeJump(Operator.CmpNZ, TypeClass.TcBoolean, leftValue, 0u, end_and);
+                m_cpu.CodeJump(Operator.CmpEQ, TypeClass.TcBoolean, leftValue, 0u, TopOfStack.Label);
               else
-                m_cpu.CodeJump(Operator.CmpNZ, TypeClass.TcBoolean, leftValue, 0u, TopOfStack.Label);
+                m_cpu.CodeJump(Operator.CmpEQ, TypeClass.TcBoolean, leftValue, 0u, end_and);
             }
             else
             {
               // If the left side is nonzero, the right side is evaluated. Otherwise the false left
               // value is the result.
-              m_cpu.CodeJump(Operator.CmpNZ, TypeClass.TcBoolean, leftValue, 0u, end_and);
+              m_cpu.CodeJump(Operator.CmpEQ, TypeClass.TcBoolean, leftValue, 0u, end_and);
             }
 
             PushAttributes();
@@ -317,12 +317,12 @@ namespace PELTELOR.ElreVia.Codex86_64.V351410
             if (bOptimize)
             {
               if (TopOfStack.JumpIfFalse)
-              {
                 m_cpu.CodeJump(Operator.CmpEQ, TypeClass.TcBoolean, rightValue, 0u, TopOfStack.Label);
+              else
+              {
+                m_cpu.CodeJump(Operator.CmpNZ, TypeClass.TcBoolean, rightValue, 0u, TopOfStack.Label);
                 m_cpu.DefineLabel(end_and);
               }
-              else
-                m_cpu.CodeJump(Operator.CmpNZ, TypeClass.TcBoolean, rightValue, 0u, TopOfStack.Label);
 
               TopOfStack.Register = null;
               TopOfStack.Label = null;
