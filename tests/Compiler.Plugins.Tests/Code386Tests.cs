@@ -1,9 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using Moq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces;
 using Xunit;
 
 namespace Compiler.Plugins.Tests
@@ -20,7 +22,7 @@ namespace Compiler.Plugins.Tests
       }
 
       /// <summary>The compiler's steps for one POU: set up, initialize with the adapter and scope, generate.</summary>
-      private static ICompiledPOU5 GeneratePou(ICodegenerator generator, ITargetSettings targetSettings, int nCalleeSize, int nScratchSize)
+      private static ICompiledPOU5 GeneratePou(ICodegenerator generator, ITargetSettings targetSettings, int nCalleeSize, int nScratchSize, IStatement body = null)
       {
          var signature = Mock.Of<ISignature3>(s => s.CalleeSize == nCalleeSize && s.Name == "PLC_PRG");
          var pou = new Mock<ICompiledPOU5>();
@@ -31,9 +33,38 @@ namespace Compiler.Plugins.Tests
 
          var code386 = (PELTELOR.ElreVia.Code386.Code386)generator;
          generator.Setup(targetSettings);
-         code386.Initialize(new TestCodeAdapter(signature), Mock.Of<IScope>());
+         code386.Initialize(body == null ? new TestCodeAdapter(signature) : new BodyAdapter(signature, code386, body, pou.Object), Mock.Of<IScope>());
          code386.Generate(pou.Object, true);
          return pou.Object;
+      }
+
+      /// <summary>The compiler's adapter for a POU whose body is one expression statement: it hands the generator its nodes.</summary>
+      private class BodyAdapter : TestCodeAdapter, ICodeAdapter, ICodeAdapter2
+      {
+         private readonly PELTELOR.ElreVia.Code386.Code386 m_generator;
+         private readonly IStatement m_body;
+         private readonly ICompiledPOU m_pou;
+
+         public BodyAdapter(ISignature signature, PELTELOR.ElreVia.Code386.Code386 generator, IStatement body, ICompiledPOU pou) : base(signature)
+         {
+            m_generator = generator;
+            m_body = body;
+            m_pou = pou;
+         }
+
+         void ICodeAdapter.Generate(IExprement expr)
+         {
+            if (expr == m_pou.ParseTree)
+               ((ICodeAdapter)this).Generate(m_body);
+            else if (expr is ILiteralExpression literal)
+               m_generator.GenerateLiteral(literal);
+            else if (expr is IExpressionStatement statement)
+               m_generator.Generate(statement);
+            else if (expr is IOperatorExpression op)
+               m_generator.Generate(op, new int[op.Operands.Length], op.Type);
+         }
+
+         IBreakpoint ICodeAdapter2.SetBreakpoint(IExprement expr, int nOffset, DIFlags flags) => Mock.Of<IBreakpoint2>();
       }
 
       [Fact]
@@ -88,6 +119,42 @@ namespace Compiler.Plugins.Tests
          Assert.Contains(lines, line => line.EndsWith("sub ecx,1000h"));
          Assert.Contains(lines, line => line.EndsWith("test [ecx],eax"));
          Assert.Contains(lines, line => line.EndsWith("mov esp,ecx"));
+      }
+
+      private static ILiteralExpression LintLiteral(long nValue)
+      {
+         var literal = new Mock<ILiteralExpression>();
+         var value = literal.As<ILiteralValue>();
+         value.SetupGet(v => v.KindOf).Returns(KindOfLiteral.SignedLong);
+         value.SetupGet(v => v.SignedLong).Returns(nValue);
+         value.SetupGet(v => v.UnsignedLong).Returns((ulong)nValue);
+         literal.As<_IExpression>();
+         literal.SetupGet(e => e.Type).Returns(Mock.Of<ICompiledType>(t => t.Class == TypeClass.T_LINT && t.DeRefType.Class == TypeClass.T_LINT));
+         literal.SetupGet(e => e.IsLiteral).Returns(true);
+         return literal.Object;
+      }
+
+      /// <summary>
+      /// MIN(1, 2) of two LINTs: the right operand is pushed and the left one is compared with it, high half first. The
+      /// code jumps to keep the left operand when it is less (jl), and takes the right one otherwise.
+      /// </summary>
+      [Fact]
+      public void TheMinOfTwoLintsKeepsTheLeftOperandWhenItIsLess()
+      {
+         var operands = new[] { LintLiteral(1), LintLiteral(2) };
+         var op = new Mock<IOperatorExpression>();
+         op.SetupGet(o => o.Code).Returns(Operator.Min);
+         op.SetupGet(o => o.Type).Returns(Mock.Of<ICompiledType>(t => t.Class == TypeClass.T_LINT && t.DeRefType.Class == TypeClass.T_LINT));
+         op.SetupGet(o => o.Operands).Returns(operands);
+         op.As<_IOperatorExpression>().SetupGet(o => o._OperandsList).Returns(operands.Cast<_IExpression>().ToList());
+         var generator = (ICodegenerator)ComponentManager.Singleton.CreateInstance(Code386TypeGuid);
+
+         string[] lines = Listing(GeneratePou(generator, null, 16, 8, Mock.Of<IExpressionStatement>(e => e.Expr == op.Object)));
+
+         int nHigh = Array.FindIndex(lines, line => line.EndsWith("cmp ecx,[esp+4]"));
+         int nLow = Array.FindIndex(lines, line => line.EndsWith("cmp eax,[esp]"));
+         Assert.Matches(@":\s+jl\s", lines[nHigh + 1]);
+         Assert.Matches(@":\s+jb\s", lines[nLow + 1]);
       }
 
       [Fact]

@@ -325,14 +325,14 @@ namespace PELTELOR.ElreVia.Code386
                     {
                         // As in the comparisons, the high half uses the signed or unsigned
                         // condition and the low half uses the unsigned one. For Min, the code
-                        // jumps to keep the pushed right operand when the left one is greater.
-                        CondLess = m_cpu.TranslateCondition(Operator.Greater, bSigned1);
-                        CondGreater = m_cpu.TranslateCondition(Operator.Greater, false);
+                        // jumps to keep the left operand when it is less than the pushed right one.
+                        CondLess = m_cpu.TranslateCondition(Operator.Less, bSigned1);
+                        CondGreater = m_cpu.TranslateCondition(Operator.Less, false);
                     }
                     else
                     {
-	            		CondLess = m_cpu.TranslateCondition(Operator.Less, bSigned1);
-                        CondGreater = m_cpu.TranslateCondition(Operator.Less, false);
+	            		CondLess = m_cpu.TranslateCondition(Operator.Greater, bSigned1);
+                        CondGreater = m_cpu.TranslateCondition(Operator.Greater, false);
                     }
 
                     AdapterGenerate(((_IOperatorExpression)op)._OperandsList[1]);
@@ -345,8 +345,8 @@ namespace PELTELOR.ElreVia.Code386
                     string strLE = Adapter.MakeUniqueLabel("__MinMaxEnd__");
 
                     // The high halves are compared first. If the relation holds, the code jumps to
-                    // strL0. If they are merely unequal, it jumps to strL1 and keeps the left
-                    // operand.
+                    // strL0 and keeps the left operand. If they are merely unequal, it jumps to
+                    // strL1 and takes the right operand.
                     m_cpu.CodeRegMemOp(Operator.Equal, tc1, Register.ECX, Register.SP, 4, OperatorFlags.None);
                     GenerateJump(CondLess, strL0, false);
                     GenerateJump(Condition.NE, strL1, false);
