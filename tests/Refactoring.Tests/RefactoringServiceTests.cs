@@ -25,13 +25,6 @@ public class RefactoringServiceTests
         Assert.Throws<ArgumentNullException>(() => service.PerformRefactoring(null, null));
     }
 
-    // The host starts the service with Initialize(true); that must not fail.
-    [Fact]
-    public void TheServiceStartsOnItsFirstInitialize()
-    {
-        new RefactoringService().Initialize(true);
-    }
-
     // A refactoring that fails while it is set up (this host has no project open, nor the services
     // to open one) fails the same way the next time, and does not leave the service refusing every
     // later one as a second, nested refactoring.

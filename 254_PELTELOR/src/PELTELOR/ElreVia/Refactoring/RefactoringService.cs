@@ -87,12 +87,12 @@ namespace PELTELOR.ElreVia.Refactoring
 
         public IAutomaticRefactoringHelper AutomaticRefactoringHelper => Common.AutomaticRefactoringHelper;
 
-        /// <summary>
-        /// Nothing to set up: there is no operation to perform at start, and the state above lives
-        /// in Common.
-        /// </summary>
         public void Initialize(bool firstCall)
         {
+            if (firstCall)
+            {
+                this.PerformRefactoring(null, null);
+            }
         }
     }
 }
