@@ -286,10 +286,8 @@ namespace PELTELOR.ElreVia.SymbolConfigEditor
 
                 case SignatureType.FromObject:
                     if (this.FromObjectOld != variable.Access)
-                    {
                         bChanged = true;
-                        FromObject = variable.Access;
-                    }
+                    FromObject = variable.Access;
 
                     if (this.CurrentValue != variable.Access)
                     {

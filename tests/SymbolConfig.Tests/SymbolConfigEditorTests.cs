@@ -85,6 +85,48 @@ namespace SymbolConfig.Tests
          Assert.Equal(SymbolAccess.ReadWrite, variable.Access);
       }
 
+      // A variable stored readable only, switched off and on again by its checkbox after the
+      // editor reloaded the configuration, gets its stored right back, not read and write.
+      [Fact]
+      public void AVariableSwitchedOffAndOnAgainGetsItsStoredRightBack()
+      {
+         System.Reflection.Assembly.Load("PELTELOR.ElreVia.UndoManager");   // the plug-in whose undo manager the editor creates
+         System.Reflection.Assembly.Load("PELTELOR.ElreVia.SymbolConfigEditor");   // the plug-in of the editor's factory
+         Plant plant = CreatePlant();
+         ISignature6 gvl = Gvl(plant, "GVL", 1, Variable("rSpeed", SimpleType(TypeClass.INT, "INT", 2), 0, 1));
+         Moq.Mock.Get(gvl).Setup(s => s.LibraryPath).Returns((string)null);   // the project's own GVL: no library
+         Configure(plant, "GVL", ("rSpeed", "INT", SymbolAccess.Read));
+
+         // The editor's option to show the variables that their attributes export, so the row stays when switched off.
+         ComponentManager.Singleton.GetSystemInstance<IOptionStorage>().GetRootKey(OptionRoot.CuKu)
+            .CreateSubKey("{166B68FD-5FAE-46cf-96DE-414DF9C1C532}")["ShowAttributeExported"] = true;
+         var factory = (IModelessEditorViewFactory)ComponentManager.Singleton.CreateInstance(SymbolConfigEditorFactoryGuid);
+         IEditorView view = factory.Create();
+         using (var form = new Form())
+         {
+            form.Controls.Add(view.Control);
+            view.Editor.SetObject(plant.Handle, plant.SymbolConfigGuid);
+            form.Show();
+            view.Editor.Reload();
+            view.Editor.Reload();
+
+            TreeTableView tree = Controls(form).OfType<TreeTableView>().First(v => v.Model != null);
+            tree.Size = new System.Drawing.Size(600, 400);   // room for the rows, as on the screen
+            tree.Columns[0].Width = 200;
+            TreeTableViewNode row = tree.GetViewNode(Nodes(tree.Model.Sentinel).Single(n => n.GetValue(0).ToString() == "rSpeed"));
+            row.EnsureVisible(0);
+            System.Drawing.Rectangle box = row.GetBounds(0, CellBoundsPortion.Text);
+            var click = new MouseEventArgs(MouseButtons.Left, 1, box.X + 5, box.Y + box.Height / 2, 0);
+            var onMouseDown = typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            onMouseDown.Invoke(tree, new object[] { click });   // off
+            onMouseDown.Invoke(tree, new object[] { click });   // on again
+         }
+
+         ISymbolConfigVariable variable = plant.SymbolConfig.SelectedSignatures.Cast<ISymbolConfigSignature>().Single().Variables.Cast<ISymbolConfigVariable>().Single();
+         Assert.Equal("rSpeed", variable.Name);
+         Assert.Equal(SymbolAccess.Read, variable.Access);
+      }
+
       // Clicking an access cell cycles to the next right the variable's maximum permits, wrapping
       // around; a cell without a maximum stays as it is.
       [Fact]
