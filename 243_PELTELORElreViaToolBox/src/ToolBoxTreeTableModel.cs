@@ -133,12 +133,10 @@ namespace PELTELOR.ElreVia.ToolBox
 						this.UnderlyingModel.AddRootNode(catnode);
 						categoryNodes[tbi.Category] = catnode;
 					}
-					// Every categorised item gets a node, but only enabled ones are attached.
-					// Disabled items stay hidden until a rebuild that changes the item list.
+					// Every categorised item gets a node, disabled ones too. They are drawn gray,
+					// and Update repaints them when they become enabled.
 					ToolBoxItemNode itemnode = new ToolBoxItemNode(this, catnode, tbi);
-					if(tbi.Enabled)
-						catnode.AddChild(itemnode);
-					// This can be a disabled item, which FindItemNode will not find.
+					catnode.AddChild(itemnode);
 					if(firstItemNode == null)
 					{
 						firstItemNode = itemnode;

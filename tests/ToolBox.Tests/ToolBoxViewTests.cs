@@ -45,6 +45,28 @@ namespace ToolBox.Tests
             Assert.Equal("ToolBox", view.Caption);
          }
       }
+      /// <summary>An item that is disabled when the tool box is filled is listed too, so it can be selected once it is enabled.</summary>
+      [Fact]
+      public void AnItemDisabledAtFirstCanBeSelectedOnceEnabled()
+      {
+         TestEngine.Reset();
+         IFrame frame = ComponentManager.Singleton.GetSystemInstance<IEngine>().Frame;
+         var view = (IToolBoxView3)frame.OpenView(new Guid("{1C243B97-28C7-494b-BF6C-4B158342FA86}"), null);
+         using (var form = new Form())
+         using (var editor = new TestEditor())
+         {
+            var or = (TestItem)editor.Items[2];
+            or.Enabled = false;
+            form.Controls.Add(view.Control);
+            form.Show();
+            frame.EditorViewInFront = editor;
+            Pump(() => view.SelectedItem != null);
+            or.Enabled = true;
+            view.SelectedItem = or;
+            Pump(() => view.SelectedItem == or);
+            Assert.Same(or, view.SelectedItem);
+         }
+      }
       /// <summary>The tag tool box opened by its factory's guid lists the tags of the editor in front (and the user's
       /// favorites); enabling a tag shows its items, and the tag configuration goes back to the editor.</summary>
       [Fact]
@@ -155,7 +177,7 @@ namespace ToolBox.Tests
       public string Description => Name;
       public Icon SmallIcon => null;
       public Icon LargeIcon => null;
-      public bool Enabled => true;
+      public bool Enabled { get; set; } = true;
       public bool Draggable => true;
    }
 
