@@ -125,7 +125,6 @@ namespace PELTELOR.ElreVia.OnlineHelp
 				// a value of 5 gives 5000 ms.
 				httpWebRequest.Timeout = WebHelpClient.OnlineTimeoutSeconds * 1000;
 				httpWebResponse = httpWebRequest.GetResponse() as HttpWebResponse;
-				httpWebResponse.Close();
 			}
 			catch (WebException webException)
 			{
@@ -163,6 +162,8 @@ namespace PELTELOR.ElreVia.OnlineHelp
 					default:
 						break;
 				}
+				// Closed only after the status code is read; a closed response no longer gives it.
+				httpWebResponse.Close();
 			}
 
 			if (flag)
