@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using ELREVIA.OpcUaInformationModelRepository;
+using ELREVIA.OpcUaInformationModelRepository.DetailsDialog;
+using Moq;
 using PELTELOR.ElreVia.Core.Components;
 using Xunit;
 
@@ -70,6 +73,23 @@ namespace OpcUaInfoModelRepo.Tests
             if (Directory.Exists(root))
                Directory.Delete(root, true);
          }
+      }
+
+      /// <summary>
+      /// The user cancels the file selection of the details dialog's install link: no documentation
+      /// install is reported back.
+      /// </summary>
+      [Fact]
+      public void CancelledDocumentationInstallIsNotReported()
+      {
+         var facade = new Mock<ELREVIA.OpcUaInformationModelRepository.DetailsDialog.IAPEnvironmentFacade>();
+         facade.Setup(f => f.GetDocumentationFilesToInstall(null)).Returns(new string[0]);
+         Type type = typeof(EDocumentationAction).Assembly.GetType("ELREVIA.OpcUaInformationModelRepository.DetailsDialog.InformationModelDetailsDialogController");
+         object controller = Activator.CreateInstance(type, BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { new Mock<IInformationModelDetailsDialogModelListener>().Object, facade.Object }, null);
+
+         type.GetMethod("InstallDocumentation").Invoke(controller, new object[] { null });
+
+         Assert.Equal(EDocumentationAction.None, type.GetProperty("PerformedDocumentationAction").GetValue(controller));
       }
    }
 }

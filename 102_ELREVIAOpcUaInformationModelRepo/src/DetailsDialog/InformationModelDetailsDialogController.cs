@@ -89,8 +89,8 @@ namespace ELREVIA.OpcUaInformationModelRepository.DetailsDialog
 				// throws, the old path stays.
 				APEnvironment.Repository.InstallOpcUaInformationModelDocumentation(_selectedRepository, _informationModel.Identification, new FileInfo(documentationFilePath));
 				AssignDocumentation(documentationFilePath);
+				PerformedDocumentationAction = EDocumentationAction.InstallDocumentation;
 			}
-			PerformedDocumentationAction = EDocumentationAction.InstallDocumentation;
 		}
 		
 		public void UninstallDocumentation()
