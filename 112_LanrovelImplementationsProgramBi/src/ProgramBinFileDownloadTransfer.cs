@@ -175,7 +175,11 @@ public class ProgramBinFileDownloadTransfer : IProgramBinFileDownloadTransfer, I
 		{
 			ControllerState.SetControllerState(Device, global::Lanrovel.Model.Device.ControllerState.Enabled);
 		}
-		State = ((!flag) ? TransferState.Failed : TransferState.Successful);
+		// An Abort that came in while the download ran keeps its Aborted state.
+		if (State != TransferState.Aborted)
+		{
+			State = ((!flag) ? TransferState.Failed : TransferState.Successful);
+		}
 	}
 
 	public void Abort()

@@ -19,6 +19,7 @@ namespace Transfer.Tests
             public bool HasCurveDataSupport => true;
             public bool HasSecondFlash => false;
             public bool Accepts = true;
+            public bool AbortedMeanwhile;
             public byte[] Received;
 
             public bool DownloadProgramBinFile(string programBinFile, string applicationDataLC9File, IProgramBinFileTransferNotification notification)
@@ -26,6 +27,12 @@ namespace Transfer.Tests
                 Received = File.ReadAllBytes(programBinFile);
                 TransferEnvironment.DeviceLog.Add("download " + Path.GetFileName(programBinFile));
                 notification.NotifyProgress(Received.Length, Received.Length, "written");
+                if (AbortedMeanwhile)
+                {
+                    var aborter = new System.Threading.Thread(((ITransfer)notification).Abort);
+                    aborter.Start();
+                    aborter.Join();
+                }
                 if (!Accepts)
                 {
                     notification.NotifyError(0xC70Au);
@@ -73,6 +80,18 @@ namespace Transfer.Tests
             Assert.Equal(new[] { "controller Inhibit", "application Stopped", "download app.bin", "application Running", "controller Enabled" }, TransferEnvironment.DeviceLog);
             Assert.Equal(new[] { "written" }, handler.Messages);
             Assert.Empty(handler.Errors);
+        }
+
+        // The user aborts while the device takes the file: the transfer ends as aborted, not successful.
+        [Fact]
+        public void AbortDuringTheDownloadIsReportedAsAborted()
+        {
+            TransferEnvironment.Start();
+            var download = SystemManager.GetService<IProgramBinFileDownload>();
+            var transfer = Prepare(download, TransferEnvironment.CreateDevice(new BinDownload { AbortedMeanwhile = true }), TryFile());
+
+            Assert.False(TransferEnvironment.Run(transfer).Successful);
+            Assert.Equal(TransferState.Aborted, transfer.State);
         }
 
         // A device without the strategy, or whose strategy has no bin download, is refused with its own
