@@ -97,8 +97,8 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
       }
 
       /// <summary>
-      /// The checks run in order and the first match wins: empty, then any colon, then brackets,
-      /// then a leading digit.
+      /// The checks run in order and the first match wins: empty, then a colon in an unbracketed address,
+      /// then brackets, then a leading digit.
       /// </summary>
       internal Arti3AddressType GuessAddressType()
       {
@@ -106,12 +106,12 @@ namespace PELTELOR.ElreVia.DataSourcesProviderSymbolic
          if (address == string.Empty)
             return Arti3AddressType.AutoEmpty;
 
-         // Any colon counts as host:port and is taken as IPv4, so a bracketed IPv6 address with a
-         // colon also lands here.
-         if (address.Contains(':'))
+         // A colon counts as host:port and is taken as IPv4, unless the address starts with a bracket:
+         // a bracketed IPv6 address, with or without port, goes on to the bracket check.
+         if (address.Contains(':') && !address.StartsWith("["))
             return Arti3AddressType.AutoIPv4;
 
-         if (address.StartsWith("[") && address.EndsWith("]"))
+         if (address.StartsWith("[") && (address.EndsWith("]") || address.Contains("]:")))
             return Arti3AddressType.AutoLink;
 
          if (Char.IsDigit(_address.Trim()[0]))

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
@@ -58,6 +59,15 @@ namespace DataSources.Tests
          symbolic.ExtendedSettings.Settings = "[Server]" + Environment.NewLine + "port=1217";
          Assert.False(validator.Validate(settings, nProject, gdSource, ProviderValidationType.Browse, out errors));
          Assert.Equal("The ini content must not hold a Server section.", Assert.Single(errors).Message);
+      }
+
+      [Fact]
+      public void ABracketedIPv6AddressWithPortIsNotGuessedAsIPv4()
+      {
+         var settings = new SettingsArti3 { Address = "[2001:db8::1]:1217" };
+         MethodInfo guess = typeof(SettingsArti3).GetMethod("GuessAddressType", BindingFlags.NonPublic | BindingFlags.Instance);
+
+         Assert.Equal(Arti3AddressType.AutoLink, guess.Invoke(settings, null));
       }
 
       [Fact]
