@@ -4,6 +4,7 @@ using DeviceScan.Tests;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.ProfinetIO.Data;
 using PELTELOR.ElreVia.ProfinetIO.OnlineServices;
+using PELTELOR.ElreVia.ProfinetIO.OnlineStatus;
 using PELTELOR.ElreVia.ProfinetIO.PNStructures;
 using PELTELOR.ElreVia.ProfinetIO.Scan;
 using Xunit;
@@ -53,6 +54,18 @@ namespace ProfinetIO.Tests
             DiagEntry entry = command.result.entries.Single();
             Assert.Equal(1, entry.diag.ChannelErrorType);
             Assert.Equal(2, entry.diag.Severity);
+        }
+
+        [Fact]
+        public void AlarmSpecifierGivesSubmoduleDiagnosisStateFromBit13AndARDiagnosisStateFromBit15()
+        {
+            var submodule = new AlarmSpecifier(0x2005);
+            var ar = new AlarmSpecifier(0x8005);
+
+            Assert.True(submodule.SubmoduleDiagnosisState);
+            Assert.False(submodule.ARDiagnosisState);
+            Assert.True(ar.ARDiagnosisState);
+            Assert.False(ar.SubmoduleDiagnosisState);
         }
 
         private static void WriteEntry(BinaryWriter w, uint type, byte[] payload)

@@ -58,7 +58,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
         {
             get
             {
-                return ((_alarmSpecifier & 0x8000) == 0x8000);
+                return ((_alarmSpecifier & 0x2000) == 0x2000);
             }
         }
         /// <summary>
@@ -68,7 +68,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
         {
             get
             {
-                return ((_alarmSpecifier & 0x2000) == 0x2000);
+                return ((_alarmSpecifier & 0x8000) == 0x8000);
             }
         }
     }
