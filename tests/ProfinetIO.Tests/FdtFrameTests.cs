@@ -51,5 +51,18 @@ namespace ProfinetIO.Tests
             Assert.Equal(new[] { "222", "128", "7" }, new[] { error.GetAttribute("errorDecode"), error.GetAttribute("errorCode1"), error.GetAttribute("errorCode2") });
             Assert.Equal("0102", ((XmlElement)error.FirstChild).GetAttribute("byteArray"));
         }
+
+        [Fact]
+        public void WriteResponseOfAFailedWriteCarriesAWriteError()
+        {
+            var write = new FdtOnlineWriteService { comRef = ComRef.ToByteArray(), comError = 0x00DF8007 };
+
+            var frame = new XmlDocument();
+            frame.LoadXml(XmlUtil.WriteWriteRes(write));
+
+            XmlElement response = (XmlElement)frame.DocumentElement.FirstChild;
+            Assert.Equal("WriteResponse", response.Name);
+            Assert.Equal("WriteError", response.FirstChild.Name);
+        }
     }
 }

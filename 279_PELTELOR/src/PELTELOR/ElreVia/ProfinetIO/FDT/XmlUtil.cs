@@ -364,7 +364,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.FDT {
 
         // This error element is opened without its own close; WriteEndDocument closes any element
         // still open, so the output stays well formed in both branches.
-        writer.WriteStartElement("ReadError");
+        writer.WriteStartElement("WriteError");
         writer.WriteAttributeString("errorDecode", errorDecode.ToString());
         writer.WriteAttributeString("errorCode1", errorCode1.ToString());
         writer.WriteAttributeString("errorCode2", errorCode2.ToString());
