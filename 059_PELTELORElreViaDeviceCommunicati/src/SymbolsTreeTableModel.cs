@@ -67,9 +67,9 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 
 					foreach (var item in grp)
 					{
-						// Symbol nodes are added without a parent node, so they are flat leaves of
-						// their folder.
-						SymbolTreeTableNode objectNode = new SymbolTreeTableNode(item, null);
+						// Symbol nodes are flat leaves of their folder, which they report as their
+						// parent.
+						SymbolTreeTableNode objectNode = new SymbolTreeTableNode(item, folderDev);
 						folderDev.AddChildNode(objectNode);
 					}
 					UnderlyingModel.AddRootNode(folderDev);
