@@ -296,12 +296,12 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
             PNIOConfig pn = _editor.GetPNConfig();
             if (pn != null)
             {
+                // The index runs on across all pdevs in pdevsR, so ports are matched to controls by
+                // their position in the flat list that register builds. Ports beyond the control
+                // count are skipped.
+                int index = 0;
                 foreach (PDevConfig pdev in pn.pdevsR)
                 {
-                    // The index restarts at zero for each pdev in pdevsR, so ports are matched to
-                    // controls by their position within that pdev. Ports beyond the control count
-                    // are skipped.
-                    int index = 0;
                     foreach (PortData port in pdev.ports)
                     {
                         if (index < portControls.Count)

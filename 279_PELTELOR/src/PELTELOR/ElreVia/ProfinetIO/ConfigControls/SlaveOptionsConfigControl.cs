@@ -290,9 +290,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
 				{
 					if (slaveConfig.guid == _editor.objectGuid)
 					{
+						int index = 0;
 						foreach (PDevConfig pdevConfig in slaveConfig.pdevs)
 						{
-							int index = 0;
 							foreach (PortData port in pdevConfig.ports)
 							{
 								if (port.portSubmodule == null)
