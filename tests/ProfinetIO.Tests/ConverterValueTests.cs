@@ -5,6 +5,8 @@ using PELTELOR.ElreVia.ProfinetIO.Data;
 using PELTELOR.ElreVia.ProfinetIO.Util;
 using PELTELOR.ElreVia.ProfinetIO.Config;
 using PELTELOR.ElreVia.ProfinetIO.Import;
+using PELTELOR.ElreVia.ProfinetIO.GSDML;
+using PELTELOR.ElreVia.ProfinetIO.RecordDataEditor;
 using Xunit;
 
 namespace ProfinetIO.Tests
@@ -53,6 +55,33 @@ namespace ProfinetIO.Tests
             Assert.Equal("0", elements["ReductionRatioPow2"]);
             Assert.Equal("3", elements["SendClockCount"]);
             Assert.Equal("[8, 16, 32]", elements["SendClock"]);
+        }
+
+        [Fact]
+        public void ModuleTypeGetsAComponentForEachSubmoduleAlsoWhenTheirLayoutsAreAlike()
+        {
+            // The isochrone mode type, which reads the converter's shared texts, is taken as made already.
+            var components = new Dictionary<string, List<string>> { { PELTELOR.ElreVia.ProfinetIO.Types.TIsochroneMode, new List<string>() } };
+            var builder = new Mock<IBuilder2> { DefaultValue = DefaultValue.Mock };
+            builder.Setup(b => b.ContainsTypeName(It.IsAny<string>())).Returns((string name) => components.ContainsKey(name));
+            builder.Setup(b => b.AddStructType(It.IsAny<string>())).Returns((string name) =>
+            {
+                var list = components[name] = new List<string>();
+                var type = new Mock<IBuilderStructType>();
+                type.Setup(t => t.AddComponent(It.IsAny<string>(), It.IsAny<string>(), It.IsAny<IBuilderValueType>(), It.IsAny<IBuilderStringRef>()))
+                    .Returns((string id, string typeName, IBuilderValueType value, IBuilderStringRef text) => { list.Add(id); return new Mock<IBuilderComponent2> { DefaultValue = DefaultValue.Mock }.Object; });
+                return type.Object;
+            });
+            ISO15745Profile gsd;
+            using (var stream = System.IO.File.OpenRead(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(ConverterValueTests).Assembly.Location), "Data", "SmallDevice.xml")))
+                gsd = ISO15745Profile.Load(stream);
+            DeviceAccessPointItemT dap = gsd.ProfileBody.ApplicationProcess.DeviceAccessPointList[0];
+            dap.VirtualSubmoduleList[0].FixedInSubslots = "1 2";
+
+            string moduleType = new LegacyTypeFactory(gsd, builder.Object, new StringRefFactory(builder.Object, gsd)).CreateModuleType2(RecordDataFactory.GetDAPConfig(gsd, dap, false));
+
+            Assert.Contains("VirtualSubmodule0", components[moduleType]);
+            Assert.Contains("VirtualSubmodule1", components[moduleType]);
         }
 
         [Fact]

@@ -135,14 +135,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 					if (gsdSubmodule.submoduleItem != null)
 					{
 						var submodule2TypeName = Types.TVirtualSubmodule + "_" + gsdSumodule2Version[gsdSubmodule];
-						// A submodule type that already exists is skipped together with its
-						// component, yet the counter still advances.
+						// A submodule type that already exists is not created again, but the module
+						// type still gets a component of it, and the counter still advances.
 						if (!this.builder.ContainsTypeName(submodule2TypeName))
 						{
 							var submoduleParameterStructType = typeFactory.CreateSubmoduleType(submodule2TypeName, true);
-							string virtualSubmoduleName = "VirtualSubmodule" + virtualSubmoduleCounter;
-							var name = GetStringRef(string.Empty, virtualSubmoduleName, virtualSubmoduleName);
-							moduleParameterStructType.AddComponent(virtualSubmoduleName, submodule2TypeName, null, name);
 
 							int recordDataCounter = 0;
 							foreach (var recordData in gsdSubmodule.recordData)
@@ -155,6 +152,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 								++recordDataCounter;
 							}
 						}
+						string virtualSubmoduleName = "VirtualSubmodule" + virtualSubmoduleCounter;
+						var name = GetStringRef(string.Empty, virtualSubmoduleName, virtualSubmoduleName);
+						moduleParameterStructType.AddComponent(virtualSubmoduleName, submodule2TypeName, null, name);
 						// Incremented even when the type already existed, so the component names
 						// keep matching the submodule positions.
 						++virtualSubmoduleCounter;
