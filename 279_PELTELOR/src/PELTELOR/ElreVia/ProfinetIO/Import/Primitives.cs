@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 			List<UInt16> valList = new List<UInt16>(list.GetValues(
 				delegate(UInt16 input)
 				{
-					// Each stored value is raised by one before it is returned.
+					// The step that walks a range such as "1..5" to its next value; single values come back as parsed.
 					return ++input;
 				}));
 			return valList.ToArray();
