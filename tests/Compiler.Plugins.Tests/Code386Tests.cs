@@ -33,38 +33,11 @@ namespace Compiler.Plugins.Tests
 
          var code386 = (PELTELOR.ElreVia.Code386.Code386)generator;
          generator.Setup(targetSettings);
-         code386.Initialize(body == null ? new TestCodeAdapter(signature) : new BodyAdapter(signature, code386, body, pou.Object), Mock.Of<IScope>());
+         TestCodeAdapter adapter = body == null ? new TestCodeAdapter(signature) : new BodyAdapter(signature, generator, body);
+         adapter.CurrentPOU = pou.Object;
+         code386.Initialize(adapter, Mock.Of<IScope>());
          code386.Generate(pou.Object, true);
          return pou.Object;
-      }
-
-      /// <summary>The compiler's adapter for a POU whose body is one expression statement: it hands the generator its nodes.</summary>
-      private class BodyAdapter : TestCodeAdapter, ICodeAdapter, ICodeAdapter2
-      {
-         private readonly PELTELOR.ElreVia.Code386.Code386 m_generator;
-         private readonly IStatement m_body;
-         private readonly ICompiledPOU m_pou;
-
-         public BodyAdapter(ISignature signature, PELTELOR.ElreVia.Code386.Code386 generator, IStatement body, ICompiledPOU pou) : base(signature)
-         {
-            m_generator = generator;
-            m_body = body;
-            m_pou = pou;
-         }
-
-         void ICodeAdapter.Generate(IExprement expr)
-         {
-            if (expr == m_pou.ParseTree)
-               ((ICodeAdapter)this).Generate(m_body);
-            else if (expr is ILiteralExpression literal)
-               m_generator.GenerateLiteral(literal);
-            else if (expr is IExpressionStatement statement)
-               m_generator.Generate(statement);
-            else if (expr is IOperatorExpression op)
-               m_generator.Generate(op, new int[op.Operands.Length], op.Type);
-         }
-
-         IBreakpoint ICodeAdapter2.SetBreakpoint(IExprement expr, int nOffset, DIFlags flags) => Mock.Of<IBreakpoint2>();
       }
 
       [Fact]

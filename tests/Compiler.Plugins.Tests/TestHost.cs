@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Moq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.TargetSettings;
@@ -126,5 +127,38 @@ namespace Compiler.Plugins.Tests
             default: return op;
          }
       }
+   }
+
+   /// <summary>The compiler's adapter for a POU whose body is one statement: it hands the generator the nodes of a CASE or of an expression.</summary>
+   public class BodyAdapter : TestCodeAdapter, ICodeAdapter, ICodeAdapter2
+   {
+      private readonly ICodegenerator m_generator;
+      private readonly IStatement m_body;
+
+      public BodyAdapter(ISignature signature, ICodegenerator generator, IStatement body) : base(signature)
+      {
+         m_generator = generator;
+         m_body = body;
+      }
+
+      void ICodeAdapter.Generate(IExprement expr)
+      {
+         if (expr == CurrentPOU.ParseTree)
+            ((ICodeAdapter)this).Generate(m_body);
+         else if (expr is ICaseStatement casest)
+            m_generator.Generate(casest);
+         else if (expr is ICaseLabelStatement caselabel)
+            m_generator.Generate(caselabel);
+         else if (expr is ICaseRangeExpression caserange)
+            m_generator.Generate(caserange);
+         else if (expr is ILiteralExpression literal)
+            m_generator.GenerateLiteral(literal);
+         else if (expr is IExpressionStatement statement)
+            m_generator.Generate(statement);
+         else if (expr is IOperatorExpression op)
+            m_generator.Generate(op, new int[op.Operands.Length], op.Type);
+      }
+
+      IBreakpoint ICodeAdapter2.SetBreakpoint(IExprement expr, int nOffset, DIFlags flags) => Mock.Of<IBreakpoint2>();
    }
 }
