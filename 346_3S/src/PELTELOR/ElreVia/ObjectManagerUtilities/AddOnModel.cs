@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.ObjectManagerUtilities
             // and SetValue see.
             base.UnderlyingModel.AddColumn("Add To Profile", HorizontalAlignment.Left, CheckBoxTreeTableViewRenderer.CheckBox, CheckBoxTreeTableViewEditor.CheckBox, true);
             base.UnderlyingModel.AddColumn("AddOn", HorizontalAlignment.Left, LabelTreeTableViewRenderer.NormalString, TextBoxTreeTableViewEditor.TextBox, false);
-            base.UnderlyingModel.AddColumn("Version", HorizontalAlignment.Left, LabelTreeTableViewRenderer.NormalString, GenericCellTreeTableViewEditor.Silent, true);
+            base.UnderlyingModel.AddColumn("Version", HorizontalAlignment.Left, GenericCellTreeTableViewRenderer.Generic, GenericCellTreeTableViewEditor.Silent, true);
         }
 
         /// <summary>
