@@ -34,9 +34,9 @@ namespace DorsaVo
         public LXDDescriptionInfo(LXDElement parentLXDElement)
             : base(parentLXDElement)
         {
-            // The one-argument constructor writes "DescriptionInformation", not the
-            // "DescriptionInfo" name that parents match on when reading, so a round trip through
-            // this constructor changes the element name.
+            // A new element is written as "DescriptionInformation", the name the document root
+            // reads; a read element keeps the name it was read under, as Read sets it, so a
+            // "DescriptionInfo" child is written back as such.
             _elementName = LXD_DESCRIPTIONINFORMATION;
         }
         /// <summary>
