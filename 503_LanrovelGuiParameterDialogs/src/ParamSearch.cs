@@ -42,7 +42,7 @@ namespace Lanrovel.Gui.ParameterDialogs
                 // A Control with no child nodes leaves ParameterList null.
                 foreach (XmlNode node2 in node.ChildNodes)
                 {
-                    List<Parameter> parameterList = new List<Parameter>();
+                    List<Parameter> parameterList = paramControl.ParameterList ?? new List<Parameter>();
                     foreach (XmlNode node3 in node2.ChildNodes)
                     {
                         // Only Parameter elements are read; other nodes, including text and

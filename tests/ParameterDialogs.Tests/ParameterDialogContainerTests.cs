@@ -147,34 +147,64 @@ namespace ParameterDialogs.Tests
         [Fact]
         public void SearchingAParameterOfAHiddenPageFindsNothingAndTheNextSearchRuns()
         {
-            string mapFile = System.IO.Path.GetTempFileName();
-            System.IO.File.WriteAllText(mapFile, "<Controls><Control Name='ParameterDialogs.Tests.BrakePage'><Parameters>"
+            string mapFile = this.UseMappingFile("<Control Name='ParameterDialogs.Tests.BrakePage'><Parameters>"
                 + "<Parameter ParameterId='0x2911:001' Index='2911' Subindex='1' Name='Brake time' FullName='0x2911:001 Brake time'/>"
-                + "</Parameters></Control></Controls>");
+                + "</Parameters></Control>");
+
+            var brake = new UnavailableDescription("speed.brake", "Brake", typeof(BrakePage));
+            using (var container = new ParameterDialogContainer())
+            {
+                container.Initialize(this.device, null, new[] { new ParameterDialogDescription("speed", "Speed", typeof(SpeedPage), new IParameterDialogDescription[] { brake }) });
+                foreach (string typed in new[] { "brake", "brake t" })
+                {
+                    Assert.Equal(System.Drawing.Color.White.ToArgb(), Search(container, typed).ToArgb());
+                }
+            }
+
+            System.IO.File.Delete(mapFile);
+        }
+
+        /// <summary>A page's mapping entry that also holds a comment after its parameters: the search still finds the page.</summary>
+        [Fact]
+        public void SearchFindsAPageWhoseMappingEntryEndsWithAComment()
+        {
+            string mapFile = this.UseMappingFile("<Control Name='ParameterDialogs.Tests.SpeedPage'><Parameters>"
+                + "<Parameter ParameterId='0x2910:001' Index='2910' Subindex='1' Name='Speed limit' FullName='0x2910:001 Speed limit'/>"
+                + "</Parameters><!-- written by hand --></Control>");
+
+            using (var container = new ParameterDialogContainer())
+            {
+                container.Initialize(this.device, null, new[] { new ParameterDialogDescription("speed", "Speed", typeof(SpeedPage), null) });
+                Assert.Equal(System.Drawing.ColorTranslator.FromHtml("#DFFFC9").ToArgb(), Search(container, "limit").ToArgb());
+            }
+
+            System.IO.File.Delete(mapFile);
+        }
+
+        /// <summary>Writes the settings search mapping file with the given controls and hands it to the container through the device's mapper.</summary>
+        private string UseMappingFile(string controls)
+        {
+            string mapFile = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(mapFile, "<Controls>" + controls + "</Controls>");
             var mapper = new Mock<IParameterMapperExtension>();
             mapper.Setup(m => m.SupportSettingsSearch).Returns(true);
             mapper.Setup(m => m.GetDestinationFolder(this.device)).Returns(mapFile);
             var factory = new Mock<IFunctionStrategyFactory>();
             factory.Setup(f => f.GetFunctionStrategy<IParameterMapperExtension>(this.device)).Returns(mapper.Object);
             SystemManager.FunctionStrategyManager.RegisterFunctionStrategyFactory(factory.Object);
+            return mapFile;
+        }
 
-            var brake = new UnavailableDescription("speed.brake", "Brake", typeof(BrakePage));
-            using (var container = new ParameterDialogContainer())
-            {
-                container.Initialize(this.device, null, new[] { new ParameterDialogDescription("speed", "Speed", typeof(SpeedPage), new IParameterDialogDescription[] { brake }) });
-                var searchBox = AllControls(container).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripControlHost>())
-                    .Select(h => h.Control).OfType<SearchDialogTextBox>().Single();
-                var filter = typeof(ParameterDialogContainer).GetMethod("Filter", BindingFlags.NonPublic | BindingFlags.Instance);
-                foreach (string typed in new[] { "brake", "brake t" })
-                {
-                    // As the search box raises SearchTextChanged once typing pauses.
-                    searchBox.SearchText = typed;
-                    filter.Invoke(container, new object[] { searchBox, EventArgs.Empty });
-                    Assert.Equal(System.Drawing.Color.White.ToArgb(), searchBox.SearchTextBackColor.ToArgb());
-                }
-            }
-
-            System.IO.File.Delete(mapFile);
+        /// <summary>Types the text into the search box as the user does and returns the box's background, which turns green on a match.</summary>
+        private static System.Drawing.Color Search(ParameterDialogContainer container, string typed)
+        {
+            var searchBox = AllControls(container).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripControlHost>())
+                .Select(h => h.Control).OfType<SearchDialogTextBox>().Single();
+            // As the search box raises SearchTextChanged once typing pauses.
+            searchBox.SearchText = typed;
+            typeof(ParameterDialogContainer).GetMethod("Filter", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(container, new object[] { searchBox, EventArgs.Empty });
+            return searchBox.SearchTextBackColor;
         }
 
         private ParameterDialogContainer ShowContainer()
