@@ -39,10 +39,7 @@ namespace PELTELOR.ElreVia.OnlineManager
         public const ushort TraceManagerResp = TraceManager + 0x80;
 
         public const ushort PLCShell = 0x11;
-        /// <summary>
-        /// Differs from the other groups: 0x11 + 0x800 gives 0x811, not 0x91.
-        /// </summary>
-        public const ushort PLCShellResp = PLCShell + 0x800;
+        public const ushort PLCShellResp = PLCShell + 0x80;
 
         public const ushort Monitoring2 = 27;
         public const ushort Monitoring2Resp = Monitoring2 + 0x80;
