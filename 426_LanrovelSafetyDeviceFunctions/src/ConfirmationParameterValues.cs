@@ -24,16 +24,15 @@ namespace Lanrovel.Safety.DeviceFunctions
         }
 
         /// <summary>
-        /// Values of an address, encoder or acknowledge confirmation; the axis type the strategies
-        /// pass is the project's safety address.
+        /// Values of an address, encoder, acknowledge or firmware confirmation: the safety address
+        /// read from the device, the project's safety address and the axis type (0x2004:0).
         /// </summary>
-        public ConfirmationParameterValues(string serialNumber, ushort? safetyAddress, ushort? axisType, ushort deviceSafetyAddress, TunId targetUniqueIdentifier)
+        public ConfirmationParameterValues(string serialNumber, ushort? safetyAddress, ushort? projectSafetyAddress, ushort axisType, TunId targetUniqueIdentifier)
         {
             this.SerialNumber = serialNumber;
             this.SafetyAddress = safetyAddress;
-            this.AxisType = axisType ?? 0;
-            this.ProjectSafetyAddress = axisType;
-            this.DeviceSafetyAddress = deviceSafetyAddress;
+            this.AxisType = axisType;
+            this.ProjectSafetyAddress = projectSafetyAddress;
             this.TargetUniqueIdentifier = targetUniqueIdentifier;
         }
 

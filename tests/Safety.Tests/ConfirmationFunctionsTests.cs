@@ -65,6 +65,37 @@ namespace Safety.Tests
             Assert.False(adapter.Values.ContainsKey(code));
         }
 
+        // Each confirmation hands on the safety address read from the device, the project's one, and the axis
+        // type (0x2004:0) that goes into the confirmation code.
+        [Fact]
+        public void ConfirmationParametersCarryTheDevicesAxisTypeBesideBothSafetyAddresses()
+        {
+            var settings = new CommonSettingsComponent { DeviceInformation = new TestDevice() };
+            var device = settings.DeviceInformation.EngineeringDevice;
+            var controller = new AdapterController();
+            var adapter = new TestCommunicationAdapter();
+            controller.Register(adapter);
+            var communication = new DeviceCommunication(controller, settings, new EventAggregator());
+            adapter.Values[Tuple.Create(0x2000, 2)] = "AB12";
+            adapter.Values[Tuple.Create(0xF980, 2)] = (ushort)5;
+            adapter.Values[Tuple.Create(0xF9C0, 2)] = (ushort)5;
+            adapter.Values[Tuple.Create(0x2004, 0)] = (ushort)1;
+            var project = new ProjectValues(new TestValue("I0XF980.2", 9), new TestValue("I0XF9C0.2", 9));
+
+            foreach (var values in new[]
+            {
+                new AddressConfirmationISeries(communication, project, null).GetConfirmationParameters(device),
+                new EncoderConfirmationISeries(communication, project).GetEncoderConfirmationParameters(device),
+                new ResetErrorAcknowledgeISeries(communication, project).GetResetErrorAcknowledgeParameters(device),
+                new RestartAcknowledgeISeries(communication, project).GetRestartAcknowledgeParameters(device),
+            })
+            {
+                Assert.Equal((ushort)5, values.SafetyAddress);
+                Assert.Equal((ushort)9, values.ProjectSafetyAddress);
+                Assert.Equal(1, values.AxisType);
+            }
+        }
+
         [Fact]
         public void ParametersetReleaseFailsWithoutWritingWhileTheDeviceIsNotReady()
         {
@@ -89,6 +120,14 @@ namespace Safety.Tests
             var values = new ReadOnlyCollection<IParameterValue>(new IParameterValue[] { new TestValue("speed", 7) });
             Assert.False(functions.TransferParametersetToDevice(values).Success);
             Assert.Equal(0, transfer.Enabled);
+        }
+
+        // The project's parameter values, as the parameter manager holds them.
+        private class ProjectValues : Lanrovel.Safety.SafetyParameterManager.ParameterManagerComponent
+        {
+            private readonly ReadOnlyCollection<IParameterValue> values;
+            public ProjectValues(params IParameterValue[] values) : base(null, null, null, null) { this.values = new ReadOnlyCollection<IParameterValue>(values); }
+            public override ReadOnlyCollection<IParameterValue> ParameterValues => values;
         }
 
         // The device's transfer strategy, whose download fails, and the parameter set file writer.

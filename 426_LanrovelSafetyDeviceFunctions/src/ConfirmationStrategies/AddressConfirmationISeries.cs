@@ -194,8 +194,8 @@ namespace Lanrovel.Safety.DeviceFunctions.ConfirmationStrategies
         }
 
         /// <summary>
-        /// Gathers values for confirmation. A failed read leaves its value at null (serial, project
-        /// address) or 0 (device address), and conversion errors are swallowed the same way.
+        /// Gathers values for confirmation. A failed read leaves its value at null (serial, safety
+        /// addresses) or 0 (axis type), and conversion errors are swallowed the same way.
         /// </summary>
         public IConfirmationParameterValues GetConfirmationParameters(object engineeringDevice)
         {
@@ -212,7 +212,7 @@ namespace Lanrovel.Safety.DeviceFunctions.ConfirmationStrategies
                 serialNumber = readResult.Data as string;
             }
 
-            ///// Safety Address (project)
+            ///// Safety Address (device)
             ushort? safetyAddress = null;
 
             try
@@ -231,32 +231,32 @@ namespace Lanrovel.Safety.DeviceFunctions.ConfirmationStrategies
                 safetyAddress = null;
             }
 
-            ///// Safety Address (device)
-            ushort safetyAddressDevice = 0;
+            ///// Axis type
+            ushort axisType = 0;
 
             try
             {
-                var subIndexOfDeviceSafetyAddress = 0;
+                var subIndexOfAxisType = 0;
 
-                readResult = this.DeviceCommunication.ReadParameter(engineeringDevice, 0x2004, subIndexOfDeviceSafetyAddress);
+                readResult = this.DeviceCommunication.ReadParameter(engineeringDevice, 0x2004, subIndexOfAxisType);
 
                 if (readResult.Success && readResult.Data != null)
                 {
-                    safetyAddressDevice = Convert.ToUInt16(readResult.Data, CultureInfo.InvariantCulture);
+                    axisType = Convert.ToUInt16(readResult.Data, CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception)
             {
-                safetyAddressDevice = 0;
+                axisType = 0;
             }
 
-            ///// Axis type
-            var axisType = this.GetProjectSafetyAddress();
+            ///// Safety Address (project)
+            var projectSafetyAddress = this.GetProjectSafetyAddress();
 
             ///// TUN ID
             var tun = this.CipSafety?.GetVerificationParameters(engineeringDevice);
 
-            return new ConfirmationParameterValues(serialNumber, safetyAddress, axisType, safetyAddressDevice, tun);
+            return new ConfirmationParameterValues(serialNumber, safetyAddress, projectSafetyAddress, axisType, tun);
         }
 
         [SuppressMessage("Microsoft.Globalization", "CA1303:Do not pass literals as localized parameters", MessageId = "System.Globalization.CultureInfo.set_CurrentCulture(System.Globalization.CultureInfo)")]

@@ -183,14 +183,14 @@ namespace Lanrovel.Safety.DeviceFunctions.ConfirmationStrategies
                 serialNumber = readResult.Data as string;
             }
 
-            ///// Safety Address (project)
+            ///// Safety Address (device)
             ushort? safetyAddress = null;
 
             try
             {
-                var subIndexOfProjSafetyAddress = 2;
+                var subIndexOfSafetyAddress = 2;
 
-                readResult = this.DeviceCommunication.ReadParameter(engineeringDevice, 0xF980, subIndexOfProjSafetyAddress);
+                readResult = this.DeviceCommunication.ReadParameter(engineeringDevice, 0xF980, subIndexOfSafetyAddress);
 
                 if (readResult.Success)
                 {
@@ -202,30 +202,30 @@ namespace Lanrovel.Safety.DeviceFunctions.ConfirmationStrategies
                 safetyAddress = null;
             }
 
-            ///// Safety Address (device)
-            ushort safetyAddressDevice = 0;
+            ///// Axis type
+            ushort axisType = 0;
 
             try
             {
-                var subIndexDevSafetyAddress = 0;
+                var subIndexOfAxisType = 0;
 
-                readResult = this.DeviceCommunication.ReadParameter(engineeringDevice, 0x2004, subIndexDevSafetyAddress);
+                readResult = this.DeviceCommunication.ReadParameter(engineeringDevice, 0x2004, subIndexOfAxisType);
 
                 if (readResult.Success && readResult.Data != null)
                 {
-                    safetyAddressDevice = Convert.ToUInt16(readResult.Data, CultureInfo.InvariantCulture);
+                    axisType = Convert.ToUInt16(readResult.Data, CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception)
             {
-                safetyAddressDevice = 0;
+                axisType = 0;
             }
 
-            ///// Axis type
-            var axisType = this.GetProjectSafetyAddress();
+            ///// Safety Address (project)
+            var projectSafetyAddress = this.GetProjectSafetyAddress();
 
             ///// TUN ID
-            return new ConfirmationParameterValues(serialNumber, safetyAddress, axisType, safetyAddressDevice, (TunId)null);
+            return new ConfirmationParameterValues(serialNumber, safetyAddress, projectSafetyAddress, axisType, (TunId)null);
         }
 
         [SuppressMessage("Microsoft.Globalization", "CA1303:Do not pass literals as localized parameters", MessageId = "System.Globalization.CultureInfo.set_CurrentCulture(System.Globalization.CultureInfo)")]

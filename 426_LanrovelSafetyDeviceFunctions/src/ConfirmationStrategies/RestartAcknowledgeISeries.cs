@@ -247,52 +247,52 @@ namespace Lanrovel.Safety.DeviceFunctions.ConfirmationStrategies
                 serialNumber = communicationState.Data as string;
             }
 
-            // Both a failed read and a conversion exception leave the axis type null, so the
+            // Both a failed read and a conversion exception leave the safety address null, so the
             // caller cannot tell the two apart.
-            ushort? axisType = null;
+            ushort? safetyAddress = null;
              
             try
             {
-                // read axis type from device
+                // read safety address from device
                 communicationState = DeviceCommunication.ReadParameter(engineeringDevice, 0xf9c0, 0x02);
                 if (communicationState.Success)
+                {
+                    safetyAddress = Convert.ToUInt16(communicationState.Data, CultureInfo.InvariantCulture);
+                }
+            }
+            catch
+            {
+                safetyAddress = null;
+            }
+
+            // An axis type of 0 stands for "not available". It covers a failed read, null data
+            // and a conversion error alike.
+            ushort axisType = 0;
+
+            try
+            {
+                // read axis type from device
+                communicationState = DeviceCommunication.ReadParameter(engineeringDevice, 0x2004, 0x00);
+                if (!communicationState.Success || communicationState.Data == null)
+                {
+                    axisType = 0;
+                }
+                else
                 {
                     axisType = Convert.ToUInt16(communicationState.Data, CultureInfo.InvariantCulture);
                 }
             }
             catch
             {
-                axisType = null;
-            }
-
-            // A node address of 0 stands for "not available". It covers a failed read, null data
-            // and a conversion error alike.
-            ushort nodeAddress = 0;
-
-            try
-            {
-                // read nodeAddress from device
-                communicationState = DeviceCommunication.ReadParameter(engineeringDevice, 0x2004, 0x00);
-                if (!communicationState.Success || communicationState.Data == null)
-                {
-                    nodeAddress = 0;
-                }
-                else
-                {
-                    nodeAddress = Convert.ToUInt16(communicationState.Data, CultureInfo.InvariantCulture);
-                }
-            }
-            catch
-            {
-                nodeAddress = 0;
+                axisType = 0;
             }
 
             // read Safety Address from values the user has changed but not yet downloaded to the device
-            var safetyAddress = GetProjectSafetyAddress();
+            var projectSafetyAddress = GetProjectSafetyAddress();
 
-            // The safety address comes from the project values, not from the device, so the code
-            // is computed for the address the user intends to download.
-            return new ConfirmationParameterValues(serialNumber, axisType, safetyAddress, nodeAddress, (TunId)null);
+            // The code is computed from the device's safety address and axis type; the project's
+            // address, which the user intends to download, is handed on beside them.
+            return new ConfirmationParameterValues(serialNumber, safetyAddress, projectSafetyAddress, axisType, (TunId)null);
         }
 
         /// <summary>
@@ -362,8 +362,8 @@ namespace Lanrovel.Safety.DeviceFunctions.ConfirmationStrategies
             IParameterValue safetyAddressParameter = null;
 
             // Searches for the project parameter with Id "I0XF9C0.2", compared without regard to
-            // case. The same object 0xF9C0 subindex 2 is read from the device as the axis type. If
-            // several values match, the last one wins.
+            // case. The same object 0xF9C0 subindex 2 is read from the device as the safety address.
+            // If several values match, the last one wins.
             foreach (IParameterValue parameterValue in ParameterManager.ParameterValues)
             {
                 if (parameterValue.Parameter.Id.Equals(

@@ -134,8 +134,7 @@ namespace Lanrovel.Safety.DeviceFunctions.ConfirmationStrategies
 
                     case 2: // written
                         // This throws if the safety address or the firmware versions are missing
-                        // from the values. Parameters from GetConfirmationParameters have no
-                        // safety address, so the caller must fill it in first.
+                        // from the values.
                         uint confirmationCode = CalculateConfirmationCode(confirmationParameterValues);
                         communicationState =
                             deviceCommunication.WriteParameter(
@@ -230,20 +229,45 @@ namespace Lanrovel.Safety.DeviceFunctions.ConfirmationStrategies
             }
 
             // A failed read gives null but an exception gives 0. Callers can therefore see either
-            // value for an unavailable axis type, and the two feed into the code differently.
-            ushort? axisType;
+            // value for an unavailable safety address, and the two feed into the code differently.
+            ushort? safetyAddress;
+
+            try
+            {
+                // read safety address from device
+                CommunicationResult communicationState = deviceCommunication.ReadParameter(engineeringDevice, 0xf9c0, 0x02);
+                if (communicationState.Success)
+                {
+                    safetyAddress = Convert.ToUInt16(communicationState.Data, CultureInfo.InvariantCulture);
+                }
+                else
+                {
+                    safetyAddress = null;
+                }
+            }
+            catch
+            {
+                safetyAddress = 0;
+            }
+
+            ushort axisType = 0;
 
             try
             {
                 // read axis type from device
-                CommunicationResult communicationState = deviceCommunication.ReadParameter(engineeringDevice, 0xf9c0, 0x02);
-                if (communicationState.Success)
+                CommunicationResult communicationState = deviceCommunication.ReadParameter(
+                                                                            engineeringDevice,
+                                                                            0x2004,
+                                                                            0x00);
+                // An axis type of 0 covers a failed read, null data and a conversion error
+                // alike.
+                if (!communicationState.Success || communicationState.Data == null)
                 {
-                    axisType = Convert.ToUInt16(communicationState.Data, CultureInfo.InvariantCulture);
+                    axisType = 0;
                 }
                 else
                 {
-                    axisType = null;
+                    axisType = Convert.ToUInt16(communicationState.Data, CultureInfo.InvariantCulture);
                 }
             }
             catch
@@ -251,39 +275,13 @@ namespace Lanrovel.Safety.DeviceFunctions.ConfirmationStrategies
                 axisType = 0;
             }
 
-            ushort nodeAddress = 0;
-
-            try
-            {
-                // read nodeAddress from device
-                CommunicationResult communicationState = deviceCommunication.ReadParameter(
-                                                                            engineeringDevice,
-                                                                            0x2004,
-                                                                            0x00);
-                // A node address of 0 covers a failed read, null data and a conversion error
-                // alike.
-                if (!communicationState.Success || communicationState.Data == null)
-                {
-                    nodeAddress = 0;
-                }
-                else
-                {
-                    nodeAddress = Convert.ToUInt16(communicationState.Data, CultureInfo.InvariantCulture);
-                }
-            }
-            catch
-            {
-                nodeAddress = 0;
-            }
-
             // The TunId is null when no cipSafety provider was supplied or when the provider
             // returns none.
             TunId tunId = cipSafety?.GetVerificationParameters(engineeringDevice);
 
-            // The safety address is left null here. Confirm throws unless the caller sets it
-            // before calling. The firmware versions are read now because the start value of the
-            // code depends on them.
-            return new ConfirmationParameterValues(serialNumber, axisType, null, nodeAddress, tunId)
+            // The project safety address is left null here. The firmware versions are read now
+            // because the start value of the code depends on them.
+            return new ConfirmationParameterValues(serialNumber, safetyAddress, null, axisType, tunId)
                        {
                            SafetyFirmwareVersions = this.ReadSafetyFirmwareVersions(engineeringDevice)
                        };
