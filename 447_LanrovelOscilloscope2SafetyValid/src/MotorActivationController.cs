@@ -629,7 +629,7 @@ namespace Lanrovel.Oscilloscope2.SafetyValidation
                 return;
             }
 
-            if (!this.allRunningConditionsOk && this.OperationMode == DeviceOperationMode.RunningConditionCheck)
+            if (this.allRunningConditionsOk && this.OperationMode == DeviceOperationMode.RunningConditionCheck)
             {
                 this.SetOperationMode(DeviceOperationMode.ReadyToRun);
                 return;
