@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using Moq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.HMIProjectWizard.HMIWizardControls;
+using PELTELOR.ElreVia.HMIProjectWizard.Navigator;
+using PELTELOR.ElreVia.Refactoring;
 using Xunit;
 using Helper = PELTELOR.ElreVia.HMIProjectWizard.HMIWizardControls.DeviceConnectControl.DeviceCommunicationHelper;
 
@@ -61,5 +64,39 @@ namespace HMIProjectWizard.Tests
          Assert.Equal("127.0.0.1", ip.ToString());
          Assert.Equal(11740, usPort);
       }
+
+      /// <summary>The user renames an object in the HMI navigator and declines the automatic refactoring of its
+      /// references (the refactoring helper answers NotApplicable): the object is renamed without refactoring.</summary>
+      [Fact]
+      public void ANavigatorRenameWhoseRefactoringIsDeclinedRenamesTheObject()
+      {
+         var node = new Mock<ISVNode>();
+         TestRefactoringService.Helper.Setup(helper => helper.TryQueryAndPerformRenameOfObject(It.IsAny<Guid>(), It.IsAny<int>(), It.IsAny<Guid>(), "Visu2")).Returns(AutomaticRefactoringQueryResult.NotApplicable);
+
+         new HMIProjectModelNode(node.Object, null).Rename("Visu2");
+
+         node.Verify(n => n.Rename("Visu2"), Times.Once());
+      }
+   }
+
+   /// <summary>The refactoring service (part 254 is not built here): automatic rename is off in its configuration, and
+   /// its automatic refactoring helper answers as a test sets it up.</summary>
+   [SystemInterface("PELTELOR.ElreVia.Refactoring.IRefactoringService")]
+   public class TestRefactoringService : IRefactoringService
+   {
+      internal static readonly Mock<IAutomaticRefactoringHelper> Helper = new Mock<IAutomaticRefactoringHelper>();
+
+      IRefactoringConfiguration IRefactoringService.Configuration { get => Mock.Of<IRefactoringConfiguration>(); }
+      IRefactoringFactories IRefactoringService.Factories { get => throw new NotSupportedException(); }
+      IRefactoringHelper IRefactoringService.Helper { get => throw new NotSupportedException(); }
+      IAutomaticRefactoringHelper IRefactoringService.AutomaticRefactoringHelper { get => Helper.Object; }
+      event EventHandler<RefactoringCancelEventArgs> IRefactoringService.RefactoringPreconfiguring { add { } remove { } }
+      event EventHandler<RefactoringCollectDependingRefactoringsEventArgs> IRefactoringService.CollectingDependentRefactorings { add { } remove { } }
+      event EventHandler<RefactoringCancelEventArgs> IRefactoringService.RefactoringPrepared { add { } remove { } }
+      event EventHandler<RefactoringExecutionEventArgs> IRefactoringService.RefactoringPerforming { add { } remove { } }
+      event EventHandler<RefactoringExecutionEventArgs> IRefactoringService.RefactoringPerformed { add { } remove { } }
+      event EventHandler<RefactoringCommittedEventArgs> IRefactoringService.RefactoringCommitted { add { } remove { } }
+      event EventHandler<RefactoringAbortedEventArgs> IRefactoringService.RefactoringAborted { add { } remove { } }
+      bool IRefactoringService.PerformRefactoring(IRefactoringOperation operation, IRefactoringUI ui) { throw new NotSupportedException(); }
    }
 }

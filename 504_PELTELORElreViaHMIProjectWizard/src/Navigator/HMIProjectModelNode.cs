@@ -141,9 +141,9 @@ namespace PELTELOR.ElreVia.HMIProjectWizard.Navigator
 		private void DoRename(string newName)
 		{
 			var refactoringService = APEnvironment.RefactoringServiceOrNull;
-			// A declined or cancelled refactoring query stops the rename; without a refactoring
-			// service the node is renamed directly.
-			if (refactoringService != null && refactoringService.AutomaticRefactoringHelper.TryQueryAndPerformRenameOfObject(NavigatorControlAutomaticRefactoringOperationDefinitions.ConfigContext_Navigator, _svNode.ProjectHandle, _svNode.ObjectGuid, newName) != AutomaticRefactoringQueryResult.Performed)
+			// A refactoring that renamed the object itself, or a cancelled one, ends here; a declined
+			// refactoring, or no refactoring service, renames the node directly.
+			if (refactoringService != null && refactoringService.AutomaticRefactoringHelper.TryQueryAndPerformRenameOfObject(NavigatorControlAutomaticRefactoringOperationDefinitions.ConfigContext_Navigator, _svNode.ProjectHandle, _svNode.ObjectGuid, newName) != AutomaticRefactoringQueryResult.NotApplicable)
 				return;
 			_svNode.Rename(newName);
 		}	
