@@ -8,6 +8,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.ProfinetIO;
 using PELTELOR.ElreVia.ProfinetIO.Config;
@@ -90,6 +91,38 @@ namespace ProfinetIO.Tests
                 IDeviceManagerInfo slaveInfo = deviceMgr.CreateInfo(nProject, slaveGuid);
                 Assert.Equal(ConfigManager.MODULETYPE_MASTER, configManager.GetPNMasterConnector(configManager.GetSlaveChildConnector(slaveInfo)).ModuleType);
                 Assert.Null(configManager.LoadSlaveConfig(deviceMgr.CreateInfo(nProject, controllerGuid)));
+            }
+            finally
+            {
+                Directory.Delete(stFolder, true);
+            }
+        }
+
+        /// <summary>Monitoring of the controller starts: the device states parameter of its host connector is watched.</summary>
+        [Fact]
+        public void MonitoringStartOnTheControllerWatchesTheDeviceStatesOfItsConnector()
+        {
+            string stFolder = Path.Combine(Path.GetTempPath(), "pn6-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(stFolder);
+            try
+            {
+                IDeviceIdentification[] ids = InstallDevices(stFolder);
+                var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+                int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "pn", stFolder);
+                TestProjectManager.Primary = Mock.Of<IProject>(p => p.Handle == nProject);
+                var configController = (ConfigController)ComponentManager.Singleton.GetSystemInstance<IConfigController>();
+                ((ISystemInstanceRequiresInitialization)configController).OnAllSystemInstancesAvailable();
+                var deviceMgr = (TestDeviceManager)ComponentManager.Singleton.GetSystemInstance<IDeviceManager>();
+                Guid plcGuid = objectMgr.AddObject(nProject, Guid.Empty, Guid.NewGuid(), Mock.Of<IDeviceObject>(), "PLC", -1);
+                Guid controllerGuid = deviceMgr.Plug(nProject, plcGuid, "PN_Controller", ids[0]);
+                IConnector connector = deviceMgr.CreateInfo(nProject, controllerGuid).FindConnectors(ConfigManager.MODULETYPE_MASTER, null).Single();
+                Mock<IParameter> states = Mock.Get(connector.HostParameterSet.GetParameter(517));
+                states.SetupGet(p => p.CanWatch).Returns(true);
+                states.Setup(p => p.CreateWatch()).Returns(Mock.Of<IOnlineVarRef>());
+
+                configController.PNConfigs[controllerGuid].diagManager.StartMonitoring(null, EventArgs.Empty);
+
+                states.Verify(p => p.CreateWatch(), Times.Once());
             }
             finally
             {

@@ -100,7 +100,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
             try
             {
                 IDeviceManagerInfo deviceManagerInfo = APEnvironment.DeviceMgr.CreateInfo(this.projectHandle, this.guid);
-                IList<IConnector> connList = deviceManagerInfo.FindConnectors(IOLink.IOLinkConstants.IOL_Master, ConnectorRole.HOST_TRANSPORT);
+                IList<IConnector> connList = deviceManagerInfo.FindConnectors(ConfigManager.MODULETYPE_MASTER, ConnectorRole.HOST_TRANSPORT);
                 foreach (IConnector conn in connList)
                 {
                     IParameter watchpoint = conn.HostParameterSet.GetParameter(PnDeviceProvider2.MONITORING_PARAMETER_ID);

@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
         internal const uint DiagMask = (uint)PELTELOR.ElreVia.DeviceObject.ModuleStatus.ModuleDiagnosis;
     }
 
-    /// <summary>The parameters of the PROFINET device provider on an IO-Link master's host connector.</summary>
+    /// <summary>The parameters of the PROFINET device provider on a PROFINET master's host connector.</summary>
     internal static class PnDeviceProvider2
     {
         /// <summary>The monitoring parameter: the online flags of the controller's devices, one element per device.</summary>
