@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.Bookmarks
     }
     public string Name
     {
-      get { return APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "BookmarksViewFactoryDescription"); }
+      get { return APEnvironment.Engine.ResourceManager.GetString(typeof(Strings), "BookmarksViewFactoryName"); }
     }
     public Icon SmallIcon
     {

@@ -1,6 +1,8 @@
 using System;
+using System.Resources;
 using PELTELOR.ElreVia.Bookmarks;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Views;
 using Xunit;
 
 namespace Bookmarks.Tests
@@ -26,6 +28,17 @@ namespace Bookmarks.Tests
          Assert.Null(manager.ToggleBookmark(1, objectGuid, 20));
          Assert.Single(manager.GetBookmarks(1, objectGuid));
          manager.ClearBookmarks();
+      }
+
+      /// <summary>The frame lists the bookmarks view by its factory's name, not by its description.</summary>
+      [Fact]
+      public void ViewFactoryGivesTheNameResourceAsItsName()
+      {
+         System.Reflection.Assembly.Load("PELTELOR.ElreVia.Engine");
+         var factory = (IViewFactory)ComponentManager.Singleton.CreateInstance(BookmarksViewFactory.TypeGuid);
+         var strings = new ResourceManager("PELTELOR.ElreVia.Bookmarks.Strings", typeof(BookmarksViewFactory).Assembly);
+
+         Assert.Equal(strings.GetString("BookmarksViewFactoryName"), factory.Name);
       }
    }
 }
