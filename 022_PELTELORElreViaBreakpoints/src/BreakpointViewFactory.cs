@@ -25,8 +25,7 @@ namespace PELTELOR.ElreVia.Breakpoints
         }
         public string Name
         {
-            // Name returns the description string, so both show the same text.
-            get { return Strings.BreakpointViewFactoryDescription; }
+            get { return Strings.BreakpointViewFactoryName; }
         }
         public Icon LargeIcon
         {

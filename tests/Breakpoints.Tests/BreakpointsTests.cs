@@ -122,6 +122,15 @@ namespace Breakpoints.Tests
          }
       }
 
+      /// <summary>The frame lists the breakpoints view by its factory's name, not by its description.</summary>
+      [Fact]
+      public void ViewFactoryGivesTheNameResourceAsItsName()
+      {
+         var strings = new System.Resources.ResourceManager("PELTELOR.ElreVia.Breakpoints.Strings", typeof(BreakpointViewFactory).Assembly);
+
+         Assert.Equal(strings.GetString("BreakpointViewFactoryName"), new BreakpointViewFactory().Name);
+      }
+
       [Fact]
       public void TheChecksumOfTheBreakpointsIsTheStandardCrc32()
       {
