@@ -1158,7 +1158,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
                     }
                     child = bptn;
                 }
-                else if(variable.MaximalAccessRight == BrowseAccess.Read|| variable.MaximalAccessRight == BrowseAccess.Read)
+                else if(variable.MaximalAccessRight == BrowseAccess.ReadWrite|| variable.MaximalAccessRight == BrowseAccess.Read)
                 {
                     child = new BrowseVariableTreeTableNode(this, variable, htTypesReferencedByNode);
                     ((BrowseVariableTreeTableNode)child).UpdateSig(variable, sigType);
