@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -19,6 +20,7 @@ namespace DataSources.Tests
       private static readonly Guid ViewFactoryTypeGuid = new Guid("{D9431960-EAF3-487A-BC00-88C512855A1E}");
       private static readonly Guid DataSourcesFactoryTypeGuid = new Guid("{0AE28D25-4E4D-4F7E-A9F2-D73467F078D4}");
       private static readonly Guid DataSourceFactoryTypeGuid = new Guid("{E55383C9-2A31-4EE4-923E-25D4862D8F41}");
+      private static readonly Guid BrowseControlTypeGuid = new Guid("{47A3318E-AA60-41F2-A4B4-F85EACB51C22}");
 
       static DataSourcesEditorTests()
       {
@@ -67,6 +69,15 @@ namespace DataSources.Tests
       private static ITreeTableModel InstancesPage(IEditorView view) => Find<TreeTableView>(Find<Control>(view.Control, "_toplevelMappingInstances"), "_ttvInstances").Model;
 
       private static IDataSourceObject Read(int nProject, Guid gdSource) => (IDataSourceObject)ObjectMgr.GetObjectToRead(nProject, gdSource).Object;
+
+      /// <summary>A browse result as a provider's browse hands it to the browse control.</summary>
+      private class DataModel : BrowseResult, IDataModelInformation
+      {
+         public DataModel(params IVariable[] variables) : base(variables) { }
+         public DataModelInformationFlags Flags => DataModelInformationFlags.ContainsTypenames;
+         public IEnumerable<IDataModelMessage> Messages => new IDataModelMessage[0];
+         public void FillObject(IDataSourceObject dso) { }
+      }
 
       [Fact]
       public void TheViewFactoryOpensTheEditorOnADataSourceAndShowsItsMapping()
@@ -117,6 +128,32 @@ namespace DataSources.Tests
             ((IEditor)view).Save(true);
             Assert.Equal(250u, Read(nProject, gdSource).UpdateRate);
          }
+      }
+
+      [Fact]
+      public void AVariableChosenForReadingIsMappedForReadingAlsoWhereTheControllerAllowsWriting()
+      {
+         Guid gdSource = CreateDataSource(out int nProject);
+         var dso = (IDataSourceObject)ObjectMgr.GetObjectToModify(nProject, gdSource).Object;
+         // The variable was mapped flat, for reading only.
+         dso.InsertBrowseResultStructured = false;
+         dso.Mapping.ToplevelMappings.ClearMappings();
+         dso.Mapping.ToplevelMappings.AddMapping(dso.Factory.CreateMappingInstanceToplevel("INT", "PLC_PRG_iSpeed", "PLC_PRG.iSpeed", MapCreateType.CreateNew, BrowseAccess.Read, BrowseAccess.ReadWrite));
+         // The controller offers the variable for reading and writing.
+         var browse = (IBrowseControl)ComponentManager.Singleton.CreateInstance(BrowseControlTypeGuid);
+         browse.Initialize(dso, new DataModel(BrowseResult.Var("PLC_PRG", BrowseResult.Struct("PLC_PRG", BrowseResult.Var("iSpeed", BrowseResult.Scalar("INT"), BrowseAccess.ReadWrite)), BrowseAccess.ReadWrite)), null, null, false);
+         using (var form = new Form())
+         {
+            form.Controls.Add((Control)browse);
+            form.Show();
+
+            browse.FillObject(dso);
+         }
+
+         IMappingInstanceBase mapping = Assert.Single(dso.Mapping.ToplevelMappings.Mappings);
+         Assert.Equal("PLC_PRG.iSpeed", mapping.RemoteVariableName);
+         Assert.Equal(BrowseAccess.Read, mapping.AccessRight);
+         Assert.Equal(BrowseAccess.ReadWrite, mapping.MaximalAccessRight);
       }
    }
 }

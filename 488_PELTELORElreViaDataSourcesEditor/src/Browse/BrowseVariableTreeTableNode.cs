@@ -443,7 +443,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor.Browse
             }
             var mapping = dso.Factory.CreateMappingInstanceToplevel(
                 mappingTypeToCheck, MakeIdentifierString(localName), remoteName,
-                MapCreateType.CreateNew, _variable.MaximalAccessRight, _variable.MaximalAccessRight);
+                MapCreateType.CreateNew, CurrentValue, _variable.MaximalAccessRight);
 
             IMappingInstanceBase existing;
             // An equal mapping that already exists is kept, so repeated writes add no duplicates.
