@@ -1534,7 +1534,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 								else
 								{
 									// new one
-									mapping.Name = stMappingName + stNameExtension;
+									mapping.Name = stMappingName;
 									mapping.LocalType = mapping.LocalType + stNameExtension;
 									mapping.RemoteType = mapping.RemoteType + stNameExtension;
 								}

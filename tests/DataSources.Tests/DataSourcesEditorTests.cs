@@ -21,6 +21,8 @@ namespace DataSources.Tests
       private static readonly Guid DataSourcesFactoryTypeGuid = new Guid("{0AE28D25-4E4D-4F7E-A9F2-D73467F078D4}");
       private static readonly Guid DataSourceFactoryTypeGuid = new Guid("{E55383C9-2A31-4EE4-923E-25D4862D8F41}");
       private static readonly Guid BrowseControlTypeGuid = new Guid("{47A3318E-AA60-41F2-A4B4-F85EACB51C22}");
+      private static readonly Guid EditCopy = new Guid("{E76B8E0B-9247-41e7-93D5-80FE36AF9449}");
+      private static readonly Guid EditPaste = new Guid("{73A7678B-2707-44f6-963B-8A4B3C05A331}");
 
       static DataSourcesEditorTests()
       {
@@ -69,6 +71,23 @@ namespace DataSources.Tests
       private static ITreeTableModel InstancesPage(IEditorView view) => Find<TreeTableView>(Find<Control>(view.Control, "_toplevelMappingInstances"), "_ttvInstances").Model;
 
       private static IDataSourceObject Read(int nProject, Guid gdSource) => (IDataSourceObject)ObjectMgr.GetObjectToRead(nProject, gdSource).Object;
+
+      /// <summary>Changes the data source as the object manager hands it out to be modified, and stores it.</summary>
+      private static void Modify(int nProject, Guid gdSource, Action<IDataSourceObject> change)
+      {
+         IMetaObject mo = ObjectMgr.GetObjectToModify(nProject, gdSource);
+         change((IDataSourceObject)mo.Object);
+         ObjectMgr.SetObject(mo, true, null);
+      }
+
+      /// <summary>The mapping types page with its types list focused, as when the user clicks into the list.</summary>
+      private static TreeTableView TypesPage(IEditorView view)
+      {
+         Find<TabControl>(view.Control, "_tab").SelectedIndex = 1;
+         var types = Find<TreeTableView>(view.Control, "_ttvTypes");
+         types.Focus();
+         return types;
+      }
 
       /// <summary>A browse result as a provider's browse hands it to the browse control.</summary>
       private class DataModel : BrowseResult, IDataModelInformation
@@ -154,6 +173,35 @@ namespace DataSources.Tests
          Assert.Equal("PLC_PRG.iSpeed", mapping.RemoteVariableName);
          Assert.Equal(BrowseAccess.Read, mapping.AccessRight);
          Assert.Equal(BrowseAccess.ReadWrite, mapping.MaximalAccessRight);
+      }
+
+      [Fact]
+      public void AMappingTypePastedFromAnotherDataSourceUnderANameInUseGetsTheNextFreeName()
+      {
+         // The copied structure type comes after a mapping that uses it; the target holds a type of that name of its own and no item with the copied id.
+         Guid gdFrom = CreateDataSource(out int nFrom);
+         Modify(nFrom, gdFrom, dso =>
+         {
+            dso.Mapping.ToplevelMappings.AddMapping(dso.Factory.CreateMappingInstanceToplevel("ST_Drive", "DS_Drive", "GVL.stDrive", MapCreateType.CreateNew, BrowseAccess.ReadWrite, BrowseAccess.ReadWrite));
+            dso.Mapping.AddMappingType(dso.Factory.CreateMappingTypeStructured("ST_Drive", "ST_Drive", "ST_Drive", "ST_Drive", MapCreateType.CreateNew, true));
+         });
+         Guid gdTo = CreateDataSource(out int nTo);
+         Modify(nTo, gdTo, dso => dso.Mapping.AddMappingType(dso.Factory.CreateMappingTypeStructured("ST_Drive", "ST_Drive", "ST_Drive", "ST_Drive", MapCreateType.CreateNew, true)));
+         using (var form = new Form())
+         {
+            IEditorView from = OpenEditor(nFrom, gdFrom, form);
+            TreeTableView types = TypesPage(from);
+            types.Nodes.Single(n => "ST_Drive".Equals(types.GetModelNode(n).GetValue(0))).Selected = true;
+            from.ExecuteStandardCommand(EditCopy);
+            form.Controls.Clear();
+            IEditorView to = OpenEditor(nTo, gdTo, form);
+            TypesPage(to);
+
+            to.ExecuteStandardCommand(EditPaste);
+            ((IEditor)to).Save(true);
+         }
+
+         Assert.Equal(new[] { "INT", "ST_Drive", "ST_Drive_1" }, Read(nTo, gdTo).Mapping.MappingTypes.Select(t => t.Name).OrderBy(n => n));
       }
    }
 }
