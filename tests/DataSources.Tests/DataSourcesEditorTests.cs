@@ -203,5 +203,36 @@ namespace DataSources.Tests
 
          Assert.Equal(new[] { "INT", "ST_Drive", "ST_Drive_1" }, Read(nTo, gdTo).Mapping.MappingTypes.Select(t => t.Name).OrderBy(n => n));
       }
+
+      [Fact]
+      public void TheMembersOfATypeShowTheNameOfTheirMappingTypeAsTheInstancesDo()
+      {
+         Guid gdSource = CreateDataSource(out int nProject);
+         Modify(nProject, gdSource, dso =>
+         {
+            // A structure type whose name the user did not set, used by an instance and by a member of another structure type.
+            IMappingTypeStructured inner = dso.Factory.CreateMappingTypeStructured("ST_Inner", "ST_Inner", "ST_Inner", "ST_Inner", MapCreateType.CreateNew, false);
+            inner.Mappings.AddMapping(dso.Factory.CreateMappingInstanceMember("INT", "iA", "iA", BrowseAccess.ReadWrite, BrowseAccess.ReadWrite));
+            IMappingTypeStructured drive = dso.Factory.CreateMappingTypeStructured("ST_Drive", "ST_Drive", "ST_Drive", "ST_Drive", MapCreateType.CreateNew, true);
+            drive.Mappings.AddMapping(dso.Factory.CreateMappingInstanceMember("ST_Inner", "stInner", "stInner", BrowseAccess.ReadWrite, BrowseAccess.ReadWrite));
+            dso.Mapping.AddMappingType(inner);
+            dso.Mapping.AddMappingType(drive);
+            dso.Mapping.ToplevelMappings.AddMapping(dso.Factory.CreateMappingInstanceToplevel("ST_Inner", "DS_Inner", "GVL.stInner", MapCreateType.CreateNew, BrowseAccess.ReadWrite, BrowseAccess.ReadWrite));
+         });
+         using (var form = new Form())
+         {
+            IEditorView view = OpenEditor(nProject, gdSource, form);
+            TreeTableView instances = Find<TreeTableView>(Find<Control>(view.Control, "_toplevelMappingInstances"), "_ttvInstances");
+            TreeTableViewNode instance = instances.Nodes.Single(n => "DS_Inner".Equals(instances.GetModelNode(n).GetValue(0)));
+            Assert.Equal("ST_Inner", instances.Model.GetRenderer(4).GetStringRepresentation(instance, 4));
+
+            // The members page has no update and create-or-map columns: its type column is the third.
+            TreeTableView types = TypesPage(view);
+            types.Nodes.Single(n => "ST_Drive".Equals(types.GetModelNode(n).GetValue(0))).Selected = true;
+            TreeTableView members = Find<TreeTableView>(Find<Control>(view.Control, "_typesMappingInstances"), "_ttvInstances");
+            TreeTableViewNode member = members.Nodes.Single(n => "stInner".Equals(members.GetModelNode(n).GetValue(0)));
+            Assert.Equal("ST_Inner", members.Model.GetRenderer(2).GetStringRepresentation(member, 2));
+         }
+      }
    }
 }

@@ -230,16 +230,16 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
         }
 
         /// <summary>
-        /// Without the create-or-map column, any index above 4 is shifted up by two. For example,
-        /// cell 5 is read as column 3, while indices 0 to 4 are cast unchanged.
+        /// Without the create-or-map column, any index from 2 on is shifted up by two. For example,
+        /// cell 2 is read as column 4, while indices 0 and 1 are cast unchanged.
         /// </summary>
         private MappingInstancesModel.Column MappedIndex(int nColumnIndex)
         {
             if (_bIncludeCreateOrMap)
                 return (MappingInstancesModel.Column)nColumnIndex;
 
-            if (nColumnIndex > 4)
-                return (MappingInstancesModel.Column)(nColumnIndex - 2);
+            if (nColumnIndex >= 2)
+                return (MappingInstancesModel.Column)(nColumnIndex + 2);
 
             return (MappingInstancesModel.Column)nColumnIndex;
         }
