@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.DataSourcesEditor
 			}
 
 			/// <summary>
-			/// Always the browse page, whatever page was selected when the action ran.
+			/// Always the Comm page, whatever page was selected when the action ran.
 			/// </summary>
 			internal override DataSourceEditorPageType AffectedPage
 			{
