@@ -12,6 +12,8 @@ using Lanrovel.Engineering.Oscilloscope.Contracts.Model.Oscillogram;
 using Lanrovel.Engineering.Oscilloscope.Contracts.View;
 using Lanrovel.Engineering.Parameter.Contracts.Model;
 using Lanrovel.Engineering.Parameter.Contracts.Services;
+using Lanrovel.Engineering.ManualDeviceControl.Main.Services.Contracts;
+using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts;
 using Lanrovel.Engineering.ManualDeviceControl.Strategies.Contracts.ReversingDrive;
 using Lanrovel.Implementations.AddInManagement;
 using Lanrovel.Model.Device;
@@ -344,6 +346,28 @@ namespace OscilloscopeAddIn.Tests
             movement.Verify(m => m.SetRevolutions(5));
             movement.Verify(m => m.SetConfiguredSpeed(300));
             view.OnClose();
+        }
+
+        // A run condition that fails takes the motor activation out of ready to run, and it stays out, whatever other
+        // precondition the drive reports, until the run conditions are met again.
+        [Fact]
+        public void MotorActivationStaysOutOfReadyToRunWhileItsRunConditionsFail()
+        {
+            var addInManager = StartAddInManager();
+            var device = DeviceWithSafetyModule();
+            var movement = new Mock<ITestMovement>();
+            SystemManager.RegisterInstance(Mock.Of<IDeviceStrategyManager>(m => m.GetStrategy<ITestMovement>(device) == movement.Object));
+            var controller = new Lanrovel.Oscilloscope2.SafetyValidation.MotorActivationController(OpenOscilloscope(addInManager, device).ToolBase);
+            var run = System.Guid.NewGuid();
+            System.Action<PreconditionType, System.Guid, bool> report = (type, id, ok) => movement.Raise(m => m.PreconditionChanged += null, new PreconditionChangedEventArgs(id, type, null, ok, null));
+
+            report(PreconditionType.TestMovement, run, true);
+            Assert.Equal(DeviceOperationMode.ReadyToRun, controller.OperationMode);
+            report(PreconditionType.TestMovement, run, false);
+            Assert.Equal(DeviceOperationMode.RunningConditionCheck, controller.OperationMode);
+
+            report(PreconditionType.Connect, System.Guid.NewGuid(), true);
+            Assert.Equal(DeviceOperationMode.RunningConditionCheck, controller.OperationMode);
         }
 
         // The test selection lists the tests, those that cannot be selected hidden while the tool's validation keeps
