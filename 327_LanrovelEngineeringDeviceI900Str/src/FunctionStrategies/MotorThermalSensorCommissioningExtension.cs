@@ -220,8 +220,8 @@ namespace Lanrovel.Engineering.DeviceI900.Strategies.FunctionStrategies
 						// Keyed by the input parameter's own id so the revised value takes its
 						// place.
 						result.Add(item2.Id, sensorCharacteristicValue);
-						updated = true;
 					}
+					updated = true;
 					if (interpolationPoint1TemperatureValue != null)
 						result.Add(interpolationPoint1TemperatureValue.ResultObject.Parameter.Id, interpolationPoint1TemperatureValue);
 					if (interpolationPoint2TemperatureValue != null)
