@@ -37,22 +37,7 @@ namespace VisualElemRepository.Tests
          Directory.CreateDirectory(stFolder);
          try
          {
-            string stControl = Path.Combine(stFolder, "control.xml");
-            string stData = Path.Combine(Path.GetDirectoryName(typeof(Html5ControlEditorJobTests).Assembly.Location), "Data");
-            File.Copy(Path.Combine(stData, "control.xml"), stControl);
-            File.Copy(Path.Combine(stData, "ControlTexts.csv"), Path.Combine(stFolder, "ControlTexts.csv"));
-            // The repository reads its sources once all system instances are there, as the host tells it at the
-            // program's start.
-            ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationProfileManager>();
-            var repository = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository>();
-            if (repository.Sources == null)
-            {
-               ((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
-               ComponentManager.Singleton.GetSystemInstance<IEngine>().Initialize();
-            }
-            var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-            int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", stFolder);
-            ProfileTestProjectManager.TestPrimaryProject = Moq.Mock.Of<IProject>(project => project.Handle == nProject);
+            string stControl = CopyControlIntoHost(stFolder);
             using (var form = new MainForm())
             {
                form.Show();
@@ -88,6 +73,125 @@ namespace VisualElemRepository.Tests
             ProfileTestProjectManager.TestPrimaryProject = null;
             Directory.Delete(stFolder, true);
          }
+      }
+
+      /// <summary>
+      /// File > New while the open control has unsaved changes: once the new control's dialog is confirmed, the
+      /// editor asks to save the changes, as Open does; the user says Yes, so they are saved before the new control
+      /// opens.
+      /// </summary>
+      [Fact]
+      public void NewOnAModifiedControlAsksToSaveItFirst()
+      {
+         string stFolder = Path.Combine(Path.GetTempPath(), "html5control-" + Guid.NewGuid().ToString("N"));
+         string stNewFolder = Directory.CreateDirectory(stFolder + "-new").FullName;
+         Directory.CreateDirectory(stFolder);
+         var engine = (IEngine2)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+         IMessageService previousMessages = engine.MessageService;
+         var messages = new Moq.Mock<IMessageService>();
+         messages.Setup(m => m.Prompt(Moq.It.IsAny<string>(), PromptChoice.YesNoCancel, Moq.It.IsAny<PromptResult>())).Returns(PromptResult.Yes);
+         try
+         {
+            string stControl = CopyControlIntoHost(stFolder);
+            engine.SetMessageService(messages.Object);
+            using (var form = new MainForm())
+            using (var timer = new Timer { Interval = 100 })
+            {
+               form.Show();
+               FileCommandHelper.OpenFile(form, stControl);
+               ((RichTextBox)form.ControlAndModel.Control.Controls.Find("_rtbDescription", true).Single()).Text = "A round gauge with a red needle";
+               // The user fills in the new control's dialog and confirms it.
+               timer.Tick += (sender, e) =>
+               {
+                  NewHtml5ControlDlg dlg = Application.OpenForms.OfType<NewHtml5ControlDlg>().FirstOrDefault();
+                  if (dlg == null || !dlg.Visible)
+                     return;
+                  timer.Stop();
+                  dlg.Controls.Find("_location", true).Single().Text = stNewFolder;
+                  dlg.Controls.Find("_name", true).Single().Text = "Dial";
+                  ((Button)dlg.Controls.Find("_ok", true).Single()).PerformClick();
+               };
+               timer.Start();
+
+               new PELTELOR.Html5ControlEditor.Commands.FileNewCommand().Execute(form, null);
+
+               messages.Verify(m => m.Prompt(Moq.It.IsAny<string>(), PromptChoice.YesNoCancel, Moq.It.IsAny<PromptResult>()), Moq.Times.Once());
+               Assert.Equal("A round gauge with a red needle", Html5ControlParser.ParseFileToDataModel(stControl, false).Description);
+               Assert.Equal(Path.Combine(stNewFolder, "Dial.html5control.xml"), ((Html5ControlAndModel)form.ControlAndModel).Path);
+            }
+         }
+         finally
+         {
+            engine.SetMessageService(previousMessages);
+            ProfileTestProjectManager.TestPrimaryProject = null;
+            Directory.Delete(stFolder, true);
+            Directory.Delete(stNewFolder, true);
+         }
+      }
+
+      /// <summary>
+      /// A recent file picked while the open control has unsaved changes: the editor asks to save them first; the
+      /// user says Yes, so they are saved before the picked control opens.
+      /// </summary>
+      [Fact]
+      public void ARecentFileOnAModifiedControlAsksToSaveItFirst()
+      {
+         string stFolder = Path.Combine(Path.GetTempPath(), "html5control-" + Guid.NewGuid().ToString("N"));
+         Directory.CreateDirectory(stFolder);
+         var engine = (IEngine2)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+         IMessageService previousMessages = engine.MessageService;
+         var messages = new Moq.Mock<IMessageService>();
+         messages.Setup(m => m.Prompt(Moq.It.IsAny<string>(), PromptChoice.YesNoCancel, Moq.It.IsAny<PromptResult>())).Returns(PromptResult.Yes);
+         try
+         {
+            string stControl = CopyControlIntoHost(stFolder);
+            string stOther = Path.Combine(stFolder, "other.xml");
+            File.Copy(stControl, stOther);
+            engine.SetMessageService(messages.Object);
+            using (var form = new MainForm())
+            {
+               form.Show();
+               FileCommandHelper.OpenFile(form, stControl);
+               ((RichTextBox)form.ControlAndModel.Control.Controls.Find("_rtbDescription", true).Single()).Text = "A round gauge with a red needle";
+
+               new FilePickListCommand().Execute(form, "1  " + stOther);
+
+               Assert.Equal("A round gauge with a red needle", Html5ControlParser.ParseFileToDataModel(stControl, false).Description);
+               Assert.Equal(stOther, ((Html5ControlAndModel)form.ControlAndModel).Path);
+            }
+         }
+         finally
+         {
+            engine.SetMessageService(previousMessages);
+            ProfileTestProjectManager.TestPrimaryProject = null;
+            Directory.Delete(stFolder, true);
+         }
+      }
+
+      /// <summary>
+      /// Copies the control made for the try (Data/control.xml with its texts Data/ControlTexts.csv) into the folder,
+      /// and readies the host as the program's start does: the repository's sources and a primary project in the
+      /// folder. Returns the copied control's path.
+      /// </summary>
+      private static string CopyControlIntoHost(string stFolder)
+      {
+         string stControl = Path.Combine(stFolder, "control.xml");
+         string stData = Path.Combine(Path.GetDirectoryName(typeof(Html5ControlEditorJobTests).Assembly.Location), "Data");
+         File.Copy(Path.Combine(stData, "control.xml"), stControl);
+         File.Copy(Path.Combine(stData, "ControlTexts.csv"), Path.Combine(stFolder, "ControlTexts.csv"));
+         // The repository reads its sources once all system instances are there, as the host tells it at the
+         // program's start.
+         ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationProfileManager>();
+         var repository = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository>();
+         if (repository.Sources == null)
+         {
+            ((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
+            ComponentManager.Singleton.GetSystemInstance<IEngine>().Initialize();
+         }
+         var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+         int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", stFolder);
+         ProfileTestProjectManager.TestPrimaryProject = Moq.Mock.Of<IProject>(project => project.Handle == nProject);
+         return stControl;
       }
    }
 }

@@ -58,6 +58,14 @@ namespace PELTELOR.Html5ControlEditor.Commands
                 // State is stored only after OK, so a canceled dialog does not overwrite the
                 // remembered state.
                 DialogHelper.StoreState(dlg, helpHandle);
+
+                // As for Open, the current control is closed, possibly after asking to save it, only
+                // after the dialog was confirmed.
+                if (!FileCommandHelper.CloseCurrentHtml5Control(form as MainForm))
+                {
+                    return; // user canceled => do not create the new control
+                }
+
                 try
                 {
                     // The finally block resets the cursor even when creating the control throws.

@@ -48,6 +48,11 @@ namespace PELTELOR.Html5ControlEditor.Commands
             // restores the path; paths with spaces keep them because only the first space is used.
             filePath = filePath.Substring(filePath.IndexOf(' ')).TrimStart();
 
+            if (!FileCommandHelper.CloseCurrentHtml5Control(form as MainForm))
+            {
+                return; // user canceled => do not open the file
+            }
+
             FileCommandHelper.OpenFile(form, filePath);
         }
 
