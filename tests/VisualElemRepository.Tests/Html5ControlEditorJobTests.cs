@@ -169,6 +169,39 @@ namespace VisualElemRepository.Tests
       }
 
       /// <summary>
+      /// Save As of a control whose wrapper the user has edited, into a new empty folder: the edited wrapper is
+      /// copied there, not replaced by the editor's starter wrapper.
+      /// </summary>
+      [Fact]
+      public void SaveAsIntoAnEmptyFolderTakesTheEditedWrapperAlong()
+      {
+         string stFolder = Path.Combine(Path.GetTempPath(), "html5control-" + Guid.NewGuid().ToString("N"));
+         string stNewFolder = Directory.CreateDirectory(stFolder + "-new").FullName;
+         Directory.CreateDirectory(stFolder);
+         try
+         {
+            string stControl = CopyControlIntoHost(stFolder);
+            File.WriteAllText(stControl, File.ReadAllText(stControl).Replace("gauge.js", "ElementWrapper.js"));
+            File.WriteAllText(Path.Combine(stFolder, "ElementWrapper.js"), "var GaugeElementWrapper = function() { this.needle = 'red'; };");
+            using (var form = new MainForm())
+            {
+               form.Show();
+               FileCommandHelper.OpenFile(form, stControl);
+
+               Assert.True(form.ControlAndModel.SaveAs(Path.Combine(stNewFolder, "control.xml")));
+
+               Assert.Equal("var GaugeElementWrapper = function() { this.needle = 'red'; };", File.ReadAllText(Path.Combine(stNewFolder, "ElementWrapper.js")));
+            }
+         }
+         finally
+         {
+            ProfileTestProjectManager.TestPrimaryProject = null;
+            Directory.Delete(stFolder, true);
+            Directory.Delete(stNewFolder, true);
+         }
+      }
+
+      /// <summary>
       /// Copies the control made for the try (Data/control.xml with its texts Data/ControlTexts.csv) into the folder,
       /// and readies the host as the program's start does: the repository's sources and a primary project in the
       /// folder. Returns the copied control's path.

@@ -177,8 +177,8 @@ namespace PELTELOR.Html5ControlEditor
       }
 
       /// <summary>
-      /// Order matters: the starter files are written before the model is saved, and referenced
-      /// files are copied only after a successful save.
+      /// Order matters: referenced files are copied only after a successful save, and the starter
+      /// files are written after them, so a copied wrapper or test page is kept.
       /// </summary>
       private bool DoSaveAs(string stPath, bool bCopyReferencedFilesIntoFolder)
       {
@@ -212,9 +212,6 @@ namespace PELTELOR.Html5ControlEditor
             }
          }
 
-         CreateElementWrapper(_model.Name, System.IO.Path.Combine(directory, "ElementWrapper.js"));
-         CreateHtml5Testpage(_model.Name, System.IO.Path.Combine(directory, "TestControl.html"));
-
          // Save the XML control library
          bool success = _model.Save(stPath);
 
@@ -224,6 +221,9 @@ namespace PELTELOR.Html5ControlEditor
             // Runs while _path still holds the old location, which serves as the copy source.
             CopyReferencedHtml5ControlFilesIntoFolder(stPath);
          }
+
+         CreateElementWrapper(_model.Name, System.IO.Path.Combine(directory, "ElementWrapper.js"));
+         CreateHtml5Testpage(_model.Name, System.IO.Path.Combine(directory, "TestControl.html"));
 
          // The path is updated even if the model save fails.
          _path = stPath;
