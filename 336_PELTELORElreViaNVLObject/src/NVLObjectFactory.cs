@@ -73,8 +73,8 @@ namespace PELTELOR.ElreVia.NVLObject
 		}
 
 		/// <summary>
-		/// Applies the sender GVL and import settings saved in Create, stores the object, then
-		/// refreshes the file link from the stored values.
+		/// Applies the sender GVL and import settings saved in Create, refreshes the file link
+		/// from them, then stores the object.
 		/// </summary>
 		public void ObjectCreated(int nProjectHandle, Guid guidObject)
 		{
@@ -90,10 +90,10 @@ namespace PELTELOR.ElreVia.NVLObject
 			
 			nvlObject.SenderGVLGuid = _referenceGuid;
             nvlObject.SetImportFromFile(_stImportFileName, _bImportFromFile);
-			// Stored before UpdateFileLink so the link is refreshed from the saved sender and
-			// import settings.
-			APEnvironment.ObjectMgr.SetObject(metaObject, true, nvlObject);
+			// The file link is refreshed before the object is stored, so the imported data is
+			// stored with it.
 			nvlObject.UpdateFileLink();
+			APEnvironment.ObjectMgr.SetObject(metaObject, true, nvlObject);
 		}
 
 		public string Name
