@@ -36,17 +36,7 @@ namespace VisualElemRepository.Tests
                .Replace("<ControlText>ControlTexts</ControlText>", "<ControlText>GaugeTexts</ControlText>"));
             File.WriteAllText(Path.Combine(stFolder, "GaugeTexts.csv"),
                File.ReadAllText(Path.Combine(stData, "ControlTexts.csv")).Replace("ControlTexts", "GaugeTexts"), Encoding.Unicode);
-            // The host's start, as the editor's job test does it: the repository reads its sources, the engine starts.
-            ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationProfileManager>();
-            var repository = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository>();
-            if (repository.Sources == null)
-            {
-               ((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
-               ComponentManager.Singleton.GetSystemInstance<IEngine>().Initialize();
-            }
-            var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-            int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", stFolder);
-            ProfileTestProjectManager.TestPrimaryProject = Moq.Mock.Of<IProject>(project => project.Handle == nProject);
+            Html5ControlEditorJobTests.ReadyHost(stFolder);
 
             var model = new Html5ControlDataModel();
             model.Load(stControl);

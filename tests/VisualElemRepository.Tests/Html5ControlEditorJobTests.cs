@@ -203,8 +203,7 @@ namespace VisualElemRepository.Tests
 
       /// <summary>
       /// Copies the control made for the try (Data/control.xml with its texts Data/ControlTexts.csv) into the folder,
-      /// and readies the host as the program's start does: the repository's sources and a primary project in the
-      /// folder. Returns the copied control's path.
+      /// and readies the host there. Returns the copied control's path.
       /// </summary>
       private static string CopyControlIntoHost(string stFolder)
       {
@@ -212,8 +211,16 @@ namespace VisualElemRepository.Tests
          string stData = Path.Combine(Path.GetDirectoryName(typeof(Html5ControlEditorJobTests).Assembly.Location), "Data");
          File.Copy(Path.Combine(stData, "control.xml"), stControl);
          File.Copy(Path.Combine(stData, "ControlTexts.csv"), Path.Combine(stFolder, "ControlTexts.csv"));
-         // The repository reads its sources once all system instances are there, as the host tells it at the
-         // program's start.
+         ReadyHost(stFolder);
+         return stControl;
+      }
+
+      /// <summary>
+      /// Readies the host as the program's start does: the repository reads its sources once all system instances are
+      /// there, as the host tells it, the engine starts, and a primary project is loaded in the folder.
+      /// </summary>
+      internal static void ReadyHost(string stFolder)
+      {
          ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualElemRepository.Profiles.IVisualizationProfileManager>();
          var repository = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.VisualElemRepository.IVisualElementRepository>();
          if (repository.Sources == null)
@@ -224,7 +231,6 @@ namespace VisualElemRepository.Tests
          var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
          int nProject = objectMgr.LoadProject(new MemoryStream(Encoding.UTF8.GetBytes("<Project Profile='p'/>")), "p", stFolder);
          ProfileTestProjectManager.TestPrimaryProject = Moq.Mock.Of<IProject>(project => project.Handle == nProject);
-         return stControl;
       }
    }
 }
